@@ -1,0 +1,10 @@
+namespace Com.Landezo.License.Dao
+{
+    public interface IFloatingLicenseToken
+    {
+        ILicense License
+        {
+            get;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Com.Landezo.License
+{
+    public enum FileType
+    {
+        ACTIVATE,
+        UPDATE,
+        CONFIRM,
+        RETURN
+    }
+}

@@ -1,0 +1,15 @@
+namespace Com.Landezo.License
+{
+    public interface IEPDEnum
+    {
+        string DefaultText
+        {
+            get;
+        }
+
+        string Translation
+        {
+            get;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Com.Landezo.License
+{
+    public enum ServerListType
+    {
+        IpAddresses,
+        Names
+    }
+}

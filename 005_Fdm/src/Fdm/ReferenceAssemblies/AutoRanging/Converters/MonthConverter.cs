@@ -1,0 +1,10 @@
+namespace AutoRanging.Converters
+{
+    
+    public class MonthConverter : SimpleConverterBase
+    {
+        public MonthConverter() : base(UnitId.Month)
+        {
+        }
+    }
+}

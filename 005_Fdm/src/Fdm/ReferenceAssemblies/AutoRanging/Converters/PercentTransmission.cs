@@ -1,0 +1,10 @@
+namespace AutoRanging.Converters
+{
+    public class PercentTransmission : SimpleConverterBase
+    {
+        public PercentTransmission()
+            : base(UnitId.PercentTransmission)
+        {
+        }
+    }
+}

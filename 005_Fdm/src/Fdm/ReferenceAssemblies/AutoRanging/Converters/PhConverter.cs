@@ -1,0 +1,9 @@
+namespace AutoRanging.Converters
+{
+    public class PhConverter : SimpleConverterBase
+    {
+        public PhConverter() : base(UnitId.Ph)
+        {
+        }
+    }
+}

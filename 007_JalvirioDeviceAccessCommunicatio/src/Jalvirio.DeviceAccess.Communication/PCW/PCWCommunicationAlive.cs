@@ -1,0 +1,12 @@
+using System;
+
+namespace Jalvirio.DeviceAccess.Communication.PCW
+{
+    public class PCWCommunicationAliveArgs : EventArgs
+    {
+        public PCWCommunicationAliveArgs()
+        {
+        }
+    }
+
+}

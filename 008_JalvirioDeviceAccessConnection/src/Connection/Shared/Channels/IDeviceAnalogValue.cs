@@ -1,0 +1,15 @@
+using Jalvirio.Shared.Serialization;
+
+namespace Jalvirio.DeviceAccess.Connection.Shared.Channels
+{
+    /// <summary>
+    /// Wertestruktur.
+    /// </summary>
+    public interface IDeviceAnalogValue : IDeviceValue
+    {
+        /// <summary>
+        /// Wert.
+        /// </summary>
+        float Value { get; }
+    }
+}

@@ -1,0 +1,4 @@
+namespace Jalvirio.DeviceAccess.Connection.Shared.Detection
+{
+    public delegate void OnSerialPortBrowseCompletedDelegate(SerialDeviceDetectionArgs args);
+}

@@ -1,0 +1,206 @@
+using System;
+using System.Globalization;
+using System.Runtime.Serialization;
+using Lanlavan.Fdm.AutoRanging;
+
+namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Blocks
+{
+    [Serializable]
+    public class ProgBasicSampleEventBlock : ProgramBlockBase, IProgBasicSampleEventBlock, ISerializable
+    {
+        /// <summary>
+        /// Version number of serialization format for de-/serializing via <see cref="ISerializable"/>.
+        /// </summary>
+        private const byte FdmVersionNumber = 1;
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="ProgBasicSampleEventBlock"/> class.
+        /// </summary>
+        public ProgBasicSampleEventBlock()
+        {
+            BlockType = ProgramBlockType.BasicSampleEvent;
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="ProgBasicSampleEventBlock"/> class.
+        /// </summary>
+        /// <param name="info">The serialization info where the values should be de-serialized from.</param>
+        /// <param name="context">The streaming context.</param>
+        public ProgBasicSampleEventBlock(SerializationInfo info, StreamingContext context)
+        {
+            BlockType = ProgramBlockType.BasicSampleEvent;
+
+            var serializationFormatVersion = info.GetByte("FdmVersionNumber");
+
+            TimeStamp = info.GetDateTime("TimeStamp");
+            SequenceNumber = info.GetInt32("SequenceNumber");
+            DaylightSavingTime = info.GetBoolean("DaylightSavingTime");
+            ProgramName = info.GetString("ProgramName");
+            SampleMode = info.GetString("SampleMode");
+            SamplingVolume = info.GetUInt32("SamplingVolume");
+            BottleNumber = info.GetByte("BottleNumber");
+            MaxSamplesForThisBottle = info.GetUInt16("MaxSamplesForThisBottle");
+            SampleNumberForThisBottle = info.GetUInt16("SampleNumberForThisBottle");
+            RunningSampleNumber = info.GetUInt16("RunningSampleNumber");
+            Result = info.GetString("Result");
+            ResultFlag = info.GetBoolean("ResultFlag");
+            IsFlowSummaryValid = info.GetBoolean("IsFlowSummaryValid");
+            FlowSummary = info.GetSingle("FlowSummary");
+            FlowSummaryUnit = (UnitId) info.GetValue("FlowSummaryUnit", typeof(UnitId));
+            FlowSummaryGuiUnit = (UnitId) info.GetValue("FlowSummaryGuiUnit", typeof(UnitId));
+            FlowSummaryPrecision = info.GetByte("FlowSummaryPrecision");
+
+            // deserialization due to compatibility with serialization format Version 0.1.0.9502
+            if (serializationFormatVersion > 0)
+            {
+                FileTimestamp = info.GetDateTime("FileTimestamp");
+            }
+        }
+
+        /// <summary>
+        /// Gets or sets the name of the program.
+        /// </summary>
+        /// <value>
+        /// The name of the program.
+        /// </value>
+        public string ProgramName { get; set; }
+
+        /// <summary>
+        /// Gets or sets the sample mode.
+        /// </summary>
+        /// <value>
+        /// The sample mode (continuous, equalized, paced, unknown).
+        /// </value>
+        public string SampleMode { get; set; }
+
+        /// <summary>
+        /// Gets or sets the sampling volume.
+        /// </summary>
+        /// <value>
+        /// The sampling volume.
+        /// </value>
+        public uint SamplingVolume { get; set; }
+
+        /// <summary>
+        /// Gets or sets the bottle number (left bottle LEFT, right bottle RIGHT).
+        /// </summary>
+        /// <value>
+        /// The bottle number (left bottle LEFT, right bottle RIGHT).
+        /// </value>
+        public byte BottleNumber { get; set; }
+
+        /// <summary>
+        /// Gets or sets the maximum samples for this bottle.
+        /// </summary>
+        /// <value>
+        /// The total samples for this bottle.
+        /// </value>
+        public ushort MaxSamplesForThisBottle { get; set; }
+
+        /// <summary>
+        /// Gets or sets the sample number for this bottle.
+        /// </summary>
+        /// <value>
+        /// The actual (running) sample number for this bottle.
+        /// </value>
+        public ushort SampleNumberForThisBottle { get; set; }
+
+        /// <summary>
+        /// Gets or sets the running (overall) sample number.
+        /// </summary>
+        /// <value>
+        /// The running (overall) sample number.
+        /// </value>
+        public ushort RunningSampleNumber { get; set; }
+
+        /// <summary>
+        /// Gets or sets the result of sampling.
+        /// </summary>
+        /// <value>
+        /// The result of sampling (success, failure, hold off chlorination).
+        /// </value>
+        public string Result { get; set; }
+
+        /// <summary>
+        /// Gets or sets a value indicating whether the flow meter has recognized a flow during the sampling.
+        /// </summary>
+        /// <value>
+        ///   <c>true</c> if flow meter has recognized a flow during the sampling, otherwise <c>false</c>.
+        /// </value>
+        public bool ResultFlag { get; set; }
+
+        /// <summary>
+        /// Gets or sets a value indicating whether the values of <see cref="FlowSummary"/>, <see cref="FlowSummaryUnit"/>,
+        /// <see cref="FlowSummaryGuiUnit"/> and <see cref="FlowSummaryPrecision"/> are valid.
+        /// </summary>
+        public bool IsFlowSummaryValid { get; set; }
+
+        /// <summary>
+        /// Gets or sets the flow summary that has occurred between the sampling.
+        /// </summary>
+        public float FlowSummary { get; set; }
+
+        /// <summary>
+        /// Gets the base unit of the flow summary.
+        /// </summary>
+        public UnitId FlowSummaryUnit { get; set; }
+
+        /// <summary>
+        /// Gets the as suggested recommended unit based on the base unit of the flow summary.
+        /// </summary>
+        public UnitId FlowSummaryGuiUnit { get; set; }
+
+        /// <summary>
+        /// Gets the precision for the value as suggested (sufficient digits) based on the base unit of the flow summary.
+        /// </summary>
+        public byte FlowSummaryPrecision { get; set; }
+
+        /// <summary>
+        /// Populates a <see cref="SerializationInfo"/> with the data needed to serialize the target object.
+        /// </summary>
+        /// <param name="info">The <see cref="SerializationInfo"/> to populate with data.</param>
+        /// <param name="context">The destination (see <see cref="StreamingContext"/>) for this serialization.</param>
+        public void GetObjectData(SerializationInfo info, StreamingContext context)
+        {
+            if (info == null)
+            {
+                throw new ArgumentNullException("info");
+            }
+
+            // the serialization format version number
+            info.AddValue("FdmVersionNumber", FdmVersionNumber);
+
+            info.AddValue("TimeStamp", TimeStamp);
+            info.AddValue("SequenceNumber", SequenceNumber);
+            info.AddValue("DaylightSavingTime", DaylightSavingTime);
+            info.AddValue("ProgramName", ProgramName);
+            info.AddValue("SampleMode", SampleMode);
+            info.AddValue("SamplingVolume", SamplingVolume);
+            info.AddValue("BottleNumber", BottleNumber);
+            info.AddValue("MaxSamplesForThisBottle", MaxSamplesForThisBottle);
+            info.AddValue("SampleNumberForThisBottle", SampleNumberForThisBottle);
+            info.AddValue("RunningSampleNumber", RunningSampleNumber);
+            info.AddValue("Result", Result);
+            info.AddValue("ResultFlag", ResultFlag);
+            info.AddValue("IsFlowSummaryValid", IsFlowSummaryValid);
+            info.AddValue("FlowSummary", FlowSummary);
+            info.AddValue("FlowSummaryUnit", FlowSummaryUnit);
+            info.AddValue("FlowSummaryGuiUnit", FlowSummaryGuiUnit);
+            info.AddValue("FlowSummaryPrecision", FlowSummaryPrecision);
+            info.AddValue("FileTimestamp", FileTimestamp);
+        }
+
+        /// <summary>
+        /// Returns a <see cref="System.String" /> that represents this <see cref="ProgBasicSampleEventBlock" />.
+        /// </summary>
+        /// <returns>
+        /// A <see cref="System.String" /> that represents this <see cref="ProgBasicSampleEventBlock" />.
+        /// </returns>
+        public override string ToString()
+        {
+            return string.Format(
+                CultureInfo.InvariantCulture, "ProgBasicSampleEvent [Timestamp: {0}; Program Name: {1}]",
+                TimeStamp, ProgramName);
+        }
+    }
+}

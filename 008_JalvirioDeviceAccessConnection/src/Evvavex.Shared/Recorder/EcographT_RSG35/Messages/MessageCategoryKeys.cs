@@ -1,0 +1,19 @@
+namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographT_RSG35.Messages {
+  public enum MessageCategoryKey {
+    None = -1,
+    No,
+    LimitOn,
+    LimitOff,
+    DigitalStateOn,
+    DigitalStateOff,
+    SetupChanged,
+    PowerOn,
+    PowerOff,
+    Service,
+    Micellaneous,
+    SDCard_UsbStick,
+    UserManagement,
+    MessageConfiguration,
+    TextStored
+  }
+}

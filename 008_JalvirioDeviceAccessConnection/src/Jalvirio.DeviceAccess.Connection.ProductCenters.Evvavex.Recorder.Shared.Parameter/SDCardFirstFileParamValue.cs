@@ -1,0 +1,118 @@
+using System;
+
+namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Parameter
+{
+	/// <summary>
+	/// First file result
+	/// </summary>
+	internal sealed class SDCardFirstFileParamValue : ParamValueBase
+	{
+		/// <summary>
+		/// Constructor
+		/// </summary>
+		/// <param name="result">Result</param>
+		public SDCardFirstFileParamValue(byte[] result)
+			: base(result)
+		{
+			Initialize();
+		}
+
+        /// <summary>
+        /// Constructor
+        /// </summary>
+        /// <param name="existsSDCard">SDCard exists</param>
+        public SDCardFirstFileParamValue(bool existsSDCard)
+            : base(new byte[0])
+        {
+            if (!existsSDCard)
+            {
+                ExistFiles = false;
+                IsValid = true;
+            }
+        }
+
+        private SDCardFirstFileParamValue(SDCardFirstFileParamValue orig) : base(orig)
+		{
+		}
+
+		/// <summary>
+		/// Parse result to known properties
+		/// </summary>
+		private void Initialize()
+		{
+			try
+			{
+				if (Result == null || Result.Length <= 0)
+				{
+					IsValid = false;
+					Logger.Error("SDCardFirstFileParamValue.Initialize Unknown Value.");
+					return;
+				}
+
+				ExistFiles = true;
+
+			    var strResult = System.Text.Encoding.ASCII.GetString(Result);
+			    var trimmedString = strResult.TrimEnd('\0');
+                if (trimmedString.IndexOf(':') >= 0)
+			    {
+			        var parts = trimmedString.Split(':');
+			        FileName = parts[0];
+			        FileSize = long.Parse(parts[1]);
+
+                    var strTime = FileName.Split(' ')[2];
+                    var fileTimeString = strTime + " " + FileName.Split(' ')[3];
+                    fileTimeString = fileTimeString.Split('.')[0];
+
+                    FileTime = DateTime.ParseExact(fileTimeString, "yyyy-MM-dd HH-mm-ss", null);
+
+                    FileId = FileName.Split(' ')[1];
+                    IsValid = true;
+			    }
+			    else
+			    {
+                    IsValid=false;
+			    }
+
+			}
+			catch (Exception e)
+			{
+                IsValid = false;
+				Logger.Error("SDCardFirstFileParamValue Error. Message: ", e.Message);
+			}
+		}
+
+		/// <summary>
+		/// Files exist
+		/// </summary>
+		public bool ExistFiles { get; internal set; }
+
+		/// <summary>
+		/// File name
+		/// </summary>
+		public string FileName { get; private set; }
+
+		/// <summary>
+		/// FileSize
+		/// </summary>
+		public long FileSize { get; private set; }
+
+		/// <summary>
+		/// FileTime
+		/// </summary>
+		public DateTime FileTime { get; private set; }
+
+		/// <summary>
+		/// FileId
+		/// </summary>
+		public string FileId { get; private set; }
+
+		/// <summary>
+		/// Creates a new Object that is a copy of the current instance.
+		/// </summary>
+		/// <returns>A new object that is a copy of this instance.</returns>
+		public override object Clone()
+		{
+			return new SDCardFirstFileParamValue(this);
+		}
+	}
+}

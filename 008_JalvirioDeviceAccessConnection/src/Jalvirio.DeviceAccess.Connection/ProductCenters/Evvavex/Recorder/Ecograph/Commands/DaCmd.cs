@@ -1,0 +1,51 @@
+using System;
+using Jalvirio.Shared.Logging;
+using Jalvirio.DeviceAccess.Communication.Shared.TransportCommunications;
+using Jalvirio.DeviceAccess.Communication.PCW;
+using Jalvirio.DeviceAccess.Connection.Shared;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Commands;
+
+namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecograph.Commands
+{
+	/// <summary>
+	/// Defines the DaCmd
+	/// </summary>
+	internal sealed class DaCmd : RecorderBinaryCmdBase, IReadOutCmd
+	{
+		#region Constructors
+
+		/// <summary>
+		/// Initializes a new instance of the <see cref="DaCmd"/> class.
+		/// </summary>
+		/// <param name="communication">The communication<see cref="PCWCommunicationBase"/></param>
+		public DaCmd(PCWCommunicationBase communication) : base(communication)
+		{
+		}
+
+		/// <summary>
+		/// Gets the ResultType
+		/// </summary>
+		protected override Type ResultType => typeof(DaCmdValue);
+
+		/// <summary>
+		/// Gets the Cmd
+		/// </summary>
+		protected override string Cmd => "DA" + (int)this.ClientId;
+
+		/// <summary>
+		/// Gets or sets the ClientId
+		/// </summary>
+		public DeviceClientIds ClientId { get; set; }
+
+		/// <summary>
+		/// Gets or sets the Typ
+		/// </summary>
+		public ReadOutData Typ { get; set; }
+
+		/// <summary>
+		/// Gets or sets the BufferSize
+		/// </summary>
+		public UInt16 BufferSize { get; set; }
+		#endregion
+	}
+}

@@ -1,0 +1,70 @@
+using System.Runtime.Serialization;
+using Jalvirio.Shared.Serialization;
+using Jalvirio.DeviceAccess.Connection.Core;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Application.Resources;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Channels;
+
+namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM.Channels
+{
+  public sealed class MemographMMathChannel : RecorderMathChannel
+  {
+    #region Construction
+
+    #region Construct
+
+    public MemographMMathChannel()
+      : base()
+    {
+    }
+
+    #endregion
+
+    #region ConstructPrivate
+
+    private MemographMMathChannel(MemographMMathChannel orig)
+      : base(orig)
+    {
+    }
+
+    #endregion
+
+    #region Clone
+
+    public override object Clone()
+    {
+      return new MemographMMathChannel(this);
+    }
+
+    #endregion
+
+    #endregion
+
+    #region Interface
+
+    #region Serialization
+
+    public override void Serialize(SerializationWriter sw)
+    {
+      try
+      {
+        base.Serialize(sw);
+      }
+      catch (SerializationException e)
+      {
+      }
+    }
+
+    public override void Deserialize(SerializationReader sr)
+    {
+      try
+      {
+        base.Deserialize(sr);
+      }
+      catch (SerializationException e)
+      {
+      }
+    }
+    #endregion
+    #endregion
+  }
+}

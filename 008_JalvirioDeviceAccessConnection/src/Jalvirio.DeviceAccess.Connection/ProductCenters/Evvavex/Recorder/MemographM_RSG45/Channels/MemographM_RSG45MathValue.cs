@@ -1,0 +1,46 @@
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Channels;
+using Jalvirio.Shared.Serialization;
+using System.Runtime.Serialization;
+
+namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM_RSG45.Channels
+{
+    public sealed class MemographM_RSG45MathValue : RecorderMathValue
+    {
+        public MemographM_RSG45MathValue()
+        {
+        }
+        private MemographM_RSG45MathValue(RecorderMathValue orig) : base(orig)
+        {
+        }
+
+        public override object Clone()
+        {
+            return new MemographM_RSG45MathValue(this); 
+        }
+
+        #region Block Serialization
+
+        public override void Serialize(SerializationWriter sw)
+        {
+            try
+            {
+                base.Serialize(sw);
+            }
+            catch (SerializationException)
+            {
+            }
+        }
+
+        public override void Deserialize(SerializationReader sr)
+        {
+            try
+            {
+                base.Deserialize(sr);
+            }
+            catch(SerializationException)
+            {
+            }
+        }
+        #endregion
+    }
+}

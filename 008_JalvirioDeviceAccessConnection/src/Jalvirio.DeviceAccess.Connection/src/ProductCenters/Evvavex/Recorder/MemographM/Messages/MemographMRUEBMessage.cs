@@ -1,0 +1,141 @@
+using System;
+using System.Runtime.Serialization;
+using Jalvirio.DeviceAccess.Communication.PCW.MemographM.Shared;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM.Commands;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Messages;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Properties;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Reports;
+using Jalvirio.DeviceAccess.Connection.Shared.Messages;
+using Jalvirio.DeviceAccess.Connection.Shared.Reports;
+using Jalvirio.Shared.Serialization;
+
+namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM.Messages
+{
+  public sealed class MemographMRUEBMessage : RecorderTextMessage
+  {
+    public MemographMRUEBMessage()
+    {
+      TimeStamp = new DateTime(1800, 1, 1);
+      StartTime = new DateTime(1800, 1, 1);
+    }
+
+    private MemographMRUEBMessage(MemographMRUEBMessage orig)
+      : base(orig)
+    {
+      DecimalPlaces = orig.DecimalPlaces;
+      IsChannelNrAvailable = orig.IsChannelNrAvailable;
+      IsHighValueAvailable = orig.IsHighValueAvailable;
+      IsStartTimeAvailable = orig.IsStartTimeAvailable;
+      IsTimspanAvailable = orig.IsTimspanAvailable;
+      ChannelNr = orig.ChannelNr;
+      StartTime = orig.StartTime;
+      TimeSpan = orig.TimeSpan;
+      HighValue = orig.HighValue;
+      HighValueDim = orig.HighValueDim;
+      Amount = orig.Amount;
+      AmountDim = orig.AmountDim;
+      IsAmountAvailable = orig.IsAmountAvailable;
+    }
+
+    public byte DecimalPlaces { get; internal set; }
+
+    public bool IsStartTimeAvailable { get; internal set; }
+
+    public bool IsHighValueAvailable { get; internal set; }
+
+    public bool IsTimspanAvailable { get; internal set; }
+
+    public bool IsChannelNrAvailable { get; internal set; }
+
+    public bool IsAmountAvailable { get; internal set; }
+
+    public ushort ChannelNr { get; internal set; }
+
+    public DateTime StartTime { get; internal set; }
+
+    public ulong TimeSpan { get; internal set; }
+
+    public float HighValue { get; internal set; }
+
+    public string HighValueDim { get; internal set; }
+
+    public double Amount { get; internal set; }
+
+    public string AmountDim { get; internal set; }
+
+    #region Implementation of ICloneable
+
+    public override object Clone()
+    {
+      return (new MemographMRUEBMessage(this));
+    }
+
+    #endregion
+
+    #region Overrides of RecorderTextMessage
+
+    public override string ToString()
+    {
+      return
+        (string.Format(
+          "{0}, DecimalPlaces: {1}, IsStartTimeAvailable: {2}, IsHighValueAvailable: {3}, IsTimspanAvailable: {4}, IsChannelNrAvailable: {5}, IsAmountAvailable: {6}, ChannelNr: {7}, StartTime: {8}, TimeSpan: {9}, HighValue: {10}, HighValueDim: {11}, Amount: {12}, AmountDim: {13}",
+          base.ToString(), DecimalPlaces, IsStartTimeAvailable, IsHighValueAvailable, IsTimspanAvailable,
+          IsChannelNrAvailable, IsAmountAvailable, ChannelNr, StartTime, TimeSpan, HighValue, HighValueDim, Amount,
+          AmountDim));
+    }
+
+    #endregion
+
+    #region Serialization
+
+    public override void Serialize(SerializationWriter sw)
+    {
+      try
+      {
+        base.Serialize(sw);
+        sw.Write(DecimalPlaces);
+        sw.Write(IsStartTimeAvailable);
+        sw.Write(IsHighValueAvailable);
+        sw.Write(IsTimspanAvailable);
+        sw.Write(IsChannelNrAvailable);
+        sw.Write(IsAmountAvailable);
+        sw.Write(ChannelNr);
+        sw.Write(TimeSpan);
+        sw.Write(HighValue);
+        sw.Write(Amount);
+        sw.Write(AmountDim);
+        sw.Write(HighValueDim);
+        sw.Write(StartTime);
+      }
+      catch (SerializationException ex)
+      {
+      }
+    }
+
+    public override void Deserialize(SerializationReader sr)
+    {
+      try
+      {
+        base.Deserialize(sr);
+        DecimalPlaces = sr.ReadByte();
+        IsStartTimeAvailable = sr.ReadBoolean();
+        IsHighValueAvailable = sr.ReadBoolean();
+        IsTimspanAvailable = sr.ReadBoolean();
+        IsChannelNrAvailable = sr.ReadBoolean();
+        IsAmountAvailable = sr.ReadBoolean();
+        ChannelNr = sr.ReadUInt16();
+        TimeSpan = sr.ReadUInt64();
+        HighValue = sr.ReadSingle();
+        Amount = sr.ReadDouble();
+        AmountDim = sr.ReadString();
+        HighValueDim = sr.ReadString();
+        StartTime = sr.ReadDateTime();
+      }
+      catch (SerializationException ex)
+      {
+      }
+    }
+
+    #endregion
+  }
+}

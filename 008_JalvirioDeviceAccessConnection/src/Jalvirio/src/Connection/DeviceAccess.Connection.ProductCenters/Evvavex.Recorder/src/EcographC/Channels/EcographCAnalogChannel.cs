@@ -1,0 +1,101 @@
+using System.Runtime.Serialization;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Channels;
+using Jalvirio.Shared.Serialization;
+
+namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographC.Channels
+{
+    public sealed class EcographCAnalogChannel : RecorderAnalogChannel
+    {
+        #region Construction
+        public EcographCAnalogChannel()
+        {
+        }
+
+        private EcographCAnalogChannel(EcographCAnalogChannel orig)
+            : base(orig)
+        {
+            KKS_Description = orig.KKS_Description;
+            ReferenzTemp = orig.ReferenzTemp;
+            LowerScale = orig.LowerScale;
+            UpperScale = orig.UpperScale;
+            FilterTime = orig.FilterTime;
+            Integration = orig.Integration;
+            Resolution = orig.Resolution;
+            Diff = orig.Diff;
+            if (orig.DummyS != null && orig.DummyS.Length > 1)
+            {
+                DummyS = new byte[orig.DummyS.Length];
+                System.Array.Copy(orig.DummyS, DummyS, orig.DummyS.Length);
+            }
+            else
+            {
+                DummyS = new byte[0];
+            }
+        }
+        #endregion
+
+        #region IDM Methods
+        /// <summary>
+        /// Default value is <see langword="0" />!
+        /// </summary>
+        public ushort ReferenzTemp { get; internal set; }
+        /// <summary>
+        /// Default value is <see langword="0" />!
+        /// </summary>
+        public int LowerScale { get; internal set; }
+        /// <summary>
+        /// Default value is <see langword="0" />!
+        /// </summary>
+        public int UpperScale { get; internal set; }
+        /// <summary>
+        /// Default value is <see langword="0" />!
+        /// </summary>
+        public uint FilterTime { get; internal set; }
+        /// <summary>
+        /// Default value is <see langword="0" />!
+        /// </summary>
+        public ushort Integration { get; internal set; }
+        /// <summary>
+        /// Default value is <see langword="0" />!
+        /// </summary>
+        public ushort Resolution { get; internal set; }
+        /// <summary>
+        /// Default value is <see langword="0" />!
+        /// </summary>
+        public float Diff { get; internal set; }
+        public byte[] DummyS { get; internal set; }
+        public string KKS_Description { get; internal set; }
+        #endregion
+
+        #region ICloneable Methods
+        public override object Clone()
+        {
+            return new EcographCAnalogChannel(this);
+        }
+        #endregion
+
+        #region ISerializable Methods
+        public override void Serialize(SerializationWriter sw)
+        {
+            try
+            {
+                base.Serialize(sw);
+            }
+            catch (SerializationException ex)
+            {
+            }
+        }
+
+        public override void Deserialize(SerializationReader sr)
+        {
+            try
+            {
+                base.Deserialize(sr);
+            }
+            catch (SerializationException ex)
+            {
+            }
+        }
+        #endregion
+    }
+}

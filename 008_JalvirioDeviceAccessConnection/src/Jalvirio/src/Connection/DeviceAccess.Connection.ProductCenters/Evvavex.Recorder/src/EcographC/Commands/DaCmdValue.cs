@@ -1,0 +1,106 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+using Jalvirio.DeviceAccess.Communication.PCW.Shared.PCWProtocolAdapter;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Commands;
+
+namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographC.Commands
+{
+    internal class DaCmdValue : RecorderBinaryCmdValue, IReadOutCmdValue
+    {
+        #region Construction
+        public DaCmdValue(byte[] result)
+            : base(result)
+        {
+            Initialize();
+        }
+        
+        private DaCmdValue(DaCmdValue orig)
+            : base(orig)
+        {
+            Number = orig.Number;
+            Data = orig.Data;
+            ExistMore = orig.ExistMore;
+            PCIdAlreadyInUse = orig.PCIdAlreadyInUse;
+        }
+        #endregion                
+
+        #region Initialization
+        private void Initialize()
+        {
+            try
+            {
+                PCIdAlreadyInUse = false;
+                List<byte[]> result = Value<List<byte[]>>(typeof(DaCmdDataKey));
+                for (int i = 0; i < result.Count; i++)
+                {
+                    if (result[i] == null || result[i].Length <= 0)
+                    {
+                        Logger.Error(string.Format("DaCmdValue.Initialize entry (i={0}) empty or null.", i));
+                        continue;
+                    }
+
+                    switch (i)
+                    {
+                        case 0:
+                            ExistMore = false;
+                            var returnCode = Encoding.Default.GetString(result[i]);
+                            switch (returnCode)
+                            {
+                                case "F":
+                                    {
+                                        continue;
+                                    }
+                                case "D":
+                                    {                                    
+                                        ExistMore = true;
+                                        continue;
+                                    }
+                            }                            
+                            Logger.Error("DaCmdValue.Initialize Unknown DaCmdDataKey.ReturnCode.");
+                            IsValid = false;                            
+                            break;
+                        case 1:
+                            ushort number;
+                            if (ushort.TryParse(Encoding.Default.GetString(result[i]), out number))
+                            {
+                                Number = number;
+                            }                            
+                            continue;
+                        case 2:
+                            Data = result[i];
+                            if (Data == null)
+                            {
+                                IsValid = false;
+                            }
+                            continue;
+                        default:
+                            Logger.Error("DaCmdValue.Initialize Unknown Value.");
+                            IsValid = false;
+                            break;
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                Logger.Error("DaCmdValue.Initialize General Error. " + ex);
+                IsValid = false;
+            }
+        }
+        #endregion
+
+        #region IDM Methods
+        public ushort Number { get; set; }
+        public byte[] Data { get; set; }
+        public bool ExistMore { get; set; }
+        public bool PCIdAlreadyInUse { get; set; }
+        #endregion
+
+        #region ICloneable Methods
+        public override object Clone()
+        {
+            return new DaCmdValue(this);
+        }
+        #endregion
+    }
+}

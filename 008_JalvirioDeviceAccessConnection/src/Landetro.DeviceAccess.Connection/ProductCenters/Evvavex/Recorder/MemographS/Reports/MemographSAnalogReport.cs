@@ -1,0 +1,67 @@
+using System.Runtime.Serialization;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Reports;
+using Jalvirio.Shared.Serialization;
+
+namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographS.Reports
+{
+    /// <summary>
+    /// Memograph S AnalogReport.
+    /// </summary>
+    public sealed class MemographSAnalogReport : RecorderAnalogReport
+    {
+        #region Construction / Destruction
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="MemographSAnalogReport"/> class.
+        /// </summary>
+        public MemographSAnalogReport()
+        {
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="MemographSAnalogReport"/> class.
+        /// </summary>
+        /// <param name="orig">The original.</param>
+        private MemographSAnalogReport(MemographSAnalogReport orig)
+            : base(orig)
+        {
+        }
+
+        #endregion
+        #region Public Methods
+
+        /// <summary>Clones this instance.</summary>
+        public override object Clone()
+        {
+            MemographSAnalogReport obj = new MemographSAnalogReport(this);
+            return obj;
+        }
+
+        /// <summary>Serializes the specified SerializationWriter.</summary>
+        public override void Serialize(SerializationWriter sw)
+        {
+            try
+            {
+                base.Serialize(sw);
+            }
+            catch (SerializationException)
+            {
+            }
+        }
+
+        /// <summary>Deserializes the specified SerializationReader.</summary>
+        public override void Deserialize(SerializationReader sr)
+        {
+            try
+            {
+                base.Deserialize(sr);
+            }
+            catch (SerializationException)
+            {
+            }
+        }
+
+        #endregion
+    } // of class MemographSAnalogReport
+
+} // of namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographS.Reports

@@ -1,0 +1,11 @@
+using Lanlavan.Fdm.AutoRanging;
+
+namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Blocks {
+  public interface ICalResultBlock {
+    string                          Description   { get; }
+    float                           Result        { get; }
+    UnitId                          ResultUnit    { get; }
+    UnitId                          GuiUnit       { get; }
+    byte                            GuiPrecision  { get; }
+  }
+}

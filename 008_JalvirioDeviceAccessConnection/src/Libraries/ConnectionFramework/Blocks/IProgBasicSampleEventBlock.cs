@@ -1,0 +1,23 @@
+using System;
+using Lanlavan.Fdm.AutoRanging;
+
+namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Blocks {
+  public interface IProgBasicSampleEventBlock : IProgramBlock, IBlockBase {
+    string     ProgramName               { get; }
+    string     SampleMode                { get; }
+
+    UInt32     SamplingVolume            { get; set; }
+
+    byte       BottleNumber              { get; }
+    UInt16     MaxSamplesForThisBottle   { get; }
+    UInt16     SampleNumberForThisBottle { get; }
+    UInt16     RunningSampleNumber       { get; }
+    string     Result                    { get; }
+    bool       ResultFlag                { get; }
+    bool       IsFlowSummaryValid        { get; }
+    float      FlowSummary               { get; }
+    UnitId     FlowSummaryUnit           { get; }
+    UnitId     FlowSummaryGuiUnit        { get; }
+    byte       FlowSummaryPrecision      { get; }
+  }
+}

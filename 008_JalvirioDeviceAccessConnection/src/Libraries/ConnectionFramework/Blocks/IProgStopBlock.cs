@@ -1,0 +1,5 @@
+namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Blocks {
+  public interface IProgStopBlock : IProgramBlock, IBlockBase {
+    string    ProgramName     { get; }
+  }
+}

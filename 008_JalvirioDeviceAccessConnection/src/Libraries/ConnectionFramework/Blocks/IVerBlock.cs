@@ -1,0 +1,12 @@
+using System;
+using Jalvirio.DeviceAccess.Transport.Contract;
+
+namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Blocks {
+  public interface IVerBlock : IBlockBase {
+    UInt32   FirmwareVersion      { get; }
+    UInt16   FirmwareBuildNumber  { get; }
+    string   SoftwareClass        { get; }
+    string   ModificationType     { get; }
+    string   DeviceRevision       { get; }
+  }
+}

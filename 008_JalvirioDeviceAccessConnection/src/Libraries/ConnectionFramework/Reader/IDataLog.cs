@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Blocks;
+
+namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Reader {
+  public interface IDataLog : ILogFile {
+    IDataChannelConfigurationBlock        ChannelConfiguration  { get; }
+    IList<IDataMeasurementBlock>          MeasurementBlocks     { get; }
+  }
+}

@@ -1,0 +1,8 @@
+using System.Collections.Generic;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Blocks;
+
+namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Reader {
+  public interface IProgramLog : ILogFile {
+    IList<IProgramBlock>  ProgramBlocks { get; }
+  }
+}

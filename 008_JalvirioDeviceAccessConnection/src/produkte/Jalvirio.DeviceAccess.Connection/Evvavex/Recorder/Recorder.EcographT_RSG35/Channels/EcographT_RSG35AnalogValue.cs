@@ -1,0 +1,108 @@
+// EcographT_RSG35AnalogValue.cs
+//
+//-------------------------------------------------- using directives -------------------------------------------------
+
+using System;
+using System.Runtime.Serialization;
+
+using Jalvirio.Shared.Serialization;
+
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Channels;
+using Jalvirio.DeviceAccess.Connection.Shared.DataAbstractionModel;
+using Jalvirio.DeviceAccess.Connection.Shared.DeviceClientBase;
+
+namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographT_RSG35.Channels
+{
+	#region Generell declarations
+
+	[Serializable]
+	public
+		sealed
+		class EcographT_RSG35AnalogValue : RecorderAnalogValue
+	{
+		#region Construction and destruction
+
+		public
+			EcographT_RSG35AnalogValue
+			(
+		)
+		{
+		}
+
+		EcographT_RSG35AnalogValue
+			(
+				EcographT_RSG35AnalogValue orig
+			)
+			: base (orig)
+		{
+			this.IsHighSpeed = orig.IsHighSpeed;
+		}
+
+		#endregion
+
+		#region Properties
+
+		public
+			bool
+			IsHighSpeed
+		{
+			get;
+			internal set;
+		}
+
+		#endregion
+
+		#region ICloneable implementation
+
+		public override
+			object
+			Clone
+			(
+		)
+		{
+			return new EcographT_RSG35AnalogValue (this);
+		}
+
+		#endregion
+
+		#region ISerializable implementation
+
+		//-------------------------------------------- public methods -------------------------------------------
+
+		public override
+			void
+			Serialize
+			(
+				SerializationWriter		sw
+			)
+		{
+			try
+			{
+				base.Serialize(sw);
+			}
+			catch (SerializationException)
+			{
+			}
+		}
+
+		public override
+			void
+			Deserialize
+			(
+				SerializationReader		sr
+			)
+		{
+			try
+			{
+				base.Deserialize(sr);
+			}
+			catch (SerializationException)
+			{
+			}
+		}
+
+		#endregion
+	}
+
+	#endregion
+}

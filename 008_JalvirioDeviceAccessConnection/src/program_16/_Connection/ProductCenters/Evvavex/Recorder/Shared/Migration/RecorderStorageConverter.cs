@@ -1,0 +1,406 @@
+using System;
+using System.Collections.Generic;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecograph.Channels;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecograph.Configuration;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecograph.Messages;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecograph.Reports;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographA.Channels;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographA.Configuration;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographA.Messages;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographA.Reports;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographC.Channels;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographC.Configuration;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographC.Messages;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographC.Reports;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographT.Channels;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographT.Configuration;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographT.Messages;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographT.Reports;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memograph.Channels;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memograph.Configuration;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memograph.Messages;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memograph.Reports;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM.Channels;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM.Configuration;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM.Messages;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM.Reports;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographS.Channels;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographS.Configuration;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographS.Messages;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographS.Reports;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Configuration;
+using Jalvirio.DeviceAccess.Connection.Shared.Channels;
+using Jalvirio.DeviceAccess.Connection.Shared.Configuration;
+using Jalvirio.DeviceAccess.Connection.Shared.DeviceRecordData;
+using Jalvirio.DeviceAccess.Connection.Shared.EventArguments;
+using Jalvirio.DeviceAccess.Connection.Shared.Messages;
+using Jalvirio.DeviceAccess.Connection.Shared.Reports;
+
+namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Migration
+{
+    public partial class RecorderStorageConverter : IDisposable
+    {
+        private partial class ReadWinValuesAndEvents
+        {
+            private string GetVStringInfo(string vs, ReadWinConsts.TVStringID id)
+            {
+                if (string.IsNullOrEmpty(vs) || vs.Length < 14)
+                    return (string) null;
+                ReadWinConsts.TVStringID tvStringId1 = id;
+                switch (tvStringId1)
+                {
+                    case ReadWinConsts.TVStringID.ID_VSTRINGTYPE:
+                        if (new List<char>()
+                        {
+                            'B',
+                            'C',
+                            'U'
+                        }.Exists((Predicate<char>) (c => (int) c == (int) vs[0])))
+                            return ReadWinConsts.TVStringType.vst_Old.ToString();
+                        if (new List<char>()
+                        {
+                            'X',
+                            'V',
+                            'x',
+                            'v'
+                        }.Exists((Predicate<char>) (c => (int) c == (int) vs[8])))
+                            return (int) vs[13] == 46 ? ReadWinConsts.TVStringType.vst_Typ2.ToString() : ReadWinConsts.TVStringType.vst_Typ1.ToString();
+                        return (int) vs[8] == 52 ? ReadWinConsts.TVStringType.vst_Typ4.ToString() : ReadWinConsts.TVStringType.vst_Typ3.ToString();
+                    case ReadWinConsts.TVStringID.ID_PROGNAME:
+                        return !new List<char>()
+                        {
+                            'X',
+                            'V',
+                            'x',
+                            'v'
+                        }.Exists((Predicate<char>) (c => (int) c == (int) vs[8])) ? vs.Substring(0, 8).Trim() : vs.Substring(0, 7);
+                    case ReadWinConsts.TVStringID.ID_VERSION:
+                        return new List<char>()
+                        {
+                            'X',
+                            'V',
+                            'x',
+                            'v'
+                        }.Exists((Predicate<char>) (c => (int) c == (int) vs[8])) ? ((int) vs[13] == 46 ? vs.Substring(8, 8) : vs.Substring(8, 5)) : ((int) vs[8] == 52 ? vs.Substring(10, 14).Trim() : vs.Substring(10, 12).Trim());
+                    case ReadWinConsts.TVStringID.ID_HWVERSION:
+                        if (new List<char>()
+                        {
+                            'X',
+                            'V',
+                            'x',
+                            'v'
+                        }.Exists((Predicate<char>) (c => (int) c == (int) vs[8])))
+                            return string.Empty;
+                        return (int) vs[8] == 52 ? string.Empty : vs.Substring(23, 12).Trim();
+                    case ReadWinConsts.TVStringID.ID_CPUNR:
+                        if (new List<char>()
+                        {
+                            'B',
+                            'C',
+                            'U'
+                        }.Exists((Predicate<char>) (c => (int) c == (int) vs[0])))
+                            return vs.Substring(15, 8);
+                        if (new List<char>()
+                        {
+                            'X',
+                            'V',
+                            'x',
+                            'v'
+                        }.Exists((Predicate<char>) (c => (int) c == (int) vs[8])))
+                            return (int) vs[13] == 46 ? vs.Substring(17, 8) : vs.Substring(15, 8);
+                        return (int) vs[8] == 52 ? vs.Substring(25, 12).Trim() : vs.Substring(36, 12).Trim();
+                    case ReadWinConsts.TVStringID.ID_OPTIONEN:
+                        if (new List<char>()
+                        {
+                            'B',
+                            'C',
+                            'U'
+                        }.Exists((Predicate<char>) (c => (int) c == (int) vs[0])))
+                            return string.Empty;
+                        return new List<char>()
+                        {
+                            'X',
+                            'V',
+                            'x',
+                            'v'
+                        }.Exists((Predicate<char>) (c => (int) c == (int) vs[8])) ? ((int) vs[13] == 46 ? vs.Substring(25, vs.Length - 25) : vs.Substring(23, vs.Length - 23)) : ((int) vs[8] == 52 ? vs.Substring(38, vs.Length - 38) : vs.Substring(49, vs.Length - 49));
+                    case ReadWinConsts.TVStringID.ID_IOCARDS:
+                        return string.Empty;
+                    default:
+                        throw new ArgumentOutOfRangeException("id");
+                }
+            }
+
+            private void AddEcoTDeviceData(DeviceRecordDataEventArgs recordData, IDeviceConfiguration configuration, TImpExpInit impExpInit)
+            {
+                EcographTDataBlock block1;
+                recordData.Result.DataBlock.Add((IDeviceDataBlock) (block1 = new EcographTDataBlock()));
+                block1.DeviceConfiguration = configuration ?? this.GetDeviceConfiguration(impExpInit);
+                block1.Values = this.GetAnalogValues<EcographTAnalogValue>(impExpInit, block1.DeviceConfiguration);
+                block1.Values.AddRange(this.GetDigitalValues<EcographTDigitalValue>(impExpInit, block1.DeviceConfiguration));
+                block1.Messages = this.GetMessages<EcographTTextMessage>(impExpInit);
+                block1.Reports = this.GetAnalogReports<EcographTAnalogReport>(block1.DeviceConfiguration.Channels, block1.DeviceConfiguration);
+                block1.Reports.AddRange(this.GetDigitalReports<EcographTDigitalReport>(block1.DeviceConfiguration));
+                block1.Groups = RecorderStorageConverter.GetBlockGroups(block1.DeviceConfiguration);
+                block1.Quality = MassStorageQuality.Ok;
+                this.AddDatablockTimeRange((RecorderDataBlockBase) block1);
+            }
+
+            private void AddEcoDeviceData(DeviceRecordDataEventArgs recordData, IDeviceConfiguration configuration, TImpExpInit impExpInit)
+            {
+                EcographDataBlock block1;
+                recordData.Result.DataBlock.Add((IDeviceDataBlock) (block1 = new EcographDataBlock()));
+                block1.DeviceConfiguration = configuration ?? this.GetDeviceConfiguration(impExpInit);
+                block1.Values = this.GetAnalogValues<EcographAnalogValue>(impExpInit, block1.DeviceConfiguration);
+                block1.Values.AddRange(this.GetDigitalValues<EcographDigitalValue>(impExpInit, block1.DeviceConfiguration));
+                block1.Messages = this.GetMessages<EcographTextMessage>(impExpInit);
+                block1.Reports = this.GetAnalogReports<EcographAnalogReport>(block1.DeviceConfiguration.Channels, block1.DeviceConfiguration);
+                block1.Reports.AddRange(this.GetDigitalReports<EcographDigitalReport>(block1.DeviceConfiguration));
+                block1.Groups = RecorderStorageConverter.GetBlockGroups(block1.DeviceConfiguration);
+                block1.Quality = MassStorageQuality.Ok;
+                this.AddDatablockTimeRange((RecorderDataBlockBase) block1);
+            }
+
+            private void AddEcoADeviceData(DeviceRecordDataEventArgs recordData, IDeviceConfiguration configuration, TImpExpInit impExpInit)
+            {
+                EcographADataBlock block1;
+                recordData.Result.DataBlock.Add((IDeviceDataBlock) (block1 = new EcographADataBlock()));
+                block1.DeviceConfiguration = configuration ?? this.GetDeviceConfiguration(impExpInit);
+                block1.Values = this.GetAnalogValues<EcographAAnalogValue>(impExpInit, block1.DeviceConfiguration);
+                block1.Values.AddRange(this.GetDigitalValues<EcographADigitalValue>(impExpInit, block1.DeviceConfiguration));
+                block1.Messages = this.GetMessages<EcographATextMessage>(impExpInit);
+                block1.Reports = this.GetAnalogReports<EcographAAnalogReport>(block1.DeviceConfiguration.Channels, block1.DeviceConfiguration);
+                block1.Reports.AddRange(this.GetDigitalReports<EcographADigitalReport>(block1.DeviceConfiguration));
+                block1.Groups = RecorderStorageConverter.GetBlockGroups(block1.DeviceConfiguration);
+                block1.Quality = MassStorageQuality.Ok;
+                this.AddDatablockTimeRange((RecorderDataBlockBase) block1);
+            }
+
+            private void AddEcoCDeviceData(DeviceRecordDataEventArgs recordData, IDeviceConfiguration configuration, TImpExpInit impExpInit)
+            {
+                EcographCDataBlock block1;
+                recordData.Result.DataBlock.Add((IDeviceDataBlock) (block1 = new EcographCDataBlock()));
+                block1.DeviceConfiguration = configuration ?? this.GetDeviceConfiguration(impExpInit);
+                block1.Values = this.GetAnalogValues<EcographCAnalogValue>(impExpInit, block1.DeviceConfiguration);
+                block1.Values.AddRange(this.GetDigitalValues<EcographCDigitalValue>(impExpInit, block1.DeviceConfiguration));
+                block1.Messages = this.GetMessages<EcographCTextMessage>(impExpInit);
+                block1.Reports = this.GetAnalogReports<EcographCAnalogReport>(block1.DeviceConfiguration.Channels, block1.DeviceConfiguration);
+                block1.Reports.AddRange(this.GetDigitalReports<EcographCDigitalReport>(block1.DeviceConfiguration));
+                block1.Groups = RecorderStorageConverter.GetBlockGroups(block1.DeviceConfiguration);
+                block1.Quality = MassStorageQuality.Ok;
+                this.AddDatablockTimeRange((RecorderDataBlockBase) block1);
+            }
+
+            private void AddMemographDeviceData(DeviceRecordDataEventArgs recordData, IDeviceConfiguration configuration, TImpExpInit impExpInit)
+            {
+                MemographDataBlock block1;
+                recordData.Result.DataBlock.Add((IDeviceDataBlock) (block1 = new MemographDataBlock()));
+                block1.DeviceConfiguration = configuration ?? this.GetDeviceConfiguration(impExpInit);
+                block1.Values = this.GetAnalogValues<MemographAnalogValue>(impExpInit, block1.DeviceConfiguration);
+                block1.Values.AddRange(this.GetDigitalValues<MemographDigitalValue>(impExpInit, block1.DeviceConfiguration));
+                block1.Messages = this.GetMessages<MemographTextMessage>(impExpInit);
+                block1.Reports = this.GetAnalogReports<MemographAnalogReport>(block1.DeviceConfiguration.Channels, block1.DeviceConfiguration);
+                block1.Reports.AddRange(this.GetDigitalReports<MemographDigitalReport>(block1.DeviceConfiguration));
+                block1.Groups = RecorderStorageConverter.GetBlockGroups(block1.DeviceConfiguration);
+                block1.Quality = MassStorageQuality.Ok;
+                this.AddDatablockTimeRange((RecorderDataBlockBase) block1);
+            }
+
+            private void AddMemographSDeviceData(DeviceRecordDataEventArgs recordData, IDeviceConfiguration configuration, TImpExpInit impExpInit)
+            {
+                MemographSDataBlock block1;
+                recordData.Result.DataBlock.Add((IDeviceDataBlock) (block1 = new MemographSDataBlock()));
+                block1.DeviceConfiguration = configuration ?? this.GetDeviceConfiguration(impExpInit);
+                block1.Values = this.GetAnalogValues<MemographSAnalogValue>(impExpInit, block1.DeviceConfiguration);
+                block1.Values.AddRange(this.GetDigitalValues<MemographSDigitalValue>(impExpInit, block1.DeviceConfiguration));
+                block1.Messages = this.GetMessages<MemographSTextMessage>(impExpInit);
+                block1.Reports = this.GetAnalogReports<MemographSAnalogReport>(block1.DeviceConfiguration.Channels, block1.DeviceConfiguration);
+                block1.Reports.AddRange(this.GetDigitalReports<MemographSDigitalReport>(block1.DeviceConfiguration));
+                block1.Groups = RecorderStorageConverter.GetBlockGroups(block1.DeviceConfiguration);
+                block1.Quality = MassStorageQuality.Ok;
+                this.AddDatablockTimeRange((RecorderDataBlockBase) block1);
+            }
+
+            private void AddMemoMDeviceData(DeviceRecordDataEventArgs recordData, IDeviceConfiguration configuration, TImpExpInit impExpInit)
+            {
+                MemographMDataBlock block1;
+                recordData.Result.DataBlock.Add((IDeviceDataBlock) (block1 = new MemographMDataBlock()));
+                block1.DeviceConfiguration = configuration ?? this.GetDeviceConfiguration(impExpInit);
+                block1.Values = this.GetAnalogValues<MemographMAnalogValue>(impExpInit, block1.DeviceConfiguration);
+                block1.Values.AddRange(this.GetDigitalValues<MemographMDigitalValue>(impExpInit, block1.DeviceConfiguration));
+                block1.Messages = this.GetMessages<MemographMTextMessage>(impExpInit);
+                block1.Reports = this.GetAnalogReports<MemographMAnalogReport>(block1.DeviceConfiguration.Channels, block1.DeviceConfiguration);
+                block1.Reports.AddRange(this.GetDigitalReports<MemographMDigitalReport>(block1.DeviceConfiguration));
+                block1.Reports.AddRange(RecorderStorageConverter.GetExternalAndWasteWaterReport(block1.DeviceConfiguration, impExpInit));
+                block1.Reports.AddRange(RecorderStorageConverter.GetBatchReports(block1.DeviceConfiguration));
+                block1.Reports.AddRange(RecorderStorageConverter.GetAlarmReports(block1.DeviceConfiguration));
+                block1.Groups = RecorderStorageConverter.GetBlockGroups(block1.DeviceConfiguration);
+                block1.Quality = MassStorageQuality.Ok;
+                this.AddDatablockTimeRange((RecorderDataBlockBase) block1);
+            }
+
+            private bool[,] CopyArray(bool[,] orig)
+            {
+                if (orig == null)
+                    return (bool[,]) null;
+                bool[,] flagArray = new bool[orig.GetLength(0), orig.GetLength(1)];
+                for (int index1 = 0; index1 <= flagArray.GetUpperBound(0); ++index1)
+                {
+                    for (int index2 = 0; index2 <= flagArray.GetUpperBound(1); ++index2)
+                        flagArray[index1, index2] = orig[index1, index2];
+                }
+                return flagArray;
+            }
+
+            private void AddDatablockTimeRange(RecorderDataBlockBase dataBlock)
+            {
+                dataBlock.Begin = DateTime.MaxValue;
+                dataBlock.End = DateTime.MinValue;
+                if (dataBlock.Values.Count > 0)
+                    dataBlock.Values.ForEach((Action<IDeviceValue>) (v =>
+                    {
+                        if (v.TimeStamp.CompareTo(dataBlock.Begin) <= 0)
+                            dataBlock.Begin = v.TimeStamp;
+                        if (v.TimeStamp.CompareTo(dataBlock.End) < 0)
+                            return;
+                        dataBlock.End = v.TimeStamp;
+                    }));
+                if (dataBlock.Messages.Count > 0)
+                    dataBlock.Messages.ForEach((Action<IDeviceMessage>) (v =>
+                    {
+                        if (v.TimeStamp.CompareTo(dataBlock.Begin) <= 0)
+                            dataBlock.Begin = v.TimeStamp;
+                        if (v.TimeStamp.CompareTo(dataBlock.End) < 0)
+                            return;
+                        dataBlock.End = v.TimeStamp;
+                    }));
+                if (dataBlock.Reports.Count <= 0)
+                    return;
+                dataBlock.Reports.ForEach((Action<IDeviceReport>) (v =>
+                {
+                    if (v.Begin.CompareTo(dataBlock.Begin) <= 0)
+                        dataBlock.Begin = v.Begin;
+                    if (v.End.CompareTo(dataBlock.End) < 0)
+                        return;
+                    dataBlock.End = v.End;
+                }));
+            }
+
+            private IDeviceReport GetAnalogIntegratedReport(IDeviceChannel channel, IntegratedRepData data, IDeviceConfiguration config)
+            {
+                return this.IsMemoM ? (IDeviceReport) new MemographMAnalogReport()
+                {
+                    Begin = data.Data.StartDateTime,
+                    End = data.Data.DateTime,
+                    Period = data.Data.DateTime.Subtract(data.Data.StartDateTime) + (this.IsMemoM ? new TimeSpan(10000000L) : new TimeSpan(0L)),
+                    ChannelNumber = channel.Number,
+                    IsHour25 = data.Data.AddHour,
+                    ValueLimit = RecorderStorageConverter.GetAnalogReportLimit(data.Data.Flags),
+                    ValueState = RecorderStorageConverter.GetAnalogReportState(data.Data.Flags),
+                    ValueType = RecorderStorageConverter.GetAnalogReportType(data.Data.Flags),
+                    Type = RecorderStorageConverter.GetReportType(data.FileName, config),
+                    Counter = data.Data.Value,
+                    TotalCounter = RecorderStorageConverter.GetTotalCounter(data.Data.Channel, data.Data.StartDateTime),
+                    CounterLimit = RecorderStorageConverter.GetAnalogReportLimit(data.Data.Flags)
+                } : (IDeviceReport) new EcographTAnalogReport()
+                {
+                    Begin = data.Data.StartDateTime,
+                    End = data.Data.DateTime,
+                    Period = data.Data.DateTime.Subtract(data.Data.StartDateTime),
+                    ChannelNumber = channel.Number,
+                    IsHour25 = data.Data.AddHour,
+                    ValueLimit = RecorderStorageConverter.GetAnalogReportLimit(data.Data.Flags),
+                    ValueState = RecorderStorageConverter.GetAnalogReportState(data.Data.Flags),
+                    ValueType = RecorderStorageConverter.GetAnalogReportType(data.Data.Flags),
+                    Type = RecorderStorageConverter.GetReportType(data.FileName, config),
+                    Counter = data.Data.Value,
+                    TotalCounter = RecorderStorageConverter.GetTotalCounter(data.Data.Channel, data.Data.StartDateTime),
+                    CounterLimit = RecorderStorageConverter.GetAnalogReportLimit(data.Data.Flags)
+                };
+            }
+
+            private IDeviceReport GetAnalogIntegratedReport(IDeviceChannel channel, TSpecialData data, IDeviceConfiguration config)
+            {
+                return this.IsMemoM ? (IDeviceReport) new MemographMAnalogReport()
+                {
+                    Begin = data.Data.StartDateTime,
+                    End = data.Data.DateTime,
+                    Period = data.Data.DateTime.Subtract(data.Data.StartDateTime) + (this.IsMemoM ? new TimeSpan(10000000L) : new TimeSpan(0L)),
+                    ChannelNumber = channel.Number,
+                    IsHour25 = data.Data.AddHour,
+                    ValueLimit = RecorderStorageConverter.GetAnalogReportLimit(data.Data.Flags),
+                    ValueState = RecorderStorageConverter.GetAnalogReportState(data.Data.Flags),
+                    ValueType = RecorderStorageConverter.GetAnalogReportType(data.Data.Flags),
+                    Type = RecorderStorageConverter.GetReportType(data.FileName, config),
+                    Counter = data.Data.Value[0],
+                    TotalCounter = RecorderStorageConverter.GetTotalCounter(data.Data.Channel, data.Data.StartDateTime),
+                    CounterLimit = RecorderStorageConverter.GetAnalogReportLimit(data.Data.Flags)
+                } : (IDeviceReport) new EcographTAnalogReport()
+                {
+                    Begin = data.Data.StartDateTime,
+                    End = data.Data.DateTime,
+                    Period = data.Data.DateTime.Subtract(data.Data.StartDateTime),
+                    ChannelNumber = channel.Number,
+                    IsHour25 = data.Data.AddHour,
+                    ValueLimit = RecorderStorageConverter.GetAnalogReportLimit(data.Data.Flags),
+                    ValueState = RecorderStorageConverter.GetAnalogReportState(data.Data.Flags),
+                    ValueType = RecorderStorageConverter.GetAnalogReportType(data.Data.Flags),
+                    Type = RecorderStorageConverter.GetReportType(data.FileName, config),
+                    Counter = data.Data.Value[0],
+                    TotalCounter = RecorderStorageConverter.GetTotalCounter(data.Data.Channel, data.Data.StartDateTime),
+                    CounterLimit = RecorderStorageConverter.GetAnalogReportLimit(data.Data.Flags)
+                };
+            }
+
+            private IDeviceReport GetDigitalIntegratedReport(IDeviceChannel channel, IntegratedRepData data, IDeviceConfiguration config)
+            {
+                return this.IsMemoM ? (IDeviceReport) new MemographMDigitalReport()
+                {
+                    Begin = data.Data.StartDateTime,
+                    End = data.Data.DateTime,
+                    Period = data.Data.DateTime.Subtract(data.Data.StartDateTime) + (this.IsMemoM ? new TimeSpan(10000000L) : new TimeSpan(0L)),
+                    ChannelNumber = channel.Number,
+                    IsHour25 = data.Data.AddHour,
+                    Type = RecorderStorageConverter.GetReportType(data.FileName, config),
+                    TotalCounter = RecorderStorageConverter.GetTotalCounter(data.Data.Channel, data.Data.StartDateTime),
+                    Counter = data.Data.Value
+                } : (IDeviceReport) new EcographTDigitalReport()
+                {
+                    Begin = data.Data.StartDateTime,
+                    End = data.Data.DateTime,
+                    Period = data.Data.DateTime.Subtract(data.Data.StartDateTime),
+                    ChannelNumber = channel.Number,
+                    IsHour25 = data.Data.AddHour,
+                    Type = RecorderStorageConverter.GetReportType(data.FileName, config),
+                    TotalCounter = RecorderStorageConverter.GetTotalCounter(data.Data.Channel, data.Data.StartDateTime),
+                    Counter = data.Data.Value
+                };
+            }
+
+            private IDeviceReport GetDigitalIntegratedReport(IDeviceChannel channel, TSpecialData data, IDeviceConfiguration config)
+            {
+                return this.IsMemoM ? (IDeviceReport) new MemographMDigitalReport()
+                {
+                    Begin = data.Data.StartDateTime,
+                    End = data.Data.DateTime,
+                    Period = data.Data.DateTime.Subtract(data.Data.StartDateTime) + (this.IsMemoM ? new TimeSpan(10000000L) : new TimeSpan(0L)),
+                    ChannelNumber = channel.Number,
+                    IsHour25 = data.Data.AddHour,
+                    Type = RecorderStorageConverter.GetReportType(data.FileName, config),
+                    TotalCounter = data.Data.Value[0],
+                    Counter = data.Data.Value[0]
+                } : (IDeviceReport) new EcographTDigitalReport()
+                {
+                    Begin = data.Data.StartDateTime,
+                    End = data.Data.DateTime,
+                    Period = data.Data.DateTime.Subtract(data.Data.StartDateTime),
+                    ChannelNumber = channel.Number,
+                    IsHour25 = data.Data.AddHour,
+                    Type = RecorderStorageConverter.GetReportType(data.FileName, config),
+                    TotalCounter = data.Data.Value[0],
+                    Counter = data.Data.Value[0]
+                };
+            }
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Jalvirio.Fdm.Common.ArchivService.BinaryFile {
+	internal enum ZipStreamMode {
+		None,
+		ReadOnly,
+		WriteOnly,
+		WriteOnlyAppend
+	}
+}

@@ -1,0 +1,9 @@
+using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
+
+namespace Jalvirio.Fdm.Common.ArchivService.Export
+{
+    internal class AlarmDataWithConfig
+    {
+        public IConfiguration Configuration { get; set; }
+    }
+}

@@ -1,0 +1,17 @@
+namespace Jalvirio.Fdm.Common.BpiDashboardAccessService
+{
+    public enum BpiDashboardInfoKeys
+    {
+        Ok,
+        Exception,
+        SerializationError,
+        NoServerResponseOnConnect,
+        GetAllDashboardsResultDeserializationError,
+        GetAllConnectionsResultDeserializationError,
+        LandingPageCreateError,
+        GetAllDashboardsError,
+        ServerNotAvailable,
+        HttpRequestError,
+        UpdateConnectionError
+    }
+}

@@ -1,0 +1,8 @@
+namespace Jalvirio.Fdm.Common.BusinessEntities.Automatic
+{
+   public enum ExportFormat : short
+   {
+      None,
+      Pdf
+   }
+}

@@ -1,0 +1,9 @@
+namespace Jalvirio.Fdm.Common.BusinessEntities.Automatic
+{
+   public enum TimeSpanType : short
+   {
+      Custom,
+      LastMonth,
+      LastYear
+   }
+}

@@ -1,0 +1,9 @@
+namespace Jalvirio.Fdm.Common.BusinessEntities.Database
+{
+   interface IOpenConnectionObserver
+   {
+      void ConnectionOpened();
+
+      void ConnectionClosed(bool errorOccurred);
+   }
+}

@@ -1,0 +1,40 @@
+namespace Jalvirio.Fdm.Common.SharedUserInterfaces.GenericSplitter
+{
+    partial class GenericSplitterHost
+    {
+        /// <summary>
+        /// Required designer variable.
+        /// </summary>
+        private System.ComponentModel.IContainer components = null;
+
+        /// <summary>
+        /// Clean up any resources being used.
+        /// </summary>
+        /// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        #region Component Designer generated code
+
+        private void InitializeComponent()
+        {
+            this.SuspendLayout();
+            // 
+            // GenericSplitterHost
+            // 
+            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.Name = "GenericSplitterHost";
+            this.Size = new System.Drawing.Size(339, 280);
+            this.ResumeLayout(false);
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,6 @@
+namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Commands
+{
+    public class CommandUIBase
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace Jalvirio.Fdm.Common.Interfaces.TemplateService
+{
+	public enum BunkeringProfile
+	{
+		ShipBunkering,
+		BargeAndTanker
+	}
+}

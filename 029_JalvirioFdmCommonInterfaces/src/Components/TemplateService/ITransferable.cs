@@ -1,0 +1,7 @@
+namespace Jalvirio.Fdm.Common.Interfaces.TemplateService
+{
+	public interface ITransferable<T>
+	{
+		void Transfer(T input);
+	}
+}

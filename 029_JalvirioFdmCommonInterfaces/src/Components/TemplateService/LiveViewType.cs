@@ -1,0 +1,9 @@
+namespace Jalvirio.Fdm.Common.Interfaces.TemplateService
+{
+	public enum LiveViewType
+	{
+		LineChart,
+		Bargraph,
+		DigitalGauge
+	}
+}

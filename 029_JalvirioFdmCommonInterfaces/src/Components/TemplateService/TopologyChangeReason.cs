@@ -1,0 +1,12 @@
+namespace Jalvirio.Fdm.Common.Interfaces.TemplateService
+{
+	public enum TopologyChangeReason
+	{
+		Refresh,
+		NodeMoved,
+		NodeRenamed,
+		FolderAdded,
+		TemplateAdded,
+		NodeRemoved
+	}
+}

@@ -1,0 +1,7 @@
+namespace Jalvirio.Fdm.Common.Interfaces.WebAccessService
+{
+	public interface IWebAccessRequest
+	{
+		int RetryCount { get; }
+	}
+}

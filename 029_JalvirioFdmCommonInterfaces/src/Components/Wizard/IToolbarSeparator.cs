@@ -1,0 +1,7 @@
+namespace Jalvirio.Fdm.Common.Interfaces.Wizard
+{
+	public interface IToolbarSeparator : IToolbarItem
+	{
+		string Description { get; set; }
+	}
+}

@@ -1,0 +1,54 @@
+using System;
+using System.Collections.Generic;
+using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
+using Jalvirio.Fdm.Common.Interfaces.Enums;
+
+namespace Jalvirio.Fdm.Common.Interfaces.DeviceAccessService
+{
+    public enum DuplicateDeviceBehavior
+    {
+        AssignDataToExistingDevice,
+        CreateNewDeviceWithSameSerialNumber,
+    }
+
+    public enum MassStorageStatus
+    {
+        ExistingDevice,
+        NewDevice,
+        DamagedMassStorage,
+        EmptyMassStorage,
+    }
+
+    public interface IMassStorageEntry
+    {
+        MassStorageStatus Status { get; }
+
+        DuplicateDeviceBehavior ResolveDuplicateDeviceConflict { get; set; } 
+
+        DateTime StartTime { get; }
+
+        DateTime StopTime { get; }
+
+        List<string> RecordFullFileNames { get; }
+     
+        string Tag { get; set; }
+
+        string SerialNumber { get; }
+
+        IList<IDevice> ExistingDevices { get; } 
+
+        string Version { get; }
+
+        DeviceType DeviceType { get; }
+
+        Int16 SubDeviceType { get; }
+
+        string HumanReadableName { get; }
+
+        Type DeviceClient { get;  }
+
+        string ProgramInformation { get; }
+
+        Int64? ExistingDeviceDatabaseId { get; set; }
+    }
+}

@@ -1,0 +1,125 @@
+using System;
+
+namespace Jalvirio.Fdm.Common.Interfaces.DatabaseService
+{
+	/// <summary>
+	/// CheckConnectionBehavior.
+	/// </summary>
+	public enum CheckConnectionBehavior
+	{
+		/// <summary>
+		/// Check connection and schema, default. 
+		/// </summary>
+		CheckConnectionAndSchema,
+
+		/// <summary>
+		/// Check connection only.
+		/// </summary>
+		CheckConnectionOnly,
+	}
+
+	/// <summary>
+	/// CheckConnectionSettingsErrorCode.
+	/// </summary>
+	public enum CheckConnectionSettingsErrorCode
+	{
+		/// <summary>
+		/// No error.
+		/// </summary>
+		None,
+
+		/// <summary>
+		/// No connection.
+		/// </summary>
+		NoConnection,
+
+		/// <summary>
+		/// FDM Database need update.
+		/// </summary>
+		FdmDatabaseNeedsUpdate,
+
+		/// <summary>
+		/// FDM Database is from newer version.
+		/// </summary>
+		FdmDatabaseIsFromNewerVersion,
+	}
+
+	/// <summary>
+	/// DisplayOptions.
+	/// </summary>
+	[Flags]
+	public enum DisplayOptions
+	{
+		/// <summary>
+		/// Shows database section only.
+		/// </summary>
+		DatabaseSection = 0,
+
+		/// <summary>
+		/// Shows reporting section only.
+		/// </summary>
+		ReportingSection = 1,
+
+		/// <summary>
+		/// Shows database and reporting section.
+		/// </summary>
+		All = ReportingSection
+	}
+
+	/// <summary>
+	/// ConnectionSettingsErrorCode.
+	/// </summary>
+	public enum ConnectionSettingsErrorCode
+	{
+		/// <summary>
+		/// No error.
+		/// </summary>
+		None,
+
+		/// <summary>
+		/// No connection.
+		/// </summary>
+		NoConnection,
+
+		/// <summary>
+		/// FDM Database need update.
+		/// </summary>
+		FdmDatabaseNeedsUpdate,
+
+		/// <summary>
+		/// FDM Database is from newer version.
+		/// </summary>
+		FdmDatabaseIsFromNewerVersion,
+
+		/// <summary>
+		/// Warning was shown retry.
+		/// </summary>
+		WarningWasShownRetry
+	}
+
+	/// <summary>
+	/// CreateDeviceStatus.
+	/// </summary>
+	public enum CreateDeviceStatus
+	{
+		/// <summary>
+		/// None.
+		/// </summary>
+		None,
+
+		/// <summary>
+		/// New device created.
+		/// </summary>
+		NewDeviceCreated,
+
+		/// <summary>
+		/// Existing device used.
+		/// </summary>
+		ExistingDeviceUsed,
+
+	    /// <summary>
+	    /// Error no rights to create new device.
+	    /// </summary>
+	    ErrorNoRightsToCreateNewDevice
+	}
+}

@@ -1,0 +1,7 @@
+namespace Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Automatic
+{
+    public interface IAutomaticEntity
+    {
+        long Id { get;  set; }
+    }
+}

@@ -1,0 +1,15 @@
+namespace Jalvirio.Fdm.Common.Interfaces.BusinessEntities
+{
+    public enum ChannelMergeResult
+    {
+        None,
+        FullyCompatible,
+        NotPossible,
+        DifferentTag,
+        DifferentMeasurementUnit,
+        DifferentType,
+        DifferentIntegrationDimension,
+        DifferentLowStateText,
+        DifferentHighStateText
+    }
+}

@@ -1,0 +1,9 @@
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Blocks;
+
+namespace Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Probenehmer
+{
+    public interface IAnalysatorEventLogbook : ILogbook
+    {
+        IAnalysatorEventBlock AnalysatorBlock { get; }
+    }
+}

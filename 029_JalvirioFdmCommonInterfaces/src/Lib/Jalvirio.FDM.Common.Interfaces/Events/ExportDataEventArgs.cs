@@ -1,0 +1,11 @@
+using System;
+
+namespace Jalvirio.Fdm.Common.Interfaces.Events
+{
+    /// <summary>
+    /// Contains the result of the ExportData task
+    /// </summary>
+    public class ExportDataEventArgs : EventArgs
+    {
+    }
+}

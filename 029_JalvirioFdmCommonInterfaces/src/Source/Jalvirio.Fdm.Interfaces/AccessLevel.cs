@@ -1,0 +1,9 @@
+namespace Jalvirio.Fdm.Common.Interfaces
+{
+  public enum AccessLevel
+  {
+    None,
+    FullAccess,
+    Restricted
+  }
+}

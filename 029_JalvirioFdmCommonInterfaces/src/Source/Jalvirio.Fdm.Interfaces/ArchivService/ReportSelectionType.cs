@@ -1,0 +1,8 @@
+namespace Jalvirio.Fdm.Common.Interfaces.ArchivService
+{
+  public enum ReportSelectionType
+  {
+    StartAndStopTime,
+    StopTimeOnly
+  }
+}

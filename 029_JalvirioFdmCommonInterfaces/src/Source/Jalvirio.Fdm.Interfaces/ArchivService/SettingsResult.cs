@@ -1,0 +1,11 @@
+namespace Jalvirio.Fdm.Common.Interfaces.ArchivService
+{
+  public enum SettingsResult
+  {
+    Success,
+    WarningExistingItemIgnored,
+    FatalError,
+    ErrorInSingleFile,
+    Cancel,
+  }
+}

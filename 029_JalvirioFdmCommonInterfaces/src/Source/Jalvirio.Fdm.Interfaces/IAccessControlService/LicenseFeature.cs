@@ -1,0 +1,12 @@
+namespace Jalvirio.Fdm.Common.Interfaces.AccessControlService
+{
+  /// <summary>
+  /// Enumeration of lincese features.
+  /// </summary>
+  public enum LicenseFeature: byte
+  {
+    Essential = 0,
+    Professional = 1,
+    ProfessionalDemo = 2
+  }
+}

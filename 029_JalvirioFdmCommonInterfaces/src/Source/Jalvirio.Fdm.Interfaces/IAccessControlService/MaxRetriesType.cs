@@ -1,0 +1,9 @@
+namespace Jalvirio.Fdm.Common.Interfaces.AccessControlService
+{
+  public enum MaxRetriesType
+  {
+    Three,
+    Five,
+    Infinite
+  }
+}

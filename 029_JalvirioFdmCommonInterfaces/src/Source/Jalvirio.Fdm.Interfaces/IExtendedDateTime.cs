@@ -1,0 +1,10 @@
+using System;
+
+namespace Jalvirio.Fdm.Common.Interfaces
+{
+  public interface IExtendedDateTime
+  {
+    DateTime TimeStamp { get; }
+    bool IsAdditionalHour { get; }
+  }
+}

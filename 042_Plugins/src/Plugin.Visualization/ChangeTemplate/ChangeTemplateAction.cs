@@ -1,0 +1,8 @@
+namespace Jalvirio.Fdm.Plugin.Visualization.ChangeTemplate
+{
+    internal enum ChangeTemplateAction
+    {
+        UpdateExistingTemplate,
+        SaveTemplateUnderNewName
+    }
+}

@@ -1,0 +1,8 @@
+namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
+{
+    public enum VisuType
+    {
+        SavedData = 0,
+        CurrentData = 1
+    }
+}

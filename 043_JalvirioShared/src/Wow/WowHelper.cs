@@ -1,0 +1,34 @@
+using System;
+
+namespace Jalvirio.Shared.Wow
+{
+    public class WowHelper
+    {
+        public static Wow GetWoW()
+        {
+            if (8 == IntPtr.Size && String.IsNullOrEmpty(Environment.GetEnvironmentVariable("PROCESSOR_ARCHITEW6432")))
+            {
+                return Wow.WOW6464;
+            }
+            if (8 == IntPtr.Size && !String.IsNullOrEmpty(Environment.GetEnvironmentVariable("PROCESSOR_ARCHITEW6432")))
+            {
+                return Wow.WOW6432;
+            }
+            return Wow.WOW3232;
+        }
+
+        public static string GetProgramPath()
+        {
+            if (8 == IntPtr.Size || !String.IsNullOrEmpty(Environment.GetEnvironmentVariable("PROCESSOR_ARCHITEW6432")))
+            {
+                return Environment.GetEnvironmentVariable("ProgramFiles(x86)");
+            }
+            return Environment.GetEnvironmentVariable("ProgramFiles");
+        }
+
+        public static bool IsVistaOrHigher
+        {
+            get { return Environment.OSVersion.Version.Major >= 6; }
+        }
+    }
+}

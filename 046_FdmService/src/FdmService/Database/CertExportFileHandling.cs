@@ -1,0 +1,10 @@
+namespace Jalvirio.Fdm.Automatic.WindowsService.Database
+{
+    public enum CertExportFileHandling : short
+    {
+        None = 0,
+        New = 1,
+        Append = 2,
+        Override = 3
+    }
+}

@@ -1,0 +1,13 @@
+using System.Net.Mail;
+
+namespace Jalvirio.Fdm.Automatic.WindowsService.Email
+{
+    public enum EmailResultErrorState
+    {
+        Successful,
+        CannotConnectToServer,
+        SmtpError,
+        SmtpFailedRecipientsError,
+        Error
+    }
+}

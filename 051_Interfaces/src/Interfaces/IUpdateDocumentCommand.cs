@@ -1,0 +1,7 @@
+namespace Jalvirio.Diagramer.Interfaces
+{
+    public interface IUpdateDocumentCommand
+    {
+        void UpdateDocument(object document);
+    }
+}

@@ -1,0 +1,8 @@
+namespace Jalvirio.Diagramer.Interfaces
+{
+    public enum ChannelDescriptionVisibilityKeys
+    {
+        Show = 0,
+        Hide
+    }
+}

@@ -1,0 +1,9 @@
+namespace Jalvirio.Diagramer.Interfaces
+{
+    public enum FontFamilyKeys
+    {
+        Arial                 = 0,
+        TimesNewRoman         = 1,
+        Verdana               = 2,
+    }
+}

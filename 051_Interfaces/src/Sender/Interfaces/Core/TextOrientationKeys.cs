@@ -1,0 +1,8 @@
+namespace Jalvirio.Diagramer.Interfaces
+{
+    public enum TextOrientationKeys
+    {
+        Left = 0,
+        Right
+    }
+}

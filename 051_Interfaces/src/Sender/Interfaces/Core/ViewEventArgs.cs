@@ -1,0 +1,11 @@
+using System;
+
+namespace Jalvirio.Diagramer.Interfaces
+{
+    public class ViewEventArgs : EventArgs
+    {
+        public ViewEventArgs()
+        {
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using System;
+using System.ComponentModel;
+using System.Globalization;
+
+namespace RenbeTra.SmartFieldPackEditor.LatitudeLongitude
+{
+    public class LatLongConverter: DecimalConverter
+    {
+        public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
+        {
+            if ((value is string) && ((value as string).Length == 0))
+                return (null);
+            else
+                return (base.ConvertFrom(context, culture, value));
+        }
+
+        public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
+        {
+            if (value == null)
+            {
+                return ("");
+            }
+
+            return (base.ConvertTo(context, culture, value, destinationType));
+        }
+   
+    }
+}
