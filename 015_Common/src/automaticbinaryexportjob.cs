@@ -3,8 +3,6 @@ using System.Data;
 using System.Security;
 using System.Security.Permissions;
 using System.Runtime.Serialization;
-using Jalvirio.Fdm.Common.BusinessEntities.Configuration;
-using Jalvirio.Fdm.Common.BusinessEntities.Fdm70;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Automatic;
 using Jalvirio.Fdm.Common.Resources;

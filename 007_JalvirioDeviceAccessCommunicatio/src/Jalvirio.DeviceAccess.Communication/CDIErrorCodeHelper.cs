@@ -49,17 +49,17 @@ namespace Jalvirio.DeviceAccess.Communication.CDI.Shared
 			{
 				switch (err)
 				{
-					case CDIErrorCodes.START_ERROR_COMM_PORT_NOT_FOUND:
+					case CDIErrorCodes.START_ERROR_COM_PORT_DOES_NOT_EXIST:
 						{
-							return Strings.COMPortAlreadyInUseError;
+							return Strings.COMPortDoesNotExistsError;
 						}
 					case CDIErrorCodes.START_ERROR_INVALID_BAUDRATE:
 						{
 							return Strings.InvalidCommunicationSettingsError;
 						}
-					case CDIErrorCodes.START_ERROR_OPENING_COMM_PORT_FAILED:
+					case CDIErrorCodes.START_ERROR_COM_PORT_IN_USE:
 						{
-							return Strings.COMPortDoesNotExistsError;
+							return Strings.COMPortAlreadyInUseError;
 						}
 					case CDIErrorCodes.E_COMM_MODEM_BUSY_ERROR:
 					case CDIErrorCodes.E_COMM_MODEM_NOCARRIER_ERROR:
@@ -239,7 +239,7 @@ namespace Jalvirio.DeviceAccess.Communication.CDI.Shared
 			{
 				switch (err)
 				{
-					case CDIErrorCodes.START_ERROR_COMM_PORT_NOT_FOUND:
+					case CDIErrorCodes.START_ERROR_COM_PORT_DOES_NOT_EXIST:
 						{
 							return DeviceAccessCodes.ERROR_COM_PORT_NOT_FOUND;
 						}
@@ -247,7 +247,7 @@ namespace Jalvirio.DeviceAccess.Communication.CDI.Shared
 						{
 							return DeviceAccessCodes.ERROR_INVALID_BAUDRATE;
 						}
-					case CDIErrorCodes.START_ERROR_OPENING_COMM_PORT_FAILED:
+					case CDIErrorCodes.START_ERROR_COM_PORT_IN_USE:
 						{
 							return DeviceAccessCodes.ERROR_OPEN_COM_PORT_FAILED;
 						}

@@ -122,5 +122,17 @@ namespace Jalvirio.DeviceAccess.Communication
         {
             throw new NotImplementedException("DeviceCommunicationBase.Write");
         }
+
+
+        public virtual void WriteUnpackedBytes(byte[] stream, int retry)
+        {
+            throw new NotImplementedException("DeviceCommunicationBase.WriteUnpackedBytes");
+        }
+
+
+        public virtual byte[] WriteUnpackedBytesReadProtocol(byte[] stream, int retry)
+        {
+            throw new NotImplementedException("DeviceCommunicationBase.WriteUnpackedBytesReadProtocol");
+        }
     }
 }

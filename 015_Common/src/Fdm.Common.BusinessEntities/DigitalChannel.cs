@@ -287,16 +287,16 @@ namespace Jalvirio.Fdm.Common.BusinessEntities
                 return ChannelMergeResult.Incompatible;
 
             if (Tag != dest.Tag)
-                return ChannelMergeResult.DifferingTags;
+                return ChannelMergeResult.DifferentTag;
 
             if (MeasurementUnit != dest.MeasurementUnit)
                 return ChannelMergeResult.DifferingEngineeringUnits;
 
             if (LowStateText != dest.LowStateText)
-                return ChannelMergeResult.DifferingLowState;
+                return ChannelMergeResult.DifferentLowStateText;
 
             if (HighStateText != dest.HighStateText)
-                return ChannelMergeResult.DifferingHighState;
+                return ChannelMergeResult.DifferentHighStateText;
 
             return ChannelMergeResult.Mergeable;
         }

@@ -181,10 +181,10 @@ namespace Jalvirio.Fdm.Common.BusinessEntities
             ProcessValue = string.Empty;
             Scale = 1.0f;
             IntegrationDimension = integrationDimension;
-            StandardUnit = UnitId.UNDEFINED;
-            GuiUnit = UnitId.UNDEFINED;
-            StandardFormat = FormatId.UNDEFINED;
-            GuiFormat = FormatId.UNDEFINED;
+            StandardUnit = UnitId.Undefined;
+            GuiUnit = UnitId.Undefined;
+            StandardFormat = FormatId.Undefined;
+            GuiFormat = FormatId.Undefined;
         }
 
         /// <summary>
@@ -218,10 +218,10 @@ namespace Jalvirio.Fdm.Common.BusinessEntities
             {
                 IntegrationDimension = info.GetString("IntegrationDimension");
             }
-            StandardUnit = UnitId.UNDEFINED;
-            GuiUnit = UnitId.UNDEFINED;
-            StandardFormat = FormatId.UNDEFINED;
-            GuiFormat = FormatId.UNDEFINED;
+            StandardUnit = UnitId.Undefined;
+            GuiUnit = UnitId.Undefined;
+            StandardFormat = FormatId.Undefined;
+            GuiFormat = FormatId.Undefined;
             if (version >= 3)
             {
                 StandardUnit = (UnitId)info.GetValue("StandardUnit", typeof(UnitId));

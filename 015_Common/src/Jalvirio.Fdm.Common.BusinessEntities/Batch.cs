@@ -4,7 +4,6 @@ using System.Runtime.Serialization;
 using System.Security.Permissions;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Reports;
-using Jalvirio.Fdm.Common.Interfaces.DataAccess;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
 
 namespace Jalvirio.Fdm.Common.BusinessEntities

@@ -285,6 +285,12 @@ namespace Jalvirio.Fdm.Common.Interfaces.DashboardAccessService
 		/// Observer.
 		/// </summary>
 		Observer,
+		Engineer,
+		LineMaintenance,
+		PlantMaintenance,
+		Service,
+		StrokerLineOwner,
+		Stuttgart
 	}
 
 	/// <summary>
@@ -397,6 +403,7 @@ namespace Jalvirio.Fdm.Common.Interfaces.DashboardAccessService
 		/// <summary>
 		/// Dashboard administrator.
 		/// </summary>
-		DashboardAdministrator
+		DashboardAdministrator,
+		Token
 	}
 }

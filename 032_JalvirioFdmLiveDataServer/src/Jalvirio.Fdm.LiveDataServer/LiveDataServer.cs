@@ -327,31 +327,31 @@ namespace Jalvirio.Fdm.LiveDataServers
             }
             switch ((LiveMessageKeys)clientMessage.Type)
             {
-                case LiveMessageKeys.FindChannels:
+                case LiveMessageKeys.ClientFindChannelsRequest:
                     {
                         return HandleFindChannelsMessage(clientMessage);
                     }
-                case LiveMessageKeys.CancelFindChannels:
+                case LiveMessageKeys.ClientCancelFindChannelsRequest:
                     {
                         return HandleCancelFindChannelsMessage(clientMessage);
                     }
-                case LiveMessageKeys.SubscribeChannels:
+                case LiveMessageKeys.ClientSubscribeRequest:
                     {
                         return HandleSubscribeChannelsMessage(clientMessage);
                     }
-                case LiveMessageKeys.UnSubscribeChannels:
+                case LiveMessageKeys.ClientUnSubscribeRequest:
                     {
                         return HandleUnSubscribeChannelsMessage(clientMessage);
                     }
-                case LiveMessageKeys.ChangeUpdateRate:
+                case LiveMessageKeys.ClientChangeUpdateRateRequest:
                     {
                         return HandleChangeUpdateRateMessage(clientMessage);
                     }
-                case LiveMessageKeys.ClientDisconnect:
+                case LiveMessageKeys.ClientDisconnectRequest:
                     {
                         return HandleClientDisconnectMessage(clientMessage);
                     }
-                case LiveMessageKeys.ComChanged:
+                case LiveMessageKeys.ClientChangeCommunicationRequest:
                     {
                         return HandleComChangedMessage(clientMessage);
                     }
@@ -365,7 +365,7 @@ namespace Jalvirio.Fdm.LiveDataServers
             var comData = new LiveComSettingsData(clientMessage.Data);
             bool res = subscriptionServer.ChangeCommunication(comData.DeviceId, comData.Settings, clientMessage.Sender);
             var data = new List<byte> { Convert.ToByte(res) };
-            return new LiveMessage(data, (byte)LiveMessageKeys.Response, clientMessage.Uuid);
+            return new LiveMessage(data, (byte)LiveMessageKeys.ClientConfirmationResponse, clientMessage.Uuid);
         }
 
         private LiveMessage HandleClientDisconnectMessage(LiveMessage clientMessage)
@@ -376,7 +376,7 @@ namespace Jalvirio.Fdm.LiveDataServers
                 RemoveSocket(clientMessage.Sender);
             }
             var data = d.ToBytes();
-            return new LiveMessage(data, (byte) LiveMessageKeys.ClientDisconnect, clientMessage.Uuid);
+            return new LiveMessage(data, (byte) LiveMessageKeys.ClientDisconnectRequest, clientMessage.Uuid);
         }
 
         private LiveMessage HandleUnknownClientRequest(LiveMessage clientMessage)
@@ -389,7 +389,7 @@ namespace Jalvirio.Fdm.LiveDataServers
             var liveDevice = new LiveDevice(clientMessage.Data);
             bool res = subscriptionServer.BeginFindChannels(liveDevice, clientMessage.Sender);
             var data = new List<byte> { Convert.ToByte(res) };
-            return new LiveMessage(data, (byte)LiveMessageKeys.Response, clientMessage.Uuid);
+            return new LiveMessage(data, (byte)LiveMessageKeys.ClientConfirmationResponse, clientMessage.Uuid);
         }
 
         private LiveMessage HandleCancelFindChannelsMessage(LiveMessage clientMessage)
@@ -397,7 +397,7 @@ namespace Jalvirio.Fdm.LiveDataServers
             var liveDevice = new LiveDevice(clientMessage.Data);
             bool res = subscriptionServer.BeginCancelFindChannels(liveDevice, clientMessage.Sender);
             var data = new List<byte> { Convert.ToByte(res) };
-            return new LiveMessage(data, (byte)LiveMessageKeys.Response, clientMessage.Uuid);
+            return new LiveMessage(data, (byte)LiveMessageKeys.ClientConfirmationResponse, clientMessage.Uuid);
         }
 
         private LiveMessage HandleSubscribeChannelsMessage(LiveMessage clientMessage)
@@ -405,7 +405,7 @@ namespace Jalvirio.Fdm.LiveDataServers
             var channelList = new LiveChannelList(clientMessage.Data);
             bool res = subscriptionServer.BeginSubscribe(channelList, clientMessage.Sender);
             var data = new List<byte> { Convert.ToByte(res) };
-            return new LiveMessage(data, (byte)LiveMessageKeys.Response, clientMessage.Uuid);
+            return new LiveMessage(data, (byte)LiveMessageKeys.ClientConfirmationResponse, clientMessage.Uuid);
         }
 
         private LiveMessage HandleUnSubscribeChannelsMessage(LiveMessage clientMessage)
@@ -413,7 +413,7 @@ namespace Jalvirio.Fdm.LiveDataServers
             var channelList = new LiveChannelList(clientMessage.Data);
             bool res = subscriptionServer.BeginUnSubscribe((ILiveChannelList)channelList, clientMessage.Sender);
             var data = new List<byte> { Convert.ToByte(res) };
-            return new LiveMessage(data, (byte)LiveMessageKeys.Response, clientMessage.Uuid);
+            return new LiveMessage(data, (byte)LiveMessageKeys.ClientConfirmationResponse, clientMessage.Uuid);
         }
 
         private LiveMessage HandleChangeUpdateRateMessage(LiveMessage clientMessage)
@@ -421,7 +421,7 @@ namespace Jalvirio.Fdm.LiveDataServers
             var updateData = new LiveUpdateRateData(clientMessage.Data);
             bool res = subscriptionServer.ChangeUpdateRate(updateData.Device, updateData.NewUpdateRate, clientMessage.Sender);
             var data = new List<byte> { Convert.ToByte(res) };
-            return new LiveMessage(data, (byte)LiveMessageKeys.Response, clientMessage.Uuid);
+            return new LiveMessage(data, (byte)LiveMessageKeys.ClientConfirmationResponse, clientMessage.Uuid);
         }
         #endregion
 
@@ -520,7 +520,7 @@ namespace Jalvirio.Fdm.LiveDataServers
                     return;
                 }
                 var socket = receiverList[e.Receiver];
-                var serverMessage = new LiveMessage(e.Data.ToBytes(), (byte)LiveMessageKeys.ChannelData);
+                var serverMessage = new LiveMessage(e.Data.ToBytes(), (byte)LiveMessageKeys.ClientUpdateDataResponse);
                 if (BeginSendServerResponseMessage(socket, serverMessage) == false)
                 {
                     //Remove faulty socket
@@ -544,7 +544,7 @@ namespace Jalvirio.Fdm.LiveDataServers
                     return;
                 }
                 var socket = receiverList[e.Receiver];
-                var serverMessage = new LiveMessage(e.Data.ToBytes(), (byte)LiveMessageKeys.DeviceConnection);
+                var serverMessage = new LiveMessage(e.Data.ToBytes(), (byte)LiveMessageKeys.ClientConnectionResponse);
                 if (SendServerResponseMessage(socket, serverMessage) == false)
                 {
                     //Remove faulty socket
@@ -567,7 +567,7 @@ namespace Jalvirio.Fdm.LiveDataServers
                     return;
                 }
                 var socket = receiverList[e.Receiver];
-                var serverMessage = new LiveMessage(e.Data.ToBytes(), (byte)LiveMessageKeys.FindChannels);
+                var serverMessage = new LiveMessage(e.Data.ToBytes(), (byte)LiveMessageKeys.ClientFindChannelsRequest);
                 if (SendServerResponseMessage(socket, serverMessage) == false)
                 {
                     //Remove faulty socket

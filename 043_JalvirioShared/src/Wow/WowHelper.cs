@@ -8,13 +8,13 @@ namespace Jalvirio.Shared.Wow
         {
             if (8 == IntPtr.Size && String.IsNullOrEmpty(Environment.GetEnvironmentVariable("PROCESSOR_ARCHITEW6432")))
             {
-                return Wow.WOW6464;
+                return Wow.X64;
             }
             if (8 == IntPtr.Size && !String.IsNullOrEmpty(Environment.GetEnvironmentVariable("PROCESSOR_ARCHITEW6432")))
             {
-                return Wow.WOW6432;
+                return Wow.X64_OF_X86;
             }
-            return Wow.WOW3232;
+            return Wow.X86;
         }
 
         public static string GetProgramPath()

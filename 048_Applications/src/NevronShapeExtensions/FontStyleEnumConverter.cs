@@ -29,11 +29,11 @@ namespace Jalvirio.Diagramer.Application.Nodes
             if (strValue != null)
             {
                 if (strValue.Equals(Strings.TextNodeFontStyleNormal))
-                    return FontStyleKeys.FontStyleRegularKey;
+                    return FontStyleKeys.Normal;
                 if (strValue.Equals(Strings.TextNodeFontStyleBold))
-                    return FontStyleKeys.FontStyleBoldKey;
+                    return FontStyleKeys.Bold;
                 if (strValue.Equals(Strings.TextNodeFontStyleItalic))
-                    return FontStyleKeys.FontStyleItalicKey;
+                    return FontStyleKeys.Italic;
             }
 
             return null;
@@ -51,11 +51,11 @@ namespace Jalvirio.Diagramer.Application.Nodes
 
             switch ((FontStyleKeys)value)
             {
-                case FontStyleKeys.FontStyleRegularKey:
+                case FontStyleKeys.Normal:
                     return Strings.TextNodeFontStyleNormal;
-                case FontStyleKeys.FontStyleBoldKey:
+                case FontStyleKeys.Bold:
                     return Strings.TextNodeFontStyleBold;
-                case FontStyleKeys.FontStyleItalicKey:
+                case FontStyleKeys.Italic:
                     return Strings.TextNodeFontStyleItalic;
             }
             return null;

@@ -32,6 +32,7 @@ namespace Jalvirio.Diagramer.Interfaces
         ExportGuideLines                = 8388608,
         ExportEmptyBackground           = 16777216,
         SplitterDistance2               = 33554432,
+        ChangeLanguage                  = 67108864,
         All                             = LastDocumentPath
                                               | DeleteExistingImageFile 
                                               | IsAutoRefresh 

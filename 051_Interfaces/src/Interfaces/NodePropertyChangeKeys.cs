@@ -21,6 +21,8 @@ namespace Jalvirio.Diagramer.Interfaces
         ChannelNameShown = 16,
         Background = 17, // Fill
         Border = 18, // Frame
-        BackgroundImage  = 19
+        BackgroundImage  = 19,
+        Id = 20,
+        ChangeType = 21
     }
 }

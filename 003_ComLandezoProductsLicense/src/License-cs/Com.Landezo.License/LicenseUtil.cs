@@ -765,7 +765,7 @@ namespace Com.Landezo.License
                             lic.UsagePeriod = TimeSpan.FromSeconds(entry.UsagePeriodLifeTime);
 
                             lic.LicenseQuantity = entry.LicenseQuantity;
-                            lic.LicenseQuantityFlags = entry.LicenseQuantityFlags;
+                            lic.LicenseQuantityFlags = (LicenseQuantityFlags)entry.LicenseQuantityFlags;
                             lic.MaintenancePeriodEnd = CodeMeterTime2Date(entry.MaintenancePeriodEnd);
                             lic.MaintenancePeriodStart = CodeMeterTime2Date(entry.MaintenancePeriodStart);
                             var communication = _cmApi.CmGetInfo(sysEntry, CmGetInfoOption.LocalInfo) as CmCommunication;

@@ -4,7 +4,6 @@ using System.IO;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using Jalvirio.DeviceAccess.Communication.CDI.Shared;
-using Jalvirio.DeviceAccess.Communication.Resources;
 using Jalvirio.DeviceAccess.Common;
 using Jalvirio.Shared.Platform;
 

@@ -10,7 +10,6 @@ using Jalvirio.DeviceAccess.Resources;
 using Jalvirio.DeviceAccess.Common;
 
 using Jalvirio.DeviceAccess.Communication.CDI.Shared;
-using Jalvirio.DeviceAccess.Communication.CDI.Shared.POCOs;
 using System.Runtime.CompilerServices;
 
 namespace Jalvirio.DeviceAccess.Communication.CDI

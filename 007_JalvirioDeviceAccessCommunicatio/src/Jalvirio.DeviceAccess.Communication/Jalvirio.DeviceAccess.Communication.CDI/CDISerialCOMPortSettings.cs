@@ -1,6 +1,5 @@
 using System;
 
-using Jalvirio.DeviceAccess.Communication.CDI.Shared.POCOs;
 
 namespace Jalvirio.DeviceAccess.Communication.CDI
 {

@@ -7,7 +7,6 @@ using Jalvirio.Shared.Platform;
 using Jalvirio.DeviceAccess.Common;
 
 using Jalvirio.DeviceAccess.Communication.CDI.Shared;
-using Jalvirio.DeviceAccess.Communication.CDI.Shared.POCOs;
 using System.Runtime.CompilerServices;
 
 namespace Jalvirio.DeviceAccess.Communication.CDI

@@ -10,7 +10,9 @@ namespace Jalvirio.DeviceAccess.Communication
     {
         None = -1,
         Cdi = 0,
-        Pcw = 1
+        Pcw = 1,
+        MPro = 2,
+        Off = 3
     }
 
     public interface IDeviceCommunication : IDisposable
@@ -48,6 +50,16 @@ namespace Jalvirio.DeviceAccess.Communication
         /// </summary>
         /// <param name="sendData"></param>
         void Write(string sendData);
+
+        /// <summary>
+        /// Send byte array as it is, without the protocol frame
+        /// </summary>
+        void WriteUnpackedBytes(byte[] stream, int retry);
+
+        /// <summary>
+        /// Send byte array without the protocol frame and receive the unwrapped response
+        /// </summary>
+        byte[] WriteUnpackedBytesReadProtocol(byte[] stream, int retry);
 
         /// <summary>
         /// Gets a value indicating whether the connection to a device is open.

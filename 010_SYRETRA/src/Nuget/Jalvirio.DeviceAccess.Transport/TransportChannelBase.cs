@@ -11,7 +11,7 @@ namespace Jalvirio.DeviceAccess.Transport
     {
         #region DataMembers
 
-        protected readonly EventWaitHandle receiveDoneEvent = new EventWaitHandle(false, EventResetMode.AutoReset, "TransportChannelBaseReceiveDone");
+        protected readonly EventWaitHandle receiveDoneEvent = new EventWaitHandle(false, EventResetMode.AutoReset);
         private readonly Guid id = Guid.NewGuid();
         private const byte SOH = 0x01;
         private const byte STX = 0x02;

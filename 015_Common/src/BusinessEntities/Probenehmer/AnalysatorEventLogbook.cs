@@ -9,6 +9,7 @@ using Jalvirio.Fdm.Common.Resources.BusinessEntities;
 
 namespace Jalvirio.Fdm.Common.BusinessEntities.Probenehmer
 {
+    using Resources = Jalvirio.Fdm.Common.Resources.BusinessEntities.Resources;
     /// <summary>
     ///     Business entity for analysator event event logbooks.
     /// </summary>
@@ -44,7 +45,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Probenehmer
         /// </summary>
         public LogbookType LogbookType
         {
-            get { return LogbookType.AnalysatorEventLogbook; }
+            get { return LogbookType.AnalyzerEventLogbook; }
         }
 
         /// <summary>

@@ -13,6 +13,7 @@ using Jalvirio.Fdm.Common.Resources.BusinessEntities;
 
 namespace Jalvirio.Fdm.Common.BusinessEntities.Probenehmer
 {
+    using Resources = Jalvirio.Fdm.Common.Resources.BusinessEntities.Resources;
     /// <summary>
     ///     Business entity for analysator calibration event event logbooks.
     /// </summary>
@@ -280,7 +281,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Probenehmer
         /// </summary>
         public LogbookType LogbookType
         {
-            get { return LogbookType.Probenehmer_AnalyzerCalibrationLogbook; }
+            get { return LogbookType.AnalyzerCalibrationLogbook; }
         }
 
         /// <summary>

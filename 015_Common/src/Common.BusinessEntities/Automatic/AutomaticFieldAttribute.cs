@@ -15,6 +15,19 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Automatic
             IsKey = false;
         }
 
+        public AutomaticFieldAttribute(string name, DbType dbType)
+            : this()
+        {
+            Name = name;
+            DbType = dbType;
+        }
+
+        public AutomaticFieldAttribute(string name, DbType dbType, bool isAuto)
+            : this(name, dbType)
+        {
+            IsAuto = isAuto;
+        }
+
         /// <summary>
         /// Gets or sets the automatic field name.
         /// </summary>

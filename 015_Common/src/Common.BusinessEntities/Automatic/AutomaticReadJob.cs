@@ -15,12 +15,40 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Automatic
     {
         public enum DatabaseKeys : int
         {
-            None = 0, SqlServer = 1, PostgreSql = 2, Oracle = 3
+            None = 0, SqlServer = 1, PostgreSql = 2, Oracle = 3, Access = 4, Invalid = 5
         }
         public enum QueryKeys : int
         {
-            None = 0, Insert = 1, Update = 2, Select = 3, Delete = 4
+            None = 0, Insert = 1, Update = 2, Select = 3, Delete = 4, Invalid = 5
         }
+
+        /// <summary>Names of the queries that the automatic entities carry.</summary>
+        public static class QueryNames
+        {
+            public const string Insert = "Insert";
+            public const string Update = "Update";
+            public const string Delete = "Delete";
+            public const string SelectAll = "SelectAll";
+            public const string SelectById = "SelectById";
+            public const string SelectByHost = "SelectByHost";
+            public const string SelectByTemplate = "SelectByTemplate";
+            public const string SelectByHostAndTemplate = "SelectByHostAndTemplate";
+            public const string SelectWhereLayoutSettingsNull = "SelectWhereLayoutSettingsNull";
+        }
+
+        public AutomaticQueryAttribute()
+        {
+        }
+
+        public AutomaticQueryAttribute(string name, string query, string @params, DatabaseKeys databaseKey, QueryKeys queryKey)
+        {
+            Name = name;
+            Query = query;
+            Params = @params;
+            DatabaseKey = databaseKey;
+            QueryKey = queryKey;
+        }
+
         public DatabaseKeys DatabaseKey
         {
             get;
@@ -460,7 +488,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Automatic
         #region Methods
         public override ExecutedJobTypes JobType
         {
-            get { return ExecutedJobTypes.AutomaticReadJob; }
+            get { return ExecutedJobTypes.ReadValues; }
         }
         public override bool Equals(IAutomaticJob other)
         {

@@ -13,7 +13,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities
       public UserAdminSettings()
       {
          DatabaseId = 1;
-         AuthenticationMode = UserAuthenticationMode.LoginAndPassword;
+         AuthenticationMode = UserAuthenticationMode.Fdm;
       }
 
       protected UserAdminSettings(SerializationInfo info, StreamingContext context)

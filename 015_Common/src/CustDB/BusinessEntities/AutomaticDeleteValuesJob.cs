@@ -107,7 +107,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Automatic
     {
         #region Constructors                     
         /// <summary>
-        /// Entspricht AutomaticJob.GenerateNewAutomaticJob(ExecutedJobTypes.AutomaticDeleteValuesJob);
+        /// Entspricht AutomaticJob.GenerateNewAutomaticJob(ExecutedJobTypes.DeleteValues);
         /// </summary>
         public AutomaticDeleteValuesJob() : this( new Device() )
         {
@@ -115,7 +115,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Automatic
 
         /// <summary>
         /// Deprecated, use ctor().
-        /// Entspricht AutomaticJob.GenerateNewAutomaticJob(ExecutedJobTypes.AutomaticDeleteValuesJob);
+        /// Entspricht AutomaticJob.GenerateNewAutomaticJob(ExecutedJobTypes.DeleteValues);
         /// </summary>
         public AutomaticDeleteValuesJob(IDevice device)
         {
@@ -213,7 +213,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Automatic
         /// <summary>
         /// Gibt die Vorgangart an (Automatischer Export / Druck / Löschen / Job mit Programm)
         /// </summary>
-        public override ExecutedJobTypes JobType { get { return ExecutedJobTypes.AutomaticDeleteValuesJob; } }
+        public override ExecutedJobTypes JobType { get { return ExecutedJobTypes.DeleteValues; } }
 
         /// <summary>
         /// Compares two automatic delete values jobs

@@ -5,7 +5,6 @@ using System;
 using System.Data;
 using System.Security.Permissions;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Automatic;
-using Jalvirio.Fdm.LiveDataInterfaces.DbAdapterHelpers;
 
 using Jalvirio.Shared.Logging;
 

@@ -307,11 +307,11 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Helper
                         int ss = operationalTime.Seconds;
                         return string.Format(CultureInfo.InvariantCulture, "{0:0000}:{1:00}:{2:00}", hh, mm, ss);
                     }
-                case TimeFormatTypes.Hours:
+                case TimeFormatTypes.HoursOnly:
                     {
                         return string.Format(CultureInfo.InvariantCulture, ExportResources.Str_Hours, operationalHours.ToString("F4"));
                     }
-                case TimeFormatTypes.Days:
+                case TimeFormatTypes.DaysOnly:
                     {
                         var operationalDays = operationalHours / 24.0;
                         return string.Format(CultureInfo.InvariantCulture, ExportResources.Str_Days, operationalDays.ToString("F5"));

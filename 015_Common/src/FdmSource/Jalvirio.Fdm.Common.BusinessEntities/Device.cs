@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Runtime.Serialization;
 using System.IO;
 using System.Security.Permissions;
-using Jalvirio.Shared.Assertions;
 using Jalvirio.Shared.Logging;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
 using Jalvirio.Fdm.Common.Interfaces.Enums;

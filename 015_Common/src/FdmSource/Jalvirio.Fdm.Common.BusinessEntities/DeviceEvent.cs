@@ -3,7 +3,6 @@ using System.Linq;
 using System.Runtime.Serialization;
 using System.Security.Permissions;
 using System.IO;
-using Jalvirio.Shared.Assertions;
 using Jalvirio.Shared.Logging;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
@@ -122,7 +121,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities
 
     public bool IsUserAdministrationEnabled
     {
-      get { return ((Flags & DeviceEventTypes.UserAdministrationActive) == DeviceEventTypes.UserAdministrationActive); }
+      get { return ((Flags & DeviceEventTypes.UserAdministrationEnabled) == DeviceEventTypes.UserAdministrationEnabled); }
     }
 
     public IAdditionalCalibrationInfo AdditionalCalibrationInfo { get; set; }

@@ -13,6 +13,7 @@ using Jalvirio.Fdm.Common.Resources.AuditTrail;
 
 namespace Jalvirio.Fdm.Common.BusinessEntities
 {
+    using Resources = Jalvirio.Fdm.Common.Resources.AuditTrail.Resources;
     /// <summary>
     /// This class shows one audit trail event.
     /// </summary>
@@ -38,7 +39,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities
         /// <summary>Initializes a new instance of the <see cref="AuditTrailEvent"/> class.</summary>
         public AuditTrailEvent()
         {
-            DataIntegrity = DataIntegrityType.ValidData;
+            DataIntegrity = DataIntegrityType.OriginalData;
         }
 
         /// <summary>Initializes a new instance of the <see cref="AuditTrailEvent"/> class in the context of serialization.</summary>
@@ -356,7 +357,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities
                         return Resources.Event_UserAdministrationDeActivated;
                     case AuditTrailEventType.FdaActivated:
                         return Resources.Event_FdaActivated;
-                    case AuditTrailEventType.FdaDeActivated:
+                    case AuditTrailEventType.FdaDeactivated:
                         return Resources.Event_FdaDeActivated;
 
                     // Application
@@ -386,29 +387,29 @@ namespace Jalvirio.Fdm.Common.BusinessEntities
                         return Resources.Event_TopologyNodeRenamedWithNewName;
 
                     // Merging
-                    case AuditTrailEventType.ConfigurationsMerged:
+                    case AuditTrailEventType.MergingConfigurationsMerged:
                         return Resources.Event_MergingConfigurationsMerged;
-                    case AuditTrailEventType.DevicesMerged:
+                    case AuditTrailEventType.MergingDevicesMerged:
                         return Resources.Event_MergingDeviceMerged;
                     case AuditTrailEventType.DeviceCreated:
                         return Resources.Event_DeviceCreated;
 
                     // Archiving
-                    case AuditTrailEventType.ExportBinaryFile:
+                    case AuditTrailEventType.ArchivingExportBinary:
                         return Resources.Event_ArchivingExportBinary;
-                    case AuditTrailEventType.ExportBinaryFileWithDelete:
+                    case AuditTrailEventType.ArchivingExportBinaryWithDelete:
                         return Resources.Event_ArchivingExportBinaryWithDelete;
-                    case AuditTrailEventType.ImportBinaryConfigurationFile:
+                    case AuditTrailEventType.ArchivingImportBinary:
                         return Resources.Event_ArchivingImportBinary;
-                    case AuditTrailEventType.ImportExcelConfigurationFile:
+                    case AuditTrailEventType.ArchivingImportExcel:
                         return Resources.Event_ArchivingImportExcel;
-                    case AuditTrailEventType.ImportCsvConfigurationFile:
+                    case AuditTrailEventType.ArchivingImportCSV:
                         return Resources.Event_ArchivingImportCSV;
-                    case AuditTrailEventType.ImportRsdConfigurationFile:
+                    case AuditTrailEventType.ArchivingImportRsd:
                         return Resources.Event_ArchivingImportRsd;
-                    case AuditTrailEventType.ExportGlobalSettings:
+                    case AuditTrailEventType.ArchivingExportSettings:
                         return Resources.Event_ArchivingExportSettings;
-                    case AuditTrailEventType.ImportGlobalSettings:
+                    case AuditTrailEventType.ArchivingImportSettings:
                         return Resources.Event_ArchivingImportSettings;
 
                     // Template
@@ -440,19 +441,19 @@ namespace Jalvirio.Fdm.Common.BusinessEntities
                         return Resources.Event_UserAdministrationLoginFailed;
 
                     // User Administration
-                    case AuditTrailEventType.UserAdministrationUserCreated:
+                    case AuditTrailEventType.UserCreated:
                         return Resources.Event_UserAdministrationUserCreated;
-                    case AuditTrailEventType.UserAdministrationUserDeleted:
+                    case AuditTrailEventType.UserDeleted:
                         return Resources.Event_UserAdministrationUserDeleted;
-                    case AuditTrailEventType.UserAdministrationUserUpdated:
+                    case AuditTrailEventType.UserUpdated:
                         return Resources.Event_UserAdministrationUserUpdated;
-                    case AuditTrailEventType.UserAdministrationUserLocked:
+                    case AuditTrailEventType.UserLocked:
                         return Resources.Event_UserAdministrationUserLocked;
-                    case AuditTrailEventType.UserAdministrationUserUnlocked:
+                    case AuditTrailEventType.UserUnlocked:
                         return Resources.Event_UserAdministrationUserUnlocked;
-                    case AuditTrailEventType.UserAdministrationTopologyAccessRevoked:
+                    case AuditTrailEventType.UserTopologyAccessRevoked:
                         return Resources.Event_UserAdministrationTopologyAccessRevoked;
-                    case AuditTrailEventType.UserAdministrationTopologyAccessGranted:
+                    case AuditTrailEventType.UserTopologyAccessGranted:
                         return Resources.Event_UserAdministrationTopologyAccessGranted;
                     case AuditTrailEventType.UserAdministrationLogout:
                         return Resources.Event_UserAdministrationLogout;
@@ -478,7 +479,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities
                         return Resources.Event_AutomaticBinaryExportStarted;
                     case AuditTrailEventType.AutomaticBinaryExportStopped:
                         return Resources.Event_AutomaticBinaryExportStopped;
-                    case AuditTrailEventType.AutomaticBinaryExportModified:
+                    case AuditTrailEventType.AutomaticBinaryExportUpdated:
                         return Resources.Event_AutomaticBinaryExportModified;
                     case AuditTrailEventType.AutomaticBinaryExportDeleted:
                         return Resources.Event_AutomaticBinaryExportDeleted;
@@ -486,39 +487,39 @@ namespace Jalvirio.Fdm.Common.BusinessEntities
                         return Resources.Event_AutomaticDeleteValuesStarted;
                     case AuditTrailEventType.AutomaticDeleteValuesStopped:
                         return Resources.Event_AutomaticDeleteValuesStopped;
-                    case AuditTrailEventType.AutomaticDeleteValuesModified:
+                    case AuditTrailEventType.AutomaticDeleteValuesUpdated:
                         return Resources.Event_AutomaticDeleteValuesModified;
                     case AuditTrailEventType.AutomaticDeleteValuesDeleted:
                         return Resources.Event_AutomaticDeleteValuesDeleted;
-                    case AuditTrailEventType.AutomaticExcelExportStarted:
+                    case AuditTrailEventType.AutomaticExcelCsvExportStarted:
                         return Resources.Event_AutomaticExcelExportStarted;
-                    case AuditTrailEventType.AutomaticExcelExportStopped:
+                    case AuditTrailEventType.AutomaticExcelCsvExportStopped:
                         return Resources.Event_AutomaticExcelExportStopped;
-                    case AuditTrailEventType.AutomaticExcelExportModified:
+                    case AuditTrailEventType.AutomaticExcelCsvExportUpdated:
                         return Resources.Event_AutomaticExcelExportModified;
-                    case AuditTrailEventType.AutomaticExcelExportDeleted:
+                    case AuditTrailEventType.AutomaticExcelCsvExportDeleted:
                         return Resources.Event_AutomaticExcelExportDeleted;
                     case AuditTrailEventType.AutomaticPdfExportStarted:
                         return Resources.Event_AutomaticPdfExportStarted;
                     case AuditTrailEventType.AutomaticPdfExportStopped:
                         return Resources.Event_AutomaticPdfExportStopped;
-                    case AuditTrailEventType.AutomaticPdfExportModified:
+                    case AuditTrailEventType.AutomaticPdfExportUpdated:
                         return Resources.Event_AutomaticPdfExportModified;
                     case AuditTrailEventType.AutomaticPdfExportDeleted:
                         return Resources.Event_AutomaticPdfExportDeleted;
-                    case AuditTrailEventType.AutomaticPrintOutStarted:
+                    case AuditTrailEventType.AutomaticPrintStarted:
                         return Resources.Event_AutomaticPrintOutStarted;
-                    case AuditTrailEventType.AutomaticPrintOutStopped:
+                    case AuditTrailEventType.AutomaticPrintStopped:
                         return Resources.Event_AutomaticPrintOutStopped;
-                    case AuditTrailEventType.AutomaticPrintOutModified:
+                    case AuditTrailEventType.AutomaticPrintUpdated:
                         return Resources.Event_AutomaticPrintOutModified;
-                    case AuditTrailEventType.AutomaticPrintOutDeleted:
+                    case AuditTrailEventType.AutomaticPrintDeleted:
                         return Resources.Event_AutomaticPrintOutDeleted;
                     case AuditTrailEventType.AutomaticReadOutStarted:
                         return Resources.Event_AutomaticReadOutStarted;
                     case AuditTrailEventType.AutomaticReadOutStopped:
                         return Resources.Event_AutomaticReadOutStopped;
-                    case AuditTrailEventType.AutomaticReadOutModified:
+                    case AuditTrailEventType.AutomaticReadOutUpdated:
                         return Resources.Event_AutomaticReadOutModified;
                     case AuditTrailEventType.AutomaticReadOutDeleted:
                         return Resources.Event_AutomaticReadOutDeleted;
@@ -526,7 +527,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities
                         return Resources.Event_AutomaticTimeSyncStarted;
                     case AuditTrailEventType.AutomaticTimeSyncStopped:
                         return Resources.Event_AutomaticTimeSyncStopped;
-                    case AuditTrailEventType.AutomaticTimeSyncModified:
+                    case AuditTrailEventType.AutomaticTimeSyncUpdated:
                         return Resources.Event_AutomaticTimeSyncModified;
                     case AuditTrailEventType.AutomaticTimeSyncDeleted:
                         return Resources.Event_AutomaticTimeSyncDeleted;
@@ -548,10 +549,10 @@ namespace Jalvirio.Fdm.Common.BusinessEntities
                         return Resources.Event_AutomaticTrayIconStartupModified;
 
                     //Automatic Service Network Identity 
-                    case AuditTrailEventType.AutomaticNetworkIdentityChanged:
+                    case AuditTrailEventType.AutomaticIdentityChanged:
                         return Resources.Event_AutomaticNetworkIdentityChanged;
 
-                    case AuditTrailEventType.AutomaticReadOutJobFails:
+                    case AuditTrailEventType.AutomaticReadoutJobFails:
                         return Resources.Event_AutomaticReadOutJobFails;
 
                     // Readout
@@ -561,29 +562,29 @@ namespace Jalvirio.Fdm.Common.BusinessEntities
                         return Resources.Event_ReadoutOnline;
                     case AuditTrailEventType.ReadoutOnlineSdCard:
                         return Resources.Event_ReadoutOnlineSdCard;
-                    case AuditTrailEventType.ReadoutOnlineViaAutomatic:
+                    case AuditTrailEventType.ReadontOnlineViaAutomatic:
                         return Resources.Event_ReadoutOnlineViaAutomatic;
                     case AuditTrailEventType.ReadoutOnlineDeviceError:
                         return Resources.Event_ReadoutOnline_DeviceError;
 
-                    case AuditTrailEventType.ReadoutFdmFirmwareWarningWasShown:
+                    case AuditTrailEventType.ReadoutFirmwareWarningWasShown:
                         return Resources.Event_Readout_FirmwareWarningWasShown;
-                    case AuditTrailEventType.ReadoutFdmFirmwareWarningDisabledSetting:
+                    case AuditTrailEventType.ReadoutFirmwareWarningDisabled:
                         return Resources.Event_Readout_FirmwareWarningDisabledByUser;
                     case AuditTrailEventType.ReadoutCrcError:
                         return Resources.Event_ReadoutCrcError;
 
                     //Device Protocol Unsupported
-                    case AuditTrailEventType.DeviceProtocolUnsupportedWarningWasShown:
+                    case AuditTrailEventType.ProtocolUnsupportedWarningWasShown:
                         return Resources.Event_ProtocolUnsupportedWarningWasShown;
-                    case AuditTrailEventType.DeviceProtocolUnsupportedWarningDisabled:
+                    case AuditTrailEventType.ProtocolUnsupportedWarningDisabled:
                         return Resources.Event_ProtocolUnsupportedWarningDisabled;
 
                     case AuditTrailEventType.AutomaticWebExportStarted:
                         return Resources.Event_AutomaticWebExportStarted;
                     case AuditTrailEventType.AutomaticWebExportStopped:
                         return Resources.Event_AutomaticWebExportStopped;
-                    case AuditTrailEventType.AutomaticWebExportModified:
+                    case AuditTrailEventType.AutomaticWebExportUpdated:
                         return Resources.Event_AutomaticWebExportModified;
                     case AuditTrailEventType.AutomaticWebExportDeleted:
                         return Resources.Event_AutomaticWebExportDeleted;
@@ -591,7 +592,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities
                         return Resources.Event_AutomaticCertificationExportStarted;
                     case AuditTrailEventType.AutomaticCertificationExportStopped:
                         return Resources.Event_AutomaticCertificationExportStopped;
-                    case AuditTrailEventType.AutomaticCertificationExportModified:
+                    case AuditTrailEventType.AutomaticCertificationExportUpdated:
                         return Resources.Event_AutomaticCertificationExportModified;
                     case AuditTrailEventType.AutomaticCertificationExportDeleted:
                         return Resources.Event_AutomaticCertificationExportDeleted;
@@ -604,13 +605,13 @@ namespace Jalvirio.Fdm.Common.BusinessEntities
                     case AuditTrailEventType.LiveViewStopped:
                         return Resources.Event_LiveViewStopped;
 
-                    case AuditTrailEventType.PrintWorklfowStarted:
+                    case AuditTrailEventType.PrintOutStarted:
                         return Resources.Event_PrintOutStarted;
 
-                    case AuditTrailEventType.ExcelCsvWorkflowStarted:
+                    case AuditTrailEventType.ExcelCsvExportStarted:
                         return Resources.Event_ExcelCsvExportStarted;
 
-                    case AuditTrailEventType.PdfWorklfowStarted:
+                    case AuditTrailEventType.PdfExportStarted:
                         return Resources.Event_PdfExportStarted;
 
                     //FDMHOST Events
@@ -619,9 +620,9 @@ namespace Jalvirio.Fdm.Common.BusinessEntities
 
                     case AuditTrailEventType.ReadoutSettingChanged:
                         return Resources.Event_ReadoutSettingChanged;
-                    case AuditTrailEventType.AutomaticPrintOutSettingChanged:
+                    case AuditTrailEventType.PrinterOutputSettingChanged:
                         return Resources.Event_PrinterOutputSettingChanged;
-                    case AuditTrailEventType.AutomaticPdfOutputSettingChanged:
+                    case AuditTrailEventType.PdfOutputSettingChanged:
                         return Resources.Event_PdfOutputSettingChanged;
 
                     case AuditTrailEventType.AutomaticCertificationExportHostChanged:
@@ -631,9 +632,9 @@ namespace Jalvirio.Fdm.Common.BusinessEntities
                         return Resources.Event_AutomaticWebExportHostChanged;
                     case AuditTrailEventType.AutomaticBinaryExportHostChanged:
                         return Resources.Event_AutomaticBinaryExportHostChanged;
-                    case AuditTrailEventType.AutomaticExcelExportHostChanged:
+                    case AuditTrailEventType.AutomaticExcelCsvExportHostChanged:
                         return Resources.Event_AutomaticExcelExportHostChanged;
-                    case AuditTrailEventType.AutomaticPrintOutHostChanged:
+                    case AuditTrailEventType.AutomaticPrintHostChanged:
                         return Resources.Event_AutomaticPrintHostChanged;
                     case AuditTrailEventType.AutomaticReadOutHostChanged:
                         return Resources.Event_AutomaticReadOutHostChanged;
@@ -652,7 +653,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities
                         return Resources.Event_AutomaticMultiTemplatePdfExportStarted;
                     case AuditTrailEventType.AutomaticMultiTemplatePdfExportStopped:
                         return Resources.Event_AutomaticMultiTemplatePdfExportStopped;
-                    case AuditTrailEventType.AutomaticMultiTemplatePdfExportModified:
+                    case AuditTrailEventType.AutomaticMultiTemplatePdfExportUpdated:
                         return Resources.Event_AutomaticMultiTemplatePdfExportModified;
                     default:
                         return string.Empty;

@@ -4,6 +4,8 @@ namespace Jalvirio.Fdm.Common.Interfaces.TemplateService
 	{
 		None,
 		Delivery,
-		Loading
+		Loading,
+		Average,
+		Recieving
 	}
 }

@@ -3,6 +3,8 @@ namespace Jalvirio.Fdm.Common.Interfaces.TemplateService
 	public enum BunkeringProfile
 	{
 		ShipBunkering,
-		BargeAndTanker
+		BargeAndTanker,
+		Loading,
+		MARPOL13
 	}
 }

@@ -16,6 +16,12 @@ namespace Jalvirio.Fdm.Common.Interfaces.TemplateService
 		/// <summary>
 		/// Change is not allowed to avoid naming conflicts with nodes that are already present here.
 		/// </summary>
-		AlreadyPresent
+		AlreadyPresent,
+		Allowed,
+		AllowedWithConfirmOverride,
+		Denied,
+		ExistsWithSameName,
+		NotAllowed,
+		Permitted
 	}
 }

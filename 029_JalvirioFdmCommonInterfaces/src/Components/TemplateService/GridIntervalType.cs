@@ -57,6 +57,7 @@ namespace Jalvirio.Fdm.Common.Interfaces.TemplateService
 		/// Grid with interval defaults to
 		/// years.
 		/// </summary>
-		Years
+		Years,
+		ByValue
 	}
 }

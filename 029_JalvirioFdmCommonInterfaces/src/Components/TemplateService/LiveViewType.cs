@@ -4,6 +4,15 @@ namespace Jalvirio.Fdm.Common.Interfaces.TemplateService
 	{
 		LineChart,
 		Bargraph,
-		DigitalGauge
+		DigitalGauge,
+		Alarm,
+		Chart,
+		Curve,
+		DashBoard,
+		Digital,
+		Graphic,
+		Mixed,
+		Numeric,
+		Text
 	}
 }

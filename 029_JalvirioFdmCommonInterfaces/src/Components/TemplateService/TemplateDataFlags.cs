@@ -16,6 +16,8 @@ namespace Jalvirio.Fdm.Common.Interfaces.TemplateService
 		/// <summary>
 		/// This visualization template can be deleted.
 		/// </summary>
-		CanBeDeleted = 1
+		CanBeDeleted = 1,
+		ForceUpdateOfConfigurationData = 2,
+		ReadOnly = 4
 	}
 }

@@ -7,6 +7,13 @@ namespace Jalvirio.Fdm.Common.Interfaces.TemplateService
 		NodeRenamed,
 		FolderAdded,
 		TemplateAdded,
-		NodeRemoved
+		NodeRemoved,
+		Create,
+		CreateTemplate,
+		NameChanged,
+		ReName,
+		Remove,
+		TopologyDeleted,
+		TopologyLoading
 	}
 }

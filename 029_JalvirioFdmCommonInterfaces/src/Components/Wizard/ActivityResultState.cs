@@ -9,6 +9,19 @@ namespace Jalvirio.Fdm.Common.Interfaces.Wizard
 	{
 		Success,
 		Warning,
-		Error
+		Error,
+		ActionCanceled,
+		Canceled,
+		Cancelled,
+		Completed,
+		CompletedNothingDone,
+		CompletedSkippedSomeInputs,
+		CompletedWithWarnings,
+		ExceptionOccurred,
+		Interrupt,
+		NoData,
+		PossibleDataLost,
+		ResultCancel,
+		SuccessfullPartial
 	}
 }

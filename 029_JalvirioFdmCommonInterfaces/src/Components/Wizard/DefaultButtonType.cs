@@ -6,6 +6,12 @@ namespace Jalvirio.Fdm.Common.Interfaces.Wizard
 		Next,
 		Cancel,
 		Help,
-		Save
+		Save,
+		Automatic,
+		CreateNew,
+		Custom1,
+		Options,
+		SaveAs,
+		Update
 	}
 }

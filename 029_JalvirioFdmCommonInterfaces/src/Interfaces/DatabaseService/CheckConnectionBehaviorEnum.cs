@@ -16,6 +16,8 @@ namespace Jalvirio.Fdm.Common.Interfaces.DatabaseService
 		/// Check connection only.
 		/// </summary>
 		CheckConnectionOnly,
+		DefaultBehavior,
+		OfflineDatabaseCheck
 	}
 
 	/// <summary>
@@ -42,6 +44,14 @@ namespace Jalvirio.Fdm.Common.Interfaces.DatabaseService
 		/// FDM Database is from newer version.
 		/// </summary>
 		FdmDatabaseIsFromNewerVersion,
+		DatabaseVersionMustBeUpgraded,
+		DatabaseVersionTooHigh,
+		DatabaseVersionTooLow,
+		NoError,
+		NotImplemented,
+		Ok,
+		UnsupportedDatabaseVersion,
+		ValidConnection
 	}
 
 	/// <summary>
@@ -63,7 +73,10 @@ namespace Jalvirio.Fdm.Common.Interfaces.DatabaseService
 		/// <summary>
 		/// Shows database and reporting section.
 		/// </summary>
-		All = ReportingSection
+		All = ReportingSection,
+		ShowMultipleDatabaseOptions = 2,
+		SinglePage = 4,
+		enableReporting = 8
 	}
 
 	/// <summary>
@@ -94,7 +107,17 @@ namespace Jalvirio.Fdm.Common.Interfaces.DatabaseService
 		/// <summary>
 		/// Warning was shown retry.
 		/// </summary>
-		WarningWasShownRetry
+		WarningWasShownRetry,
+		DatabaseVersionTooHigh,
+		DatabaseVersionTooLow,
+		InvalidSettings,
+		MissingPatch,
+		NoError,
+		NoFdmDatabase,
+		Ok,
+		Unkown,
+		UnsupportedDatabase,
+		WrongVersion
 	}
 
 	/// <summary>
@@ -120,6 +143,19 @@ namespace Jalvirio.Fdm.Common.Interfaces.DatabaseService
 	    /// <summary>
 	    /// Error no rights to create new device.
 	    /// </summary>
-	    ErrorNoRightsToCreateNewDevice
+	    ErrorNoRightsToCreateNewDevice,
+	    Created,
+	    DeviceAndConfigurationCreated,
+	    Failed,
+	    New,
+	    NewDeviceInfoUsed,
+	    NoDeviceFound,
+	    NoParentCreated,
+	    NotSupported,
+	    NotSupportedFirmwareVersion,
+	    SUCCESS,
+	    Saved,
+	    Success,
+	    Updated
 	}
 }

@@ -1,4 +1,3 @@
-using Jalvirio.Device.Common.Interfaces.Resources;
 using Jalvirio.Fdm.Common.Interfaces.DatabaseService.Automatic;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.ObjectModel;
-using Jalvirio.Device.Common.Interfaces.Resources;
 using Jalvirio.Fdm.Common.Interfaces.DatabaseService.Automatic;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Jalvirio.Fdm.Common.Interfaces.Events;

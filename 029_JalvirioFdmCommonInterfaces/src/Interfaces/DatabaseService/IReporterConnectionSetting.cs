@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using Jalvirio.Device.Common.Interfaces.Resources;
 using Jalvirio.Fdm.Common.Interfaces.DashboardAccessService;
 using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
 using Jalvirio.Fdm.Common.Interfaces.Enums;

@@ -10,6 +10,19 @@ namespace Jalvirio.Fdm.Common.Interfaces.BusinessEntities
         DifferentType,
         DifferentIntegrationDimension,
         DifferentLowStateText,
-        DifferentHighStateText
+        DifferentHighStateText,
+        AnyMismatch,
+        DifferingEngineeringUnits,
+        FullyMergeable,
+        Incompatible,
+        Mergeable,
+        MpuMismatch,
+        NoHandling,
+        NotCompatible,
+        NotMergeable,
+        OverwriteDimension,
+        OverwriteTag,
+        OverwriteUnit,
+        Unmergeable
     }
 }

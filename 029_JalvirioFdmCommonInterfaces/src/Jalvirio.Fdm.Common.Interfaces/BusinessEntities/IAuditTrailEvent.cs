@@ -11,7 +11,11 @@ namespace Jalvirio.Fdm.Common.Interfaces.BusinessEntities
         UserAdministrationEnabled = 0x1,
         IsDeviceRelatedEvent = 0x2,
 		IsConfigurationRelatedEvent = 0x4,
-        IsMachineName = 0x8
+        IsMachineName = 0x8,
+        ConfigurationId = 0x10,
+        DeviceId = 0x20,
+        IsAnonymousUserEvent = 0x40,
+        IsHostSystem = 0x80
     }
 
 	public interface IAuditTrailEvent : IBusinessEntity, IEquatable<IAuditTrailEvent>, IBinaryDataAccess

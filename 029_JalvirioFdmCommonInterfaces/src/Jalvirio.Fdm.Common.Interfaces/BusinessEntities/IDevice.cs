@@ -10,7 +10,12 @@ namespace Jalvirio.Fdm.Common.Interfaces.BusinessEntities
 	public enum DeviceStatus
 	{
 		None = 0x00,
-		Merged = (1 << (int)0x0)
+		Merged = (1 << (int)0x0),
+		InUnmanagedFolder = 2,
+		NotAvailable = 4,
+		StateChanged = 8,
+		TemporarilyInactive = 16,
+		Undefined = 32
 	}
 
 	public interface IDevice : IBusinessEntity, IBinaryDataAccess

@@ -9,7 +9,15 @@ namespace Jalvirio.Fdm.Common.Interfaces.BusinessEntities
         IsAdditionalHour = 0x01,
         IsHighspeed = 0x02,
         IsUntrustedData = 0x04,
-        IsChecksumInvalid = 0x08
+        IsChecksumInvalid = 0x08,
+        Aggregation = 0x10,
+        Cloned = 0x20,
+        DstStart = 0x40,
+        Imported = 0x80,
+        Manipulated = 0x81,
+        ManipulatedChecksum = 0x82,
+        ManipulatedValue = 0x83,
+        SourceMismatch = 0x84
     }
 
     public interface IMeasurement : IBinaryDataAccess

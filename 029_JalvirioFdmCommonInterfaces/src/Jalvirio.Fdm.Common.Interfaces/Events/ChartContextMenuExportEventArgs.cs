@@ -20,6 +20,7 @@ namespace Jalvirio.Fdm.Common.Interfaces.Events
          None,
          ToXls,
          ToCsv,
+         Visualization
       }
    }
 }

@@ -9,12 +9,12 @@ namespace Jalvirio.Fdm.Common.Interfaces.Enums
 
         public static bool IsImportedData(this DataIntegrityType dataIntegrityType)
         {
-            return ((dataIntegrityType & DataIntegrityType.Imported) == DataIntegrityType.Imported);
+            return ((dataIntegrityType & DataIntegrityType.ImportedData) == DataIntegrityType.ImportedData);
         }
 
         public static bool IsChecksumInvalid(this DataIntegrityType dataIntegrityType)
         {
-            return ((dataIntegrityType & DataIntegrityType.CheckSumInvalid) == DataIntegrityType.CheckSumInvalid);
+            return ((dataIntegrityType & DataIntegrityType.ChecksumInvalid) == DataIntegrityType.ChecksumInvalid);
         }
     }
 }

@@ -4,6 +4,16 @@ namespace Jalvirio.Fdm.Common.Interfaces
   {
     None,
     FullAccess,
-    Restricted
+    Restricted,
+    AttributeNotSelectable,
+    Denied,
+    ForAllDevices,
+    ForNoDevices,
+    LimitedAccess,
+    Measurements,
+    NoAccess,
+    ProfessionalVersion,
+    ReadOnly,
+    UnrestrictedAccess
   }
 }

@@ -8,7 +8,6 @@ using Jalvirio.Fdm.LiveDataInterfaces;
 using Jalvirio.Shared.Logging;
 using LiveChannelDataList = Jalvirio.Fdm.LiveDataInterfaces.LiveChannelDataList;
 using LiveComSettingsData = Jalvirio.Fdm.LiveDataInterfaces.LiveComSettingsData;
-using LiveVariantData = Jalvirio.Fdm.LiveDataInterfaces.LiveVariantData;
 
 #endregion
 

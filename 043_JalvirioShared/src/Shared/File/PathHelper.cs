@@ -65,5 +65,22 @@ namespace Jalvirio.Shared.File
                 return false;
             }
         }
+
+        public static bool Delete(string path)
+        {
+            try
+            {
+                if (string.IsNullOrEmpty(path) || !Directory.Exists(path))
+                {
+                    return false;
+                }
+                Directory.Delete(path, true);
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
     }
 }

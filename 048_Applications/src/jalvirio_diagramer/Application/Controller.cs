@@ -71,8 +71,8 @@ namespace Jalvirio.Diagramer.Application
 
         Thread.CurrentThread.CurrentCulture = this.Model.Language;
         Thread.CurrentThread.CurrentUICulture = this.Model.Language;
-        this.Publisher.Publish(this, Strings.ApplicationInitLanguageOk, ErrorCodes.Success, PublishLevels.Debug, this.Model.XmlLanguage);
-        this.Publisher.Publish(this, Strings.ApplicationInitControllerOk, ErrorCodes.Success);
+        this.Publisher.Publish(this, Strings.ApplicationInitLanguageOk, ErrorCodes.Ok, PublishLevels.Debug, this.Model.XmlLanguage);
+        this.Publisher.Publish(this, Strings.ApplicationInitControllerOk, ErrorCodes.Ok);
       }
       catch(Exception e)
       {
@@ -97,7 +97,7 @@ namespace Jalvirio.Diagramer.Application
         case ModelPropertyKeys.IsLogging:
           MessageLogger.Instance.IsEnabled = (bool)e.Value;
           break;
-        case ModelPropertyKeys.LogMessageType:
+        case ModelPropertyKeys.XmlLogLevel:
           MessageLogger.Instance.LogLevel = (LogLevels)e.Value;
           break;
         case ModelPropertyKeys.MaxLogFileSize:

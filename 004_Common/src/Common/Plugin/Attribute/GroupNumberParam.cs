@@ -6,7 +6,7 @@ namespace Jalvirio.Diagramer.Common
     [AttributeUsage(AttributeTargets.Property, AllowMultiple = false, Inherited = true)]
     public class GroupNumberParam : Attribute
     {
-        public GroupNumberParam(int[] values)
+        public GroupNumberParam(params int[] values)
         {
             this.Values = new List<int>(values);
         }

@@ -25,6 +25,12 @@ namespace Jalvirio.Diagramer.Common
         Ok = 0,
         Exception = 1,
         Unknown = 2,
-        XmlInvalidCast = 3
+        XmlInvalidCast = 3,
+        XmlException = 4,
+        Failure = 5,
+        Error = 6,
+        ErrorInput = 7,
+        ApplicationError = 8,
+        Void = 9
     }
 }

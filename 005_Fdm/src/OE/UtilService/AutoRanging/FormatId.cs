@@ -15,6 +15,17 @@ namespace AutoRanging
         FLOAT_X_XXX,
         FLOAT_X_XXXX,
         FLOAT_X_XXXXX,
-        FLOAT_X_XXXXXX
+        FLOAT_X_XXXXXX,
+        Undefined,
+        Circuit,
+        Sec_0,
+        Sec_1,
+        Sec_2,
+        Sec_3,
+        Sec_4,
+        Sec_5,
+        Sec_6,
+        Time_Millisec,
+        Time_Microsec
     }
 }

@@ -615,7 +615,7 @@ namespace Jalvirio.DeviceAccess.Communication.PCW
         /// </summary>
         /// <param name="stream">zu sendende Daten</param>
         /// <param name="retry">Anzahl der Versuche</param>
-        public void WriteUnpackedBytes(byte[] stream, int retry)
+        public override void WriteUnpackedBytes(byte[] stream, int retry)
         {
             try
             {
@@ -673,7 +673,7 @@ namespace Jalvirio.DeviceAccess.Communication.PCW
         /// <param name="stream">zu sendende Daten</param>
         /// <param name="retry">Anzahl der Versuche</param>
         /// <returns>Die gelesene Daten des geschriebenen Frames</returns>
-        public byte[] WriteUnpackedBytesReadProtocol(byte[] stream, int retry)
+        public override byte[] WriteUnpackedBytesReadProtocol(byte[] stream, int retry)
         {
             try
             {

@@ -333,9 +333,9 @@ namespace Jalvirio.DeviceAccess.Communication.PCW.Shared
             [Description("1")]
             ReturnCode = 0,
             [Description("1")]
-            BlockNr = 0,
+            BlockNr = 1,
             [Description("-1")]
-            Data = 1
+            Data = 2
         }
 
         #region FileVersionDataKeys

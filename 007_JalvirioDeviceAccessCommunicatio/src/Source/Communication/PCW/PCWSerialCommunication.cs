@@ -14,7 +14,7 @@ namespace Jalvirio.DeviceAccess.Communication.PCW
         public PCWSerialCommunication(byte deviceAddress)
             : this(new SerialBasicSettings()
                 {
-                    BaudRate = SerialBasicSettings.BaudRateKeys.BR_115200,
+                    BaudRate = SerialBasicSettings.BaudRateKeys.BR115200,
                     DataBits = SerialBasicSettings.DataBitKeys.DB8,
                     Parity = Parity.Even,
                     PortName = "COM1",

@@ -1,4 +1,4 @@
-using Lanlavan.Fdm.AutoRanging;
+using AutoRanging;
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Blocks {
   public interface ICalSampleBlock {

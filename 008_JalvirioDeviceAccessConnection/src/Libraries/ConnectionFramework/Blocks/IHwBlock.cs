@@ -1,5 +1,4 @@
 using System;
-using Jalvirio.DeviceAccess.Transport.Contract;
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Blocks {
   public interface IHwBlock : IBlockBase {

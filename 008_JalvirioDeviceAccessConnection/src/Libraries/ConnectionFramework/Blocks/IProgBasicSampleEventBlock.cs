@@ -1,5 +1,5 @@
 using System;
-using Lanlavan.Fdm.AutoRanging;
+using AutoRanging;
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Blocks {
   public interface IProgBasicSampleEventBlock : IProgramBlock, IBlockBase {

@@ -4,9 +4,8 @@ using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
 using Jalvirio.DeviceAccess.Connection;
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Memosens.Enums;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Blocks;
-using Jalvirio.Fdm.AutoRanging;
+using AutoRanging;
 using Jalvirio.Fdm.Common.BusinessEntities.Helper;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Probenehmer;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
@@ -140,7 +139,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Probenehmer
 		/// <value>LogbookType</value>
 		public LogbookType LogbookType
 		{
-			get { return LogbookType.Calibration; }
+			get { return LogbookType.CalibrationLogbook; }
 		}
 
 		#endregion
@@ -155,7 +154,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Probenehmer
 		{
 			get
 			{
-				if (CalibrationBlock.CalibrationDataSetType == CalibrationDataSetType.Canby)
+				if (CalibrationBlock.CalibrationDataSetType == CalibrationDataSetType.SamplerCalibration)
 				{
 					return this.CreateSamplerCalibrationMessage();
 				}
@@ -630,7 +629,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Probenehmer
 				logbookMessage.AppendLine();
 
 				// Nominal
-				if ((reference.Validity & CalRawValidity.Nominal) == CalRawValidity.Nominal)
+				if ((reference.Validity & Validities.NominalValue) == Validities.NominalValue)
 				{
 					logbookMessage.Append("   ");
 					logbookMessage.Append(Resources.BusinessEntities.Resources.Str_LogbookStandardValue).Append(": ");
@@ -639,7 +638,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Probenehmer
 				}
 
 				// Raw
-				if ((reference.Validity & CalRawValidity.Raw) == CalRawValidity.Raw)
+				if ((reference.Validity & Validities.RawValue) == Validities.RawValue)
 				{
 					logbookMessage.Append("   ");
 					logbookMessage.Append(Resources.BusinessEntities.Resources.Str_LogbookRawValue).Append(": ");
@@ -648,7 +647,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Probenehmer
 				}
 
 				// Temperature
-				if ((reference.Validity & CalRawValidity.Temperature) == CalRawValidity.Temperature)
+				if ((reference.Validity & Validities.Temperature) == Validities.Temperature)
 				{
 					logbookMessage.Append("   ");
 					logbookMessage.Append(Resources.BusinessEntities.Resources.Str_LogbookTemperature).Append(": ");
@@ -657,7 +656,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Probenehmer
 				}
 
 				// Setting Time
-				if ((reference.Validity & CalRawValidity.SettingTime) == CalRawValidity.SettingTime)
+				if ((reference.Validity & Validities.SettingTime) == Validities.SettingTime)
 				{
 					logbookMessage.Append("   ");
 					logbookMessage.Append(Resources.BusinessEntities.Resources.Str_LogbookResponseTime).Append(": ");
@@ -667,7 +666,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Probenehmer
 			}
 
 			// Zeile mit der Id typ anhängen
-			if (CalibrationBlock.CalibrationDataSetType == CalibrationDataSetType.None || CalibrationBlock.CalibrationDataSetType != CalibrationDataSetType.Default)
+			if (CalibrationBlock.CalibrationDataSetType == CalibrationDataSetType.None || CalibrationBlock.CalibrationDataSetType != CalibrationDataSetType.MemosensCalibration)
 			{
 				logbookMessage.Append(Resources.BusinessEntities.Resources.Str_LogbookTypeId).Append(": ");
 				logbookMessage.Append(CalibrationBlock.CalibrationMode.ToString());

@@ -235,30 +235,30 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.DataConversion
 				{
 					switch (logbookType)
 					{
-						case BlockLogbookType.Hardware:
+						case BlockLogbookType.HardwareLogbook:
 							hwBlock = (IHwBlock) formatter.Deserialize(stream);
 							return new HardwareLogbook(hwBlock.TimeStamp, hwBlock.DaylightSavingTime, hwBlock);
-						case BlockLogbookType.Version:
+						case BlockLogbookType.VersionLogbook:
 							verBlock = (IVerBlock) formatter.Deserialize(stream);
 							return new VersionLogbook(verBlock.TimeStamp, verBlock.DaylightSavingTime, verBlock);
-						case BlockLogbookType.AnalysatorEvent:
+						case BlockLogbookType.AnalyzerEventLogbook:
 							analysatorEventBlock = (IAnalysatorEventBlock) formatter.Deserialize(stream);
 							return new AnalysatorEventLogbook(analysatorEventBlock.TimeStamp,
 							                                  analysatorEventBlock.DaylightSavingTime, analysatorEventBlock);
-						case BlockLogbookType.Diagnostics:
+						case BlockLogbookType.DiagnosticsLogbook:
 							diagBlock = (IDiagBlock) formatter.Deserialize(stream);
 							return new DiagnosticsLogbook(diagBlock.TimeStamp, diagBlock.DaylightSavingTime, diagBlock);
-						case BlockLogbookType.Operation:
+						case BlockLogbookType.OperationLogbook:
 							paramBlock = (IParamBlock) formatter.Deserialize(stream);
 							return new OperationLogbook(paramBlock.TimeStamp, paramBlock.DaylightSavingTime, paramBlock);
-						case BlockLogbookType.Calibration:
+						case BlockLogbookType.CalibrationLogbook:
 							calBaseBlock = (ICalBaseBlock) formatter.Deserialize(stream);
 							return new CalibrationLogbook(calBaseBlock.TimeStamp, calBaseBlock.DaylightSavingTime, calBaseBlock);
-						case BlockLogbookType.AnalyzerCalibration:
+						case BlockLogbookType.AnalyzerCalibrationLogbook:
 							analyzerCalBaseBlock = (IAnalyzerCalBaseBlock) formatter.Deserialize(stream);
 							return new AnalyzerCalibrationLogbook(analyzerCalBaseBlock.TimeStamp,
 							                                      analyzerCalBaseBlock.DaylightSavingTime, analyzerCalBaseBlock);
-						case BlockLogbookType.Program:
+						case BlockLogbookType.ProgramLogbook:
 							programBlock = (IProgramBlock) formatter.Deserialize(stream);
 							return new ProgramLogbook(programBlock);
 						default:

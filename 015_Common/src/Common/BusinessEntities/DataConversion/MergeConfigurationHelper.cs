@@ -249,15 +249,15 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.DataConversion
                 {
                     case ChannelMergeResult.FullyMergeable:
                         return 0;
-                    case ChannelMergeResult.OneDifferentTag:
+                    case ChannelMergeResult.DifferentTag:
                         return 1;
                     case ChannelMergeResult.DifferentMeasurementUnit:
                         return 2;
-                    case ChannelMergeResult.OneDifferentType:
+                    case ChannelMergeResult.DifferentType:
                         return 3;
-                    case ChannelMergeResult.DifferentHighState:
+                    case ChannelMergeResult.DifferentHighStateText:
                         return 4;
-                    case ChannelMergeResult.DifferentLowState:
+                    case ChannelMergeResult.DifferentLowStateText:
                         return 5;
                     case ChannelMergeResult.DifferentIntegrationDimension:
                         return 6;
@@ -295,7 +295,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.DataConversion
         {
             switch (channelMergeResult)
             {
-                case ChannelMergeResult.OneDifferentTag:
+                case ChannelMergeResult.DifferentTag:
                     {
                         var msg = string.Format(System.Globalization.CultureInfo.InvariantCulture, Resources.Str_ConfigMergingDifferentTag,
                                                 sourceChannel.Tag, targetChannel.Tag);
@@ -309,7 +309,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.DataConversion
                         m_warnings.Add(new MergeConfigurationWarning(msg));
                         break;
                     }
-                case ChannelMergeResult.OneDifferentType:
+                case ChannelMergeResult.DifferentType:
                     {
                         var sAChannel = sourceChannel as IAnalogChannel;
                         var tAChannel = targetChannel as IAnalogChannel;
@@ -347,7 +347,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.DataConversion
                         }
                         break;
                     }
-                case ChannelMergeResult.DifferentLowState:
+                case ChannelMergeResult.DifferentLowStateText:
                     {
                         var sDChannel = sourceChannel as IDigitalChannel;
                         var tDChannel = targetChannel as IDigitalChannel;
@@ -365,7 +365,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.DataConversion
                         }
                         break;
                     }
-                case ChannelMergeResult.DifferentHighState:
+                case ChannelMergeResult.DifferentHighStateText:
                     {
                         var sDChannel = sourceChannel as IDigitalChannel;
                         var tDChannel = targetChannel as IDigitalChannel;

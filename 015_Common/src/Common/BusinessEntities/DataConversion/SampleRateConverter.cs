@@ -49,40 +49,40 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.DataConversion
                 case AnalysisType.HalfDay:
                     timeSpan = new TimeSpan(0, 12, 0, 0);
                     break;
-                case AnalysisType.SixHours:
+                case AnalysisType.Hour6:
                     timeSpan = new TimeSpan(0, 8, 0, 0);
                     break;
-                case AnalysisType.FourHours:
+                case AnalysisType.Hour4:
                     timeSpan = new TimeSpan(0, 6, 0, 0);
                     break;
-                case AnalysisType.ThreeHours:
+                case AnalysisType.Hour3:
                     timeSpan = new TimeSpan(0, 4, 0, 0);
                     break;
-                case AnalysisType.TwoHours:
+                case AnalysisType.Hour2:
                     timeSpan = new TimeSpan(0, 3, 0, 0);
                     break;
-                case AnalysisType.Hourly:
+                case AnalysisType.Hour1:
                     timeSpan = new TimeSpan(0, 2, 0, 0);
                     break;
-                case AnalysisType.HalfHour:
+                case AnalysisType.Min30:
                     timeSpan = new TimeSpan(0, 1, 0, 0);
                     break;
-                case AnalysisType.QuarterHour:
+                case AnalysisType.Min15:
                     timeSpan = new TimeSpan(0, 0, 30, 0);
                     break;
                 case AnalysisType.TenMinutesAndFifteenSeconds:
                     timeSpan = new TimeSpan(0, 0, 15, 0);
                     break;
-                case AnalysisType.TenMinutes:
+                case AnalysisType.Min10:
                     timeSpan = new TimeSpan(0, 0, 10, 0);
                     break;
-                case AnalysisType.FiveMinutes:
+                case AnalysisType.Min5:
                     timeSpan = new TimeSpan(0, 0, 5, 0);
                     break;
-                case AnalysisType.FourMinutes:
+                case AnalysisType.Min4:
                     timeSpan = new TimeSpan(0, 0, 4, 0);
                     break;
-                case AnalysisType.ThreeMinutes:
+                case AnalysisType.Min3:
                     timeSpan = new TimeSpan(0, 0, 3, 0);
                     break;
                 case AnalysisType.DoubleMinute:

@@ -31,29 +31,29 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.DataConversion
                     return RoundOffsetInternal(originalOffset, new TimeSpan(1, 0, 0, 0));
                 case AnalysisType.HalfDay:
                     return RoundOffsetInternal(originalOffset, new TimeSpan(0, 12, 0, 0));
-                case AnalysisType.SixHours:
+                case AnalysisType.Hour6:
                     return RoundOffsetInternal(originalOffset, new TimeSpan(0, 8, 0, 0));
-                case AnalysisType.FourHours:
+                case AnalysisType.Hour4:
                     return RoundOffsetInternal(originalOffset, new TimeSpan(0, 6, 0, 0));
-                case AnalysisType.ThreeHours:
+                case AnalysisType.Hour3:
                     return RoundOffsetInternal(originalOffset, new TimeSpan(0, 4, 0, 0));
-                case AnalysisType.TwoHours:
+                case AnalysisType.Hour2:
                     return RoundOffsetInternal(originalOffset, new TimeSpan(0, 3, 0, 0));
-                case AnalysisType.Hourly:
+                case AnalysisType.Hour1:
                     return RoundOffsetInternal(originalOffset, new TimeSpan(0, 2, 0, 0));
-                case AnalysisType.HalfHour:
+                case AnalysisType.Min30:
                     return RoundOffsetInternal(originalOffset, new TimeSpan(0, 1, 0, 0));
-                case AnalysisType.QuarterHour:
+                case AnalysisType.Min15:
                     return RoundOffsetInternal(originalOffset, new TimeSpan(0, 0, 30, 0));
                 case AnalysisType.TenMinutesAndFifteenSeconds:
                     return RoundOffsetInternal(originalOffset, new TimeSpan(0, 0, 15, 0));
-                case AnalysisType.TenMinutes:
+                case AnalysisType.Min10:
                     return RoundOffsetInternal(originalOffset, new TimeSpan(0, 0, 10, 0));
-                case AnalysisType.FiveMinutes:
+                case AnalysisType.Min5:
                     return RoundOffsetInternal(originalOffset, new TimeSpan(0, 0, 5, 0));
-                case AnalysisType.FourMinutes:
+                case AnalysisType.Min4:
                     return RoundOffsetInternal(originalOffset, new TimeSpan(0, 0, 4, 0));
-                case AnalysisType.ThreeMinutes:
+                case AnalysisType.Min3:
                     return RoundOffsetInternal(originalOffset, new TimeSpan(0, 0, 3, 0));
                 case AnalysisType.DoubleMinute:
                     return RoundOffsetInternal(originalOffset, new TimeSpan(0, 0, 2, 0));

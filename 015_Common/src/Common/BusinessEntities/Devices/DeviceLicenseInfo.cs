@@ -38,7 +38,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Devices
                         case DeviceType.Camcorder:
                             return AccessLevel.UnrestrictedAccess;
                         default:
-                            return AccessLevel.RestrictedAccess;
+                            return AccessLevel.Restricted;
                     }
                 case LicenseType.FamilyPack:
                 case LicenseType.LogMetalPack:

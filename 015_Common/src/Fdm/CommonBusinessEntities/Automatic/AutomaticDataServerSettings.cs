@@ -6,6 +6,7 @@ using Jalvirio.Shared.Logging;
 
 namespace Jalvirio.Fdm.Common.BusinessEntities.Automatic
 {
+    using Resources = EH.Fdm.Common.Branding.Properties.Resources;
     [AutomaticQuery(Name = "Delete", DatabaseKey = AutomaticQueryAttribute.DatabaseKeys.Oracle,
         QueryKey = AutomaticQueryAttribute.QueryKeys.Delete, Query = "DELETE FROM \"AutomaticDataServerSettings\" WHERE \"AutomaticDataServerSettings\".id=:id", Params = "id")]
     [AutomaticQuery(Name = "Update", DatabaseKey = AutomaticQueryAttribute.DatabaseKeys.SqlServer,

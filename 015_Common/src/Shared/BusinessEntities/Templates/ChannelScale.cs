@@ -40,7 +40,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Templates
             HelpLineThree = 0;
             IsExponentialYAxisLabelAllowed = true;
             DecimalPlaces = 2;
-            GridLayout = GridLayout.Auto;
+            GridLayout = GridLayout.EnabledWithAutomaticInterval;
             CustomGridInterval = 1;
         }
 
@@ -85,7 +85,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Templates
             {
                 DecimalPlaces = info.GetByte("DecimalPlaces");
             }
-            GridLayout = GridLayout.Auto;
+            GridLayout = GridLayout.EnabledWithAutomaticInterval;
             CustomGridInterval = 2;
             if (version > 3)
             {

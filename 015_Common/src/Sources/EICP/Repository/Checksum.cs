@@ -11,7 +11,6 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.DataConversion
     using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
     using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Reports;
     using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
-    using Jalvirio.Fdm.Common.Interfaces.DatabaseService.ConfigurationModel;
 
 
     /// <summary>

@@ -73,18 +73,18 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Probenehmer
       {
         switch (this.ProgramBlock.BlockType)
         {
-          case ProgramBlockType.BasicProgramConfiguration:
+          case ProgramBlockType.BasicConfiguration:
             return this.RetrieveBasicConfigurationMessage();
-          case ProgramBlockType.StandardProgramConfiguration:
+          case ProgramBlockType.StandardConfiguration:
             return this.RetrieveStandardConfigurationMessage();
           case ProgramBlockType.SubProgramConfiguration:
             return this.RetrievePartProgramMessage();
           case ProgramBlockType.BasicSampleEvent:
             return this.RetrieveBasicSampleEventMessage();
-          case ProgramBlockType.SampleSampleEvent:
+          case ProgramBlockType.StandardSampleEvent:
             return this.RetrieveStandardSampleEventMessage();
           case ProgramBlockType.ProgramStop:
-          case ProgramBlockType.SubProgrammStop:
+          case ProgramBlockType.SubProgramStop:
             return this.RetrieveProgramStopMessage();
           case ProgramBlockType.GenericEvent:
             return this.RetrieveGenericEventMessage();
@@ -99,7 +99,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Probenehmer
     /// </summary>
     public LogbookType LogbookType
     {
-      get { return LogbookType.ProgrammLogbook; }
+      get { return LogbookType.ProgramLogbook; }
     }
 
     /// <summary>
@@ -496,7 +496,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Probenehmer
       }
 
       var builder = new StringBuilder();
-      if (programBlock.BlockType == ProgramBlockType.SubProgrammStop)
+      if (programBlock.BlockType == ProgramBlockType.SubProgramStop)
       {
         builder.AppendLine(Resources.Str_LogbookPartprogramStop);
         builder.Append(Resources.Str_LogbookPartprogramName).Append(": ");

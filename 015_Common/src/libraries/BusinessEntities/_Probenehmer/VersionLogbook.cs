@@ -66,7 +66,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Probenehmer
     /// </summary>
     public LogbookType LogbookType
     {
-      get { return LogbookType.FirmwareVersion; }
+      get { return LogbookType.VersionLogbook; }
     }
 
     /// <summary>

@@ -481,7 +481,195 @@ namespace Jalvirio.Fdm.Common.Interfaces.Enums
 		/// <summary>
 		/// Der Protokoll-Version-nicht-unterstützt-Dialog wurde deaktiviert.
 		/// </summary>
-		ProtocolUnsupportedWarningDisabled = 201
+		ProtocolUnsupportedWarningDisabled = 201,
+		AUTO_DataExport_ExportJobChanged = 202,
+		AcknowledgedAlarm = 203,
+		AcknowledgedAllAlarms = 204,
+		AcknowledgedEvent = 205,
+		AddDevice = 206,
+		AddedAlarmRecipient = 207,
+		AddedAlarmRedirectionFunction = 208,
+		AddedMonitoringParameter = 209,
+		AutoMultiPdfExportJob = 210,
+		AutomaticExportServiceSettingsChanged = 211,
+		AutomaticPdfExportJobSettingsChangedEvent = 212,
+		AutomaticReadJobSave = 213,
+		AutomaticRealTimeJobSave = 214,
+		AutomaticServiceLoginChanged = 215,
+		AutomaticServiceSettingsChanged = 216,
+		AutomaticServiceSettingsUpdated = 217,
+		AutomaticServiceStartTypeChanged = 218,
+		AutomaticTrayIconStartTypeChanged = 219,
+		AutomaticWebExportJobSettingsChangedEvent = 220,
+		AutomaticXlsCsvExportLoginSettingsChangedEvent = 221,
+		BackedUpDatabase = 222,
+		BinaryAutomaticExportEditLogin = 223,
+		BinaryAutomaticExportEdited = 224,
+		CertificateRecordPrinted = 225,
+		ChangeCommunicationSettingManually = 226,
+		ChangeDefaultAdministratorRight = 227,
+		ChangedAlarmDelay = 228,
+		ChangedAlarmLimit = 229,
+		ChangedAlarmPriority = 230,
+		ChangedAllPermissionsForRole = 231,
+		ChangedLoggingGroup = 232,
+		ChangedMonitoringParameter = 233,
+		ChangedOwnPassword = 234,
+		ChangedPermissionsForRoleForFunctionBlockFolder = 235,
+		ChangedSinglePermissionForRole = 236,
+		ChangedSinglePermissionForRoleForFunctionBlock = 237,
+		ChangedSinglePermissionsForRoleForFunctionBlockFolder = 238,
+		ChangedUserRole = 239,
+		ChangedWatchdogTimeout = 240,
+		ClearedAlarmHistory = 241,
+		ClearedGloballyHiddenWorkspacesState = 242,
+		ClearedGloballyProtectedWorkspaceState = 243,
+		ClearedUserPassword = 244,
+		CompletedCommissioningAutoCreatedStructure = 245,
+		ConfigurationChangedAutomaticLogin = 246,
+		ConfigurationFileImported = 247,
+		CreatedAlarmCondition = 248,
+		CreatedAlarmGroup = 249,
+		CreatedConfiguration = 250,
+		CreatedDataObject = 251,
+		CreatedEventCondition = 252,
+		CreatedInstantaneousAlarm = 253,
+		CreatedLoggingGroup = 254,
+		CreatedMonitoringGroup = 255,
+		CreatedReferencedAlarm = 256,
+		CreatedSetValueInjection = 257,
+		CreatedSimulatedConfiguration = 258,
+		CreatedSimulatedDevice = 259,
+		CreatedStatefulAlarm = 260,
+		DataExportCsv = 261,
+		DatabaseAccessDenied = 262,
+		DeleteAutomaticEdited = 263,
+		DeletedAlarmCondition = 264,
+		DeletedAlarmGroup = 265,
+		DeletedConfiguration = 266,
+		DeletedDataObject = 267,
+		DeletedEventCondition = 268,
+		DeletedLoggingGroup = 269,
+		DeletedMonitoringGroup = 270,
+		DeletedReferencedAlarm = 271,
+		DeletedSetValueInjection = 272,
+		DeletedValues = 273,
+		DetectedDivergingConfigurations = 274,
+		DisabledAlarmCondition = 275,
+		DisabledAlarmRedirection = 276,
+		DisabledClustering = 277,
+		DisabledRedundancy = 278,
+		EditedAlarmCondition = 279,
+		EditedAlarmGroup = 280,
+		EditedAlarmRecipient = 281,
+		EditedAlarmRedirectionFunction = 282,
+		EditedEventCondition = 283,
+		EditedReferencedAlarm = 284,
+		EditedSetValueInjection = 285,
+		EnabledAlarmCondition = 286,
+		EnabledAlarmRedirection = 287,
+		EnabledClustering = 288,
+		EnabledRedundancy = 289,
+		ExportedAlarmHistory = 290,
+		ExportedConfiguration = 291,
+		ExportedUserAdministration = 292,
+		FirmwareUpdateWarningDisabled = 293,
+		FirmwareUpdateWarningDisplayed = 294,
+		FirmwareWarningPrompt = 295,
+		FirmwareWarningSuppressed = 296,
+		GemddChangeAutomaticServiceSettings = 297,
+		GemddScheduleBinaryExportJob = 298,
+		GemddScheduleDeleteJob = 299,
+		GemddScheduleExcelExportJob = 300,
+		GrantDeviceAccessRights = 301,
+		ImportEx = 302,
+		ImportFromReadwin = 303,
+		ImportFtpFileWithError = 304,
+		ImportSingleFormat = 305,
+		ImportUsb = 306,
+		ImportedClassicFdConfiguration = 307,
+		ImportedConfiguration = 308,
+		ImportedDeviceData = 309,
+		ImportedUserAdministration = 310,
+		IncompatibleDeviceDetected = 311,
+		MergeConfiguration = 312,
+		MissingLicense = 313,
+		NewerDeviceFirmwareDetected = 314,
+		ObjektMultiTemplatePdfExportJobEdit = 315,
+		ObjektMultiTemplatePdfExportJobHostNameEdit = 316,
+		OpcClientAccessDenied = 317,
+		PermanentlyRedundantToTemporary = 318,
+		PermissionChangesWritten = 319,
+		ReadParametersFailed = 320,
+		ReadoutFromMemoryCard = 321,
+		ReadoutOnlineDeviceError = 322,
+		ReceivedOpcServerInquiry = 323,
+		RemovedAlarmRecipient = 324,
+		RemovedAlarmRedirectionFunction = 325,
+		RemovedMonitoringParameter = 326,
+		ResetWatchdog = 327,
+		ResolvedDivergingConfigurations = 328,
+		RestoredDatabase = 329,
+		SavedBlockDiagramEditor = 330,
+		SavedClassicFlatdiagramsAndCompileCode = 331,
+		SentFunctionBlockDiagramToOpcServer = 332,
+		ServiceActive = 333,
+		ServiceContinuePending = 334,
+		ServiceInactive = 335,
+		ServicePausePending = 336,
+		ServicePaused = 337,
+		ServiceStartPending = 338,
+		ServiceStopPending = 339,
+		SetClientsPermissions = 340,
+		SetEditPasswordByUser = 341,
+		SetGloballyHiddenWorkspaceState = 342,
+		SetGloballyProtectedWorkspaceState = 343,
+		SetHidePasswordByUser = 344,
+		SetInitialUserPassword = 345,
+		SetRolesPermissions = 346,
+		SetUsersPermissions = 347,
+		SettingsExported = 348,
+		ShelvedAlarm = 349,
+		ShowedActualForces = 350,
+		SplitMonitoringGroup = 351,
+		StartedConfiguration = 352,
+		StartedDataObject = 353,
+		StartedLogging = 354,
+		StoppedConfiguration = 355,
+		StoppedDataObject = 356,
+		StoppedLogging = 357,
+		StoppedShowingActualForces = 358,
+		SuppressedAlarm = 359,
+		SwitchedConfiguration = 360,
+		SwitchedWatchdogOff = 361,
+		SwitchedWatchdogOn = 362,
+		TemplateSaved = 363,
+		TemporaryRedundantToPermanent = 364,
+		TimeSyncAutomaticEdited = 365,
+		TransducerDataArchivedFromBinary = 366,
+		TransducerDataArchivedToBinary = 367,
+		TriedInvalidPassword = 368,
+		TriedSettingEditPassword = 369,
+		TriedSettingHidePassword = 370,
+		Undefined = 371,
+		UnshelvedAlarm = 372,
+		UnsplitMonitoringGroup = 373,
+		UnsuppressedAlarm = 374,
+		UpdatedAutomaticCertificationPdfExport = 375,
+		UserAdministrationDatabaseSettingChanged = 376,
+		UserAdministrationLoginFailed = 377,
+		UserAdministrationLoginSucceed = 378,
+		UserAdministrationLoginSucceedPasswordChanged = 379,
+		UserAdministrationLoginSucceedPasswordExpired = 380,
+		UserAdministrationLogout = 381,
+		UserAssignedToDevice = 382,
+		UserDisabled = 383,
+		UserManagementActivated = 384,
+		UserManagementDeactivated = 385,
+		VisualizationEnded = 386,
+		VisualizationStarted = 387,
+		WarningMinSpaceOnEngineeringMachine = 388,
+		WarningMinSpaceReachedOnEngineeringMachine = 389
 	} 
 
 	/// <summary>
@@ -521,7 +709,28 @@ namespace Jalvirio.Fdm.Common.Interfaces.Enums
 		/// <summary>
 		/// The digital channel value is a report and not a measurement.
 		/// </summary>
-		DigitalReports = 4
+		DigitalReports = 4,
+		Analog = 5,
+		AnalogChannel = 6,
+		AnalogLinear = 7,
+		Average = 8,
+		AverageOn = 9,
+		BitValue = 10,
+		BooleanNumericDataType = 11,
+		Counter = 12,
+		Digital = 13,
+		DigitalChannel = 14,
+		DigitalMeasurementChannel = 15,
+		DigitalStepLinear = 16,
+		Double = 17,
+		Frequency = 18,
+		Instantaneous = 19,
+		Interval = 20,
+		Invalid = 21,
+		RegisterValue = 22,
+		State = 23,
+		Status = 24,
+		Unknown = 25
 	}
 
 
@@ -549,7 +758,21 @@ namespace Jalvirio.Fdm.Common.Interfaces.Enums
 		/// <summary>
 		/// BarGraph chart sequence.
 		/// </summary>
-		Bargraph = 3
+		Bargraph = 3,
+		AnalogLinear = 4,
+		AnalogStepLinear = 5,
+		DigitalStepLinear = 6,
+		DiscreteSequence = 7,
+		General = 8,
+		HierarchicalScatterPoints = 9,
+		IntervalSequence = 10,
+		MultitrendLineChart = 11,
+		Numeric = 12,
+		Performance = 13,
+		Text = 14,
+		Trend = 15,
+		TrendCounter = 16,
+		TrendState = 17
 	}
 
 
@@ -606,7 +829,10 @@ namespace Jalvirio.Fdm.Common.Interfaces.Enums
 		/// <summary>
 		/// Operational-time counter.
 		/// </summary>
-		OperationTime = 1
+		OperationTime = 1,
+		EnergyCounter = 2,
+		OperationalHours = 3,
+		RunningCounter = 4
 	}
 
 
@@ -633,7 +859,19 @@ namespace Jalvirio.Fdm.Common.Interfaces.Enums
 		/// <summary>
 		/// The checksum is invalid.
 		/// </summary>
-		ChecksumInvalid = 0x02
+		ChecksumInvalid = 0x02,
+		Checksum = 0x04,
+		Corrupted = 0x08,
+		DAMAGED_ERROR = 0x10,
+		DataComplete = 0x20,
+		Error = 0x40,
+		Infrastructure = 0x80,
+		Invalid = 0x81,
+		InvalidReport = 0x82,
+		Locked = 0x83,
+		MassStorageDerived = 0x84,
+		Replaced = 0x85,
+		WarningChecksumNotFlag = 0x86
 	}
 
 
@@ -657,7 +895,8 @@ namespace Jalvirio.Fdm.Common.Interfaces.Enums
 
 		Odbc = 3,
 
-		Oracle = 4
+		Oracle = 4,
+		SQL_SERVER_4_0 = 5
 	}
 
 
@@ -819,7 +1058,81 @@ namespace Jalvirio.Fdm.Common.Interfaces.Enums
 		/// </summary>
 		Calibration = 60,
 
-		UserComment = 0x64
+		UserComment = 0x64,
+		Alarm = 101,
+		AnalyzerLogbook = 102,
+		AnalyzerStatus = 103,
+		ApplicationException = 104,
+		ApplicationSettingsChange = 105,
+		BatteryStatus = 106,
+		ChannelStatus = 107,
+		Communication = 108,
+		Custom = 109,
+		DigitalInputEvent = 110,
+		DisplayHoldPeak = 111,
+		Failure = 112,
+		FirmwareChange = 113,
+		FormulaLogbook = 114,
+		General = 115,
+		HardwareModified = 116,
+		HmiBarcode = 117,
+		InputReading = 118,
+		InputText = 119,
+		Maintenance = 120,
+		MaintenanceRequest = 121,
+		Manual = 122,
+		Math = 123,
+		MinMaxInLimit = 124,
+		Normal = 125,
+		Obligatory = 126,
+		OperationStatusChange = 127,
+		OperatorDefined = 128,
+		ParameterChange = 129,
+		ProcessLogbook = 130,
+		ProgramLogBookRemoveAll = 131,
+		ProgramLogBookSampleProgram = 132,
+		RadioIdentNumber = 133,
+		RainBasedMeasurementRepeat = 134,
+		RainBasedMeasurementStart = 135,
+		RainBasedMeasurementStop = 136,
+		ReadingError = 137,
+		RecipeLogbook = 138,
+		ReferenceLogbook = 139,
+		SampleTakerLogbook = 140,
+		SelfCalibration = 141,
+		Setup = 142,
+		SpecialIncident = 143,
+		StartStopCycle = 144,
+		SystemLogbook = 145,
+		SystemStatus = 146,
+		TimeLimits = 147,
+		Timed = 148,
+		TrendInput = 149,
+		TriggerEntry = 150,
+		Undefined = 151,
+		Unknown = 152,
+		UserText = 153,
+		UserTextEvent = 154,
+		Warning = 155,
+		analyzer_calibration = 156,
+		digital_in_out = 157,
+		empty = 158,
+		empty_station = 159,
+		firmware_update = 160,
+		malfunction = 161,
+		ono_AMX3_weighing_process = 162,
+		ono_RPT = 163,
+		operating_mode = 164,
+		rinse_empty = 165,
+		set_calibration = 166,
+		set_parameter = 167,
+		start_cleaning = 168,
+		start_conditioning = 169,
+		start_cooling = 170,
+		start_filling = 171,
+		start_program = 172,
+		start_purge = 173,
+		start_sampling = 174
 	}
 
 
@@ -848,7 +1161,12 @@ namespace Jalvirio.Fdm.Common.Interfaces.Enums
 		/// <summary>
 		/// Indicating the user administration is enabled
 		/// </summary>
-		UserAdministrationEnabled = 0x08
+		UserAdministrationEnabled = 0x08,
+		DeviceDisconnected = 0x10,
+		EventFlankBased = 0x20,
+		HourTwentyFourReached = 0x40,
+		UserAdministrationAvailable = 0x80,
+		UserNamePresent = 0x81
 	}
 
 
@@ -871,7 +1189,16 @@ namespace Jalvirio.Fdm.Common.Interfaces.Enums
 		/// <summary>
 		/// The data are contained within an external memory card inside the device.
 		/// </summary>
-		MemoryCardInDevice = 2
+		MemoryCardInDevice = 2,
+		DeviceInfoFile = 3,
+		ExternalMemoryCard = 4,
+		FileSystem = 5,
+		Interface = 6,
+		Internal = 7,
+		Memory = 8,
+		MemoryCard = 9,
+		OpenWithMemoryCard = 10,
+		SdCard = 11
 	}
 
 
@@ -895,7 +1222,8 @@ namespace Jalvirio.Fdm.Common.Interfaces.Enums
 		/// The device clock is in an error state and the device timestamp cannot be used or
 		/// have deviation.
 		/// </summary>
-		Error = 2
+		Error = 2,
+		DeviceDataTimeError = 3
 	}
 
 
@@ -970,7 +1298,108 @@ namespace Jalvirio.Fdm.Common.Interfaces.Enums
 		/// Memograph-M device with RSG45.
 		/// Device type 8000, RSG45 optional.
 		/// </summary>
-		MemographMRsg45 = 12
+		MemographMRsg45 = 12,
+		AWR2000W = 13,
+		Air6A = 14,
+		Any = 15,
+		C99 = 16,
+		C99_PREMIUM = 17,
+		CSV = 18,
+		CX = 19,
+		Camcorder = 20,
+		ColorimetricProbe = 21,
+		DEVICE = 22,
+		DMU = 23,
+		DataManager = 24,
+		Deuta = 25,
+		Device = 26,
+		DoseMaster = 27,
+		E2_PLUS = 28,
+		E2_USB = 29,
+		E30 = 30,
+		E4 = 31,
+		EC30 = 32,
+		ECAN = 33,
+		Ehip3 = 34,
+		Ehip4 = 35,
+		EhipEasyGo = 36,
+		EmbeddedControlCenter = 37,
+		Energy = 38,
+		EnergyCalculator = 39,
+		EnergyDevice = 40,
+		EngyCal = 41,
+		FUN = 42,
+		FidoRoll = 43,
+		FlowDevice = 44,
+		FlowFusionAnalyzer = 45,
+		Fronius_Rest = 46,
+		GENERIC_ISERIES = 47,
+		Gds_Server = 48,
+		Generic = 49,
+		Genius = 50,
+		HighSpeedRecorder = 51,
+		InTouchL = 52,
+		InTouchPro = 53,
+		InTouchProNet = 54,
+		Invalid = 55,
+		JalvirioLogic = 56,
+		Jalvirio_UHW = 57,
+		Jalvirio_UHW_1 = 58,
+		Jalvirio_UMG_5xx = 59,
+		Jalvirio_WebServerNT = 60,
+		Logbook = 61,
+		M2460 = 62,
+		ManualRoll = 63,
+		MasterFlex = 64,
+		Mcs100Fe = 65,
+		MicroLog3 = 66,
+		MicroLogGo = 67,
+		Micropilot = 68,
+		ModularSensor = 69,
+		NmeaClient = 70,
+		NmeaServer = 71,
+		NoType = 72,
+		NotSpecified = 73,
+		Nox = 74,
+		OFFLINE_DEVICE = 75,
+		OpcServer = 76,
+		PN868 = 77,
+		PowerCube = 78,
+		ProBox = 79,
+		Probenehmer = 80,
+		QComBatch = 81,
+		RX30 = 82,
+		RadarFlex = 83,
+		RadioPigPro = 84,
+		RangeExtender = 85,
+		Recorder = 86,
+		Rfx400 = 87,
+		SITServer_gsnew = 88,
+		SITServer_gsold = 89,
+		SITServer_pvsold = 90,
+		SITServer_slrnew = 91,
+		SITServer_slrold = 92,
+		SPORT1 = 93,
+		Sampler = 94,
+		SensorProbe = 95,
+		Service = 96,
+		URR = 97,
+		Undefined = 98,
+		Unknown = 99,
+		VessData = 100,
+		VessData2 = 101,
+		VessMicropas = 102,
+		VessMinus = 103,
+		VessPlus = 104,
+		VessPlus2 = 105,
+		VessPro2 = 106,
+		VessPro3 = 107,
+		VessPro4 = 108,
+		Virtual = 109,
+		Welnevan_FLV_BlueBox = 110,
+		Wireless550D = 111,
+		http_PacNetSatellit = 112,
+		sanaspot = 113
 	}
 
 
@@ -1043,7 +1472,8 @@ namespace Jalvirio.Fdm.Common.Interfaces.Enums
 		/// <summary>
 		/// One update each thirty minutes.
 		/// </summary>
-		ThirtyMinutes = 12
+		ThirtyMinutes = 12,
+		None = 13
 	}
 
 
@@ -1108,7 +1538,39 @@ namespace Jalvirio.Fdm.Common.Interfaces.Enums
 		/// <summary>
 		/// Math channel is off.
 		/// </summary>
-		MathOff = 23
+		MathOff = 23,
+		Accumulator = 24,
+		ActiveEnergyMeterCounter = 25,
+		ActualValueOutput = 26,
+		And = 27,
+		BacklightCounter = 28,
+		DELTA_16_DOUBLE_PRECISION = 29,
+		DELTA_24_DOUBLE_PRECISION = 30,
+		DELTA_8_DOUBLE_PRECISION = 31,
+		Default = 32,
+		ElapsedTimeState = 33,
+		FlowCounter = 34,
+		InstrumentationOutput = 35,
+		Invalid = 36,
+		MathFunctionInActive = 37,
+		MaxOffValueOutput = 38,
+		MinOnValueOutput = 39,
+		NaturalCounter = 40,
+		NoValueOutput = 41,
+		OffEvent = 42,
+		OnOffValueInput = 43,
+		Or = 44,
+		PDbIndex = 45,
+		PULSE = 46,
+		RawBit = 47,
+		RawCounter = 48,
+		ReactiveEnergyMeterCounter = 49,
+		SwitchClosure = 50,
+		TimeLag = 51,
+		TotalOffValueOutput = 52,
+		TotalOnValueOutput = 53,
+		TotalValueOutput = 54,
+		Unknown = 55
 	}
 
 
@@ -1124,7 +1586,9 @@ namespace Jalvirio.Fdm.Common.Interfaces.Enums
 
 		Append = 2,
 		
-		Override = 3
+		Override = 3,
+		NoExport = 4,
+		SingleFile = 5
 	}
 
 
@@ -1143,7 +1607,21 @@ namespace Jalvirio.Fdm.Common.Interfaces.Enums
 
 		Rsd = 0x10,
 
-		Settings = 0x20
+		Settings = 0x20,
+		BinaryExport = 0x21,
+		CSVPlain = 0x22,
+		CsvTechnical = 0x23,
+		Fdm = 0x24,
+		FdmCsv = 0x25,
+		GenericCsv = 0x26,
+		ImportModeModel = 0x27,
+		MeasurementValueExportBinary = 0x28,
+		MeasurementValueExportBinary2 = 0x29,
+		ReadWinDevice = 0x2A,
+		SurferCsv = 0x2B,
+		TTSET = 0x2C,
+		Text = 0x2D,
+		VibrometerMat = 0x2E
 	}
 
 
@@ -1166,7 +1644,9 @@ namespace Jalvirio.Fdm.Common.Interfaces.Enums
 		/// <summary>
 		/// The help line is black.
 		/// </summary>
-		Black = 2
+		Black = 2,
+		Primary = 3,
+		SeriesColor = 4
 	}
 
 
@@ -1190,7 +1670,27 @@ namespace Jalvirio.Fdm.Common.Interfaces.Enums
 
 		HighAlarm1 = 0x40,
 
-		HighAlarm2 = 0x80
+		HighAlarm2 = 0x80,
+		EqualsOverLoadMax = 0x81,
+		EqualsOverLoadMin = 0x82,
+		IsOutsideLimitsMin = 0x83,
+		IsOverLoadMaxAbove = 0x84,
+		IsOverLoadMaxBelow = 0x85,
+		IsOverLoadMaxMinAbove = 0x86,
+		IsOverLoadMaxMinBetween = 0x87,
+		IsOverLoadMaxMinOutside = 0x88,
+		IsOverLoadMinAbove = 0x89,
+		IsOverLoadMinBelow = 0x8A,
+		IsOverLoadMinBetween = 0x8B,
+		IsOverLoadMinMaxAbove = 0x8C,
+		IsOverLoadMinMaxBelow = 0x8D,
+		IsOverLoadMinMaxWithin = 0x8E,
+		IsWithinLimitsMax = 0x8F,
+		IsWithinLimitsMin = 0x90,
+		Max1 = 0x91,
+		Max2 = 0x92,
+		Min1 = 0x93,
+		Min2 = 0x94
 	}
 
 
@@ -1235,7 +1735,14 @@ namespace Jalvirio.Fdm.Common.Interfaces.Enums
 		/// <summary>
 		/// Multi-User-navigation error (to multiple admins) if user deletion is activated
 		/// </summary>
-		MasterPasswordDetectedButMultipleAdminUsersExist = 7
+		MasterPasswordDetectedButMultipleAdminUsersExist = 7,
+		AccountLockoutByOtherUser = 8,
+		ExceededNumberOfLoginAttempts = 9,
+		InvalidPassword = 10,
+		Valid = 11,
+		ValidDefaultAdministrator = 12,
+		ValidPasswordExpired = 13,
+		ValidPasswordMustBeChanged = 14
 	}
 
 
@@ -1250,7 +1757,9 @@ namespace Jalvirio.Fdm.Common.Interfaces.Enums
 
 		Size650 = 1,
 
-		Size4500 = 2
+		Size4500 = 2,
+		None = 3,
+		Size4700MB = 4
 	}
 
 
@@ -1301,7 +1810,65 @@ namespace Jalvirio.Fdm.Common.Interfaces.Enums
 
 		CdiModem = 11,
 
-		SerialAutomatic = 12
+		SerialAutomatic = 12,
+		Auto = 13,
+		CDMA = 14,
+		CdiCdma = 15,
+		CdiGsm = 16,
+		CdiIridium = 17,
+		CdiSatellite = 18,
+		CdiSms = 19,
+		ConfigurationSerial = 20,
+		ConfigurationUSB = 21,
+		ECC = 22,
+		ETHERNET = 23,
+		Ehip = 24,
+		EhipIrLogger = 25,
+		EnergyWebEdgeP10 = 26,
+		EnergyWebServerNT = 27,
+		Ethernet = 28,
+		EthernetDescription = 29,
+		EthernetMsp432 = 30,
+		EthernetSerialQuery = 31,
+		GSM = 32,
+		Hart = 33,
+		HttpClient = 34,
+		LegacySerial = 35,
+		LegacyUsb = 36,
+		LiveDataC1 = 37,
+		LiveDataService = 38,
+		Modbus = 39,
+		Modem = 40,
+		ModemPc3 = 41,
+		OPC = 42,
+		Offline = 43,
+		Opc = 44,
+		OpcServer = 45,
+		PcAutomatic = 46,
+		PocketPC = 47,
+		ReadwinCableDownloadNew = 48,
+		ReadwinCableDownloadOld = 49,
+		ReadwinUsb = 50,
+		Satellite = 51,
+		Serial = 52,
+		SerialGpsType2 = 53,
+		SerialModbusRtu = 54,
+		SerialPc3 = 55,
+		Serialline = 56,
+		SeriallineAuto = 57,
+		SeriallineCdi = 58,
+		Server = 59,
+		Simulation = 60,
+		TCP = 61,
+		USB = 62,
+		Undefined = 63,
+		Unknown = 64,
+		Usb = 65,
+		UsbComplete = 66,
+		UsbPc = 67,
+		UsbPc3 = 68,
+		UsbSubLayer = 69,
+		WebAccessService = 70
 	}
 	
 	
@@ -1353,7 +1920,57 @@ namespace Jalvirio.Fdm.Common.Interfaces.Enums
 
 		Range30Minutes = 22,
 
-		Range15Minutes = 23
+		Range15Minutes = 23,
+		ALL = 24,
+		AllReferences = 25,
+		CalendarDay = 26,
+		CalendarMonth = 27,
+		FreeDateTimes = 28,
+		FromMassStorage = 29,
+		HalfYear = 30,
+		History12Hours = 31,
+		History1Day = 32,
+		History1Month = 33,
+		History1Week = 34,
+		History1Year = 35,
+		History2Days = 36,
+		History2Months = 37,
+		History2Weeks = 38,
+		History2Years = 39,
+		History3Months = 40,
+		History4Days = 41,
+		History6Months = 42,
+		HistorySinceLast = 43,
+		Hour = 44,
+		Last120Hours = 45,
+		Last12Hours = 46,
+		Last144Hours = 47,
+		Last14Days = 48,
+		Last15Minutes = 49,
+		Last16Hours = 50,
+		Last2Hours = 51,
+		Last30Minutes = 52,
+		Last3Weeks = 53,
+		Last48Hours = 54,
+		Last4Hours = 55,
+		Last6Hours = 56,
+		Last72Hours = 57,
+		Last8Hours = 58,
+		Last96Hours = 59,
+		LastDay = 60,
+		LastHour = 61,
+		LastWeek = 62,
+		Maximum = 63,
+		Month = 64,
+		OneTime = 65,
+		Other = 66,
+		Quarter = 67,
+		Sampled = 68,
+		SinceStart = 69,
+		Unknown = 70,
+		Until_now = 71,
+		Whole = 72,
+		Year = 73
 	}
 
 
@@ -1376,7 +1993,10 @@ namespace Jalvirio.Fdm.Common.Interfaces.Enums
 		/// <summary>
 		/// Show only month calendar,and all time controls but no date controls.
 		/// </summary>
-		Month = 2
+		Month = 2,
+		NormalPeriod = 3,
+		SmallPeriod = 4,
+		VaryingPeriod = 5
 	}
 
 
@@ -1517,7 +2137,57 @@ namespace Jalvirio.Fdm.Common.Interfaces.Enums
 
 		UserAdministrationSynchronizeUser = 66,
 
-        EnableUserAdministrationByLicense = 67
+        EnableUserAdministrationByLicense = 67,
+        AddAreaOrProcessCell = 68,
+        AddOrEditCommunicationSettings = 69,
+        AddSite = 70,
+        AllowSelectedAutomaticReadoutTaskModification = 71,
+        AllowSelectedAutomaticReadoutTaskStart = 72,
+        Automatic = 73,
+        AutomaticControl = 74,
+        AutomaticSettings = 75,
+        BasicUserEditRealName = 76,
+        BasicUserEditUserId = 77,
+        BasicUserEditUserPassword = 78,
+        CanChangeAutomaticBinaryExportLogJob = 79,
+        CanCreateNewVisualization = 80,
+        CanCreateVisualizationTemplate = 81,
+        CanEditTemplates = 82,
+        CanManageTemplates = 83,
+        CanOpenSavedVisualization = 84,
+        CanStartStopAutomaticBinaryExportLogJob = 85,
+        ConfigurationActive = 86,
+        CreateNewDevice = 87,
+        CreateNewVisualizationTemplate = 88,
+        CreateOrDeleteDevice = 89,
+        CsvFileImportAccess = 90,
+        DataManagementView = 91,
+        DataVisualization = 92,
+        DeleteNode = 93,
+        DeviceCreate = 94,
+        EXPORTED_DEVICE_SETTINGS = 95,
+        EditPlantTopology = 96,
+        EditUserAdministration = 97,
+        ExportAutomatic = 98,
+        ExportAutomaticJobControl = 99,
+        ExportData = 100,
+        FdaBinaryFileImportAccess = 101,
+        FdmBinaryFileImportAccess = 102,
+        FdmDataOffline = 103,
+        GemddTemplateProperties = 104,
+        GenerateSchedules = 105,
+        ImportData = 106,
+        MaintenanceDatabase = 107,
+        ManageDeviceInfo = 108,
+        ManageUsers = 109,
+        PermBpiDashboardNewReport = 110,
+        PermBpiReporting = 111,
+        ReceveOnlineValues = 112,
+        SaveTemplate = 113,
+        StartAutomatic = 114,
+        UserAdministration = 115,
+        ViewSoftwareLog = 116,
+        WriteVisualizationTemplates = 117
     }
 
 
@@ -1541,7 +2211,24 @@ namespace Jalvirio.Fdm.Common.Interfaces.Enums
 
 		NotInitialized = 6,
 
-		Unit = 7
+		Unit = 7,
+		DataLog = 8,
+		DeviceFolder = 9,
+		DeviceNode = 10,
+		DocumentFolder = 11,
+		Dummy = 12,
+		Factory = 13,
+		FunctionUnit = 14,
+		Log = 15,
+		MarketingLocation = 16,
+		None = 17,
+		OnlineDevice = 18,
+		Plant = 19,
+		PlantNode = 20,
+		PlantUnderConstruction = 21,
+		Relationship = 22,
+		TestSite = 23,
+		Undefined = 24
 	};
 
 
@@ -1598,7 +2285,27 @@ namespace Jalvirio.Fdm.Common.Interfaces.Enums
 
 		GeneralCommunicationError = 7,
 
-		ProtocolVersionNotSupported = 8
+		ProtocolVersionNotSupported = 8,
+		AtLeastOneInvalidRecordFileFound = 9,
+		BadCheckSum = 10,
+		BadRecordPeriod = 11,
+		BadTimestampQuality = 12,
+		Complete = 13,
+		DataIntegrityIssue = 14,
+		DatabaseProblem = 15,
+		Empty = 16,
+		FaultyReadout = 17,
+		FdmUpdateNecessaryError = 18,
+		MissingTimestamps = 19,
+		NewRecord = 20,
+		NoErrors = 21,
+		NoRecordFilesFound = 22,
+		Normal = 23,
+		ReadingDataFailed = 24,
+		RecoverableError = 25,
+		UnrecoverableError = 26,
+		Updated = 27,
+		Warnings = 28
 	}
 
 
@@ -1688,7 +2395,38 @@ namespace Jalvirio.Fdm.Common.Interfaces.Enums
 		IsSimulated = 22,
 	
 		[Description("Offset defined")]
-		OffsetDefined = 50
+		OffsetDefined = 50,
+		AlarmUnconfirmed = 51,
+		Calibrate = 52,
+		CollectionCancelled = 53,
+		CollectionFinished = 54,
+		CollectionStarted = 55,
+		Good = 56,
+		GoodEditedByOperator = 57,
+		InputSignalError = 58,
+		InvalidTransferCanceled = 59,
+		IsAlarm = 60,
+		IsAuto = 61,
+		IsDigiInputOff = 62,
+		IsDigiInputOn = 63,
+		IsExternalDigital = 64,
+		IsFaultyExternalAnalog = 65,
+		IsFurnace = 66,
+		IsNormal = 67,
+		IsOnline = 68,
+		IsValidExternalAnalog = 69,
+		IsWarning = 70,
+		NoValue = 71,
+		NotValid = 72,
+		Overflow = 73,
+		OverrangedLimit = 74,
+		Preparation = 75,
+		RefAdj = 76,
+		UnderflowSetValue = 77,
+		Unknown = 78,
+		UnknownStateValue = 79,
+		Valid = 80,
+		WrnDefectWhileAnalogMathCalculating = 81
 	}
 
 
@@ -1742,7 +2480,54 @@ namespace Jalvirio.Fdm.Common.Interfaces.Enums
 
 		Liquistation = 18,
 
-		LiquilineCM44 = 19
+		LiquilineCM44 = 19,
+		DMA_CVM_LOW_CONSUMPTION = 20,
+		DMA_CVM_STANDARD = 21,
+		DM_BC_DLC = 22,
+		DM_HC = 23,
+		DM_SA_CVM = 24,
+		ECOGRAPH_TS_TR_TM_TF = 25,
+		EnviromentalBaseStation = 26,
+		Fv1Circuit8I4O = 27,
+		Fv335WssModem = 28,
+		Fv3BlueFrameProType3 = 29,
+		Fv3BlueFrameProType5 = 30,
+		Fv3BlueFrameProType6 = 31,
+		Fv3BlueFrameProType7 = 32,
+		Fv3BlueFrameProType8 = 33,
+		Fv3BlueFrameProType9 = 34,
+		Fv3Csd = 35,
+		Fv3Relaybox = 36,
+		Fv3Unset = 37,
+		Fv3WssModemMkII = 38,
+		FvfaserRepeater = 39,
+		LIQUILINE_BASE = 40,
+		LIQUILINE_PLUS = 41,
+		LIQUILINE_SINGLE = 42,
+		LIQUILINE_TWIN = 43,
+		LIQUIPORT = 44,
+		LIQUIPORT_LIQUISTATION = 45,
+		LIQUISTATION_EPC = 46,
+		LIQUISTATION_FLOW = 47,
+		LIQUISTATION_FLOW_PLUS = 48,
+		LIQUISTATION_TWIN = 49,
+		LIQUISYSTEM = 50,
+		Liquiline150 = 51,
+		Liquiline160 = 52,
+		Liquiline170 = 53,
+		Liquiline180 = 54,
+		Liquiport20 = 55,
+		Liquistation50 = 56,
+		Liquistation51 = 57,
+		Liquistation52 = 58,
+		Liquistation53 = 59,
+		Liquistation54 = 60,
+		Liquistation55 = 61,
+		Liquistation56 = 62,
+		MEMOGRAPH_M = 63,
+		Mcs100Fe2 = 64,
+		NEO_BASIC = 65,
+		Ra33 = 66
 	}
 	
 	
@@ -1775,7 +2560,24 @@ namespace Jalvirio.Fdm.Common.Interfaces.Enums
 		/// <summary>
 		/// A live view template.
 		/// </summary>
-		LiveTemplate = 4
+		LiveTemplate = 4,
+		ALL = 5,
+		AUTOGENARETED_FOLDER = 6,
+		ChannelTemplate = 7,
+		Control = 8,
+		CustomVisualization = 9,
+		DesignFile = 10,
+		DevicePartTemplate = 11,
+		FlowLineVisualization = 12,
+		Node = 13,
+		OTHER = 14,
+		PostAnalysis = 15,
+		PredefinedVisualizationTemplate = 16,
+		SystemRoot = 17,
+		TemplateObject = 18,
+		UserVisualizationTemplate = 19,
+		Visualization = 20,
+		VisualizationTemplate = 21
 	}
 	
 	
@@ -1810,7 +2612,22 @@ namespace Jalvirio.Fdm.Common.Interfaces.Enums
 		/// <summary>
 		/// Show full seconds without any minutes or hours.
 		/// </summary>
-		Seconds = 5
+		Seconds = 5,
+		DecimalDays = 6,
+		DecimalHours = 7,
+		DecimalSeconds = 8,
+		HHmmss = 9,
+		HourMinuteSecondTM = 10,
+		HoursAndMinutesAndSeconds = 11,
+		HoursAndMinutesAndSecondsColonSeparated = 12,
+		HoursMinutes = 13,
+		HoursMinutesLeadingZeros = 14,
+		Invariant = 15,
+		Long = 16,
+		TIME_STAMP = 17,
+		ThousandTimeHoursSemiColons = 18,
+		ThousandTimeHoursStandard = 19,
+		TimeDateHoursMinutesSeconds = 20
 	}
 	
 	
@@ -1838,7 +2655,11 @@ namespace Jalvirio.Fdm.Common.Interfaces.Enums
 
 		ChannelTag = 8,
 
-		ChannelDimension = 9
+		ChannelDimension = 9,
+		AverageEnergyCounter = 10,
+		CounterDifference = 11,
+		MeasurementUnit = 12,
+		TotalEnergyCounter = 13
 	}
 	
 	
@@ -1863,7 +2684,26 @@ namespace Jalvirio.Fdm.Common.Interfaces.Enums
 
 		Operator = 5,
 
-		Observer = 6
+		Observer = 6,
+		Anonymous = 7,
+		AuditViewer = 8,
+		Engineer = 9,
+		EngineerPlus = 10,
+		FieldTechnician = 11,
+		GlobalProcessChainOwner = 12,
+		GlobalServiceAdministrator = 13,
+		LineMaintenance = 14,
+		NoRole = 15,
+		OperatorAccount = 16,
+		PlantMaintenance = 17,
+		SCRespWithCommercialInformation = 18,
+		Service = 19,
+		ServiceAdministrator = 20,
+		ServiceTechnician = 21,
+		StrokerLineOwner = 22,
+		SystemOperator = 23,
+		UserDenied = 24,
+		Viewer = 25
 	}
 	
 	
@@ -1883,7 +2723,27 @@ namespace Jalvirio.Fdm.Common.Interfaces.Enums
 		/// <summary>
 		/// One of more channels have an invalid checksum.
 		/// </summary>
-		InvalidChecksum = 2
+		InvalidChecksum = 2,
+		BatchError = 3,
+		BatchIntegrityCheckFailed = 4,
+		CheckSumIgnored = 5,
+		CheckSumValid = 6,
+		ChecksumError = 7,
+		ContainsManipulatedData = 8,
+		DataErrorIsChecksum = 9,
+		HasInvalidBatches = 10,
+		InconsistentData = 11,
+		Invalid = 12,
+		NOError = 13,
+		NoCheck = 14,
+		NoErrors = 15,
+		None = 16,
+		Normal = 17,
+		Safe = 18,
+		Unknown = 19,
+		Valid = 20,
+		ValidityFailed = 21,
+		ValidityOk = 22
 	}
 
 
@@ -1896,7 +2756,12 @@ namespace Jalvirio.Fdm.Common.Interfaces.Enums
 
 		LeftSide = 2,
 
-		RightSide = 3
+		RightSide = 3,
+		Invisible = 4,
+		Manual = 5,
+		NoAxis = 6,
+		None = 7,
+		Yaxis2 = 8
 	}
 
 
@@ -1914,6 +2779,7 @@ namespace Jalvirio.Fdm.Common.Interfaces.Enums
 		/// <summary>
 		/// Zoom the x and also the y axis (differently scaled).
 		/// </summary>
-		XAxisAndYAxis = 1
+		XAxisAndYAxis = 1,
+		None = 2
 	}
 }

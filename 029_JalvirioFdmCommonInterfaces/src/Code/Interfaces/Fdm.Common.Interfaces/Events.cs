@@ -1,6 +1,5 @@
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
-using Jalvirio.Fdm.Common.Interfaces.PlantService;
 namespace Jalvirio.Fdm.Common.Interfaces.Events
 { 
 public enum DeviceDataDeletedErrorCode
@@ -8,6 +7,9 @@ public enum DeviceDataDeletedErrorCode
         Successful =0,
         Failed=1,
         NoDataAvailable=2,
+        Aborted = 3,
+        DeviceNotResponding = 4,
+        NoError = 5
     }
 
 	public enum DeviceDetectionState
@@ -23,7 +25,13 @@ public enum DeviceDataDeletedErrorCode
 
 		Canceled = 3,
 
-		LicenseViolation = 4
+		LicenseViolation = 4,
+		DeviceDetected = 5,
+		DeviceFound = 6,
+		DeviceFoundButNotLicensed = 7,
+		Finished = 8,
+		NotAuthorized = 9,
+		NotSupported = 10
 	}
 	
 	
@@ -41,7 +49,13 @@ public enum DeviceDataDeletedErrorCode
 		/// <summary>
 		/// A dock window is about to close.
 		/// </summary>
-		BeforeClose = 1
+		BeforeClose = 1,
+		Close = 2,
+		DockWindowClosing = 3,
+		OnClose = 4,
+		PaneClosing = 5,
+		StatusChanging = 6,
+		WindowClosing = 7
 	}
 
 
@@ -64,7 +78,9 @@ public enum DeviceDataDeletedErrorCode
 		/// <summary>
 		/// The SD card reader is not locked.
 		/// </summary>
-		SdCardNotLocked = 2
+		SdCardNotLocked = 2,
+		Other = 3,
+		Timeout = 4
 	}
 	
 	
@@ -99,7 +115,18 @@ public enum DeviceDataDeletedErrorCode
 
 		TooManyPages = 3,
 
-		NoPage = 4
+		NoPage = 4,
+		Error = 5,
+		ExceedMaximumPages = 6,
+		FailToBuildPdfDocumentTooMuchdata = 7,
+		MaximumPageCount = 8,
+		NoData = 9,
+		NoDataAvailable = 10,
+		NoValuesFound = 11,
+		Success = 12,
+		TooManyDataAvailable = 13,
+		TooManyValuesFound = 14,
+		UnexpectedError = 15
 	}
 
 
@@ -122,7 +149,11 @@ public enum DeviceDataDeletedErrorCode
 
 		Canceled = 4,
 
-		Error = 5
+		Error = 5,
+		DeviceInformationError = 6,
+		DeviceInformationRead = 7,
+		DeviceNotResponding = 8,
+		NotSupported = 9
 	}
 	
 	
@@ -131,6 +162,7 @@ public enum DeviceDataDeletedErrorCode
 	{
 		None = 0,
 
-		Error = 1
+		Error = 1,
+		Ok = 2
 	}
 }

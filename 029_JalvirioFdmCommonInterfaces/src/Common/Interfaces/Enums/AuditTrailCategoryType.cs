@@ -10,6 +10,15 @@ namespace Jalvirio.Fdm.Common.Interfaces.Enums
         Template = 5,
         Login = 6,
         Automatic = 7,
-        ReadoutData = 8
+        ReadoutData = 8,
+        AlarmAndEventManagement = 9,
+        ApplicationAccessAndSecurity = 10,
+        ApplicationAccessManagement = 11,
+        ApplicationConfigurationManagement = 12,
+        ApplicationMaintenance = 13,
+        LogicManagement = 14,
+        Service = 15,
+        UserAdministration = 16,
+        UserManagement = 17
     }
     }

@@ -13,6 +13,7 @@ namespace Jalvirio.Fdm.Common.Interfaces.DatabaseService
         None,
         Successful,
         ErrorOverlappingTimespans,
+        IncompatibleDevices
     }
     public enum MergeConfigurationsResult
     {
@@ -34,6 +35,11 @@ namespace Jalvirio.Fdm.Common.Interfaces.DatabaseService
         /// The user cancelled the merge process.
         /// </summary>
         UserCancel,
+        ChannelOverhead,
+        Error,
+        IncompatibleVersion,
+        TimeOverlap,
+        UnableToMergeConfigurations
     }
 
     public interface IStructuralDatabaseLayer

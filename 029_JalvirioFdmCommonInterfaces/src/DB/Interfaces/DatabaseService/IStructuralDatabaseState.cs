@@ -6,6 +6,8 @@ namespace Jalvirio.Fdm.Common.Interfaces.DatabaseService
     {
         Successful,
         ErrorNoConnection,
+        Connected,
+        FailedToConnect
     }
 
     [Flags]
@@ -16,7 +18,15 @@ namespace Jalvirio.Fdm.Common.Interfaces.DatabaseService
         ErrorReportingServerNotAvailable = 0x02,
         ErrorPasswordWrong = 0x04,
         WarningUserDoesNotExist = 0x08,
-        WarningReadonlyUserHasTooManyAccessRights = 0x10
+        WarningReadonlyUserHasTooManyAccessRights = 0x10,
+        DatabaseServerNotAvailable = 0x20,
+        NoServerAvailable = 0x40,
+        NoUser = 0x80,
+        ReadonlyUserCredentialInvalid = 0x100,
+        ServerAccessibleButDatabaseNotAccessible = 0x200,
+        ServerReachable = 0x400,
+        UserHasTooManyRights = 0x800,
+        WrongPasswordForAdministrator = 0x1000
     }
 
     public enum RecreateErrorCode
@@ -24,6 +34,18 @@ namespace Jalvirio.Fdm.Common.Interfaces.DatabaseService
         None,
         ErrorNewerDatabaseExists,
         ErrorGeneric,
+        DatabaseTooNew,
+        ERROR_AMOUNT_OF_RETURNED_TABLES_WRONG,
+        ERROR_DATABASE_VERSION_COULD_NOT_BE_MATCHED,
+        Failure,
+        FoundNewerVersion,
+        LicensingError,
+        NoError,
+        NotPossible,
+        OperationFailed,
+        SUCESS,
+        Success,
+        WrongDataFormat
     }
 
     public enum LicenseErrorState
@@ -35,12 +57,24 @@ namespace Jalvirio.Fdm.Common.Interfaces.DatabaseService
         ErrorFloatingLicenseNotAvailable,
         WarningFloatingLicenseExpired,
 
+        Free,
+        Full,
+        Invalid,
+        LicenseAdded,
+        LicenseExpiredOrMaxDevicesReached,
+        MaxLicensesUsed,
+        NoError,
+        NoLicense,
+        UnauthorizedSerialUsage
     }
 
     public enum Product : byte
     {
         FieldDataManager,
         Reporting,
+        AddinSoftware,
+        SeeQ,
+        SeeQReporting
     }
 
 

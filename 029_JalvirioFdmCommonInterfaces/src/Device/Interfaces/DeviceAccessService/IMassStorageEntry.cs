@@ -9,6 +9,17 @@ namespace Jalvirio.Fdm.Common.Interfaces.DeviceAccessService
     {
         AssignDataToExistingDevice,
         CreateNewDeviceWithSameSerialNumber,
+        AddNewNode,
+        AlwaysCreate,
+        Create,
+        CreateDevice,
+        CreateNewDevice,
+        DoNotSpecified,
+        NoAction,
+        NotSet,
+        ReUseExisting,
+        SignalToUserIfDeviceAlreadyExists,
+        UpdateExisting
     }
 
     public enum MassStorageStatus
@@ -17,6 +28,14 @@ namespace Jalvirio.Fdm.Common.Interfaces.DeviceAccessService
         NewDevice,
         DamagedMassStorage,
         EmptyMassStorage,
+        BrokenRecord,
+        Duplicate,
+        EmptyRecord,
+        ErroneousFile,
+        Error,
+        ExistingRecord,
+        New,
+        NewRecord
     }
 
     public interface IMassStorageEntry

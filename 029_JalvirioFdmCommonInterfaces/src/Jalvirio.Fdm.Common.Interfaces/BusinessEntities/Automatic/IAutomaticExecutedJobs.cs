@@ -14,7 +14,12 @@ namespace Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Automatic
         TimeSync = 0x07L,
         WebExport = 0x08L,
         CertificationExport = 0x09L,
-        MultiTemplatePdfExport = 0x0AL
+        MultiTemplatePdfExport = 0x0AL,
+        PdfExportTemplateJob = 0x0BL,
+        Unknown = 0x0CL,
+        VMDelete = 0x0DL,
+        VMImport = 0x0EL,
+        VTExcelExport = 0x0FL
     }
 
     public interface IAutomaticExecutedJobs : IAutomaticEntity, IEquatable<IAutomaticExecutedJobs>, ICloneable

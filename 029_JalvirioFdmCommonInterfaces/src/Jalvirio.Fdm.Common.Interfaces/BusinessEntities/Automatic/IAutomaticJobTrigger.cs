@@ -11,7 +11,15 @@ namespace Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Automatic
         Monthly,
         Extern,
         Yearly,
-        Quarterly
+        Quarterly,
+        AfterScanJob,
+        Every_Device_Communication,
+        FixedTimeJob,
+        IntervalJob,
+        Manuel,
+        ONEVENT,
+        OnDemand,
+        WaitForExtern
     }
 
     public enum AutomaticTriggerStartMonthDay : short

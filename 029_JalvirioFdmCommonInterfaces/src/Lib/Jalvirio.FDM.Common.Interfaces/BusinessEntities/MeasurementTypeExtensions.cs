@@ -6,17 +6,17 @@ namespace Jalvirio.Fdm.Common.Interfaces.BusinessEntities
     {
         public static bool IsChecksumInvalid(this MeasurementType measurementType)
         {
-            return (measurementType & MeasurementType.ChecksumInvalid) == MeasurementType.ChecksumInvalid;
+            return (measurementType & MeasurementType.IsChecksumInvalid) == MeasurementType.IsChecksumInvalid;
         }
 
         public static bool IsAdditionalHour(this MeasurementType measurementType)
         {
-            return (measurementType & MeasurementType.AdditionalHour) == MeasurementType.AdditionalHour;
+            return (measurementType & MeasurementType.IsAdditionalHour) == MeasurementType.IsAdditionalHour;
         }
 
         public static bool IsHighspeed(this MeasurementType measurementType)
         {
-            return (measurementType & MeasurementType.HighSpeed) == MeasurementType.HighSpeed;
+            return (measurementType & MeasurementType.IsHighspeed) == MeasurementType.IsHighspeed;
         }
     }
 }

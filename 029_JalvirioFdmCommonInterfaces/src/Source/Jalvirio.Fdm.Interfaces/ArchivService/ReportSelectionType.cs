@@ -3,6 +3,12 @@ namespace Jalvirio.Fdm.Common.Interfaces.ArchivService
   public enum ReportSelectionType
   {
     StartAndStopTime,
-    StopTimeOnly
+    StopTimeOnly,
+    All,
+    AllDevices,
+    CurrentValues,
+    FullReport,
+    ONLY_BASE_REPORTS,
+    Overlapping
   }
 }

@@ -7,6 +7,12 @@ namespace Jalvirio.Fdm.Common.Interfaces.ArchivService
     Templates = 2,
     AutomaticJobs = 3,
     Devices = 4,
-    SettingsFile = 5
+    SettingsFile = 5,
+    Codemeter = 6,
+    Fdm = 7,
+    Schedules = 8,
+    Undefined = 9,
+    Users = 10,
+    VisualizationTemplates = 11
   }
 }

@@ -7,5 +7,14 @@ namespace Jalvirio.Fdm.Common.Interfaces.ArchivService
     FatalError,
     ErrorInSingleFile,
     Cancel,
+    Error,
+    Exists,
+    Failed,
+    FileNotShipped,
+    Information,
+    SettingsExportedButNotImported,
+    UserAction,
+    Warning,
+    Warning_DeviceRemoved
   }
 }

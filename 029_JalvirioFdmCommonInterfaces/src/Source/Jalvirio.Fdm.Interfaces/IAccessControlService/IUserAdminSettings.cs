@@ -7,7 +7,14 @@ namespace Jalvirio.Fdm.Common.Interfaces.AccessControlService
   {
     None = 0x00,
     Fdm = 0x01,
-    Ldap = 0x02
+    Ldap = 0x02,
+    Active_Directory = 0x03,
+    ConstantSuffixPrefix = 0x04,
+    LocalAccess = 0x05,
+    NoLogin = 0x06,
+    NotSet = 0x07,
+    WindowsLdap = 0x08,
+    WindowsUser = 0x09
   }
 
   /// <summary>

@@ -7,6 +7,7 @@ namespace Jalvirio.Fdm.Common.Interfaces.AccessControlService
   {
     Essential = 0,
     Professional = 1,
-    ProfessionalDemo = 2
+    ProfessionalDemo = 2,
+    FdmInvalid = 3
   }
 }

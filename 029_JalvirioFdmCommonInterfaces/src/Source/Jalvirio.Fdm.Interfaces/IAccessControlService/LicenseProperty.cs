@@ -26,6 +26,9 @@ namespace Jalvirio.Fdm.Common.Interfaces.AccessControlService
     UserClass,
     LicenseUsage,
     SingleVolumeLicense,
-    Reporting
+    Reporting,
+    ApplicationName,
+    ApplicationVersion,
+    ExpirationMessage
   }
 }

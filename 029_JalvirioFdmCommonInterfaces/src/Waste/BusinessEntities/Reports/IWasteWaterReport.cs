@@ -97,6 +97,7 @@ namespace Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Reports
 		/// <summary>
 		/// Batch aborted.
 		/// </summary>
-		BatchAborted = 16
+		BatchAborted = 16,
+		Ok = 32
 	}
 }

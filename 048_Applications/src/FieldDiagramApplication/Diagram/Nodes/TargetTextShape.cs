@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Runtime.Serialization;
 
-using Nevron;
 using Nevron.Diagram;
 using Nevron.Diagram.WinForm;
 using Nevron.GraphicsCore;

@@ -9,7 +9,6 @@ using Jalvirio.Diagramer.Interfaces;
 using Jalvirio.Diagramer.Resources;
 using ImageQuantizer;
 using Nevron.Diagram;
-using Nevron.Diagram.Extensions;
 using Nevron.Diagram.WinForm;
 using EventHandler = Jalvirio.Diagramer.Common.EventHandler;
 

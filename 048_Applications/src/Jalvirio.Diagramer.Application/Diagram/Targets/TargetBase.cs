@@ -84,9 +84,9 @@ namespace Jalvirio.Diagramer.Application.Diagram.Targets
             this.imagePath = String.Empty;
             this.imageWidth = screenWidth;
             this.imageHeight = screenHeight;
-            this.xmlFontSize = FontSizeKeys.FS38.ToString();
-            this.xmlTextOrientation = TextOrientationKeys.RIGHT.ToString();
-            this.xmlChannelDescriptionVisibility = ChannelDescriptionVisibilityKeys.VISIBLE.ToString();
+            this.xmlFontSize = FontSizeKeys.Large.ToString();
+            this.xmlTextOrientation = TextOrientationKeys.Right.ToString();
+            this.xmlChannelDescriptionVisibility = ChannelDescriptionVisibilityKeys.Show.ToString();
 
             if (fontFamilies != null)
             {
@@ -540,7 +540,7 @@ namespace Jalvirio.Diagramer.Application.Diagram.Targets
                 {
                     if (String.IsNullOrEmpty(this.XmlTarget))
                     {
-                        return TargetKeys.NONE;
+                        return TargetKeys.None;
                     }
                     else
                     {
@@ -550,7 +550,7 @@ namespace Jalvirio.Diagramer.Application.Diagram.Targets
                 catch (Exception e)
                 {
                     this.eventHandler.Publish(this, Strings.XmlInvalidFormat, "XmlTarget", ErrorCodes.XmlException, this.XmlTarget, e);
-                    return TargetKeys.NONE;
+                    return TargetKeys.None;
                 }
             }
         }
@@ -600,7 +600,7 @@ namespace Jalvirio.Diagramer.Application.Diagram.Targets
                 {
                     if (String.IsNullOrEmpty(this.XmlFontSize))
                     {
-                        return FontSizeKeys.FS16;
+                        return FontSizeKeys.Small;
                     }
                     else
                     {
@@ -610,7 +610,7 @@ namespace Jalvirio.Diagramer.Application.Diagram.Targets
                 catch (Exception e)
                 {
                     this.eventHandler.Publish(this, Strings.XmlInvalidFormat, "XmlFontSize", ErrorCodes.XmlException, this.XmlFontSize, e);
-                    return (FontSizeKeys.FS16);
+                    return (FontSizeKeys.Small);
                 }
             }
         }
@@ -660,7 +660,7 @@ namespace Jalvirio.Diagramer.Application.Diagram.Targets
                 {
                     if (String.IsNullOrEmpty(this.XmlTextOrientation))
                     {
-                        return TextOrientationKeys.RIGHT;
+                        return TextOrientationKeys.Right;
                     }
                     else
                     {
@@ -670,7 +670,7 @@ namespace Jalvirio.Diagramer.Application.Diagram.Targets
                 catch (Exception e)
                 {
                     this.eventHandler.Publish(this, Strings.XmlInvalidFormat, "TextOrientation", ErrorCodes.XmlException, this.XmlTextOrientation, e);
-                    return TextOrientationKeys.RIGHT;
+                    return TextOrientationKeys.Right;
                 }
             }
         }
@@ -720,7 +720,7 @@ namespace Jalvirio.Diagramer.Application.Diagram.Targets
                 {
                     if (String.IsNullOrEmpty(this.XmlChannelDescriptionVisibility))
                     {
-                        return ChannelDescriptionVisibilityKeys.VISIBLE;
+                        return ChannelDescriptionVisibilityKeys.Show;
                     }
                     else
                     {
@@ -730,7 +730,7 @@ namespace Jalvirio.Diagramer.Application.Diagram.Targets
                 catch (Exception e)
                 {
                     this.eventHandler.Publish(this, Strings.XmlInvalidFormat, "ChannelDescriptionVisibility", ErrorCodes.XmlException, this.XmlChannelDescriptionVisibility, e);
-                    return ChannelDescriptionVisibilityKeys.VISIBLE;
+                    return ChannelDescriptionVisibilityKeys.Show;
                 }
             }
         }

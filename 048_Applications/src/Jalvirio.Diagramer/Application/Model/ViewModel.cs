@@ -473,7 +473,7 @@ namespace Jalvirio.Diagramer.Application.Model
                 {
                     System.Threading.Monitor.Enter(IsLoggingLock, ref lockTaken);
                     isLogging = value;
-                    FireOnPropertyChanged(new ModelEventArgs(ModelPropertyKeys.IsLogEnabled, value));
+                    FireOnPropertyChanged(new ModelEventArgs(ModelPropertyKeys.IsLogging, value));
                 }
                 finally
                 {
@@ -566,7 +566,7 @@ namespace Jalvirio.Diagramer.Application.Model
                 {
                     System.Threading.Monitor.Enter(XmlLanguageLock, ref lockTaken);
                     xmlLanguage = value;
-                    FireOnPropertyChanged(new ModelEventArgs(ModelPropertyKeys.Language, value));
+                    FireOnPropertyChanged(new ModelEventArgs(ModelPropertyKeys.XmlLanguage, value));
                 }
                 finally
                 {
@@ -866,7 +866,7 @@ namespace Jalvirio.Diagramer.Application.Model
                 {
                     System.Threading.Monitor.Enter(ShowHiddenExpertTabLock, ref lockTaken);
                     showHiddenExpertTab = value;
-                    FireOnPropertyChanged(new ModelEventArgs(ModelPropertyKeys.ShowHiddenExportSettingsTab, value));
+                    FireOnPropertyChanged(new ModelEventArgs(ModelPropertyKeys.ShowHiddenExpertTab, value));
                 }
                 finally
                 {
@@ -908,7 +908,7 @@ namespace Jalvirio.Diagramer.Application.Model
                 {
                     System.Threading.Monitor.Enter(ExportGuideLinesLock, ref lockTaken);
                     exportGuideLines = value;
-                    FireOnPropertyChanged(new ModelEventArgs(ModelPropertyKeys.ExportGuidelines, value));
+                    FireOnPropertyChanged(new ModelEventArgs(ModelPropertyKeys.ExportGuideLines, value));
                 }
                 finally
                 {
@@ -965,7 +965,7 @@ namespace Jalvirio.Diagramer.Application.Model
                             IsAutoOpenLastDocument = copy.IsAutoOpenLastDocument;
                         break;
 
-                    case ModelPropertyKeys.ShowHiddenExportSettingsTab:
+                    case ModelPropertyKeys.ShowHiddenExpertTab:
                         if (ShowHiddenExportSettingsTab != copy.ShowHiddenExportSettingsTab)
                             ShowHiddenExportSettingsTab = copy.ShowHiddenExportSettingsTab;
                         break;
@@ -975,7 +975,7 @@ namespace Jalvirio.Diagramer.Application.Model
                             ExportTargetNodes = copy.ExportTargetNodes;
                         break;
 
-                    case ModelPropertyKeys.ExportGuidelines:
+                    case ModelPropertyKeys.ExportGuideLines:
                         if (ExportGuidelines != copy.ExportGuidelines)
                             ExportGuidelines = copy.ExportGuidelines;
                         break;
@@ -999,7 +999,7 @@ namespace Jalvirio.Diagramer.Application.Model
                             IsAutoRestartAfterLanguageChange = copy.IsAutoRestartAfterLanguageChange;
                         break;
 
-                    case ModelPropertyKeys.IsLogEnabled:
+                    case ModelPropertyKeys.IsLogging:
                         if (IsLogging != copy.IsLogging)
                             IsLogging = copy.IsLogging;
                         break;
@@ -1137,7 +1137,7 @@ namespace Jalvirio.Diagramer.Application.Model
 
                 }
             }
-            if (updateKeys.Has(ModelPropertyKeys.Language))
+            if (updateKeys.Has(ModelPropertyKeys.XmlLanguage))
             {
                 if ((XmlLanguage != null && !XmlLanguage.Equals(copy.XmlLanguage)) || XmlLanguage == null && copy.XmlLanguage != null)
                     XmlLanguage = copy.XmlLanguage;

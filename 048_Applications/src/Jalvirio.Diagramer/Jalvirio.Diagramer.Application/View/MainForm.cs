@@ -6,13 +6,10 @@ using Jalvirio.Diagramer.Application.View.Targets;
 using Jalvirio.Diagramer.Common;
 using Jalvirio.Diagramer.Interfaces;
 using Jalvirio.Diagramer.Resources;
-using Nevron.Collections;
 using Nevron.Diagram;
-using Nevron.Diagram.Extensions;
 using Nevron.Diagram.WinForm;
 using Nevron.Diagram.WinForm.Commands;
 using Nevron.Dom;
-using Nevron.Filters;
 using Nevron.UI.WinForm.Controls;
 using System;
 using System.Collections.Generic;
@@ -1389,7 +1386,7 @@ namespace Jalvirio.Diagramer.Application.View {
                 ((TargetNode)currentModel).IsChannelNameShown = ((TargetShape)currentShape).IsChannelNameShown;
                 ((TargetNode)currentModel).ChannelUnit = ((TargetShape)currentShape).Unit;
                 ((TargetNode)currentModel).Text = ((TargetShape)currentShape).Value;
-                ((TargetNode)currentModel).TextOrientation = ((TargetShape)currentShape).TextAlign;
+                ((TargetNode)currentModel).TextOrientation = (TextOrientationKeys)((TargetShape)currentShape).TextAlign;
                 ((TargetNode)currentModel).FontSize = (FontSizeKeys)((TargetShape)currentShape).FontSize;
                 currentModel.EndUpdate();
             }
@@ -1444,10 +1441,10 @@ namespace Jalvirio.Diagramer.Application.View {
             case DocumentPropertyChangeKeys.BackgroundImage:
                 this.activeDocument.SetBackgroundImage(e.String, this);
                 break;
-            case DocumentPropertyChangeKeys.BorderStyle:
+            case DocumentPropertyChangeKeys.BorderVisibility:
                 this.activeDocument.SetBorderStyleVisible(e.Boolean, this);
                 break;
-            case DocumentPropertyChangeKeys.HorizontalGuidelines:
+            case DocumentPropertyChangeKeys.GuidelineVisibility:
                 this.activeDocument.SetHorizontalGuidelinesVisible(e.Boolean, this);
                 break;
             }
@@ -1557,10 +1554,10 @@ namespace Jalvirio.Diagramer.Application.View {
             {
                 default:
                     return;
-                case NodePropertyChangeKeys.LocationX:
+                case NodePropertyChangeKeys.X:
                     this.UpdateLocationX(child, e.Integer);
                     break;
-                case NodePropertyChangeKeys.LocationY:
+                case NodePropertyChangeKeys.Y:
                     this.UpdateLocationY(child, e.Integer);
                     break;
                 case NodePropertyChangeKeys.Id:
@@ -1577,7 +1574,7 @@ namespace Jalvirio.Diagramer.Application.View {
                 case NodePropertyChangeKeys.Width:
                     this.UpdateWidth(child, e.Float);
                     break;
-                case NodePropertyChangeKeys.Z:
+                case NodePropertyChangeKeys.ZOrder:
                     this.UpdateZOrder(child, e.Integer);
                     break;
                 case NodePropertyChangeKeys.FontSize:
@@ -1589,13 +1586,13 @@ namespace Jalvirio.Diagramer.Application.View {
                 case NodePropertyChangeKeys.FontFamily:
                     UpdateFontFamily(child, e.Integer);
                     break;
-                case NodePropertyChangeKeys.TextOrientation:
+                case NodePropertyChangeKeys.TextAlign:
                     this.UpdateTextAlign(child, e.Integer);
                     break;
-                case NodePropertyChangeKeys.Unit:
+                case NodePropertyChangeKeys.UnitText:
                     this.UpdateUnit(child, e.String);
                     break;
-                case NodePropertyChangeKeys.IsChannelNameShown:
+                case NodePropertyChangeKeys.ChannelNameShown:
                     this.UpdateIsChannelNameShown(child, e.Bool);
                     break;
                 case NodePropertyChangeKeys.ChannelNumber:
@@ -1606,13 +1603,13 @@ namespace Jalvirio.Diagramer.Application.View {
                     break;
                 case NodePropertyChangeKeys.ChangeType:
                     return;
-                case NodePropertyChangeKeys.FillColor:
+                case NodePropertyChangeKeys.Background:
                     this.UpdateFillColor(child, e.Color);
                     break;
-                case NodePropertyChangeKeys.BorderColor:
+                case NodePropertyChangeKeys.Border:
                     this.UpdateBorderColor(child, e.Color);
                     break;
-                case NodePropertyChangeKeys.BackgroundImagePath:
+                case NodePropertyChangeKeys.BackgroundImage:
                     this.UpdateBackgroundImage(sender, child, e.String);
                     break;
             }

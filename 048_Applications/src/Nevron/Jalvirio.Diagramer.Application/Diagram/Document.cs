@@ -190,7 +190,7 @@ namespace Jalvirio.Diagramer.Application.Diagram
             {
                 lock (AreHorizontalGuidelinesVisibleLock) {
                     areHorizontalGuidelinesVisible = value;
-                    FireOnProperyChangedEvent(new DocumentPropertyChangeArgs(DocumentPropertyChangeKeys.AreHorizontalGuidelinesVisible, value));
+                    FireOnProperyChangedEvent(new DocumentPropertyChangeArgs(DocumentPropertyChangeKeys.GuidelineVisibility, value));
                 }
             }
         }
@@ -211,7 +211,7 @@ namespace Jalvirio.Diagramer.Application.Diagram
             {
                 lock (IsBorderStyleVisibleLock) {
                     isBorderStyleVisible = value;
-                    FireOnProperyChangedEvent(new DocumentPropertyChangeArgs(DocumentPropertyChangeKeys.IsBorderStyleVisible, value));
+                    FireOnProperyChangedEvent(new DocumentPropertyChangeArgs(DocumentPropertyChangeKeys.BorderVisibility, value));
                 }
             }
         }
@@ -347,7 +347,7 @@ namespace Jalvirio.Diagramer.Application.Diagram
                     Target.ImageFilePath = value;
 
                     if (differ) {
-                        FireOnProperyChangedEvent(new DocumentPropertyChangeArgs(DocumentPropertyChangeKeys.BackgroundImagePath, value));
+                        FireOnProperyChangedEvent(new DocumentPropertyChangeArgs(DocumentPropertyChangeKeys.BackgroundImage, value));
                     }
                 }
             }
@@ -435,7 +435,7 @@ namespace Jalvirio.Diagramer.Application.Diagram
                 info.AddValue("TargetKey", (int)Target.Target);
                 info.AddValue("Target", Target);
             } else {
-                info.AddValue("TargetKey", (int) TargetKeys.Unknown);
+                info.AddValue("TargetKey", (int) TargetKeys.None);
             }
 
             // Ulož všechny properties.

@@ -1,4 +1,5 @@
 using System;
+using Jalvirio.Diagramer.Interfaces;
 
 namespace Jalvirio.Diagramer.Application.Diagram
 {
@@ -14,7 +15,7 @@ namespace Jalvirio.Diagramer.Application.Diagram
         /// </summary>
         /// <param name="key">Klíč property</param>
         /// <param name="value">Hodnota</param>
-        public DocumentPropertyChangedEventArgs(DocumentPropertyChangedKeys key, string value)
+        public DocumentPropertyChangedEventArgs(DocumentPropertyChangeKeys key, string value)
         {
             Key = key;
             StringValue = value;
@@ -25,7 +26,7 @@ namespace Jalvirio.Diagramer.Application.Diagram
         /// <summary>
         /// Název Property, která se uložila a bude možná změněna.
         /// </summary>
-        public DocumentPropertyChangedKeys Key
+        public DocumentPropertyChangeKeys Key
         {
             get; private set;
         }

@@ -8,7 +8,6 @@ using Jalvirio.Diagramer.Application.Nodes;
 using Jalvirio.Diagramer.Application.View.Targets;
 using Jalvirio.Diagramer.Interfaces;
 
-using Nevron.Collections;
 using Nevron.Diagram;
 using Nevron.Dom;
 using Nevron.GraphicsCore;
@@ -419,7 +418,7 @@ namespace Jalvirio.Diagramer.Application.Diagram
                                       ? string.Format(Resources.Strings.ChannelNodeDefaultChannelName, targetNode.ChannelNumber)
                                       : targetNode.ChannelName;
 
-                    var target = new TargetShape(Target.DefaultFontFamily, (int)targetNode.FontSize, targetNode.TextOrientation, Target.DefaultBorderColor, Target.DefaultTextColor, targetNode.IsChannelNameShown, channelName);
+                    var target = new TargetShape(Target.DefaultFontFamily, (int)targetNode.FontSize, (TargetShape.TextAlignKeys)targetNode.TextOrientation, Target.DefaultBorderColor, Target.DefaultTextColor, targetNode.IsChannelNameShown, channelName);
                     target.UpdateModelBounds();
                     target.IsLocationDirty = true;
                     target.Location = new NPointF(targetNode.X, targetNode.Y);

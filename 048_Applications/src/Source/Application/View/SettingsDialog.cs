@@ -111,7 +111,7 @@ namespace Jalvirio.Diagramer.Application.View
                 case LogLevels.Info:
                     logLevelComboBox.SelectedIndex = 0;
                     break;
-                case LogLevels.Warnung:
+                case LogLevels.Warning:
                     logLevelComboBox.SelectedIndex = 1;
                     break;
                 case LogLevels.Error:
@@ -489,7 +489,7 @@ namespace Jalvirio.Diagramer.Application.View
         {
             emptyProjectPathButton.Enabled = openLastProjectFileCheckBox.Checked;
             projectOpenPathButton.Enabled = openLastProjectFileCheckBox.Checked;
-            ChangeKeys = ChangeKeys.Add(ModelPropertyKeys.IsAutoOpenLastDocument);
+            ChangeKeys = ChangeKeys.Add(ModelPropertyKeys.OpenLastDocumentAtStartup);
             Model.IsAutoOpenLastDocument = openLastProjectFileCheckBox.Checked;
         }
 
@@ -561,7 +561,7 @@ namespace Jalvirio.Diagramer.Application.View
         /// </summary>
         private void logLevelComboBox_SelectedIndexChanged(object sender, EventArgs e)
         {
-            ChangeKeys = ChangeKeys.Add(ModelPropertyKeys.LogLevel);
+            ChangeKeys = ChangeKeys.Add(ModelPropertyKeys.XmlLogLevel);
             Model.XmlLogLevel = ((LogLevels) logLevelComboBox.SelectedIndex).ToString();
         }
 
@@ -677,7 +677,7 @@ namespace Jalvirio.Diagramer.Application.View
         /// </summary>
         private void exportGuidelineCheckBox_CheckedChanged(object sender, EventArgs e)
         {
-            ChangeKeys = ChangeKeys.Add(ModelPropertyKeys.ExportGuidelines);
+            ChangeKeys = ChangeKeys.Add(ModelPropertyKeys.ExportGuideLines);
             Model.ExportGuidelines = exportGuidelineCheckBox.Checked;
         }
 

@@ -55,7 +55,7 @@ namespace Jalvirio.Diagramer.Application.Nodes
         {
             ChannelNumber = channelNumber;
             DeviceTypes = string.IsNullOrEmpty(deviceType) ?
-                              TargetKeys.TargetUnit40Kpa :
+                              TargetKeys.RSG40 :
                               (TargetKeys)Enum.Parse(typeof(TargetKeys), deviceType);
             ChannelUnit = string.IsNullOrEmpty(channelUnit) ? Strings.DefaultUnit : channelUnit;
             ChannelName = string.IsNullOrEmpty(channelName) ? Strings.ChannelNodeDefaultChannelName : channelName;
@@ -210,7 +210,7 @@ namespace Jalvirio.Diagramer.Application.Nodes
             set
             {
                 textAlignKey = value;
-                FireOnProperyChangedEvent(new NodePropertyChangeArgs(NodePropertyChangeKeys.TextOrientation, Uuid, (int)value));
+                FireOnProperyChangedEvent(new NodePropertyChangeArgs(NodePropertyChangeKeys.TextAlign, Uuid, (int)value));
             }
         }
 
@@ -278,7 +278,7 @@ namespace Jalvirio.Diagramer.Application.Nodes
             set
             {
                 channelUnit = value;
-                FireOnProperyChangedEvent(new NodePropertyChangeArgs(NodePropertyChangeKeys.ChannelUnit, Uuid, value));
+                FireOnProperyChangedEvent(new NodePropertyChangeArgs(NodePropertyChangeKeys.UnitText, Uuid, value));
             }
         }
 
@@ -546,17 +546,17 @@ namespace Jalvirio.Diagramer.Application.Nodes
             {
                 if ((val.Equals(Brandix.TargetRSG40Name)))
                 {
-                    return TargetKeys.TargetUnit40Kpa;
+                    return TargetKeys.RSG40;
                 }
 
                 if ((val.Equals(Brandix.TargetRSG45Name)))
                 {
-                    return TargetKeys.TargetUnit45MPa;
+                    return TargetKeys.RSG45;
                 }
 
                 if ((val.Equals(Brandix.TargetRSG45TouchName)))
                 {
-                    return TargetKeys.TargetUnit45MPaTouch;
+                    return TargetKeys.RSG45Touch;
                 }
             }
 
@@ -577,11 +577,11 @@ namespace Jalvirio.Diagramer.Application.Nodes
 
             switch ((TargetKeys)value)
             {
-                case TargetKeys.TargetUnit40Kpa:
+                case TargetKeys.RSG40:
                     return Brandix.TargetRSG40Name;
-                case TargetKeys.TargetUnit45MPa:
+                case TargetKeys.RSG45:
                     return Brandix.TargetRSG45Name;
-                case TargetKeys.TargetUnit45MPaTouch:
+                case TargetKeys.RSG45Touch:
                     return Brandix.TargetRSG45TouchName;
                 default:
                     return null;

@@ -5,5 +5,6 @@ namespace Jalvirio.Diagramer.Interfaces
         Arial                 = 0,
         TimesNewRoman         = 1,
         Verdana               = 2,
+        DefaultFontFamilyKey  = Arial,
     }
 }

@@ -14,6 +14,7 @@ namespace Jalvirio.Diagramer.Interfaces
         /// Key for the device RSG45
         /// </summary>
         RSG45 = 2,
-        RSG45Touch = 3
+        RSG45Touch = 3,
+        PP200 = 4
     }
 }

@@ -57,14 +57,14 @@ namespace AutoRanging.Converters
 
 		private double PerHectoPascal
 		{
-			get { return PerPascal / 100.0; }
-			set { PerPascal = 100.0 * value; }
+			get { return PerPascal * 100.0; }
+			set { PerPascal = value / 100.0; }
 		}
 
 		private double PerMegaPascal
 		{
-			get { return PerPascal / 1000000.0; }
-			set { PerPascal = 1000000.0 * value; }
+			get { return PerPascal * 1000000.0; }
+			set { PerPascal = value / 1000000.0; }
 		}
 
 		#endregion Private Properties

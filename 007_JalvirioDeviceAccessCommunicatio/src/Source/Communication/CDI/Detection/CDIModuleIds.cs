@@ -49,6 +49,12 @@ namespace Jalvirio.DeviceAccess.Communication.CDI.Detection
         /// <summary>
         /// Needed for port discovery
         /// </summary>
-        LiquilineCA80 = 4511
+        LiquilineCA80 = 4511,
+
+        // EngyCal recorder modules named by the connection layer; their numbers are not known, these are free ones.
+        RECORDER_ENGR_1 = 4512,
+        RECORDER_ENGR_2 = 4513,
+        RECORDER_ENGY_CAL_LOGGER_1 = 4514,
+        RECORDER_ENGY_CAL_LOGGER_3 = 4515
     }
 }

@@ -64,6 +64,13 @@ namespace Jalvirio.DeviceAccess.Communication.CDI.Shared
         E_COMM_MODEM_SWITCHTODECIMAL_ERROR = 0xD7,
         E_COMM_MODEM_UNKNOWNSTATE_ERROR = 0xD8,
         E_COMM_MODEM_INIT_TIMEOUT_ERROR = 0xD9,
-        E_COMM_MODEM_INIT_EXCEPTION_ERROR = 0xDA
+        E_COMM_MODEM_INIT_EXCEPTION_ERROR = 0xDA,
+
+        // Read/write errors of newer CDI engines; their numbers are not known from CMIIerr.h,
+        // these are free numbers of the same range.
+        SET_GET_PARAMETER_ERROR = 0x8000000B,
+        SET_GET_PARAMETER_ERROR_CONNECTION_LOST = 0x80000009,
+        SET_GET_PARAMETER_ERROR_MINIMUM_CID_MISMATCH = 0x80000012,
+        SET_GET_PARAMETER_RESULT_ADI_COMM_ERROR = 0x8000000C
     }
 }

@@ -5,7 +5,6 @@ using System.Security.Permissions;
 
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Automatic;
-using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.SystemSettings;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
 
 namespace Jalvirio.Fdm.Common.BusinessEntities.Automatic
@@ -158,7 +157,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Automatic
 			FileName = string.Empty;
 			FilePath = string.Empty;
 			UncFilePath = string.Empty;
-			Trigger.EventPeriod = AutomaticTriggerTimeEvents.Week;
+			Trigger.EventPeriod = AutomaticTriggerTimeEvents.Weekly;
 		}
 
 		/// <summary>
@@ -260,7 +259,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Automatic
 
 		public override ExecutedJobTypes JobType
 		{
-			get { return ExecutedJobTypes.AutomaticCertificationExport; }
+			get { return ExecutedJobTypes.CertificationExport; }
 		}
 
 		public override bool Equals(IAutomaticJob other)

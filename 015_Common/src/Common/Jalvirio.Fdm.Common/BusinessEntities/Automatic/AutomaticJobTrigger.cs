@@ -61,7 +61,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Automatic {
 		/// </summary>
 		public AutomaticJobTrigger() {
 			Interval = 1;
-			EventPeriod = AutomaticTriggerTimeEvents.DailyJob;
+			EventPeriod = AutomaticTriggerTimeEvents.Daily;
 			Hour = 9;
 			Min = 0;
 			Sec = 0;
@@ -228,18 +228,16 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Automatic {
 			switch (EventPeriod) {
 				case AutomaticTriggerTimeEvents.IntervalJob:
 					return Interval == other.Interval;
-				case AutomaticTriggerTimeEvents.HourlyJob:
+				case AutomaticTriggerTimeEvents.Hourly:
 					return Interval == other.Interval && Min == other.Min && Sec == other.Sec && Hour == other.Hour;
-				case AutomaticTriggerTimeEvents.DailyJob:
+				case AutomaticTriggerTimeEvents.Daily:
 					return Min == other.Min && Sec == other.Sec && Hour == other.Hour;
-				case AutomaticTriggerTimeEvents.WeeklyJob:
-				case AutomaticTriggerTimeEvents.MonthlyJob:
+				case AutomaticTriggerTimeEvents.Weekly:
+				case AutomaticTriggerTimeEvents.Monthly:
 				case AutomaticTriggerTimeEvents.FixedTimeJob:
 					return Min == other.Min && Sec == other.Sec && Hour == other.Hour && Day == other.Day;
 				case AutomaticTriggerTimeEvents.AfterScanJob:
 					return EventPeriod == other.EventPeriod;
-				case AutomaticTriggerTimeEvents.MonthJob:
-					return Month == other.Month && Hour == other.Hour && Min == other.Min && Sec == other.Sec;
 			}
 			throw new ArgumentOutOfRangeException();
 		}

@@ -356,7 +356,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Automatic
         {
             get
             {
-                return ExecutedJobTypes.TIME_SYNC;
+                return ExecutedJobTypes.TimeSync;
             }
         }
 

@@ -48,7 +48,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Helper
           return BrandingResources.Str_DeviceTypeName_EcographT;
         case DeviceType.EngyCal:
           return BrandingResources.Str_DeviceTypeName_EngyCal;
-        case DeviceType.ImportedDevice:
+        case DeviceType.Imported:
           return BrandingResources.Str_DeviceTypeName_Imported;
         case DeviceType.Sampler:
           return BrandingResources.Str_DeviceTypeName_Sampler;
@@ -80,7 +80,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Helper
 
       var defaultDeviceTypeName = GetDeviceTypeName(deviceType);
 
-      switch (subDeviceType)
+      switch ((SubDeviceType)subDeviceType)
       {
         case SubDeviceType.DMA_CVM_STANDARD:
           if (deviceType == DeviceType.Memograph) 
@@ -108,7 +108,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Helper
           return BrandingResources.Str_DeviceTypeName_DMBatchController;
         case SubDeviceType.ECOGRAPH_TS_TR_TM_TF:
           return defaultDeviceTypeName;
-        case SubDeviceType.LIQUISTATION:
+        case SubDeviceType.Liquistation:
           return BrandingResources.Str_DeviceTypeName_SamplerLiquistation;
         case SubDeviceType.LIQUIPORT:
           return BrandingResources.Str_DeviceTypeName_SamplerLiquiport;
@@ -141,7 +141,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Helper
           return DeviceManagementResources.Str_DeviceEventTypeName_None;
         case DeviceEventCategoryType.OffLimit:
           return DeviceManagementResources.Str_DeviceEventTypeName_OffLimit;
-        case DeviceEventCategoryType.DigitalInput:
+        case DeviceEventCategoryType.DigitalInputMessage:
           return DeviceManagementResources.Str_DeviceEventTypeName_DigitalInputMessage;
         case DeviceEventCategoryType.SetupChanged:
           return DeviceManagementResources.Str_DeviceEventTypeName_SetupChanged;
@@ -151,42 +151,42 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Helper
           return DeviceManagementResources.Str_DeviceEventTypeName_Service;
         case DeviceEventCategoryType.Miscellaneous:
           return DeviceManagementResources.Str_DeviceEventTypenName_Miscellaneous;
-        case DeviceEventCategoryType.MemoryCard:
+        case DeviceEventCategoryType.MemoryCardOrUsbStick:
           return DeviceManagementResources.Str_DeviceEventTypeName_MemoryCardOrUsbStick;
-        case DeviceEventCategoryType.UserAdmin:
+        case DeviceEventCategoryType.UserAdministration:
           return DeviceManagementResources.Str_DeviceEventTypeName_UserAdministration;
-        case DeviceEventCategoryType.Acknowledgement:
+        case DeviceEventCategoryType.MessageAcknowledgement:
           return DeviceManagementResources.Str_DeviceEventTypeName_MessageAcknowledgement;
         // Batch Message Category
         case DeviceEventCategoryType.Batch:
           return DeviceManagementResources.Str_DeviceEventTypeName_Batch;
         case DeviceEventCategoryType.Calibration:
           return DeviceManagementResources.Str_DeviceEventTypeName_Calibration;
-        case DeviceEventCategoryType.Comment:
+        case DeviceEventCategoryType.UserComment:
           return DeviceManagementResources.Str_DeviceEventTypeName_UserComment;
-        case DeviceEventCategoryType.CalibrationLogBook:
+        case DeviceEventCategoryType.CalibrationLogbook:
           return DeviceManagementResources.Str_DeviceEventTypeName_CalibrationLogbook;
-        case DeviceEventCategoryType.AnalyserCalibrationLogBook:
+        case DeviceEventCategoryType.AnalyzerCalibrationLogbook:
           return DeviceManagementResources.Str_DeviceEventTypeName_AnalyzerCalibrationLogbook;
-        case DeviceEventCategoryType.DiagnosticLogBook:
+        case DeviceEventCategoryType.DiagnosticsLogbook:
           return DeviceManagementResources.Str_DeviceEventTypeName_DiagnosticsLogbook;
-        case DeviceEventCategoryType.HardwareLogBook:
+        case DeviceEventCategoryType.HardwareLogbook:
           return DeviceManagementResources.Str_DeviceEventTypeName_HardwareLogbook;
-        case DeviceEventCategoryType.OperationLogBook:
+        case DeviceEventCategoryType.OperationLogbook:
           return DeviceManagementResources.Str_DeviceEventTypeName_OperationLogbook;
-        case DeviceEventCategoryType.VersionLogBook:
+        case DeviceEventCategoryType.VersionLogbook:
           return DeviceManagementResources.Str_DeviceEventTypeName_VersionLogbook;
-        case DeviceEventCategoryType.AnalyserEventLogBook:
+        case DeviceEventCategoryType.AnalysatorEventLogbook:
           return DeviceManagementResources.Str_DeviceEventTypeName_AnalysatorEventLogbook;
-        case DeviceEventCategoryType.ProgramLogBookBasics:
-        case DeviceEventCategoryType.ProgramLogBookBasicSampleEvent:
-        case DeviceEventCategoryType.ProgramLogBookStandard:
-        case DeviceEventCategoryType.ProgramLogBookStandardSampleEvent:
+        case DeviceEventCategoryType.BasicConfiguration:
+        case DeviceEventCategoryType.BasicSampleEvent:
+        case DeviceEventCategoryType.StandardConfiguration:
+        case DeviceEventCategoryType.StandardSampleEvent:
         case DeviceEventCategoryType.ProgramLogBookRemoveAll:
-        case DeviceEventCategoryType.ProgramLogBookSubProgram:
+        case DeviceEventCategoryType.SubProgramConfiguration:
         case DeviceEventCategoryType.ProgramLogBookSampleProgram:
-        case DeviceEventCategoryType.ProgramLogBookProgramStop:
-        case DeviceEventCategoryType.ProgramLogBookSubProgramStop:
+        case DeviceEventCategoryType.ProgramStop:
+        case DeviceEventCategoryType.SubProgramStop:
           return DeviceManagementResources.Str_DeviceEventTypeName_ProgramLogbook;
         default:
           return string.Empty;
@@ -459,7 +459,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Helper
         states.Append(BusinessEntitiesResources.Str_ReportBatchStateNoFlowError);
       }
 
-      if ((uint) (reportBatchStates & ReportBatchStates.OverflowError) == (uint) ReportBatchStates.OverflowError)
+      if ((uint) (reportBatchStates & ReportBatchStates.OverFlowError) == (uint) ReportBatchStates.OverFlowError)
       {
         if (states.Length != 0)
         {
@@ -469,7 +469,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Helper
         states.Append(BusinessEntitiesResources.Str_ReportBatchStateOverFlowError);
       }
 
-      if ((uint) (reportBatchStates & ReportBatchStates.UnderflowError) == (uint) ReportBatchStates.UnderflowError)
+      if ((uint) (reportBatchStates & ReportBatchStates.UnderFlowError) == (uint) ReportBatchStates.UnderFlowError)
       {
         if (states.Length != 0)
         {
@@ -526,7 +526,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Helper
         limitText.Append(SharedUserInterfaceResources.Str_LimitUpperLimit);
       }
 
-      if ((uint) (limitType & LimitType.GradientLimitAscending) == (uint) LimitType.GradientLimitAscending)
+      if ((uint) (limitType & LimitType.GradientLimitAsc) == (uint) LimitType.GradientLimitAsc)
       {
         if (limitText.Length != 0)
         {
@@ -536,7 +536,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Helper
         limitText.Append(SharedUserInterfaceResources.Str_LimitGradientLimitAsc);
       }
 
-      if ((uint) (limitType & LimitType.GradientLimitDescending) == (uint) LimitType.GradientLimitDescending)
+      if ((uint) (limitType & LimitType.GradientLimitDes) == (uint) LimitType.GradientLimitDes)
       {
         if (limitText.Length != 0)
         {
@@ -643,13 +643,13 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Helper
           return BusinessEntitiesResources.Str_Instantaneous;
         case AnalysisType.MeasuringPeriod:
           return BusinessEntitiesResources.Str_MeasuringPeriod;
-        case AnalysisType.Day:
+        case AnalysisType.Daily:
           return BusinessEntitiesResources.Str_Day;
-        case AnalysisType.Week:
+        case AnalysisType.Weekly:
           return BusinessEntitiesResources.Str_Week;
-        case AnalysisType.Month:
+        case AnalysisType.Monthly:
           return BusinessEntitiesResources.Str_Month;
-        case AnalysisType.Year:
+        case AnalysisType.Yearly:
           return BusinessEntitiesResources.Str_Year;
         case AnalysisType.External:
           return BusinessEntitiesResources.Str_External;
@@ -716,11 +716,11 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Helper
           return ExportResources.Str_AnalogChannelValueType_Average;
         case AnalogChannelValueType.Counter:
           return ExportResources.Str_AnalogChannelValueType_Counter;
-        case AnalogChannelValueType.InstantaneousCounter:
+        case AnalogChannelValueType.InstantaneousAndCounter:
           return ExportResources.Str_AnalogChannelValueType_InstantaneousAndCounter;
-        case AnalogChannelValueType.EnvelopCurveMin:
+        case AnalogChannelValueType.EnvelopeCurveMin:
           return ExportResources.Str_AnalogChannelValueType_EnvelopeCurveMin;
-        case AnalogChannelValueType.EnvelopCurveMax:
+        case AnalogChannelValueType.EnvelopeCurveMax:
           return ExportResources.Str_AnalogChannelValueType_EnvelopeCurveMax;
         case AnalogChannelValueType.SumOrRatioOff:
           return ExportResources.Str_AnalogChannelValueType_MathOff;
@@ -922,25 +922,25 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Helper
   {
     switch (key)
     {
-      case ExecutedJobTypes.Bin:
+      case ExecutedJobTypes.BinaryExport:
         return AutomaticResources.StrAutomaticBinJobsText;
-      case ExecutedJobTypes.Delete:
+      case ExecutedJobTypes.DeleteValues:
         return AutomaticResources.StrAutomaticDeleteJobsText;
-      case ExecutedJobTypes.Xls:
+      case ExecutedJobTypes.ExcelExport:
         return AutomaticResources.StrAutomaticXlsExportJobsText;
-      case ExecutedJobTypes.Pdf:
+      case ExecutedJobTypes.PdfExport:
         return AutomaticResources.StrAutomaticPdfExportJobsText;
-      case ExecutedJobTypes.Print:
+      case ExecutedJobTypes.PrintTemplate:
         return AutomaticResources.StrAutomaticPrintJobsText;
-      case ExecutedJobTypes.Read:
+      case ExecutedJobTypes.ReadValues:
         return AutomaticResources.StrAutomaticReadJobsText;
-      case ExecutedJobTypes.TimeSynchronization:
+      case ExecutedJobTypes.TimeSync:
         return AutomaticResources.StrAutomaticTimeSyncJobsText;
-      case ExecutedJobTypes.Web:
+      case ExecutedJobTypes.WebExport:
         return AutomaticResources.StrAutomaticWebExportJobsText;
-      case ExecutedJobTypes.Certificate:
+      case ExecutedJobTypes.CertificationExport:
         return AutomaticResources.StrAutomaticCertificationExportJobsText;
-      case ExecutedJobTypes.MultiTemplatePdf:
+      case ExecutedJobTypes.MultiTemplatePdfExport:
         return AutomaticResources.StrAutomaticMultiTemplatePdfExportJobsText;
     }
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using Jalvirio.Fdm.Common.Interfaces.AccessControlService;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
-using Jalvirio.Fdm.Common.Interfaces.CultureService;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
 using Jalvirio.Fdm.Common.Interfaces.TemplateService;

@@ -38,11 +38,11 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Helper
                     return channel.MeasurementUnit ?? string.Empty;
                 }
 
-                if (analogChannel.GuiUnit == UnitId.NotSet53 && !string.IsNullOrEmpty(channel.MeasurementUnit)) 
+                if (analogChannel.GuiUnit == UnitId.Undefined && !string.IsNullOrEmpty(channel.MeasurementUnit)) 
                 {
                     return channel.MeasurementUnit ?? string.Empty;
                 }
-                if (analogChannel.GuiUnit != UnitId.AUTO52)
+                if (analogChannel.GuiUnit != UnitId.Autorange)
                 {
                     return UnitConverter.GetMeasurementUnitAsText(analogChannel.GuiUnit);
                 }
@@ -224,7 +224,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Helper
         {
             var columnTitle = channel.Tag;
 
-            if (channel.GuiUnit == UnitId.NotSet53)
+            if (channel.GuiUnit == UnitId.Undefined)
             {
                 if(!string.IsNullOrEmpty(channel.MeasurementUnit))
                 {
@@ -233,7 +233,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Helper
                 return columnTitle;
             }
             
-            if (channel.GuiUnit == UnitId.AUTO52)
+            if (channel.GuiUnit == UnitId.Autorange)
             {
                 var guiUnit = UnitConverter.GetMeasurementUnitAsText(autoRangeUnit);
                 

@@ -994,5 +994,29 @@ namespace Jalvirio.Fdm.Common.Resources.BusinessEntities {
                 return ResourceManager.GetString("Str_Year", resourceCulture);
             }
         }
+        
+        public static string Str_DateTimeColumnCaption {
+            get {
+                return ResourceManager.GetString("Str_DateTimeColumnCaption", resourceCulture);
+            }
+        }
+        
+        public static string Str_ProgramStateHeader {
+            get {
+                return ResourceManager.GetString("Str_ProgramStateHeader", resourceCulture);
+            }
+        }
+        
+        public static string Str_SampleEventColumnCaption {
+            get {
+                return ResourceManager.GetString("Str_SampleEventColumnCaption", resourceCulture);
+            }
+        }
+        
+        public static string Str_SampleEventsHeading {
+            get {
+                return ResourceManager.GetString("Str_SampleEventsHeading", resourceCulture);
+            }
+        }
     }
 }

@@ -31,5 +31,7 @@ namespace Jalvirio.Fdm.Common.Interfaces.OptionService
 		/// See #18680.
 		/// </summary>
 		UpdateTemplate,
+		NoUpdate,
+		RedirectToNewTemplate
 	}
 }

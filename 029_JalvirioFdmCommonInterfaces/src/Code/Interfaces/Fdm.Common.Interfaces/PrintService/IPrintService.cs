@@ -12,7 +12,11 @@ namespace Jalvirio.Fdm.Common.Interfaces.PrintService
         CannotCreateDirectory,
         CannotOverwriteExistingFile,
         CannotWriteFile,
-        CanceledByUser
+        CanceledByUser,
+        CannotCreateOrStorePdfFile,
+        ErrorCannotDeleteExistingFile,
+        PdfExportPathDoesNotExist,
+        UnusedPdfExportPathDoesNotExist
     }
 
 	/// <summary>

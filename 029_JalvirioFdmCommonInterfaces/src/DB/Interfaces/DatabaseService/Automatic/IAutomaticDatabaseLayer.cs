@@ -12,7 +12,26 @@ namespace Jalvirio.Fdm.Common.Interfaces.DatabaseService.Automatic
         Insert,
         Delete,
         Update,
-        InsertOrUpdate
+        InsertOrUpdate,
+        Activated,
+        Added,
+        AutomaticJobChanged,
+        AutomaticJobDeleted,
+        AutomaticJobStateChanged,
+        Changed,
+        Created,
+        Inactivated,
+        Modified,
+        Moved,
+        None,
+        ROW_DELETED,
+        Remove,
+        ServiceSettingsChanged,
+        Started,
+        StateChanged,
+        Stopped,
+        System,
+        Triggered
     }
     public interface IAutomaticDatabaseLayer
     {

@@ -91,7 +91,7 @@ namespace Jalvirio.Diagramer.Application.Nodes
             set
             {
                 fontFamily = value;
-                FireOnProperyChangedEvent(new NodePropertyChangeArgs(NodePropertyChangeKeys.NodeFontFamilyKey, Uuid, (int)fontFamily));
+                FireOnProperyChangedEvent(new NodePropertyChangeArgs(NodePropertyChangeKeys.FontFamily, Uuid, (int)fontFamily));
             }
         }
 
@@ -106,7 +106,7 @@ namespace Jalvirio.Diagramer.Application.Nodes
             set
             {
                 fontSize = value;
-                FireOnProperyChangedEvent(new NodePropertyChangeArgs(NodePropertyChangeKeys.NodeTextSizeKey, Uuid, fontSize));
+                FireOnProperyChangedEvent(new NodePropertyChangeArgs(NodePropertyChangeKeys.FontSize, Uuid, fontSize));
             }
         }
 
@@ -121,7 +121,7 @@ namespace Jalvirio.Diagramer.Application.Nodes
             set
             {
                 fontStyle = value;
-                FireOnProperyChangedEvent(new NodePropertyChangeArgs(NodePropertyChangeKeys.NodeTextStyleKey, Uuid, (int)fontStyle));
+                FireOnProperyChangedEvent(new NodePropertyChangeArgs(NodePropertyChangeKeys.FontStyle, Uuid, (int)fontStyle));
             }
         }
 

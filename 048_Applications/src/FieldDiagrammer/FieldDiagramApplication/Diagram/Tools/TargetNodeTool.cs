@@ -74,7 +74,7 @@ namespace Jalvirio.Diagramer.Application.Diagram.Tools
                     (TargetShape.TextAlignKeys)textAlignment,
                     target.DefaultTextBorderColor,
                     target.DefaultTextColor,
-                    target.ChannelDescriptionVisibility == ChannelDescriptionVisibilityKeys.Shown ? true : false,
+                    target.ChannelDescriptionVisibility == ChannelDescriptionVisibilityKeys.Show ? true : false,
                     string.Empty);
 
                 shape.UpdateModelBounds();

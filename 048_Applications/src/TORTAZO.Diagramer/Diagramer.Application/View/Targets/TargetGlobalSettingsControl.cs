@@ -65,7 +65,7 @@ namespace Jalvirio.Diagramer.Application.View.Targets
                 case TargetKeys.RSG45:
                     this.deviceTypComboBox.SelectedIndex = 2;
                     break;
-                case TargetKeys.RSG45Tough:
+                case TargetKeys.RSG45Touch:
                     this.deviceTypComboBox.SelectedIndex = 3;
                     break;
                 default:
@@ -81,16 +81,16 @@ namespace Jalvirio.Diagramer.Application.View.Targets
 
             switch (this.FontSizeKey) 
             {
-                case FontSizeKeys.Value16:
+                case FontSizeKeys.Small:
                     this.fontSizeComboBox.SelectedIndex = 0;
                     break;
-                case FontSizeKeys.Value24:
+                case FontSizeKeys.Medium:
                     this.fontSizeComboBox.SelectedIndex = 1;
                     break;
-                case FontSizeKeys.Value38:
+                case FontSizeKeys.Large:
                     this.fontSizeComboBox.SelectedIndex = 2;
                     break;
-                case FontSizeKeys.Value78:
+                case FontSizeKeys.ExtraLarge:
                     this.fontSizeComboBox.SelectedIndex = 3;
                     break;
             }
@@ -230,7 +230,7 @@ namespace Jalvirio.Diagramer.Application.View.Targets
                 this.ProjectName = Res.Strings.ProjectNameDefault;
                 this.TargetKey = TargetKeys.None;
 
-                this.FontSizeKey = FontSizeKeys.Value24;
+                this.FontSizeKey = FontSizeKeys.Medium;
                 this.TextOrientationKey = TextOrientationKeys.Left;
 
                 this.SignalGroup = 1;
@@ -369,7 +369,7 @@ namespace Jalvirio.Diagramer.Application.View.Targets
                     key = TargetKeys.RSG45;
                     break;
                 case 3:
-                    key = TargetKeys.RSG45Tough;
+                    key = TargetKeys.RSG45Touch;
                     break;
             }
 
@@ -379,21 +379,21 @@ namespace Jalvirio.Diagramer.Application.View.Targets
         
         private void fontSizeComboBox_SelectedIndexChanged(object sender, EventArgs e)
         {
-            FontSizeKeys key = FontSizeKeys.Value16;
+            FontSizeKeys key = FontSizeKeys.Small;
 
             switch (this.fontSizeComboBox.SelectedIndex)
             {
                 case 0:
-                    key = FontSizeKeys.Value16;
+                    key = FontSizeKeys.Small;
                     break;
                 case 1:
-                    key = FontSizeKeys.Value24;
+                    key = FontSizeKeys.Medium;
                     break;
                 case 2:
-                    key = FontSizeKeys.Value38;
+                    key = FontSizeKeys.Large;
                     break;
                 case 3:
-                    key = FontSizeKeys.Value78;
+                    key = FontSizeKeys.ExtraLarge;
                     break;
             }
 

@@ -1,8 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 using System.Security.Permissions;
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.FdmFile;
-using Lanlavan.Fdm.AutoRanging;
+using AutoRanging;
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Blocks
 {

@@ -1,9 +1,8 @@
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.FdmFile;
 using System;
 
 using System.Runtime.Serialization;
 using System.Security.Permissions;
-using Lanlavan.Fdm.AutoRanging;
+using AutoRanging;
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Blocks
 {

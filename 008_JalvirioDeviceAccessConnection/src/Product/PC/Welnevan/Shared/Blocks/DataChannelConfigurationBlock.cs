@@ -1,11 +1,9 @@
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.FdmFile;
 using System;
 using System.Linq;
 using System.Text;
 using System.Runtime.Serialization;
-using EH.Fdm.Common;
 using System.Security.Permissions;
-using Lanlavan.Fdm.AutoRanging;
+using AutoRanging;
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Blocks
 {

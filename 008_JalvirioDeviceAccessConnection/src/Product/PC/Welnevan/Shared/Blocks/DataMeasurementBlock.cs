@@ -1,4 +1,3 @@
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.FdmFile;
 using System;
 using System.Runtime.CompilerServices;
 using System.Runtime.Serialization;

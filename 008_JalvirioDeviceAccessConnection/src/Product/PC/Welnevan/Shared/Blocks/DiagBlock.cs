@@ -1,10 +1,8 @@
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.FdmFile;
 using System;
 using System.Linq;
 using System.Runtime.Serialization;
 using System.Security.Permissions;
 using System.Text;
-using EH.Fdm.Common;
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Blocks
 {

@@ -1,9 +1,7 @@
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.FdmFile;
 using System;
 using System.Text;
 using System.Runtime.Serialization;
 using System.Security.Permissions;
-using EH.Fdm.Common;
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Blocks
 {

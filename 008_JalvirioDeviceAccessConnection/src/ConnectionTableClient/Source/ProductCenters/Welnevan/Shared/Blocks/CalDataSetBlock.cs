@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using System.Security.Permissions;
-using Lanlavan.Fdm.AutoRanging;
+using AutoRanging;
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Blocks
 {  

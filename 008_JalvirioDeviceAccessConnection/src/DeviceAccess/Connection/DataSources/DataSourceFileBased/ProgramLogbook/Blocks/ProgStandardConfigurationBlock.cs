@@ -1,6 +1,6 @@
 using System;
 using System.Runtime.Serialization;
-using Lanlavan.Fdm.AutoRanging;
+using AutoRanging;
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Blocks
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
 using System.Runtime.Serialization;
-using Lanlavan.Fdm.AutoRanging;
+using AutoRanging;
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Blocks
 {

@@ -5,13 +5,7 @@ using System.Security.Permissions;
 using Jalvirio.Fdm.Common.Interfaces.TemplateService;
 using Jalvirio.Fdm.Common.BusinessEntities;
 using Jalvirio.Fdm.Common.BusinessEntities.Templates;
-using Jalvirio.Fdm.Common.BusinessEntities.Blocks;
-using Jalvirio.Fdm.Common.BusinessEntities.Clients;
-using Jalvirio.Fdm.Common.BusinessEntities.Configuration;
-using Jalvirio.Fdm.Common.BusinessEntities.Databases;
-using Jalvirio.Fdm.Common.BusinessEntities.Diagrams;
 using Jalvirio.Fdm.Common.BusinessEntities.Reports;
-using Jalvirio.Fdm.Common.Interfaces.AlarmingService;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Automatic;
 
 namespace Jalvirio.Fdm.Common.BusinessEntities.Automatic
@@ -332,7 +326,7 @@ QueryKey = AutomaticQueryAttribute.QueryKeys.Select
 
         public override Interfaces.BusinessEntities.Automatic.ExecutedJobTypes JobType
         {
-            get { return Interfaces.BusinessEntities.Automatic.ExecutedJobTypes.PRINTJOB; }
+            get { return Interfaces.BusinessEntities.Automatic.ExecutedJobTypes.PrintTemplate; }
         }
 
         public override bool Equals(IAutomaticJob other)

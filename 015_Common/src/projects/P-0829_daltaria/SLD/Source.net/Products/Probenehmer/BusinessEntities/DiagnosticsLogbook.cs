@@ -67,7 +67,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Probenehmer
         /// </summary>
         public LogbookType LogbookType 
         { 
-            get { return LogbookType.Diagnostics; } 
+            get { return LogbookType.DiagnosticsLogbook; } 
         }
 
         /// <summary>

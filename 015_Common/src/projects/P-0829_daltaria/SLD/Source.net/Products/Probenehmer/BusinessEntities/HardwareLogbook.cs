@@ -69,7 +69,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Probenehmer
         /// </summary>
         public LogbookType LogbookType 
         { 
-            get { return LogbookType.Hardware; } 
+            get { return LogbookType.HardwareLogbook; } 
         }
 
         /// <summary>

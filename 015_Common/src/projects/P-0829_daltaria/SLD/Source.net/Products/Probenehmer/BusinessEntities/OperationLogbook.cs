@@ -68,7 +68,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Probenehmer
         /// </summary>
         public LogbookType LogbookType 
         { 
-            get { return LogbookType.Operation; } 
+            get { return LogbookType.OperationLogbook; } 
         }
 
         /// <summary>

@@ -1,0 +1,6 @@
+namespace Jalvirio.Fdm.Common.Interfaces.TemplateService
+{
+	public interface ISetUpState
+	{
+	}
+}

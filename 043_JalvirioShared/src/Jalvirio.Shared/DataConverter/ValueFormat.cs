@@ -1,0 +1,8 @@
+namespace Jalvirio.Shared.DataConverter
+{
+    public enum ValueFormat
+    {
+        Hex,
+        Dec
+    }
+}

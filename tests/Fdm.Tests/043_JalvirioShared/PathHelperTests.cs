@@ -1,0 +1,22 @@
+using System;
+using System.IO;
+using Jalvirio.Shared.File;
+using Xunit;
+
+namespace Fdm.Tests.JalvirioShared
+{
+    public class PathHelperTests
+    {
+        [Fact]
+        public void DeleteRemovesATemporaryFolderWithAllItHolds()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(dir, "sub"));
+            File.WriteAllText(Path.Combine(dir, "sub", "data.bin"), "x");
+
+            Assert.True(PathHelper.Delete(dir));
+            Assert.False(Directory.Exists(dir));
+            Assert.False(PathHelper.Delete(dir));
+        }
+    }
+}
