@@ -82,7 +82,7 @@ namespace Dundas.Charting.WinControl
             return -1;
         }
 
-        public T FindByName(string name)
+        internal T FindByName(string name)
         {
             var index = GetIndex(name);
             return index < 0 ? null : this[index];

@@ -188,14 +188,6 @@ namespace Nevron.Diagram.WinForm.Commands
         }
     }
 
-    public class NDiagramButtonCommand : NDiagramCommand
-    {
-        public NDiagramButtonCommand(int rangeId, int id, string text)
-            : base(rangeId, id, text, text)
-        {
-        }
-    }
-
     public class NDiagramCheckButtonCommand : NDiagramCommand
     {
         public NDiagramCheckButtonCommand(int rangeId, int id)
@@ -398,15 +390,8 @@ namespace Nevron.Diagram.WinForm.Commands
     {
         public NZoomPercentCommand() : base(2, 53, "Zoom", null) { }
 
+        /// <summary>The zoom levels offered, such as "150%".</summary>
         public string[] Options { get; set; }
-
-        /// <summary>Sets the zoom to an option such as "150%".</summary>
-        public void SetZoom(string option)
-        {
-            float percent;
-            if (float.TryParse(option.TrimEnd('%'), out percent))
-                View.ScaleX = percent / 100f;
-        }
     }
 
     public class NEnableToolCommand : NDiagramCheckButtonCommand

@@ -80,8 +80,6 @@ namespace Quartz
     {
         public JobDetail(string name, string group, Type jobType, bool isVolatile, bool isDurable, bool requestsRecovery)
         {
-            if (name == null) throw new ArgumentNullException(nameof(name));
-            if (jobType == null || !typeof(IJob).IsAssignableFrom(jobType)) throw new ArgumentException("The job type must implement IJob.", nameof(jobType));
             Name = name;
             Group = group ?? Scheduler.DefaultGroup;
             JobType = jobType;

@@ -70,9 +70,17 @@ namespace Quartz.Impl
                 jobs[jobKey] = jobDetail;
                 triggers[q3Trigger.Key] = new ScheduledTrigger(jobKey, trigger);
             }
-            var first = Wait(scheduler.ScheduleJob(job, q3Trigger));
-            operable.Attach(scheduler, q3Trigger.Key);
-            return first.UtcDateTime;
+            try
+            {
+                var first = Wait(scheduler.ScheduleJob(job, q3Trigger));
+                operable.Attach(scheduler, q3Trigger.Key);
+                return first.UtcDateTime;
+            }
+            catch
+            {
+                Forget(jobKey);
+                throw;
+            }
         }
 
         public bool DeleteJob(string jobName, string groupName)

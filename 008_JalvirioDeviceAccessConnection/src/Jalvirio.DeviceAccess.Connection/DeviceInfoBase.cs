@@ -1,6 +1,5 @@
 using System;
 
-using Jalvirio.DeviceAccess.Connection.Shared.Properties;
 using Jalvirio.Shared.Serialization;
 
 namespace Jalvirio.DeviceAccess.Connection.Shared

@@ -39,11 +39,12 @@ namespace Infragistics.Documents.Reports.Report.Layout
             g.DrawString(Text, font, new XSolidBrush(XColor.FromArgb(Color.Red, Color.Green, Color.Blue)), X, Y + (float)font.GetHeight() * 0.8f);
         }
 
+        /// <summary>Draws in world units that are points (see <see cref="PageModel.Draw"/>).</summary>
         public override void Draw(System.Drawing.Graphics g)
         {
-            using (var font = Font.ToNative())
+            using (var font = new System.Drawing.Font(Font.Name, Font.Size, (System.Drawing.FontStyle)(int)Font.Style, System.Drawing.GraphicsUnit.Pixel))
             using (var brush = new System.Drawing.SolidBrush(Color.ToNative()))
-                g.DrawString(Text, font, brush, X, Y);
+                g.DrawString(Text, font, brush, X, Y, System.Drawing.StringFormat.GenericTypographic);
         }
     }
 
@@ -117,11 +118,12 @@ namespace Infragistics.Documents.Reports.Report.Layout
         public float Width { get; private set; }
         public float Height { get; private set; }
 
-        /// <summary>Draws the page in points on a System.Drawing surface (a printer page).</summary>
+        /// <summary>Draws the page on a System.Drawing surface (a printer page), one world unit a point.</summary>
         public void Draw(Graphics.Graphics graphics)
         {
             var g = graphics.Native;
-            g.PageUnit = System.Drawing.GraphicsUnit.Point;
+            g.PageUnit = System.Drawing.GraphicsUnit.Pixel;
+            g.ScaleTransform(g.DpiX / 72f, g.DpiY / 72f);
             foreach (var op in Ops)
                 op.Draw(g);
         }
@@ -372,8 +374,17 @@ namespace Infragistics.Documents.Reports.Report.Layout
                     Height = top + line.Height + bottom,
                     Draw = (ops, x, y) =>
                     {
+                        TextOp op = null;
                         foreach (var word in line.Words)
-                            ops.Add(new TextOp { Text = word.Text, Font = word.Style.Font, Color = word.Style.Brush.Color, X = x + pad.Left + offset + word.X, Y = y + top });
+                        {
+                            if (op != null && ReferenceEquals(op.Font, word.Style.Font) && op.Color.Equals(word.Style.Brush.Color))
+                            {
+                                op.Text += " " + word.Text;
+                                continue;
+                            }
+                            op = new TextOp { Text = word.Text, Font = word.Style.Font, Color = word.Style.Brush.Color, X = x + pad.Left + offset + word.X, Y = y + top };
+                            ops.Add(op);
+                        }
                     }
                 });
             }

@@ -8,8 +8,23 @@ using System.Linq;
 using System.Windows.Forms;
 using Infragistics.Win.Layout;
 
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Jalvirio.Fdm.Common.SharedUserInterfaces")]
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Jalvirio.Fdm.Common.PrintService")]
+
 namespace Infragistics.Win.Misc
 {
+    using Infragistics.Shared;
+
+    /// <summary>
+    /// Texts of the built-in messages. Internal, and shown only to the two assemblies that customise them: a public
+    /// type named Resources here would make "Resources" ambiguous in the many files that import this namespace beside
+    /// one of FDM's resource namespaces.
+    /// </summary>
+    internal static class Resources
+    {
+        public static readonly ResourceCustomizer Customizer = new ResourceCustomizer();
+    }
+
     public enum ValidationTrigger { OnValidating, PropertyChanged, Manual, OnPropertyValueChanged = PropertyChanged }
     public enum EmptyValueCriteria { Default, NullOrDBNull, NullOrEmptyString, NullReferenceOrEmptyString = NullOrEmptyString, NullOrDBNullOrEmptyString, EmptyString, None }
     public enum NotificationAction { Default, Image, BalloonTip, MessageBox, None }
@@ -168,16 +183,50 @@ namespace Infragistics.Win.Misc
         public bool SupportThemes { get; set; }
         public bool Expanded { get; set; } = true;
 
-        public Padding ContentPadding
+        /// <summary>The space between the border and the children (the group box's padding).</summary>
+        public GroupBoxContentPadding ContentPadding
         {
-            get { return Padding; }
-            set { Padding = value; }
+            get { return new GroupBoxContentPadding(this); }
         }
 
         protected override void OnCreateControl()
         {
             base.OnCreateControl();
             m_appearance.ApplyTo(this);
+        }
+    }
+
+    public class GroupBoxContentPadding
+    {
+        private readonly Control m_control;
+
+        internal GroupBoxContentPadding(Control control)
+        {
+            m_control = control;
+        }
+
+        public int Left
+        {
+            get { return m_control.Padding.Left; }
+            set { var p = m_control.Padding; p.Left = value; m_control.Padding = p; }
+        }
+
+        public int Top
+        {
+            get { return m_control.Padding.Top; }
+            set { var p = m_control.Padding; p.Top = value; m_control.Padding = p; }
+        }
+
+        public int Right
+        {
+            get { return m_control.Padding.Right; }
+            set { var p = m_control.Padding; p.Right = value; m_control.Padding = p; }
+        }
+
+        public int Bottom
+        {
+            get { return m_control.Padding.Bottom; }
+            set { var p = m_control.Padding; p.Bottom = value; m_control.Padding = p; }
         }
     }
 
@@ -346,26 +395,15 @@ namespace Infragistics.Win.Misc
             }
         }
 
-        /// <summary>Gives the space left over (or takes the space missing) by the weights, or evenly where none has weight.</summary>
+        /// <summary>Gives the space left over (or takes the space missing) to the cells by their weights.</summary>
         private static void Distribute(int[] sizes, float[] weights, int available)
         {
             int extra = available - sizes.Sum();
             float total = weights.Sum();
-            if (extra == 0 || sizes.Length == 0)
+            if (extra == 0 || total <= 0)
                 return;
-            if (total <= 0)
-            {
-                if (extra < 0)
-                    return;
-                return;
-            }
-            int given = 0;
             for (int i = 0; i < sizes.Length; i++)
-            {
-                int share = (int)(extra * weights[i] / total);
-                sizes[i] = Math.Max(0, sizes[i] + share);
-                given += share;
-            }
+                sizes[i] = Math.Max(0, sizes[i] + (int)(extra * weights[i] / total));
         }
     }
 
@@ -525,8 +563,7 @@ namespace Infragistics.Win.Misc
                 bool valid = IsValid(settings, value);
                 var validating = new ValidatingEventArgs(settings, value) { IsValid = valid };
                 Validating?.Invoke(this, validating);
-                m_errorProvider.SetError(settings.Control, validating.IsValid ? string.Empty :
-                    settings.NotificationSettings.Text ?? NotificationSettings.Text ?? "Invalid value");
+                m_errorProvider.SetError(settings.Control, validating.IsValid ? string.Empty : MessageFor(settings, value));
                 if (validating.IsValid)
                     continue;
                 validation.Add(settings);
@@ -535,6 +572,15 @@ namespace Infragistics.Win.Misc
                     settings.Control.Focus();
             }
             return validation;
+        }
+
+        /// <summary>The settings' own text, else the validator's, else the (customisable) default text.</summary>
+        private string MessageFor(ValidationSettings settings, object value)
+        {
+            bool missing = value == null || value is DBNull || (value is string && ((string)value).Length == 0);
+            return settings.NotificationSettings.Text ?? NotificationSettings.Text ??
+                (missing ? Resources.Customizer.GetCustomizedString("NotificationSettings_DefaultText_RequiredValueMissing") ?? "A value is required." :
+                    Resources.Customizer.GetCustomizedString("NotificationSettings_DefaultText") ?? "The value is not valid.");
         }
 
         private static object GetValue(ValidationSettings settings)

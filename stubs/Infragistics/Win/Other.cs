@@ -133,7 +133,7 @@ namespace Infragistics.Win.UltraWinProgressBar
 
 namespace Infragistics.Win.UltraWinTabControl
 {
-    /// <summary>The page of a tab.</summary>
+    /// <summary>The page of a tab (a child of the tab control).</summary>
     public class UltraTabPageControl : Panel
     {
         public UltraTab Tab { get; internal set; }
@@ -170,7 +170,7 @@ namespace Infragistics.Win.UltraWinTabControl
 
         public bool Selected
         {
-            get { return TabControl != null && TabControl.SelectedTab == this; }
+            get { return TabControl != null && ReferenceEquals(TabControl.SelectedTab, this); }
             set { if (value && TabControl != null) TabControl.SelectedTab = this; }
         }
     }
@@ -222,12 +222,20 @@ namespace Infragistics.Win.UltraWinTabControl
         }
     }
 
-    /// <summary>A tab control (a WinForms tab control) whose tabs show their pages.</summary>
-    public class UltraTabControl : TabControl, ISupportInitialize
+    /// <summary>
+    /// A tab control: a strip of tab buttons over the selected tab's page. The page controls are the control's own
+    /// children (as in Infragistics); a page taken out of Controls loses its tab.
+    /// </summary>
+    public class UltraTabControl : Panel, ISupportInitialize
     {
+        private readonly ToolStrip m_strip = new ToolStrip { Dock = DockStyle.Top, GripStyle = ToolStripGripStyle.Hidden, Name = "Tabs" };
+        private UltraTab m_selectedTab;
+        private int m_initializing;
+
         public UltraTabControl()
         {
             Tabs = new UltraTabsCollection(this);
+            Controls.Add(m_strip);
         }
 
         public event EventHandler<SelectedTabChangedEventArgs> SelectedTabChanged;
@@ -239,43 +247,78 @@ namespace Infragistics.Win.UltraWinTabControl
         public DefaultableBoolean UseOsThemes { get; set; }
         public bool UseAppStyling { get; set; }
 
-        public new UltraTab SelectedTab
+        /// <summary>The tab whose page shows; setting it raises SelectedTabChanged.</summary>
+        public UltraTab SelectedTab
         {
-            get { var page = base.SelectedTab; return page == null ? null : (UltraTab)page.Tag; }
+            get { return m_selectedTab; }
             set
             {
-                foreach (TabPage page in TabPages)
-                    if (page.Tag == value)
-                        base.SelectedTab = page;
+                if (ReferenceEquals(m_selectedTab, value))
+                    return;
+                m_selectedTab = value;
+                RefreshTabs();
+                SelectedTabChanged?.Invoke(this, new SelectedTabChangedEventArgs(value));
             }
         }
 
-        /// <summary>Makes a WinForms page per visible tab, holding the tab's page control.</summary>
+        private bool IsShown(UltraTab tab)
+        {
+            return tab.Visible && tab.TabPage != null && tab.TabPage.Parent == this;
+        }
+
+        /// <summary>A button per shown tab; only the selected tab's page is visible.</summary>
         internal void RefreshTabs()
         {
-            TabPages.Clear();
+            if (m_initializing > 0)
+                return;
+            var shown = Tabs.Cast<UltraTab>().Where(IsShown).ToList();
+            if (m_selectedTab == null || !shown.Contains(m_selectedTab))
+                m_selectedTab = shown.FirstOrDefault();
+            m_strip.Items.Clear();
+            foreach (var tab in shown)
+            {
+                var current = tab;
+                var button = new ToolStripButton(tab.Text) { Checked = ReferenceEquals(tab, m_selectedTab), Enabled = tab.Enabled, Name = tab.Key };
+                button.Click += (sender, e) => SelectedTab = current;
+                m_strip.Items.Add(button);
+            }
             foreach (UltraTab tab in Tabs)
             {
-                if (!tab.Visible)
+                if (tab.TabPage == null)
                     continue;
-                var page = new TabPage(tab.Text) { Tag = tab };
-                if (tab.TabPage != null)
-                {
-                    tab.TabPage.Dock = DockStyle.Fill;
-                    page.Controls.Add(tab.TabPage);
-                }
-                TabPages.Add(page);
+                tab.TabPage.Dock = DockStyle.Fill;
+                tab.TabPage.Visible = ReferenceEquals(tab, m_selectedTab);
+                if (tab.TabPage.Visible)
+                    tab.TabPage.BringToFront();
             }
+            if (SharedControlsPage != null)
+                SharedControlsPage.Visible = SharedControlsPage.Controls.Count > 0;
+            m_strip.SendToBack();
         }
 
-        protected override void OnSelectedIndexChanged(EventArgs e)
+        protected override void OnControlRemoved(ControlEventArgs e)
         {
-            base.OnSelectedIndexChanged(e);
-            SelectedTabChanged?.Invoke(this, new SelectedTabChangedEventArgs(SelectedTab));
+            base.OnControlRemoved(e);
+            if (e.Control is UltraTabPageControl)
+                RefreshTabs();
         }
 
-        public void BeginInit() { }
-        public void EndInit() { RefreshTabs(); }
+        protected override void OnCreateControl()
+        {
+            base.OnCreateControl();
+            ClientAreaAppearance.ApplyTo(this);
+        }
+
+        public void BeginInit()
+        {
+            m_initializing++;
+        }
+
+        public void EndInit()
+        {
+            m_initializing--;
+            RefreshTabs();
+        }
     }
 
     public class SelectedTabChangedEventArgs : EventArgs

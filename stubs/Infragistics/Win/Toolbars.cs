@@ -541,7 +541,7 @@ namespace Infragistics.Win.UltraWinToolbars
 
         internal override Control CreateControl()
         {
-            var panel = new Panel { Name = Key, Width = DockedContentExtent, Dock = DockStyle.Fill };
+            var panel = new Panel { Name = Key, Width = DockedContentExtent, Height = DockedContentExtent };
             var tool = (TaskPaneTool)Tools.FindByKey(SelectedTaskPaneToolKey ?? string.Empty) ?? Tools.OfType<TaskPaneTool>().FirstOrDefault();
             var control = tool == null ? null : tool.Control;
             if (control != null)

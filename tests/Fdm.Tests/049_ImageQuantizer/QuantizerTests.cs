@@ -9,7 +9,7 @@ using System.Threading;
 using ImageQuantizer;
 using Xunit;
 
-namespace Fdm.Tests.ImageQuantizerPart
+namespace Fdm.Tests.ImageQuantizer
 {
     public class QuantizerTests
     {
@@ -46,7 +46,8 @@ namespace Fdm.Tests.ImageQuantizerPart
                         source.SetPixel(x, y, Color.FromArgb(x, y * 2, 255 - x));
                 source.Save(path, ImageFormat.Png);
             }
-            var palette = new List<Color> { Color.Black, Color.White, Color.Red, Color.Blue, Color.Lime };
+            // the recorders' palettes are made of plain ARGB colours (Color.Equals tells them from named ones)
+            var palette = new[] { Color.Black, Color.White, Color.Red, Color.Blue, Color.Lime }.Select(c => Color.FromArgb(c.ToArgb())).ToList();
             var loader = new TargetImageLoader();
             Bitmap result = null;
             var finished = new ManualResetEvent(false);
@@ -60,8 +61,8 @@ namespace Fdm.Tests.ImageQuantizerPart
             Assert.Equal(new Size(100, 50), result.Size);
             Assert.Equal(palette.Select(c => c.ToArgb()), result.Palette.Entries.Take(palette.Count).Select(c => c.ToArgb()));
             Assert.All(Indexes(result), index => Assert.True(index < palette.Count));
-            Assert.True(loader.IsImageAlreadyConverted(result, palette.Concat(new[] { Color.Black }).ToList(), PixelFormat.Format8bppIndexed)
-                        || result.Palette.Entries.Length > palette.Count);
+            Assert.True(loader.IsImageAlreadyConverted(result, palette, PixelFormat.Format8bppIndexed));
+            Assert.False(loader.IsImageAlreadyConverted(result, palette.Take(4).ToList(), PixelFormat.Format8bppIndexed));
         }
 
         [Fact]

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Lanlavan.Fdm.Common.Branding;
 using Jalvirio.DeviceAccess.Common;
 using Jalvirio.DeviceAccess.Communication;
 using Jalvirio.DeviceAccess.Communication.PCW;
@@ -10,7 +9,7 @@ using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Shared;
 using Jalvirio.DeviceAccess.Connection.Shared;
 using Jalvirio.DeviceAccess.Connection.Shared.Commands;
 using Jalvirio.DeviceAccess.Connection.Shared.Configuration;
-using Jalvirio.DeviceAccess.Connection.Shared.DeviceRecordData;
+using static Jalvirio.DeviceAccess.Connection.Shared.DeviceRecordData;
 using Jalvirio.DeviceAccess.Connection.Shared.ErrorHandling;
 using Jalvirio.DeviceAccess.Connection.Shared.EventArguments;
 using Jalvirio.DeviceAccess.Connection.Shared.MassStorage;

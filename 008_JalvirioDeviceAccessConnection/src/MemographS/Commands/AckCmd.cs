@@ -21,8 +21,8 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
         public AckCmd(Communication.PCW.PCWCommunicationBase communication, Type cmdType)
             : base(communication) {
             this.ReadOutKey = cmdType == typeof(DaCmd)
-                ? ReadOutCmdKeys.Ack_DA_Cmd_Key
-                : ReadOutCmdKeys.Ack_DK_Cmd_Key;
+                ? ReadOutCmdKeys.DA
+                : ReadOutCmdKeys.DK;
         }
 
         /// <summary>

@@ -2,7 +2,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
     using System;
     using System.Collections.Generic;
     using System.Text;
-    using Jalvirio.DeviceAccess.Communication.PCW.Shared.PCWProtocolAdapter;
+    using static Jalvirio.DeviceAccess.Communication.PCW.Shared.PCWProtocolAdapter;
     using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Commands;
 
     /// <summary>
@@ -40,7 +40,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                     return;
                 }
 
-                List<byte[]> dataFrames = (readOutKey == ReadOutCmdKeys.Ack_DA_Cmd_Key)
+                List<byte[]> dataFrames = (readOutKey == ReadOutCmdKeys.DA)
                     ? this.Value<List<byte[]>>(typeof(DaCmdDataKey))
                     : this.Value<List<byte[]>>(typeof(DkCmdDataKey));
 

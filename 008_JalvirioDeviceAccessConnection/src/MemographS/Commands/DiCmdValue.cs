@@ -1,7 +1,7 @@
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographS.Commands {
     using System;
     using System.Collections.Generic;
-    using Jalvirio.DeviceAccess.Communication.PCW.Shared.PCWProtocolAdapter;
+    using static Jalvirio.DeviceAccess.Communication.PCW.Shared.PCWProtocolAdapter;
     using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Commands;
 
     /// <summary>

@@ -2,7 +2,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
     using System;
     using System.Collections.Generic;
     using System.Text;
-    using Jalvirio.DeviceAccess.Communication.PCW.Shared.PCWProtocolAdapter;
+    using static Jalvirio.DeviceAccess.Communication.PCW.Shared.PCWProtocolAdapter;
     using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Commands;
     using Jalvirio.DeviceAccess.Connection.Shared;
 

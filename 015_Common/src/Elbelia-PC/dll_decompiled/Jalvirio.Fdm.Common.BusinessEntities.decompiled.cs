@@ -177,6 +177,10 @@ namespace Jalvirio.Fdm.Common.BusinessEntities
 
 		public string BuildInCeramicReference { get; set; }
 
+		public uint CurrentOperationHour { get; set; }
+
+		public DateTime CreateTime { get; set; }
+
 		public AdditionalCalibrationInfo()
 		{
 		}

@@ -7,7 +7,7 @@ using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memograph
 using Jalvirio.DeviceAccess.Connection.Shared;
 using Jalvirio.DeviceAccess.Connection.Shared.Configuration;
 using Jalvirio.DeviceAccess.Connection.Shared.Channels;
-using Jalvirio.DeviceAccess.Connection.Shared.DeviceRecordData;
+using static Jalvirio.DeviceAccess.Connection.Shared.DeviceRecordData;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Configuration;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Channels;

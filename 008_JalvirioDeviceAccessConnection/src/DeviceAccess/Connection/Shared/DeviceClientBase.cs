@@ -6,7 +6,6 @@ using System.Runtime.CompilerServices;
 using Jalvirio.DeviceAccess.Common;
 using Jalvirio.DeviceAccess.Communication;
 using Jalvirio.DeviceAccess.Connection.Shared.Configuration;
-using Jalvirio.DeviceAccess.Connection.Shared.Context;
 using Jalvirio.DeviceAccess.Connection.Shared.ErrorHandling;
 using Jalvirio.DeviceAccess.Connection.Shared.EventArguments;
 using Jalvirio.DeviceAccess.Connection.Shared.Commands;

@@ -5,8 +5,6 @@ using System.Runtime.Serialization;
 using Jalvirio.DeviceAccess.Connection.Shared.Channels;
 using Jalvirio.DeviceAccess.Connection.Shared.Messages;
 using Jalvirio.DeviceAccess.Connection.Shared.Reports;
-using Jalvirio.DeviceAccess.Connection.Shared.Services;
-using Jalvirio.Shared.Reflection;
 using Jalvirio.Shared.Serialization;
 
 namespace Jalvirio.DeviceAccess.Connection.Shared.Configuration

@@ -17,7 +17,7 @@ namespace Jalvirio.DeviceAccess.Connection.Shared.MassStorage
             get
             {
                 //directories under Program Data
-                string relativeTempDataPath = Resources.DbConfigPath;
+                string relativeTempDataPath = EH.Fdm.Common.Branding.Properties.Resources.DbConfigPath;
                 string dataFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), relativeTempDataPath);
 
                 if (Directory.Exists(dataFolder))

@@ -1,13 +1,10 @@
 using Jalvirio.DeviceAccess.Common;
 using Jalvirio.DeviceAccess.Communication;
-using Jalvirio.DeviceAccess.Communication.CDCACM;
 using Jalvirio.DeviceAccess.Communication.CDI;
 using Jalvirio.DeviceAccess.Communication.CDI.Detection;
 using Jalvirio.DeviceAccess.Communication.CDI.Shared;
-using Jalvirio.DeviceAccess.Communication.Model;
 using Jalvirio.DeviceAccess.Communication.PCW;
 using Jalvirio.DeviceAccess.Communication.PCW.Shared;
-using Jalvirio.DeviceAccess.Communication.Security;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Probenehmer;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Parameter;
@@ -21,13 +18,11 @@ using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographC
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographT;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographT.Configuration;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographT_RSG35;
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographT_RSG35.Commands;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographT_RSG35.Configuration;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memograph;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM.Configuration;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM_RSG45;
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM_RSG45.Commands;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM_RSG45.Configuration;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographS;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Parameter;

@@ -3,10 +3,7 @@ using System.IO;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Blocks;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Blocks.AnalyzerCalibrationBlocks;
 using Jalvirio.DeviceAccess.Connection.Shared;
-using Jalvirio.DeviceAccess.Communication.Resources;
 
-using Lanlavan.Fdm.AutoRanging;
-using Lanlavan.Fdm.Common.Branding;
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Reader {
 	public enum LogFileVersion {

@@ -11,7 +11,6 @@ using Jalvirio.DeviceAccess.Communication;
 using Jalvirio.DeviceAccess.Communication.CDI;
 using Jalvirio.DeviceAccess.Communication.CDI.Detection;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared;
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Interpretation;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Memory;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Parameter;
 using Jalvirio.DeviceAccess.Connection.Shared;

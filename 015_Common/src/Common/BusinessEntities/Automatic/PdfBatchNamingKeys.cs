@@ -6,6 +6,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Automatic
       AddBatchName=1,
       AddBatchNumber = 2,
       AddBatchDesc = 4,
-      UseBatchTime = 8
+      UseBatchTime = 8,
+      Location = 16
    }
 }

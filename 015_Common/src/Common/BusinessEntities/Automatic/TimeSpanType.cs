@@ -4,6 +4,9 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Automatic
    {
       Custom,
       LastMonth,
-      LastYear
+      LastYear,
+      Per_CurrentDay,
+      DateTimeRangeByDays,
+      DateTimeRangeByHours
    }
 }

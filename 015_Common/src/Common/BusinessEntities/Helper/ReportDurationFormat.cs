@@ -4,6 +4,21 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Helper
    {
       None = 0,
       AlwaysShortFormat,
-      LongFormatIfAppropriate
+      LongFormatIfAppropriate,
+      AlwaysShowSeconds,
+      DayToHoursToMinutes,
+      Excel,
+      Hours,
+      HoursMinutes,
+      HoursToMinutes,
+      Minutes,
+      ReportPrintout,
+      Seconds,
+      ShowMillisecondsOnlyWhenNeeded,
+      Simple,
+      StartTime,
+      StopDayFormat,
+      hh_mm_ss,
+      w_hh_mm
    }
 }

@@ -7,6 +7,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Helper
       QuantityMinValue,
       QuantityMinTime,
       QuantityMaxValue,
-      QuantityMaxTime
+      QuantityMaxTime,
+      ExternalWater
    }
 }

@@ -5,6 +5,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Helper
       None = 0,
       True,
       False,
-      Unknown
+      Unknown,
+      IsFdmLiteSupport
    }
 }

@@ -12,6 +12,9 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Helper
       Average = 8,
       Counter = 16,
       TotalCounter = 32,
-      Status = 64
+      Status = 64,
+      Measurement = 128,
+      AnalysisType = 256,
+      ChannelData = 512
    }
 }

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Commands;
-using Jalvirio.DeviceAccess.Communication.PCW.Shared.PCWProtocolAdapter;
+using static Jalvirio.DeviceAccess.Communication.PCW.Shared.PCWProtocolAdapter;
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM.Commands
 {
@@ -39,7 +39,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
             {
                 switch (i)
                 {
-                    case (int)OrderCodeCmdDataKeys.RecorderTypeCode:
+                    case (int)OrderCodeCmdDataKeys.ReturnCode:
                         if (int.Parse(infos[i]) > 0)
                         {
                             this.Logger.Error("OrderCodeCmdValue.Initialize Unknown Value == 0.");

@@ -1,5 +1,5 @@
 using Jalvirio.DeviceAccess.Communication.PCW;
-using Jalvirio.DeviceAccess.Communication.PCW.Shared.PCWProtocolAdapter;
+using static Jalvirio.DeviceAccess.Communication.PCW.Shared.PCWProtocolAdapter;
 using System.Collections.Generic;
 using System;
 

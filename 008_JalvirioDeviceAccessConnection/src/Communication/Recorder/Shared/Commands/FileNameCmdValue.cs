@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 using Jalvirio.DeviceAccess.Communication.PCW;
 using System;
-using Jalvirio.DeviceAccess.Communication.PCW.Shared.PCWProtocolAdapter;
+using static Jalvirio.DeviceAccess.Communication.PCW.Shared.PCWProtocolAdapter;
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Commands
 {
@@ -73,7 +73,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                                 break;
                         }
                         break;
-                    case (int)FileNameDataKeys.FileInfo:
+                    case (int)FileNameDataKeys.FileNameAndSize:
                         FileInfo = infos[i];
                         break;
                     default:

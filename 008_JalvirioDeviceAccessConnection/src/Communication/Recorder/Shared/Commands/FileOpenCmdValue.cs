@@ -1,4 +1,4 @@
-using Jalvirio.DeviceAccess.Communication.PCW.Shared.PCWProtocolAdapter;
+using static Jalvirio.DeviceAccess.Communication.PCW.Shared.PCWProtocolAdapter;
 using System.Collections.Generic;
 using System;
 

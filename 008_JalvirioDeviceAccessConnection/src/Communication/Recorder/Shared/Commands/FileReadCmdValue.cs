@@ -1,4 +1,4 @@
-using Jalvirio.DeviceAccess.Communication.PCW.Shared.PCWProtocolAdapter;
+using static Jalvirio.DeviceAccess.Communication.PCW.Shared.PCWProtocolAdapter;
 using System.Collections.Generic;
 using System.Text; 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Commands
@@ -80,7 +80,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                                 break;
                         }
                         break;
-                    case (int)FileReadDataKeys.AskedBlockNo:
+                    case (int)FileReadDataKeys.BlockNr:
                         int blockNr = 0;
                         if (!int.TryParse(Encoding.Default.GetString(infos[i]), out blockNr))
                         {
@@ -89,7 +89,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                         }
                         this.BlockNr = blockNr;
                         break;
-                    case (int)FileReadDataKeys.ReadOutData:
+                    case (int)FileReadDataKeys.Data:
                         if (infos.Count > 0)
                         {
                             this.Data = infos[i];

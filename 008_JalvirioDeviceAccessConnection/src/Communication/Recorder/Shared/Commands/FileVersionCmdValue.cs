@@ -1,4 +1,4 @@
-using Jalvirio.DeviceAccess.Communication.PCW.Shared.PCWProtocolAdapter;
+using static Jalvirio.DeviceAccess.Communication.PCW.Shared.PCWProtocolAdapter;
 using System.Collections.Generic;
 using System;
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Commands
@@ -61,7 +61,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
 
                         }
                         break;
-                    case (int)FileVersionDataKeys.Version:
+                    case (int)FileVersionDataKeys.FileVersion:
                         Version = int.Parse(infos[i]);
                         break;
                     default:

@@ -5,7 +5,6 @@ using System.IO;
 using Jalvirio.DeviceAccess.Common;
 using Jalvirio.DeviceAccess.Connection.Shared.Configuration;
 using Jalvirio.DeviceAccess.Connection.Shared.MassStorage;
-using Jalvirio.Shared.Common;
 using Jalvirio.Shared.Logging;
 
 namespace Jalvirio.DeviceAccess.Connection.Shared.MassStorage

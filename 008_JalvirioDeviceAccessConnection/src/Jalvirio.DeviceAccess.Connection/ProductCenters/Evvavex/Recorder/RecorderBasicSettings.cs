@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Serialization;
 using Jalvirio.Shared.Serialization;
-using Jalvirio.Shared.Strings;
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder
 {

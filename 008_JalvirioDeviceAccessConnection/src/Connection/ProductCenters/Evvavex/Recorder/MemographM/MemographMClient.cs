@@ -176,7 +176,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                     }
 
                     completeList = this.ReadOutRecordData(
-                        cmdRecords, clientId, ReadOutData.Mixed, outPath, this.RecordsFileName, this.DataBlockFileName, userEventId);
+                        cmdRecords, clientId, ReadOutData.Mixed, outPath, RecordsFileName, DataBlockFileName, userEventId);
                 }
                 finally
                 {
@@ -187,7 +187,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
             }
             catch (CancelException)
             {
-                PathHelper.Delete(outPath, FileLocation.IsoFile);
+                PathHelper.Delete(outPath, 1);
                 this.SetEvtArgsError(evtArgs, DeviceAccessCodes.CmcReadOutAborted, Strings.Cancel);
                 this.FireOnRecordDataChanged(evtArgs);
             }
@@ -244,7 +244,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                     }
 
                     completeList = this.ReadOutRecordData(
-                        readCmd, clientId, ReadOutData.Mixed, outPath, this.RecordsFileName, this.DataBlockFileName, userEventId);
+                        readCmd, clientId, ReadOutData.Mixed, outPath, RecordsFileName, DataBlockFileName, userEventId);
                 }
                 finally
                 {
@@ -255,7 +255,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
             }
             catch (CancelException)
             {
-                PathHelper.Delete(outPath, FileLocation.IsoFile);
+                PathHelper.Delete(outPath, 1);
                 this.SetEvtArgsError(evtArgs, DeviceAccessCodes.CmcReadOutAborted, Strings.Cancel);
                 this.FireOnRecordDataChanged(evtArgs);
             }

@@ -8,10 +8,6 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Reader
 
  using Jalvirio.Shared.Logging;
 
- using LogFile;
-
- using Properties;
-
  using Resources;
 
  using StartBlock = Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Blocks.StartBlock;

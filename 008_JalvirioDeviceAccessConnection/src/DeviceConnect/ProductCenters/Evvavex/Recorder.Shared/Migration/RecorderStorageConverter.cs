@@ -23,7 +23,7 @@ using Jalvirio.DeviceAccess.Resources;
 using Jalvirio.Shared.File;
 using Jalvirio.Shared.IO;
 using Jalvirio.Shared.Logging;
-using ReadWinConsts = Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM.ReadWinConsts;
+using ReadWinConsts = Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Migration.ReadWinConsts;
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Migration
 {

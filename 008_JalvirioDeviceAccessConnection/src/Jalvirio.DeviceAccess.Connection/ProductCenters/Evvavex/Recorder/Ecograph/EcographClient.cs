@@ -14,7 +14,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
     using Jalvirio.DeviceAccess.Connection.Shared;
     using Jalvirio.DeviceAccess.Connection.Shared.Commands;
     using Jalvirio.DeviceAccess.Connection.Shared.Configuration;
-    using Jalvirio.DeviceAccess.Connection.Shared.DeviceRecordData;
+    using static Jalvirio.DeviceAccess.Connection.Shared.DeviceRecordData;
     using Jalvirio.DeviceAccess.Connection.Shared.ErrorHandling;
     using Jalvirio.DeviceAccess.Connection.Shared.EventArguments;
     using Jalvirio.DeviceAccess.Connection.Shared.MassStorage;

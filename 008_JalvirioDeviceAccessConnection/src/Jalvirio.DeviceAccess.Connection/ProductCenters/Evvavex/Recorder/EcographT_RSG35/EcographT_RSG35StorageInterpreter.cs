@@ -13,7 +13,7 @@ using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Ch
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Configuration;
 using Jalvirio.DeviceAccess.Connection.Shared.Channels;
 using Jalvirio.DeviceAccess.Connection.Shared.Configuration;
-using Jalvirio.DeviceAccess.Connection.Shared.DeviceRecordData;
+using static Jalvirio.DeviceAccess.Connection.Shared.DeviceRecordData;
 using Jalvirio.DeviceAccess.Connection.Shared.ErrorHandling;
 using Jalvirio.DeviceAccess.Connection.Shared.MassStorage;
 using Jalvirio.DeviceAccess.Connection.Shared.Messages;

@@ -16,7 +16,6 @@ using Jalvirio.DeviceAccess.Connection.Shared.ErrorHandling;
 using Jalvirio.DeviceAccess.Connection.Shared.EventArguments;
 using Jalvirio.DeviceAccess.Connection.Shared.MassStorage;
 using Jalvirio.DeviceAccess.Resources;
-using Jalvirio.Shared.Extensions;
 using Jalvirio.Shared.File;
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographT

@@ -4,7 +4,6 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
   using System.Collections.Generic;
   using System.IO;
 
-  using Jalvirio.DeviceAccess.Communication.Shared.Events;
   using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographT.Channels;
   using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographT.Configuration;
   using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographT.Messages;
@@ -19,11 +18,9 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
   using Jalvirio.DeviceAccess.Connection.Shared.Configuration;
   using Jalvirio.DeviceAccess.Connection.Shared.ErrorHandling;
   using Jalvirio.DeviceAccess.Connection.Shared.Channels;
-  using Jalvirio.Shared.Extensions;
   using Jalvirio.Shared.Logging;
-  using Jalvirio.DeviceAccess.Connection.Shared.DeviceRecordData;
+  using static Jalvirio.DeviceAccess.Connection.Shared.DeviceRecordData;
   using Jalvirio.DeviceAccess.Common;
-  using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographT.Client;
 
   using Codes = Jalvirio.DeviceAccess.Common.DeviceAccessCodes;
 

@@ -13,12 +13,19 @@ using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Shared;
 using Jalvirio.DeviceAccess.Connection.Shared;
 using Jalvirio.DeviceAccess.Connection.Shared.Commands;
 using Jalvirio.DeviceAccess.Connection.Shared.Configuration;
-using Jalvirio.DeviceAccess.Connection.Shared.DeviceRecordData;
+using static Jalvirio.DeviceAccess.Connection.Shared.DeviceRecordData;
 using Jalvirio.DeviceAccess.Connection.Shared.ErrorHandling;
 using Jalvirio.DeviceAccess.Connection.Shared.EventArguments;
 using Jalvirio.DeviceAccess.Connection.Shared.MassStorage;
 using Jalvirio.DeviceAccess.Resources;
 using Jalvirio.Shared.File;
+using DaCmd = Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memograph.Commands.DaCmd;
+using DcCmd = Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memograph.Commands.DcCmd;
+using DdCmd = Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memograph.Commands.DdCmd;
+using DiCmd = Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memograph.Commands.DiCmd;
+using DiCmdValue = Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memograph.Commands.DiCmdValue;
+using DkCmd = Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memograph.Commands.DkCmd;
+using DrCmd = Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memograph.Commands.DrCmd;
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memograph
 {
@@ -106,8 +113,8 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                 if ( !dcCmdValue.IsValid )
                 {
                     Logger.Error( "MemographClient.ReadOutRecordData Key. DC Command Error.",
-                        DeviceAccessCodes.DataPoint.DC_NotUsable );
-                    throw new DeviceClientException( DeviceAccessCodes.DataPoint.DC_NotUsable,
+                        DeviceAccessCodes.DeviceError_CommandExecution );
+                    throw new DeviceClientException( DeviceAccessCodes.DeviceError_CommandExecution,
                         DeviceAccessCatgories.Transfer, "RecorderClientBase.ReadOutConfiguration Key. DC Command Error." );
                 }
                 Thread.Sleep( WaitBeforeNextCmd );
@@ -133,7 +140,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
         {
             if ( string.IsNullOrEmpty( dir ) || string.IsNullOrEmpty( file ) )
             {
-                Logger.Error( "RecorderClientBase.ReadOutAndSaveResult Invalid Arguments.", DeviceAccessCodes.General.InvalidArguments );
+                Logger.Error( "RecorderClientBase.ReadOutAndSaveResult Invalid Arguments.", DeviceAccessCodes.DeviceError_InvalidArguments );
                 throw new Exception( "RecorderClientBase.ReadOutAndSaveResult Invalid Arguments." );
             }
             try
@@ -150,8 +157,8 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                     if ( !cmdValue.IsValid )
                     {
                         Logger.Error( "RecorderClientBase.ReadOutAndSaveResult Key. ReadOut Command Error.",
-                            DeviceAccessCodes.DataPoint.DC_NotUsable );
-                        throw new DeviceClientException( DeviceAccessCodes.DataPoint.DC_NotUsable,
+                            DeviceAccessCodes.DeviceError_CommandExecution );
+                        throw new DeviceClientException( DeviceAccessCodes.DeviceError_CommandExecution,
                             DeviceAccessCatgories.Transfer, "RecorderClientBase.ReadOutAndSaveResult Key. ReadOut Command Error." );
                     }
 
@@ -221,8 +228,8 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                         {
                             Logger.Error(
                                 "Memograph.ReadOutAndSaveResult. ReadOut Command Error.",
-                            DeviceAccessCodes.General.CommunicationProblem );
-                            throw new DeviceClientException( DeviceAccessCodes.General.CommunicationProblem,
+                            DeviceAccessCodes.CommunicationError );
+                            throw new DeviceClientException( DeviceAccessCodes.CommunicationError,
                                                              DeviceAccessCatgories.Transfer );
                         }
 
@@ -278,13 +285,13 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
             {
                 SetEvtArgsError( args, e );
                 Logger.Error( "MemographClient.DoDeleteDeviceRecordData DeviceClientException. ",
-                    DeviceAccessCodes.DataPoint.DC_NotUsable, e );
+                    DeviceAccessCodes.DeviceError_CommandExecution, e );
             }
             catch ( Exception e )
             {
                 SetEvtArgsError( args, e );
                 Logger.Error( "MemographClient.DoDeleteDeviceRecordData Exception. ",
-                              DeviceAccessCodes.DataPoint.DC_NotUsable, e );
+                              DeviceAccessCodes.DeviceError_CommandExecution, e );
             }
             finally
             {
@@ -324,21 +331,21 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
             catch ( CancelException )
             {
                 PathHelper.Delete( tempSavePath );
-                SetEvtArgsError( args, DeviceAccessCodes.General.User, Strings.Cancel );
+                SetEvtArgsError( args, DeviceAccessCodes.UserCanceled, Strings.Cancel );
                 FireOnRecordDataChanged( args );
             }
             catch ( DeviceClientException e )
             {
                 SetEvtArgsError( args, e );
                 Logger.Error( "MemographClient.DoRestoreDeviceRecordData DeviceClientException. ",
-                    DeviceAccessCodes.DataPoint.DC_NotUsable, e );
+                    DeviceAccessCodes.DeviceError_CommandExecution, e );
                 FireOnRecordDataChanged( args );
             }
             catch ( Exception e )
             {
                 SetEvtArgsError( args, e );
                 Logger.Error( "MemographClient.DoRestoreDeviceRecordData Exception. ",
-                    DeviceAccessCodes.DataPoint.DC_NotUsable, e );
+                    DeviceAccessCodes.DeviceError_CommandExecution, e );
                 FireOnRecordDataChanged( args );
             }
         }
@@ -355,8 +362,8 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
             if ( string.IsNullOrEmpty( tempSavePath ) ) // Temp directory can't be created.
             {
                 Logger.Error( "MemographClient.DoReadDeviceRecordData. Can't create the temp save path.",
-                    DeviceAccessCodes.General.IOFailure );
-                throw new DeviceClientException( DeviceAccessCodes.DataPoint.DC_NotUsable, DeviceAccessCatgories.Transfer,
+                    DeviceAccessCodes.DeviceError_InvalidPath );
+                throw new DeviceClientException( DeviceAccessCodes.DeviceError_CommandExecution, DeviceAccessCatgories.Transfer,
                     "MemographClient.DoReadDeviceRecordData Error. Can't create the temp save path." );
             }
             try
@@ -364,7 +371,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                 var dcCmdValue = (UserCmdValue) Execute<DcCmd>();
                 if ( !dcCmdValue.IsValid )
                 {
-                    throw new DeviceClientException( DeviceAccessCodes.General.Busy, DeviceAccessCatgories.Transfer );
+                    throw new DeviceClientException( DeviceAccessCodes.DeviceHasRunningProcess, DeviceAccessCatgories.Transfer );
                 }
 
                 Thread.Sleep( WaitBeforeNextCmd );
@@ -374,13 +381,13 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                 if ( !diCmdValue.IsValid )
                 {
                     Logger.Error( "MemographClient.DoReadDeviceRecordData Key. DI command.",
-                        DeviceAccessCodes.DataPoint.DC_NotUsable );
-                    throw new DeviceClientException( DeviceAccessCodes.DataPoint.DC_NotUsable,
+                        DeviceAccessCodes.DeviceError_CommandExecution );
+                    throw new DeviceClientException( DeviceAccessCodes.DeviceError_CommandExecution,
                         DeviceAccessCatgories.Transfer, "MemographClient.DoReadDeviceRecordData Error. DI Cmd." );
                 }
                 if ( !diCmdValue.ExistValues )
                 {
-                    throw new DeviceClientException( DeviceAccessCodes.General.NoData, DeviceAccessCatgories.Transfer );
+                    throw new DeviceClientException( DeviceAccessCodes.NoRecordData, DeviceAccessCatgories.Transfer );
                 }
                 Thread.Sleep( WaitBeforeNextCmd );
 
@@ -390,21 +397,21 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
             catch ( CancelException )
             {
                 PathHelper.Delete( tempSavePath );
-                SetEvtArgsError( args, DeviceAccessCodes.General.User, Strings.Cancel );
+                SetEvtArgsError( args, DeviceAccessCodes.UserCanceled, Strings.Cancel );
                 FireOnRecordDataChanged( args );
             }
             catch ( DeviceClientException e )
             {
                 SetEvtArgsError( args, e );
                 Logger.Error( "MemographClient.DoReadDeviceRecordData DeviceClientException. ",
-                    DeviceAccessCodes.DataPoint.DC_NotUsable, e );
+                    DeviceAccessCodes.DeviceError_CommandExecution, e );
                 FireOnRecordDataChanged( args );
             }
             catch ( Exception e )
             {
                 SetEvtArgsError( args, e );
                 Logger.Error( "MemographClient.DoReadDeviceRecordData Exception. ",
-                    DeviceAccessCodes.DataPoint.DC_NotUsable, e );
+                    DeviceAccessCodes.DeviceError_CommandExecution, e );
                 FireOnRecordDataChanged( args );
             }
         }
@@ -425,8 +432,8 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                 if ( !dcCmdValue.IsValid )
                 {
                     Logger.Error( "MemographClient.DoReadDeviceConfiguration DC Command Error.",
-                        DeviceAccessCodes.DataPoint.DC_NotUsable );
-                    throw new DeviceClientException( DeviceAccessCodes.DataPoint.DC_NotUsable, DeviceAccessCatgories.Transfer,
+                        DeviceAccessCodes.DeviceError_CommandExecution );
+                    throw new DeviceClientException( DeviceAccessCodes.DeviceError_CommandExecution, DeviceAccessCatgories.Transfer,
                         "RecorderClientBase.DoReadDeviceConfiguration DC Command Error." );
                 }
                 ReadOutCurrentConfiguration( clientId, tempSavePath, ConfigFileName + ConfigExtension, userEventId );
@@ -438,11 +445,11 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                 {
                     throw new CancelException();
                 }
-                if ( quality != MassStorageQuality.Good )
+                if ( quality != MassStorageQuality.Ok )
                 {
                     SetEvtArgsError( args, quality );
                     Logger.Error( "MemographClient.DoReadDeviceConfiguration ReadOutCurrentConfiguration Key. ",
-                        DeviceAccessCodes.DataPoint.DC_NotUsable );
+                        DeviceAccessCodes.DeviceError_CommandExecution );
                     return null;
                 }
                 PathHelper.Delete( tempSavePath );
@@ -451,19 +458,19 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
             catch ( CancelException )
             {
                 PathHelper.Delete( tempSavePath );
-                SetEvtArgsError( args, DeviceAccessCodes.General.User, Strings.Cancel );
+                SetEvtArgsError( args, DeviceAccessCodes.UserCanceled, Strings.Cancel );
             }
             catch ( DeviceClientException e )
             {
                 SetEvtArgsError( args, e );
                 Logger.Error( "MemographClient.DoReadDeviceConfiguration DeviceClientException. ",
-                    DeviceAccessCodes.DataPoint.DC_NotUsable, e );
+                    DeviceAccessCodes.DeviceError_CommandExecution, e );
             }
             catch ( Exception e )
             {
                 SetEvtArgsError( args, e );
                 Logger.Error( "MemographClient.DoReadDeviceConfiguration Exception. ",
-                    DeviceAccessCodes.DataPoint.DC_NotUsable, e );
+                    DeviceAccessCodes.DeviceError_CommandExecution, e );
             }
             finally
             {
@@ -487,8 +494,8 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
             if ( !dcCmdValue.IsValid )
             {
                 Logger.Error( "MemographClient.ReadOutConfiguration Key. DC Command Error.",
-                    DeviceAccessCodes.DataPoint.DC_NotUsable );
-                throw new DeviceClientException( DeviceAccessCodes.DataPoint.DC_NotUsable, DeviceAccessCatgories.Transfer,
+                    DeviceAccessCodes.DeviceError_CommandExecution );
+                throw new DeviceClientException( DeviceAccessCodes.DeviceError_CommandExecution, DeviceAccessCatgories.Transfer,
                     "RecorderClientBase.ReadOutConfiguration Key. DC Command Error." );
             }
 
@@ -569,19 +576,19 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                 var userCmdValue = (UserCmdValue)Execute<DcCmd>();
                 if ( !userCmdValue.IsValid )
                 {
-                    throw new DeviceClientException( DeviceAccessCodes.General.Busy, DeviceAccessCatgories.Transfer );
+                    throw new DeviceClientException( DeviceAccessCodes.DeviceHasRunningProcess, DeviceAccessCatgories.Transfer );
                 }
                 base.Initialize();
                 if ( Info == null )
                 {
-                    throw new DeviceClientException( DeviceAccessCodes.General.InvalidArguments, DeviceAccessCatgories.Transfer,
+                    throw new DeviceClientException( DeviceAccessCodes.DeviceError_InvalidArguments, DeviceAccessCatgories.Transfer,
                         "MemographClient.Initialize Error. deviceInfoBase == null." );
                 }
 
                 var tagCmdValue = (TagCmdValue)Execute<TagCmd>();
                 if ( !tagCmdValue.IsValid )
                 {
-                    throw new DeviceClientException( DeviceAccessCodes.DataPoint.DC_NotUsable, DeviceAccessCatgories.Transfer,
+                    throw new DeviceClientException( DeviceAccessCodes.DeviceError_CommandExecution, DeviceAccessCatgories.Transfer,
                         "MemographClient.Initialize Error. TAG Cmd Error." );
                 }
                 ( (DeviceInfoBase) Info ).Tag = tagCmdValue.Tag;
@@ -597,13 +604,13 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
             }
             catch ( DeviceClientException e )
             {
-                Logger.Error( "MemographClient.Initialize Key. DeviceClientException: ", DeviceAccessCodes.DataPoint.DC_NotUsable, e );
+                Logger.Error( "MemographClient.Initialize Key. DeviceClientException: ", DeviceAccessCodes.DeviceError_CommandExecution, e );
                 throw;
             }
             catch ( Exception e )
             {
-                Logger.Error( "MemograhMClient.Initialize General Key.", DeviceAccessCodes.DataPoint.DC_NotUsable, e );
-                throw new DeviceClientException( DeviceAccessCodes.DataPoint.DC_NotUsable,
+                Logger.Error( "MemograhMClient.Initialize General Key.", DeviceAccessCodes.DeviceError_CommandExecution, e );
+                throw new DeviceClientException( DeviceAccessCodes.DeviceError_CommandExecution,
                     DeviceAccessCatgories.Transfer, e.Message );
             }
             return Info;
@@ -641,17 +648,17 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
             {
                 if ( !IsConnected )
                 {
-                    throw new DeviceClientException( DeviceAccessCodes.General.DeviceDisconnected, DeviceAccessCatgories.Transfer,
+                    throw new DeviceClientException( DeviceAccessCodes.DeviceDisconnected, DeviceAccessCatgories.Transfer,
                         "RecorderClientBase.ReadDateTime Error. !IsConnected." );
                 }
                 if ( !IsInitialized )
                 {
-                    throw new DeviceClientException( DeviceAccessCodes.General.InvalidArguments, DeviceAccessCatgories.Transfer,
+                    throw new DeviceClientException( DeviceAccessCodes.DeviceError_InvalidArguments, DeviceAccessCatgories.Transfer,
                         "RecorderClientBase.ReadDateTime Error. !IsInitialized." );
                 }
                 if ( !IsDeviceTimeAccessAllowed )
                 {
-                    throw new DeviceClientException( DeviceAccessCodes.General.NotSupported, DeviceAccessCatgories.Transfer,
+                    throw new DeviceClientException( DeviceAccessCodes.NotSupported, DeviceAccessCatgories.Transfer,
                         "RecorderClientBase.SynchronizeDateTime not enabled from the device!." );
                 }
 
@@ -659,26 +666,26 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
 	            var atrCmdValue = (AtrCmdValue) atrCmd.Execute();
                 if ( !atrCmdValue.IsValid )
                 {
-                    throw new DeviceClientException( DeviceAccessCodes.General.InvalidArguments, DeviceAccessCatgories.Transfer,
+                    throw new DeviceClientException( DeviceAccessCodes.DeviceError_InvalidArguments, DeviceAccessCatgories.Transfer,
                         "RecorderClientBase.ReadDateTime Error. ATR Cmd." );
                 }
 	            return atrCmdValue.DateTime;
             }
             catch ( DeviceClientException e )
             {
-                Logger.Error( "Memograph.ReadDateTime Key. DeviceClientException: ", DeviceAccessCodes.DataPoint.DC_NotUsable, e );
+                Logger.Error( "Memograph.ReadDateTime Key. DeviceClientException: ", DeviceAccessCodes.DeviceError_CommandExecution, e );
                 throw;
             }
             catch ( DeviceCommunicationException e )
             {
                 Logger.Error( "Memograph.ReadDateTime Key. DeviceCommunicationException: ",
-                    DeviceAccessCodes.DataPoint.DC_NotUsable, e );
+                    DeviceAccessCodes.DeviceError_CommandExecution, e );
                 throw new DeviceClientException( e );
             }
             catch ( Exception e )
             {
-                Logger.Error( "Memograph.ReadDateTime Key. Exception: ", DeviceAccessCodes.DataPoint.DC_NotUsable, e );
-                throw new DeviceClientException( DeviceAccessCodes.DataPoint.DC_NotUsable, DeviceAccessCatgories.Transfer, e.Message );
+                Logger.Error( "Memograph.ReadDateTime Key. Exception: ", DeviceAccessCodes.DeviceError_CommandExecution, e );
+                throw new DeviceClientException( DeviceAccessCodes.DeviceError_CommandExecution, DeviceAccessCatgories.Transfer, e.Message );
             }
         }
 
@@ -690,17 +697,17 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
         {
             if ( !IsConnected )
             {
-                throw new DeviceClientException( DeviceAccessCodes.General.DeviceDisconnected, DeviceAccessCatgories.Transfer,
+                throw new DeviceClientException( DeviceAccessCodes.DeviceDisconnected, DeviceAccessCatgories.Transfer,
                     "RecorderClientBase.SynchronizeDateTime Error. !IsConnected." );
             }
             if ( !IsInitialized )
             {
-                throw new DeviceClientException( DeviceAccessCodes.General.InvalidArguments, DeviceAccessCatgories.Transfer,
+                throw new DeviceClientException( DeviceAccessCodes.DeviceError_InvalidArguments, DeviceAccessCatgories.Transfer,
                     "RecorderClientBase.SynchronizeDateTime Error. !IsInitialized." );
             }
             if ( !IsDeviceTimeAccessAllowed )
             {
-                throw new DeviceClientException( DeviceAccessCodes.General.NotSupported, DeviceAccessCatgories.Transfer,
+                throw new DeviceClientException( DeviceAccessCodes.NotSupported, DeviceAccessCatgories.Transfer,
                     "RecorderClientBase.SynchronizeDateTime not enabled from the device!." );
             }
 

@@ -150,14 +150,14 @@ namespace Jalvirio.DeviceAccess.Connection.Shared.Detection
         {
             try
             {
-                if (deviceClient.SerialAutoProtocol == ProtocolTypes.CDI)
+                if (deviceClient.SerialAutoProtocol == ProtocolTypes.Cdi)
                 {
                     deviceClient.Communication = new CDISerialCommunication(
                         int.Parse(serialPort.PortName.Substring(3)),
                         serialPort.BaudRate,
                         false, false);
                 }
-                else if (deviceClient.SerialAutoProtocol == ProtocolTypes.PCW)
+                else if (deviceClient.SerialAutoProtocol == ProtocolTypes.Pcw)
                 {
                     deviceClient.Communication = new PCWSerialCommunication(
                         new SerialBasicSettings(serialPort),
@@ -248,52 +248,52 @@ namespace Jalvirio.DeviceAccess.Connection.Shared.Detection
 
         private int BaudRateComparision(SerialBasicSettings first, SerialBasicSettings second)
         {
-            if (first.BaudRate == SerialBasicSettings.BaudRateKeys._115200
-                && second.BaudRate != SerialBasicSettings.BaudRateKeys._115200)
+            if (first.BaudRate == SerialBasicSettings.BaudRateKeys.BR115200
+                && second.BaudRate != SerialBasicSettings.BaudRateKeys.BR115200)
             {
                 return -1;
             }
-            if (first.BaudRate != SerialBasicSettings.BaudRateKeys._115200
-                && second.BaudRate == SerialBasicSettings.BaudRateKeys._115200)
+            if (first.BaudRate != SerialBasicSettings.BaudRateKeys.BR115200
+                && second.BaudRate == SerialBasicSettings.BaudRateKeys.BR115200)
             {
                 return 1;
             }
-            if (first.BaudRate != SerialBasicSettings.BaudRateKeys._115200
-                && second.BaudRate != SerialBasicSettings.BaudRateKeys._115200)
+            if (first.BaudRate != SerialBasicSettings.BaudRateKeys.BR115200
+                && second.BaudRate != SerialBasicSettings.BaudRateKeys.BR115200)
             {
-                if (first.BaudRate == SerialBasicSettings.BaudRateKeys._19200
-                    && second.BaudRate != SerialBasicSettings.BaudRateKeys._19200)
+                if (first.BaudRate == SerialBasicSettings.BaudRateKeys.BR19200
+                    && second.BaudRate != SerialBasicSettings.BaudRateKeys.BR19200)
                 {
                     return -1;
                 }
-                if (first.BaudRate != SerialBasicSettings.BaudRateKeys._19200
-                    && second.BaudRate == SerialBasicSettings.BaudRateKeys._19200)
+                if (first.BaudRate != SerialBasicSettings.BaudRateKeys.BR19200
+                    && second.BaudRate == SerialBasicSettings.BaudRateKeys.BR19200)
                 {
                     return 1;
                 }
-                if (first.BaudRate != SerialBasicSettings.BaudRateKeys._19200 &&
-                    second.BaudRate != SerialBasicSettings.BaudRateKeys._19200)
+                if (first.BaudRate != SerialBasicSettings.BaudRateKeys.BR19200 &&
+                    second.BaudRate != SerialBasicSettings.BaudRateKeys.BR19200)
                 {
-                    if (first.BaudRate == SerialBasicSettings.BaudRateKeys._9600 &&
-                        second.BaudRate != SerialBasicSettings.BaudRateKeys._9600)
+                    if (first.BaudRate == SerialBasicSettings.BaudRateKeys.BR9600 &&
+                        second.BaudRate != SerialBasicSettings.BaudRateKeys.BR9600)
                     {
                         return -1;
                     }
-                    if (first.BaudRate != SerialBasicSettings.BaudRateKeys._9600 &&
-                        second.BaudRate == SerialBasicSettings.BaudRateKeys._9600)
+                    if (first.BaudRate != SerialBasicSettings.BaudRateKeys.BR9600 &&
+                        second.BaudRate == SerialBasicSettings.BaudRateKeys.BR9600)
                     {
                         return 1;
                     }
-                    if (first.BaudRate != SerialBasicSettings.BaudRateKeys._9600 &&
-                        second.BaudRate != SerialBasicSettings.BaudRateKeys._9600)
+                    if (first.BaudRate != SerialBasicSettings.BaudRateKeys.BR9600 &&
+                        second.BaudRate != SerialBasicSettings.BaudRateKeys.BR9600)
                     {
-                        if (first.BaudRate == SerialBasicSettings.BaudRateKeys._256000 &&
-                            second.BaudRate != SerialBasicSettings.BaudRateKeys._256000)
+                        if (first.BaudRate == SerialBasicSettings.BaudRateKeys.BR256000 &&
+                            second.BaudRate != SerialBasicSettings.BaudRateKeys.BR256000)
                         {
                             return -1;
                         }
-                        if (first.BaudRate != SerialBasicSettings.BaudRateKeys._256000 &&
-                            second.BaudRate == SerialBasicSettings.BaudRateKeys._256000)
+                        if (first.BaudRate != SerialBasicSettings.BaudRateKeys.BR256000 &&
+                            second.BaudRate == SerialBasicSettings.BaudRateKeys.BR256000)
                         {
                             return 1;
                         }

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using Jalvirio.Shared.Common;
-using Jalvirio.Shared.Common.Exceptions;
 using Jalvirio.Shared.Serialization;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Configuration;
 

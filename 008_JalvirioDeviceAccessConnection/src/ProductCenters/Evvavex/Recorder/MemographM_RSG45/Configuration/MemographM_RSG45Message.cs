@@ -1,5 +1,3 @@
-using Jalvirio.Shared.Common;
-using Jalvirio.Shared.Common.Exceptions;
 using Jalvirio.Shared.Serialization;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Configuration;
 

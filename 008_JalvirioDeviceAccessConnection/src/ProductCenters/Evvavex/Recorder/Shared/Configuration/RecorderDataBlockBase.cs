@@ -2,8 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Collections.Generic;
 
-using Jalvirio.Shared.Common;
-using Jalvirio.Shared.Common.Exceptions;
 using Jalvirio.Shared.Serialization;
 using Jalvirio.DeviceAccess.Communication;
 using Jalvirio.DeviceAccess.Connection.Shared.Configuration;

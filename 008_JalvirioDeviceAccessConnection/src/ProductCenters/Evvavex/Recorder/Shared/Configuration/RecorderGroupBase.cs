@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-using Jalvirio.Shared.Common;
-using Jalvirio.Shared.Common.Exceptions;
 using Jalvirio.Shared.Serialization;
-using Jalvirio.DeviceAccess.Common.Exceptions;
 using Jalvirio.DeviceAccess.Connection.Shared.Configuration;
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Configuration

@@ -4,18 +4,14 @@
 
 using System;
 
-using Jalvirio.Shared.Enums;
-using Jalvirio.Shared.Utilities;
 
-using Jalvirio.DeviceAccess.Common.Commands;
 using Jalvirio.DeviceAccess.Communication;
-using Jalvirio.DeviceAccess.Connection.Shared.DeviceClientBase;
+using static Jalvirio.DeviceAccess.Connection.Shared.DeviceClientBase;
 using Jalvirio.DeviceAccess.Connection.Shared.MassStorage;
 
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared;
 using Jalvirio.Shared.Serialization;
 using System.IO.Ports;
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Signals;
 using Jalvirio.DeviceAccess.Communication.CDI.Detection;
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographT_RSG35

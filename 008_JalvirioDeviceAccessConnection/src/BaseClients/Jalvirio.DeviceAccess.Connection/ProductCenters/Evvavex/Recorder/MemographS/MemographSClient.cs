@@ -13,13 +13,19 @@ using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Shared;
 using Jalvirio.DeviceAccess.Connection.Shared;
 using Jalvirio.DeviceAccess.Connection.Shared.Commands;
 using Jalvirio.DeviceAccess.Connection.Shared.Configuration;
-using Jalvirio.DeviceAccess.Connection.Shared.DeviceRecordData;
+using static Jalvirio.DeviceAccess.Connection.Shared.DeviceRecordData;
 using Jalvirio.DeviceAccess.Connection.Shared.ErrorHandling;
 using Jalvirio.DeviceAccess.Connection.Shared.EventArguments;
 using Jalvirio.DeviceAccess.Connection.Shared.MassStorage;
-using Jalvirio.DeviceAccess.Connection.Shared.Settings;
 using Jalvirio.DeviceAccess.Resources;
 using Jalvirio.Shared.File;
+using DaCmd = Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographS.Commands.DaCmd;
+using DcCmd = Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographS.Commands.DcCmd;
+using DdCmd = Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographS.Commands.DdCmd;
+using DiCmd = Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographS.Commands.DiCmd;
+using DiCmdValue = Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographS.Commands.DiCmdValue;
+using DkCmd = Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographS.Commands.DkCmd;
+using DrCmd = Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographS.Commands.DrCmd;
 using DeviceClientIds = Jalvirio.DeviceAccess.Connection.Shared.DeviceClientIds;
 using DeviceCommunicationException = Jalvirio.DeviceAccess.Communication.DeviceCommunicationException;
 using DeviceTypeKeys = Jalvirio.DeviceAccess.Connection.Shared.DeviceClientBase.DeviceTypeKeys;
@@ -97,7 +103,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                     Logger.Error("MemographSClient.ReadOutRecordData Key. DC Command Error.",
                         DeviceAccessCodes.DeviceError_CommandExecution);
                     throw new DeviceClientException(DeviceAccessCodes.DeviceError_CommandExecution,
-                        DeviceClientBase.DeviceOW.Device, "RecorderClientBase.ReadOutConfiguration Key. DC Command Error.");
+                        DeviceAccessCatgories.Device, "RecorderClientBase.ReadOutConfiguration Key. DC Command Error.");
                 }
                 Thread.Sleep(WaitBeforeNextCmd);
 
@@ -147,7 +153,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                         Logger.Error("RecorderClientBase.ReadOutAndSaveResult Key. ReadOut Command Error.",
                             DeviceAccessCodes.DeviceError_CommandExecution);
                         throw new DeviceClientException(DeviceAccessCodes.DeviceError_CommandExecution,
-                            DeviceClientBase.DeviceOW.Device, "RecorderClientBase.ReadOutAndSaveResult Key. ReadOut Command Error.");
+                            DeviceAccessCatgories.Device, "RecorderClientBase.ReadOutAndSaveResult Key. ReadOut Command Error.");
                     }
                     var readOutCmdValue = (IReadOutCmdValue) commandValue;
                     stream.Write(readOutCmdValue.Data, 0, readOutCmdValue.Data.Length);
@@ -238,7 +244,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                             Logger.Error("MemographS.ReadOutAndSaveResult. ReadOut Command Error.",
                                 DeviceAccessCodes.DeviceError_Communication);
                             throw new DeviceClientException(DeviceAccessCodes.DeviceError_Communication,
-                                DeviceClientBase.DeviceOW.Device);
+                                DeviceAccessCatgories.Device);
                         }
                         
                         stream.Write(data, 0, data.Length);
@@ -368,7 +374,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                 Logger.Error("MemographSClient.DoReadDeviceRecordData. Can't create the temp save path.",
                     DeviceAccessCodes.DeviceError_InvalidPath);
                 throw new
-                    DeviceClientException(DeviceAccessCodes.DeviceError_CommandExecution, DeviceClientBase.DeviceOW.Device,
+                    DeviceClientException(DeviceAccessCodes.DeviceError_CommandExecution, DeviceAccessCatgories.Device,
                     "MemographSClient.DoReadDeviceRecordData Error. Can't create the temp save path.");
             }
             try
@@ -377,7 +383,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                 var dcCmdValue = (UserCmdValue)Execute<DcCmd>();
                 if (!dcCmdValue.IsValid) 
                     throw new DeviceClientException(DeviceAccessCodes.DeviceError_CommandNotSupported,
-                        DeviceClientBase.DeviceOW.Device);
+                        DeviceAccessCatgories.Device);
 
                 Thread.Sleep(WaitBeforeNextCmd);
 
@@ -392,13 +398,13 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                     Logger.Error("MemographSClient.DoReadDeviceRecordData Key. DI command.",
                         DeviceAccessCodes.DeviceError_CommandExecution);
                     throw new DeviceClientException(DeviceAccessCodes.DeviceError_CommandExecution,
-                        DeviceClientBase.DeviceOW.Device,
+                        DeviceAccessCatgories.Device,
                         "MemographSClient.DoReadDeviceRecordData Error. DI Cmd.");
                 }
                 else if (!deviceInforCmdValue.ExistValues)
                 {
                     throw new DeviceClientException(DeviceAccessCodes.DeviceMsg_NoValuesMemorized,
-                        DeviceClientBase.DeviceOW.Device);
+                        DeviceAccessCatgories.Device);
                 }
 
                 Thread.Sleep(WaitBeforeNextCmd);
@@ -449,7 +455,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                         Logger.Error("MemographSClient.DoReadDeviceConfiguration DC Command Error.",
                             DeviceAccessCodes.DeviceError_CommandExecution);
                         throw new DeviceClientException(DeviceAccessCodes.DeviceError_CommandExecution,
-                            DeviceClientBase.DeviceOW.Device,
+                            DeviceAccessCatgories.Device,
                             "RecorderClientBase.DoReadDeviceConfiguration DC Command Error.");
                     }
 
@@ -464,7 +470,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                     if (abortReadOut)
                         throw new CancelException();
 
-                    if (massStorageQuality != MassStorageQuality.Valid)
+                    if (massStorageQuality != MassStorageQuality.Ok)
                     {
                         SetEvtArgsError(eventArgs, massStorageQuality);
                         Logger.Error("MemographSClient.DoReadDeviceConfiguration ReadOutCurrentConfiguration Key. ",
@@ -511,7 +517,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                 Logger.Error("MemographSClient.ReadOutConfiguration Key. DC Command Error.",
                     DeviceAccessCodes.DeviceError_CommandExecution);
                 throw new DeviceClientException(DeviceAccessCodes.DeviceError_CommandExecution,
-                    DeviceClientBase.DeviceOW.Device, "RecorderClientBase.ReadOutConfiguration Key. DC Command Error.");
+                    DeviceAccessCatgories.Device, "RecorderClientBase.ReadOutConfiguration Key. DC Command Error.");
             }
 
             ReadOutAndSaveResult<DkCmd>(clientId, dir, fileName, false, userEventId);
@@ -568,18 +574,18 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                 var userCmdValue = (UserCmdValue)Execute<DcCmd>();
                 if (!userCmdValue.IsValid)
                     throw new DeviceClientException(DeviceAccessCodes.DeviceError_CommandNotSupported,
-                        DeviceClientBase.DeviceOW.Device);
+                        DeviceAccessCatgories.Device);
 
                 base.Initialize();
 
                 if (Info == null)
                     throw new DeviceClientException(DeviceAccessCodes.DeviceError_InvalidArguments,
-                        DeviceClientBase.DeviceOW.Device, "MemographSClient.Initialize Error. deviceInfoBase == null.");
+                        DeviceAccessCatgories.Device, "MemographSClient.Initialize Error. deviceInfoBase == null.");
 
                 var tagCmdValue = (TagCmdValue)Execute<TagCmd>();
                 if (!tagCmdValue.IsValid)
                     throw new DeviceClientException(DeviceAccessCodes.DeviceError_CommandExecution,
-                        DeviceClientBase.DeviceOW.Device, "MemographSClient.Initialize Error. TAG Cmd Error.");
+                        DeviceAccessCatgories.Device, "MemographSClient.Initialize Error. TAG Cmd Error.");
                 else
                 {
                     ((DeviceInfoBase)Info).Tag = tagCmdValue.Tag;
@@ -606,7 +612,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
             {
                 Logger.Error("MemograhMClient.Initialize General Key.", DeviceAccessCodes.DeviceError_CommandExecution, ex);
                 throw new DeviceClientException(DeviceAccessCodes.DeviceError_CommandExecution,
-                    DeviceClientBase.DeviceOW.Device, ex.Message);
+                    DeviceAccessCatgories.Device, ex.Message);
             }
         }
 
@@ -631,15 +637,15 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
             {
                 if (!IsConnected)
                     throw new DeviceClientException(DeviceAccessCodes.DeviceError_NotConnected,
-                        DeviceClientBase.DeviceOW.Device, "RecorderClientBase.ReadDateTime Error. !IsConnected.");
+                        DeviceAccessCatgories.Device, "RecorderClientBase.ReadDateTime Error. !IsConnected.");
 
                 if (!IsInitialized)
                     throw new DeviceClientException(DeviceAccessCodes.DeviceError_InvalidArguments,
-                        DeviceClientBase.DeviceOW.Device, "RecorderClientBase.ReadDateTime Error. !IsInitialized.");
+                        DeviceAccessCatgories.Device, "RecorderClientBase.ReadDateTime Error. !IsInitialized.");
 
                 if (!IsDeviceTimeAccessAllowed)
                     throw new DeviceClientException(DeviceAccessCodes.DeviceError_NotEnabled,
-                        DeviceClientBase.DeviceOW.Device,
+                        DeviceAccessCatgories.Device,
                         "RecorderClientBase.SynchronizeDateTime not enabled from the device!.");
 
                 var atrCmdBase = new AtrCmd((PCWCommunicationBase) Communication);
@@ -648,7 +654,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                 var atrCmdValue = (AtrCmdValue) atrCmdBase.Execute();
                 if (!atrCmdValue.IsValid)
                     throw new DeviceClientException(DeviceAccessCodes.DeviceError_InvalidArguments,
-                        DeviceClientBase.DeviceOW.Device, "RecorderClientBase.ReadDateTime Error. ATR Cmd.");
+                        DeviceAccessCatgories.Device, "RecorderClientBase.ReadDateTime Error. ATR Cmd.");
 
                 return atrCmdValue.DateTime;
             }
@@ -669,7 +675,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                 Logger.Error("Memograph.ReadDateTime Key. Exception: ", DeviceAccessCodes.DeviceError_CommandExecution,
                     ex);
                 throw new DeviceClientException(DeviceAccessCodes.DeviceError_CommandExecution,
-                    DeviceClientBase.DeviceOW.Device, ex.Message);
+                    DeviceAccessCatgories.Device, ex.Message);
             }
         }
         
@@ -677,15 +683,15 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
         {
             if (!IsConnected)
                 throw new DeviceClientException(DeviceAccessCodes.DeviceError_NotConnected,
-                    DeviceClientBase.DeviceOW.Device, "RecorderClientBase.SynchronizeDateTime Error. !IsConnected.");
+                    DeviceAccessCatgories.Device, "RecorderClientBase.SynchronizeDateTime Error. !IsConnected.");
            
             if (!IsInitialized)
                 throw new DeviceClientException(DeviceAccessCodes.DeviceError_InvalidArguments,
-                    DeviceClientBase.DeviceOW.Device, "RecorderClientBase.SynchronizeDateTime Error. !IsInitialized.");
+                    DeviceAccessCatgories.Device, "RecorderClientBase.SynchronizeDateTime Error. !IsInitialized.");
 
             if (!IsDeviceTimeAccessAllowed)
                 throw new DeviceClientException(DeviceAccessCodes.DeviceError_NotEnabled,
-                    DeviceClientBase.DeviceOW.Device,
+                    DeviceAccessCatgories.Device,
                     "RecorderClientBase.SynchronizeDateTime not enabled from the device!.");
 
             base.SynchronizeDateTime();

@@ -1,6 +1,5 @@
 using System.Xml.Serialization;
 
-using Jalvirio.Shared.Extensions;
 using Jalvirio.Shared.Serialization;
 
 using System.Runtime.Serialization;

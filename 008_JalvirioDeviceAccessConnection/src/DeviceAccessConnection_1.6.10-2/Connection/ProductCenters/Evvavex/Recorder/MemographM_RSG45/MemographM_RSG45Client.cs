@@ -4,7 +4,6 @@ using Jalvirio.DeviceAccess.Connection.Shared.MassStorage;
 using Jalvirio.DeviceAccess.Connection.Shared;
 using Jalvirio.DeviceAccess.Communication.CDI.Detection;
 using System.IO.Ports;
-using Jalvirio.DeviceAccess.Communication.Planner;
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM_RSG45
 {
@@ -80,7 +79,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                     return false;
 
                 CDIModuleIds id = (CDIModuleIds)Enum.Parse(typeof(CDIModuleIds), moduleId);
-                return id == CDIModuleIds.Evvavex_MemographM_RSG45;
+                return id == CDIModuleIds.MemographM_RSG45;
             }
             catch (Exception)
             {

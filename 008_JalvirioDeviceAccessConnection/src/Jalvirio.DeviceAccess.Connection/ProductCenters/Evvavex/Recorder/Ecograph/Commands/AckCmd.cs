@@ -4,10 +4,8 @@ using System;
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecograph.Commands
 {
   using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Commands;
-  using Jalvirio.DeviceAccess.Communication.Shared.TransportCommunications;
-  using Jalvirio.DeviceAccess.Communication.PCW.Shared.PCWProtocol;
   using Jalvirio.DeviceAccess.Communication.PCW;
-  using Jalvirio.DeviceAccess.Communication.PCW.Shared.PCWProtocolAdapter;
+  using static Jalvirio.DeviceAccess.Communication.PCW.Shared.PCWProtocolAdapter;
   using Jalvirio.DeviceAccess.Connection.Shared.Commands;
 
   /// <summary>

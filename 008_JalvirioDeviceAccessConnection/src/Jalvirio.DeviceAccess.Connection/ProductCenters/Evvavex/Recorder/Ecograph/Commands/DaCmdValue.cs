@@ -4,7 +4,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
   using System.Collections.Generic;
   using System.Text;
   using Jalvirio.Shared.Logging;
-  using Jalvirio.DeviceAccess.Communication.PCW.Shared.PCWProtocolAdapter;
+  using static Jalvirio.DeviceAccess.Communication.PCW.Shared.PCWProtocolAdapter;
   using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Commands;
 
   /// <summary>

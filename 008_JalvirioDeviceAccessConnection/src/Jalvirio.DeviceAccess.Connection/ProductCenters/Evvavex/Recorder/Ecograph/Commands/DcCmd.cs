@@ -1,6 +1,5 @@
 using System;
 using Jalvirio.Shared.Logging;
-using Jalvirio.DeviceAccess.Communication.Shared.TransportCommunications;
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecograph.Commands
 {

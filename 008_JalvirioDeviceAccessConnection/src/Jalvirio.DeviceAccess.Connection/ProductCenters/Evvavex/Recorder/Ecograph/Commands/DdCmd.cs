@@ -1,12 +1,10 @@
 using System;
 using Jalvirio.Shared.Logging;
-using Jalvirio.DeviceAccess.Communication.Shared.TransportCommunications;
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecograph.Commands
 {
-	using Jalvirio.DeviceAccess.Communication.DeviceCommunication;
 	using Jalvirio.DeviceAccess.Communication.PCW;
-	using Jalvirio.DeviceAccess.Communication.PCW.Shared.PCWProtocolAdapter;
+	using static Jalvirio.DeviceAccess.Communication.PCW.Shared.PCWProtocolAdapter;
 	using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Commands;
 	using Jalvirio.DeviceAccess.Connection.Shared;
 	using Jalvirio.DeviceAccess.Connection.Shared.Commands;

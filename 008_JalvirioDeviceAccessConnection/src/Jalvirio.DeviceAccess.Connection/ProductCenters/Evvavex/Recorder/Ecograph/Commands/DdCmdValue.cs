@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.IO.Ports;
 using System;
 using Jalvirio.Shared.Logging;
-using Jalvirio.DeviceAccess.Communication.PCW.Shared.PCWProtocolAdapter;
+using static Jalvirio.DeviceAccess.Communication.PCW.Shared.PCWProtocolAdapter;
 using Jalvirio.DeviceAccess.Communication.PCW;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Commands;
 

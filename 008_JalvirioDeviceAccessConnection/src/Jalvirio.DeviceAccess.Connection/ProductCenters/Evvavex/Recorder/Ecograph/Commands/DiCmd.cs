@@ -1,8 +1,7 @@
 using System;
 using Jalvirio.Shared.Logging;
-using Jalvirio.DeviceAccess.Communication.Shared.TransportCommunications;
 using Jalvirio.DeviceAccess.Communication.PCW;
-using Jalvirio.DeviceAccess.Communication.PCW.Shared.PCWProtocolAdapter;
+using static Jalvirio.DeviceAccess.Communication.PCW.Shared.PCWProtocolAdapter;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Commands;
 using Jalvirio.DeviceAccess.Connection.Shared;
 using Jalvirio.DeviceAccess.Connection.Shared.Commands;

@@ -1,6 +1,5 @@
 using System;
 using Jalvirio.Shared.Logging;
-using Jalvirio.DeviceAccess.Communication.Shared.TransportCommunications;
 using Jalvirio.DeviceAccess.Communication.PCW;
 using Jalvirio.DeviceAccess.Connection.Shared;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Commands;

@@ -1,5 +1,4 @@
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Configuration;
-using Jalvirio.Shared.Helper;
 using Jalvirio.Shared.Serialization;
 using System.Runtime.Serialization;
 

@@ -1,11 +1,7 @@
 using System.Runtime.Serialization;
 using Jalvirio.Shared.Serialization;
 using Jalvirio.DeviceAccess.Transport.USB;
-using Jalvirio.DeviceAccess.Transport.Utility.SysMessageArgs;
-using Jalvirio.DeviceAccess.Transport.Utility.ProtocolFormat;
-using Jalvirio.DeviceAccess.Connection.Core;
 using Jalvirio.DeviceAccess.Connection.Shared.Reports;
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Application.Resources;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Reports;
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographT.Reports

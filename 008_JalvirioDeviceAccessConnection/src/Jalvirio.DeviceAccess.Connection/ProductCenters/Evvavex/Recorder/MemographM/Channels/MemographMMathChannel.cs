@@ -1,7 +1,5 @@
 using System.Runtime.Serialization;
 using Jalvirio.Shared.Serialization;
-using Jalvirio.DeviceAccess.Connection.Core;
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Application.Resources;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Channels;
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM.Channels

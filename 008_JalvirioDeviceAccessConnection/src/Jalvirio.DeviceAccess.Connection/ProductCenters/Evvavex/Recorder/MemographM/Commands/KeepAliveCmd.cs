@@ -1,7 +1,6 @@
 using System;
 using Jalvirio.DeviceAccess.Communication;
 using Jalvirio.DeviceAccess.Communication.PCW;
-using Jalvirio.DeviceAccess.Connection.Core;
 using Jalvirio.DeviceAccess.Connection.Shared.Commands;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Commands;
 

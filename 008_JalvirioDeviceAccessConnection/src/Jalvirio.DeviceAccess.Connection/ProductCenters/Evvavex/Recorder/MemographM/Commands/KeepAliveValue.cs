@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Jalvirio.Shared.Extensions;
-using Jalvirio.DeviceAccess.Communication.PCW.Shared.PCWProtocolAdapter;
-using Jalvirio.DeviceAccess.Connection.Core;
+using static Jalvirio.DeviceAccess.Communication.PCW.Shared.PCWProtocolAdapter;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Commands;
 
 

@@ -1,6 +1,5 @@
 using System;
 using Jalvirio.DeviceAccess.Communication.PCW;
-using Jalvirio.DeviceAccess.Connection.Core;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Commands;
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM.Commands

@@ -1,7 +1,5 @@
 using System;
 
-using Jalvirio.DeviceAccess.Connection.Core;
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.ApplicationUtility;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Commands;
 
 

@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.Serialization;
 using Jalvirio.Shared.Serialization;
-using Jalvirio.Shared.Extensions;
 
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM.Configuration

@@ -1,6 +1,5 @@
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Channels;
 using Jalvirio.DeviceAccess.Connection.Shared.Channels;
-using Jalvirio.Shared.Helper;
 using Jalvirio.Shared.Serialization;
 using System.Runtime.Serialization;
 

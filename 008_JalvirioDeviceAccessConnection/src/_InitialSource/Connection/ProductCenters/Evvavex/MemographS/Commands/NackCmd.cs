@@ -2,7 +2,7 @@ using System.Text;
 using Jalvirio.DeviceAccess.Connection.Shared;
 using Jalvirio.DeviceAccess.Communication;
 using Jalvirio.DeviceAccess.Communication.PCW;
-using Jalvirio.DeviceAccess.Communication.PCW.Shared.PCWProtocolAdapter;
+using static Jalvirio.DeviceAccess.Communication.PCW.Shared.PCWProtocolAdapter;
 using Jalvirio.DeviceAccess.Connection.Shared.Commands;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Commands;
 
@@ -15,7 +15,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
         public NackCmd(PCWCommunicationBase communication, System.Type cmdType)
             : base(communication)
         {
-            ReadOutKey = (cmdType == typeof(DaCmd)) ? ReadOutCmdKeys.D_Channel : ReadOutCmdKeys.NonD_Channel;
+            ReadOutKey = (cmdType == typeof(DaCmd)) ? ReadOutCmdKeys.DA : ReadOutCmdKeys.DK;
         }
 
         protected override DeviceCmdValue DoWork()
@@ -67,7 +67,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                     return;
                 }
 
-                var result = (readOutKey == ReadOutCmdKeys.D_Channel) ? Value<System.Collections.Generic.List<byte[]>>(typeof(DaCmdDataKey))
+                var result = (readOutKey == ReadOutCmdKeys.DA) ? Value<System.Collections.Generic.List<byte[]>>(typeof(DaCmdDataKey))
                                                                       : Value<System.Collections.Generic.List<byte[]>>(typeof(DkCmdDataKey));
 
                 for (var i = 0; i < result.Count; i++)

@@ -4,12 +4,13 @@
 
 using System;
 using System.Runtime.Serialization;
+using System.Xml.Serialization;
 
 using Jalvirio.Shared.Serialization;
 using Jalvirio.Shared.ConfigFileAccess;
 
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Channels;
-using Jalvirio.DeviceAccess.Connection.Shared.DeviceClientBase;
+using static Jalvirio.DeviceAccess.Connection.Shared.DeviceClientBase;
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographT_RSG35.Channels
 {

@@ -8,8 +8,7 @@ using System.Runtime.Serialization;
 using Jalvirio.Shared.Serialization;
 
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Channels;
-using Jalvirio.DeviceAccess.Connection.Shared.DataAbstractionModel;
-using Jalvirio.DeviceAccess.Connection.Shared.DeviceClientBase;
+using static Jalvirio.DeviceAccess.Connection.Shared.DeviceClientBase;
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographT_RSG35.Channels
 {

@@ -4,6 +4,7 @@
 
 using System;
 using System.Runtime.Serialization;
+using System.Xml.Serialization;
 
 using Jalvirio.Shared.Serialization;
 using Jalvirio.Shared.ConfigFileAccess;

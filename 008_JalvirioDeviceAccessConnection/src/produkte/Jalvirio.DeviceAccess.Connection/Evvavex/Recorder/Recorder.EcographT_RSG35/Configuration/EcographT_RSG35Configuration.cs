@@ -4,6 +4,7 @@
 
 using System;
 using System.Runtime.Serialization;
+using System.Xml.Serialization;
 using System.Collections.Generic;
 
 using Jalvirio.Shared.Serialization;
@@ -11,7 +12,7 @@ using Jalvirio.Shared.ConfigFileAccess;
 
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Configuration;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographT_RSG35.Messages;
-using Jalvirio.DeviceAccess.Connection.Shared.DeviceClientBase;
+using static Jalvirio.DeviceAccess.Connection.Shared.DeviceClientBase;
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographT_RSG35.Configuration
 {

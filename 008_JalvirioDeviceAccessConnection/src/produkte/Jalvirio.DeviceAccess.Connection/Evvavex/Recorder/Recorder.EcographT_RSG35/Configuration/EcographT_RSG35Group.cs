@@ -4,6 +4,7 @@
 
 using System;
 using System.Runtime.Serialization;
+using System.Xml.Serialization;
 using System.Collections.Generic;
 
 using Jalvirio.Shared.Serialization;

@@ -12,7 +12,7 @@ using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memograph
 using Jalvirio.DeviceAccess.Connection.Shared;
 using Jalvirio.DeviceAccess.Connection.Shared.Channels;
 using Jalvirio.DeviceAccess.Connection.Shared.Configuration;
-using Jalvirio.DeviceAccess.Connection.Shared.DeviceRecordData;
+using static Jalvirio.DeviceAccess.Connection.Shared.DeviceRecordData;
 using Jalvirio.DeviceAccess.Connection.Shared.ErrorHandling;
 using Jalvirio.DeviceAccess.Connection.Shared.MassStorage;
 using Jalvirio.DeviceAccess.Connection.Shared.Messages;
@@ -568,7 +568,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                                                                         EndUTCOffset = endOffset,
                                                                         IsHour25 = isHour25
                                                                     };
-                    if (wasteWaterReport.State != DeviceAnalogState.Ok || !IsValidDateTime(wasteWaterReport))
+                    if (wasteWaterReport.State != RecorderDataBlockBase.ValueStateKeys.Ok || !IsValidDateTime(wasteWaterReport))
                         continue;
                     
                     ResetInvalidWasteWaterReportValues(wasteWaterReport, br);
@@ -625,7 +625,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                                                                           EndUTCOffset = endOffset,
                                                                           IsHour25 = isHour25
                                                                       };
-                    if (externalWaterReport.State != DeviceAnalogState.Ok || !IsValidDateTime(externalWaterReport))
+                    if (externalWaterReport.State != RecorderDataBlockBase.ValueStateKeys.Ok || !IsValidDateTime(externalWaterReport))
                         continue;
                     
                     ResetInvalidExternalWaterReportValues(externalWaterReport, br);

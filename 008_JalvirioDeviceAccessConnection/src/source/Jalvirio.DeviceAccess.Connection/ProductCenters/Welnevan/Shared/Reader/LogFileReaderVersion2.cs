@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Blocks;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Blocks.AnalyzerCalibrationBlocks;
-using Jalvirio.Shared.Diagnostics;
 using Jalvirio.Shared.Logging;
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Reader

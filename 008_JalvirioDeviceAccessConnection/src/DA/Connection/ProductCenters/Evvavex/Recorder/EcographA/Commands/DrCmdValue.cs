@@ -1,6 +1,5 @@
 using System;
 
-using BrandingShared = LANLAVAN.Fdm.Common.Branding.Branding;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Commands;
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographA.Commands

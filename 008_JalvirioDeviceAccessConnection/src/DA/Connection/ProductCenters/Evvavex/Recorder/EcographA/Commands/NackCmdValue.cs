@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 
-using BrandingShared = LANLAVAN.Fdm.Common.Branding.Branding;
 using Jalvirio.DeviceAccess.Communication.PCW.Shared;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Commands;
 using Jalvirio.DeviceAccess.Connection.Shared.Commands;

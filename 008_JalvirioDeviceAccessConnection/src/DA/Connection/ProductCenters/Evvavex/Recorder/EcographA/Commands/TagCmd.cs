@@ -1,6 +1,5 @@
 using System;
 
-using BrandingShared = LANLAVAN.Fdm.Common.Branding.Branding;
 using Jalvirio.DeviceAccess.Communication.PCW;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Commands;
 

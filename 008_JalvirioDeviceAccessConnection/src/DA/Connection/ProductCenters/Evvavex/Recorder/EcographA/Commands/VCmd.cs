@@ -2,7 +2,6 @@ using System;
 
 using Jalvirio.DeviceAccess.Communication;
 using Jalvirio.DeviceAccess.Communication.PCW;
-using BrandingShared = LANLAVAN.Fdm.Common.Branding.Branding;
 using Jalvirio.DeviceAccess.Connection.Shared.Commands;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Commands;
 

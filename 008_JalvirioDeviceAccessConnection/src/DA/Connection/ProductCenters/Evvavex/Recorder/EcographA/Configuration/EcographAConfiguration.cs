@@ -2,11 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 
-using BrandingShared = LANLAVAN.Fdm.Common.Branding.Branding;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Configuration;
-using Jalvirio.Shared.Misc;
 using Jalvirio.Shared.Serialization;
-using Jalvirio.Shared.Serialization.SerializationVersionChecker;
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographA.Configuration
 {

@@ -1,7 +1,6 @@
 using System;
 
 using Jalvirio.DeviceAccess.Communication.PCW;
-using BrandingShared = LANLAVAN.Fdm.Common.Branding.Branding;
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Commands
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using Jalvirio.DeviceAccess.Communication.PCW.Shared;
-using BrandingShared = LANLAVAN.Fdm.Common.Branding.Branding;
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Commands
 {

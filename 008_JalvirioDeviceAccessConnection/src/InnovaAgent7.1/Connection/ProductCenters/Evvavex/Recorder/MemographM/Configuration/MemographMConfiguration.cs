@@ -1,16 +1,11 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 
-using Jalvirio.DeviceAccess.Communication.Shared.Configuration;
 using System.Linq;
 using Jalvirio.Shared.Serialization;
-using Jalvirio.DeviceAccess.Communication.Shared.Resources;
 using Jalvirio.DeviceAccess.Connection.Shared.Configuration;
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Shared.Configuration;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Configuration;
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM.Properties;
-using Jalvirio.DeviceAccess.Connection.Shared.DeviceClientBase;
-using Jalvirio.DeviceAccess.Connection.Shared.BaseDevice;
+using static Jalvirio.DeviceAccess.Connection.Shared.DeviceClientBase;
 
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM.Configuration

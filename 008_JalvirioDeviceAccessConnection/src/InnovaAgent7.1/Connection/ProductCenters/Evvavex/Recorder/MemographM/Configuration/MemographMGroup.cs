@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 
-using Jalvirio.Shared.General;
 using Jalvirio.Shared.Serialization;
-using Jalvirio.DeviceAccess.Communication.Shared.Resources;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Configuration;
 
 

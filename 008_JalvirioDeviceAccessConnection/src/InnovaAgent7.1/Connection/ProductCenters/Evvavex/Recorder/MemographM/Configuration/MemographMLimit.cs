@@ -1,9 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 
-using Jalvirio.Shared.General;
 using Jalvirio.Shared.Serialization;
-using Jalvirio.DeviceAccess.Communication.Shared.Resources;
 
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM.Configuration

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using Jalvirio.Shared.General;
 
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM.Configuration

@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.Serialization;
 
-using Jalvirio.Shared.General;
 using Jalvirio.Shared.Serialization;
 
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using Jalvirio.Shared.General;
 
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM.Configuration

@@ -1,9 +1,7 @@
 using System;
 using System.Runtime.Serialization;
-using Jalvirio.DeviceAccess.Communication.PCW.MemographM.Shared;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM.Commands;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Messages;
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Properties;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Reports;
 using Jalvirio.DeviceAccess.Connection.Shared.Messages;
 using Jalvirio.DeviceAccess.Connection.Shared.Reports;

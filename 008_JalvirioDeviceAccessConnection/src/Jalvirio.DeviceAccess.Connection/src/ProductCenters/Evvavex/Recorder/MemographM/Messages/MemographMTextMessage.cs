@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.Serialization;
-using Jalvirio.DeviceAccess.Communication.PCW.MemographM.Shared;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM.Commands;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Commands;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Messages;

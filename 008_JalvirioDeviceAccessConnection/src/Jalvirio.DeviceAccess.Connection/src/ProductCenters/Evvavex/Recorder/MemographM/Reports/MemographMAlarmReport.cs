@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.Serialization;
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM.Configuration.DataBlocks;
 using Jalvirio.DeviceAccess.Connection.Shared.Reports;
 using Jalvirio.Shared.Serialization;
 

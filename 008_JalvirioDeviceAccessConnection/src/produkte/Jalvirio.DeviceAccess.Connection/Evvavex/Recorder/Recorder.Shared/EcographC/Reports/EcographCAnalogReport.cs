@@ -6,7 +6,6 @@ using System.Runtime.Serialization;
 using Jalvirio.Shared.Serialization;
 
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Reports;
-using Jalvirio.DeviceAccess.Connection.Shared.DataAbstractionModel;
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographC.Reports
 {

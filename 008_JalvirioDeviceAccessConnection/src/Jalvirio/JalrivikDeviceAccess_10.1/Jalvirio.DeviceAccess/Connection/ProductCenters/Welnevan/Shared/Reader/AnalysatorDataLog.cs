@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Blocks;
-using Jalvirio.DeviceAccess.Resources.Translations;
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Reader
 {

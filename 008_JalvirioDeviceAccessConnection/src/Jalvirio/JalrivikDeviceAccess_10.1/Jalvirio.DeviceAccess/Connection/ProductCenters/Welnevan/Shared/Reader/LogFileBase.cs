@@ -1,5 +1,4 @@
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Blocks;
-using Jalvirio.DeviceAccess.Resources.Translations;
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Reader
 {

@@ -1,6 +1,5 @@
 using System.Runtime.Serialization;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Messages;
-using Jalvirio.Shared.Helper;
 using Jalvirio.Shared.Serialization;
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographA.Messages

@@ -1,7 +1,5 @@
 using System.Runtime.Serialization;
-using Jalvirio.DeviceAccess.Connection.Properties;
 using Jalvirio.DeviceAccess.Connection.Shared.Reports;
-using Jalvirio.Shared.Helper;
 using Jalvirio.Shared.Serialization;
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographA.Reports

@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.Serialization;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Configuration;
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.DataBlocks;
 using Jalvirio.Shared.Serialization;
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecograph.Configuration
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Jalvirio.DeviceAccess.Communication.PCW;
-using Jalvirio.DeviceAccess.Communication.PCW.Shared.PCWProtocolAdapter;
+using static Jalvirio.DeviceAccess.Communication.PCW.Shared.PCWProtocolAdapter;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Commands;
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM.Commands
@@ -37,7 +37,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
             {
                 switch (i)
                 {
-                    case (int)BatchConfigCmdDataKeys.Value:
+                    case (int)BatchConfigCmdDataKeys.ReturnCode:
                         if (Int32.Parse(resultSet[i]) > 0)
                         {
                             Logger.Error("BatchConfigCmdValue.Initialize Unknown Value == 0.");

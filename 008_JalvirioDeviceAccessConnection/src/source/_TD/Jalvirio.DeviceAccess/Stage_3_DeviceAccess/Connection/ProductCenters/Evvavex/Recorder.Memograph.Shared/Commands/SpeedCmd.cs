@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Jalvirio.DeviceAccess.Communication.PCW;
-using Jalvirio.DeviceAccess.Communication.PCW.Shared.PCWProtocolAdapter;
+using static Jalvirio.DeviceAccess.Communication.PCW.Shared.PCWProtocolAdapter;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Commands;
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM.Commands
@@ -35,7 +35,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
             {
                 switch (i)
                 {
-                    case (int)SpeedCmdDataKeys.Value:
+                    case (int)SpeedCmdDataKeys.ReturnCode:
                         if (Int32.Parse(resultSet[i]) > 0)
                         {
                             Logger.Error("SpeedCmdValue.Initialize Unknown Value == 0.");
@@ -43,7 +43,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                         }
                         break;
 
-                    case (int)SpeedCmdDataKeys.IsMaxSpeedAllowed:
+                    case (int)SpeedCmdDataKeys.Mode:
                         IsMaxSpeedAllowed = (Byte.Parse(resultSet[i]) != 0);
                         break;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Jalvirio.DeviceAccess.Communication.PCW;
-using Jalvirio.DeviceAccess.Communication.PCW.Shared.PCWProtocolAdapter;
+using static Jalvirio.DeviceAccess.Communication.PCW.Shared.PCWProtocolAdapter;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Commands;
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memograph.Commands
@@ -13,7 +13,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
         public AckCmd(PCWCommunicationBase communication, Type cmdType)
             : base(communication)
         {
-            ReadOutKey = cmdType == typeof(DaCmd) ? ReadOutCmdKeys.Da : ReadOutCmdKeys.Dk;
+            ReadOutKey = cmdType == typeof(DaCmd) ? ReadOutCmdKeys.DA : ReadOutCmdKeys.DK;
         }
 
         protected override Jalvirio.DeviceAccess.Connection.Shared.Commands.DeviceCmdValue DoWork()
@@ -50,7 +50,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                     return;
                 }
 
-                List<byte[]> result = readOutKey == ReadOutCmdKeys.Da ? Value<List<byte[]>>(typeof (DaCmdDataKey)) : Value<List<byte[]>>(typeof(DkCmdDataKey));
+                List<byte[]> result = readOutKey == ReadOutCmdKeys.DA ? Value<List<byte[]>>(typeof (DaCmdDataKey)) : Value<List<byte[]>>(typeof(DkCmdDataKey));
 
                 for (int i = 0; i < result.Count; i++)
                 {
@@ -82,7 +82,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                             }
                             break;
 
-                        case (int) DaCmdDataKey.BlockNumber:
+                        case (int) DaCmdDataKey.Number:
                             if (!Int16.TryParse(System.Text.Encoding.Default.GetString(result[i]), out number)) continue;
                             Number = number;
                             break;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Jalvirio.DeviceAccess.Communication.PCW;
-using Jalvirio.DeviceAccess.Communication.PCW.Shared.PCWProtocolAdapter;
+using static Jalvirio.DeviceAccess.Communication.PCW.Shared.PCWProtocolAdapter;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Commands;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Configuration;
 using Jalvirio.DeviceAccess.Connection.Shared;
@@ -70,12 +70,12 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                         }
                         break;
 
-                    case (int)DkCmdDataKey.BlockNumber:
+                    case (int)DkCmdDataKey.BlockNr:
                         if (!UInt16.TryParse(System.Text.Encoding.Default.GetString(result[i]), out number)) continue;
                         Number = number;
                         break;
 
-                    case (int)DkCmdDataKey.Data:
+                    case (int)DkCmdDataKey.BlockValue:
                         Data = result[i];
                         if (Data == null)
                             IsValid = false;

@@ -9,17 +9,15 @@ using Jalvirio.DeviceAccess.Communication.PCW;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographC.Commands;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Commands;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Shared;
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Shared.Commands;
 using Jalvirio.DeviceAccess.Connection.Shared;
 using Jalvirio.DeviceAccess.Connection.Shared.Commands;
 using Jalvirio.DeviceAccess.Connection.Shared.Configuration;
-using Jalvirio.DeviceAccess.Connection.Shared.DeviceRecordData;
+using static Jalvirio.DeviceAccess.Connection.Shared.DeviceRecordData;
 using Jalvirio.DeviceAccess.Connection.Shared.ErrorHandling;
 using Jalvirio.DeviceAccess.Connection.Shared.EventArguments;
 using Jalvirio.DeviceAccess.Connection.Shared.MassStorage;
 using Jalvirio.DeviceAccess.Resources;
 using Jalvirio.Shared.File;
-using JALVIRIO.Fdm.Common.Logging;
 using DeviceAccessCodes = Jalvirio.DeviceAccess.Common.DeviceAccessCodes;
 using DeviceAccessCatgories = Jalvirio.DeviceAccess.Common.DeviceAccessCatgories;
 
