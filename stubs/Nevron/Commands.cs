@@ -207,7 +207,7 @@ namespace Nevron.Diagram.WinForm.Commands
 
         public override void Execute()
         {
-            View.Document = new NDrawingDocument();
+            View.ChangeDocument(new NDrawingDocument());
         }
     }
 

@@ -514,6 +514,7 @@ namespace Nevron.Diagram.WinForm
         public NDrawingView()
         {
             DoubleBuffered = true;
+            AutoScroll = true;
             BackColor = Color.Gray;
             Grid = new NGrid { Visible = true };
             GlobalVisibility = new NGlobalVisibility { ShowPorts = true };
@@ -553,12 +554,21 @@ namespace Nevron.Diagram.WinForm
                 document = value;
                 if (document != null)
                     document.Attach(this);
-                if (DisplayedDocumentChanging != null)
-                    DisplayedDocumentChanging(new NDocumentCancelEventArgs(value));
-                if (DisplayedDocumentChanged != null)
-                    DisplayedDocumentChanged(new NDocumentEventArgs(value));
                 Invalidate();
             }
+        }
+
+        /// <summary>The view itself shows another document (a command of its own made it): the events tell the program.</summary>
+        internal void ChangeDocument(NDrawingDocument value)
+        {
+            var args = new NDocumentCancelEventArgs(value);
+            if (DisplayedDocumentChanging != null)
+                DisplayedDocumentChanging(args);
+            if (args.Cancel)
+                return;
+            Document = value;
+            if (DisplayedDocumentChanged != null)
+                DisplayedDocumentChanged(new NDocumentEventArgs(value));
         }
 
         /// <summary>Zoom factor (1 = 100%).</summary>
@@ -609,7 +619,7 @@ namespace Nevron.Diagram.WinForm
 
         private NPointF ToScene(Point point)
         {
-            return new NPointF((point.X - Margin) / scale, (point.Y - Margin) / scale);
+            return new NPointF((point.X - AutoScrollPosition.X - Margin) / scale, (point.Y - AutoScrollPosition.Y - Margin) / scale);
         }
 
         protected override void OnPaint(PaintEventArgs e)
@@ -617,8 +627,9 @@ namespace Nevron.Diagram.WinForm
             base.OnPaint(e);
             if (document == null)
                 return;
+            AutoScrollMinSize = new Size((int)(document.Width * scale) + 2 * Margin, (int)(document.Height * scale) + 2 * Margin);
             var graphics = e.Graphics;
-            graphics.TranslateTransform(Margin, Margin);
+            graphics.TranslateTransform(AutoScrollPosition.X + Margin, AutoScrollPosition.Y + Margin);
             graphics.ScaleTransform(scale, scale);
             graphics.SetClip(new RectangleF(0, 0, document.Width, document.Height));
             document.Paint(graphics);

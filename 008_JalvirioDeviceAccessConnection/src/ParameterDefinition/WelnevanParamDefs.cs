@@ -1,5 +1,4 @@
 using System;
-using Jalvirio.DeviceAccess.Communication.Resources;
 using Jalvirio.DeviceAccess.Connection.Shared;
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Parameter {

@@ -267,30 +267,30 @@ namespace Jalvirio.Fdm.Common.BusinessEntities
         /// Determines if the other channel can merge into this channel
         /// </summary>
         /// <param name="destination">the channel being merged into</param>
-        /// <returns>ChannelMergeResult.Mergeable if the channels are compatible
+        /// <returns>ChannelMergeResult.FullyCompatible if the channels are compatible
         /// for merging; otherwise an enumeration detailing the reason why the
         /// channels are incompatible is returned</returns>
         public ChannelMergeResult Mergeable(IChannel destination)
         {
             if (destination == null)
-                return ChannelMergeResult.Incompatible;
+                return ChannelMergeResult.NotPossible;
 
             var dest = destination as IDigitalChannel;
 
             if (dest == null)
-                return ChannelMergeResult.Incompatible;
+                return ChannelMergeResult.NotPossible;
 
             if (IsAnalog != dest.IsAnalog ||
                 DataIntegrity != dest.DataIntegrity ||
                 ChannelNumber != dest.ChannelNumber ||
                 DigitalValueType != dest.DigitalValueType)
-                return ChannelMergeResult.Incompatible;
+                return ChannelMergeResult.NotPossible;
 
             if (Tag != dest.Tag)
                 return ChannelMergeResult.DifferentTag;
 
             if (MeasurementUnit != dest.MeasurementUnit)
-                return ChannelMergeResult.DifferingEngineeringUnits;
+                return ChannelMergeResult.DifferentMeasurementUnit;
 
             if (LowStateText != dest.LowStateText)
                 return ChannelMergeResult.DifferentLowStateText;
@@ -298,7 +298,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities
             if (HighStateText != dest.HighStateText)
                 return ChannelMergeResult.DifferentHighStateText;
 
-            return ChannelMergeResult.Mergeable;
+            return ChannelMergeResult.FullyCompatible;
         }
         
         /// <summary>

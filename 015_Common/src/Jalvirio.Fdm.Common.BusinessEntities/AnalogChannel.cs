@@ -390,11 +390,11 @@ namespace Jalvirio.Fdm.Common.BusinessEntities
         {
             if (destination == null)
             {
-                return ChannelMergeResult.Unmergeable;
+                return ChannelMergeResult.NotPossible;
             }
             if (!(destination is IAnalogChannel analog))
             {
-                return ChannelMergeResult.Unmergeable;
+                return ChannelMergeResult.NotPossible;
             }
             // The scaling and formatting properties are only present in some Fieldmate versions.
             var isScaling = StandardFormat == 0 && GuiFormat == 0;
@@ -402,7 +402,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities
             // Otherwise, we always want to try to merge channels.
             if (isScaling && this.ChannelNumber != analog.ChannelNumber)
             {
-                return ChannelMergeResult.Unmergeable;
+                return ChannelMergeResult.NotPossible;
             }
             if (IsAnalog != analog.IsAnalog || 
                 DataIntegrity != analog.DataIntegrity ||
@@ -413,39 +413,39 @@ namespace Jalvirio.Fdm.Common.BusinessEntities
                 ProcessValue != analog.ProcessValue
                 )
             {
-                return ChannelMergeResult.Unmergeable;
+                return ChannelMergeResult.NotPossible;
             }
             if (AnalogValueType != analog.AnalogValueType)
             {
                 if (IsMergeable(AnalogValueType, analog.AnalogValueType))
                 {
-                    return ChannelMergeResult.NoHandling;
+                    return ChannelMergeResult.DifferentType;
                 }
-                return ChannelMergeResult.Unmergeable;
+                return ChannelMergeResult.NotPossible;
             }
             if (Tag != analog.Tag)
             {
-                return ChannelMergeResult.OverwriteTag;
+                return ChannelMergeResult.DifferentTag;
             }
             if (MeasurementUnit != analog.MeasurementUnit)
             {
-                return ChannelMergeResult.OverwriteUnit;
+                return ChannelMergeResult.DifferentMeasurementUnit;
             }
             if (IsIntegration && !analog.IsIntegration)
             {
-                return ChannelMergeResult.Unmergeable;
+                return ChannelMergeResult.NotPossible;
             }
             // For >= V2.50 .MeasuringChannel is used
             if (isScaling && IntegrationDimension != analog.IntegrationDimension && IsIntegration)
             {
-                return ChannelMergeResult.OverwriteDimension;
+                return ChannelMergeResult.DifferentIntegrationDimension;
             }
             // For <= 2.4x .IntegrationDimension is used (the same property is used here twice, for clarity of code)
             if (!isScaling && MeasuringChannel != analog.MeasuringChannel)
             {
-                return ChannelMergeResult.Unmergeable;
+                return ChannelMergeResult.NotPossible;
             }
-            return ChannelMergeResult.Mergeable;
+            return ChannelMergeResult.FullyCompatible;
         }
 
         /// <summary>

@@ -192,7 +192,6 @@ namespace Infragistics.Win.UltraWinEditors
             SelectedIndex = -1;
             Text = string.Empty;
         }
-        public AutoCompleteMode AutoCompleteMode { get; set; }
 
         private void SyncItems()
         {
@@ -624,7 +623,6 @@ namespace Infragistics.Win.UltraWinEditors
         public Color BorderColor { get; set; }
         public new UIElementBorderStyle BorderStyle { get; set; }
         public bool UseAppStyling { get; set; }
-        public bool AutoSize { get; set; }
         public bool ScaleImage { get; set; }
 
         public string ToolTip

@@ -534,11 +534,11 @@ namespace Infragistics.Win.UltraWinExplorerBar
                         Tag = group
                     };
                     var headerGroup = group;
-                    header.Click += (sender, e) =>
+                    header.Click += (sender, e) => Later(() =>
                     {
                         GroupClick?.Invoke(this, new GroupEventArgs(headerGroup));
                         headerGroup.Expanded = !headerGroup.Expanded;
-                    };
+                    });
                     built.Add(header);
                 }
                 if (!group.Expanded)
@@ -576,7 +576,7 @@ namespace Infragistics.Win.UltraWinExplorerBar
                     if (!string.IsNullOrEmpty(item.ToolTipText))
                         new ToolTip().SetToolTip(button, item.ToolTipText);
                     var clicked = item;
-                    button.Click += (sender, e) => PerformClick(clicked);
+                    button.Click += (sender, e) => Later(() => PerformClick(clicked));
                     built.Add(button);
                 }
             }
@@ -584,6 +584,15 @@ namespace Infragistics.Win.UltraWinExplorerBar
             for (int i = built.Count - 1; i >= 0; i--)
                 Controls.Add(built[i]);
             ResumeLayout(true);
+        }
+
+        /// <summary>Runs a click's work after the click, as the work rebuilds the buttons.</summary>
+        private void Later(MethodInvoker action)
+        {
+            if (IsHandleCreated)
+                BeginInvoke(action);
+            else
+                action();
         }
 
         public void BeginInit()

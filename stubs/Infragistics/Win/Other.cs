@@ -1,6 +1,6 @@
 // Stand-in for Infragistics NetAdvantage (Infragistics.Win.UltraWinToolTip, .UltraWinProgressBar, .UltraWinTabControl,
-// .UltraWinDataSource, .Printing, Infragistics.Shared): tool tips, a progress bar, a tab control, a data source
-// that a grid binds to, and a print document, each on the nearest WinForms or .NET part. See README.
+// .Printing): tool tips, a progress bar, a tab control and a print document, each on the nearest WinForms or .NET
+// part. See README.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -279,7 +279,7 @@ namespace Infragistics.Win.UltraWinTabControl
             {
                 var current = tab;
                 var button = new ToolStripButton(tab.Text) { Checked = ReferenceEquals(tab, m_selectedTab), Enabled = tab.Enabled, Name = tab.Key };
-                button.Click += (sender, e) => SelectedTab = current;
+                button.Click += (sender, e) => BeginInvoke((MethodInvoker)(() => SelectedTab = current));
                 m_strip.Items.Add(button);
             }
             foreach (UltraTab tab in Tabs)

@@ -50,6 +50,8 @@ namespace Fdm.Tests.Applications
                 Assert.StartsWith("1=200;100;1;0;0 //", lines[0]);
                 Assert.EndsWith("//RSG45", lines[0]);
                 Assert.Equal("2=-1;-1;0;0;0", lines[1]);
+                var channelNode = session.Document.GetAllTargetNodes().Single();
+                Assert.InRange(channelNode.Width, 30, 200); // the value and unit drawn at the font size
 
                 using (var image = new Bitmap(Path.Combine(session.Directory, "PP_GROUP_01.bmp")))
                 {

@@ -5,6 +5,13 @@ using Jalvirio.DeviceAccess.Communication;
 using Jalvirio.DeviceAccess.Communication.PCW;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographA.Commands;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Commands;
+using DaCmd = Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographA.Commands.DaCmd;
+using DcCmd = Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographA.Commands.DcCmd;
+using DdCmd = Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographA.Commands.DdCmd;
+using DiCmd = Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographA.Commands.DiCmd;
+using DiCmdValue = Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographA.Commands.DiCmdValue;
+using DkCmd = Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographA.Commands.DkCmd;
+using DrCmd = Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographA.Commands.DrCmd;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Shared;
 using Jalvirio.DeviceAccess.Connection.Shared;
 using Jalvirio.DeviceAccess.Connection.Shared.Commands;
@@ -486,7 +493,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
 				{
 					throw new CancelException();
 				}
-				if (msq != MassStorageQuality.Success)
+				if (msq != MassStorageQuality.Ok)
 				{
 					SetEvtArgsError(evtArgs, msq);
 					Logger.Error("EcographAClient.DoReadDeviceConfiguration ReadOutCurrentConfiguration Key. ", DeviceAccessCodes.DeviceSynchronizationError);

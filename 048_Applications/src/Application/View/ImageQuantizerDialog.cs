@@ -67,12 +67,7 @@ namespace Jalvirio.Diagramer.Application.View.Targets
             Controls.Add(buttons);
 
             okButton.Click += (s, e) => StartQuantizing();
-            cancelButton.Click += (s, e) =>
-            {
-                foreach (var algorithm in Algorithms)
-                    loader.OnProgressChangedEvent -= OnProgressChanged;
-                DialogResult = DialogResult.Cancel;
-            };
+            cancelButton.Click += (s, e) => DialogResult = DialogResult.Cancel;
             loader.OnProgressChangedEvent += OnProgressChanged;
             loader.OnImageLoadFinishedEvent += OnImageLoadFinished;
             loader.OnErrorEventOccurred += OnErrorOccurred;

@@ -40,25 +40,25 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan
 
             switch (identity.ModuleId)
             {
-                case CDIModuleIds.CM44X:
+                case CDIModuleIds.LiquilineCM44x:
                     this.DeviceSubType = DeviceClientBase.DeviceSubTypeKeys.LiquilineCM44;
                     this.DeviceType = DeviceClientBase.DeviceTypeKeys.WelnevanLiquilineDevice;
                     this.DeviceClient = typeof(LiquilineCM44xClient);
                     this.DeviceFamily = DeviceClientBase.DeviceFamilyKeys.WelnevanLiquiline;
                     break;
-                case CDIModuleIds.CSF3X:
+                case CDIModuleIds.LiquistationCSFxx:
                     this.DeviceSubType = DeviceClientBase.DeviceSubTypeKeys.Liquistation;
                     this.DeviceType = DeviceClientBase.DeviceTypeKeys.WelnevanLiquilineDevice;
                     this.DeviceClient = typeof(LiquistationCSFxxClient);
                     this.DeviceFamily = DeviceClientBase.DeviceFamilyKeys.WelnevanLiquiline;
                     break;
-                case CDIModuleIds.CSP3X:
+                case CDIModuleIds.LiquiportCSPxx:
                     this.DeviceSubType = DeviceClientBase.DeviceSubTypeKeys.LiquiPort;
                     this.DeviceType = DeviceClientBase.DeviceTypeKeys.WelnevanLiquilineDevice;
                     this.DeviceClient = typeof(LiquiportCSPxxClient);
                     this.DeviceFamily = DeviceClientBase.DeviceFamilyKeys.WelnevanLiquiline;
                     break;
-                case CDIModuleIds.CA80X:
+                case CDIModuleIds.LiquilineCA80:
                     this.DeviceSubType = DeviceClientBase.DeviceSubTypeKeys.LiquisystemCA80;
                     this.DeviceType = DeviceClientBase.DeviceTypeKeys.WelnevanLiquilineDevice;
                     this.DeviceClient = typeof(LiquilineCA80Client);

@@ -465,10 +465,10 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder
                 case CDIModuleIds.RECORDER_ENGY_CAL_LOGGER_3:
                     return Jalvirio.DeviceAccess.Common.Settings.Default.EngyCalDescription;
 
-                case CDIModuleIds.WINBOX_ECOGRAPH_T:
+                case CDIModuleIds.EcographT_RSG35:
                     return Jalvirio.DeviceAccess.Common.Settings.Default.EcographT_RSG35Description;
 
-                case CDIModuleIds.WINBOX_MEMOGRAPH_M:
+                case CDIModuleIds.MemographM_RSG45:
                     return Jalvirio.DeviceAccess.Common.Settings.Default.MemographM_RSG45Description;
 
                 case CDIModuleIds.RECORDER_ENGY_CAL_LOGGER_1:

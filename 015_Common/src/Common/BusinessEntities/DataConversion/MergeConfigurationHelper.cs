@@ -179,8 +179,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.DataConversion
                     var result = sourceChannel.Mergeable(targetChannel);
                     switch (result)
                     {
-                        case ChannelMergeResult.NotMergeable:
-                        case ChannelMergeResult.NotCompatible:
+                        case ChannelMergeResult.NotPossible:
                             break;
                         default:
                             var compChannel = new CompatibleChannel { TargetChannel = targetChannel, Result = result };
@@ -247,7 +246,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.DataConversion
             {
                 switch (result)
                 {
-                    case ChannelMergeResult.FullyMergeable:
+                    case ChannelMergeResult.FullyCompatible:
                         return 0;
                     case ChannelMergeResult.DifferentTag:
                         return 1;
@@ -261,10 +260,8 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.DataConversion
                         return 5;
                     case ChannelMergeResult.DifferentIntegrationDimension:
                         return 6;
-                    case ChannelMergeResult.NotCompatible:
+                    case ChannelMergeResult.NotPossible:
                         return 10;
-                    case ChannelMergeResult.NotMergeable:
-                        return 11;
                     default:
                         return 100;
                 }

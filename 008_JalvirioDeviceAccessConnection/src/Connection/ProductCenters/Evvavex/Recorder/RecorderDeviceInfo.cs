@@ -42,13 +42,13 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder
 
       switch (identity.ModuleId)
       {
-        case CDIModuleIds.EcoGraf_T_RSG35:
+        case CDIModuleIds.EcographT_RSG35:
           DeviceSubType = DeviceClientBase.DeviceSubTypeKeys.None;
           DeviceType = DeviceClientBase.DeviceTypeKeys.EcographT_RSG35;
           DeviceClient = typeof(EcographT_RSG35Client);
           DeviceFamily = DeviceClientBase.DeviceFamilyKeys.Recorder2;
           break;
-        case CDIModuleIds.EMGRAFM_RSG45_RSG50:
+        case CDIModuleIds.MemographM_RSG45:
           DeviceSubType = DeviceClientBase.DeviceSubTypeKeys.None;
           DeviceType = DeviceClientBase.DeviceTypeKeys.MemographM_RSG45;
           DeviceClient = typeof(MemographM_RSG45Client);

@@ -11,7 +11,7 @@ using Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Channels;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Reader;
 using Jalvirio.DeviceAccess.Connection.Shared;
 using Jalvirio.DeviceAccess.Connection.Shared.Configuration;
-using Jalvirio.DeviceAccess.Connection.Shared.DeviceRecordData;
+using static Jalvirio.DeviceAccess.Connection.Shared.DeviceRecordData;
 using Jalvirio.DeviceAccess.Connection.Shared.ErrorHandling;
 using Jalvirio.DeviceAccess.Connection.Shared.MassStorage;
 using Jalvirio.DeviceAccess.Resources;

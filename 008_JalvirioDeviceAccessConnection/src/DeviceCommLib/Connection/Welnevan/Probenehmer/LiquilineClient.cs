@@ -12,8 +12,6 @@ using Jalvirio.Shared.Logging;
 using Jalvirio.DeviceAccess.Common;
 
 using Jalvirio.DeviceAccess.Communication;
-using Jalvirio.DeviceAccess.Communication.TCP;
-using Jalvirio.DeviceAccess.Communication.USB;
 using Jalvirio.DeviceAccess.Communication.CDI;
 using Jalvirio.DeviceAccess.Communication.CDI.Detection;
 
@@ -25,8 +23,6 @@ using Jalvirio.DeviceAccess.Connection.Shared.Parameter;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Parameter;
 
-using Jalvirio.DeviceAccess.Connection.Shared.DeviceConfigurationEdit.Serialization.Parameter;
-using Jalvirio.DeviceAccess.Connection.Shared.DeviceConfigurationEdit.Serialization.Parameter.Xml;
 
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Probenehmer
@@ -406,7 +402,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Probenehmer
 
         protected virtual bool IsDeviceSupported(CDIModuleIds modId)
         {
-            return (CDIModuleIds.CM442_Device <= modId && modId <= CDIModuleIds.CA80_Device);
+            return (CDIModuleIds.LiquilineCM44x <= modId && modId <= CDIModuleIds.LiquilineCA80);
         }
 
         [MethodImplAttribute(MethodImplOptions.Synchronized)]
@@ -651,7 +647,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Probenehmer
 
         protected override bool IsDeviceSupported(CDIModuleIds modId)
         {
-            return (CDIModuleIds.CA80_Device == modId);
+            return (CDIModuleIds.LiquilineCA80 == modId);
         }
     }
 
@@ -667,7 +663,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Probenehmer
 
         protected override bool IsDeviceSupported(CDIModuleIds modId)
         {
-            return (CDIModuleIds.CM442_Device == modId);
+            return (CDIModuleIds.LiquilineCM44x == modId);
         }
     }
 }

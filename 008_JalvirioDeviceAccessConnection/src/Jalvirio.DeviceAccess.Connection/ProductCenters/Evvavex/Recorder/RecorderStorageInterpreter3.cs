@@ -89,7 +89,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder
                         br.ReadUInt32(); // file config number
                         br.ReadStDateTimeUtc();
 
-                        return this.IsConfigurationKnown(br) ? MassStorageQuality.Ok : MassStorageQuality.TranslationRequired;
+                        return this.IsConfigurationKnown(br) ? MassStorageQuality.Ok : MassStorageQuality.MassStorageNotKnown;
                     }
                 }
             }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Reports;
-using Jalvirio.Fdm.Common.Interfaces.Connection;
 
 
 namespace Jalvirio.Fdm.Common.WebAccessService

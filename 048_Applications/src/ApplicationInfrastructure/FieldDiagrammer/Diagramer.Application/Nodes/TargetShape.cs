@@ -314,7 +314,7 @@ namespace Jalvirio.Diagramer.Application.Nodes
             var emHeight = font.FontFamily.GetEmHeight(font.Style);
             var lineSpacing = font.FontFamily.GetLineSpacing(font.Style);
 
-            var emSize = (float)sizeInPixel * (emHeight / lineSpacing);
+            var emSize = (float)sizeInPixel * ((float)emHeight / lineSpacing);
 
             return (float)Math.Round(emSize);
         }

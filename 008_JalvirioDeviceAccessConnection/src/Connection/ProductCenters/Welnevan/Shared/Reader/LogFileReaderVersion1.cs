@@ -46,6 +46,11 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Reader
    throw new InvalidOperationException("Analysator logbook not defined for old logbook format.");
   }
 
+  private IAnalyzerCalibrationLog ReadAnalyzerCalibrationLog(Stream stream, DateTime startTime, DateTime stopTime, uint firmwareVersion)
+  {
+   throw new InvalidOperationException("Analyzer calibration logbook not defined for old logbook format.");
+  }
+
   public ILogFile ReadLogFile(Stream stream)
   {
    return ReadLogFile(stream, DateTime.MinValue, DateTime.MaxValue);

@@ -10,6 +10,13 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
     using Jalvirio.DeviceAccess.Communication.PCW;
     using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecograph.Commands;
     using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Commands;
+    using DaCmd = Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecograph.Commands.DaCmd;
+    using DcCmd = Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecograph.Commands.DcCmd;
+    using DdCmd = Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecograph.Commands.DdCmd;
+    using DiCmd = Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecograph.Commands.DiCmd;
+    using DiCmdValue = Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecograph.Commands.DiCmdValue;
+    using DkCmd = Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecograph.Commands.DkCmd;
+    using DrCmd = Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecograph.Commands.DrCmd;
     using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Shared;
     using Jalvirio.DeviceAccess.Connection.Shared;
     using Jalvirio.DeviceAccess.Connection.Shared.Commands;
@@ -406,7 +413,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
                 {
                     throw new CancelException();
                 }
-                if (ms != MassStorageQuality.Valid)
+                if (ms != MassStorageQuality.Ok)
                 {
                     SetEvtArgsError(args, ms);
                     this.Logger.Error("EcographClient.DoReadDeviceConfiguration ReadOutCurrentConfiguration Key. ",

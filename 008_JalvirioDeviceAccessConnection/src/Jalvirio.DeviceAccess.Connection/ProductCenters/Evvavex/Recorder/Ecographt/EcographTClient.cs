@@ -78,18 +78,18 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
 
             try
             {
-                var resultMixed = (DdCmdValue) new DdCmd(Communication) {ClientId = clientId, Typ = ReadOutData.Mixed}.Execute();
+                var resultMixed = (DdCmdValue) new DdCmd((PCWCommunicationBase)Communication) {ClientId = clientId, Typ = ReadOutData.Mixed}.Execute();
                 if (!resultMixed.IsValid)
                 {
                     Logger.Error("EcographT.DoDeleteDeviceRecordData Key. DD command.");
-                    throw new DeviceClientException((int)DeviceAccessCodes.NotSuccessExecuteByNotValidResult, (int)DeviceAccessCatgories.ProtocolSequenceResult, "EcographTClient.DoDeleteDeviceRecordData Error. DD command.");
+                    throw new DeviceClientException(DeviceAccessCodes.NotSuccessExecuteByNotValidResult, DeviceAccessCatgories.ProtocolSequenceResult, "EcographTClient.DoDeleteDeviceRecordData Error. DD command.");
                 }
 
-                var resultEvent = (DdCmdValue) new DdCmd(Communication) {ClientId = clientId, Typ = ReadOutData.Event}.Execute();
+                var resultEvent = (DdCmdValue) new DdCmd((PCWCommunicationBase)Communication) {ClientId = clientId, Typ = ReadOutData.Event}.Execute();
                 if (!resultEvent.IsValid)
                 {
                     Logger.Error("EcographT.DoDeleteDeviceRecordData Key. DD command.");
-                    throw new DeviceClientException((int)DeviceAccessCodes.NotSuccessExecuteByNotValidResult, (int)DeviceAccessCatgories.ProtocolSequenceResult, "EcographTClient.DoDeleteDeviceRecordData Error. DD command.");
+                    throw new DeviceClientException(DeviceAccessCodes.NotSuccessExecuteByNotValidResult, DeviceAccessCatgories.ProtocolSequenceResult, "EcographTClient.DoDeleteDeviceRecordData Error. DD command.");
                 }
             }
             catch (DeviceClientException ex)
@@ -115,45 +115,45 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
 
             try
             {
-                var resultDc0 = (DcCmdValue)new DcCmd(Communication) {ClientId = clientId}.Execute();
+                var resultDc0 = (DcCmdValue)new DcCmd((PCWCommunicationBase)Communication) {ClientId = clientId}.Execute();
                 if (!resultDc0.IsValid)
                 {
                     Logger.Error("EcographT.DoRestoreDeviceRecordData Key. DC command.");
-                    throw new DeviceClientException((int)DeviceAccessCodes.NotSuccessExecuteByNotValidResult, (int)DeviceAccessCatgories.ProtocolSequenceResult, "EcographTClient.DoRestoreDeviceRecordData Error. DC command.");
+                    throw new DeviceClientException(DeviceAccessCodes.NotSuccessExecuteByNotValidResult, DeviceAccessCatgories.ProtocolSequenceResult, "EcographTClient.DoRestoreDeviceRecordData Error. DC command.");
                 }                
 
                 Dictionary<string, DeviceClientException> exceptions;
                 
                 try
                 {
-                    var resultDrMixed = (DrCmdValue)new DrCmd(Communication) {ClientId = clientId, Typ = ReadOutData.Mixed}.Execute();
+                    var resultDrMixed = (DrCmdValue)new DrCmd((PCWCommunicationBase)Communication) {ClientId = clientId, Typ = ReadOutData.Mixed}.Execute();
                     if (!resultDrMixed.IsValid)
                     {
                         Logger.Error("EcographT.DoRestoreDeviceRecordData Key. DR command.");
-                        throw new DeviceClientException((int)DeviceAccessCodes.NotSuccessExecuteByNotValidResult, (int)DeviceAccessCatgories.ProtocolSequenceResult, "EcographTClient.DoRestoreDeviceRecordData Error. DR command.");
+                        throw new DeviceClientException(DeviceAccessCodes.NotSuccessExecuteByNotValidResult, DeviceAccessCatgories.ProtocolSequenceResult, "EcographTClient.DoRestoreDeviceRecordData Error. DR command.");
                     }
 
                     exceptions = ReadOutRecordData(resultDrMixed, clientId, ReadOutData.Mixed, tempPath, RecordsFileName, DataBlockFileName, userEventId);
 
-                    var resultDc1 = (DcCmdValue)new DcCmd(Communication) {ClientId = clientId}.Execute();
+                    var resultDc1 = (DcCmdValue)new DcCmd((PCWCommunicationBase)Communication) {ClientId = clientId}.Execute();
                     if (!resultDc1.IsValid)
                     {
                         Logger.Error("EcographT.DoRestoreDeviceRecordData Key. DC command.");
-                        throw new DeviceClientException((int)DeviceAccessCodes.NotSuccessExecuteByNotValidResult, (int)DeviceAccessCatgories.ProtocolSequenceResult, "EcographTClient.DoRestoreDeviceRecordData Error. DC command.");
+                        throw new DeviceClientException(DeviceAccessCodes.NotSuccessExecuteByNotValidResult, DeviceAccessCatgories.ProtocolSequenceResult, "EcographTClient.DoRestoreDeviceRecordData Error. DC command.");
                     }
 
-                    var resultDrEvt = (DrCmdValue)new DrCmd(Communication) {ClientId = clientId, Typ = ReadOutData.Event}.Execute();
+                    var resultDrEvt = (DrCmdValue)new DrCmd((PCWCommunicationBase)Communication) {ClientId = clientId, Typ = ReadOutData.Event}.Execute();
                     if (!resultDrEvt.IsValid)
                     {
                         Logger.Error("EcographT.DoRestoreDeviceRecordData Key. DR command.");
-                        throw new DeviceClientException((int)DeviceAccessCodes.NotSuccessExecuteByNotValidResult, (int)DeviceAccessCatgories.ProtocolSequenceResult, "EcographTClient.DoRestoreDeviceRecordData Error. DR command.");
+                        throw new DeviceClientException(DeviceAccessCodes.NotSuccessExecuteByNotValidResult, DeviceAccessCatgories.ProtocolSequenceResult, "EcographTClient.DoRestoreDeviceRecordData Error. DR command.");
                     }
 
                     exceptions.AddRange(ReadOutRecordData(resultDrEvt, clientId, ReadOutData.Event, tempPath, EventsFileName, EventBlockFileName, userEventId));
                 }
                 finally
                 {
-                    new DcCmd(Communication) { ClientId = clientId }.Execute(); 
+                    new DcCmd((PCWCommunicationBase)Communication) { ClientId = clientId }.Execute(); 
                 }
 
                 DoParseMassStorageRecordData(DateTime.MinValue, DateTime.MinValue, exceptions, string.Empty, userEventId, true);
@@ -161,7 +161,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
             catch (CancelException)
             {
                 PathHelper.Delete(tempPath, 1);
-                SetEvtArgsError(evt, (int) DeviceAccessCodes.Cancel, Strings.Cancel);
+                SetEvtArgsError(evt, DeviceAccessCodes.Cancel, Strings.Cancel);
                 FireOnRecordDataChanged(evt);
             }
             catch (DeviceClientException ex)
@@ -185,44 +185,44 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
 
             try
             {
-                var resultDc0 = new DcCmd(Communication) {ClientId = clientId}.Execute(); 
+                var resultDc0 = new DcCmd((PCWCommunicationBase)Communication) {ClientId = clientId}.Execute(); 
                 if (!resultDc0.IsValid)
                 {
                     Logger.Error("EcographT.DoReadDeviceRecordData Key. DC command.");
-                    throw new DeviceClientException((int)DeviceAccessCodes.NotSuccessExecuteByNotValidResult, (int)DeviceAccessCatgories.ProtocolSequenceResult, "EcographTClient.DoReadDeviceRecordData Error. DC command.");
+                    throw new DeviceClientException(DeviceAccessCodes.NotSuccessExecuteByNotValidResult, DeviceAccessCatgories.ProtocolSequenceResult, "EcographTClient.DoReadDeviceRecordData Error. DC command.");
                 }
                 
                 Dictionary<string, DeviceClientException> exceptions;
                 try
                 {
-                    var resultDaMixed = (DaCmdValue)new DaCmd(Communication) { ClientId = clientId, Typ = ReadOutData.Mixed }.Execute();
+                    var resultDaMixed = (DaCmdValue)new DaCmd((PCWCommunicationBase)Communication) { ClientId = clientId, Typ = ReadOutData.Mixed }.Execute();
                     if (!resultDaMixed.IsValid)
                     {
                         Logger.Error("EcographT.DoReadDeviceRecordData Key. DA command.");
-                        throw new DeviceClientException((int)DeviceAccessCodes.NotSuccessExecuteByNotValidResult, (int)DeviceAccessCatgories.ProtocolSequenceResult, "EcographTClient.DoReadDeviceRecordData Error. DA command.");
+                        throw new DeviceClientException(DeviceAccessCodes.NotSuccessExecuteByNotValidResult, DeviceAccessCatgories.ProtocolSequenceResult, "EcographTClient.DoReadDeviceRecordData Error. DA command.");
                     }
 
                     exceptions = ReadOutRecordData(resultDaMixed, clientId, ReadOutData.Mixed, tempPath, RecordsFileName, DataBlockFileName, userEventId);
 
-                    var resultDc1 = new DcCmd(Communication) { ClientId = clientId }.Execute(); 
+                    var resultDc1 = new DcCmd((PCWCommunicationBase)Communication) { ClientId = clientId }.Execute(); 
                     if (!resultDc1.IsValid)
                     {
                         Logger.Error("EcographT.DoReadDeviceRecordData Key. DC command.");
-                        throw new DeviceClientException((int)DeviceAccessCodes.NotSuccessExecuteByNotValidResult, (int)DeviceAccessCatgories.ProtocolSequenceResult, "EcographTClient.DoReadDeviceRecordData Error. DC command.");
+                        throw new DeviceClientException(DeviceAccessCodes.NotSuccessExecuteByNotValidResult, DeviceAccessCatgories.ProtocolSequenceResult, "EcographTClient.DoReadDeviceRecordData Error. DC command.");
                     }
 
-                    var resultDaEvt = (DaCmdValue)new DaCmd(Communication) { ClientId = clientId, Typ = ReadOutData.Event }.Execute();
+                    var resultDaEvt = (DaCmdValue)new DaCmd((PCWCommunicationBase)Communication) { ClientId = clientId, Typ = ReadOutData.Event }.Execute();
                     if (!resultDaEvt.IsValid)
                     {
                         Logger.Error("EcographT.DoReadDeviceRecordData Key. DA command.");
-                        throw new DeviceClientException((int)DeviceAccessCodes.NotSuccessExecuteByNotValidResult, (int)DeviceAccessCatgories.ProtocolSequenceResult, "EcographTClient.DoReadDeviceRecordData Error. DA command.");
+                        throw new DeviceClientException(DeviceAccessCodes.NotSuccessExecuteByNotValidResult, DeviceAccessCatgories.ProtocolSequenceResult, "EcographTClient.DoReadDeviceRecordData Error. DA command.");
                     }
 
                     exceptions.AddRange(ReadOutRecordData(resultDaEvt, clientId, ReadOutData.Event, tempPath, EventsFileName, EventBlockFileName, userEventId));
                 }
                 finally
                 {
-                    new DcCmd(Communication) { ClientId = clientId }.Execute(); 
+                    new DcCmd((PCWCommunicationBase)Communication) { ClientId = clientId }.Execute(); 
                 }
 
                 DoParseMassStorageRecordData(DateTime.MinValue, DateTime.MinValue, exceptions, string.Empty, userEventId, true);
@@ -230,7 +230,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
             catch (CancelException)
             {
                 PathHelper.Delete(tempPath, 1);
-                SetEvtArgsError(evt, (int) DeviceAccessCodes.Cancel, Strings.Cancel);
+                SetEvtArgsError(evt, DeviceAccessCodes.Cancel, Strings.Cancel);
                 FireOnRecordDataChanged(evt);
             }
             catch (DeviceClientException ex)
@@ -298,10 +298,10 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
             {
                 base.Initialize();
 
-                if (Info == null) throw new DeviceClientException((int)DeviceAccessCodes.NotSuccessExecuteByInternalException, (int)DeviceAccessCatgories.ProtocolSequenceResult, "EcographTClient.Initialize Error. deviceInfoBase == null.");
+                if (Info == null) throw new DeviceClientException(DeviceAccessCodes.NotSuccessExecuteByInternalException, DeviceAccessCatgories.ProtocolSequenceResult, "EcographTClient.Initialize Error. deviceInfoBase == null.");
 
                 var result = (TagCmdValue)Execute<TagCmd>();
-                if (!result.IsValid) throw new DeviceClientException((int)DeviceAccessCodes.NotSuccessExecuteByNotValidResult, (int)DeviceAccessCatgories.ProtocolSequenceResult, "EcographTClient.Initialize Error. TAG Cmd Error.");
+                if (!result.IsValid) throw new DeviceClientException(DeviceAccessCodes.NotSuccessExecuteByNotValidResult, DeviceAccessCatgories.ProtocolSequenceResult, "EcographTClient.Initialize Error. TAG Cmd Error.");
 
                 Info.Tag = result.Tag;
                 Info.DeviceType = DeviceTypeKeys.EcographT;
@@ -321,7 +321,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
             catch (Exception ex)
             {
                 Logger.Error(new ApplicationException("EcographTClient.Initialize General Key.", ex));
-                throw new DeviceClientException((int)DeviceAccessCodes.NotSuccessExecuteByNotValidResult, (int)DeviceAccessCatgories.Internal, ex.Message);
+                throw new DeviceClientException(DeviceAccessCodes.NotSuccessExecuteByNotValidResult, DeviceAccessCatgories.Internal, ex.Message);
             }
         }
 

@@ -168,7 +168,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
           return MassStorageQuality.MassStorageDamaged;
         }
 
-        ushort configId = deviceConfig.Id;
+        ushort configId = (ushort)deviceConfig.Id;
         var db = new EcographTDataBlock(blockId)
         {
           ConfigurationId = deviceConfig.Id, 
@@ -770,7 +770,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
                                 Activ = true
                               };
 
-        if (analogChannel.InputType != RecorderAnalogChannel.AnalogInputType.None)
+        if (analogChannel.InputType != RecorderAnalogChannel.AnalogInputType.Off)
         {
             retValue.Add(analogChannel);
         }
@@ -813,7 +813,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
                                  Activ = true
                                };
 
-        if (digitalChannel.Mode != RecorderDigitalChannel.DigitalInputTypes.OffState)
+        if (digitalChannel.Mode != RecorderDigitalChannel.DigitalInputTypes.Off)
         {
             if (digitalChannel.Mode == RecorderDigitalChannel.DigitalInputTypes.OnOffEvent ||
                 digitalChannel.Mode == RecorderDigitalChannel.DigitalInputTypes.ControlInput)

@@ -30,8 +30,7 @@ namespace Jalvirio.DeviceAccess.Connection.Shared
             MassStorageEmpty = 7,
             MassStorageReadPartially = 8,
             MassStoragePathTooLong = 9,
-            MassStoragePathNoAccessRights = 10,
-            TranslationRequired = 11
+            MassStoragePathNoAccessRights = 10
         }
 
         #region constructor's

@@ -10,6 +10,17 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
 {
     public abstract class RecorderDataBlockBase : DeviceDataBlockBase
     {
+        /// <summary>
+        /// Start tags of the blocks in a recorder's mass storage file.
+        /// </summary>
+        public enum MagicKeys : ushort
+        {
+            DataBlockRecordHeader = 0xFE01,
+            DataBlockRecordBody = 0xFE02,
+            MicroConfiguration = 0xFE04,
+            Eof = 0xFE09
+        }
+
         #region Constructor and clone constructor
         protected RecorderDataBlockBase()
         {

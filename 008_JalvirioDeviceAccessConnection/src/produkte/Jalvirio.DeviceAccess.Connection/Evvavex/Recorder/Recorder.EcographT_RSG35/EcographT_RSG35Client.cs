@@ -91,7 +91,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
 
 				CDIModuleIds cdiModuleId = (CDIModuleIds)Enum.Parse(typeof(CDIModuleIds), moduleId);
 
-				return (cdiModuleId == CDIModuleIds.ECOGRAPH);
+				return (cdiModuleId == CDIModuleIds.EcographT_RSG35);
 			}
 			catch (Exception)
 			{	return false; }

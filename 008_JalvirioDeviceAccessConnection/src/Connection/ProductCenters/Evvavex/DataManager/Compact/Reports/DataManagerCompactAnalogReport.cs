@@ -1,7 +1,6 @@
 using System.Runtime.Serialization;
 using Jalvirio.Shared.Serialization;
 
-using Jalvirio.DeviceAccess.Communication.CDI.Parameter;
 
 using Jalvirio.DeviceAccess.Connection.Shared.Messages;
 using Jalvirio.DeviceAccess.Connection.Shared.Reports;

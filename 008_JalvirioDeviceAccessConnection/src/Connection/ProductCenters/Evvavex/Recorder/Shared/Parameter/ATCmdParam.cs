@@ -7,6 +7,14 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
 {
   internal sealed class ATCmdParam : ParamBase
   {
+    /// <summary>
+    /// Commands of the session command parameter (98-5040).
+    /// </summary>
+    internal static class CmdCode
+    {
+      public const byte ReadETResult = 1;
+    }
+
     #region Construction
 
     public ATCmdParam(CDICommunicationBase comm, byte sessionId, byte cmd)

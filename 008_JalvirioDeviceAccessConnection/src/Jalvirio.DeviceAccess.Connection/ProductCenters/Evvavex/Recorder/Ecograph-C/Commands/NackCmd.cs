@@ -23,7 +23,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
         public NackCmd(PCWCommunicationBase communication, Type cmdType)
             : base(communication)
         {
-            ReadOutKey = cmdType == typeof(DaCmd) ? ReadOutCmdKeys.Da : ReadOutCmdKeys.Dk;
+            ReadOutKey = cmdType == typeof(DaCmd) ? ReadOutCmdKeys.DA : ReadOutCmdKeys.DK;
         }
 
         #endregion Instance Constructor/s

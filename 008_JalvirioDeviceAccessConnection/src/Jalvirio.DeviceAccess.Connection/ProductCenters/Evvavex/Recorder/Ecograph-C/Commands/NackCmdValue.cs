@@ -39,7 +39,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
                     return;
                 }
 
-                var values = readOutKey == ReadOutCmdKeys.Da ? Value<List<byte[]>>(typeof(DaCmdDataKey)) : Value<List<byte[]>>(typeof(DkCmdDataKey));
+                var values = readOutKey == ReadOutCmdKeys.DA ? Value<List<byte[]>>(typeof(DaCmdDataKey)) : Value<List<byte[]>>(typeof(DkCmdDataKey));
 
                 for (int i = 0; i < values.Count; i++)
                 {
@@ -51,7 +51,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
 
                     switch (i)
                     {
-                        case (int)DaDkDataKeys.ReturnCode:
+                        case (int)DaCmdDataKey.ReturnCode:
                         {
                             ExistMore = false;
                             var code = Encoding.Default.GetString(values[i]);
@@ -69,7 +69,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
                             continue;
                         }
 
-                        case (int)DaDkDataKeys.Nr:
+                        case (int)DaCmdDataKey.Number:
                         {
                             if (!Int16.TryParse(Encoding.Default.GetString(values[i]), out var nr))
                                 continue;
@@ -77,7 +77,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
                             continue;
                         }
 
-                        case (int)DaDkDataKeys.Data:
+                        case (int)DaCmdDataKey.Data:
                         {
                             Data = values[i];
                             if (Data == null)

@@ -32,13 +32,13 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
             {
                 switch (i)
                 {
-                    case (int)TagCmdDataKeys.Exists:
+                    case (int)TagCmdDataKeys.ReturnCode:
                         if (values[i][0] <= '0')
                             continue;
                         Logger.Error("TagCmdValue.Initialize Unknown Value == 0.");
                         IsValid = false;
                         continue;
-                    case (int)TagCmdDataKeys.Data:
+                    case (int)TagCmdDataKeys.Program:
                         Tag = Encoding.GetEncoding(850).GetString(values[i]);
                         continue;
                 }

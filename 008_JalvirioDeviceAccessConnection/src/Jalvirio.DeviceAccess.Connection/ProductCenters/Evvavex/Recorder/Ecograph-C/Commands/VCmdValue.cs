@@ -29,10 +29,10 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
             {
                 switch (i)
                 {
-                    case (int)VCmdEcographCDataKeys.Exists:
+                    case (int)VCmdEcographCDataKeys.ReturnCode:
                         InitialzeRtnCode(values[i][0]);
                         continue;
-                    case (int)VCmdEcographCDataKeys.Programm:
+                    case (int)VCmdEcographCDataKeys.Program:
                         Programm = values[i];
                         continue;
                     case (int)VCmdEcographCDataKeys.Version:
@@ -50,7 +50,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
                     case (int)VCmdEcographCDataKeys.CpuNr:
                         CpuNr = values[i];
                         continue;
-                    case (int)VCmdEcographCDataKeys.Options:
+                    case (int)VCmdEcographCDataKeys.Option:
                         InitializeOptions(values[i]);
                         continue;
                 }

@@ -25,7 +25,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
     /// <param name="communication">The communication<see cref="PCWCommunicationBase"/></param>
     public AckCmd(PCWCommunicationBase communication, Type cmdType) : base(communication)
     {
-      this.ReadOutKey = cmdType == typeof(DaCmd) ? ReadOutCmdKeys.Da : ReadOutCmdKeys.Dk;
+      this.ReadOutKey = cmdType == typeof(DaCmd) ? ReadOutCmdKeys.DA : ReadOutCmdKeys.DK;
     }
     #endregion
     #region Properties

@@ -49,7 +49,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
           return;
         }
 
-        List<byte[]> values = readOutKey == ReadOutCmdKeys.Da ? Value<List<byte[]>>(typeof(DaCmdDataKey)) : Value<List<byte[]>>(typeof(DkCmdDataKey));
+        List<byte[]> values = readOutKey == ReadOutCmdKeys.DA ? Value<List<byte[]>>(typeof(DaCmdDataKey)) : Value<List<byte[]>>(typeof(DkCmdDataKey));
         for (int i = 0; i < values.Count; i++)
         {
           if ((values[i] == null) || (values[i].Length <= 0))

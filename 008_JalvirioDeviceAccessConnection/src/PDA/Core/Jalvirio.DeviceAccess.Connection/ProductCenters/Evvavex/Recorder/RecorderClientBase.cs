@@ -1472,7 +1472,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder
                 if ( !IsDeviceSupported( cmd.Programm, version ) )
                 {
                     var foreignDI = JalvirioDeviceIdentifier.GetIdentity( cmd.Programm );
-                    if ( foreignDI == JalvirioDeviceIdentity.None )
+                    if ( foreignDI == JalvirioDeviceIdentity.Unknown )
                     {
                         throw new DeviceClientException( DeviceAccessCodes.InvalidVersion , DeviceAccessCatgories.Common );
                     }

@@ -59,7 +59,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder
                     {
                         return MassStorageQuality.MassStorageNotKnown;
                     }
-                    return IsConfigurationKnown(br) ? MassStorageQuality.Ok : MassStorageQuality.MassStorageNotRead;
+                    return IsConfigurationKnown(br) ? MassStorageQuality.Ok : MassStorageQuality.MassStorageNotKnown;
                 }
             }
             catch (DeviceClientException) { } // ignore device client exceptions

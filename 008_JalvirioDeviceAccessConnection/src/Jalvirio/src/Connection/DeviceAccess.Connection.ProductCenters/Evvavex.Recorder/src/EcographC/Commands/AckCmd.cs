@@ -13,8 +13,8 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
             : base(communication)
         {
             ReadOutKey = cmdType == typeof(DaCmd)
-                ? ReadOutCmdKeys.DaCmdValue
-                : ReadOutCmdKeys.DkCmdValue;
+                ? ReadOutCmdKeys.DA
+                : ReadOutCmdKeys.DK;
         }
         #endregion
 

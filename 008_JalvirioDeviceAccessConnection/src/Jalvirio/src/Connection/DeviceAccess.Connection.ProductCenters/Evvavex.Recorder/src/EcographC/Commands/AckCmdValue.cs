@@ -33,7 +33,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
                 }
                 else
                 {
-                    List<byte[]> result = readOutKey == ReadOutCmdKeys.DaCmdValue
+                    List<byte[]> result = readOutKey == ReadOutCmdKeys.DA
                         ? Value<List<byte[]>>(typeof(DaCmdDataKey))
                         : Value<List<byte[]>>(typeof(DkCmdDataKey));
                     for (int i = 0; i < result.Count; i++)

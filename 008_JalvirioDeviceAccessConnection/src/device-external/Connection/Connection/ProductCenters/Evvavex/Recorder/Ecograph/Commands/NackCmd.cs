@@ -20,7 +20,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
 		/// </summary>
 		/// <param name="communication">Communication</param>
 		public NackCmd(PCWCommunicationBase communication,Type cmdType) : base(communication) {
-			ReadOutKey = cmdType == typeof (DaCmd) ? ReadOutCmdKeys.DaCmd : ReadOutCmdKeys.DkCmd;
+			ReadOutKey = cmdType == typeof (DaCmd) ? ReadOutCmdKeys.DA : ReadOutCmdKeys.DK;
 		}
 
 		/// <summary>

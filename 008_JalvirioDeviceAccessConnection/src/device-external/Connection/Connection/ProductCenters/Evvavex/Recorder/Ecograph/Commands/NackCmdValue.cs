@@ -72,7 +72,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
 					return;
 				}
 				List<byte[]> resultList;
-				if (readOutKey == ReadOutCmdKeys.DaCmd) {
+				if (readOutKey == ReadOutCmdKeys.DA) {
 					resultList = Value<List<byte[]>>(typeof (DaCmdDataKey));
 				}
 				else {

@@ -10,7 +10,7 @@ using Jalvirio.DeviceAccess.Communication.CDI;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Shared;
 using Jalvirio.DeviceAccess.Connection.Shared;
 using Jalvirio.DeviceAccess.Connection.Shared.Configuration;
-using Jalvirio.DeviceAccess.Connection.Shared.DeviceClientBase;
+using static Jalvirio.DeviceAccess.Connection.Shared.DeviceClientBase;
 using Jalvirio.DeviceAccess.Connection.Shared.ErrorHandling;
 using Jalvirio.DeviceAccess.Connection.Shared.MassStorage;
 using Jalvirio.DeviceAccess.Connection.Shared.Parameter;
@@ -18,8 +18,7 @@ using Jalvirio.DeviceAccess.Common;
 using Jalvirio.DeviceAccess.Connection.Shared.EventArguments;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Shared.Commands;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Shared.Parameter;
-using Jalvirio.DeviceAccess.Connection.Shared.DeviceRecordData;
-using Jalvirio.DeviceAccess.Connection.Shared.Parameter.ENP;
+using static Jalvirio.DeviceAccess.Connection.Shared.DeviceRecordData;
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Compact
 {

@@ -5,9 +5,6 @@ using Jalvirio.DeviceAccess.Connection.Shared;
 using Jalvirio.DeviceAccess.Communication.CDI.Detection;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM;
 using Jalvirio.DeviceAccess.Connection.Shared.Commands;
-using Jalvirio.DeviceAccess.Communication.CDI.Shared.Commands;
-using Jalvirio.DeviceAccess.Transport.Shared.Resources.Strings.Connection;
-using Jalvirio.Shared.EventArgs;
 using Jalvirio.Shared.Serialization;
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Shared

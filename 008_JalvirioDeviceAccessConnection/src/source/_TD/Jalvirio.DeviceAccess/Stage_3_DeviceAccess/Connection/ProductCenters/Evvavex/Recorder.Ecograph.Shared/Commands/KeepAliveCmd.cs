@@ -36,7 +36,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
             {
                 switch (i)
                 {
-                    case (int)EcoTEchoCmdDataKeys.Value:
+                    case (int)EcoTEchoCmdDataKeys.ReturnCode:
                         if (Int32.Parse(resultSet[i]) > 0)
                         {
                             Logger.Error("KeepAliveValue.Initialize Unknown Value == 0.");

@@ -35,7 +35,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
             {
                 switch (i)
                 {
-                    case (int)EcoTTagCmdDataKeys.Value:
+                    case (int)EcoTTagCmdDataKeys.ReturnCode:
                         if (Int32.Parse(resultSet[i]) > 0)
                         {
                             Logger.Error("TagCmdValue.Initialize Unknown Value == 0.");

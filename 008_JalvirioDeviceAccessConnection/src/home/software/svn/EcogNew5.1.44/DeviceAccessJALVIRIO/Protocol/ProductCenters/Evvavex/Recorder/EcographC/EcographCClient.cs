@@ -8,6 +8,13 @@ using Jalvirio.DeviceAccess.Communication;
 using Jalvirio.DeviceAccess.Communication.PCW;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographC.Commands;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Commands;
+using DaCmd = Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographC.Commands.DaCmd;
+using DcCmd = Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographC.Commands.DcCmd;
+using DdCmd = Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographC.Commands.DdCmd;
+using DiCmd = Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographC.Commands.DiCmd;
+using DiCmdValue = Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographC.Commands.DiCmdValue;
+using DkCmd = Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographC.Commands.DkCmd;
+using DrCmd = Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographC.Commands.DrCmd;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Shared;
 using Jalvirio.DeviceAccess.Connection.Shared;
 using Jalvirio.DeviceAccess.Connection.Shared.Commands;
@@ -89,7 +96,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
             {
                 ReadOutAndSaveResult<DkCmd>(clientId, dir, (fileName + ConfigExtension), false, userEventId);
 
-                var cmdValue = new DcCmd(Communication).Execute();
+                var cmdValue = new DcCmd((PCWCommunicationBase)Communication).Execute();
                 if (!cmdValue.IsValid)
                 {
                     Logger.Error("EcographCClient.ReadOutRecordData Key. DC Command Error.",
@@ -134,7 +141,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
                     var cmd = (IReadOutCmd)Activator.CreateInstance(typeof(T), new object[] { Communication });
                     cmd.ClientId = clientId;
                     // Execute read out command
-                    var cmdValue = cmd.Execute();
+                    var cmdValue = ((DeviceCmdBase)cmd).Execute();
 
                     // Validate result
                     if (!cmdValue.IsValid)
@@ -163,7 +170,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
                     while (readMore)
                     {
                         Thread.Sleep(ReadTimeOut);
-                        var ack = (AckCmdValue)new AckCmd(Communication, typeof(T)).Execute();
+                        var ack = (AckCmdValue)new AckCmd((PCWCommunicationBase)Communication, typeof(T)).Execute();
 
                         // Get data extracting control bytes at the begin and before checksum
                         var ackData = ack.Data;
@@ -182,7 +189,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
                                 if (number < 0)
                                 {
                                     // Send NACK
-                                    var nackValue = (NackCmdValue)new NackCmd(Communication, typeof(T)).Execute();
+                                    var nackValue = (NackCmdValue)new NackCmd((PCWCommunicationBase)Communication, typeof(T)).Execute();
 
                                     // Try again in case of communication problem
                                     if (!nackValue.IsValid && nackValue.Number < 0)
@@ -191,7 +198,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
                                         {
                                             Thread.Sleep(1000);
                                             // Send NACK
-                                            nackValue = (NackCmdValue)new NackCmd(Communication, typeof(T)).Execute();
+                                            nackValue = (NackCmdValue)new NackCmd((PCWCommunicationBase)Communication, typeof(T)).Execute();
                                             if (nackValue.IsValid && nackValue.Number > 0) break;
                                         }
                                     }
@@ -244,7 +251,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
             }
             finally
             {
-                new DcCmd(Communication).Execute();
+                new DcCmd((PCWCommunicationBase)Communication).Execute();
             }
         }
         #endregion
@@ -259,9 +266,9 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
             var commandEventArgs = new DeviceDeleteDataEventArgs(userEventId);
             try
             {
-                new DcCmd(Communication).Execute();
+                new DcCmd((PCWCommunicationBase)Communication).Execute();
                 Thread.Sleep(WaitBeforeNextCmd);
-                new DdCmd(Communication) { ClientId = clientId }.Execute();
+                new DdCmd((PCWCommunicationBase)Communication) { ClientId = clientId }.Execute();
             }
             catch (DeviceClientException e)
             {
@@ -287,11 +294,11 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
             try
             {
                 // DeviceConnection must be connected prior
-                new DcCmd(Communication).Execute();
+                new DcCmd((PCWCommunicationBase)Communication).Execute();
                 Thread.Sleep(WaitBeforeNextCmd);
-                new DrCmd(Communication) { ClientId = clientId }.Execute();
+                new DrCmd((PCWCommunicationBase)Communication) { ClientId = clientId }.Execute();
                 Thread.Sleep(WaitBeforeNextCmd);
-                new DcCmd(Communication).Execute();
+                new DcCmd((PCWCommunicationBase)Communication).Execute();
                 Thread.Sleep(WaitBeforeNextCmd);
                 var recordFileDict = ReadOutRecordData(clientId, saveDir, RecordsFileName, userEventId);
                 DoParseMassStorageRecordData(DateTime.MinValue, DateTime.MinValue,
@@ -342,7 +349,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
 
                 Thread.Sleep(WaitBeforeNextCmd);
 
-                var diCmdValue = (DiCmdValue)new DiCmd(Communication) { ClientId = clientId }.Execute();
+                var diCmdValue = (DiCmdValue)new DiCmd((PCWCommunicationBase)Communication) { ClientId = clientId }.Execute();
                 if (!diCmdValue.IsValid)
                 {
                     Logger.Error("EcographCClient.DoReadDeviceRecordData Key. DI command.",
@@ -392,7 +399,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
             try
             {
                 // DeviceConnection must be connected prior
-                var dcResponse = new DcCmd(Communication).Execute();
+                var dcResponse = new DcCmd((PCWCommunicationBase)Communication).Execute();
                 if (!dcResponse.IsValid)
                 {
                     Logger.Error("EcographCClient.DoReadDeviceConfiguration DC Command Error.",
@@ -447,7 +454,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
 
         protected override void ReadOutConfiguration(DeviceClientIds clientId, string dir, string fileName, ushort configId, uint userEventId)
         {
-            var cmdValue = new DcCmd(Communication).Execute();
+            var cmdValue = new DcCmd((PCWCommunicationBase)Communication).Execute();
             if (!cmdValue.IsValid)
             {
                 Logger.Error("EcographCClient.ReadOutConfiguration Key. DC Command Error.",
@@ -641,7 +648,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
                         "RecorderClientBase.SynchronizeDateTime not enabled from the device!.");
                 }
                 // Send Atr command
-                var cmd = new AtrCmd(Communication);
+                var cmd = new AtrCmd((PCWCommunicationBase)Communication);
                 var cmdValue = (AtrCmdValue) cmd.Execute();
 
                 if (!cmdValue.IsValid)

@@ -1,0 +1,21 @@
+namespace RenbeTra.SmartFieldPackEditor.LatitudeLongitude
+{
+	public class LatLongSecondField : NumericField
+	{
+		public static readonly string FieldName = "latlongsecond";
+
+		public LatLongSecondField() : base(FieldName, 2, 0, 59)
+		{
+		}
+
+		public override string Text
+		{
+			get
+			{
+				if (EditionInProgress || !OwnerFieldPack.FixedWidth)
+					return base.Text;
+				return string.Format("{0:00}", Value);
+			}
+		}
+	}
+}

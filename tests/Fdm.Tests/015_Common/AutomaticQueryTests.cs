@@ -1,0 +1,29 @@
+using System.Data;
+using System.Reflection;
+using Jalvirio.Fdm.Common.BusinessEntities.Automatic;
+using Xunit;
+
+namespace Fdm.Tests.BusinessEntities
+{
+  public class AutomaticQueryTests
+  {
+    [Fact]
+    public void JobCarriesItsPostgreSqlStatementInItsAttributes()
+    {
+      var job = new AutomaticHostState { Id = 4, Name = "host" };
+
+      string insert = AutomaticAttributeHelper.GetCommand(job, AutomaticQueryAttribute.QueryKeys.Insert, AutomaticQueryAttribute.DatabaseKeys.PostgreSql, AutomaticQueryAttribute.QueryNames.Insert);
+      Assert.StartsWith("INSERT INTO \"AutomaticHostState\"", insert);
+      Assert.EndsWith("RETURNING \"id\";", insert);
+      Assert.Contains("SCOPE_IDENTITY", AutomaticAttributeHelper.GetCommand(job, AutomaticQueryAttribute.QueryKeys.Insert, AutomaticQueryAttribute.DatabaseKeys.SqlServer));
+      Assert.Equal(new[] { "host" }, AutomaticAttributeHelper.GetParamNames(job, AutomaticQueryAttribute.QueryKeys.Select, AutomaticQueryAttribute.DatabaseKeys.PostgreSql).ToArray());
+      Assert.Null(AutomaticAttributeHelper.GetCommand(job, AutomaticQueryAttribute.QueryKeys.Insert, AutomaticQueryAttribute.DatabaseKeys.Invalid));
+
+      // The key column comes from the field attribute's constructor.
+      Assert.Equal("id", AutomaticAttributeHelper.GetKeyParamName(job));
+      var field = typeof(AutomaticHostState).GetProperty("Id").GetCustomAttribute<AutomaticFieldAttribute>();
+      Assert.Equal(DbType.Int64, field.DbType);
+      Assert.True(field.IsAuto);
+    }
+  }
+}
