@@ -12,7 +12,7 @@ namespace Jalvirio.DeviceAccess.Common
         /// Removes every handler from the events of the specified object.
         /// </summary>
         /// <param name="target">The object.</param>
-        public static void RemoveAllEventHandlers(object target)
+        public static void RemoveAllEventHandlers(this object target)
         {
             for (Type type = target.GetType(); type != null; type = type.BaseType)
             {

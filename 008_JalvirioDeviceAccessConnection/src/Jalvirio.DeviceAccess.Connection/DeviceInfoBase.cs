@@ -69,7 +69,7 @@ namespace Jalvirio.DeviceAccess.Connection.Shared
         /// <summary>
         /// Gets the Tag Name.
         /// </summary>
-        public string Tag { get; internal set; }
+        public string Tag { get; set; }
 
         /// <summary>
         /// Gets the Device Name.
@@ -101,12 +101,12 @@ namespace Jalvirio.DeviceAccess.Connection.Shared
         /// <summary>
         /// Gets the Device Type.
         /// </summary>
-        public DeviceClientBase.DeviceTypeKeys DeviceType { get; internal set; }
+        public DeviceClientBase.DeviceTypeKeys DeviceType { get; set; }
 
         /// <summary>
         /// Gets the Device Sub Type.
         /// </summary>
-        public DeviceClientBase.DeviceSubTypeKeys DeviceSubType { get; internal set; }
+        public DeviceClientBase.DeviceSubTypeKeys DeviceSubType { get; set; }
 
         /// <summary>
         /// Clone the <see cref="DeviceInfoBase"/> Object.

@@ -22,7 +22,7 @@ namespace Jalvirio.Fdm.Common.OptionService
             ExportLimitInformation = true;
             DateTimeToDifferentColumns = true;
             ColumnSeparator = ColumnSeparatorTypes.Comma;
-            DecimalCharacter = DecimalCharacterTypes.Dot;
+            DecimalCharacter = DecimalCharacterTypes.Point;
             TimeFormat = TimeFormatTypes.Invariant;
         }
         /// <summary>

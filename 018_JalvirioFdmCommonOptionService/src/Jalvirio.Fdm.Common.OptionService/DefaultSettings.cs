@@ -11,6 +11,7 @@ using Jalvirio.Fdm.Common.Interfaces.OptionService;
 
 namespace Jalvirio.Fdm.Common.OptionService
 {
+    using Resources = EH.Fdm.Common.Branding.Properties.Resources;
     /// <summary>
     /// Class that stores the program settings
     /// </summary>

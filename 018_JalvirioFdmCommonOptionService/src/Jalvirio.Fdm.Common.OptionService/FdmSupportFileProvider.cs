@@ -9,6 +9,7 @@ using Jalvirio.Fdm.Common.Interfaces.Logging;
 
 namespace Jalvirio.Fdm.Common.OptionService
 {
+    using Resources = EH.Fdm.Common.Branding.Properties.Resources;
     /// <summary>
     /// Provider for FDM log files
     /// </summary>

@@ -154,7 +154,7 @@ namespace Jalvirio.Fdm.Common.TemplateService
                     RedirectToNewTemplate(templateService, existingTemplateId, newTemplate);
                     break;
 
-                case TemplateUpdateBehavior.UpdateExistingTemplate:
+                case TemplateUpdateBehavior.UpdateTemplate:
                     // update existing template (IDs have to be preserved)
                     UpdateExistingTemplate(templateService, existingTemplateId, newTemplate);
                     break;

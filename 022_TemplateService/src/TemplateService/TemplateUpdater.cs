@@ -85,7 +85,7 @@ namespace Jalvirio.Fdm.Common.TemplateService
             foreach (IChannel channel in configuration.Channels)
             {
                 ChannelMergeResult result = oldChannel.Mergeable(channel);
-                if (result != ChannelMergeResult.DifferentChannelTypes
+                if (result != ChannelMergeResult.DifferentType
                     && result != ChannelMergeResult.AnyMismatch
                     && result != ChannelMergeResult.MpuMismatch)
                 {

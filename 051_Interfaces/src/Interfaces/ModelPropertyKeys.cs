@@ -33,6 +33,7 @@ namespace Jalvirio.Diagramer.Interfaces
         ExportEmptyBackground           = 16777216,
         SplitterDistance2               = 33554432,
         ChangeLanguage                  = 67108864,
+        LogMessageType                  = 134217728,
         All                             = LastDocumentPath
                                               | DeleteExistingImageFile 
                                               | IsAutoRefresh 

@@ -10,6 +10,7 @@ namespace RenbeTra.SmartFieldPackEditor
 		public CheckBoxFieldPack()
 		{
 			Name = FieldPackName;
+			IsNull = false;
 			AddField(new CheckboxField(true));
 		}
 

@@ -232,8 +232,12 @@ namespace RenbeTra.SmartFieldPackEditor
 			if (text == null || text.Length == 0)
 				text = " ";
 
-			return TextRenderer.MeasureText(graphics, text, Font, new Size(int.MaxValue, int.MaxValue),
-				TextFormatFlags.NoPadding | TextFormatFlags.SingleLine);
+			// Measured between two marks, so that leading and trailing spaces count too
+			Size proposed = new Size(int.MaxValue, int.MaxValue);
+			TextFormatFlags flags = TextFormatFlags.NoPadding | TextFormatFlags.SingleLine | TextFormatFlags.NoPrefix;
+			Size size = TextRenderer.MeasureText(graphics, "|" + text + "|", Font, proposed, flags);
+			Size marks = TextRenderer.MeasureText(graphics, "||", Font, proposed, flags);
+			return new Size(size.Width - marks.Width, size.Height);
 		}
 
 		protected Rectangle TranformRectIfRTL(Rectangle rect)

@@ -41,6 +41,7 @@ namespace RenbeTra.SmartFieldPackEditor
 		{
 			Name = "";
 			IsValued = true;
+			IsNull = true;
 			Visible = true;
 			Tabable = true;
 			SeparatorWidth = 3;
@@ -97,6 +98,7 @@ namespace RenbeTra.SmartFieldPackEditor
 		/// <summary>False for packs without a value of their own (buttons, placeholders).</summary>
 		public bool IsValued { get; set; }
 
+		/// <summary>True until a value is set, and while the value is null.</summary>
 		public bool IsNull { get; protected set; }
 
 		public bool Visible { get; set; }
@@ -188,7 +190,10 @@ namespace RenbeTra.SmartFieldPackEditor
 					PreviousValue = value;
 
 				if (OwnerEditor != null)
+				{
 					OwnerEditor.RecalcLayout();
+					MoveSelectionToShownPack();
+				}
 
 				if (_valueSetCounter > 0)
 					_valueChangedPending = true;
@@ -278,8 +283,8 @@ namespace RenbeTra.SmartFieldPackEditor
 			get
 			{
 				string text = "";
-				foreach (Field field in this)
-					text += field.Text;
+				foreach (Field f in this)
+					text += f.Text;
 				return text;
 			}
 		}
@@ -306,6 +311,31 @@ namespace RenbeTra.SmartFieldPackEditor
 						_emptyFieldPack.OwnerEditor = OwnerEditor;
 				}
 				return _emptyFieldPack;
+			}
+		}
+
+		/// <summary>
+		/// Keeps the editor's selection on what is shown: the placeholder while the value is null,
+		/// the first editable field once there is a value again.
+		/// </summary>
+		private void MoveSelectionToShownPack()
+		{
+			Field selected = OwnerEditor.SelectedField;
+			if (selected == null || !IsValued)
+				return;
+
+			if (IsNull && selected.OwnerFieldPack == this)
+				OwnerEditor.SelectedField = EmptyFieldPack.GetField(0);
+			else if (!IsNull && selected.OwnerFieldPack == _emptyFieldPack)
+			{
+				foreach (Field field in this)
+				{
+					if (field.Selectable && !field.ReadOnly)
+					{
+						OwnerEditor.SelectedField = field;
+						break;
+					}
+				}
 			}
 		}
 

@@ -6,7 +6,6 @@ namespace RenbeTra.SmartFieldPackEditor
 	/// <summary>Receives the messages a <see cref="MessageHook"/> watches.</summary>
 	public interface IMessageHookClient
 	{
-		[CLSCompliant(false)]
 		bool OnMessageHooked(Control control, uint message, IntPtr wParam, IntPtr lParam);
 	}
 

@@ -31,9 +31,9 @@ namespace RenbeTra.SmartFieldPackEditor
 				
 				string text = NullString == null || NullString.Length == 0 ? "  " : NullString;
 				
-				StaticField field = new StaticField(text);
-				AddField(field);
-				field.Selectable = true;
+				StaticField @field = new StaticField(text);
+				AddField(@field);
+				@field.Selectable = true;
 			}
 		}
 		

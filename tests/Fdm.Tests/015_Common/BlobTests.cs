@@ -9,6 +9,7 @@ using Xunit;
 
 namespace Fdm.Tests.BusinessEntities
 {
+  [Collection("BusinessEntities")] // one at a time: the first EventLogger.Instance of Jalvirio.Shared is not thread-safe
   public class BlobTests
   {
     private static readonly DateTime Start = new DateTime(2024, 3, 1, 10, 0, 0);
@@ -39,6 +40,14 @@ namespace Fdm.Tests.BusinessEntities
       Assert.Equal((StateType)2, values[1].State);
       Assert.Equal((LimitType)1, values[1].Limit);
       Assert.Equal(TimeSpan.FromHours(1), values[1].TimestampOffset);
+
+      var timestamps = new ExtendedTimestampBlobDecoder();
+      var additional = Analog(3, 0f);
+      additional.MeasurementType = MeasurementType.IsAdditionalHour;
+      timestamps.Decode(new BlobEncoder(new List<IAnalogMeasurement> { Analog(0, 0f), additional }, new List<IBlob>()).NewBlobs, Everything, true);
+      Assert.False(timestamps.Timestamps[0].IsAdditionalHour);
+      Assert.True(timestamps.Timestamps[1].IsAdditionalHour);
+      Assert.Equal(Start.AddMinutes(3), timestamps.Timestamps[1].TimeStamp);
 
       var digital = new BlobEncoder(new List<IDigitalMeasurement> { new DigitalMeasurement { Timestamp = Start, Value = true } }, new List<IBlob>());
       decoder.Decode(digital.NewBlobs, Everything, false);

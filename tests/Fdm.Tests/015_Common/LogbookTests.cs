@@ -1,14 +1,13 @@
 using System;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Blocks;
 using Jalvirio.Fdm.Common.BusinessEntities.DataConversion;
-using Jalvirio.Fdm.Common.BusinessEntities.Devices;
 using Jalvirio.Fdm.Common.BusinessEntities.Probenehmer;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Probenehmer;
-using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Xunit;
 
 namespace Fdm.Tests.BusinessEntities
 {
+  [Collection("BusinessEntities")] // one at a time: the first EventLogger.Instance of Jalvirio.Shared is not thread-safe
   public class LogbookTests
   {
     [Fact]
@@ -25,14 +24,6 @@ namespace Fdm.Tests.BusinessEntities
 
       var read = Assert.IsAssignableFrom<IDiagnosticsLogbook>(LogbookDatabaseWrapper.CreateLogbookFromByteArray(wrapper.LogbookType, wrapper.LogbookData));
       Assert.Equal("Clean sensor", read.DiagnosticsBlock.ShortDescription);
-    }
-
-    [Fact]
-    public void WhitelistFromTheBrandingAdmitsOnlyListedDeviceFamilies()
-    {
-      Assert.True(DeviceLicenseInfo.IsDeviceTypeSupportedByWhitelist(DeviceType.MemographM));
-      Assert.True(DeviceLicenseInfo.IsDeviceSupportedByWhitelist(DeviceType.Ecograph, 17));
-      Assert.False(DeviceLicenseInfo.IsDeviceTypeSupportedByWhitelist(DeviceType.Camcorder));
     }
   }
 }

@@ -5,6 +5,7 @@ using Xunit;
 
 namespace Fdm.Tests.BusinessEntities
 {
+  [Collection("BusinessEntities")] // one at a time: the first EventLogger.Instance of Jalvirio.Shared is not thread-safe
   public class MergeConfigurationTests
   {
     private static Configuration With(params Jalvirio.Fdm.Common.Interfaces.BusinessEntities.IChannel[] channels)

@@ -6,6 +6,7 @@ using Xunit;
 
 namespace Fdm.Tests.BusinessEntities
 {
+  [Collection("BusinessEntities")] // one at a time: the first EventLogger.Instance of Jalvirio.Shared is not thread-safe
   public class TimeAndTextTests
   {
     [Fact]

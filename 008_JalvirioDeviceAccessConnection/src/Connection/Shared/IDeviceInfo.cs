@@ -17,7 +17,7 @@ namespace Jalvirio.DeviceAccess.Connection.Shared
         /// <summary>
         /// Gerätekennung.
         /// </summary>
-        string Tag { get; }
+        string Tag { get; set; }
 
         /// <summary>
         /// Geräteversion.
@@ -52,11 +52,11 @@ namespace Jalvirio.DeviceAccess.Connection.Shared
         /// <summary>
         /// Gerätetyp
         /// </summary>
-        DeviceClientBase.DeviceTypeKeys DeviceType { get; }
+        DeviceClientBase.DeviceTypeKeys DeviceType { get; set; }
 
         /// <summary>
         /// Gerät-Subtyp
         /// </summary>
-        DeviceClientBase.DeviceSubTypeKeys DeviceSubType { get; }
+        DeviceClientBase.DeviceSubTypeKeys DeviceSubType { get; set; }
 	}
 }

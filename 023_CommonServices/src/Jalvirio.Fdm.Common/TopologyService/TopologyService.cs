@@ -292,10 +292,10 @@ namespace Jalvirio.Fdm.Common.TopologyService
                 default:
                     return false;
 
-                case PlantNodeType.PlantSite:
-                case PlantNodeType.PlantArea:
-                case PlantNodeType.PlantProcessCell:
-                case PlantNodeType.PlantUnit:
+                case PlantNodeType.Site:
+                case PlantNodeType.Area:
+                case PlantNodeType.ProcessCell:
+                case PlantNodeType.Unit:
                 case PlantNodeType.Device:
                     return GetNodeSortNumber(childType) > GetNodeSortNumber(parentType);
 
@@ -388,7 +388,7 @@ namespace Jalvirio.Fdm.Common.TopologyService
 
                 if (_auditTrailService != null && result.SuccessAmount > 0)
                 {
-                    _auditTrailService.CreateAuditTrailEvent(AuditTrailEventType.ConfigTopologyImport);
+                    _auditTrailService.CreateAuditTrailEvent(AuditTrailEventType.TopologyImported);
                 }
 
                 return result;
@@ -655,13 +655,13 @@ namespace Jalvirio.Fdm.Common.TopologyService
                         switch (movingNode.PlantNodeType)
                         {
                             case PlantNodeType.Configuration:
-                                _auditTrailService.CreateAuditTrailEventForConfiguration(AuditTrailEventType.ConfigTopologyMove, movingNode.Name, movingNode.DeviceOrConfigurationId);
+                                _auditTrailService.CreateAuditTrailEventForConfiguration(AuditTrailEventType.TopologyNodeMoved, movingNode.Name, movingNode.DeviceOrConfigurationId);
                                 break;
                             case PlantNodeType.Device:
-                                _auditTrailService.CreateAuditTrailEventForDevice(AuditTrailEventType.ConfigTopologyMove, movingNode.Name, movingNode.DeviceOrConfigurationId);
+                                _auditTrailService.CreateAuditTrailEventForDevice(AuditTrailEventType.TopologyNodeMoved, movingNode.Name, movingNode.DeviceOrConfigurationId);
                                 break;
                             default:
-                                _auditTrailService.CreateAuditTrailEvent(AuditTrailEventType.ConfigTopologyMove, movingNode.Name);
+                                _auditTrailService.CreateAuditTrailEvent(AuditTrailEventType.TopologyNodeMoved, movingNode.Name);
                                 break;
                         }
                     }
@@ -712,13 +712,13 @@ namespace Jalvirio.Fdm.Common.TopologyService
                     switch (node.PlantNodeType)
                     {
                         case PlantNodeType.Configuration:
-                            _auditTrailService.CreateAuditTrailEventForConfiguration(AuditTrailEventType.ConfigTopologyRename, names, node.DeviceOrConfigurationId);
+                            _auditTrailService.CreateAuditTrailEventForConfiguration(AuditTrailEventType.TopologyNodeRenamed, names, node.DeviceOrConfigurationId);
                             break;
                         case PlantNodeType.Device:
-                            _auditTrailService.CreateAuditTrailEventForDevice(AuditTrailEventType.ConfigTopologyRename, names, node.DeviceOrConfigurationId);
+                            _auditTrailService.CreateAuditTrailEventForDevice(AuditTrailEventType.TopologyNodeRenamed, names, node.DeviceOrConfigurationId);
                             break;
                         default:
-                            _auditTrailService.CreateAuditTrailEvent(AuditTrailEventType.ConfigTopologyRename, names);
+                            _auditTrailService.CreateAuditTrailEvent(AuditTrailEventType.TopologyNodeRenamed, names);
                             break;
                     }
                 }
@@ -745,19 +745,19 @@ namespace Jalvirio.Fdm.Common.TopologyService
             string typeString;
             switch (type)
             {
-                case PlantNodeType.PlantSite:
+                case PlantNodeType.Site:
                     typeString = SharedUserInterfaceResources.Str_PlantNodeTypeNewSite;
                     break;
 
-                case PlantNodeType.PlantArea:
+                case PlantNodeType.Area:
                     typeString = SharedUserInterfaceResources.Str_PlantNodeTypeNewArea;
                     break;
 
-                case PlantNodeType.PlantProcessCell:
+                case PlantNodeType.ProcessCell:
                     typeString = SharedUserInterfaceResources.Str_PlantNodeTypeNewProcessCell;
                     break;
 
-                case PlantNodeType.PlantUnit:
+                case PlantNodeType.Unit:
                     typeString = SharedUserInterfaceResources.Str_PlantNodeTypeNewUnit;
                     break;
 
@@ -782,13 +782,13 @@ namespace Jalvirio.Fdm.Common.TopologyService
                     switch (plantNode.PlantNodeType)
                     {
                         case PlantNodeType.Configuration:
-                            _auditTrailService.CreateAuditTrailEventForConfiguration(AuditTrailEventType.ConfigTopologyCreate, newNodeName, plantNode.DeviceOrConfigurationId);
+                            _auditTrailService.CreateAuditTrailEventForConfiguration(AuditTrailEventType.TopologyNodeCreated, newNodeName, plantNode.DeviceOrConfigurationId);
                             break;
                         case PlantNodeType.Device:
-                            _auditTrailService.CreateAuditTrailEventForDevice(AuditTrailEventType.ConfigTopologyCreate, newNodeName, plantNode.DeviceOrConfigurationId);
+                            _auditTrailService.CreateAuditTrailEventForDevice(AuditTrailEventType.TopologyNodeCreated, newNodeName, plantNode.DeviceOrConfigurationId);
                             break;
                         default:
-                            _auditTrailService.CreateAuditTrailEvent(AuditTrailEventType.ConfigTopologyCreate, newNodeName);
+                            _auditTrailService.CreateAuditTrailEvent(AuditTrailEventType.TopologyNodeCreated, newNodeName);
                             break;
                     }
                 }
@@ -900,16 +900,16 @@ namespace Jalvirio.Fdm.Common.TopologyService
                 case PlantNodeType.None:
                     return 0;
 
-                case PlantNodeType.PlantSite:
+                case PlantNodeType.Site:
                     return 1;
 
-                case PlantNodeType.PlantArea:
+                case PlantNodeType.Area:
                     return 2;
 
-                case PlantNodeType.PlantProcessCell:
+                case PlantNodeType.ProcessCell:
                     return 3;
 
-                case PlantNodeType.PlantUnit:
+                case PlantNodeType.Unit:
                     return 4;
 
                 case PlantNodeType.Device:
@@ -1089,7 +1089,7 @@ namespace Jalvirio.Fdm.Common.TopologyService
                 nodeDeleted(this, args);
             }
 
-            if (args.Status == PlantNodeDeletedStatus.Success)
+            if (args.Status == PlantNodeDeletedStatus.Successful)
             {
                 // inform subscribers
                 OnTopologyChanged();
@@ -1107,13 +1107,13 @@ namespace Jalvirio.Fdm.Common.TopologyService
                             switch (_deleteNodeHelper.NodeType)
                             {
                                 case PlantNodeType.Configuration:
-                                    _auditTrailService.CreateAuditTrailEventForConfiguration(AuditTrailEventType.ConfigTopologyDelete, nodeName, _deleteNodeHelper.DeviceOrConfigurationId);
+                                    _auditTrailService.CreateAuditTrailEventForConfiguration(AuditTrailEventType.TopologyNodeDeleted, nodeName, _deleteNodeHelper.DeviceOrConfigurationId);
                                     break;
                                 case PlantNodeType.Device:
-                                    _auditTrailService.CreateAuditTrailEventForDevice(AuditTrailEventType.ConfigTopologyDelete, nodeName, _deleteNodeHelper.DeviceOrConfigurationId);
+                                    _auditTrailService.CreateAuditTrailEventForDevice(AuditTrailEventType.TopologyNodeDeleted, nodeName, _deleteNodeHelper.DeviceOrConfigurationId);
                                     break;
                                 default:
-                                    _auditTrailService.CreateAuditTrailEvent(AuditTrailEventType.ConfigTopologyDelete, nodeName);
+                                    _auditTrailService.CreateAuditTrailEvent(AuditTrailEventType.TopologyNodeDeleted, nodeName);
                                     break;
                             }
                         }
@@ -1124,13 +1124,13 @@ namespace Jalvirio.Fdm.Common.TopologyService
                             switch (_deleteNodeHelper.NodeType)
                             {
                                 case PlantNodeType.Configuration:
-                                    _auditTrailService.CreateAuditTrailEventForConfiguration(AuditTrailEventType.ConfigTopologyDeleteReason, fullInfo, _deleteNodeHelper.DeviceOrConfigurationId);
+                                    _auditTrailService.CreateAuditTrailEventForConfiguration(AuditTrailEventType.TopologyNodeDeletedWithReason, fullInfo, _deleteNodeHelper.DeviceOrConfigurationId);
                                     break;
                                 case PlantNodeType.Device:
-                                    _auditTrailService.CreateAuditTrailEventForDevice(AuditTrailEventType.ConfigTopologyDeleteReason, fullInfo, _deleteNodeHelper.DeviceOrConfigurationId);
+                                    _auditTrailService.CreateAuditTrailEventForDevice(AuditTrailEventType.TopologyNodeDeletedWithReason, fullInfo, _deleteNodeHelper.DeviceOrConfigurationId);
                                     break;
                                 default:
-                                    _auditTrailService.CreateAuditTrailEvent(AuditTrailEventType.ConfigTopologyDeleteReason, fullInfo);
+                                    _auditTrailService.CreateAuditTrailEvent(AuditTrailEventType.TopologyNodeDeletedWithReason, fullInfo);
                                     break;
                             }
                         }
@@ -1144,13 +1144,13 @@ namespace Jalvirio.Fdm.Common.TopologyService
                             switch (_deleteNodeHelper.NodeType)
                             {
                                 case PlantNodeType.Configuration:
-                                    _auditTrailService.CreateAuditTrailEventForConfiguration(AuditTrailEventType.ConfigTopologyDeleteRange, fullInfo, _deleteNodeHelper.DeviceOrConfigurationId);
+                                    _auditTrailService.CreateAuditTrailEventForConfiguration(AuditTrailEventType.TopologyNodeRangeDeleted, fullInfo, _deleteNodeHelper.DeviceOrConfigurationId);
                                     break;
                                 case PlantNodeType.Device:
-                                    _auditTrailService.CreateAuditTrailEventForDevice(AuditTrailEventType.ConfigTopologyDeleteRange, fullInfo, _deleteNodeHelper.DeviceOrConfigurationId);
+                                    _auditTrailService.CreateAuditTrailEventForDevice(AuditTrailEventType.TopologyNodeRangeDeleted, fullInfo, _deleteNodeHelper.DeviceOrConfigurationId);
                                     break;
                                 default:
-                                    _auditTrailService.CreateAuditTrailEvent(AuditTrailEventType.ConfigTopologyDeleteRange, fullInfo);
+                                    _auditTrailService.CreateAuditTrailEvent(AuditTrailEventType.TopologyNodeRangeDeleted, fullInfo);
                                     break;
                             }
                         }
@@ -1161,13 +1161,13 @@ namespace Jalvirio.Fdm.Common.TopologyService
                             switch (_deleteNodeHelper.NodeType)
                             {
                                 case PlantNodeType.Configuration:
-                                    _auditTrailService.CreateAuditTrailEventForConfiguration(AuditTrailEventType.ConfigTopologyDeleteRangeReason, allInfo, _deleteNodeHelper.DeviceOrConfigurationId);
+                                    _auditTrailService.CreateAuditTrailEventForConfiguration(AuditTrailEventType.TopologyNodeRangeDeletedWithReason, allInfo, _deleteNodeHelper.DeviceOrConfigurationId);
                                     break;
                                 case PlantNodeType.Device:
-                                    _auditTrailService.CreateAuditTrailEventForDevice(AuditTrailEventType.ConfigTopologyDeleteRangeReason, allInfo, _deleteNodeHelper.DeviceOrConfigurationId);
+                                    _auditTrailService.CreateAuditTrailEventForDevice(AuditTrailEventType.TopologyNodeRangeDeletedWithReason, allInfo, _deleteNodeHelper.DeviceOrConfigurationId);
                                     break;
                                 default:
-                                    _auditTrailService.CreateAuditTrailEvent(AuditTrailEventType.ConfigTopologyDeleteRangeReason, allInfo);
+                                    _auditTrailService.CreateAuditTrailEvent(AuditTrailEventType.TopologyNodeRangeDeletedWithReason, allInfo);
                                     break;
                             }
                         }
@@ -1359,7 +1359,7 @@ namespace Jalvirio.Fdm.Common.TopologyService
                     if (nodeDeleted != null)
                     {
                         // inform subscribers
-                        var deletedEventArgs = new PlantNodeDeletedEventArgs { Status = Result ? PlantNodeDeletedStatus.Success : PlantNodeDeletedStatus.Error };
+                        var deletedEventArgs = new PlantNodeDeletedEventArgs { Status = Result ? PlantNodeDeletedStatus.Successful : PlantNodeDeletedStatus.ErrorOccured };
                         nodeDeleted(this, deletedEventArgs);
                     }
                 }

@@ -97,7 +97,7 @@ namespace Jalvirio.Diagramer.Application
         case ModelPropertyKeys.IsLogging:
           MessageLogger.Instance.IsEnabled = (bool)e.Value;
           break;
-        case ModelPropertyKeys.XmlLogLevel:
+        case ModelPropertyKeys.LogMessageType:
           MessageLogger.Instance.LogLevel = (LogLevels)e.Value;
           break;
         case ModelPropertyKeys.MaxLogFileSize:

@@ -56,7 +56,9 @@ namespace RenbeTra.SmartFieldPackEditor.Duration
 			}
 		}
 
-		/// <summary>Format used when <see cref="Format"/> is Custom (see <see cref="TimeSpanFieldPack.CustomFormat"/>).</summary>
+		/// <summary>
+		/// Custom format (see <see cref="TimeSpanFieldPack.CustomFormat"/>); setting it sets <see cref="Format"/> to Custom.
+		/// </summary>
 		[Category("Appearance")]
 		[DefaultValue(null)]
 		public string CustomFormat
@@ -65,6 +67,7 @@ namespace RenbeTra.SmartFieldPackEditor.Duration
 			set
 			{
 				_customFormat = value;
+				_format = TimeSpanEditorFormat.Custom;
 				ApplyFormat();
 			}
 		}

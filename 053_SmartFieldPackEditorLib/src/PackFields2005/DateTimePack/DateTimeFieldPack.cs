@@ -434,7 +434,7 @@ namespace RenbeTra.SmartFieldPackEditor.DateTimePack
 		#region GetDropDownContent
 		public override IDropDownContent GetDropDownContent()
 		{
-			return new Controls.MonthCalendarDropDown( (DateTime)MinValue, (DateTime)MaxValue );
+			return new MonthCalendarDropDown( (DateTime)MinValue, (DateTime)MaxValue );
 		}
 		#endregion
 

@@ -6,25 +6,18 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM;
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM.Channel;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM.Configuration;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM.Reports;
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared._3Phase.Configuration;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Configuration;
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.EventArguments;
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Groups;
 using Jalvirio.DeviceAccess.Connection.Shared;
 using Jalvirio.DeviceAccess.Connection.Shared.Channels;
 using Jalvirio.DeviceAccess.Connection.Shared.Configuration;
-using Jalvirio.DeviceAccess.Connection.Shared.Description.Channel;
 using Jalvirio.DeviceAccess.Connection.Shared.EventArguments;
 using Jalvirio.DeviceAccess.Connection.Shared.MassStorage;
-using Jalvirio.DeviceAccess.Connection.Shared.MassStorage.Recorder;
 using Jalvirio.DeviceAccess.Connection.Shared.Reports;
 using Jalvirio.DeviceAccess.Resources;
 using Jalvirio.Shared;
 
-using Group = Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared._3Phase.Groups.Group;
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Migration
 {

@@ -91,14 +91,14 @@ namespace Jalvirio.DeviceAccess.Connection.Shared.Detection
                     {
                         switch (res.ModuleId)
                         {
-                            case CDIModuleIds.CONFIGPROGRESSBOX: // 24
-                            case CDIModuleIds.TESTER: // 25
-                            case CDIModuleIds.MULTITEMPPROGRESSBOX_ECUSB: // 27
+                            case CDIModuleIds.Heatcounter: // 24
+                            case CDIModuleIds.Steamcounter: // 25
+                            case CDIModuleIds.Batchcontroller: // 27
                                 result.Add(new DataManagerDeviceInfo(res));
                                 break;
 
-                            case CDIModuleIds.MASTER_V2: // 38 MemographM
-                            case CDIModuleIds.MOBILERESEARCH_ECUSB: // 47 Ecograph T, etc                    
+                            case CDIModuleIds.EcographT_RSG35: // 38 MemographM
+                            case CDIModuleIds.MemographM_RSG45: // 47 Ecograph T, etc                    
                                 result.Add(new RecorderDeviceInfo(res));
                                 break;
                         }

@@ -358,7 +358,7 @@ namespace Jalvirio.DeviceAccess.Connection.Shared.MassStorage
 		public MassStorageBrowseEventArgs Browse(string dir)
 		{
 			OnExecuteBrowseDelegate dlg = DoWork;
-			IAsyncResult ar = dlg.BeginInvoke(dir, FileBrowserCallbackMethod, dlg);
+			IAsyncResult ar = dlg.BeginInvoke(dir, null, null);
 			return dlg.EndInvoke(ar);
 		}
 

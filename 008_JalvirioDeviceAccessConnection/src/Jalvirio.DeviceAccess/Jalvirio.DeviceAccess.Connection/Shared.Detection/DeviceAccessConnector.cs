@@ -636,9 +636,9 @@ namespace Jalvirio.DeviceAccess.Connection.Shared.Detection
             CDISerialCommunication communication = new CDISerialCommunication(
                 deviceAddress,
                 serialNr,
-                baudRate: baudRate,
-                sendReportOnDeviceScanErr: false,
-                useZeroLRC: false);
+                baudRate,
+                false,
+                false);
             return this.IsDeviceAccessInfoValid(communication, 500, out client, out info);
         }
 
@@ -685,16 +685,16 @@ namespace Jalvirio.DeviceAccess.Connection.Shared.Detection
                         break;
 
                     //RSxx:
-                    case (int)CDIModuleIds.VT_RS010120:
-                    case (int)CDIModuleIds.VT_RS050120:
+                    case (int)CDIModuleIds.EcographT_RSG35:
+                    case (int)CDIModuleIds.MemographM_RSG45:
                         dBase = this.GetRecorderInfoBase(communication, deviceIdentity, out manufactorId);
                         break;
 
                     //Liquisystem:
-                    case (int)CDIModuleIds.WelnevanLogger_LiquiLine_CM44:
-                    case (int)CDIModuleIds.WelnevanLogger_LiquiStation_CA71CAV:
-                    case (int)CDIModuleIds.WelnevanLogger_LiquiPort_CSP44:
-                    case (int)CDIModuleIds.WelnevanLogger_LiquiSys_CA80PER:
+                    case (int)CDIModuleIds.LiquilineCM44x:
+                    case (int)CDIModuleIds.LiquistationCSFxx:
+                    case (int)CDIModuleIds.LiquiportCSPxx:
+                    case (int)CDIModuleIds.LiquilineCA80:
                         dBase = this.GetWelnevanLoggerInfoBase(communication, deviceIdentity, out manufactorId);
                         break;
 
@@ -741,10 +741,10 @@ namespace Jalvirio.DeviceAccess.Connection.Shared.Detection
             DeviceClientBase.DeviceSubTypeKeys deviceSubType = DeviceClientBase.DeviceSubTypeKeys.None;
             switch (deviceIdentity.ModuleId)
             {
-                case CDIModuleIds.WelnevanLogger_LiquiSys_CA80PER: deviceSubType = DeviceClientBase.DeviceSubTypeKeys.LiquisystemCA80; break;
-                case CDIModuleIds.WelnevanLogger_LiquiLine_CM44: deviceSubType = DeviceClientBase.DeviceSubTypeKeys.LiquilineCM44; break;
-                case CDIModuleIds.WelnevanLogger_LiquiPort_CSP44: deviceSubType = DeviceClientBase.DeviceSubTypeKeys.LiquiPort; break;
-                case CDIModuleIds.WelnevanLogger_LiquiStation_CA71CAV: deviceSubType = DeviceClientBase.DeviceSubTypeKeys.Liquistation; break;
+                case CDIModuleIds.LiquilineCA80: deviceSubType = DeviceClientBase.DeviceSubTypeKeys.LiquisystemCA80; break;
+                case CDIModuleIds.LiquilineCM44x: deviceSubType = DeviceClientBase.DeviceSubTypeKeys.LiquilineCM44; break;
+                case CDIModuleIds.LiquiportCSPxx: deviceSubType = DeviceClientBase.DeviceSubTypeKeys.LiquiPort; break;
+                case CDIModuleIds.LiquistationCSFxx: deviceSubType = DeviceClientBase.DeviceSubTypeKeys.Liquistation; break;
                 default: break;
             }
 
@@ -808,18 +808,18 @@ namespace Jalvirio.DeviceAccess.Connection.Shared.Detection
                         {
                             serialPort = new SerialPort(port, baudrate, Parity.None, 8, StopBits.One);
                             this.FireComPortScanEvent(serialPort);
-                            if (CDITester.IsDeviceAvailable(serialPort, 0, 250, sendDisconnect: true, forceAlways: true) == true)
+                            if (CDITester.IsDeviceAvailable(serialPort, 0, 250, closePortOnFail: true, closePortOnSuccess: true) == true)
                             {
                                 return this.IsCdiSerialDevice(port, baudrate, 0, out client, out info);
                             }
                             if (deviceAddress > 0)
                             {
-                                if (CDITester.IsDeviceAvailable(serialPort, deviceAddress, 250, sendDisconnect: true, forceAlways: true) == true)
+                                if (CDITester.IsDeviceAvailable(serialPort, deviceAddress, 250, closePortOnFail: true, closePortOnSuccess: true) == true)
                                 {
                                     return this.IsCdiSerialDevice(port, baudrate, deviceAddress, out client, out info);
                                 }
                             }
-                            if (PCWTester.IsDeviceAvailable(serialPort, deviceAddress, 250, sendDisconnect: true, forceAlways: true) == true)
+                            if (PCWTester.IsDeviceAvailable(serialPort, deviceAddress, 250, closePortOnFail: true, closePortOnSuccess: true) == true)
                             {
                                 return this.IsPcwSerialDevice(port, baudrate, deviceAddress, out client, out info);
                             }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Jalvirio.Fdm.Common.BusinessEntities;
 using Jalvirio.Fdm.Common.BusinessEntities.Helper;
 using Jalvirio.Fdm.Common.Interfaces.AuditTrailService;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
@@ -147,7 +148,7 @@ namespace Jalvirio.Fdm.Common.AuditTrailService
                         }
 
                         if (false == onlyThoseDevices 
-                            && (auditTrailEvent.Flags & AuditTrailEventFlags.IsDeviceEvent) != 0) 
+                            && (auditTrailEvent.Flags & AuditTrailEventFlags.IsDeviceRelatedEvent) != 0) 
                         {
                             continue;
                         }
@@ -166,7 +167,7 @@ namespace Jalvirio.Fdm.Common.AuditTrailService
                         }
 
                         if (false == onlyThoseConfigs
-                            && (auditTrailEvent.Flags & AuditTrailEventFlags.IsConfigurationEvent) != 0)
+                            && (auditTrailEvent.Flags & AuditTrailEventFlags.IsConfigurationRelatedEvent) != 0)
                         {
                             continue;
                         }

@@ -156,13 +156,13 @@ namespace Jalvirio.Fdm.Common.AuditTrailService
                 // OR relationship to enable both flags (special cases).
                 if (flagInfo == AuditTrailFlagInfo.IsConfigurationEvent)
                 {
-                    newEvent.Flags |= AuditTrailEventFlags.IsConfigurationEvent;
+                    newEvent.Flags |= AuditTrailEventFlags.IsConfigurationRelatedEvent;
                     newEvent.DeviceOrConfigurationId = configOrDeviceId;
                 }
 
                 if (flagInfo == AuditTrailFlagInfo.IsDeviceEvent)
                 {
-                    newEvent.Flags |= AuditTrailEventFlags.IsDeviceEvent;
+                    newEvent.Flags |= AuditTrailEventFlags.IsDeviceRelatedEvent;
                     newEvent.DeviceOrConfigurationId = configOrDeviceId;
                 }
 
@@ -217,8 +217,8 @@ namespace Jalvirio.Fdm.Common.AuditTrailService
 
             switch (eventIdentifier)
             {
-                case AuditTrailEventType.LoggedInUser:
-                case AuditTrailEventType.LoggedOutUser:
+                case AuditTrailEventType.LoginSucceed:
+                case AuditTrailEventType.Logout:
                 case AuditTrailEventType.ChangedUserRole:
                     return AuditTrailCategoryType.ApplicationAccessManagement;
 
@@ -236,8 +236,8 @@ namespace Jalvirio.Fdm.Common.AuditTrailService
                 case AuditTrailEventType.ImportedUserAdministration:
                     return AuditTrailCategoryType.ApplicationConfigurationManagement;
 
-                case AuditTrailEventType.ApplicationStarted:
-                case AuditTrailEventType.ApplicationStopped:
+                case AuditTrailEventType.StartApplication:
+                case AuditTrailEventType.ExitApplication:
                 case AuditTrailEventType.PermanentlyRedundantToTemporary:
                 case AuditTrailEventType.TemporaryRedundantToPermanent:
                 case AuditTrailEventType.EnabledRedundancy:
@@ -274,9 +274,9 @@ namespace Jalvirio.Fdm.Common.AuditTrailService
 
                 case AuditTrailEventType.TriedInvalidPassword:
                 case AuditTrailEventType.ChangedOwnPassword:
-                case AuditTrailEventType.AddedUser:
-                case AuditTrailEventType.DeletedUser:
-                case AuditTrailEventType.EditedUser:
+                case AuditTrailEventType.UserCreated:
+                case AuditTrailEventType.UserDeleted:
+                case AuditTrailEventType.UserUpdated:
                 case AuditTrailEventType.ClearedUserPassword:
                 case AuditTrailEventType.SetInitialUserPassword:
                 case AuditTrailEventType.ChangedAllPermissionsForRole:

@@ -12,6 +12,8 @@ namespace Jalvirio.Fdm.Common.BpiDashboardAccessService
         GetAllDashboardsError,
         ServerNotAvailable,
         HttpRequestError,
-        UpdateConnectionError
+        UpdateConnectionError,
+        ErrorConnectionFailed,
+        InvalidHttpStatusCode
     }
 }

@@ -7,14 +7,12 @@ using System.Globalization;
 using Jalvirio.Fdm.Common.BusinessEntities.Templates;
 using Jalvirio.Fdm.Common.Interfaces.AccessControlService;
 using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
-using Jalvirio.Fdm.Common.Interfaces.DatabaseService.Entities;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Jalvirio.Fdm.Common.Interfaces.Exceptions;
 using Jalvirio.Fdm.Common.Interfaces.TemplateService;
 using Jalvirio.Fdm.Common.Resources;
 using Jalvirio.Shared.Logging;
 
-using LiveDataInterfaces.EventArg;
 
 namespace Jalvirio.Fdm.Common.TemplateService
 {
@@ -126,7 +124,7 @@ namespace Jalvirio.Fdm.Common.TemplateService
             }
 
             // Fail if target is not a Folder or a All node.
-            if ((parentNode.NodeType != TemplateNodeType.FOLDER) && (parentNode.NodeType != TemplateNodeType.ALL))
+            if ((parentNode.NodeType != TemplateNodeType.FolderNode) && (parentNode.NodeType != TemplateNodeType.ALL))
             {
                 return ChangePermission.NotAllowed;
             }
@@ -251,7 +249,7 @@ namespace Jalvirio.Fdm.Common.TemplateService
             try
             {
                 // Folders and templates both have a unique name.
-                if (node.NodeType == TemplateNodeType.FOLDER || node.NodeType == TemplateNodeType.TEMPLATE)
+                if (node.NodeType == TemplateNodeType.FolderNode || node.NodeType == TemplateNodeType.TemplateNode)
                 {
                     if (this.databaseService.IsDatabaseLayerAvailable)
                     {
@@ -309,7 +307,7 @@ namespace Jalvirio.Fdm.Common.TemplateService
                 this.databaseService.StructuralDatabaseLayer.UpdateTemplateNodeNameAndParent(node);
 
                 // Update visualization template database entry, if necessary.
-                if (node.NodeType == TemplateNodeType.TEMPLATE
+                if (node.NodeType == TemplateNodeType.TemplateNode
                     || node.NodeType == TemplateNodeType.AUTOGENARETED_FOLDER)
                 {
                     ITemplate curTemplate = this.databaseService.StructuralDatabaseLayer.GetVisualizationTemplate(node);
@@ -348,7 +346,7 @@ namespace Jalvirio.Fdm.Common.TemplateService
                 return ChangePermission.NotAllowed;
             }
 
-            ITemplateNode testNode = this.GetNodeByNameAndType(folderName, TemplateNodeType.FOLDER);
+            ITemplateNode testNode = this.GetNodeByNameAndType(folderName, TemplateNodeType.FolderNode);
             if (testNode != null)
             {
                 return ChangePermission.AllowedWithConfirmOverride;
@@ -357,7 +355,7 @@ namespace Jalvirio.Fdm.Common.TemplateService
             {
                 switch (parentNode.NodeType)
                 {
-                    case TemplateNodeType.FOLDER:
+                    case TemplateNodeType.FolderNode:
                     case TemplateNodeType.ALL:
                         result = ChangePermission.Allowed;
                         break;
@@ -419,7 +417,7 @@ namespace Jalvirio.Fdm.Common.TemplateService
                 return ChangePermission.NotAllowed;
             }
 
-            ITemplateNode testNode = this.GetNodeByNameAndType(nodeName, TemplateNodeType.TEMPLATE);
+            ITemplateNode testNode = this.GetNodeByNameAndType(nodeName, TemplateNodeType.TemplateNode);
             if (testNode != null)
             {
                 return ChangePermission.AllowedWithConfirmOverride;
@@ -428,7 +426,7 @@ namespace Jalvirio.Fdm.Common.TemplateService
             {
                 switch (parentNode.NodeType)
                 {
-                    case TemplateNodeType.FOLDER:
+                    case TemplateNodeType.FolderNode:
                     case TemplateNodeType.ALL:
                         result = ChangePermission.Allowed;
                         break;
@@ -653,7 +651,7 @@ namespace Jalvirio.Fdm.Common.TemplateService
                 if (parentRef == parentNode.DatabaseId)
                 {
                     ITemplateNode childNode = CreateNode(row);
-                    if (childNode.NodeType == TemplateNodeType.TEMPLATE && this.CheckUserRight(childNode, userAccessRights) == false)
+                    if (childNode.NodeType == TemplateNodeType.TemplateNode && this.CheckUserRight(childNode, userAccessRights) == false)
                     {
                         // User has no access to this configuration hide whole branch
                         for (ITemplateNode ancestor = parentNode; ancestor != null; ancestor = ancestor.Parent)
@@ -682,7 +680,7 @@ namespace Jalvirio.Fdm.Common.TemplateService
         /// <returns>True if User has access rights to the template node. False otherwise.</returns>
         private bool CheckUserRight(ITemplateNode templateNode, ICollection<long> userAccessRights)
         {
-            if (this.accessControlService.IsUserAdministrationEnabled && this.accessControlService.UserRole != UserRoleType.ADMINISTRATOR)
+            if (this.accessControlService.IsUserAdministrationEnabled && this.accessControlService.UserRole != UserRoleType.Administrator)
             {
                 // If the user has admin rights or we are not using the user admin serivce, the user has access to all templates.
                 if (userAccessRights == null)

@@ -29,7 +29,7 @@ namespace Jalvirio.Fdm.Common.TemplateService {
             m_rootNode = new DummyTemplateNode {
                 DatabaseId = m_maxId,
                 Name = Common.Resources.TemplateService.Resources.Str_RootNodeName,
-                NodeType = TemplateNodeType.RootFolder
+                NodeType = TemplateNodeType.RootNode
             };
 
             ++m_maxId;
@@ -52,13 +52,13 @@ namespace Jalvirio.Fdm.Common.TemplateService {
                 return ChangePermission.Denied;
             }
 
-            if (parentNode.NodeType != TemplateNodeType.NodeFolder
-                && parentNode.NodeType != TemplateNodeType.RootFolder) {
+            if (parentNode.NodeType != TemplateNodeType.FolderNode
+                && parentNode.NodeType != TemplateNodeType.RootNode) {
 
                 return ChangePermission.Denied;
             }
 
-            if (movingNode.NodeType == TemplateNodeType.RootFolder) {
+            if (movingNode.NodeType == TemplateNodeType.RootNode) {
                 return ChangePermission.Denied;
             }
 
@@ -105,7 +105,7 @@ namespace Jalvirio.Fdm.Common.TemplateService {
 
         ChangePermission ITemplateNodeTree.CanRenameNode(ITemplateNode node, string newNodeName) {
 
-            if (node.NodeType == TemplateNodeType.RootFolder) {
+            if (node.NodeType == TemplateNodeType.RootNode) {
 
                 return ChangePermission.Denied;
             }
@@ -141,7 +141,7 @@ namespace Jalvirio.Fdm.Common.TemplateService {
             }
 
             var sameNamedNode = GetChildByName(parentNode, folderName);
-            if (sameNamedNode != null && sameNamedNode.NodeType == TemplateNodeType.NodeFolder) {
+            if (sameNamedNode != null && sameNamedNode.NodeType == TemplateNodeType.FolderNode) {
 
                 return ChangePermission.ExistsWithSameName;
             }
@@ -149,8 +149,8 @@ namespace Jalvirio.Fdm.Common.TemplateService {
             var result = ChangePermission.Denied;
 
             switch (parentNode.NodeType) {
-                case TemplateNodeType.RootFolder:
-                case TemplateNodeType.NodeFolder:
+                case TemplateNodeType.RootNode:
+                case TemplateNodeType.FolderNode:
                     result = ChangePermission.Permitted;
                     break;
             }
@@ -160,7 +160,7 @@ namespace Jalvirio.Fdm.Common.TemplateService {
 
         ITemplateNode ITemplateNodeTree.CreateFolderNode(ITemplateNode parentNode, string folderName) {
 
-            return AddNode(parentNode, TemplateNodeType.NodeFolder, folderName);
+            return AddNode(parentNode, TemplateNodeType.FolderNode, folderName);
         }
 
         ChangePermission ITemplateNodeTree.CanCreateTemplateNode(ITemplateNode parentNode,
@@ -172,7 +172,7 @@ namespace Jalvirio.Fdm.Common.TemplateService {
             }
 
             var sameNamedNode = GetChildByName(parentNode, nodeName);
-            if (sameNamedNode != null && sameNamedNode.NodeType == TemplateNodeType.Node) {
+            if (sameNamedNode != null && sameNamedNode.NodeType == TemplateNodeType.TemplateNode) {
 
                 return ChangePermission.ExistsWithSameName;
             }
@@ -180,8 +180,8 @@ namespace Jalvirio.Fdm.Common.TemplateService {
             var result = ChangePermission.Denied;
 
             switch (parentNode.NodeType) {
-                case TemplateNodeType.RootFolder:
-                case TemplateNodeType.NodeFolder:
+                case TemplateNodeType.RootNode:
+                case TemplateNodeType.FolderNode:
                     result = ChangePermission.Permitted;
                     break;
             }
@@ -202,7 +202,7 @@ namespace Jalvirio.Fdm.Common.TemplateService {
         ITemplateNode ITemplateNodeTree.CreateTemplateNode(ITemplateNode parentNode,
             string nodeName, ITemplate template) {
 
-            var newInstance = AddNode(parentNode, TemplateNodeType.Node, nodeName);
+            var newInstance = AddNode(parentNode, TemplateNodeType.TemplateNode, nodeName);
             if (newInstance != null) {
                 newInstance.VisualizationTemplate = template;
             }
@@ -215,7 +215,7 @@ namespace Jalvirio.Fdm.Common.TemplateService {
                 return false;
             }
 
-            if (node.NodeType == TemplateNodeType.RootFolder) {
+            if (node.NodeType == TemplateNodeType.RootNode) {
                 return false;
             }
 
@@ -349,18 +349,18 @@ namespace Jalvirio.Fdm.Common.TemplateService {
                 }
                 else {
 
-                    nodeType = TemplateNodeType.Node;
+                    nodeType = TemplateNodeType.TemplateNode;
                 }
 
 
                 TemplateNode newNode;
 
                 switch (nodeType) {
-                    case TemplateNodeType.NodeFolder:
+                    case TemplateNodeType.FolderNode:
                         newNode = new DummyTemplateNode {
                             DatabaseId = dbId,
                             Name = String.Format(System.Globalization.CultureInfo.InvariantCulture, "DummyFolder_{0}", dbId),
-                            NodeType = TemplateNodeType.NodeFolder,
+                            NodeType = TemplateNodeType.FolderNode,
                             Parent = parentNode
                         };
 
@@ -369,11 +369,11 @@ namespace Jalvirio.Fdm.Common.TemplateService {
                         collection.Add(newNode);
                         CreateChildsRecursive(newNode, level + 1, ref dbId, rnd);
                         break;
-                    case TemplateNodeType.Node:
+                    case TemplateNodeType.TemplateNode:
                         newNode = new DummyTemplateNode {
                             DatabaseId = dbId,
                             Name = String.Format(System.Globalization.CultureInfo.InvariantCulture, "DummyTemplate_{0}", dbId),
-                            NodeType = TemplateNodeType.Node,
+                            NodeType = TemplateNodeType.TemplateNode,
                             Parent = parentNode,
                             VisualizationTemplate = new Common.BusinessEntities.Templates.VisualizationTemplate()
                         };

@@ -243,7 +243,8 @@ namespace Jalvirio.Fdm.Database.GenericAdapter
             {
                 case AutomaticQueryAttribute.DatabaseKeys.Oracle:
                     return ":";
-                case AutomaticQueryAttribute.DatabaseKeys.SQLServer:
+                case AutomaticQueryAttribute.DatabaseKeys.SqlServer:
+                case AutomaticQueryAttribute.DatabaseKeys.PostgreSql:
                     return "@";
                 case AutomaticQueryAttribute.DatabaseKeys.Access:
                     return "@";

@@ -3,7 +3,6 @@ namespace RenbeTra.SmartFieldPackEditor.Duration
     using System;
     using System.Drawing;
     using System.Windows.Forms;
-    using RenbeTra.SmartFieldPackEditor.Duration.Properties;
     
     
     /// <summary>

@@ -1,5 +1,6 @@
 using Jalvirio.DeviceAccess.Connection.Shared.Reports;
 using System;
+using System.Runtime.Serialization;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Shared.Analysis;
 using Jalvirio.Shared.Serialization;
 

@@ -110,7 +110,7 @@ namespace Jalvirio.Fdm.Common.TemplateService
 				FireTopologyChanged(movingNode, movingNode.Name, TopologyChangeReason.Refresh);
 				if (_auditTrailService != null)
 				{
-					_auditTrailService.CreateAuditTrailEvent(AuditTrailEventType.TemplateMoved, movingNode.Name);
+					_auditTrailService.CreateAuditTrailEvent(AuditTrailEventType.TemplateNodeMoved, movingNode.Name);
 				}
 			}
 			return result;
@@ -160,7 +160,7 @@ namespace Jalvirio.Fdm.Common.TemplateService
 				{
 					string dataValue = string.Format(CultureInfo.InvariantCulture, Common.Resources.AuditTrail.Resources.TemplateNodeType,
 						Common.Resources.AuditTrail.Resources.Folder, resultNode.Name);
-					_auditTrailService.CreateAuditTrailEvent(AuditTrailEventType.TemplateCreated, dataValue);
+					_auditTrailService.CreateAuditTrailEvent(AuditTrailEventType.TemplateNodeCreated, dataValue);
 				}
 			}
 			return resultNode;
@@ -186,7 +186,7 @@ namespace Jalvirio.Fdm.Common.TemplateService
 						Common.Resources.AuditTrail.Resources.Template, resultNode.Name);
 					sb.Append("; ");
 					sb.Append(CreateTemplateHumanReadableInformation(template));
-					_auditTrailService.CreateAuditTrailEvent(AuditTrailEventType.TemplateCreated, sb.ToString());
+					_auditTrailService.CreateAuditTrailEvent(AuditTrailEventType.TemplateNodeCreated, sb.ToString());
 				}
 			}
 			return resultNode;
@@ -213,7 +213,7 @@ namespace Jalvirio.Fdm.Common.TemplateService
 				FireTopologyChanged(oldParentNode, nodeName, TopologyChangeReason.Remove);
 				if (_auditTrailService != null)
 				{
-					_auditTrailService.CreateAuditTrailEvent(AuditTrailEventType.TemplateRemoved, node.Name);
+					_auditTrailService.CreateAuditTrailEvent(AuditTrailEventType.TemplateNodeDeleted, node.Name);
 				}
 			}
 			return result;
@@ -231,7 +231,7 @@ namespace Jalvirio.Fdm.Common.TemplateService
 				                            VisualizationTemplateRef = visualizationTemplate.Id,
 				                            NodeType = visualizationTemplate is IVisualizationTemplate
 					                                       ? TemplateNodeType.Visualization
-					                                       : TemplateNodeType.LiveView
+					                                       : TemplateNodeType.LiveTemplate
 			                            };
 			ITemplate oldVisualizationTemplate = _nodeTree.GetVisualizationTemplate(templateNode);
 
@@ -251,7 +251,7 @@ namespace Jalvirio.Fdm.Common.TemplateService
 						string oldData = CreateTemplateHumanReadableInformation(oldVisualizationTemplate);
 						string dataValue = string.Format(CultureInfo.InvariantCulture, Common.Resources.AuditTrail.Resources.TemplateOldNew, 
 							visualizationTemplate.Name, oldData, newData);
-						_auditTrailService.CreateAuditTrailEvent(AuditTrailEventType.TemplateUpdated, dataValue);
+						_auditTrailService.CreateAuditTrailEvent(AuditTrailEventType.TemplateNodeUpdated, dataValue);
 					}
 				}
 			}
@@ -261,7 +261,7 @@ namespace Jalvirio.Fdm.Common.TemplateService
 		public ITemplateNode GetTemplateNodeByName(string nodeName)
 		{
 			ITemplateNode retNode = _nodeTree.GetNodeByNameAndType(nodeName, TemplateNodeType.Visualization);
-			return retNode ?? _nodeTree.GetNodeByNameAndType(nodeName, TemplateNodeType.LiveView);
+			return retNode ?? _nodeTree.GetNodeByNameAndType(nodeName, TemplateNodeType.LiveTemplate);
 		}
 
 		#endregion
@@ -374,7 +374,7 @@ namespace Jalvirio.Fdm.Common.TemplateService
 				return false;
 			}
 
-			if (parent.NodeType == TemplateNodeType.Visualization || parent.NodeType == TemplateNodeType.LiveView)
+			if (parent.NodeType == TemplateNodeType.Visualization || parent.NodeType == TemplateNodeType.LiveTemplate)
 			{
 				return true;
 			}
@@ -398,7 +398,7 @@ namespace Jalvirio.Fdm.Common.TemplateService
 				return false;
 			}
 
-			if (parent.NodeType == TemplateNodeType.Visualization || parent.NodeType == TemplateNodeType.LiveView)
+			if (parent.NodeType == TemplateNodeType.Visualization || parent.NodeType == TemplateNodeType.LiveTemplate)
 			{
 				if (parent.VisualizationTemplateRef == databaseId)
 				{

@@ -86,7 +86,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Co
 
             try
             {
-                if (start != (ushort)DataManagerDataBlockTags.BasicData)
+                if (start != (ushort)DataManagerConfigChars.DataStart)
                 {
                     Logger.Error("DataManagerCompactStorageInterpreter.ReadRecordDataBlock Invalid data block start tag.", DeviceAccessCodes.MethodParameterError);
                     return MassStorageQuality.MassStorageDamaged;
@@ -112,7 +112,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Co
                 if (!IsRecordDataChecksumValid(br, dataBlock))
                 {
                     Logger.Error("DataManagerCompactStorageInterpreter.ReadRecordDataBlock. Invalid data block crc.", DeviceAccessCodes.MethodParameterError);
-                    return (dataBlock.Quality = MassStorageQuality.CRCInvalid);
+                    return (dataBlock.Quality = MassStorageQuality.MassStorageDamaged);
                 }
 
                 while (br.BaseStream.Position < (dataBlockStartPos + length))
@@ -180,7 +180,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Co
                 length = br.ReadUInt16();
                 var id = br.ReadUInt32();
 
-                if (start != (ushort)DataManagerConfigurationDataBlockStarts.ConfigurationData)
+                if (start != (ushort)DataManagerConfigChars.ConfigStart)
                 {
                     Logger.Error("Invalid configuration data block start tag.", DeviceAccessCodes.MethodParameterError);
                     return MassStorageQuality.MassStorageDamaged;
@@ -224,7 +224,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Co
                     //already read or unknown => skip memory block. Go to the next one.
                     var go2NextPos = br.ReadUInt16();
 
-                    if (go2NextPos == (ushort)DataManagerDataBlockTags.ConfigurationData)
+                    if (go2NextPos == (ushort)DataManagerConfigChars.ConfigStart)
                         return MassStorageQuality.Ok;
 
                     Logger.Error("DataManagerCompactStorageInterpreter. Can't find next configuration block to read! Skip it... . File: " + ((FileStream)br.BaseStream).Name, DeviceAccessCodes.MethodParameterError);
@@ -233,7 +233,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Co
                 var bla2 = br.ReadUInt16();
 
                 var nextConfigStart = br.ReadUInt16();
-                return nextConfigStart == (ushort)DataManagerDataBlockTags.ConfigurationData ? MassStorageQuality.Ok : MassStorageQuality.CRCInvalid;
+                return nextConfigStart == (ushort)DataManagerConfigChars.ConfigStart ? MassStorageQuality.Ok : MassStorageQuality.MassStorageDamaged;
             }
             catch (DeviceClientException)
             {
@@ -271,7 +271,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Co
                                         ModuleId = br.ReadUInt16(),
                                         ChannelCount = br.ReadByte(),
                                         AnalysisCount = br.ReadByte(),
-                                        TimeZone = CurrentProtocolVersion <= 1 ? DataManagerTimeZones.Off : (DataManagerTimeZones)br.ReadByte(),
+                                        TimeZone = CurrentProtocolVersion <= 1 ? DataManagerTimeZones.None : (DataManagerTimeZones)br.ReadByte(),
                                         IsSummerNormalTimeChangeActiv = CurrentProtocolVersion > 1 ? br.ReadByte() > 0 : false
                                     };
 

@@ -126,10 +126,10 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
             var basicSettings = new MemographSConfiguration()
             {
                 Id = 0,
-                ProgramInfo = RecorderStorageInterpreter2.ReadAnsiString(br, 8).Trim(),
-                Version = RecorderStorageInterpreter2.ReadAnsiString(br, 10).Trim(),
-                SerialNumber = RecorderStorageInterpreter2.ReadAnsiString(br, 8).Trim(),
-                Tag = RecorderStorageInterpreter2.ReadAnsiString(br, 20).Trim(),
+                ProgramInfo = ReadAnsiString(br, 8).Trim(),
+                Version = ReadAnsiString(br, 10).Trim(),
+                SerialNumber = ReadAnsiString(br, 8).Trim(),
+                Tag = ReadAnsiString(br, 20).Trim(),
                 MemoryMode = br.ReadUInt16(),
                 MaxAnalogChannelCount = br.ReadUInt16(),
                 MaxDigitalChannelCount = br.ReadUInt16(),
@@ -365,16 +365,16 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                                 Number = dataDesc.Number,
                                 Mode = RecorderMathChannel.MathChannelMode.Average,
                                 ReferenzTemp = br.ReadUInt16(),
-                                Name = RecorderStorageInterpreter2.ReadAnsiString(br, MemographSStorageInterpreter.Len_Channel_Desc).Trim(),
-                                Unit = RecorderStorageInterpreter2.ReadAnsiString(br, 6).Trim(),
+                                Name = ReadAnsiString(br, MemographSStorageInterpreter.Len_Channel_Desc).Trim(),
+                                Unit = ReadAnsiString(br, 6).Trim(),
                                 CommaDigits = scaling = br.ReadUInt16(),
-                                LowerScale = RecorderStorageInterpreter2.GetPointValue(br.ReadInt32(), scaling),
-                                UpperScale = RecorderStorageInterpreter2.GetPointValue(br.ReadInt32(), scaling),
-                                LowerZoom = RecorderStorageInterpreter2.GetPointValue(br.ReadInt32(), scaling),
-                                UpperZoom = RecorderStorageInterpreter2.GetPointValue(br.ReadInt32(), scaling),
+                                LowerScale = GetPointValue(br.ReadInt32(), scaling),
+                                UpperScale = GetPointValue(br.ReadInt32(), scaling),
+                                LowerZoom = GetPointValue(br.ReadInt32(), scaling),
+                                UpperZoom = GetPointValue(br.ReadInt32(), scaling),
                                 FilterTime = br.ReadUInt32(),
                                 Integration = br.ReadUInt16(),
-                                IntegrationDimension = RecorderStorageInterpreter2.ReadAnsiString(br, 6).Trim(),
+                                IntegrationDimension = ReadAnsiString(br, 6).Trim(),
                                 Resolution = br.ReadUInt16(),
                                 DummyS = br.ReadBytes(12)
                             };
@@ -394,16 +394,16 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                                 ChannelMode = RecorderAnalogChannel.AnalogChannelMode.Average,
                                 InputType = analogInputType,
                                 ReferenzTemp = br.ReadUInt16(),
-                                Name = RecorderStorageInterpreter2.ReadAnsiString(br, MemographSStorageInterpreter.Len_Channel_Desc).Trim(),
-                                Unit = RecorderStorageInterpreter2.ReadAnsiString(br, 6).Trim(),
+                                Name = ReadAnsiString(br, MemographSStorageInterpreter.Len_Channel_Desc).Trim(),
+                                Unit = ReadAnsiString(br, 6).Trim(),
                                 CommaDigits = scaling = br.ReadUInt16(),
-                                LowerScale = RecorderStorageInterpreter2.GetPointValue(br.ReadInt32(), scaling),
-                                UpperScale = RecorderStorageInterpreter2.GetPointValue(br.ReadInt32(), scaling),
-                                LowerZoom = RecorderStorageInterpreter2.GetPointValue(br.ReadInt32(), scaling),
-                                UpperZoom = RecorderStorageInterpreter2.GetPointValue(br.ReadInt32(), scaling),
+                                LowerScale = GetPointValue(br.ReadInt32(), scaling),
+                                UpperScale = GetPointValue(br.ReadInt32(), scaling),
+                                LowerZoom = GetPointValue(br.ReadInt32(), scaling),
+                                UpperZoom = GetPointValue(br.ReadInt32(), scaling),
                                 FilterTime = br.ReadUInt32(),
                                 Integration = br.ReadUInt16(),
-                                IntegrationDimension = RecorderStorageInterpreter2.ReadAnsiString(br, 6).Trim(),
+                                IntegrationDimension = ReadAnsiString(br, 6).Trim(),
                                 Resolution = br.ReadUInt16(),
                                 DummyS = br.ReadBytes(12)
                             };
@@ -473,12 +473,12 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                         Typ = br.ReadUInt16(),
                         Mode = this.GetDigitalChannelSignalType(br.ReadUInt16()),
                         ControlFunction = br.ReadUInt16(),
-                        Name = RecorderStorageInterpreter2.ReadAnsiString(br, MemographSStorageInterpreter.Len_Channel_Desc).Trim(),
-                        Unit = RecorderStorageInterpreter2.ReadAnsiString(br, 6).Trim(),
+                        Name = ReadAnsiString(br, MemographSStorageInterpreter.Len_Channel_Desc).Trim(),
+                        Unit = ReadAnsiString(br, 6).Trim(),
                         PulseFactor = br.ReadInt16(),
                         CommaDigits = br.ReadUInt16(),
-                        OffText = RecorderStorageInterpreter2.ReadAnsiString(br, 6).Trim(),
-                        OnText = RecorderStorageInterpreter2.ReadAnsiString(br, 6).Trim(),
+                        OffText = ReadAnsiString(br, 6).Trim(),
+                        OnText = ReadAnsiString(br, 6).Trim(),
                         Message_0_1 = br.ReadUInt16(),
                         Message_1_0 = br.ReadUInt16(),
                         CommitMessage = br.ReadInt16(),
@@ -553,7 +553,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                         ChannelNumbers = new List<short>(),
                         Number = dataDesc.Number,
                         Typ = br.ReadUInt16(),
-                        Name = RecorderStorageInterpreter2.ReadAnsiString(br, 16).Trim(),
+                        Name = ReadAnsiString(br, 16).Trim(),
                         A_Channel_Nrs = this.ReadUShortList(br, config.MaxChannelsPerGroup),
                         A_Channel_Ids = this.ReadUShortList(br, config.MaxChannelsPerGroup),
                         D_Channel_Nrs = this.ReadUShortList(br, config.MaxChannelsPerGroup),
@@ -716,7 +716,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                     MemographSMessage message = new MemographSMessage
                     {
                         Number = 0,
-                        Text = RecorderStorageInterpreter2.ReadAnsiString(br, Len_Mld_Txt).Trim()
+                        Text = ReadAnsiString(br, Len_Mld_Txt).Trim()
                     };
                     messages.Add(message);
                     if (br.BaseStream.Position > savePos + dataDesc.BlockLen)
@@ -1137,14 +1137,14 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                 Type = type,
                 IsHour25 = isHour25,
                 Id = (ushort)deviceConfig.Id,
-                StartUserName = RecorderStorageInterpreter2.ReadAnsiString(br, 35, ((MemographSConfiguration)deviceConfig).IsValueEncryptionActiv).Trim(),
-                StopUserName = RecorderStorageInterpreter2.ReadAnsiString(br, 35, ((MemographSConfiguration)deviceConfig).IsValueEncryptionActiv).Trim(),
-                Name = RecorderStorageInterpreter2.ReadAnsiString(br, Len_Mld_Txt, ((MemographSConfiguration)deviceConfig).IsValueEncryptionActiv).Trim(),
-                Description = RecorderStorageInterpreter2.ReadAnsiString(br, Len_Mld_Txt, ((MemographSConfiguration)deviceConfig).IsValueEncryptionActiv).Trim(),
-                Number = RecorderStorageInterpreter2.ReadAnsiString(br, 20, ((MemographSConfiguration)deviceConfig).IsValueEncryptionActiv).Trim(),
+                StartUserName = ReadAnsiString(br, 35, ((MemographSConfiguration)deviceConfig).IsValueEncryptionActiv).Trim(),
+                StopUserName = ReadAnsiString(br, 35, ((MemographSConfiguration)deviceConfig).IsValueEncryptionActiv).Trim(),
+                Name = ReadAnsiString(br, Len_Mld_Txt, ((MemographSConfiguration)deviceConfig).IsValueEncryptionActiv).Trim(),
+                Description = ReadAnsiString(br, Len_Mld_Txt, ((MemographSConfiguration)deviceConfig).IsValueEncryptionActiv).Trim(),
+                Number = ReadAnsiString(br, 20, ((MemographSConfiguration)deviceConfig).IsValueEncryptionActiv).Trim(),
                 Status = (byte)(br.ReadByte() & 127), // 0111 1111, mask used to hide the legacy ( useSimplePassword )
                 ReserveValue = BitConverter.ToDouble(br.ReadBytes(8), 0),
-                ReserveText = RecorderStorageInterpreter2.ReadAnsiString(br, 35, ((MemographSConfiguration)deviceConfig).IsValueEncryptionActiv).Trim()
+                ReserveText = ReadAnsiString(br, 35, ((MemographSConfiguration)deviceConfig).IsValueEncryptionActiv).Trim()
             };
 
             batchReport.IsUnitNotReleased = ((batchReport.Status & 1) == 1);                 // Bit 0: Der Logger gehört nicht zu der zum aktuellen Archiv zugehörenden Anlage(Logger wurde nicht frei geschaltet).
@@ -1551,11 +1551,11 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                 IsHour25 = br.ReadByte() > 0,
                 Category = this.GetTextMessagesCategory(br.ReadByte()),
                 Id = 0,
-                UserId = RecorderStorageInterpreter2.ReadAnsiString(br, br.ReadByte(), config.IsValueEncryptionActiv).Trim(),
-                UserName = RecorderStorageInterpreter2.ReadAnsiString(br, br.ReadByte(), config.IsValueEncryptionActiv).Trim(),
-                Text = RecorderStorageInterpreter2.ReadAnsiString(br, br.ReadByte(), config.IsValueEncryptionActiv).Trim(),
-                Reference = RecorderStorageInterpreter2.ReadAnsiString(br, br.ReadByte(), config.IsValueEncryptionActiv).Trim(),
-                Reserve = RecorderStorageInterpreter2.ReadAnsiString(br, br.ReadByte(), config.IsValueEncryptionActiv).Trim()
+                UserId = ReadAnsiString(br, br.ReadByte(), config.IsValueEncryptionActiv).Trim(),
+                UserName = ReadAnsiString(br, br.ReadByte(), config.IsValueEncryptionActiv).Trim(),
+                Text = ReadAnsiString(br, br.ReadByte(), config.IsValueEncryptionActiv).Trim(),
+                Reference = ReadAnsiString(br, br.ReadByte(), config.IsValueEncryptionActiv).Trim(),
+                Reserve = ReadAnsiString(br, br.ReadByte(), config.IsValueEncryptionActiv).Trim()
             };
         }
 

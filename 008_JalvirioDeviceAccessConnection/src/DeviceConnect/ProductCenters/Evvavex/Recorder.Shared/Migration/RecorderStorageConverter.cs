@@ -9,16 +9,6 @@ using System.Text;
 using System.Threading;
 using Jalvirio.DeviceAccess.Common;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM.Configuration;
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.TAlarmUnitPresets;
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.TImpExpDataIdx;
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.TImpExpDataIdx.Crc;
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.TImpExpDataInit;
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.TImpExpDataInit.Crc;
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.TImpExpDataInit.Max;
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.TIntDisplInfo;
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.TIValueList;
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.TIValuePresets;
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.TUnitSetup;
 using Jalvirio.DeviceAccess.Resources;
 using Jalvirio.Shared.File;
 using Jalvirio.Shared.IO;
@@ -342,7 +332,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                         }
 
                         //Copy the bytes to the new file
-                        FileHelper.Copy(newDataFilePath, path, currentPosition, currentPosition + bytesPerDisk, false);
+                        CopyFileBytes(newDataFilePath, path, currentPosition, currentPosition + bytesPerDisk);
 
                         currentPosition += bytesPerDisk;
                         restBytes -= bytesPerDisk;
@@ -757,8 +747,8 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
 
         private void FireDataImported(OnDataImportedEventArgs args)
         {
-            if (gl != null)
-                gl(this, args);
+            if (OnDataImported != null)
+                OnDataImported(this, args);
             GC.Collect();
         }
 
@@ -769,8 +759,8 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
 
         private void FireDataImportProgress(OnDataImportProgressEventArgs args)
         {
-            if (gm != null)
-                gm(this, args);
+            if (OnDataImportProgress != null)
+                OnDataImportProgress(this, args);
         }
 
         #region Dispose

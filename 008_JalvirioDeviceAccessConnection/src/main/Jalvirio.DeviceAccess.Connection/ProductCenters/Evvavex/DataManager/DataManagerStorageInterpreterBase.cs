@@ -41,7 +41,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager
 
         protected DataManagerStorageInterpreterBase()
         {
-            crc16Helper = new CRC16Helper(CRC16Helper.InitialCrcValue.Nonzero1);
+            crc16Helper = new CRC16Helper(CRC16Helper.InitialCrcValue.NonZero1);
         }
 
         #endregion
@@ -69,7 +69,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager
                     br.ReadUInt32();
                     br.ReadByte();//Device Type Major
 
-                    if (tagStart != (ushort)TagIdentifier.ConfigurationStart)
+                    if (tagStart != (ushort)DataManagerConfigChars.ConfigStart)
                         return MassStorageQuality.MassStorageNotKnown;
 
                     return IsConfigurationKnown(br) ? MassStorageQuality.Ok : MassStorageQuality.MassStorageDamaged;
@@ -394,7 +394,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager
 
                         var posConfigBlockStart = br.BaseStream.Position;
                         var tag = br.ReadUInt16(); // 2 Bytes
-                        if (tag != (ushort)TagIdentifier.ConfigurationStart)
+                        if (tag != (ushort)DataManagerConfigChars.ConfigStart)
                         {
                             retList[retList.Count - 1].IsDamaged = true;
                             Logger.Error("DataManagerStorageInterpreterBase.SplitConfigMassStorage: Invalid configuration data block start tag.",
@@ -464,7 +464,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager
                     var configid = br.ReadUInt32();
 
                     var dataBlockDamaged = false;
-                    if (tag != (ushort)TagIdentifier.DataStart)
+                    if (tag != (ushort)DataManagerConfigChars.DataStart)
                     {
                         dataBlockDamaged = true;
                         Logger.Error("DataManagerStorageInterpreterBase.SplitMassStorage: Can't find StartTag", DeviceAccessCodes.WrongMassStorage);
@@ -548,7 +548,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager
                 if (val2 == 0xFE && val1 == 0x09)
                 {
                     var val = br.ReadUInt16();
-                    if (val == (ushort)TagIdentifier.DataStart)
+                    if (val == (ushort)DataManagerConfigChars.DataStart)
                     {
                         //DataBlockStart Value detected. 
                         br.BaseStream.Position -= 2;
@@ -656,7 +656,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager
                 while (br.BaseStream.Position < br.BaseStream.Length)
                 {
                     var tag = br.ReadUInt16();
-                    if (tag != (ushort)TagIdentifier.DataStart)
+                    if (tag != (ushort)DataManagerConfigChars.DataStart)
                     {
                         Logger.Error("DataManagerStorageInterpreterBase.ReadBeginTime Wront Start Tag.", DeviceAccessCodes.WrongMassStorage);
                         return null;

@@ -1,19 +1,14 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Jalvirio.DeviceAccess.Configuration;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Channels;
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Values;
 using Jalvirio.DeviceAccess.Connection.Shared;
 using Jalvirio.DeviceAccess.Connection.Shared.Channels;
 using Jalvirio.DeviceAccess.Connection.Shared.Configuration;
-using Jalvirio.DeviceAccess.Converter;
 using Jalvirio.DeviceAccess.Resources;
-using Jalvirio.DeviceAccess.Storage;
-using Lanlavan.Fdm.AutoRanging;
+using AutoRanging;
 using Microsoft.Deployment.Compression;
 using Microsoft.Deployment.Compression.Cab;
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Serialization;
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Migration
 {

@@ -8,15 +8,11 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
     using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memograph.Reports;
     using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM.Configuration;
     using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM.Reports;
-    using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM.Values;
     using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographS.Configuration;
     using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Configuration;
-    using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Migration.RecordWinLegacy;
     using Jalvirio.DeviceAccess.Connection.Shared.Channels;
     using Jalvirio.DeviceAccess.Connection.Shared.Configuration;
     using Jalvirio.DeviceAccess.Connection.Shared.Reports;
-    using Jalvirio.DeviceAccess.Connection.Shared.Reports.History;
-    using Jalvirio.DeviceAccess.Connection.Shared.Sensors;
     using System;
     using System.Collections.Generic;
     using System.IO;
@@ -345,7 +341,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                     {
                         if (groupSettg.Data.GroupNr >= highestGroupNr)
                         {
-                            highestGroupNr = groupSettg.Data.GroupNr;
+                            highestGroupNr = (ushort)groupSettg.Data.GroupNr;
                         }
                         groups.Add((T)Activator.CreateInstance(typeof(T)));
                         group = groups[groups.Count - 1];

@@ -1,30 +1,17 @@
 using System;
 using System.Collections.Generic;
-using EH.Fdm.Common.Logging;
-using EH.Fdm.Common.Properties;
-using Jalvirio.DeviceAccess.Connection.Communication;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Reports;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Configuration;
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Events;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Messages;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Channels;
 using Jalvirio.DeviceAccess.Connection.Shared.Configuration;
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.FileInfo;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Commands;
-using Jalvirio.DeviceAccess.Connection.Shared.Values;
 using Jalvirio.DeviceAccess.Connection.Shared.Reports;
-using Jalvirio.DeviceAccess.Connection.Shared.Configuration.Settings.Linearization;
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Settings;
-using Jalvirio.DeviceAccess.Connection.Shared.Settings;
-using Jalvirio.DeviceAccess.Connection.Shared.Collections;
 using Jalvirio.DeviceAccess.Connection.Shared.Messages;
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Channels.Math;
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Settings.InputSettings;
 using Jalvirio.DeviceAccess.Connection.Shared.Channels;
 using Microsoft.Deployment.Compression;
 using Microsoft.Deployment.Compression.Cab;
-using Lanlavan.Fdm.AutoRanging;
-using Jalvirio.DeviceAccess.Resources.Properties;
+using AutoRanging;
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Migration
 {
@@ -61,11 +48,11 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                     {
                         digiReport.Mode = (diChannel.Mode == RecorderDigitalChannel.DigitalInputTypes.EventAndOperationTime ||
                                            diChannel.Mode == RecorderDigitalChannel.DigitalInputTypes.OperationalTime) ?
-                                          RecorderDataBlockBase.ValueModeKeys.FirstWindow : RecorderDataBlockBase.ValueModeKeys.Undefined;
+                                          RecorderDataBlockBase.ValueModeKeys.OperationTime : RecorderDataBlockBase.ValueModeKeys.None;
                     }
                     else
                     {
-                        digiReport.Mode = (digitalReport.Data.Flags & 64) == 64 ? RecorderDataBlockBase.ValueModeKeys.FirstWindow : RecorderDataBlockBase.ValueModeKeys.Undefined;
+                        digiReport.Mode = (digitalReport.Data.Flags & 64) == 64 ? RecorderDataBlockBase.ValueModeKeys.OperationTime : RecorderDataBlockBase.ValueModeKeys.None;
                     }
 
                     TSpecialData special = GetSpecialData(digitalReport.Data.Channel, digitalReport.Data.StartDateTime, digitalReport.Data.DateTime);

@@ -1,6 +1,5 @@
 using System;
 using Jalvirio.DeviceAccess.Connection.Shared.Channels;
-using Jalvirio.DeviceAccess.Transport.Shared.Storage;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Configuration;
 
 using TMemoryStructureIndex = System.Int64;
@@ -13,12 +12,6 @@ using TMemoryAlarmIndexValue = System.Int16;
 using TMemoryChannelValue = System.Int16;
 using TMemoryFlag = System.Int64;
 
-using TAnalogReport = Jalvirio.DeviceAccess.Transport.Shared.Storage.AnalogReport;
-using TAnalogValue = Jalvirio.DeviceAccess.Transport.Shared.Storage.AnalogValue;
-using TDigitalValue = Jalvirio.DeviceAccess.Transport.Shared.Storage.DigitalValue;
-using TDigitalEvent = Jalvirio.DeviceAccess.Transport.Shared.Storage.DigitalEvent;
-using TAnalogEvent = Jalvirio.DeviceAccess.Transport.Shared.Storage.AnalogEvent;
-using TMathValue = Jalvirio.DeviceAccess.Transport.Shared.Storage.MathValue;
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Migration
 {

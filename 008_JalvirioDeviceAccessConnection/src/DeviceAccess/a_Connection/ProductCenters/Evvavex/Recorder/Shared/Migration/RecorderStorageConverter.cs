@@ -7,17 +7,11 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
-using Eh.DataExchange.Connection.ProductCenter.Shared.Enums;
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Shared.Data;
 using Jalvirio.DeviceAccess.Connection.Shared.Configuration;
 using Jalvirio.DeviceAccess.Connection.Shared.EventArguments;
 using Jalvirio.DeviceAccess.Resources;
 using Jalvirio.Shared;
 using Jalvirio.Shared.CRC;
-using Jalvirio.Shared.Encryption;
-using Jalvirio.Shared.Encryption.Cryptor;
-using Jalvirio.Shared.Encryption.CryptoStream;
-using Jalvirio.Shared.Extensions;
 using Jalvirio.Shared.IO;
 using Jalvirio.Shared.Logging;
 using Microsoft.Deployment.Compression.Cab;
@@ -41,14 +35,6 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
         private readonly List<string> ProgressImportList = new List<string>();
 
         private static RecorderStorageConverter instance;
-        /// <summary>
-        /// Instance property.
-        /// </summary>
-        public static RecorderStorageConverter Instance
-        {
-            get { return instance ?? (instance = new RecorderStorageConverter()); }
-        }
-
         public event EventHandler<OnDataImportedEventArgs> OnDataImported;
         public event EventHandler<OnDataImportProgressEventArgs> OnDataImportProgress;
 

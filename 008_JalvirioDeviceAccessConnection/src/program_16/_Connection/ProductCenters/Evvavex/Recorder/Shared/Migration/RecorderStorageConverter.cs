@@ -31,7 +31,7 @@ using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memograph
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Configuration;
 using Jalvirio.DeviceAccess.Connection.Shared.Channels;
 using Jalvirio.DeviceAccess.Connection.Shared.Configuration;
-using Jalvirio.DeviceAccess.Connection.Shared.DeviceRecordData;
+using static Jalvirio.DeviceAccess.Connection.Shared.DeviceRecordData;
 using Jalvirio.DeviceAccess.Connection.Shared.EventArguments;
 using Jalvirio.DeviceAccess.Connection.Shared.Messages;
 using Jalvirio.DeviceAccess.Connection.Shared.Reports;
@@ -141,7 +141,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                 block1.Messages = this.GetMessages<EcographTTextMessage>(impExpInit);
                 block1.Reports = this.GetAnalogReports<EcographTAnalogReport>(block1.DeviceConfiguration.Channels, block1.DeviceConfiguration);
                 block1.Reports.AddRange(this.GetDigitalReports<EcographTDigitalReport>(block1.DeviceConfiguration));
-                block1.Groups = RecorderStorageConverter.GetBlockGroups(block1.DeviceConfiguration);
+                block1.Groups = this.GetBlockGroups(block1.DeviceConfiguration);
                 block1.Quality = MassStorageQuality.Ok;
                 this.AddDatablockTimeRange((RecorderDataBlockBase) block1);
             }
@@ -156,7 +156,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                 block1.Messages = this.GetMessages<EcographTextMessage>(impExpInit);
                 block1.Reports = this.GetAnalogReports<EcographAnalogReport>(block1.DeviceConfiguration.Channels, block1.DeviceConfiguration);
                 block1.Reports.AddRange(this.GetDigitalReports<EcographDigitalReport>(block1.DeviceConfiguration));
-                block1.Groups = RecorderStorageConverter.GetBlockGroups(block1.DeviceConfiguration);
+                block1.Groups = this.GetBlockGroups(block1.DeviceConfiguration);
                 block1.Quality = MassStorageQuality.Ok;
                 this.AddDatablockTimeRange((RecorderDataBlockBase) block1);
             }
@@ -171,7 +171,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                 block1.Messages = this.GetMessages<EcographATextMessage>(impExpInit);
                 block1.Reports = this.GetAnalogReports<EcographAAnalogReport>(block1.DeviceConfiguration.Channels, block1.DeviceConfiguration);
                 block1.Reports.AddRange(this.GetDigitalReports<EcographADigitalReport>(block1.DeviceConfiguration));
-                block1.Groups = RecorderStorageConverter.GetBlockGroups(block1.DeviceConfiguration);
+                block1.Groups = this.GetBlockGroups(block1.DeviceConfiguration);
                 block1.Quality = MassStorageQuality.Ok;
                 this.AddDatablockTimeRange((RecorderDataBlockBase) block1);
             }
@@ -186,7 +186,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                 block1.Messages = this.GetMessages<EcographCTextMessage>(impExpInit);
                 block1.Reports = this.GetAnalogReports<EcographCAnalogReport>(block1.DeviceConfiguration.Channels, block1.DeviceConfiguration);
                 block1.Reports.AddRange(this.GetDigitalReports<EcographCDigitalReport>(block1.DeviceConfiguration));
-                block1.Groups = RecorderStorageConverter.GetBlockGroups(block1.DeviceConfiguration);
+                block1.Groups = this.GetBlockGroups(block1.DeviceConfiguration);
                 block1.Quality = MassStorageQuality.Ok;
                 this.AddDatablockTimeRange((RecorderDataBlockBase) block1);
             }
@@ -201,7 +201,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                 block1.Messages = this.GetMessages<MemographTextMessage>(impExpInit);
                 block1.Reports = this.GetAnalogReports<MemographAnalogReport>(block1.DeviceConfiguration.Channels, block1.DeviceConfiguration);
                 block1.Reports.AddRange(this.GetDigitalReports<MemographDigitalReport>(block1.DeviceConfiguration));
-                block1.Groups = RecorderStorageConverter.GetBlockGroups(block1.DeviceConfiguration);
+                block1.Groups = this.GetBlockGroups(block1.DeviceConfiguration);
                 block1.Quality = MassStorageQuality.Ok;
                 this.AddDatablockTimeRange((RecorderDataBlockBase) block1);
             }
@@ -216,7 +216,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                 block1.Messages = this.GetMessages<MemographSTextMessage>(impExpInit);
                 block1.Reports = this.GetAnalogReports<MemographSAnalogReport>(block1.DeviceConfiguration.Channels, block1.DeviceConfiguration);
                 block1.Reports.AddRange(this.GetDigitalReports<MemographSDigitalReport>(block1.DeviceConfiguration));
-                block1.Groups = RecorderStorageConverter.GetBlockGroups(block1.DeviceConfiguration);
+                block1.Groups = this.GetBlockGroups(block1.DeviceConfiguration);
                 block1.Quality = MassStorageQuality.Ok;
                 this.AddDatablockTimeRange((RecorderDataBlockBase) block1);
             }
@@ -231,10 +231,10 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                 block1.Messages = this.GetMessages<MemographMTextMessage>(impExpInit);
                 block1.Reports = this.GetAnalogReports<MemographMAnalogReport>(block1.DeviceConfiguration.Channels, block1.DeviceConfiguration);
                 block1.Reports.AddRange(this.GetDigitalReports<MemographMDigitalReport>(block1.DeviceConfiguration));
-                block1.Reports.AddRange(RecorderStorageConverter.GetExternalAndWasteWaterReport(block1.DeviceConfiguration, impExpInit));
-                block1.Reports.AddRange(RecorderStorageConverter.GetBatchReports(block1.DeviceConfiguration));
-                block1.Reports.AddRange(RecorderStorageConverter.GetAlarmReports(block1.DeviceConfiguration));
-                block1.Groups = RecorderStorageConverter.GetBlockGroups(block1.DeviceConfiguration);
+                block1.Reports.AddRange(this.GetExternalAndWasteWaterReport(block1.DeviceConfiguration, impExpInit));
+                block1.Reports.AddRange(this.GetBatchReports(block1.DeviceConfiguration));
+                block1.Reports.AddRange(this.GetAlarmReports(block1.DeviceConfiguration));
+                block1.Groups = this.GetBlockGroups(block1.DeviceConfiguration);
                 block1.Quality = MassStorageQuality.Ok;
                 this.AddDatablockTimeRange((RecorderDataBlockBase) block1);
             }
@@ -295,13 +295,13 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                     Period = data.Data.DateTime.Subtract(data.Data.StartDateTime) + (this.IsMemoM ? new TimeSpan(10000000L) : new TimeSpan(0L)),
                     ChannelNumber = channel.Number,
                     IsHour25 = data.Data.AddHour,
-                    ValueLimit = RecorderStorageConverter.GetAnalogReportLimit(data.Data.Flags),
-                    ValueState = RecorderStorageConverter.GetAnalogReportState(data.Data.Flags),
-                    ValueType = RecorderStorageConverter.GetAnalogReportType(data.Data.Flags),
-                    Type = RecorderStorageConverter.GetReportType(data.FileName, config),
+                    ValueLimit = this.GetAnalogReportLimit(data.Data.Flags),
+                    ValueState = this.GetAnalogReportState(data.Data.Flags),
+                    ValueType = this.GetAnalogReportType(data.Data.Flags),
+                    Type = this.GetReportType(data.FileName, config),
                     Counter = data.Data.Value,
-                    TotalCounter = RecorderStorageConverter.GetTotalCounter(data.Data.Channel, data.Data.StartDateTime),
-                    CounterLimit = RecorderStorageConverter.GetAnalogReportLimit(data.Data.Flags)
+                    TotalCounter = this.GetTotalCounter(data.Data.Channel, data.Data.StartDateTime),
+                    CounterLimit = this.GetAnalogReportLimit(data.Data.Flags)
                 } : (IDeviceReport) new EcographTAnalogReport()
                 {
                     Begin = data.Data.StartDateTime,
@@ -309,13 +309,13 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                     Period = data.Data.DateTime.Subtract(data.Data.StartDateTime),
                     ChannelNumber = channel.Number,
                     IsHour25 = data.Data.AddHour,
-                    ValueLimit = RecorderStorageConverter.GetAnalogReportLimit(data.Data.Flags),
-                    ValueState = RecorderStorageConverter.GetAnalogReportState(data.Data.Flags),
-                    ValueType = RecorderStorageConverter.GetAnalogReportType(data.Data.Flags),
-                    Type = RecorderStorageConverter.GetReportType(data.FileName, config),
+                    ValueLimit = this.GetAnalogReportLimit(data.Data.Flags),
+                    ValueState = this.GetAnalogReportState(data.Data.Flags),
+                    ValueType = this.GetAnalogReportType(data.Data.Flags),
+                    Type = this.GetReportType(data.FileName, config),
                     Counter = data.Data.Value,
-                    TotalCounter = RecorderStorageConverter.GetTotalCounter(data.Data.Channel, data.Data.StartDateTime),
-                    CounterLimit = RecorderStorageConverter.GetAnalogReportLimit(data.Data.Flags)
+                    TotalCounter = this.GetTotalCounter(data.Data.Channel, data.Data.StartDateTime),
+                    CounterLimit = this.GetAnalogReportLimit(data.Data.Flags)
                 };
             }
 
@@ -328,13 +328,13 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                     Period = data.Data.DateTime.Subtract(data.Data.StartDateTime) + (this.IsMemoM ? new TimeSpan(10000000L) : new TimeSpan(0L)),
                     ChannelNumber = channel.Number,
                     IsHour25 = data.Data.AddHour,
-                    ValueLimit = RecorderStorageConverter.GetAnalogReportLimit(data.Data.Flags),
-                    ValueState = RecorderStorageConverter.GetAnalogReportState(data.Data.Flags),
-                    ValueType = RecorderStorageConverter.GetAnalogReportType(data.Data.Flags),
-                    Type = RecorderStorageConverter.GetReportType(data.FileName, config),
+                    ValueLimit = this.GetAnalogReportLimit(data.Data.Flags),
+                    ValueState = this.GetAnalogReportState(data.Data.Flags),
+                    ValueType = this.GetAnalogReportType(data.Data.Flags),
+                    Type = this.GetReportType(data.FileName, config),
                     Counter = data.Data.Value[0],
-                    TotalCounter = RecorderStorageConverter.GetTotalCounter(data.Data.Channel, data.Data.StartDateTime),
-                    CounterLimit = RecorderStorageConverter.GetAnalogReportLimit(data.Data.Flags)
+                    TotalCounter = this.GetTotalCounter(data.Data.Channel, data.Data.StartDateTime),
+                    CounterLimit = this.GetAnalogReportLimit(data.Data.Flags)
                 } : (IDeviceReport) new EcographTAnalogReport()
                 {
                     Begin = data.Data.StartDateTime,
@@ -342,13 +342,13 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                     Period = data.Data.DateTime.Subtract(data.Data.StartDateTime),
                     ChannelNumber = channel.Number,
                     IsHour25 = data.Data.AddHour,
-                    ValueLimit = RecorderStorageConverter.GetAnalogReportLimit(data.Data.Flags),
-                    ValueState = RecorderStorageConverter.GetAnalogReportState(data.Data.Flags),
-                    ValueType = RecorderStorageConverter.GetAnalogReportType(data.Data.Flags),
-                    Type = RecorderStorageConverter.GetReportType(data.FileName, config),
+                    ValueLimit = this.GetAnalogReportLimit(data.Data.Flags),
+                    ValueState = this.GetAnalogReportState(data.Data.Flags),
+                    ValueType = this.GetAnalogReportType(data.Data.Flags),
+                    Type = this.GetReportType(data.FileName, config),
                     Counter = data.Data.Value[0],
-                    TotalCounter = RecorderStorageConverter.GetTotalCounter(data.Data.Channel, data.Data.StartDateTime),
-                    CounterLimit = RecorderStorageConverter.GetAnalogReportLimit(data.Data.Flags)
+                    TotalCounter = this.GetTotalCounter(data.Data.Channel, data.Data.StartDateTime),
+                    CounterLimit = this.GetAnalogReportLimit(data.Data.Flags)
                 };
             }
 
@@ -361,8 +361,8 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                     Period = data.Data.DateTime.Subtract(data.Data.StartDateTime) + (this.IsMemoM ? new TimeSpan(10000000L) : new TimeSpan(0L)),
                     ChannelNumber = channel.Number,
                     IsHour25 = data.Data.AddHour,
-                    Type = RecorderStorageConverter.GetReportType(data.FileName, config),
-                    TotalCounter = RecorderStorageConverter.GetTotalCounter(data.Data.Channel, data.Data.StartDateTime),
+                    Type = this.GetReportType(data.FileName, config),
+                    TotalCounter = this.GetTotalCounter(data.Data.Channel, data.Data.StartDateTime),
                     Counter = data.Data.Value
                 } : (IDeviceReport) new EcographTDigitalReport()
                 {
@@ -371,8 +371,8 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                     Period = data.Data.DateTime.Subtract(data.Data.StartDateTime),
                     ChannelNumber = channel.Number,
                     IsHour25 = data.Data.AddHour,
-                    Type = RecorderStorageConverter.GetReportType(data.FileName, config),
-                    TotalCounter = RecorderStorageConverter.GetTotalCounter(data.Data.Channel, data.Data.StartDateTime),
+                    Type = this.GetReportType(data.FileName, config),
+                    TotalCounter = this.GetTotalCounter(data.Data.Channel, data.Data.StartDateTime),
                     Counter = data.Data.Value
                 };
             }
@@ -386,7 +386,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                     Period = data.Data.DateTime.Subtract(data.Data.StartDateTime) + (this.IsMemoM ? new TimeSpan(10000000L) : new TimeSpan(0L)),
                     ChannelNumber = channel.Number,
                     IsHour25 = data.Data.AddHour,
-                    Type = RecorderStorageConverter.GetReportType(data.FileName, config),
+                    Type = this.GetReportType(data.FileName, config),
                     TotalCounter = data.Data.Value[0],
                     Counter = data.Data.Value[0]
                 } : (IDeviceReport) new EcographTDigitalReport()
@@ -396,7 +396,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                     Period = data.Data.DateTime.Subtract(data.Data.StartDateTime),
                     ChannelNumber = channel.Number,
                     IsHour25 = data.Data.AddHour,
-                    Type = RecorderStorageConverter.GetReportType(data.FileName, config),
+                    Type = this.GetReportType(data.FileName, config),
                     TotalCounter = data.Data.Value[0],
                     Counter = data.Data.Value[0]
                 };

@@ -565,7 +565,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Co
              
                 args.Configuration = config;
                 
-                if(parseError != MassStorageQuality.Full_data_set)
+                if(parseError != MassStorageQuality.Ok)
                     SetEvtArgsError(args, parseError);
 
                 PathHelper.Delete(tmpPath);

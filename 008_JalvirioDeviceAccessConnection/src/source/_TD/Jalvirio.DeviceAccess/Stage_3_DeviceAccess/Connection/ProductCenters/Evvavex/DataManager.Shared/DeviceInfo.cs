@@ -29,22 +29,22 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Sh
 
             switch (identity.ModuleId)
             {
-                case CDIModuleIds.RecorderMemographWasteWater:
+                case CDIModuleIds.Heatcounter:
                     DeviceSubType = DeviceClientBase.DeviceSubTypeKeys.DM_Heatcounter;
                     DeviceType = DeviceClientBase.DeviceTypeKeys.DataManagerCompact;
                     DeviceClient = typeof (DataManagerCompactClient);
                     break;
-                case CDIModuleIds.MemographSteam:
+                case CDIModuleIds.Steamcounter:
                     DeviceSubType = DeviceClientBase.DeviceSubTypeKeys.DM_Steamcounter;
                     DeviceType = DeviceClientBase.DeviceTypeKeys.DataManagerCompact;
                     DeviceClient = typeof(DataManagerCompactClient);
                     break;
-                case CDIModuleIds.MemographControlledReset:
+                case CDIModuleIds.Batchcontroller:
                     DeviceSubType = DeviceClientBase.DeviceSubTypeKeys.DM_Batchcontroller;
                     DeviceType = DeviceClientBase.DeviceTypeKeys.DataManagerCompact;
                     DeviceClient = typeof(DataManagerCompactClient);
                     break;
-                case CDIModuleIds.Undefined:
+                case CDIModuleIds.None:
                     DeviceSubType = DeviceClientBase.DeviceSubTypeKeys.None;
                     DeviceType = DeviceClientBase.DeviceTypeKeys.DataManagerCompact;
                     DeviceClient = typeof (DataManagerCompactClient);

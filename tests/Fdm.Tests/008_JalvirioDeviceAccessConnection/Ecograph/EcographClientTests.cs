@@ -1,0 +1,190 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using Jalvirio.DeviceAccess.Common;
+using Jalvirio.DeviceAccess.Communication.PCW;
+using Jalvirio.DeviceAccess.Communication.PCW.Shared;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecograph;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecograph.Channels;
+using Jalvirio.DeviceAccess.Connection.Shared;
+using Jalvirio.DeviceAccess.Connection.Shared.EventArguments;
+using Xunit;
+
+namespace Fdm.Tests.DeviceAccessConnection
+{
+    // An Ecograph read online over PCW/TCP: the test plays the recorder on 127.0.0.1.
+    [Collection("PCW protocol adapter")]
+    public class EcographClientTests
+    {
+        private const byte SOH = 0x01, STX = 0x02, ETX = 0x03, EOT = 0x04;
+        private static readonly DateTime Epoch = new DateTime(1984, 1, 1);
+        private static readonly DateTime Begin = new DateTime(2026, 3, 1, 8, 0, 0);
+
+        private static byte[] Text(string text, int length)
+        {
+            var bytes = new byte[length];
+            Encoding.ASCII.GetBytes(text).CopyTo(bytes, 0);
+            return bytes;
+        }
+
+        private static byte[] U16(int value) => new[] { (byte)(value >> 8), (byte)value };
+
+        private static byte[] U32(long value) => new[] { (byte)(value >> 24), (byte)(value >> 16), (byte)(value >> 8), (byte)value };
+
+        private static byte[] Join(params byte[][] parts) => parts.SelectMany(p => p).ToArray();
+
+        // A description block of the configuration: id, number, length (header included), content.
+        private static byte[] Desc(byte id, byte number, byte[] content) => Join(new[] { id, number }, U16(content.Length + 4), content);
+
+        // Ecograph configuration: one analog channel (0..100 %, 1 decimal), one unused digital channel,
+        // one group recording the analog channel as average, one system message.
+        internal static byte[] Configuration()
+        {
+            var general = Join(Text("ELU00001", 8), Text("V1.02.03", 10), Text("12345678", 8), Text("Boiler 1", 20),
+                U16(1), U16(1), U16(0), U16(1), U16(0), U16(0),      // analog, digital, limits, system, limit, state messages
+                U16(0), U16(1000), U16(0x8001), U16(0x7FFE),         // range norm begin/end, under/over range limit
+                U16(0x8002), U16(0x7FFF), U16(0x8003), new byte[12]); // under/over range id, invalid id, dummy
+            var analog = Join(U16(1), Text("Temp", 10), Text("%", 6), U16(1), U16(1), U16(0), Text("KKS", 14),
+                U32(0), U32(1000), U32(0), U32(1000), U32(0), U16(1000), U16(0), Text("", 6), new byte[12]);
+            var digital = Join(U16(0), Text("", 10), Text("", 14), U16(0), U16(0), Text("", 6), U16(0), U16(0),
+                Text("", 6), Text("", 6), U16(0), U16(0), U16(0), new byte[12]);
+            var noChannel = U16(0xFFFF);
+            var group = Join(U16(1), Text("Group 1", 18),
+                U16(1), noChannel, noChannel, noChannel, noChannel, noChannel,       // analog channel numbers
+                U16(0), noChannel, noChannel, noChannel, noChannel, noChannel,       // mode: average
+                noChannel, noChannel, noChannel, noChannel, noChannel, noChannel,    // digital channel numbers
+                U16(0), new byte[12]);
+            return Join(new byte[] { 0x05 }, Desc(0x10, 0, general), Desc(0x11, 1, analog), Desc(0x12, 0, digital),
+                Desc(0x13, 1, group), Desc(0x14, 0, Join(Text("Power on", 22), new byte[12])));
+        }
+
+        // One data block: two data sets of group 1, a minute apart, with the raw values given.
+        internal static byte[] DataBlock(short first, short second)
+        {
+            Func<byte, short, byte[]> set = (delta, raw) => new byte[] { 6, delta, 0x40 | 1, (byte)(raw >> 8), (byte)raw, 6 };
+            var begin = (long)(Begin - Epoch).TotalSeconds;
+            var body = Join(new byte[] { SOH }, U16(0), U16(34), new byte[] { 0 }, U32(begin), set(0, first), set(60, second),
+                U32(0), U32(begin + 60));
+            byte bcc = 0;
+            foreach (var b in body) bcc ^= b;
+            return Join(body, new[] { bcc }, U16(34), new[] { ETX });
+        }
+
+        // The recorder: answers each framed request (V, tag, DB, DI, DK, DA); the DC bytes (EOT, '$') get no answer.
+        private static Task Recorder(TcpListener listener, byte[] configuration, byte[] data, List<string> requests)
+        {
+            var adapter = PCWProtocolAdapter.Instance;
+            var answers = new Dictionary<string, byte[]>
+            {
+                { "V", Encoding.ASCII.GetBytes("0ELU00001V01.02.03CPU47110" + "0000000000000001") },
+                { "R", Encoding.ASCII.GetBytes("0Boiler 1") },
+                { "DB", Encoding.ASCII.GetBytes("00") },
+                { "DI", Encoding.ASCII.GetBytes("1") },
+                { "DK", Join(Encoding.ASCII.GetBytes("F0"), configuration) },
+                { "DA", Join(Encoding.ASCII.GetBytes("F0"), data) }
+            };
+            return Task.Run(() =>
+            {
+                using (var client = listener.AcceptTcpClient())
+                {
+                    var stream = client.GetStream();
+                    int b;
+                    while ((b = ReadByte(stream)) >= 0)
+                    {
+                        if (b == EOT)
+                        {
+                            stream.ReadByte();
+                            continue;
+                        }
+                        if (b != SOH)
+                        {
+                            continue;
+                        }
+                        var frame = new List<byte> { SOH };
+                        while ((b = stream.ReadByte()) >= 0 && b != ETX)
+                        {
+                            frame.Add((byte)b);
+                        }
+                        stream.ReadByte(); // BCC
+                        var request = Encoding.ASCII.GetString(frame.Skip(4).ToArray());
+                        lock (requests)
+                        {
+                            requests.Add(request);
+                        }
+                        var answer = answers.FirstOrDefault(a => request.StartsWith(a.Key)).Value;
+                        if (answer != null)
+                        {
+                            var wrapped = adapter.Wrap(answer);
+                            stream.Write(wrapped, 0, wrapped.Length);
+                        }
+                    }
+                }
+            });
+        }
+
+        private static int ReadByte(Stream stream)
+        {
+            try
+            {
+                return stream.ReadByte();
+            }
+            catch (IOException)
+            {
+                return -1; // the client reset the connection
+            }
+        }
+
+        [Fact]
+        public void ConfigurationAndRecordDataAreReadFromTheRecorder()
+        {
+            var requests = new List<string>();
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            try
+            {
+                var recorder = Recorder(listener, Configuration(), DataBlock(425, -100), requests);
+                int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+                using (var communication = new PCWEthernetCommunication("127.0.0.1", port, 1, 3000, 3000, false, 1))
+                {
+                    Assert.True(communication.Connect());
+                    var client = new EcographClient(communication);
+                    var info = client.Initialize();
+                    Assert.Equal("ELU00001", info.Name);
+                    Assert.Equal("Boiler 1", info.Tag);
+
+                    DeviceConfigDataEventArgs configArgs = null;
+                    DeviceRecordDataEventArgs dataArgs = null;
+                    var done = new AutoResetEvent(false);
+                    client.OnReadConfiguration += (s, e) => { configArgs = e; done.Set(); };
+                    client.OnRecordDataChanged += (s, e) => { dataArgs = e; done.Set(); };
+
+                    client.BeginReadConfiguration(DeviceClientIds.Client1, 1);
+                    Assert.True(done.WaitOne(20000));
+                    Assert.Null(configArgs.ErrorMessage);
+                    var channel = Assert.IsType<EcographAnalogChannel>(Assert.Single(configArgs.Configuration.Channels));
+                    Assert.Equal("Temp", channel.Name);
+                    Assert.Equal(100f, channel.UpperScale);
+
+                    client.BeginReadRecordData(DeviceClientIds.Client1, 2);
+                    Assert.True(done.WaitOne(20000));
+                    var values = dataArgs.Result.DataBlock.SelectMany(d => d.Values).Cast<EcographAnalogValue>().ToList();
+                    Assert.Equal(new[] { 42.5f, -10f }, values.Select(v => v.Value));
+                    Assert.Equal(new[] { Begin, Begin.AddMinutes(1) }, values.Select(v => v.TimeStamp));
+                }
+                recorder.Wait(5000);
+            }
+            finally
+            {
+                listener.Stop();
+            }
+            Assert.Contains(requests, r => r.StartsWith("DK"));
+            Assert.Contains(requests, r => r.StartsWith("DA"));
+        }
+    }
+}

@@ -1,0 +1,168 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Migration;
+using Jalvirio.Shared.CRC;
+using Xunit;
+
+namespace Fdm.Tests.DeviceAccessConnection
+{
+    public class ReadWinImportTests : IDisposable
+    {
+        private readonly string _dir = Path.Combine(Path.GetTempPath(), "readwin-" + Guid.NewGuid().ToString("N"));
+
+        public ReadWinImportTests()
+        {
+            Directory.CreateDirectory(_dir);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(_dir, true);
+        }
+
+        /// <summary>An uncompressed cabinet (MSCF) with one folder holding the files.</summary>
+        private static byte[] Cabinet(params KeyValuePair<string, byte[]>[] files)
+        {
+            var data = files.SelectMany(f => f.Value).ToArray();
+            var blocks = Enumerable.Range(0, (data.Length + 32767) / 32768).Select(i => data.Skip(i * 32768).Take(32768).ToArray()).ToList();
+            var fileEntries = files.Sum(f => 16 + Encoding.ASCII.GetByteCount(f.Key) + 1);
+            var dataStart = 36 + 8 + fileEntries;
+            var total = dataStart + blocks.Sum(b => 8 + b.Length);
+            var stream = new MemoryStream();
+            var writer = new BinaryWriter(stream);
+            writer.Write(Encoding.ASCII.GetBytes("MSCF"));
+            writer.Write(0u);
+            writer.Write((uint)total);
+            writer.Write(0u);
+            writer.Write(44u);
+            writer.Write(0u);
+            writer.Write((byte)3);
+            writer.Write((byte)1);
+            writer.Write((ushort)1);
+            writer.Write((ushort)files.Length);
+            writer.Write((ushort)0);
+            writer.Write((ushort)0);
+            writer.Write((ushort)0);
+            writer.Write((uint)dataStart);
+            writer.Write((ushort)blocks.Count);
+            writer.Write((ushort)0);
+            var offset = 0u;
+            foreach (var file in files)
+            {
+                writer.Write((uint)file.Value.Length);
+                writer.Write(offset);
+                writer.Write((ushort)0);
+                writer.Write((ushort)0x5821);
+                writer.Write((ushort)0);
+                writer.Write((ushort)0x20);
+                writer.Write(Encoding.ASCII.GetBytes(file.Key + "\0"));
+                offset += (uint)file.Value.Length;
+            }
+
+            foreach (var block in blocks)
+            {
+                writer.Write(0u);
+                writer.Write((ushort)block.Length);
+                writer.Write((ushort)block.Length);
+                writer.Write(block);
+            }
+
+            return stream.ToArray();
+        }
+
+        /// <summary>ReadWin's export settings: the unit settings (name, type) and no optional records or data files.</summary>
+        private static byte[] ExportSettings(string unitName, byte unitType)
+        {
+            var settings = new byte[2580 + 72 + 512];
+            settings[4] = (byte)unitName.Length;
+            Encoding.ASCII.GetBytes(unitName).CopyTo(settings, 5);
+            settings[90] = unitType;
+            return settings;
+        }
+
+        /// <summary>Writes a .rsd archive: the 53 byte header with the cabinet's CRC-32 (bytes reversed), then the cabinet.</summary>
+        private string WriteArchive(byte[] cabinet, Func<uint, uint> storedCrc)
+        {
+            var cabFile = Path.Combine(_dir, "ExpData.cab");
+            File.WriteAllBytes(cabFile, cabinet);
+            var crc = storedCrc(new CRC32().ComputeFileHash(cabFile));
+            File.Delete(cabFile);
+
+            var path = Path.Combine(_dir, "Line4.rsd");
+            using (var writer = new BinaryWriter(File.Create(path)))
+            {
+                writer.Write(new DateTime(2026, 1, 2).ToOADate());
+                writer.Write(1u);
+                writer.Write(0u);
+                writer.Write(0);
+                writer.Write((byte)4);
+                writer.Write(Encoding.ASCII.GetBytes("1.00".PadRight(20, '\0')));
+                writer.Write(1);
+                writer.Write((uint)cabinet.Length);
+                writer.Write(crc);
+                writer.Write(cabinet);
+            }
+
+            return path;
+        }
+
+        private static uint ReverseBytes(uint value)
+        {
+            return (value >> 24) | ((value >> 8) & 0xFF00) | ((value << 8) & 0xFF0000) | (value << 24);
+        }
+
+        private static List<OnDataImportedEventArgs> Import(string folder)
+        {
+            var imported = new List<OnDataImportedEventArgs>();
+            var done = new ManualResetEvent(false);
+            EventHandler<OnDataImportedEventArgs> onImported = (s, e) => { lock (imported) imported.Add(e); };
+            EventHandler<OnDataImportProgressEventArgs> onProgress = (s, e) => { if (e.Progress >= 100) done.Set(); };
+            var converter = RecorderStorageConverter.Instance;
+            converter.OnDataImported += onImported;
+            converter.OnDataImportProgress += onProgress;
+            try
+            {
+                Assert.True(converter.BeginImportFromReadWin(folder));
+                Assert.True(done.WaitOne(TimeSpan.FromSeconds(60)));
+            }
+            finally
+            {
+                converter.OnDataImported -= onImported;
+                converter.OnDataImportProgress -= onProgress;
+            }
+
+            return imported;
+        }
+
+        private static KeyValuePair<string, byte[]> Entry(string name, byte[] content)
+        {
+            return new KeyValuePair<string, byte[]>(name, content);
+        }
+
+        [Fact]
+        public void ArchiveIsUnpackedAndItsUnitTypeChecked()
+        {
+            var cabinet = Cabinet(Entry("ExpSettings.tmp", ExportSettings("Line 4", 200)), Entry("ExpDataIdx.tmp", new byte[0]));
+            WriteArchive(cabinet, ReverseBytes);
+
+            var imported = Import(_dir);
+
+            Assert.Equal(ImportKeys.UnSupportedDevice, Assert.Single(imported).Key);
+        }
+
+        [Fact]
+        public void ArchiveWithAnotherChecksumIsRefused()
+        {
+            var cabinet = Cabinet(Entry("ExpSettings.tmp", ExportSettings("Line 4", 200)));
+            WriteArchive(cabinet, crc => ReverseBytes(crc) ^ 1);
+
+            var result = Assert.Single(Import(_dir));
+
+            Assert.Equal(ImportKeys.FileManipulated, result.Key);
+        }
+    }
+}
