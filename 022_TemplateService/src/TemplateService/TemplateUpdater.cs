@@ -86,8 +86,7 @@ namespace Jalvirio.Fdm.Common.TemplateService
             {
                 ChannelMergeResult result = oldChannel.Mergeable(channel);
                 if (result != ChannelMergeResult.DifferentType
-                    && result != ChannelMergeResult.AnyMismatch
-                    && result != ChannelMergeResult.MpuMismatch)
+                    && result != ChannelMergeResult.NotPossible)
                 {
                     newChannel = channel;
                     break;

@@ -14,7 +14,6 @@ using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
 using Jalvirio.Fdm.Common.Interfaces.DeviceAccessService;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Jalvirio.Fdm.Common.Interfaces.Exceptions;
-using Jalvirio.Fdm.Common.Log;
 using Jalvirio.Fdm.Database.PostgreSqlAdapter.Properties;
 using Npgsql;
 

@@ -583,7 +583,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
             ITemplate vt;
             switch (templateNode.NodeType)
             {
-                case TemplateNodeType.LiveView:
+                case TemplateNodeType.LiveTemplate:
                     vt = new LiveViewTemplate();
                     break;
                 case TemplateNodeType.Visualization:
@@ -607,7 +607,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
         {
             TemplateNodeType type = GetTemplateType(databaseId);
             ITemplate vt;
-            if (type == TemplateNodeType.LiveView)
+            if (type == TemplateNodeType.LiveTemplate)
             {
                 vt = new LiveViewTemplate();
             }

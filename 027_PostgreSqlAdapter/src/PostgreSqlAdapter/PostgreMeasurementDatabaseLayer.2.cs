@@ -6,19 +6,12 @@ using System.Globalization;
 using Jalvirio.Fdm.Common.BusinessEntities.DataConversion;
 using Jalvirio.Fdm.Common.BusinessEntities.Database;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
-using Jalvirio.Fdm.Common.Interfaces.Configurations;
-using Jalvirio.Fdm.Common.Interfaces.Configurations.Events;
 using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
-using Jalvirio.Fdm.Common.Interfaces.Devices;
-using Jalvirio.Fdm.Common.Interfaces.DeviceSettings;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Jalvirio.Fdm.Common.Interfaces.Exceptions;
 using Npgsql;
 using Jalvirio.Fdm.Database.PostgreSqlAdapter.Properties;
 using Jalvirio.Fdm.Common.BusinessEntities;
-using Jalvirio.Fdm.Common.Interfaces.Statistics;
-using Jalvirio.Fdm.Common.BusinessEntities.Utilities;
-using Jalvirio.Fdm.Common.Interfaces.Statistics.Channel;
 
 namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
 {

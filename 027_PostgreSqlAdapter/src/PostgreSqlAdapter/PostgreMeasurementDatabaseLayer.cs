@@ -22,10 +22,8 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
     /// ensure correctness of the data. This is job of the service layer, because
     /// the adapter might be directly called from it.
     /// </summary>
-    internal class PostgreMeasurementDatabaseLayer : IMeasurementDatabaseLayer
+    internal partial class PostgreMeasurementDatabaseLayer : IMeasurementDatabaseLayer
     {
-        private readonly DatabaseConnectionFactory<NpgsqlConnection> _factory;
-
         /// <summary>
         /// returns all analog measurements that belongs to the given channel
         /// between the two given timestamps

@@ -10,6 +10,7 @@ namespace Jalvirio.Shared.Logging
 
         public static EventLogger Instance
         {
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             get
             {
                 if (staticId.Equals(Guid.Empty))

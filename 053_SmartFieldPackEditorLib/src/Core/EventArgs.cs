@@ -37,13 +37,11 @@ namespace RenbeTra.SmartFieldPackEditor
 	public class DropDownContentClosedEventArgs : EventArgs
 	{
 		private bool _toBeValidated;
-		private Control _windowTakingFocus;
 
 		/// <summary>Closed because the focus went to another window: the value is kept.</summary>
 		public DropDownContentClosedEventArgs(bool reasonLostFocus, Control windowTakingFocus)
 		{
 			_toBeValidated = reasonLostFocus;
-			_windowTakingFocus = windowTakingFocus;
 		}
 
 		public DropDownContentClosedEventArgs(bool toBeValidated)

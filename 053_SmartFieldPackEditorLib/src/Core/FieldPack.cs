@@ -35,7 +35,6 @@ namespace RenbeTra.SmartFieldPackEditor
 		private int _updateFieldsCounter;
 		private bool _valueChangedPending;
 		private Color _foreColor = Color.Empty;
-		private Color _backColor = Color.Empty;
 
 		public FieldPack()
 		{
@@ -82,13 +81,7 @@ namespace RenbeTra.SmartFieldPackEditor
 
 		public Color BackColor
 		{
-			get
-			{
-				if (_backColor != Color.Empty)
-					return _backColor;
-				return OwnerEditor != null ? OwnerEditor.DrawManager.GetEditorBackColor() : SystemColors.Window;
-			}
-			set { _backColor = value; }
+			get { return OwnerEditor != null ? OwnerEditor.DrawManager.GetEditorBackColor() : SystemColors.Window; }
 		}
 
 		#endregion

@@ -29,7 +29,8 @@ namespace Fdm.Tests.TemplateService
     public void TemplateDataMovesToTheMatchingChannelAndBatchOfTheNewConfiguration()
     {
       Configuration oldConfiguration = CreateConfiguration(1, AnalysisType.Daily, Channel(1, "Flow"), Channel(2, "Temp"));
-      Configuration newConfiguration = CreateConfiguration(2, AnalysisType.Daily, Channel(1, "Flow"), Channel(2, "Temp"));
+      var door = new DigitalChannel(1, "Door", "closed", "open", string.Empty, DigitalChannelValueType.Off, DataIntegrityType.OriginalData);
+      Configuration newConfiguration = CreateConfiguration(2, AnalysisType.Daily, door, Channel(2, "Temp"));
       var oldData = new TemplateData(5, 1, AnalysisType.Daily, new List<ITemplateChannelData> { new TemplateChannelData(oldConfiguration.Channels[1]) }, new List<long> { 11 }) { Name = "Boiler" };
 
       ITemplateData newData = TemplateUpdater.CreateNewTemplateData(newConfiguration, new Device { DatabaseId = 6 }, oldConfiguration, oldData, true);

@@ -194,7 +194,7 @@ namespace Jalvirio.Fdm.Common.TopologyService
                 }
             }
 
-            return plantNode.PlantNodeType == PlantNodeType.None;
+            return plantNode.PlantNodeType == PlantNodeType.Enterprise;
         }
 
         /// <summary>
@@ -897,7 +897,7 @@ namespace Jalvirio.Fdm.Common.TopologyService
         {
             switch (nodeType)
             {
-                case PlantNodeType.None:
+                case PlantNodeType.Enterprise:
                     return 0;
 
                 case PlantNodeType.Site:

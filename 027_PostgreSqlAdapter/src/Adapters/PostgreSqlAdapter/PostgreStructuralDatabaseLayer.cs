@@ -169,7 +169,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
 
                                     transaction.Commit();
 
-                                    return MergeDevicesResult.Ok;
+                                    return MergeDevicesResult.Successful;
                                 }
                                 else
                                 {
@@ -213,7 +213,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
             // Check merge compatibility
             MergeConfigurationHelper mergeHelper = new MergeConfigurationHelper(sourceConfig, targetConfig);
             if (!mergeHelper.IsCompatible)
-                return MergeConfigurationsResult.NotCompatible;
+                return MergeConfigurationsResult.ErrorNotCompatible;
 
 
             using (DatabaseConnection<NpgsqlConnection> connectionWrapper = _factory.Create(true))
@@ -238,7 +238,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                                     PostgreStructuralDatabaseLayerHelper.IsOverlappingTimeSpan(
                                         sourceConfig.DatabaseId, targetConfig.DatabaseId, cmd);
                                 if (overlappingPeriod)
-                                    return MergeConfigurationsResult.OverlappingConfigTimeSpans;
+                                    return MergeConfigurationsResult.ErrorOverlappingTimespans;
 
                                 cmd.CommandText = "updateConfigurationReferences";
                                 cmd.CommandType = CommandType.StoredProcedure;
@@ -315,7 +315,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
 
                                 transaction.Commit();
 
-                                return MergeConfigurationsResult.Ok;
+                                return MergeConfigurationsResult.Successful;
                             }
                             catch (NpgsqlException ex)
                             {

@@ -15,7 +15,7 @@ using NpgsqlTypes;
 
 namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
 {
-    internal class PostgreMeasurementDatabaseLayer : IMeasurementDatabaseLayer
+    internal partial class PostgreMeasurementDatabaseLayer : IMeasurementDatabaseLayer
     {
         private const int OPEN_TIMEOUT = 3;
 

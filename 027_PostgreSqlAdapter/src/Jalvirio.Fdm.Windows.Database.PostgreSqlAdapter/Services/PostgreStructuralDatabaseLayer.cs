@@ -122,7 +122,7 @@ internal partial class PostgreStructuralDatabaseLayer : IStructuralDatabaseLayer
                     command.Parameters[1].Value = name;
 
                     command.Parameters.Add(new NpgsqlParameter("templateNodeType", NpgsqlTypes.NpgsqlDbType.Char));
-                    command.Parameters[2].Value = TemplateNodeType.Folder;
+                    command.Parameters[2].Value = TemplateNodeType.FolderNode;
 
                     command.Parameters.Add(new NpgsqlParameter("visualizationTemplateId", NpgsqlTypes.NpgsqlDbType.Bigint));
                     command.Parameters[3].Value = null;
@@ -133,7 +133,7 @@ internal partial class PostgreStructuralDatabaseLayer : IStructuralDatabaseLayer
                     {
                         Parent = parentNode,
                         Name = name,
-                        NodeType = TemplateNodeType.Folder,
+                        NodeType = TemplateNodeType.FolderNode,
                         DatabaseId = newId
                     };
 

@@ -1,12 +1,9 @@
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.FlowThrough.Blocks;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Blocks;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Blocks.AnalyzerCalibrationBlocks;
 using Jalvirio.Fdm.Common.BusinessEntities.DataConversion;
-using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.DatalogProcessing;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Probenehmer;
-using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Settings;
 using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
 using Npgsql;
 
@@ -74,7 +71,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                 command.Parameters.Add(new NpgsqlParameter("calibrationNumber", NpgsqlTypes.NpgsqlDbType.Smallint));
                 command.Parameters[1].Value = sequenceNumber;
                 command.Parameters.Add(new NpgsqlParameter("resultType", NpgsqlTypes.NpgsqlDbType.Smallint));
-                command.Parameters[2].Value = (int)CalibrationDataTypes.CalAdditionalInfoBlock;
+                command.Parameters[2].Value = (int)CalibrationResultType.AdditionalInfo;
                 command.Parameters.Add(new NpgsqlParameter("calibrationData", NpgsqlTypes.NpgsqlDbType.Bytea));
                 command.Parameters[3].Value = calibrationAdditionalDataBytes;
                 command.Parameters.Add(new NpgsqlParameter("dataIntegrity", NpgsqlTypes.NpgsqlDbType.Smallint));
@@ -103,7 +100,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                 command.Parameters.Add(new NpgsqlParameter("calibrationNumber", NpgsqlTypes.NpgsqlDbType.Smallint));
                 command.Parameters[1].Value = sequenceNumber;
                 command.Parameters.Add(new NpgsqlParameter("resultType", NpgsqlTypes.NpgsqlDbType.Smallint));
-                command.Parameters[2].Value = (int)CalibrationDataTypes.CalPointBlock;
+                command.Parameters[2].Value = (int)CalibrationResultType.PointData;
                 command.Parameters.Add(new NpgsqlParameter("calibrationData", NpgsqlTypes.NpgsqlDbType.Bytea));
                 command.Parameters[3].Value = analyzerCalPointBytes;
                 command.Parameters.Add(new NpgsqlParameter("dataIntegrity", NpgsqlTypes.NpgsqlDbType.Smallint));
@@ -225,7 +222,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                 command.Parameters.Add(new NpgsqlParameter("calibrationNumber", NpgsqlTypes.NpgsqlDbType.Smallint));
                 command.Parameters[1].Value = sequenceNumber;
                 command.Parameters.Add(new NpgsqlParameter("resultType", NpgsqlTypes.NpgsqlDbType.Smallint));
-                command.Parameters[2].Value = (int)CalibrationDataTypes.DataSets;
+                command.Parameters[2].Value = (int)CalibrationResultType.DataSet;
                 command.Parameters.Add(new NpgsqlParameter("calibrationData", NpgsqlTypes.NpgsqlDbType.Bytea));
                 command.Parameters[3].Value = calibrationDatasetBytes;
                 command.Parameters.Add(new NpgsqlParameter("dataIntegrity", NpgsqlTypes.NpgsqlDbType.Smallint));
@@ -254,7 +251,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                 command.Parameters.Add(new NpgsqlParameter("calibrationNumber", NpgsqlTypes.NpgsqlDbType.Smallint));
                 command.Parameters[1].Value = sequenceNumber;
                 command.Parameters.Add(new NpgsqlParameter("resultType", NpgsqlTypes.NpgsqlDbType.Smallint));
-                command.Parameters[2].Value = (int)CalibrationDataTypes.StandardAdditions;
+                command.Parameters[2].Value = (int)CalibrationResultType.StandardAddition;
                 command.Parameters.Add(new NpgsqlParameter("calibrationData", NpgsqlTypes.NpgsqlDbType.Bytea));
                 command.Parameters[3].Value = calibrationStandardAdditionBytes;
                 command.Parameters.Add(new NpgsqlParameter("dataIntegrity", NpgsqlTypes.NpgsqlDbType.Smallint));
@@ -283,7 +280,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                 command.Parameters.Add(new NpgsqlParameter("calibrationNumber", NpgsqlTypes.NpgsqlDbType.Smallint));
                 command.Parameters[1].Value = sequenceNumber;
                 command.Parameters.Add(new NpgsqlParameter("resultType", NpgsqlTypes.NpgsqlDbType.Smallint));
-                command.Parameters[2].Value = (int)CalibrationDataTypes.Samples;
+                command.Parameters[2].Value = (int)CalibrationResultType.Sample;
                 command.Parameters.Add(new NpgsqlParameter("calibrationData", NpgsqlTypes.NpgsqlDbType.Bytea));
                 command.Parameters[3].Value = calibrationSampleBytes;
                 command.Parameters.Add(new NpgsqlParameter("dataIntegrity", NpgsqlTypes.NpgsqlDbType.Smallint));

@@ -72,7 +72,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                                     command.Parameters.AddWithValue("@crc2", 0); // crc2 is never calculated on containers-level, only on table-level.
 
                                     container.DatabaseId = (long)command.ExecuteScalar();
-                                    container.DataIntegrity = DataIntegrityType.Valid;
+                                    container.DataIntegrity = DataIntegrityType.OriginalData;
                                 }
                                 else
                                 {
@@ -271,7 +271,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                                             command.Parameters.AddWithValue("@crc", crc);
                                             command.Parameters.AddWithValue("@id", id);
                                             command.ExecuteNonQuery();
-                                            licenseState = LicenseErrorState.Success;
+                                            licenseState = LicenseErrorState.Successful;
                                             ifWeRunThisAddToDatabase = false;
                                         }
                                     }
@@ -297,7 +297,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                                         {
                                             licenseState = LicenseErrorState.MaxLicensesUsed;
                                         }
-                                        else if (product.Equals(Product.ReportingSoftware) && count >= container.ReportingQuantity)
+                                        else if (product.Equals(Product.Reporting) && count >= container.ReportingQuantity)
                                         {
                                             licenseState = LicenseErrorState.MaxLicensesUsed;
                                         }
@@ -313,7 +313,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                                             command.Parameters.AddWithValue("@lastUpdated", currentTime);
                                             command.Parameters.AddWithValue("@crc", crc);
                                             command.ExecuteNonQuery();
-                                            licenseState = LicenseErrorState.Success;
+                                            licenseState = LicenseErrorState.Successful;
                                         }
                                     }
                                 }
@@ -443,14 +443,14 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                                         // Also OK if previous license has expired.
                                         if (String.Compare(dbMachineId, machineId, StringComparison.OrdinalIgnoreCase) == 0)
                                         {
-                                            licenseState = LicenseErrorState.Success;
+                                            licenseState = LicenseErrorState.Successful;
                                         }
                                         else if (dbExpirationTime < DateTime.Now)
                                         {
-                                            licenseState = LicenseErrorState.Success;
+                                            licenseState = LicenseErrorState.Successful;
                                         }
 
-                                        if (licenseState == LicenseErrorState.Success)
+                                        if (licenseState == LicenseErrorState.Successful)
                                         {
                                             if (crcExist && licenseUsageCrc != Checksum.CalculateChecksum(dbMachineId, serialNumber, dbExpirationTime))
                                             {
@@ -486,7 +486,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                                         command.Parameters.AddWithValue("@expirationTime", expirationTime);
                                         command.Parameters.AddWithValue("@crc", crc);
                                         command.ExecuteNonQuery();
-                                        licenseState = LicenseErrorState.Success;
+                                        licenseState = LicenseErrorState.Successful;
                                     }
                                 }
                                 transaction.Commit();

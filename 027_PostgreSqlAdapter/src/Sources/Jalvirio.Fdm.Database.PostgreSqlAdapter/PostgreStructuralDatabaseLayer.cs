@@ -442,7 +442,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                                             int checksumCalc = Checksum.CalculateChecksum(settings);
                                             bool checksumOk = checksumdb == checksumCalc || checksumdb == 0;
                                             settings.DataIntegrity = checksumOk
-                                                                          ? DataIntegrityType.Ok
+                                                                          ? DataIntegrityType.OriginalData
                                                                           : DataIntegrityType.Corrupted;
                                             return settings;
                                         }

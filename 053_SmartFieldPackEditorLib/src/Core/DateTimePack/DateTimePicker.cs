@@ -34,16 +34,6 @@ namespace RenbeTra.SmartFieldPackEditor.DateTimePack
 			CultureInfoChanged += new EventHandler(OnCultureInfoChanged);
 		}
 
-		public static DateTime MinimumDateTime
-		{
-			get { return DateTimeFieldPack.MinimumDateTime; }
-		}
-
-		public static DateTime MaximumDateTime
-		{
-			get { return DateTimeFieldPack.MaximumDateTime; }
-		}
-
 		[Category("Behavior")]
 		[Bindable(true)]
 		[TypeConverter(typeof(DateTimeValueConverter))]

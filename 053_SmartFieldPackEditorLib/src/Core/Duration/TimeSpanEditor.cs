@@ -81,6 +81,8 @@ namespace RenbeTra.SmartFieldPackEditor.Duration
 			{
 				_fieldPack.MinValue = value;
 				_fieldPack.RecreateFields();
+				if (SelectedField == null)
+					SelectFirstEditableField();
 				if (Value is TimeSpan && (TimeSpan)Value < value)
 					Value = value;
 			}
@@ -95,6 +97,8 @@ namespace RenbeTra.SmartFieldPackEditor.Duration
 			{
 				_fieldPack.MaxValue = value;
 				_fieldPack.RecreateFields();
+				if (SelectedField == null)
+					SelectFirstEditableField();
 				if (Value is TimeSpan && (TimeSpan)Value > value)
 					Value = value;
 			}

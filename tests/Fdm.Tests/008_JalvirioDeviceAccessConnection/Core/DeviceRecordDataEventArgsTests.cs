@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Jalvirio.DeviceAccess.Common;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecograph.Configuration;
 using Jalvirio.DeviceAccess.Connection.Shared.EventArguments;
 using Jalvirio.DeviceAccess.Connection.Shared.MassStorage;
 using Xunit;
@@ -26,6 +27,10 @@ namespace Fdm.Tests.DeviceAccessConnection
             Set(data, "BeginUTCOffset", TimeSpan.FromHours(1));
             Set(data, "EndUTCOffset", TimeSpan.FromHours(2));
             Set(data, "LastDataBlockKey", "DA42");
+            var block = new EcographDataBlock(5);
+            block.Groups.AddRange(new ushort[] { 1, 3 });
+            Set(block, "UserName", "operator");
+            data.DataBlock.Add(block);
 
             var args = new DeviceRecordDataEventArgs(17) { EventCount = 3 };
             Set(args, "EventIndex", 2u);
@@ -52,7 +57,10 @@ namespace Fdm.Tests.DeviceAccessConnection
                 Assert.Equal(data.End, result.End);
                 Assert.Equal(TimeSpan.FromHours(1), result.BeginUTCOffset);
                 Assert.Equal(TimeSpan.FromHours(2), result.EndUTCOffset);
-                Assert.Empty(result.DataBlock);
+                var copiedBlock = Assert.IsType<EcographDataBlock>(Assert.Single(result.DataBlock));
+                Assert.Equal(block.Number, copiedBlock.Number);
+                Assert.Equal(new ushort[] { 1, 3 }, copiedBlock.Groups);
+                Assert.Equal("operator", copiedBlock.UserName);
             }
             finally
             {

@@ -14,6 +14,8 @@ using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecograph;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecograph.Channels;
 using Jalvirio.DeviceAccess.Connection.Shared;
 using Jalvirio.DeviceAccess.Connection.Shared.EventArguments;
+using Jalvirio.DeviceAccess.Connection.Shared.MassStorage;
+using static Jalvirio.DeviceAccess.Connection.Shared.DeviceRecordData;
 using Xunit;
 
 namespace Fdm.Tests.DeviceAccessConnection
@@ -65,10 +67,10 @@ namespace Fdm.Tests.DeviceAccessConnection
         }
 
         // One data block: two data sets of group 1, a minute apart, with the raw values given.
-        internal static byte[] DataBlock(short first, short second)
+        internal static byte[] DataBlock(short first, short second, int minutes = 0)
         {
             Func<byte, short, byte[]> set = (delta, raw) => new byte[] { 6, delta, 0x40 | 1, (byte)(raw >> 8), (byte)raw, 6 };
-            var begin = (long)(Begin - Epoch).TotalSeconds;
+            var begin = (long)(Begin.AddMinutes(minutes) - Epoch).TotalSeconds;
             var body = Join(new byte[] { SOH }, U16(0), U16(34), new byte[] { 0 }, U32(begin), set(0, first), set(60, second),
                 U32(0), U32(begin + 60));
             byte bcc = 0;
@@ -185,6 +187,90 @@ namespace Fdm.Tests.DeviceAccessConnection
             }
             Assert.Contains(requests, r => r.StartsWith("DK"));
             Assert.Contains(requests, r => r.StartsWith("DA"));
+        }
+    
+        private static List<float> Values(MassStorageDeviceRecordData data) =>
+            data.DataBlock.SelectMany(d => d.Values).Cast<EcographAnalogValue>().Select(v => v.Value).ToList();
+
+        private static string WriteFile(string dir, string name, params byte[][] parts)
+        {
+            Directory.CreateDirectory(dir);
+            var file = Path.Combine(dir, name);
+            File.WriteAllBytes(file, Join(parts));
+            return file;
+        }
+
+        [Fact]
+        public void RecordFileIsRecognizedByProgramAndSpansItsBlocks()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "fdm-ecograph-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                var interpreter = new EcographStorageInterpreter();
+                var file = WriteFile(dir, "ecograph.dat", Configuration(), DataBlock(1, 2), new byte[7], DataBlock(3, 4, 10));
+                var ecographA = Configuration();
+                ecographA[7] = (byte)'A'; // program "ELA..." is an Ecograph A
+                var other = WriteFile(dir, "ecograph-a.dat", ecographA, DataBlock(1, 2));
+
+                Assert.Equal(MassStorageQuality.Ok, interpreter.CanParse(file));
+                Assert.Equal(MassStorageQuality.MassStorageNotKnown, interpreter.CanParse(other));
+                Assert.Equal(MassStorageQuality.MassStorageNotKnown, interpreter.CanParse(WriteFile(dir, "text.dat", Encoding.ASCII.GetBytes("no recorder file"))));
+                Assert.Equal(MassStorageQuality.Ok, interpreter.ParseRecordTimSpan(file, out DateTime? begin, out DateTime? end));
+                Assert.Equal(Begin, begin);
+                Assert.Equal(Begin.AddMinutes(11), end);
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
+        public void BlockWithWrongChecksumIsRefused()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "fdm-ecograph-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                var damaged = DataBlock(30, 40, 10);
+                damaged[damaged.Length - 4] ^= 0x55;
+                var file = WriteFile(dir, "ecograph.dat", Configuration(), DataBlock(10, 20), damaged);
+                var data = new MassStorageDeviceRecordData();
+
+                Assert.Equal(MassStorageQuality.MassStorageDamaged, new EcographStorageInterpreter().ParseRecordData(file, data));
+                Assert.Equal(new[] { 1f, 2f }, Values(data));
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
+        public void ReadOutIsSplitAtBlockBoundariesWithTheConfigurationInEachPart()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "fdm-ecograph-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                var configuration = Configuration();
+                WriteFile(dir, "FdmAllRecordValues.set", configuration);
+                WriteFile(dir, "FdmAllRecordValues.dat", DataBlock(10, 20), DataBlock(30, 40, 10), DataBlock(50, 60, 20));
+                var interpreter = new EcographStorageInterpreter();
+
+                var files = interpreter.SplitRecordDataFiles(dir, "FdmAllRecordValues", configuration.Length + 2 * 34);
+
+                Assert.Equal(new[] { configuration.Length + 68L, configuration.Length + 34L }, files.Select(f => new FileInfo(f).Length));
+                var values = files.SelectMany(f =>
+                {
+                    var data = new MassStorageDeviceRecordData();
+                    Assert.Equal(MassStorageQuality.Ok, interpreter.ParseRecordData(f, data));
+                    return Values(data);
+                });
+                Assert.Equal(new[] { 1f, 2f, 3f, 4f, 5f, 6f }, values);
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
         }
     }
 }

@@ -14,7 +14,6 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
     using Common.BusinessEntities.Database;
     using Common.Interfaces;
     using Common.Interfaces.BusinessEntities;
-    using Common.Interfaces.Constants;
     using Common.Interfaces.Enums;
     using Npgsql;
     using NpgsqlTypes;

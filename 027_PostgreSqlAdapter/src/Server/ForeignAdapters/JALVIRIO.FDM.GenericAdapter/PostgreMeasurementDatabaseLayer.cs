@@ -103,7 +103,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                                             if (originalCrc != recalculatedCrc || di.IsChecksumInvalid())
                                             {
                                                 report.DataIntegrity = report.DataIntegrity |
-                                                                       DataIntegrityType.CrcFailure; //set CRC FAILURE
+                                                                       DataIntegrityType.ChecksumInvalid; //set CRC FAILURE
                                                 isConsistent = false;
                                             }
                                             list.Add(report);
@@ -228,7 +228,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                                             if (originalCrc != recalculatedCrc || di.IsChecksumInvalid())
                                             {
                                                 report.DataIntegrity = report.DataIntegrity |
-                                                                       DataIntegrityType.CrcFailure; //set CRC FAILURE
+                                                                       DataIntegrityType.ChecksumInvalid; //set CRC FAILURE
                                                 isConsistent = false;
                                             }
                                             list.Add(report);
@@ -340,7 +340,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                                             int recalculatedCrc = Checksum.CalculateChecksum(report); //recalculate crc
                                             if (originalCrc != recalculatedCrc || report.DataIntegrity.IsChecksumInvalid())
                                             {
-                                                report.DataIntegrity = report.DataIntegrity | DataIntegrityType.CrcFailure; //set CRC FAILURE
+                                                report.DataIntegrity = report.DataIntegrity | DataIntegrityType.ChecksumInvalid; //set CRC FAILURE
                                                 isConsistent = false;
                                             }
                                             list.Add(report);

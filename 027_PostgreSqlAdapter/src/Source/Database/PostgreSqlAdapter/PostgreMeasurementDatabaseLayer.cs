@@ -239,7 +239,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                                                 foreach (var measurm in decoder.AnalogMeasurements)
                                                 {
                                                     measurm.MeasurementType = (MeasurementType)((byte)((byte)(measurm.MeasurementType)
-                                                        | (byte)(MeasurementType.ChecksumMismatch)));
+                                                        | (byte)(MeasurementType.IsChecksumInvalid)));
                                                 }
                                                 result.AddRange(decoder.AnalogMeasurements);
                                             }

@@ -152,7 +152,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
     /// </returns>
     public DatabaseService.DatabaseResultList<BusinessEntity.Reports.IAlarmReport> GetAlarmReports(BusinessEntity.IConfiguration configuration, long reportStopId, int maxResults)
     {
-      return SelectAlarmReports(configuration, null, Jalvirio.Fdm.Common.Interfaces.Enums.AnalysisType.OneHour, false, reportStopId, maxResults);
+      return SelectAlarmReports(configuration, null, Jalvirio.Fdm.Common.Interfaces.Enums.AnalysisType.Hour1, false, reportStopId, maxResults);
     }
 
     /// <summary>
@@ -163,7 +163,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
     /// <returns>List of <see cref="AlarmReport" />s of the given interval.</returns>
     public DatabaseService.DatabaseResultList<BusinessEntity.Reports.IAlarmReport> GetAlarmReports(BusinessEntity.IConfiguration configuration, BusinessEntity.IPeriod period)
     {
-      return SelectAlarmReports(configuration, period, Jalvirio.Fdm.Common.Interfaces.Enums.AnalysisType.OneHour, false, null, null);
+      return SelectAlarmReports(configuration, period, Jalvirio.Fdm.Common.Interfaces.Enums.AnalysisType.Hour1, false, null, null);
     }
 
     /// <summary>

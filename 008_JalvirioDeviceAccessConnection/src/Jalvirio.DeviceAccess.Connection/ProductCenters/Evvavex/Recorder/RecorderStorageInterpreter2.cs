@@ -21,7 +21,6 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder
 
         protected const byte ConfigurationStartTag = 0x05;
         protected const byte DataBlockStartTag = 0x01;
-        protected const byte DataBlockEndTag = 0x03;
         private const string ConfigFileExtension = ".set";
         private const string DataFileExtension = ".dat";
 

@@ -2,16 +2,11 @@ using System.Data;
 using System.Globalization;
 using Jalvirio.Fdm.Common.BusinessEntities.DataConversion;
 using Jalvirio.Fdm.Common.BusinessEntities.Database;
-using Jalvirio.Fdm.Common.BusinessEntities.Parameter;
-using Jalvirio.Fdm.Common.BusinessEntities.Typology;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
 using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
-using Jalvirio.Fdm.Common.Interfaces.DataConversion;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Jalvirio.Fdm.Common.Interfaces.Exceptions;
-using Jalvirio.Fdm.Common.Interfaces.Obsolescence;
 using Jalvirio.Fdm.Common.Interfaces.TemplateService;
-using Jalvirio.Fdm.Common.Interfaces.Typology;
 using Jalvirio.Fdm.Database.PostgreSqlAdapter.Properties;
 using Npgsql;
 using NpgsqlTypes;
@@ -57,7 +52,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
         {
             switch (DatabaseHelper.GetDeviceComparisonMethod(deviceInfo))
             {
-                case ExistingDeviceComparisonMethod.Default:
+                case ExistingDeviceComparisonMethod.FullCompare:
                     command.CommandText = PGResources.Sql_SelectExistingDevice;
                     break;
                 case ExistingDeviceComparisonMethod.WithoutName:

@@ -20,10 +20,8 @@ using Jalvirio.Fdm.Common.BusinessEntities.DataConversion;
 
 namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
 {
-    internal class PostgreMeasurementDatabaseLayer : IMeasurementDatabaseLayer
+    internal partial class PostgreMeasurementDatabaseLayer : IMeasurementDatabaseLayer
     {
-        private readonly DatabaseConnectionFactory<NpgsqlConnection> _factory;
-
         private DatabaseResultList<IAnalogChannelReport> SelectAnalogChannelReports(IChannel analogChannel,
             long configurationId, IPeriod period, AnalysisType kind, bool isKindAvailable, bool isStopTimeSelection,
             long? reportStopId, int? maxResults)

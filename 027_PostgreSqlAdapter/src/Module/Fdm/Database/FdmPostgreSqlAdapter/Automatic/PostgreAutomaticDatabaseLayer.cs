@@ -154,7 +154,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                     List<AutomaticCertificationExportHistory> dataHistories = 
                         dbAdapter.GetAutomaticEntities<AutomaticCertificationExportHistory>(dbNpgConnection,
                                                                     new NpgsqlParameter[] { new NpgsqlParameter("@deviceId", deviceId) },
-                                                                    AutomaticQueryAttribute.DatabaseKeys.Postgre, "SelectByDevice");
+                                                                    AutomaticQueryAttribute.DatabaseKeys.PostgreSql, "SelectByDevice");
                     
                     if (dataHistories != null && dataHistories.Count > 0)
                     {
@@ -189,7 +189,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                 {
                     dbNpgConnection.Open();
 
-                    dbAdapter.InsertOrUpdate(history, dbNpgConnection, typeof(NpgsqlParameter), AutomaticQueryAttribute.DatabaseKeys.Postgre);
+                    dbAdapter.InsertOrUpdate(history, dbNpgConnection, typeof(NpgsqlParameter), AutomaticQueryAttribute.DatabaseKeys.PostgreSql);
                     return history;
                 }
                 catch (NpgsqlException ex)
@@ -323,7 +323,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                 {
                     dbNpgConnection.Open();
 
-                    dbAdapter.InsertOrUpdate(settings, dbNpgConnection, typeof(NpgsqlParameter), AutomaticQueryAttribute.DatabaseKeys.Postgre);
+                    dbAdapter.InsertOrUpdate(settings, dbNpgConnection, typeof(NpgsqlParameter), AutomaticQueryAttribute.DatabaseKeys.PostgreSql);
                     return settings;
                 }
                 catch (NpgsqlException ex)
@@ -352,7 +352,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
 
                     dbAdapter.Delete(settings, dbNpgConnection,
                                      new NpgsqlParameter[] { new NpgsqlParameter("@id", settings.Id) },
-                                     AutomaticQueryAttribute.DatabaseKeys.Postgre);
+                                     AutomaticQueryAttribute.DatabaseKeys.PostgreSql);
                 }
                 catch (NpgsqlException ex)
                 {
@@ -380,7 +380,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                     dbNpgConnection.Open();
 
                     return dbAdapter.GetAutomaticEntities<T>(dbNpgConnection, null,
-                                                                               AutomaticQueryAttribute.DatabaseKeys.Postgre, "SelectWhereLayoutSettingsNull");
+                                                                               AutomaticQueryAttribute.DatabaseKeys.PostgreSql, "SelectWhereLayoutSettingsNull");
                 }
                 catch (NpgsqlException ex)
                 {
@@ -413,7 +413,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                     {
                         var dataHistories = dbAdapter.GetAutomaticEntities<AutomaticDeviceDataHistory>(dbNpgConnection,
                                                            new NpgsqlParameter[] { new NpgsqlParameter("@id", id) },
-                                                           AutomaticQueryAttribute.DatabaseKeys.Postgre, "SelectById");
+                                                           AutomaticQueryAttribute.DatabaseKeys.PostgreSql, "SelectById");
                         if (dataHistories != null && dataHistories.Count > 0)
                         {
                             output.Add(dataHistories[0]);
@@ -474,7 +474,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                     dbNpgConnection.Open();
                     var dataHistories = dbAdapter.GetAutomaticEntities<AutomaticDeviceDataHistory>(dbNpgConnection,
                                                                         new NpgsqlParameter[]{new NpgsqlParameter("@deviceid", deviceId), new NpgsqlParameter("@hascurrentids", true)}, 
-                                                                        AutomaticQueryAttribute.DatabaseKeys.Postgre, "SelectByDeviceAndCurrent");
+                                                                        AutomaticQueryAttribute.DatabaseKeys.PostgreSql, "SelectByDeviceAndCurrent");
                     if (dataHistories == null)
                     {
                         return new List<IAutomaticDeviceDataHistory>();
@@ -504,7 +504,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                 {
                     dbNpgConnection.Open();
                     var dataHistories = dbAdapter.GetAutomaticEntities<AutomaticDeviceDataHistory>(dbNpgConnection, null,
-                                                                                                   AutomaticQueryAttribute.DatabaseKeys.Postgre, "Select");
+                                                                                                   AutomaticQueryAttribute.DatabaseKeys.PostgreSql, "Select");
                     if (dataHistories == null)
                     {
                         return new List<IAutomaticDeviceDataHistory>();
@@ -545,7 +545,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                     {
                         dbAdapter.Delete(deviceDataHistory, dbNpgConnection,
                                          new NpgsqlParameter[] { new NpgsqlParameter("@id", deviceDataHistory.Id)},
-                                         AutomaticQueryAttribute.DatabaseKeys.Postgre);
+                                         AutomaticQueryAttribute.DatabaseKeys.PostgreSql);
                     }
                 }
                 catch (NpgsqlException ex)
@@ -574,7 +574,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                 {
                     dbNpgConnection.Open();
 
-                    dbAdapter.InsertOrUpdate(dataHistory, dbNpgConnection, typeof(NpgsqlParameter), AutomaticQueryAttribute.DatabaseKeys.Postgre);
+                    dbAdapter.InsertOrUpdate(dataHistory, dbNpgConnection, typeof(NpgsqlParameter), AutomaticQueryAttribute.DatabaseKeys.PostgreSql);
                     return dataHistory;
                 }
                 catch (NpgsqlException ex)
@@ -642,7 +642,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                 {
                     dbNpgConnection.Open();
                     var results = dbAdapter.GetAutomaticEntities<AutomaticExecutedJobs>(dbNpgConnection, null,
-                                                                                        AutomaticQueryAttribute.DatabaseKeys.Postgre, "Select");
+                                                                                        AutomaticQueryAttribute.DatabaseKeys.PostgreSql, "Select");
                     return results.ConvertAll(a => (IAutomaticExecutedJobs)a);
                 }
                 catch (NpgsqlException ex)
@@ -704,7 +704,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                                                                                                           (int) type)
                                                                                   },
                                                                               AutomaticQueryAttribute.DatabaseKeys
-                                                                                                     .Postgre,
+                                                                                                     .PostgreSql,
                                                                               "SelectByJob");
                     if (results == null || results.Count <= 0)
                     {
@@ -746,7 +746,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                                                                                                           hostName)
                                                                                   },
                                                                                         AutomaticQueryAttribute
-                                                                                            .DatabaseKeys.Postgre,
+                                                                                            .DatabaseKeys.PostgreSql,
                                                                                         "SelectByHostName");
                     
                     if (results == null || results.Count <= 0)
@@ -784,7 +784,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                         if (executedJob.IsDirty)
                         {
                             executedJob.IsDirty = false;
-                            dbAdapter.InsertOrUpdate(executedJob, dbNpgConnection, typeof(NpgsqlParameter), AutomaticQueryAttribute.DatabaseKeys.Postgre);
+                            dbAdapter.InsertOrUpdate(executedJob, dbNpgConnection, typeof(NpgsqlParameter), AutomaticQueryAttribute.DatabaseKeys.PostgreSql);
                         }
                     }
                 }
@@ -849,7 +849,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                 try
                 {
                     dbNpgConnection.Open();
-                    dbAdapter.InsertOrUpdate(job, dbNpgConnection, typeof(NpgsqlParameter), AutomaticQueryAttribute.DatabaseKeys.Postgre);
+                    dbAdapter.InsertOrUpdate(job, dbNpgConnection, typeof(NpgsqlParameter), AutomaticQueryAttribute.DatabaseKeys.PostgreSql);
                     return job;
                 }
                 catch (NpgsqlException ex)
@@ -921,11 +921,11 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                 {
                     dbNpgConnection.Open();
                     var settingsList = dbAdapter.GetAutomaticEntities<AutomaticServiceSettings>(dbNpgConnection, null,
-                                                                                                AutomaticQueryAttribute.DatabaseKeys.Postgre, "Select");
+                                                                                                AutomaticQueryAttribute.DatabaseKeys.PostgreSql, "Select");
                     if (settingsList == null || settingsList.Count <= 0)
                     {
                         AutomaticServiceSettings newSettings = new AutomaticServiceSettings();
-                        return dbAdapter.InsertOrUpdate(newSettings, dbNpgConnection, typeof(NpgsqlParameter), AutomaticQueryAttribute.DatabaseKeys.Postgre);
+                        return dbAdapter.InsertOrUpdate(newSettings, dbNpgConnection, typeof(NpgsqlParameter), AutomaticQueryAttribute.DatabaseKeys.PostgreSql);
                     }
                     return settingsList[0];
                 }
@@ -948,7 +948,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                 try
                 {
                     dbNpgConnection.Open();
-                    return dbAdapter.InsertOrUpdate(settings, dbNpgConnection, typeof(NpgsqlParameter), AutomaticQueryAttribute.DatabaseKeys.Postgre);
+                    return dbAdapter.InsertOrUpdate(settings, dbNpgConnection, typeof(NpgsqlParameter), AutomaticQueryAttribute.DatabaseKeys.PostgreSql);
                 }
                 catch (NpgsqlException ex)
                 {
@@ -1188,7 +1188,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                 try
                 {
                     dbNpgConnection.Open();
-                    dbAdapter.InsertOrUpdate(job, dbNpgConnection, typeof(NpgsqlParameter), AutomaticQueryAttribute.DatabaseKeys.Postgre);
+                    dbAdapter.InsertOrUpdate(job, dbNpgConnection, typeof(NpgsqlParameter), AutomaticQueryAttribute.DatabaseKeys.PostgreSql);
                     return job;
                 }
                 catch (NpgsqlException ex)
@@ -1270,7 +1270,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
 
                 List<T> results = dbAdapter.GetAutomaticEntities<T>(dbNpgConnection,
                     new[] { new NpgsqlParameter("@id", id) },
-                    AutomaticQueryAttribute.DatabaseKeys.Postgre, "SelectById");
+                    AutomaticQueryAttribute.DatabaseKeys.PostgreSql, "SelectById");
 
                 return results != null && results.Count == 1 ? results[0] : null;
             }
@@ -1308,7 +1308,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                     dbNpgConnection.Open();
                     var results = dbAdapter.GetAutomaticEntities<T>(dbNpgConnection,
                                                                                  new NpgsqlParameter[] { new NpgsqlParameter("@id", id) },
-                                                                                 AutomaticQueryAttribute.DatabaseKeys.Postgre, "SelectById");
+                                                                                 AutomaticQueryAttribute.DatabaseKeys.PostgreSql, "SelectById");
                     
                     return results != null && results.Count == 1;
                 }
@@ -1331,7 +1331,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                 try
                 {
                     dbNpgConnection.Open();
-                    return dbAdapter.GetAutomaticEntities<T>(dbNpgConnection, null, AutomaticQueryAttribute.DatabaseKeys.Postgre, "SelectAll");
+                    return dbAdapter.GetAutomaticEntities<T>(dbNpgConnection, null, AutomaticQueryAttribute.DatabaseKeys.PostgreSql, "SelectAll");
                 }
                 catch (NpgsqlException ex)
                 {
@@ -1360,7 +1360,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                     dbNpgConnection.Open();
                     return dbAdapter.GetAutomaticEntities<T>(dbNpgConnection,
                                                              new NpgsqlParameter[] { new NpgsqlParameter("@host", host) },
-                                                             AutomaticQueryAttribute.DatabaseKeys.Postgre, "SelectByHost");
+                                                             AutomaticQueryAttribute.DatabaseKeys.PostgreSql, "SelectByHost");
                 }
                 catch (NpgsqlException ex)
                 {
@@ -1391,7 +1391,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                     return dbAdapter.GetAutomaticEntities<T>(dbNpgConnection,
                                                              new NpgsqlParameter[] { new NpgsqlParameter("@host", host), 
                                                                                      new NpgsqlParameter("@deviceId", device.DatabaseId)},
-                                                             AutomaticQueryAttribute.DatabaseKeys.Postgre, "SelectByHostAndDevice");
+                                                             AutomaticQueryAttribute.DatabaseKeys.PostgreSql, "SelectByHostAndDevice");
                 }
                 catch (NpgsqlException ex)
                 {
@@ -1422,7 +1422,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                     return dbAdapter.GetAutomaticEntities<T>(dbNpgConnection,
                                                              new NpgsqlParameter[] { new NpgsqlParameter("@host", host),
                                                                                      new NpgsqlParameter("@templateId", templateId)},
-                                                             AutomaticQueryAttribute.DatabaseKeys.Postgre, "SelectByHostAndTemplate");
+                                                             AutomaticQueryAttribute.DatabaseKeys.PostgreSql, "SelectByHostAndTemplate");
                 }
                 catch (NpgsqlException ex)
                 {
@@ -1449,8 +1449,8 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                 try
                 {
                     dbNpgConnection.Open();
-                    dbAdapter.InsertOrUpdateRefs(job, dbNpgConnection, typeof(NpgsqlParameter), AutomaticQueryAttribute.DatabaseKeys.Postgre);
-                    return dbAdapter.InsertOrUpdate(job, dbNpgConnection, typeof(NpgsqlParameter), AutomaticQueryAttribute.DatabaseKeys.Postgre);
+                    dbAdapter.InsertOrUpdateRefs(job, dbNpgConnection, typeof(NpgsqlParameter), AutomaticQueryAttribute.DatabaseKeys.PostgreSql);
+                    return dbAdapter.InsertOrUpdate(job, dbNpgConnection, typeof(NpgsqlParameter), AutomaticQueryAttribute.DatabaseKeys.PostgreSql);
                 }
                 catch (NpgsqlException ex)
                 {
@@ -1483,8 +1483,8 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                     dbNpgConnection.Open();
                     foreach (IAutomaticJob job in jobs)
                     {
-                        dbAdapter.InsertOrUpdateRefs(job, dbNpgConnection, typeof(NpgsqlParameter), AutomaticQueryAttribute.DatabaseKeys.Postgre);
-                        dbAdapter.InsertOrUpdate(job, dbNpgConnection, typeof(NpgsqlParameter), AutomaticQueryAttribute.DatabaseKeys.Postgre);
+                        dbAdapter.InsertOrUpdateRefs(job, dbNpgConnection, typeof(NpgsqlParameter), AutomaticQueryAttribute.DatabaseKeys.PostgreSql);
+                        dbAdapter.InsertOrUpdate(job, dbNpgConnection, typeof(NpgsqlParameter), AutomaticQueryAttribute.DatabaseKeys.PostgreSql);
                     }
                     return jobs;
                 }
@@ -1517,8 +1517,8 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                 try
                 {
                     dbNpgConnection.Open();
-                    dbAdapter.InsertOrUpdateRefs(state, dbNpgConnection, typeof(NpgsqlParameter), AutomaticQueryAttribute.DatabaseKeys.Postgre);
-                    return dbAdapter.InsertOrUpdate(state, dbNpgConnection, typeof(NpgsqlParameter), AutomaticQueryAttribute.DatabaseKeys.Postgre);
+                    dbAdapter.InsertOrUpdateRefs(state, dbNpgConnection, typeof(NpgsqlParameter), AutomaticQueryAttribute.DatabaseKeys.PostgreSql);
+                    return dbAdapter.InsertOrUpdate(state, dbNpgConnection, typeof(NpgsqlParameter), AutomaticQueryAttribute.DatabaseKeys.PostgreSql);
                 }
                 catch (NpgsqlException ex)
                 {
@@ -1547,7 +1547,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                     dbNpgConnection.Open();
                     var hostStateList = dbAdapter.GetAutomaticEntities<AutomaticHostState>(dbNpgConnection,
                                                                new NpgsqlParameter[] { new NpgsqlParameter("@host", host) },
-                                                               AutomaticQueryAttribute.DatabaseKeys.Postgre,
+                                                               AutomaticQueryAttribute.DatabaseKeys.PostgreSql,
                                                                "SelectByHost");
 
                     if (hostStateList == null || hostStateList.Count <= 0)
@@ -1567,7 +1567,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                             IsMultiTemplatePdfExportActiv = true,
                             Name = host
                         };
-                        return dbAdapter.InsertOrUpdate(hostState, dbNpgConnection, typeof(NpgsqlParameter), AutomaticQueryAttribute.DatabaseKeys.Postgre);
+                        return dbAdapter.InsertOrUpdate(hostState, dbNpgConnection, typeof(NpgsqlParameter), AutomaticQueryAttribute.DatabaseKeys.PostgreSql);
                     }
                     return hostStateList[0];
                 }
@@ -1656,43 +1656,43 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
 
                     var binaryExportJobs = dbAdapter.GetAutomaticEntities<AutomaticBinaryExportJob>(dbNpgConnection,
                                                                     new NpgsqlParameter[] { new NpgsqlParameter("@deviceId", deviceId) },
-                                                                    AutomaticQueryAttribute.DatabaseKeys.Postgre, "SelectByDevice");
+                                                                    AutomaticQueryAttribute.DatabaseKeys.PostgreSql, "SelectByDevice");
                     binaryExportJobs.ForEach(j => DeleteAutomaticJob(dbNpgConnection, j));
                     binaryExportJobs.ForEach(j =>  DeleteAutomaticExecutedBatchJobsById(j.Id));
                     binaryExportJobs.ForEach(jobs.Add);
 
                     var timeSyncJobs = dbAdapter.GetAutomaticEntities<AutomaticTimeSynchronizeJob>(dbNpgConnection,
                                                                     new NpgsqlParameter[] { new NpgsqlParameter("@deviceId", deviceId) },
-                                                                    AutomaticQueryAttribute.DatabaseKeys.Postgre, "SelectByDevice");
+                                                                    AutomaticQueryAttribute.DatabaseKeys.PostgreSql, "SelectByDevice");
                     timeSyncJobs.ForEach(j => DeleteAutomaticJob(dbNpgConnection, j));
                     timeSyncJobs.ForEach(j => DeleteAutomaticExecutedBatchJobsById(j.Id));
                     timeSyncJobs.ForEach(jobs.Add);
 
                     var deleteValuesJobs = dbAdapter.GetAutomaticEntities<AutomaticDeleteValuesJob>(dbNpgConnection,
                                                                     new NpgsqlParameter[] { new NpgsqlParameter("@deviceId", deviceId) },
-                                                                    AutomaticQueryAttribute.DatabaseKeys.Postgre, "SelectByDevice");
+                                                                    AutomaticQueryAttribute.DatabaseKeys.PostgreSql, "SelectByDevice");
                     deleteValuesJobs.ForEach(j => DeleteAutomaticJob(dbNpgConnection, j));
                     deleteValuesJobs.ForEach(j => DeleteAutomaticExecutedBatchJobsById(j.Id));
                     deleteValuesJobs.ForEach(jobs.Add);
 
                     var readValuesJobs = dbAdapter.GetAutomaticEntities<AutomaticReadJob>(dbNpgConnection,
                                                                     new NpgsqlParameter[] { new NpgsqlParameter("@deviceId", deviceId) },
-                                                                    AutomaticQueryAttribute.DatabaseKeys.Postgre, "SelectByDevice");
+                                                                    AutomaticQueryAttribute.DatabaseKeys.PostgreSql, "SelectByDevice");
                     readValuesJobs.ForEach(j => DeleteAutomaticJob(dbNpgConnection, j));
                     readValuesJobs.ForEach(j => DeleteAutomaticExecutedBatchJobsById(j.Id));
                     readValuesJobs.ForEach(jobs.Add);
 
                     var certificationExportJobs = dbAdapter.GetAutomaticEntities<AutomaticCertificationExportJob>(dbNpgConnection,
                                                                     new NpgsqlParameter[] { new NpgsqlParameter("@deviceId", deviceId) },
-                                                                    AutomaticQueryAttribute.DatabaseKeys.Postgre, "SelectByDevice");
+                                                                    AutomaticQueryAttribute.DatabaseKeys.PostgreSql, "SelectByDevice");
                     certificationExportJobs.ForEach(j => DeleteAutomaticJob(dbNpgConnection, j));
 
                     var certificationExportHistories = dbAdapter.GetAutomaticEntities<AutomaticCertificationExportHistory>(dbNpgConnection,
                                                                     new NpgsqlParameter[] { new NpgsqlParameter("@deviceId", deviceId) },
-                                                                    AutomaticQueryAttribute.DatabaseKeys.Postgre, "SelectByDevice");
+                                                                    AutomaticQueryAttribute.DatabaseKeys.PostgreSql, "SelectByDevice");
                     certificationExportHistories.ForEach(j => dbAdapter.Delete(j, dbNpgConnection,
                                                                         new NpgsqlParameter[] { new NpgsqlParameter("@id", j.Id) },
-                                                                        AutomaticQueryAttribute.DatabaseKeys.Postgre));
+                                                                        AutomaticQueryAttribute.DatabaseKeys.PostgreSql));
                     certificationExportJobs.ForEach(jobs.Add);
 
                     // as we delete all automatic read and write jobs for the given device delete all current
@@ -1730,28 +1730,28 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
 
                     var printJobs = dbAdapter.GetAutomaticEntities<AutomaticPrintJob>(dbNpgConnection,
                                                                     new NpgsqlParameter[] { new NpgsqlParameter("@templateId", templateId) },
-                                                                    AutomaticQueryAttribute.DatabaseKeys.Postgre, "SelectByTemplate");
+                                                                    AutomaticQueryAttribute.DatabaseKeys.PostgreSql, "SelectByTemplate");
                     printJobs.ForEach(j => DeleteAutomaticJob(dbNpgConnection, j));
                     printJobs.ForEach(j => DeleteAutomaticExecutedBatchJobsById(j.Id));
                     printJobs.ForEach(jobs.Add);
 
                     var excelJobs = dbAdapter.GetAutomaticEntities<AutomaticExcelExportJob>(dbNpgConnection,
                                                                     new NpgsqlParameter[] { new NpgsqlParameter("@templateId", templateId) },
-                                                                    AutomaticQueryAttribute.DatabaseKeys.Postgre, "SelectByTemplate");
+                                                                    AutomaticQueryAttribute.DatabaseKeys.PostgreSql, "SelectByTemplate");
                     excelJobs.ForEach(j => DeleteAutomaticJob(dbNpgConnection, j));
                     excelJobs.ForEach(j => DeleteAutomaticExecutedBatchJobsById(j.Id));
                     excelJobs.ForEach(jobs.Add);
 
                     var pdfJobs = dbAdapter.GetAutomaticEntities<AutomaticPdfExportJob>(dbNpgConnection,
                                                                     new NpgsqlParameter[] { new NpgsqlParameter("@templateId", templateId) },
-                                                                    AutomaticQueryAttribute.DatabaseKeys.Postgre, "SelectByTemplate");
+                                                                    AutomaticQueryAttribute.DatabaseKeys.PostgreSql, "SelectByTemplate");
                     pdfJobs.ForEach(j => DeleteAutomaticJob(dbNpgConnection, j));
                     pdfJobs.ForEach(j => DeleteAutomaticExecutedBatchJobsById(j.Id));
                     pdfJobs.ForEach(jobs.Add);
 
                     var webExportJobs = dbAdapter.GetAutomaticEntities<AutomaticWebExportJob>(dbNpgConnection,
                                                                     new NpgsqlParameter[] { new NpgsqlParameter("@templateId", templateId) },
-                                                                    AutomaticQueryAttribute.DatabaseKeys.Postgre, "SelectByTemplate");
+                                                                    AutomaticQueryAttribute.DatabaseKeys.PostgreSql, "SelectByTemplate");
                     webExportJobs.ForEach(j => DeleteAutomaticJob(dbNpgConnection, j));
                     webExportJobs.ForEach(j => DeleteAutomaticExecutedBatchJobsById(j.Id));
                     webExportJobs.ForEach(jobs.Add);
@@ -1786,7 +1786,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                     dbNpgConnection.Open();
                     dbAdapter.Delete(trigger, dbNpgConnection,
                                      new NpgsqlParameter[] { new NpgsqlParameter("@id", trigger.Id) },
-                                     AutomaticQueryAttribute.DatabaseKeys.Postgre);
+                                     AutomaticQueryAttribute.DatabaseKeys.PostgreSql);
                 }
                 catch (NpgsqlException ex)
                 {
@@ -1814,7 +1814,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                     dbNpgConnection.Open();
                     dbAdapter.Delete(hostState, dbNpgConnection,
                                      new NpgsqlParameter[] { new NpgsqlParameter("@id", hostState.Id) },
-                                     AutomaticQueryAttribute.DatabaseKeys.Postgre);
+                                     AutomaticQueryAttribute.DatabaseKeys.PostgreSql);
                 }
                 catch (NpgsqlException ex)
                 {
@@ -1836,61 +1836,61 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                 try
                 {
                     dbNpgConnection.Open();
-                    var binaryExportJobs = dbAdapter.GetAutomaticEntities<AutomaticBinaryExportJob>(dbNpgConnection, null, AutomaticQueryAttribute.DatabaseKeys.Postgre, "SelectAll");
+                    var binaryExportJobs = dbAdapter.GetAutomaticEntities<AutomaticBinaryExportJob>(dbNpgConnection, null, AutomaticQueryAttribute.DatabaseKeys.PostgreSql, "SelectAll");
                     if (binaryExportJobs != null)
                     {
                         binaryExportJobs.ForEach(b => { if (b.Trigger.EventPeriod == AutomaticTriggerTimeEvents.WaitForExtern) { jobs.Add(b); } });
                     }
 
-                    var timeSyncJobs = dbAdapter.GetAutomaticEntities<AutomaticTimeSynchronizeJob>(dbNpgConnection, null, AutomaticQueryAttribute.DatabaseKeys.Postgre, "SelectAll");
+                    var timeSyncJobs = dbAdapter.GetAutomaticEntities<AutomaticTimeSynchronizeJob>(dbNpgConnection, null, AutomaticQueryAttribute.DatabaseKeys.PostgreSql, "SelectAll");
                     if (timeSyncJobs != null)
                     {
                         timeSyncJobs.ForEach(b => { if (b.Trigger.EventPeriod == AutomaticTriggerTimeEvents.WaitForExtern) { jobs.Add(b); } });
                     }
 
-                    var deleteValuesJobs = dbAdapter.GetAutomaticEntities<AutomaticDeleteValuesJob>(dbNpgConnection, null, AutomaticQueryAttribute.DatabaseKeys.Postgre, "SelectAll");
+                    var deleteValuesJobs = dbAdapter.GetAutomaticEntities<AutomaticDeleteValuesJob>(dbNpgConnection, null, AutomaticQueryAttribute.DatabaseKeys.PostgreSql, "SelectAll");
                     if (deleteValuesJobs != null)
                     {
                         deleteValuesJobs.ForEach(b => { if (b.Trigger.EventPeriod == AutomaticTriggerTimeEvents.WaitForExtern) { jobs.Add(b); } });
                     }
 
-                    var readValuesJobs = dbAdapter.GetAutomaticEntities<AutomaticReadJob>(dbNpgConnection, null, AutomaticQueryAttribute.DatabaseKeys.Postgre, "SelectAll");
+                    var readValuesJobs = dbAdapter.GetAutomaticEntities<AutomaticReadJob>(dbNpgConnection, null, AutomaticQueryAttribute.DatabaseKeys.PostgreSql, "SelectAll");
                     if (readValuesJobs != null)
                     {
                         readValuesJobs.ForEach(b => { if (b.Trigger.EventPeriod == AutomaticTriggerTimeEvents.WaitForExtern || b.IsAdditionalExtern) { jobs.Add(b); } });
                     }
 
-                    var printJobs = dbAdapter.GetAutomaticEntities<AutomaticPrintJob>(dbNpgConnection, null, AutomaticQueryAttribute.DatabaseKeys.Postgre, "SelectAll");
+                    var printJobs = dbAdapter.GetAutomaticEntities<AutomaticPrintJob>(dbNpgConnection, null, AutomaticQueryAttribute.DatabaseKeys.PostgreSql, "SelectAll");
                     if (printJobs != null)
                     {
                         printJobs.ForEach(b => { if (b.Trigger.EventPeriod == AutomaticTriggerTimeEvents.WaitForExtern) { jobs.Add(b); } });
                     }
 
-                    var excelJobs = dbAdapter.GetAutomaticEntities<AutomaticExcelExportJob>(dbNpgConnection, null, AutomaticQueryAttribute.DatabaseKeys.Postgre, "SelectAll");
+                    var excelJobs = dbAdapter.GetAutomaticEntities<AutomaticExcelExportJob>(dbNpgConnection, null, AutomaticQueryAttribute.DatabaseKeys.PostgreSql, "SelectAll");
                     if (excelJobs != null)
                     {
                         excelJobs.ForEach(b => { if (b.Trigger.EventPeriod == AutomaticTriggerTimeEvents.WaitForExtern) { jobs.Add(b); } });
                     }
 
-                    var pdfExportJobs = dbAdapter.GetAutomaticEntities<AutomaticPdfExportJob>(dbNpgConnection, null, AutomaticQueryAttribute.DatabaseKeys.Postgre, "SelectAll");
+                    var pdfExportJobs = dbAdapter.GetAutomaticEntities<AutomaticPdfExportJob>(dbNpgConnection, null, AutomaticQueryAttribute.DatabaseKeys.PostgreSql, "SelectAll");
                     if (pdfExportJobs != null)
                     {
                         pdfExportJobs.ForEach(b => { if (b.Trigger.EventPeriod == AutomaticTriggerTimeEvents.WaitForExtern) { jobs.Add(b); } });
                     }
 
-                    var multiTemplatePdfExportJobs = dbAdapter.GetAutomaticEntities<AutomaticMultiTemplatePdfExportJob>(dbNpgConnection, null, AutomaticQueryAttribute.DatabaseKeys.Postgre, "SelectAll");
+                    var multiTemplatePdfExportJobs = dbAdapter.GetAutomaticEntities<AutomaticMultiTemplatePdfExportJob>(dbNpgConnection, null, AutomaticQueryAttribute.DatabaseKeys.PostgreSql, "SelectAll");
                     if (multiTemplatePdfExportJobs != null)
                     {
                         multiTemplatePdfExportJobs.ForEach(b => { if (b.Trigger.EventPeriod == AutomaticTriggerTimeEvents.WaitForExtern) { jobs.Add(b); } });
                     }
 
-                    var webExportJobs = dbAdapter.GetAutomaticEntities<AutomaticWebExportJob>(dbNpgConnection, null, AutomaticQueryAttribute.DatabaseKeys.Postgre, "SelectAll");
+                    var webExportJobs = dbAdapter.GetAutomaticEntities<AutomaticWebExportJob>(dbNpgConnection, null, AutomaticQueryAttribute.DatabaseKeys.PostgreSql, "SelectAll");
                     if (webExportJobs != null)
                     {
                         webExportJobs.ForEach(b => { if (b.Trigger.EventPeriod == AutomaticTriggerTimeEvents.WaitForExtern) { jobs.Add(b); } });
                     }
 
-                    var certificationExportJobs = dbAdapter.GetAutomaticEntities<AutomaticCertificationExportJob>(dbNpgConnection, null, AutomaticQueryAttribute.DatabaseKeys.Postgre, "SelectAll");
+                    var certificationExportJobs = dbAdapter.GetAutomaticEntities<AutomaticCertificationExportJob>(dbNpgConnection, null, AutomaticQueryAttribute.DatabaseKeys.PostgreSql, "SelectAll");
                     if (certificationExportJobs != null)
                     {
                         certificationExportJobs.ForEach(b => { if (b.Trigger.EventPeriod == AutomaticTriggerTimeEvents.WaitForExtern) { jobs.Add(b); } });
@@ -1926,7 +1926,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                     {
                         dbAdapter.Delete(multiTemplateObject, dbNpgConnection,
                                         new NpgsqlParameter[] { new NpgsqlParameter("@id", multiTemplateObject.Id) },
-                                        AutomaticQueryAttribute.DatabaseKeys.Postgre);
+                                        AutomaticQueryAttribute.DatabaseKeys.PostgreSql);
                     }
                 }
                 catch (NpgsqlException ex)
@@ -1954,7 +1954,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                 try
                 {
                     dbNpgConnection.Open();
-                    dbAdapter.InsertOrUpdate(multiTemplate, dbNpgConnection, typeof(NpgsqlParameter), AutomaticQueryAttribute.DatabaseKeys.Postgre);
+                    dbAdapter.InsertOrUpdate(multiTemplate, dbNpgConnection, typeof(NpgsqlParameter), AutomaticQueryAttribute.DatabaseKeys.PostgreSql);
                     return multiTemplate;
                 }
                 catch (NpgsqlException ex)
@@ -1974,10 +1974,10 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                 }
                 dbAdapter.Delete(job.Trigger, connection,
                                               new NpgsqlParameter[] { new NpgsqlParameter("@id", job.Trigger.Id) },
-                                              AutomaticQueryAttribute.DatabaseKeys.Postgre);
+                                              AutomaticQueryAttribute.DatabaseKeys.PostgreSql);
                 dbAdapter.Delete(job, connection,
                                  new NpgsqlParameter[] { new NpgsqlParameter("@id", job.Id)},
-                                 AutomaticQueryAttribute.DatabaseKeys.Postgre);
+                                 AutomaticQueryAttribute.DatabaseKeys.PostgreSql);
                 
                 DeleteAutomaticExecutedBatchJobsById(job.Id);
                 DeleteExecutedJobById(job.Id, job.JobType, job.Host);

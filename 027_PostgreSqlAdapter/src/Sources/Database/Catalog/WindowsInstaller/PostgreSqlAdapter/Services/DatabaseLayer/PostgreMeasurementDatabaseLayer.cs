@@ -108,7 +108,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
 											var checksum2 = Checksum.CalculateChecksum(events);
 											if(checksum1 != checksum2 || events.DataIntegrity.IsChecksumInvalid())
 												{
-												events.DataIntegrity = events.DataIntegrity | DataIntegrityType.CalculatedChecksumInvalid;
+												events.DataIntegrity = events.DataIntegrity | DataIntegrityType.ChecksumInvalid;
 												integrity = false;
 												}
 
@@ -130,7 +130,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
 												checksum2 = Checksum.CalculateChecksum(info);
 												if(checksum1 != checksum2)
 													{
-													events.DataIntegrity = events.DataIntegrity | DataIntegrityType.CalculatedChecksumInvalid;
+													events.DataIntegrity = events.DataIntegrity | DataIntegrityType.ChecksumInvalid;
 													integrity = false;
 													}
 												events.AdditionalEventInfo = info;
@@ -169,7 +169,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
 												checksum2 = Checksum.CalculateChecksum(info);
 												if(checksum1 != checksum2)
 													{
-													events.DataIntegrity = events.DataIntegrity | DataIntegrityType.CalculatedChecksumInvalid;
+													events.DataIntegrity = events.DataIntegrity | DataIntegrityType.ChecksumInvalid;
 													integrity = false;
 													}
 												events.AdditionalCalibrationInfo = info;

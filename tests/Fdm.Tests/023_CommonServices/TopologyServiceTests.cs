@@ -1,0 +1,109 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using Jalvirio.Fdm.Common.BusinessEntities;
+using Jalvirio.Fdm.Common.Interfaces;
+using Jalvirio.Fdm.Common.Interfaces.AccessControlService;
+using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
+using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
+using Jalvirio.Fdm.Common.Interfaces.Enums;
+using Xunit;
+
+namespace Fdm.Tests.TopologyService
+{
+  public class TopologyServiceTests
+  {
+    private static readonly DateTime Start = new DateTime(2024, 3, 1);
+
+    // The raw plant view as the database layer hands it: Enterprise > Site "North" > Device 10 > Configuration 20, and Site "South".
+    private static DataTable RawPlantView()
+    {
+      var table = new DataTable();
+      foreach (string column in new[] { "id", "name", "plantNodeType", "parentRef", "deviceOrConfigurationRef", "eventStartTime", "eventStopTime", "dataStartTime", "dataStopTime" })
+      {
+        table.Columns.Add(column, typeof(object));
+      }
+      table.Rows.Add(1, "Enterprise", (byte)PlantNodeType.Enterprise, DBNull.Value, DBNull.Value, DBNull.Value, DBNull.Value, DBNull.Value, DBNull.Value);
+      table.Rows.Add(2, "North", (byte)PlantNodeType.Site, 1, DBNull.Value, DBNull.Value, DBNull.Value, DBNull.Value, DBNull.Value);
+      table.Rows.Add(3, "Boiler", (byte)PlantNodeType.Device, 2, 10, DBNull.Value, DBNull.Value, DBNull.Value, DBNull.Value);
+      table.Rows.Add(4, "Setup 1", (byte)PlantNodeType.Configuration, 3, 20, Start.AddDays(1), Start.AddDays(5), Start, Start.AddDays(3));
+      table.Rows.Add(5, "South", (byte)PlantNodeType.Site, 1, DBNull.Value, DBNull.Value, DBNull.Value, DBNull.Value, DBNull.Value);
+      return table;
+    }
+
+    private static Jalvirio.Fdm.Common.TopologyService.TopologyService CreateService(IList<int> userAccessRights, bool mayEdit = true)
+    {
+      var layer = new InterfaceFake<IStructuralDatabaseLayer>()
+        .On("get_RawPlantView", args => RawPlantView())
+        .On("GetDevice", args => new DatabaseResult<IDevice>(new Device { DatabaseId = (long)args[0], DeviceType = DeviceType.MemographM }, true));
+      var database = new InterfaceFake<IDatabaseService>()
+        .Returns("get_IsDatabaseLayerAvailable", true)
+        .Returns("get_StructuralDatabaseLayer", layer.Object);
+      var licensing = new InterfaceFake<ILicensing>().Returns("get_CurrentLicense", LicenseType.FamilyPack);
+      var accessControl = new InterfaceFake<IAccessControlService>()
+        .Returns("get_Licensing", licensing.Object)
+        .Returns("GetUserAccessRights", userAccessRights)
+        .Returns("IsAllowed", mayEdit);
+      return new Jalvirio.Fdm.Common.TopologyService.TopologyService(database.Object, null, accessControl.Object);
+    }
+
+    [Fact]
+    public void TheTreeIsBuiltFromTheRawPlantViewWithRangesAndLicensedAccess()
+    {
+      using (var service = CreateService(null))
+      {
+        IPlantNode root = service.RootNode;
+        Assert.Equal(PlantNodeType.Enterprise, root.PlantNodeType);
+        Assert.Equal(new[] { "North", "South" }, root.Children.Select(c => c.Name));
+        IPlantNode device = root.Children[0].Children.Single();
+        IPlantNode configuration = device.Children.Single();
+
+        Assert.Equal(20, configuration.DeviceOrConfigurationId);
+        Assert.Equal(Start, configuration.Range.StartTime);
+        Assert.Equal(Start.AddDays(5), configuration.Range.StopTime);
+        Assert.Equal(Start, device.Range.StartTime);
+        Assert.Equal(AccessLevel.UnrestrictedAccess, configuration.Access);
+        Assert.True(service.IsDataAvailable);
+        Assert.Same(device, service.GetDeviceNode(new Device { DatabaseId = 10 }));
+        Assert.Equal("Boiler", service.GetDeviceNodeName(configuration));
+      }
+    }
+
+    [Fact]
+    public void NodesOutsideTheUsersAccessRightsAreHidden()
+    {
+      using (var service = CreateService(new List<int> { 3 }))
+      {
+        IPlantNode root = service.RootNode;
+        Assert.True(root.Children[0].CanSee);
+        Assert.True(root.Children[0].Children[0].CanSee);
+        Assert.False(root.Children[1].CanSee);
+      }
+    }
+
+    [Fact]
+    public void NodesGoOnlyBelowHigherLevelsAndNeverIntoTheirOwnBranch()
+    {
+      using (var service = CreateService(null))
+      {
+        Assert.True(service.IsChildTypeAllowed(PlantNodeType.Site, PlantNodeType.Enterprise));
+        Assert.True(service.IsChildTypeAllowed(PlantNodeType.Device, PlantNodeType.Area));
+        Assert.False(service.IsChildTypeAllowed(PlantNodeType.Site, PlantNodeType.Area));
+        Assert.False(service.IsChildTypeAllowed(PlantNodeType.Configuration, PlantNodeType.Site));
+
+        IPlantNode north = service.RootNode.Children[0], south = service.RootNode.Children[1];
+        IPlantNode device = north.Children[0];
+        Assert.True(service.CanMoveNode(device, south));
+        Assert.False(service.CanMoveNode(device, north));
+        Assert.False(service.CanMoveNode(device.Children[0], device));
+        Assert.False(service.CanMoveNode(north, device));
+      }
+
+      using (var service = CreateService(null, mayEdit: false))
+      {
+        Assert.False(service.CanMoveNode(service.RootNode.Children[0].Children[0], service.RootNode.Children[1]));
+      }
+    }
+  }
+}
