@@ -361,7 +361,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
             }
         }
 
-        private DatabaseResultList<IBatch> GetBatchesInternal(long batchSettingsId, Nullable<long> reportStopId, Nullable<int> maxResults)
+        private DatabaseResultList<IBatch> GetBatchesInternal(long batchSettingsId, Nullable<long> reportStopId = null, Nullable<int> maxResults = null)
         {
             var checksumIsValid = true;
             var batches = new List<IBatch>();

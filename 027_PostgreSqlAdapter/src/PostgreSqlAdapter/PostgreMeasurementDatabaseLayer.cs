@@ -82,7 +82,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                                     TimeSpan blobStartTimeOffset = new TimeSpan(reader.GetInt64(reader.GetOrdinal("startTimeOffset")));
                                     DateTime blobStopTime = reader.GetDateTime(reader.GetOrdinal("stopTime"));
                                     TimeSpan blobStopTimeOffset = new TimeSpan(reader.GetInt64(reader.GetOrdinal("stopTimeOffset")));
-                                    IPeriod blobPeriod = new Period(blobStartTime, blobStartTimeOffset, blobStopTime,
+                                    Period blobPeriod = new Period(blobStartTime, blobStartTimeOffset, blobStopTime,
                                         blobStopTimeOffset);
                                     int blobValueCount = reader.GetInt32(reader.GetOrdinal("valueCount"));
 
@@ -266,7 +266,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                                     TimeSpan blobStartTimeOffset = new TimeSpan(reader.GetInt64(reader.GetOrdinal("startTimeOffset")));
                                     DateTime blobStopTime = reader.GetDateTime(reader.GetOrdinal("stopTime"));
                                     TimeSpan blobStopTimeOffset = new TimeSpan(reader.GetInt64(reader.GetOrdinal("stopTimeOffset")));
-                                    IPeriod blobPeriod = new Period(blobStartTime, blobStartTimeOffset, blobStopTime, blobStopTimeOffset);
+                                    Period blobPeriod = new Period(blobStartTime, blobStartTimeOffset, blobStopTime, blobStopTimeOffset);
                                     int blobValueCount = reader.GetInt32(reader.GetOrdinal("valueCount"));
 
                                     byte[] bytes = (byte[]) reader.GetValue(reader.GetOrdinal("value"));

@@ -151,7 +151,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                      TimeSpan blobStartTimeOffset = new TimeSpan((long)row["startTimeOffset"]);
                      DateTime blobStopTime = (DateTime)row["stopTime"];
                      TimeSpan blobStopTimeOffset = new TimeSpan((long)row["stopTimeOffset"]);
-                     IPeriod blobPeriod = new Period(blobStartTime, blobStartTimeOffset, blobStopTime, blobStopTimeOffset);
+                     Period blobPeriod = new Period(blobStartTime, blobStartTimeOffset, blobStopTime, blobStopTimeOffset);
 
                      int valueCount = (int)row["valueCount"];
                      byte[] values = (byte[])row["value"];
@@ -1434,7 +1434,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
          command.Parameters.Clear();
          command.Parameters.AddWithValue("@groupRef", groupId);
          command.Parameters.AddWithValue("@channelNumber", channelInGroup.Number);
-         command.Parameters.AddWithValue("@channelType", DatabaseHelper.GetChannelType(channelInGroup));
+         command.Parameters.AddWithValue("@channelType", channelInGroup.IsAnalog ? (byte)0 : (byte)1);
 
          command.ExecuteNonQuery();
       }

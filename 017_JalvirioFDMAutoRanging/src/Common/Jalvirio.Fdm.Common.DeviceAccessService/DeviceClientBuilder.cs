@@ -93,17 +93,17 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
                         return new MemographClient(communicationChannel);
                     case DeviceCommunicationType.MemographS:
                         return new MemographSClient(communicationChannel);
-                    case DeviceCommunicationType.EcographT_RSG35:
+                    case DeviceCommunicationType.EcographTRsg35:
                         return new EcographT_RSG35Client(communicationChannel);
-                    case DeviceCommunicationType.MemographM_RSG45:
+                    case DeviceCommunicationType.MemographMRsg45:
                         return new MemographM_RSG45Client(communicationChannel);
-                    case DeviceCommunicationType.LiquilineCM44x:
+                    case DeviceCommunicationType.LiquilineCm44:
                         return new LiquilineCM44xClient(communicationChannel);
-                    case DeviceCommunicationType.LiquistationCSFxx:
+                    case DeviceCommunicationType.Liquistation:
                         return new LiquistationCSFxxClient(communicationChannel);
-                    case DeviceCommunicationType.LiquiportCSPxx:
+                    case DeviceCommunicationType.Liquiport:
                         return new LiquiportCSPxxClient(communicationChannel);
-                    case DeviceCommunicationType.LiquilineCA80:
+                    case DeviceCommunicationType.LiquilineSystemCa80:
                         return new LiquilineCA80Client(communicationChannel);
                     default:
                         string message = string.Format(CultureInfo.InvariantCulture, "DeviceClientBuilder::CreateDeviceClient: Device client '{0}' not supported.", deviceCommunicationType);
@@ -282,7 +282,7 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
                         return new PCWSerialCommunication(serialSettings, communicationSetting.DeviceAddress);
                     }
 
-                case OnlineCommunicationType.CDISerial:
+                case OnlineCommunicationType.CdiSerial:
                     {
                         //Map serial baud rate.
                         int cdiSerialBaudrate = 115200;
@@ -330,7 +330,7 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
                 case OnlineCommunicationType.Ethernet:
                     return new PCWEthernetCommunication(communicationSetting.EthernetServerAddress, communicationSetting.EthernetPort.Value, communicationSetting.DeviceAddress, 10000, 10000, false, 3);
 
-                case OnlineCommunicationType.CDIEthernet:
+                case OnlineCommunicationType.CdiEthernet:
                     return new CDIEthernetCommunication(communicationSetting.EthernetServerAddress, (UInt16)communicationSetting.EthernetPort.Value);
 
                 case OnlineCommunicationType.Modem:
@@ -357,7 +357,7 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
                                                          communicationSetting.DeviceAddress);
                     }
 
-                case OnlineCommunicationType.CDIModem:
+                case OnlineCommunicationType.CdiModem:
                     {
                         #region Argument check
 
@@ -507,13 +507,13 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
         {
             switch (dialMode)
             {
-                case ModemDialMode.DEFAULT:
+                case ModemDialMode.Default:
                     return ModemChannel.DialModeKeys.DEFAULT;
 
-                case ModemDialMode.PULSE:
+                case ModemDialMode.Pulse:
                     return ModemChannel.DialModeKeys.PULSE;
 
-                case ModemDialMode.TONE:
+                case ModemDialMode.Tone:
                     return ModemChannel.DialModeKeys.TONE;
             }
 
@@ -532,19 +532,19 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
         {
             switch (dialMode)
             {
-                case ModemDialMode.DEFAULT:
-                    return ModemDialModeKeys.DEFAULT;
+                case ModemDialMode.Default:
+                    return ModemDialModeKeys.Default;
 
-                case ModemDialMode.PULSE:
-                    return ModemDialModeKeys.PULSE;
+                case ModemDialMode.Pulse:
+                    return ModemDialModeKeys.Pulse;
 
-                case ModemDialMode.TONE:
-                    return ModemDialModeKeys.TONE;
+                case ModemDialMode.Tone:
+                    return ModemDialModeKeys.Tone;
             }
 
             string message = string.Format(CultureInfo.InvariantCulture, "ConnnectionSettingsBuilder::MapCdiDialMode: Unknown dial mode {0}.", dialMode);
             Logger.Fatal(message);
-            return ModemDialModeKeys.DEFAULT;
+            return ModemDialModeKeys.Default;
         }
 
 
@@ -559,25 +559,25 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
             switch (deviceIdentifier)
             {
                 case 0:
-                    return DeviceClientIds.Unknown;
+                    return DeviceClientIds.None;
 
                 case 1:
-                    return DeviceClientIds.MemographM;
+                    return DeviceClientIds.Client1;
 
                 case 2:
-                    return DeviceClientIds.EcographT;
+                    return DeviceClientIds.Client2;
 
                 case 3:
-                    return DeviceClientIds.DataManagerCompact;
+                    return DeviceClientIds.Client3;
 
                 case 4:
-                    return DeviceClientIds.Ecograph;
+                    return DeviceClientIds.Client4;
 
                 default:
                     string message = string.Format(CultureInfo.InvariantCulture,
                                 "ConnnectionSettingsBuilder::MapClientIdentifier: Unknown identifier {0}.", deviceIdentifier);
                     Logger.Fatal(message);
-                    return DeviceClientIds.Unknown;
+                    return DeviceClientIds.None;
             }
         }
     }

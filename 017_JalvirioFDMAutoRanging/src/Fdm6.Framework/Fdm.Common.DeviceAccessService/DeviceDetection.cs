@@ -136,7 +136,7 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
         {
             /* fast return if no detection is needed */
             if (_setting.DeviceCommunicationType != DeviceCommunicationType.None &&
-                _setting.CommunicationType != OnlineCommunicationType.CDIEthernet)
+                _setting.CommunicationType != OnlineCommunicationType.CdiEthernet)
             {
                 if (_setting.CommunicationType != OnlineCommunicationType.None)
                 {
@@ -156,7 +156,7 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
                     break;
                 case OnlineCommunicationType.Serial:
                 case OnlineCommunicationType.SerialGpsType2:
-                case OnlineCommunicationType.CDIEthernet:
+                case OnlineCommunicationType.CdiEthernet:
                     DetectSerialDevice();
                     break;
                 case OnlineCommunicationType.ReadwinUsb:
@@ -422,7 +422,7 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
             }
 
             if (DeviceLicenseInfo.DeviceAccessLevel(this._licensing.CurrentLicense, deviceType) !=
-                AccessLevel.Full)
+                AccessLevel.FullAccess)
             {
                 this.RaiseDeviceDetectionFinished(DeviceDetectionState.NotAuthorized);
                 return false;

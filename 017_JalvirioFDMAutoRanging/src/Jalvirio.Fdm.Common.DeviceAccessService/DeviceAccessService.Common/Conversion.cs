@@ -192,7 +192,7 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
             {
                 Tag = deviceConnectionConfig.Tag ?? string.Empty,
                 Number = deviceConnectionConfig.Id,
-                DataIntegrity = DataIntegrityType.IsValid,
+                DataIntegrity = DataIntegrityType.OriginalData,
             };
 
             configuration.AddChannels(MapChannels(deviceConnectionConfig.Channels, subType));
@@ -364,7 +364,7 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
             {
                 case DataManagerAnalysisIntervals.Day:
                     return AnalysisType.MeanValueDay;
-                case DataManagerAnalysisIntervals.Hour:
+                case DataManagerAnalysisIntervals.Hour_1:
                     return AnalysisType.MeanValueHour;
                 case DataManagerAnalysisIntervals.HalfHour:
                     return AnalysisType.MeanValueHalfHour;
@@ -372,15 +372,15 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
                     return AnalysisType.MeanValueQuarterHour;
                 case DataManagerAnalysisIntervals.HalfAnHour:
                     return AnalysisType.MeanValueHalfAnHour;
-                case DataManagerAnalysisIntervals.Minute:
+                case DataManagerAnalysisIntervals.Min_1:
                     return AnalysisType.MeanValueMinute;
                 case DataManagerAnalysisIntervals.Month:
                     return AnalysisType.MeanValueMonth;
-                case DataManagerAnalysisIntervals.Minute15:
+                case DataManagerAnalysisIntervals.Min_15:
                     return AnalysisType.MeanValueMinute15;
                 case DataManagerAnalysisIntervals.Minute20:
                     return AnalysisType.MeanValueMinute20;
-                case DataManagerAnalysisIntervals.Minute30:
+                case DataManagerAnalysisIntervals.Min_30:
                     return AnalysisType.MeanValueMinute30;
                 case DataManagerAnalysisIntervals.Second:
                     return AnalysisType.MeanValueSecond;
@@ -408,15 +408,15 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
             switch (deviceConnectionAnalogChannelMode)
             {
                 case RecorderAnalogChannel.AnalogChannelMode.None:
-                    return AnalogChannelValueType.AverageValue;
+                    return AnalogChannelValueType.Average;
                 case RecorderAnalogChannel.AnalogChannelMode.TotalPositive:
                     return AnalogChannelValueType.TotalPositive;
                 case RecorderAnalogChannel.AnalogChannelMode.AverageValue:
-                    return AnalogChannelValueType.AverageValue;
+                    return AnalogChannelValueType.Average;
                 case RecorderAnalogChannel.AnalogChannelMode.MinValue:
-                    return AnalogChannelValueType.MinValue;
+                    return AnalogChannelValueType.Min;
                 case RecorderAnalogChannel.AnalogChannelMode.MaxValue:
-                    return AnalogChannelValueType.MaxValue;
+                    return AnalogChannelValueType.Max;
                 case RecorderAnalogChannel.AnalogChannelMode.TotalPositiveMinusNegative:
                     return AnalogChannelValueType.TotalPositiveMinusNegative;
                 case RecorderAnalogChannel.AnalogChannelMode.TotalPositiveDivide1000:
@@ -426,7 +426,7 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
             }
 
             s_logger.Fatal("Conversion::MapChannelValueType: Found unexpected RecorderAnalogChannel.AnalogChannelMode.");
-            return AnalogChannelValueType.AverageValue;
+            return AnalogChannelValueType.Average;
         }
 
         /// <summary>Maps the type of the channel value.</summary>
@@ -556,9 +556,9 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
                 case RecorderMathChannel.MathChannelMode.Difference:
                     return AnalogChannelValueType.Difference;
                 case RecorderMathChannel.MathChannelMode.Minimum:
-                    return AnalogChannelValueType.MinValue;
+                    return AnalogChannelValueType.Min;
                 case RecorderMathChannel.MathChannelMode.Maximum:
-                    return AnalogChannelValueType.MaxValue;
+                    return AnalogChannelValueType.Max;
                 case RecorderMathChannel.MathChannelMode.And:
                     return AnalogChannelValueType.And;
                 case RecorderMathChannel.MathChannelMode.Or:
@@ -585,42 +585,42 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
                 var recorderAnalogChannel = deviceConnectionChannel as RecorderAnalogChannel;
                 if (recorderAnalogChannel != null)
                 {
-                    ConvertRecorderAnalogChannel(recorderAnalogChannel, DataIntegrityType.IsValid, channels);
+                    ConvertRecorderAnalogChannel(recorderAnalogChannel, DataIntegrityType.OriginalData, channels);
                     continue;
                 }
 
                 var dataManagerAnalogChannel = deviceConnectionChannel as DataManagerCompactAnalogChannel;
                 if (dataManagerAnalogChannel != null)
                 {
-                    ConvertDataManagerAnalogChannel(dataManagerAnalogChannel, DataIntegrityType.IsValid, deviceSubtype, channels);
+                    ConvertDataManagerAnalogChannel(dataManagerAnalogChannel, DataIntegrityType.OriginalData, deviceSubtype, channels);
                     continue;
                 }
 
                 var recorderDigitalChannel = deviceConnectionChannel as RecorderDigitalChannel;
                 if (recorderDigitalChannel != null)
                 {
-                    ConvertRecorderDigitalChannel(recorderDigitalChannel, DataIntegrityType.IsValid, channels);
+                    ConvertRecorderDigitalChannel(recorderDigitalChannel, DataIntegrityType.OriginalData, channels);
                     continue;
                 }
 
                 var recorderMathChannel = deviceConnectionChannel as RecorderMathChannel;
                 if (recorderMathChannel != null)
                 {
-                    ConvertRecorderMathChannel(recorderMathChannel, DataIntegrityType.IsValid, channels);
+                    ConvertRecorderMathChannel(recorderMathChannel, DataIntegrityType.OriginalData, channels);
                     continue;
                 }
 
                 var dataLogbookChannel = deviceConnectionChannel as DataLogbookChannel;
                 if (dataLogbookChannel != null)
                 {
-                    ConvertDataLogbookChannel(dataLogbookChannel, DataIntegrityType.IsValid, channels);
+                    ConvertDataLogbookChannel(dataLogbookChannel, DataIntegrityType.OriginalData, channels);
                     continue;
                 }
 
                 var analysatorDataLogbookChannel = deviceConnectionChannel as AnalysatorDataLogbookChannel;
                 if (analysatorDataLogbookChannel != null)
                 {
-                    ConvertAnalysatorDataLogbookChannel(analysatorDataLogbookChannel, DataIntegrityType.IsValid, channels);
+                    ConvertAnalysatorDataLogbookChannel(analysatorDataLogbookChannel, DataIntegrityType.OriginalData, channels);
                     continue;
                 }
 
@@ -826,7 +826,7 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
                 ChannelNumber = logbookChannel.Number,
                 Tag = CreateDataLogbookChannelTag(configuration),
                 MeasurementUnit = configuration.UserDefinedUnit,
-                AnalogValueType = AnalogChannelValueType.AverageValue,
+                AnalogValueType = AnalogChannelValueType.Average,
                 IsIntegration = false,
                 ProcessValue = configuration.ProcessValue,
                 Scale = configuration.Precision,
@@ -1277,7 +1277,7 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
                         Number = deviceConnectionLimit.Number,
                         Mode = (byte)deviceConnectionLimit.Mode,
                         Description = deviceConnectionLimit.Name,
-                        DataIntegrity = DataIntegrityType.IsValid,
+                        DataIntegrity = DataIntegrityType.OriginalData,
                     };
 
                     limits.Add(limit);
@@ -1297,7 +1297,7 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
                         Number = deviceConnectionLimit.Number,
                         Mode = (byte)deviceConnectionLimit.Mode,
                         Description = deviceConnectionLimit.Name,
-                        DataIntegrity = DataIntegrityType.IsValid,
+                        DataIntegrity = DataIntegrityType.OriginalData,
                     };
 
                     limits.Add(limit);
@@ -1740,7 +1740,7 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
         /// <returns></returns>
         private static ConfigurationFlags MapRecorderBasicConfiguration2Flags(RecorderBasicConfiguration2 recorderBasicConfiguration2)
         {
-            return recorderBasicConfiguration2.IsSummerNormalTimeChangeActiv ? ConfigurationFlags.SummerNormalTimeChangeActive : ConfigurationFlags.Off;
+            return recorderBasicConfiguration2.IsSummerNormalTimeChangeActiv ? ConfigurationFlags.IsSummerNormalTimeChangeActiv : ConfigurationFlags.Off;
         }
 
         /// <summary>
@@ -1750,7 +1750,7 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
         /// <returns></returns>
         private static ConfigurationFlags MapDataManagerFlags(DataManagerCompactConfiguration dataManagerCompactConfiguration)
         {
-            return dataManagerCompactConfiguration.IsSummerNormalTimeChangeActiv ? ConfigurationFlags.SummerNormalTimeChangeActive : ConfigurationFlags.Off;
+            return dataManagerCompactConfiguration.IsSummerNormalTimeChangeActiv ? ConfigurationFlags.IsSummerNormalTimeChangeActiv : ConfigurationFlags.Off;
         }
 
         /// <summary>

@@ -164,7 +164,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.DeviceSettings
             ShowClientId = m_enableReadoutPC.Checked;
         }
         
-        private void OnNumericEditorValidationError(object sender, ValidationErrorEventArgs e)
+        private void OnNumericEditorValidationError(object sender, Infragistics.Win.UltraWinEditors.ValidationErrorEventArgs e)
         {
             NumbericEditorHelper.OnNumericEditorValidationError(sender, e);
         }

@@ -196,7 +196,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.CommonSelections
 
 				switch (device.DeviceType)
 				{
-					case DeviceType.Import:
+					case DeviceType.Imported:
 						InitializeImportedTypes(configuration);
 						break;
 					case DeviceType.VessMinus:

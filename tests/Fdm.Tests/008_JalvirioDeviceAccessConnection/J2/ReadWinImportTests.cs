@@ -119,7 +119,7 @@ namespace Fdm.Tests.DeviceAccessConnection
         {
             var imported = new List<OnDataImportedEventArgs>();
             var done = new ManualResetEvent(false);
-            EventHandler<OnDataImportedEventArgs> onImported = (s, e) => { lock (imported) imported.Add(e); };
+            EventHandler<OnDataImportedEventArgs> onImported = (s, e) => { System.IO.File.AppendAllText("/tmp/j2/prog.log", "IMP " + e.Key + "\n"); lock (imported) imported.Add(e); };
             EventHandler<OnDataImportProgressEventArgs> onProgress = (s, e) => { System.IO.File.AppendAllText("/tmp/j2/prog.log", folder + " " + e.Path + " " + e.Progress + "\n"); if (e.Progress >= 100) done.Set(); };
             var converter = RecorderStorageConverter.Instance;
             converter.OnDataImported += onImported;

@@ -6,15 +6,12 @@ using System.Globalization;
 using System.Linq;
 
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Compact.Channels;
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Compact.Devices;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Compact.Reports;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Shared.Channels;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memograph.Reports;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM.Reports;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM_RSG45.Channels;
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM_RSG45.Devices;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM_RSG45.Reports;
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographS.Devices;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographS.Reports;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Channels;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Reports;
@@ -582,7 +579,7 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
             {
                 analogChannelReport.Counter = 0.0;
                 analogChannelReport.TotalCounter = 0.0;
-                analogChannelReport.CounterLimit = LimitType.NoLimit;
+                analogChannelReport.CounterLimit = LimitType.Ok;
                 analogChannelReport.CounterState = StateType.NoValue;
             }
             analogChannelReport.Precision = commaDigits;
@@ -1344,17 +1341,17 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
             {
                 case Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Shared.Reports.DataManagerAnalysisState.NoValue:
                     return StateType.NoValue;
-                case Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Shared.Reports.DataManagerAnalysisState.InputSignalError:
+                case Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Shared.Reports.DataManagerAnalysisState.OpenCircuit:
                     return StateType.InputSignalError;
-                case Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Shared.Reports.DataManagerAnalysisState.NotValid:
+                case Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Shared.Reports.DataManagerAnalysisState.InvalidValue:
                     return StateType.NotValid;
-                case Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Shared.Reports.DataManagerAnalysisState.Overflow:
+                case Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Shared.Reports.DataManagerAnalysisState.OverRange:
                     return StateType.Overflow;
                 case Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Shared.Reports.DataManagerAnalysisState.UnknownAnalysisState:
                     return StateType.UnknownStateValue;
-                case Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Shared.Reports.DataManagerAnalysisState.Underflow:
+                case Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Shared.Reports.DataManagerAnalysisState.UnderRange:
                     return StateType.UnderflowSetValue;
-                case Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Shared.Reports.DataManagerAnalysisState.Valid:
+                case Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Shared.Reports.DataManagerAnalysisState.Ok:
                     return StateType.Valid;
             }
             s_logger.Fatal("ReportConversion::MapStateType: Found unexpected DataManagerAnalysisState.");
@@ -1375,20 +1372,20 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
         private static LimitType MapLimitType(Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Shared.Reports.DataManagerAnalysisLimit analysisLimit)
         {
             // map all possible combinations of limits
-            var limit = LimitType.NoLimit;
-            if ((analysisLimit & Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Shared.Reports.DataManagerAnalysisLimit.MinLimit) == Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Shared.Reports.DataManagerAnalysisLimit.MinLimit)
+            var limit = LimitType.Ok;
+            if ((analysisLimit & Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Shared.Reports.DataManagerAnalysisLimit.LowAlarm1) == Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Shared.Reports.DataManagerAnalysisLimit.LowAlarm1)
             {
                 limit |= LimitType.Min1;
             }
-            if ((analysisLimit & Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Shared.Reports.DataManagerAnalysisLimit.MinRepeatLimit) == Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Shared.Reports.DataManagerAnalysisLimit.MinRepeatLimit)
+            if ((analysisLimit & Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Shared.Reports.DataManagerAnalysisLimit.LowAlarm2) == Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Shared.Reports.DataManagerAnalysisLimit.LowAlarm2)
             {
                 limit |= LimitType.Min2;
             }
-            if ((analysisLimit & Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Shared.Reports.DataManagerAnalysisLimit.MaxLimit) == Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Shared.Reports.DataManagerAnalysisLimit.MaxLimit)
+            if ((analysisLimit & Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Shared.Reports.DataManagerAnalysisLimit.HighAlarm1) == Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Shared.Reports.DataManagerAnalysisLimit.HighAlarm1)
             {
                 limit |= LimitType.Max1;
             }
-            if ((analysisLimit & Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Shared.Reports.DataManagerAnalysisLimit.MaxRepeatLimit) == Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Shared.Reports.DataManagerAnalysisLimit.MaxRepeatLimit)
+            if ((analysisLimit & Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Shared.Reports.DataManagerAnalysisLimit.HighAlarm2) == Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Shared.Reports.DataManagerAnalysisLimit.HighAlarm2)
             {
                 limit |= LimitType.Max2;
             }
@@ -1424,19 +1421,19 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
                 case DeviceReportBase.ReportTypes.Interval:
                     return AnalysisType.Interval;
                 case DeviceReportBase.ReportTypes.Day:
-                    return AnalysisType.Day;
+                    return AnalysisType.Daily;
                 case DeviceReportBase.ReportTypes.Month:
-                    return AnalysisType.Month;
+                    return AnalysisType.Monthly;
                 case DeviceReportBase.ReportTypes.AdditionalHour:
                     return AnalysisType.AdditionalHour;
                 case DeviceReportBase.ReportTypes.Batch:
                     return AnalysisType.Batch;
                 case DeviceReportBase.ReportTypes.Week:
-                    return AnalysisType.Week;
+                    return AnalysisType.Weekly;
                 case DeviceReportBase.ReportTypes.Manual:
                     return AnalysisType.Manual;
                 case DeviceReportBase.ReportTypes.Year:
-                    return AnalysisType.Year;
+                    return AnalysisType.Yearly;
                 case DeviceReportBase.ReportTypes.Period:
                     return AnalysisType.Period;
                 case DeviceReportBase.ReportTypes.EndValue:

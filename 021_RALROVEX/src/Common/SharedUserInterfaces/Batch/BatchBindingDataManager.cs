@@ -320,13 +320,13 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Batch
                 {
                     if ((selectableColumns & SelectableColumns.ColumnMin) == SelectableColumns.ColumnMin)
                     {
-                        result.Add(new BatchUnboundColumnInfo(UnboundColumnType.Minimum, channelBatchesInfo.Channel));
-                        result.Add(new BatchUnboundColumnInfo(UnboundColumnType.MinimumTimeStamp, channelBatchesInfo.Channel));
+                        result.Add(new BatchUnboundColumnInfo(UnboundColumnType.Min, channelBatchesInfo.Channel));
+                        result.Add(new BatchUnboundColumnInfo(UnboundColumnType.MinTime, channelBatchesInfo.Channel));
                     }
                     if ((selectableColumns & SelectableColumns.ColumnMax) == SelectableColumns.ColumnMax)
                     {
-                        result.Add(new BatchUnboundColumnInfo(UnboundColumnType.Maximum, channelBatchesInfo.Channel));
-                        result.Add(new BatchUnboundColumnInfo(UnboundColumnType.MaximumTimestamp, channelBatchesInfo.Channel));
+                        result.Add(new BatchUnboundColumnInfo(UnboundColumnType.Max, channelBatchesInfo.Channel));
+                        result.Add(new BatchUnboundColumnInfo(UnboundColumnType.MaxTime, channelBatchesInfo.Channel));
                     }
                     if ((selectableColumns & SelectableColumns.ColumnAverage) == SelectableColumns.ColumnAverage)
                     {
@@ -372,24 +372,24 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Batch
                 {
                     if ((selectableColumns & SelectableColumns.ColumnMin) == SelectableColumns.ColumnMin)
                     {
-                        if (!unboundColumnTypeResult.Contains(UnboundColumnType.Minimum))
+                        if (!unboundColumnTypeResult.Contains(UnboundColumnType.Min))
                         {
-                            unboundColumnTypeResult.Add(UnboundColumnType.Minimum);
+                            unboundColumnTypeResult.Add(UnboundColumnType.Min);
                         }
-                        if (!unboundColumnTypeResult.Contains(UnboundColumnType.MinimumTimeStamp))
+                        if (!unboundColumnTypeResult.Contains(UnboundColumnType.MinTime))
                         {
-                            unboundColumnTypeResult.Add(UnboundColumnType.MinimumTimeStamp);
+                            unboundColumnTypeResult.Add(UnboundColumnType.MinTime);
                         }
                     }
                     if ((selectableColumns & SelectableColumns.ColumnMax) == SelectableColumns.ColumnMax)
                     {
-                        if (!unboundColumnTypeResult.Contains(UnboundColumnType.Maximum))
+                        if (!unboundColumnTypeResult.Contains(UnboundColumnType.Max))
                         {
-                            unboundColumnTypeResult.Add(UnboundColumnType.Maximum);
+                            unboundColumnTypeResult.Add(UnboundColumnType.Max);
                         }
-                        if (!unboundColumnTypeResult.Contains(UnboundColumnType.MaximumTimestamp))
+                        if (!unboundColumnTypeResult.Contains(UnboundColumnType.MaxTime))
                         {
-                            unboundColumnTypeResult.Add(UnboundColumnType.MaximumTimestamp);
+                            unboundColumnTypeResult.Add(UnboundColumnType.MaxTime);
                         }
                     }
                     if ((selectableColumns & SelectableColumns.ColumnAverage) == SelectableColumns.ColumnAverage)
@@ -450,16 +450,16 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Batch
                 var analogChannelReport = (IAnalogChannelReport)channelReport;
                 switch (columnInfo.UnboundColumnType)
                 {
-                    case UnboundColumnType.Minimum:
+                    case UnboundColumnType.Min:
                         result = MeasurementFormatter.ConvertFloat(analogChannelReport.Min, analogChannelReport.Precision);
                         break;
-                    case UnboundColumnType.MinimumTimeStamp:
+                    case UnboundColumnType.MinTime:
                         result = DateTimeFormatter.DateTimeFullString(analogChannelReport.MinTimestamp);
                         break;
-                    case UnboundColumnType.Maximum:
+                    case UnboundColumnType.Max:
                         result = MeasurementFormatter.ConvertFloat(analogChannelReport.Max, analogChannelReport.Precision);
                         break;
-                    case UnboundColumnType.MaximumTimestamp:
+                    case UnboundColumnType.MaxTime:
                         result = DateTimeFormatter.DateTimeFullString(analogChannelReport.MaxTimestamp);
                         break;
                     case UnboundColumnType.Average:

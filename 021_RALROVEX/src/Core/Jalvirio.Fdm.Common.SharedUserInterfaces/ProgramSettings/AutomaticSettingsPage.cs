@@ -326,7 +326,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.ProgramSettings
         {
             get
             {
-                return ServiceManager.AccessControlService.IsAllowed(PermissionType.AutomaticStartStop);
+                return ServiceManager.AccessControlService.IsAllowed(PermissionType.AutomaticStartStopActions);
             }
         }
 

@@ -30,9 +30,9 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.ProgramSettings
       m_checkEditorExportLimit.Checked = false;
       m_checkEditorDateTimeToDifferentColumns.Checked = false;
 
-      SelectColumnSeparator(ColumnSeparatorTypes.SemiColon);
+      SelectColumnSeparator(ColumnSeparatorTypes.Semicolon);
       SelectTimeFormat(TimeFormatTypes.DecimalHours);
-      SelectDecimalCharacter(DecimalCharacterTypes.Coma);
+      SelectDecimalCharacter(DecimalCharacterTypes.Comma);
     }
 
     public void SaveSettings()

@@ -125,7 +125,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.ProgramSettings
       
       if (fda21WasChanged)
       {
-        AuditTrailEventType eventType = (userSettings.Fda21Enabled) ? AuditTrailEventType.Fda21Enabled : AuditTrailEventType.Fda21Disabled;
+        AuditTrailEventType eventType = (userSettings.Fda21Enabled) ? AuditTrailEventType.FdaActivated : AuditTrailEventType.FdaDeactivated;
         _auditTrailService.CreateAuditTrailEvent(eventType);
 
         if (userSettings.Fda21Enabled)
@@ -232,10 +232,10 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.ProgramSettings
 
       m_expiration.Items.Clear();
 
-      m_expiration.Items.Add(PasswordExpirationType.Value30Days, Resources.Str_30Days);
-      m_expiration.Items.Add(PasswordExpirationType.Value60Days, Resources.Str_60Days);
-      m_expiration.Items.Add(PasswordExpirationType.Value90Days, Resources.Str_90Days);
-      m_expiration.Items.Add(PasswordExpirationType.Value120Days, Resources.Str_120Days);
+      m_expiration.Items.Add(PasswordExpirationType.ThirtyDays, Resources.Str_30Days);
+      m_expiration.Items.Add(PasswordExpirationType.SixtyDays, Resources.Str_60Days);
+      m_expiration.Items.Add(PasswordExpirationType.NinetyDays, Resources.Str_90Days);
+      m_expiration.Items.Add(PasswordExpirationType.OneHundredAndTwentyDays, Resources.Str_120Days);
       m_expiration.Items.Add(PasswordExpirationType.Infinite, Resources.Str_Infinite);
 
       m_expiration.SelectedIndex = 1;
@@ -252,8 +252,8 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.ProgramSettings
 
       m_maxRetries.Items.Clear();
 
-      m_maxRetries.Items.Add(MaxRetriesType.Value3, Resources.Str_Three);
-      m_maxRetries.Items.Add(MaxRetriesType.Value5, Resources.Str_Five);
+      m_maxRetries.Items.Add(MaxRetriesType.Three, Resources.Str_Three);
+      m_maxRetries.Items.Add(MaxRetriesType.Five, Resources.Str_Five);
       m_maxRetries.Items.Add(MaxRetriesType.Infinite, Resources.Str_Infinite);
 
       m_maxRetries.SelectedIndex = 1;

@@ -11,9 +11,9 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.PeriodSelector
         {
             switch (range)
             {
-                case PeriodRange.UserDefined:
+                case PeriodRange.RangeUserDefined:
                     return Resources.Str_RangeUserDefinded;
-                case PeriodRange.AllData:
+                case PeriodRange.RangeAllDataAvailable:
                     return Resources.Str_RangeAllDataAvailable;
                 case PeriodRange.Year:
                     return Resources.Str_Range1Year;
@@ -68,7 +68,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.PeriodSelector
         {
             if (period == null)
             {
-                return PeriodRange.UserDefined;
+                return PeriodRange.RangeUserDefined;
             }
 
             if (period.StopTime > period.StartTime.AddYears(1))
@@ -163,7 +163,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.PeriodSelector
                 return PeriodRange.Last15Minutes;
             }
 
-            return PeriodRange.UserDefined;
+            return PeriodRange.RangeUserDefined;
         }
     }
 }

@@ -357,11 +357,11 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.ProgramSettings
 
             if (_autoLogoffService.IsEnabled && !isEnabled)
             {
-                _auditTrailService.CreateAuditTrailEvent(AuditTrailEventType.AutoLogoffDeactivated);
+                _auditTrailService.CreateAuditTrailEvent(AuditTrailEventType.AutoLogoffDisabled);
             }
             else if (!_autoLogoffService.IsEnabled && isEnabled)
             {
-                _auditTrailService.CreateAuditTrailEvent(AuditTrailEventType.AutoLogoffActivated);
+                _auditTrailService.CreateAuditTrailEvent(AuditTrailEventType.AutoLogoffEnabled);
             }
             if (_autoLogoffService.Interval != interval || _autoLogoffService.LiveViewInterval != liveViewInterval)
             {

@@ -77,7 +77,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.PlantView
 
             if (SaveAutomaticJob(m_control.Job))
             {
-                AuditTrailService.CreateAuditTrailEvent(AuditTrailEventType.AutomaticCertificationExportJob_Changed);
+                AuditTrailService.CreateAuditTrailEvent(AuditTrailEventType.AutomaticCertificationExportUpdated);
             }
         }
 

@@ -32,7 +32,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
         public DatabaseResultList<IDigitalChannelReport> GetDigitalChannelReports(IChannel digitalChannel,
             long configurationId, IPeriod period, AnalysisType analysisType, bool useStopTimeOnly, int maxResults)
         {
-            using (DatabaseConnection<NpgsqlConnection> db = _factory.Create(isShared: true))
+            using (DatabaseConnection<NpgsqlConnection> db = _factory.Create(observeOpenedConnection: true))
             {
                 try
                 {
@@ -150,7 +150,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
 
             int crc = Checksum.CalculateChecksum(externalWaterReport);
 
-            using (DatabaseConnection<NpgsqlConnection> db = _factory.Create(isShared: true))
+            using (DatabaseConnection<NpgsqlConnection> db = _factory.Create(observeOpenedConnection: true))
             {
                 try
                 {
@@ -243,7 +243,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
         /// </returns>
         public DatabaseResultList<IExternalWaterReport> GetExternalWaterReports(IChannel channel, long reportStopId, int maxResults)
         {
-            return SelectExternalWaterReports(channel, null, AnalysisType.Minor, useKind: false, reportStopId: reportStopId, maxResults: maxResults);
+            return SelectExternalWaterReports(channel, null, AnalysisType.Minor, isKindAvailable: false, reportStopId: reportStopId, maxResults: maxResults);
         }
 
         /// <summary>
@@ -257,7 +257,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
         /// </returns>
         public DatabaseResultList<IExternalWaterReport> GetExternalWaterReports(IChannel channel, IPeriod period)
         {
-            return SelectExternalWaterReports(channel, period, AnalysisType.Minor, useKind: false, reportStopId: null, maxResults: null);
+            return SelectExternalWaterReports(channel, period, AnalysisType.Minor, isKindAvailable: false, reportStopId: null, maxResults: null);
         }
 
         /// <summary>
@@ -272,7 +272,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
         /// </returns>
         public DatabaseResultList<IExternalWaterReport> GetExternalWaterReports(IChannel channel, IPeriod period, AnalysisType kind)
         {
-            return SelectExternalWaterReports(channel, period, kind, useKind: true, reportStopId: null, maxResults: null);
+            return SelectExternalWaterReports(channel, period, kind, isKindAvailable: true, reportStopId: null, maxResults: null);
         }
 
         /// <summary>
@@ -293,7 +293,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
 
             int crc = Checksum.CalculateChecksum(wasteWaterReport);
 
-            using (DatabaseConnection<NpgsqlConnection> db = _factory.Create(isShared: true))
+            using (DatabaseConnection<NpgsqlConnection> db = _factory.Create(observeOpenedConnection: true))
             {
                 try
                 {
@@ -390,7 +390,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
         /// </returns>
         public DatabaseResultList<IWasteWaterReport> GetWasteWaterReports(IChannel channel, long reportStopId, int maxResults)
         {
-            return SelectWasteWaterReports(channel, null, AnalysisType.Minor, useKind: false, reportStopId: reportStopId, maxResults: maxResults);
+            return SelectWasteWaterReports(channel, null, AnalysisType.Minor, isKindAvailable: false, reportStopId: reportStopId, maxResults: maxResults);
         }
 
         /// <summary>
@@ -404,7 +404,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
         /// </returns>
         public DatabaseResultList<IWasteWaterReport> GetWasteWaterReports(IChannel channel, IPeriod period)
         {
-            return SelectWasteWaterReports(channel, period, AnalysisType.Minor, useKind: false, reportStopId: null, maxResults: null);
+            return SelectWasteWaterReports(channel, period, AnalysisType.Minor, isKindAvailable: false, reportStopId: null, maxResults: null);
         }
 
         /// <summary>
@@ -419,7 +419,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
         /// </returns>
         public DatabaseResultList<IWasteWaterReport> GetWasteWaterReports(IChannel channel, IPeriod period, AnalysisType kind)
         {
-            return SelectWasteWaterReports(channel, period, kind, useKind: true, reportStopId: null, maxResults: null);
+            return SelectWasteWaterReports(channel, period, kind, isKindAvailable: true, reportStopId: null, maxResults: null);
         }
     }
 }

@@ -800,7 +800,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Helper
       return null;
     }
 
-    public static string GetChannelTypesText(ILiveChannel channel)
+    public static string GetChannelTypesText(this ILiveChannel channel)
     {
       ChannelCounterTypes counterType = ((LiveChannel) channel).CounterType;
 

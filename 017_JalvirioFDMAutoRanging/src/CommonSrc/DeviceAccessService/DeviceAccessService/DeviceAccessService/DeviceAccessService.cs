@@ -19,7 +19,7 @@ using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Mi
 using Jalvirio.DeviceAccess.Connection.Shared;
 using Jalvirio.DeviceAccess.Connection.Shared.Channels;
 using Jalvirio.DeviceAccess.Connection.Shared.Configuration;
-using Jalvirio.DeviceAccess.Connection.Shared.DeviceClientBase;
+using static Jalvirio.DeviceAccess.Connection.Shared.DeviceClientBase;
 using Jalvirio.DeviceAccess.Connection.Shared.ErrorHandling;
 using Jalvirio.DeviceAccess.Connection.Shared.EventArguments;
 using Jalvirio.DeviceAccess.Connection.Shared.MassStorage;
@@ -596,7 +596,7 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
 
                     deviceClient.OpenConnection();
                     DateTime deviceDateTime = deviceClient.ReadDateTime();
-                    RaiseReadDeviceDateTimeEvent(userId, deviceDateTime, DeviceTimeStates.OK);
+                    RaiseReadDeviceDateTimeEvent(userId, deviceDateTime, DeviceTimeStates.Ok);
                 }
             }
             catch (DeviceClientException dcEx)
@@ -1496,7 +1496,7 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
                                 break;
                             }
 
-                            IChannel channel = Conversion.FindChannel(deviceChannels[0], conf.Channels, DataIntegrityType.Normal);
+                            IChannel channel = Conversion.FindChannel(deviceChannels[0], conf.Channels, DataIntegrityType.OriginalData);
                             if (channel == null)
                             {
                                 _logger.Fatal("ParseRecord: Probenehmer channel does not exist " + deviceChannels[0].Name);
@@ -1701,7 +1701,7 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
                     continue;
                 }
 
-                var measurementType = dstChanged ? MeasurementType.DstStart : MeasurementType.Normal;
+                var measurementType = dstChanged ? MeasurementType.DstStart : MeasurementType.None;
 
                 var measurement = new AnalogMeasurement
                                   {
@@ -1734,13 +1734,13 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
                     DateTime timeStamp = analogVal.TimeStamp;
                     TimeSpan timeUTCOffset = analogVal.TimeUTCOffset;
 
-                    MeasurementType measurementType = hour25 ? MeasurementType.DstStart : MeasurementType.Normal;
+                    MeasurementType measurementType = hour25 ? MeasurementType.DstStart : MeasurementType.None;
                     StateType state = Conversion.MapStateType(analogVal.State);
                     LimitType limit = Conversion.MapLimitType(analogVal.Limit);
 
                     if (MeasurementConversion.IsHighSpeed(analogVal))
                     {
-                        measurementType = measurementType | MeasurementType.FastMeasurement;
+                        measurementType = measurementType | MeasurementType.IsHighspeed;
                     }
 
                     bool patternRecord = configurationData.IsEnvelopeCurve(analogVal.ChannelNr);
@@ -1857,12 +1857,12 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
                                                   Timestamp = digitalVal.TimeStamp,
                                                   TimestampOffset = digitalVal.TimeUTCOffset,
                                                   Value = digitalVal.Value,
-                                                  MeasurementType = hour25 ? MeasurementType.DstStart : MeasurementType.Normal
+                                                  MeasurementType = hour25 ? MeasurementType.DstStart : MeasurementType.None
                                               };
 
                             if (MeasurementConversion.IsHighSpeed(digitalVal))
                             {
-                                measurement.MeasurementType = measurement.MeasurementType | MeasurementType.FastMeasurement;
+                                measurement.MeasurementType = measurement.MeasurementType | MeasurementType.IsHighspeed;
                             }
 
                             if (channelMeasurement.DigitalMeasurements != null)
@@ -1968,7 +1968,7 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
                 deviceInfo.OnlineSetting = new OnlineCommunicationSetting(deviceCommunicationType);
             }
 
-            deviceInfo.DataIntegrity = DataIntegrityType.Normal;
+            deviceInfo.DataIntegrity = DataIntegrityType.OriginalData;
             string plantNodeName = deviceConnectionConfiguration.Tag ?? string.Empty;
             DuplicateDeviceBehavior resolveDuplicateDeviceConflict = DuplicateDeviceBehavior.CreateNewDevice;
             long? existingDeviceDatabaseId = null;
@@ -2032,7 +2032,7 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
 
                 if (fdmDevice == null)
                 {
-                    if (createDeviceResult.Status == CreateDeviceStatus.NoAccessRights)
+                    if (createDeviceResult.Status == CreateDeviceStatus.ErrorNoRightsToCreateNewDevice)
                     {
                         _logger.Error(
                             "No access rights to create device {0} ({1}) with serial number '{2}'.",
@@ -2058,7 +2058,7 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
 
                 _userManagement.SetReadoutOptions(userId, tempOptions);
 
-                if (AuditTrailService != null && CreateDeviceStatus.NewDevice == createDeviceResult.Status)
+                if (AuditTrailService != null && CreateDeviceStatus.NewDeviceCreated == createDeviceResult.Status)
                 {   // A new device has been created!
                     AuditTrailService.CreateAuditTrailEventForDevice(
                         AuditTrailEventType.DeviceCreated,
@@ -2115,7 +2115,7 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
                 {
                     string userName = string.Format(CultureInfo.InvariantCulture, "{0} ({1})", user.UserId, TranslationHelper.GetUserRoleName(user.AccessRole));
 
-                    if (deviceResult.Status == CreateDeviceStatus.NewDevice)
+                    if (deviceResult.Status == CreateDeviceStatus.NewDeviceCreated)
                     { // A new device has been created!
                         structuralDatabaseLayer.AssignUserToTopology(user, deviceResult.NewlyCreatedPlantNode.DatabaseId);
 
@@ -2363,7 +2363,7 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
 
             if (DeviceDataDeleted != null)
             {
-                var args = new DeviceDataDeletedEventArgs(userGuid, DeviceDataDeletedErrorCode.Error)
+                var args = new DeviceDataDeletedEventArgs(userGuid, DeviceDataDeletedErrorCode.Failed)
                            {
                                ErrorMessage = error
                            };
@@ -2857,7 +2857,7 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
                         errorCode = DeviceDataDeletedErrorCode.DeviceNotResponding;
                         break;
                     default:
-                        errorCode = DeviceDataDeletedErrorCode.Error;
+                        errorCode = DeviceDataDeletedErrorCode.Failed;
                         break;
                 }
 

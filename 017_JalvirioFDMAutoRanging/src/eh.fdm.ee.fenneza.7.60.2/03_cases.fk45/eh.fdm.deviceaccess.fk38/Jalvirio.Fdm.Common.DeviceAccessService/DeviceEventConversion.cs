@@ -31,7 +31,7 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
         {
             DeviceEvent deviceEvent = new DeviceEvent
             {
-                DataIntegrity = DataIntegrityType.Ok,
+                DataIntegrity = DataIntegrityType.OriginalData,
                 TimeStamp = message.TimeStamp,
                 TimeStampOffset = message.TimeUTCOffset,
                 SeqNumber = (byte)message.Id,

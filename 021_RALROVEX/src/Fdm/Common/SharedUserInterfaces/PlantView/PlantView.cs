@@ -891,7 +891,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.PlantView
             // re-enable the tree view
             m_TreeView.Enabled = true;
 
-            if (args.Status != PlantNodeDeletedStatus.Success)
+            if (args.Status != PlantNodeDeletedStatus.Successful)
             {
                 MessageBox.Show(this,
                                 DataManagement.Resources.Str_ErrorDeletePlantNodeNodeMbox,
@@ -1340,7 +1340,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.PlantView
             bool allowed;
             if (!cancel)
             {
-                allowed = m_accessControlService.RequestFdaPermission(PermissionType.RenameNode);
+                allowed = m_accessControlService.RequestFdaPermission(PermissionType.PlantViewRenameNode);
                 if (!allowed)
                 {
                     cancel = true;
@@ -1663,7 +1663,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.PlantView
 
             if (forwardImport)
             {
-                forwardImport = m_accessControlService.RequestFdaPermission(PermissionType.TopologyImport);
+                forwardImport = m_accessControlService.RequestFdaPermission(PermissionType.PlantViewImportTopology);
             }
 
             if (forwardImport)
@@ -2070,7 +2070,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.PlantView
 
             if (guiConfirmed)
             {
-                guiConfirmed = m_accessControlService.RequestFdaPermission(PermissionType.MoveNode);
+                guiConfirmed = m_accessControlService.RequestFdaPermission(PermissionType.PlantViewMoveNode);
             }
 
             if (guiConfirmed)
@@ -2450,7 +2450,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.PlantView
         /// </summary>
         private void ShowButtonsWithPermission()
         {
-            if (m_accessControlService.IsAllowed(PermissionType.TopologyImport) == false)
+            if (m_accessControlService.IsAllowed(PermissionType.PlantViewImportTopology) == false)
             {
                 m_ImportButton.Visible = false;
                 m_ImportContextItem.Visible = false;
@@ -2509,13 +2509,13 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.PlantView
             }
             m_DeleteSeparatorContextItem.Visible = m_DeleteButton.Visible;
 
-            if (m_accessControlService.IsAllowed(PermissionType.RenameNode) == false)
+            if (m_accessControlService.IsAllowed(PermissionType.PlantViewRenameNode) == false)
             {
                 m_RenameButton.Visible = false;
                 m_RenameContextItem.Visible = false;
             }
 
-            if (m_accessControlService.IsAllowed(PermissionType.MoveNode) == false)
+            if (m_accessControlService.IsAllowed(PermissionType.PlantViewMoveNode) == false)
             {
                 m_CutButton.Visible = false;
                 m_CutContextItem.Visible = false;

@@ -52,38 +52,38 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.PeriodSelector
             switch (displayType)
             {
                 case PeriodSelectorDisplayType.NormalPeriod:
-                    _timeScales.Add(new Duration(PeriodRange.Year1));
+                    _timeScales.Add(new Duration(PeriodRange.Range1Year));
 
-                    _timeScales.Add(new Duration(PeriodRange.Months6));
-                    _timeScales.Add(new Duration(PeriodRange.Months3));
-                    _timeScales.Add(new Duration(PeriodRange.Months1));
+                    _timeScales.Add(new Duration(PeriodRange.Range6Months));
+                    _timeScales.Add(new Duration(PeriodRange.Range3Months));
+                    _timeScales.Add(new Duration(PeriodRange.Range1Month));
 
-                    _timeScales.Add(new Duration(PeriodRange.Weeks3));
-                    _timeScales.Add(new Duration(PeriodRange.Weeks2));
-                    _timeScales.Add(new Duration(PeriodRange.Weeks1));
+                    _timeScales.Add(new Duration(PeriodRange.Range3Weeks));
+                    _timeScales.Add(new Duration(PeriodRange.Range2Weeks));
+                    _timeScales.Add(new Duration(PeriodRange.Range1Week));
 
-                    _timeScales.Add(new Duration(PeriodRange.Days6));
-                    _timeScales.Add(new Duration(PeriodRange.Days5));
-                    _timeScales.Add(new Duration(PeriodRange.Days4));
-                    _timeScales.Add(new Duration(PeriodRange.Days3));
-                    _timeScales.Add(new Duration(PeriodRange.Days2));
-                    _timeScales.Add(new Duration(PeriodRange.Days1));
+                    _timeScales.Add(new Duration(PeriodRange.Range6Days));
+                    _timeScales.Add(new Duration(PeriodRange.Range5Days));
+                    _timeScales.Add(new Duration(PeriodRange.Range4Days));
+                    _timeScales.Add(new Duration(PeriodRange.Range3Days));
+                    _timeScales.Add(new Duration(PeriodRange.Range2Days));
+                    _timeScales.Add(new Duration(PeriodRange.Range1Day));
 
-                    _timeScales.Add(new Duration(PeriodRange.Hours16));
-                    _timeScales.Add(new Duration(PeriodRange.Hours12));
-                    _timeScales.Add(new Duration(PeriodRange.Hours8));
-                    _timeScales.Add(new Duration(PeriodRange.Hours6));
-                    _timeScales.Add(new Duration(PeriodRange.Hours4));
-                    _timeScales.Add(new Duration(PeriodRange.Hours2));
-                    _timeScales.Add(new Duration(PeriodRange.Hours1));
+                    _timeScales.Add(new Duration(PeriodRange.Range16Hours));
+                    _timeScales.Add(new Duration(PeriodRange.Range12Hours));
+                    _timeScales.Add(new Duration(PeriodRange.Range8Hours));
+                    _timeScales.Add(new Duration(PeriodRange.Range6Hours));
+                    _timeScales.Add(new Duration(PeriodRange.Range4Hours));
+                    _timeScales.Add(new Duration(PeriodRange.Range2Hours));
+                    _timeScales.Add(new Duration(PeriodRange.Range1Hour));
 
-                    _timeScales.Add(new Duration(PeriodRange.Minutes30));
-                    _timeScales.Add(new Duration(PeriodRange.Minutes15));
+                    _timeScales.Add(new Duration(PeriodRange.Range30Minutes));
+                    _timeScales.Add(new Duration(PeriodRange.Range15Minutes));
                     break;
                 case PeriodSelectorDisplayType.SmallPeriod:
-                    _timeScales.Add(new Duration(PeriodRange.Months3));
-                    _timeScales.Add(new Duration(PeriodRange.Months1));
-                    _timeScales.Add(new Duration(PeriodRange.Weeks3));
+                    _timeScales.Add(new Duration(PeriodRange.Range3Months));
+                    _timeScales.Add(new Duration(PeriodRange.Range1Month));
+                    _timeScales.Add(new Duration(PeriodRange.Range3Weeks));
                     break;
                 case PeriodSelectorDisplayType.VaryingPeriod:
                     break;
@@ -487,71 +487,71 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.PeriodSelector
                 Range = range;
                 switch (range)
                 {
-                    case PeriodRange.Year1:
+                    case PeriodRange.Range1Year:
                         _years = 1;
                         break;
-                    case PeriodRange.Months6:
+                    case PeriodRange.Range6Months:
                         _months = 6;
                         break;
-                    case PeriodRange.Months3:
+                    case PeriodRange.Range3Months:
                         _months = 3;
                         break;
-                    case PeriodRange.Months1:
+                    case PeriodRange.Range1Month:
                         _months = 1;
                         break;
-                    case PeriodRange.Weeks3:
+                    case PeriodRange.Range3Weeks:
                         _weeks = 3;
                         break;
-                    case PeriodRange.Weeks2:
+                    case PeriodRange.Range2Weeks:
                         _weeks = 2;
                         break;
-                    case PeriodRange.Weeks1:
+                    case PeriodRange.Range1Week:
                         _weeks = 1;
                         break;
-                    case PeriodRange.Days6:
+                    case PeriodRange.Range6Days:
                         _days = 6;
                         break;
-                    case PeriodRange.Days5:
+                    case PeriodRange.Range5Days:
                         _days = 5;
                         break;
-                    case PeriodRange.Days4:
+                    case PeriodRange.Range4Days:
                         _days = 4;
                         break;
-                    case PeriodRange.Days3:
+                    case PeriodRange.Range3Days:
                         _days = 3;
                         break;
-                    case PeriodRange.Days2:
+                    case PeriodRange.Range2Days:
                         _days = 2;
                         break;
-                    case PeriodRange.Days1:
+                    case PeriodRange.Range1Day:
                         _days = 1;
                         break;
-                    case PeriodRange.Hours16:
+                    case PeriodRange.Range16Hours:
                         _hours = 16;
                         break;
-                    case PeriodRange.Hours12:
+                    case PeriodRange.Range12Hours:
                         _hours = 12;
                         break;
-                    case PeriodRange.Hours8:
+                    case PeriodRange.Range8Hours:
                         _hours = 8;
                         break;
-                    case PeriodRange.Hours6:
+                    case PeriodRange.Range6Hours:
                         _hours = 6;
                         break;
-                    case PeriodRange.Hours4:
+                    case PeriodRange.Range4Hours:
                         _hours = 4;
                         break;
-                    case PeriodRange.Hours2:
+                    case PeriodRange.Range2Hours:
                         _hours = 2;
                         break;
 
-                    case PeriodRange.Hours1:
+                    case PeriodRange.Range1Hour:
                         _hours = 1;
                         break;
-                    case PeriodRange.Minutes30:
+                    case PeriodRange.Range30Minutes:
                         _minutes = 30;
                         break;
-                    case PeriodRange.Minutes15:
+                    case PeriodRange.Range15Minutes:
                         _minutes = 15;
                         break;
                     default:

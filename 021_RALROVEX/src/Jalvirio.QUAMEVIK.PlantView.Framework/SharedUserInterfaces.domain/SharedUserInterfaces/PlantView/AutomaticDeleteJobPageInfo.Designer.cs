@@ -110,7 +110,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.PlantView
 
             if( SaveAutomaticJob( m_control.Job ) )
             {
-                AuditTrailService.CreateAuditTrailEvent( AuditTrailEventType.AutomaticDeleteJobChanged );
+                AuditTrailService.CreateAuditTrailEvent( AuditTrailEventType.AutomaticDeleteValuesUpdated );
             }
         }
 

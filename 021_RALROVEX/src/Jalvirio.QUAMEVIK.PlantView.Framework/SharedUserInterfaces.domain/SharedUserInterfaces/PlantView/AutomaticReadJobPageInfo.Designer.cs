@@ -113,7 +113,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.PlantView
 
             if( SaveAutomaticJob( m_control.Job ) )
             {
-                AuditTrailService.CreateAuditTrailEvent( AuditTrailEventType.AutomaticReadJobChanged );
+                AuditTrailService.CreateAuditTrailEvent( AuditTrailEventType.AutomaticReadOutUpdated );
             }
         }
 

@@ -114,7 +114,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.PlantView
 
             if( SaveAutomaticJob( m_control.Job ) )
             {
-                AuditTrailService.CreateAuditTrailEvent( AuditTrailEventType.AutomaticTimeSyncJobChanged );
+                AuditTrailService.CreateAuditTrailEvent( AuditTrailEventType.AutomaticTimeSyncUpdated );
             }
         }
 

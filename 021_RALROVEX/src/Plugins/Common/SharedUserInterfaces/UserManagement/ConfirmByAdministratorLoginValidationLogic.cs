@@ -81,7 +81,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.UserManagement
 
                 if (LoginState == LoginStateType.Valid)
                 {
-                    _auditTrailService.CreateAuditTrailEvent(AuditTrailEventType.LoginSuccessful);
+                    _auditTrailService.CreateAuditTrailEvent(AuditTrailEventType.LoginSucceed);
                 }
 
                 result = LoginValidationLogicResult.Allowed;
@@ -99,7 +99,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.UserManagement
                     return LoginValidationLogicResult.NotAllowed;
                 }
 
-                _auditTrailService.CreateAuditTrailEvent(AuditTrailEventType.LoginChangePasswordSuccessful);
+                _auditTrailService.CreateAuditTrailEvent(AuditTrailEventType.LoginSucceedNewPassword);
 
                 result = LoginValidationLogicResult.Allowed;
                 MessageBox.Show(owner, Resources.Str_ChangePasswordAlert, Resources.Str_ChangePasswordCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -116,7 +116,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.UserManagement
                 if (LoginState == LoginStateType.InvalidPassword
                     || LoginState == LoginStateType.ExceededNumberOfLoginAttempts)
                 {
-                    _auditTrailService.CreateAuditTrailEvent(AuditTrailEventType.LoginFailedWrongData, loginData.UserId);
+                    _auditTrailService.CreateAuditTrailEvent(AuditTrailEventType.LoginFailed, loginData.UserId);
                 }
 
                 result = LoginValidationLogicResult.NotAllowedClearPassword;

@@ -172,17 +172,17 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.CommonSelections
                                     var analogChannel = (IAnalogChannel)childTag.Channel;
                                     if (EnvelopeCurveHelper.IsCurveMin(analogChannel))
                                     {
-                                        if ((childTag.SelectedChannelTypes & WizardChannelTypes.StatisticsMaximum) == WizardChannelTypes.StatisticsMaximum)
+                                        if ((childTag.SelectedChannelTypes & WizardChannelTypes.Max) == WizardChannelTypes.Max)
                                         {
                                             var curve = new ChildSelection(m_curvePair[analogChannel])
                                             {
-                                                SelectedChannelTypes = WizardChannelTypes.StatisticsMaximum
+                                                SelectedChannelTypes = WizardChannelTypes.Max
                                             };
 
                                             configSelection.SelectedChildren.Add(curve);
-                                            if ((childTag.SelectedChannelTypes & WizardChannelTypes.StatisticsMinimum) == WizardChannelTypes.StatisticsMinimum)
+                                            if ((childTag.SelectedChannelTypes & WizardChannelTypes.Min) == WizardChannelTypes.Min)
                                             {
-                                                childTag.SelectedChannelTypes = WizardChannelTypes.StatisticsMinimum;
+                                                childTag.SelectedChannelTypes = WizardChannelTypes.Min;
                                             }
                                         }
                                     }
@@ -392,17 +392,17 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.CommonSelections
             WizardChannelTypes returnValue = WizardChannelTypes.None;
             if (treeNode.Cells[ColumnMin].Value.Equals(true))
             {
-                returnValue |= WizardChannelTypes.StatisticsMinimum;
+                returnValue |= WizardChannelTypes.Min;
             }
 
             if (treeNode.Cells[ColumnMax].Value.Equals(true))
             {
-                returnValue |= WizardChannelTypes.StatisticsMaximum;
+                returnValue |= WizardChannelTypes.Max;
             }
 
             if (treeNode.Cells[ColumnAverage].Value.Equals(true))
             {
-                returnValue |= WizardChannelTypes.StatisticsAverage;
+                returnValue |= WizardChannelTypes.Average;
             }
 
             if (treeNode.Cells[ColumnInstantOrTotalCounter].Value.Equals(true))
@@ -728,17 +728,17 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.CommonSelections
                     if ((availableChannel.DeviceType == GetNodeDeviceType(treeNode)) &&
                         (availableChannel.Channel == channel))
                     {
-                        if ((availableChannel.AvailableChannelTypes & WizardChannelTypes.StatisticsMinimum) == WizardChannelTypes.StatisticsMinimum)
+                        if ((availableChannel.AvailableChannelTypes & WizardChannelTypes.Min) == WizardChannelTypes.Min)
                         {
                             SetCellProperty(treeNode, propertyType, ColumnMin, isTrue);
                         }
 
-                        if ((availableChannel.AvailableChannelTypes & WizardChannelTypes.StatisticsMaximum) == WizardChannelTypes.StatisticsMaximum)
+                        if ((availableChannel.AvailableChannelTypes & WizardChannelTypes.Max) == WizardChannelTypes.Max)
                         {
                             SetCellProperty(treeNode, propertyType, ColumnMax, isTrue);
                         }
 
-                        if ((availableChannel.AvailableChannelTypes & WizardChannelTypes.StatisticsAverage) == WizardChannelTypes.StatisticsAverage)
+                        if ((availableChannel.AvailableChannelTypes & WizardChannelTypes.Average) == WizardChannelTypes.Average)
                         {
                             SetCellProperty(treeNode, propertyType, ColumnAverage, isTrue);
                         }
@@ -966,7 +966,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.CommonSelections
         /// </summary>
         /// <param name="batchSettingNode">the ultra tree node of the batch setting</param>
         /// <param name="selectFunc">the function, which tells the channel node should be selected or unselected</param>
-        private void SelectChannelsOfBatch(UltraTreeNode batchSettingNode, Func<int, bool> selectFunc)
+        private void SelectChannelsOfBatch(UltraTreeNode batchSettingNode, System.Func<int, bool> selectFunc)
         {
             // get all channels of selected batch setting
             var nodesToDeselect = GetChannelsOfBatch(((ChildSelection)batchSettingNode.Tag).BatchSettings);

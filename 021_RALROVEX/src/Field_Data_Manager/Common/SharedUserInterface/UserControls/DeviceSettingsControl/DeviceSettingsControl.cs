@@ -840,7 +840,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.DeviceSettings
             {
                 case OnlineCommunicationType.Ethernet:
                     return SettingPageKey.PcwEthernet;
-                case OnlineCommunicationType.EthernetCdi:
+                case OnlineCommunicationType.CdiEthernet:
                     return SettingPageKey.CdiEthernet;
 
                 case OnlineCommunicationType.Serialline:
@@ -857,7 +857,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.DeviceSettings
                         return SettingPageKey.CdiSerial;
                     }
                     
-                case OnlineCommunicationType.UsbCdi:
+                case OnlineCommunicationType.CdiUsb:
                     return SettingPageKey.CdiUsb;
                 case OnlineCommunicationType.UsbComplete:
                     return SettingPageKey.PcwUsb;
@@ -866,7 +866,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.DeviceSettings
 
                 case OnlineCommunicationType.Modem:
                     return SettingPageKey.PcwModem;
-                case OnlineCommunicationType.ModemCdi:
+                case OnlineCommunicationType.CdiModem:
                     return SettingPageKey.CdiModem;
             }
             // ReSharper restore SwitchStatementMissingSomeCases
@@ -888,7 +888,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.DeviceSettings
 
                 case CommunicationTypeKey.Ethernet:
                     return onlineCommunicationType == OnlineCommunicationType.Ethernet ||
-                           onlineCommunicationType == OnlineCommunicationType.EthernetCdi;
+                           onlineCommunicationType == OnlineCommunicationType.CdiEthernet;
 
                 case CommunicationTypeKey.Serial:
                     switch (onlineCommunicationType)
@@ -904,7 +904,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.DeviceSettings
                 case CommunicationTypeKey.Usb:
                     switch (onlineCommunicationType)
                     {
-                        case OnlineCommunicationType.UsbCdi:
+                        case OnlineCommunicationType.CdiUsb:
                         case OnlineCommunicationType.UsbComplete:
                         case OnlineCommunicationType.UsbSubLayer:
                             return true;
@@ -914,7 +914,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.DeviceSettings
 
                 case CommunicationTypeKey.Modem:
                     return onlineCommunicationType == OnlineCommunicationType.Modem ||
-                           onlineCommunicationType == OnlineCommunicationType.ModemCdi;
+                           onlineCommunicationType == OnlineCommunicationType.CdiModem;
             }
 
             // ReSharper restore SwitchStatementMissingSomeCases
@@ -1028,7 +1028,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.DeviceSettings
                     return LANLAVAN.Fdm.Common.Branding.Properties.Resources.Str_DeviceTypeName_MemographMRsg45;
                 case DeviceCommunicationType.LiquilineCm44:
                     return LANLAVAN.Fdm.Common.Branding.Properties.Resources.Str_DeviceTypeName_LiquilineCM44;
-                case DeviceCommunicationType.LiquilineSystemCA80:
+                case DeviceCommunicationType.LiquilineSystemCa80:
                     return LANLAVAN.Fdm.Common.Branding.Properties.Resources.Str_DeviceTypeName_LiquilineSystemCA80;
                 case DeviceCommunicationType.Liquiport:
                     return LANLAVAN.Fdm.Common.Branding.Properties.Resources.Str_DeviceTypeName_Liquiport;

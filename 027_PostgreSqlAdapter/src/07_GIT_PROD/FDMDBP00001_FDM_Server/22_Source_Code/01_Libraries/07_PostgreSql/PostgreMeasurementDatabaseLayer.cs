@@ -24,7 +24,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
     {
         private DatabaseResultList<IAnalogChannelReport> SelectAnalogChannelReports(IChannel analogChannel,
             long configurationId, IPeriod period, AnalysisType kind, bool isKindAvailable, bool isStopTimeSelection,
-            long? reportStopId, int? maxResults)
+            long? reportStopId = null, int? maxResults = null)
         {
             using (DatabaseConnection<NpgsqlConnection> connection = _factory.Create(true))
             {
@@ -60,7 +60,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                                     }
                                     else if (isKindAvailable)
                                     {
-                                        if (kind.IsExternal())
+                                        if (AnalyisTypeCheck.IsExternal(kind))
                                         {
                                             command.CommandText =
                                                 Properties.PGResources.Sql_SelectAnalogChannelReportBatchWithKind;
@@ -131,7 +131,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                                         byte dbFlags = Convert.ToByte(row["flags"], CultureInfo.InvariantCulture);
                                         analogReport.IsAdditionalHour = DatabaseHelper.IsAdditionalHour(dbFlags);
 
-                                        if (!isKindAvailable || kind.IsExternal())
+                                        if (!isKindAvailable || AnalyisTypeCheck.IsExternal(kind))
                                         {
                                             if (!row.IsNull("batchState"))
                                             {
@@ -186,7 +186,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
 
         private DatabaseResultList<IDigitalChannelReport> SelectDigitalChannelReports(IChannel digitalChannel, 
             long configurationId, IPeriod period, AnalysisType kind, bool isKindAvailable, bool isStopTimeSelection,
-            long? reportStopId, int? maxResults)
+            long? reportStopId = null, int? maxResults = null)
         {
             using (DatabaseConnection<NpgsqlConnection> connection = _factory.Create(true))
             {

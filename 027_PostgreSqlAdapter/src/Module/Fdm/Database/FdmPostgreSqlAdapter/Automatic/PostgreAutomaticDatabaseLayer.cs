@@ -925,7 +925,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                     if (settingsList == null || settingsList.Count <= 0)
                     {
                         AutomaticServiceSettings newSettings = new AutomaticServiceSettings();
-                        return dbAdapter.InsertOrUpdate(newSettings, dbNpgConnection, typeof(NpgsqlParameter), AutomaticQueryAttribute.DatabaseKeys.PostgreSql);
+                        return (IAutomaticServiceSettings)dbAdapter.InsertOrUpdate(newSettings, dbNpgConnection, typeof(NpgsqlParameter), AutomaticQueryAttribute.DatabaseKeys.PostgreSql);
                     }
                     return settingsList[0];
                 }
@@ -948,7 +948,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                 try
                 {
                     dbNpgConnection.Open();
-                    return dbAdapter.InsertOrUpdate(settings, dbNpgConnection, typeof(NpgsqlParameter), AutomaticQueryAttribute.DatabaseKeys.PostgreSql);
+                    return (IAutomaticServiceSettings)dbAdapter.InsertOrUpdate(settings, dbNpgConnection, typeof(NpgsqlParameter), AutomaticQueryAttribute.DatabaseKeys.PostgreSql);
                 }
                 catch (NpgsqlException ex)
                 {
@@ -1259,7 +1259,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
         {
             if (id < 0)
             {
-                return null;
+                return default(T);
             }
 
             NpgsqlConnection dbNpgConnection = null;
@@ -1272,7 +1272,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                     new[] { new NpgsqlParameter("@id", id) },
                     AutomaticQueryAttribute.DatabaseKeys.PostgreSql, "SelectById");
 
-                return results != null && results.Count == 1 ? results[0] : null;
+                return results != null && results.Count == 1 ? results[0] : default(T);
             }
             catch (NpgsqlException ex)
             {
@@ -1450,7 +1450,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                 {
                     dbNpgConnection.Open();
                     dbAdapter.InsertOrUpdateRefs(job, dbNpgConnection, typeof(NpgsqlParameter), AutomaticQueryAttribute.DatabaseKeys.PostgreSql);
-                    return dbAdapter.InsertOrUpdate(job, dbNpgConnection, typeof(NpgsqlParameter), AutomaticQueryAttribute.DatabaseKeys.PostgreSql);
+                    return (IAutomaticJob)dbAdapter.InsertOrUpdate(job, dbNpgConnection, typeof(NpgsqlParameter), AutomaticQueryAttribute.DatabaseKeys.PostgreSql);
                 }
                 catch (NpgsqlException ex)
                 {
@@ -1518,7 +1518,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                 {
                     dbNpgConnection.Open();
                     dbAdapter.InsertOrUpdateRefs(state, dbNpgConnection, typeof(NpgsqlParameter), AutomaticQueryAttribute.DatabaseKeys.PostgreSql);
-                    return dbAdapter.InsertOrUpdate(state, dbNpgConnection, typeof(NpgsqlParameter), AutomaticQueryAttribute.DatabaseKeys.PostgreSql);
+                    return (IAutomaticHostState)dbAdapter.InsertOrUpdate(state, dbNpgConnection, typeof(NpgsqlParameter), AutomaticQueryAttribute.DatabaseKeys.PostgreSql);
                 }
                 catch (NpgsqlException ex)
                 {
@@ -1567,7 +1567,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                             IsMultiTemplatePdfExportActiv = true,
                             Name = host
                         };
-                        return dbAdapter.InsertOrUpdate(hostState, dbNpgConnection, typeof(NpgsqlParameter), AutomaticQueryAttribute.DatabaseKeys.PostgreSql);
+                        return (IAutomaticHostState)dbAdapter.InsertOrUpdate(hostState, dbNpgConnection, typeof(NpgsqlParameter), AutomaticQueryAttribute.DatabaseKeys.PostgreSql);
                     }
                     return hostStateList[0];
                 }

@@ -1,8 +1,5 @@
-using Jalvirio.Fdm.Common.StateInformation;
 using Jalvirio.Fdm.Common.Interfaces.DeviceAccessService;
 using Jalvirio.Fdm.Common.Resources;
-using Jalvirio.Fdm.Interfaces;
-using Jalvirio.Fdm.Common.SharedUserInterfaces.Generic;
 using Infragistics.Win.UltraWinEditors;
 using System.Globalization;
 using Jalvirio.Fdm.Common.BusinessEntities;

@@ -1,9 +1,6 @@
 using System;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
-using Jalvirio.Fdm.Common.StateInformation;
-using Jalvirio.Fdm.Interfaces;
-using Eh.Library.DataManagement;
 using Jalvirio.Fdm.Common.Resources;
 using System.Globalization;
 using Jalvirio.Fdm.Common.Interfaces.DeviceAccessService;

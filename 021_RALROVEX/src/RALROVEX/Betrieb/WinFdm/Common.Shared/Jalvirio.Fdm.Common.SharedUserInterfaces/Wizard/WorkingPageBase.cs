@@ -149,7 +149,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Wizard
 				return;
 			}
 
-			if (resultInfo.ResultState == ActivityResultState.Successful)
+			if (resultInfo.ResultState == ActivityResultState.Success)
 			{
 				m_progressBar.Value = m_progressBar.Maximum;
 			}
@@ -164,7 +164,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Wizard
 			m_InfoLabel.Text = string.Empty;
 
 			m_StatusLabel.Text = resultInfo.ResultDescription;
-			m_StatusLabel.ForeColor = resultInfo.ResultState == ActivityResultState.Successful ? Color.Green : Color.Red;
+			m_StatusLabel.ForeColor = resultInfo.ResultState == ActivityResultState.Success ? Color.Green : Color.Red;
 
 			if (resultInfo.AllowWizardRestart)
 			{

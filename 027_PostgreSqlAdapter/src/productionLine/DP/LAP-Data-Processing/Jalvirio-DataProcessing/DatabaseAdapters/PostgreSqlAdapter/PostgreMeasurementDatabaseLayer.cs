@@ -258,7 +258,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                       var flags = Convert.ToByte(row["flags"], CultureInfo.InvariantCulture);
                       report.IsAdditionalHour = DatabaseHelper.IsAdditionalHour(flags);
 
-                      if (analysisType.IsExternal() && !row.IsNull("batchNumber"))
+                      if (AnalyisTypeCheck.IsExternal(analysisType) && !row.IsNull("batchNumber"))
                       {
                         var batch = new AnalogChannelReportBatch
                         {
