@@ -223,6 +223,8 @@ namespace Jalvirio.DeviceAccess.Common
         WriteParameterError,
         WrongArgument,
         WrongMassStorage,
+        EcographTClientError,
+        MassStorageInterpreterParseConfigurationError,
         NoError_0x10000000 = 0x10000000,
         EventCancelled_0x10000001 = 0x10000001,
         DeviceCommunicationException_0x20000005 = 0x20000005,

@@ -136,8 +136,8 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
                        || DeviceType == DeviceType.InTouchL
                        || DeviceType == DeviceType.RadioPigPro
                        || DeviceType == DeviceType.M2460
-                           ? AutomaticTriggerTimeEvents.EveryDay
-                           : AutomaticTriggerTimeEvents.EveryWeek;
+                           ? AutomaticTriggerTimeEvents.Daily
+                           : AutomaticTriggerTimeEvents.Weekly;
             }
         }
 
@@ -247,13 +247,13 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
 
             switch (evtArgs.Event)
             {
-                case AutomaticChangeEvents.Deleted:
+                case AutomaticChangeEvents.Delete:
                     Job.Activ = false;
                     break;
 
                 case AutomaticChangeEvents.System:
-                case AutomaticChangeEvents.Inserted:
-                case AutomaticChangeEvents.Updated:
+                case AutomaticChangeEvents.Insert:
+                case AutomaticChangeEvents.Update:
                     Job = LoadAutomaticJobByHostAndDevice<AutomaticTimeSynchronizeJob>(Job.Device) ??
                           new AutomaticTimeSynchronizeJob(Job.Device);
                     break;

@@ -1,6 +1,5 @@
 using Jalvirio.Fdm.Common.BusinessEntities.Automatic;
 using Jalvirio.Shared.File;
-using Jalvirio.Fdm.Common.Resources.Device;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Automatic;
 using System;
 using System.ComponentModel;
@@ -90,10 +89,10 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
 
             switch (evtArgs.Event)
             {
-                case AutomaticChangeEvents.Deleted:
+                case AutomaticChangeEvents.Delete:
                     this.Job.Activ = false;
                     break;
-                case AutomaticChangeEvents.Updated:
+                case AutomaticChangeEvents.Update:
                 case AutomaticChangeEvents.Added:
                 case AutomaticChangeEvents.Triggered:
                     Job = LoadAutomaticJobByHostAndDevice<AutomaticCertificationExportJob>(Job.Device) ??

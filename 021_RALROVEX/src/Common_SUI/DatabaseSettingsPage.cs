@@ -275,7 +275,8 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.ProgramSettings
         {
             if (m_SettingsPanel != null && _currentConnectionSetting != null)
             {
-                UserControl currentControl = _currentConnectionSetting.OpenConfigurationControl();
+                var displayOptions = _serviceManager.AccessControlService.Licensing.IsReportingAllowed ? DisplayOptions.ShowMultipleDatabaseOptions : DisplayOptions.SinglePage;
+                UserControl currentControl = _currentConnectionSetting.OpenConfigurationControl(CheckConnectionBehavior.DefaultBehavior, displayOptions);
                 currentControl.Dock = DockStyle.Fill;
                 m_SettingsPanel.Controls.Add(currentControl);
             }

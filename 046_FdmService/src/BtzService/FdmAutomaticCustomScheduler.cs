@@ -13,13 +13,11 @@ using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Jalvirio.Fdm.Automatic.WindowsService;
 using Jalvirio.Fdm.Automatic.WindowsService.Database;
-using Jalvirio.DeviceAccess.Connection.Connection;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder;
 using Jalvirio.Shared.Logging;
 using Jalvirio.Fdm.Common.Interfaces.DeviceAccessService;
 using Jalvirio.Fdm.Common.Interfaces.TemplateService;
 
-using BtzService.Properties;
 using Jalvirio.Fdm.Automatic.InterProcessCommunication;
 using Jalvirio.Fdm.Common.TopologyService;
 using Jalvirio.Fdm.Common.DeviceAccessService;

@@ -2,7 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 using System.ServiceProcess;
 using System.Threading;
-using Jalvirio.Shared.Diagnostics;
 using Jalvirio.Shared.Logging;
 
 namespace Jalvirio.Fdm.Automatic.WindowsService
@@ -69,6 +68,13 @@ namespace Jalvirio.Fdm.Automatic.WindowsService
         #endregion
 
         #region protected methods
+
+        protected override void OnStart(string[] args)
+        {
+            shutdownEvent = new ManualResetEvent(false);
+            thread = new Thread(Run);
+            thread.Start();
+        }
 
         protected override void OnStop()
         {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.IO;
 using System.Linq;
 using Jalvirio.Fdm.Common.BusinessEntities;
 using Jalvirio.Fdm.Common.Interfaces;
@@ -34,8 +35,10 @@ namespace Fdm.Tests.TopologyService
 
     private static Jalvirio.Fdm.Common.TopologyService.TopologyService CreateService(IList<int> userAccessRights, bool mayEdit = true)
     {
+      long nextId = 100;
       var layer = new InterfaceFake<IStructuralDatabaseLayer>()
         .On("get_RawPlantView", args => RawPlantView())
+        .On("CreatePlantNode", args => new PlantNode { DatabaseId = (int)nextId++, Name = (string)args[1], PlantNodeType = (PlantNodeType)args[2] })
         .On("GetDevice", args => new DatabaseResult<IDevice>(new Device { DatabaseId = (long)args[0], DeviceType = DeviceType.MemographM }, true));
       var database = new InterfaceFake<IDatabaseService>()
         .Returns("get_IsDatabaseLayerAvailable", true)
@@ -67,6 +70,38 @@ namespace Fdm.Tests.TopologyService
         Assert.True(service.IsDataAvailable);
         Assert.Same(device, service.GetDeviceNode(new Device { DatabaseId = 10 }));
         Assert.Equal("Boiler", service.GetDeviceNodeName(configuration));
+      }
+    }
+
+    [Fact]
+    public void ImportedTopologyAddsItsNodesBelowTheirParentsAndReportsTheRejectedLines()
+    {
+      string file = Path.GetTempFileName();
+      File.WriteAllLines(file, new[]
+      {
+        "PlantID,PlantParentID,PlantTag,PlantNodeType,Status,Monitored,ID,ParentID,Tag,Channel,Address,DTMName,DevType,DevVersion,SerialNo,SerialNoFacePlate,OrderCode,DevCategory",
+        "\"P1\",,\"West\",\"ISA_SITE\",,,,,,,,,,,,,,",
+        "P2,P1,Hall,ISA_AREA,,,,,,,,,,,,,,",
+        "P3,P1,Sensor,TEMPERATURE,,,,,,,,,,,,,,",
+        "P4,P9,Lost,ISA_AREA,,,,,,,,,,,,,,",
+        "P5,P2,Wrong,ISA_SITE,,,,,,,,,,,,,,",
+        "P6,,Odd,ISA_PLANET,,,,,,,,,,,,,,"
+      });
+      try
+      {
+        using (var service = CreateService(null))
+        {
+          IImportMessenger result = service.AddImportedTopology(file);
+          Assert.Equal(2, result.SuccessAmount);
+          Assert.Equal(3, result.FailAmount);
+          IPlantNode west = service.RootNode.Children.Single(n => n.Name == "West");
+          Assert.Equal(PlantNodeType.Site, west.PlantNodeType);
+          Assert.Equal("Hall", west.Children.Single().Name);
+        }
+      }
+      finally
+      {
+        File.Delete(file);
       }
     }
 

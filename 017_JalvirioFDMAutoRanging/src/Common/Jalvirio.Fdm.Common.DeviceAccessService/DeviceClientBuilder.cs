@@ -255,8 +255,8 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
                     {
                         var serialSettings = new SerialBasicSettings
                         {
-                            BaudRate = SerialBasicSettings.BaudRateKeys.Baud115200,
-                            DataBits = SerialBasicSettings.DataBitKeys.DataBits08,
+                            BaudRate = SerialBasicSettings.BaudRateKeys.BR115200,
+                            DataBits = SerialBasicSettings.DataBitKeys.DB8,
                             Parity = Parity.None,
                             ReadTimeout = communicationSetting.SerialReadTimeOut.Value,
                             PortName = communicationSetting.SerialPortName,
@@ -417,57 +417,57 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
             switch (baudrate)
             {
                 case 110:
-                    return SerialBasicSettings.BaudRateKeys.Baud110;
+                    return SerialBasicSettings.BaudRateKeys.BR110;
 
                 case 300:
-                    return SerialBasicSettings.BaudRateKeys.Baud300;
+                    return SerialBasicSettings.BaudRateKeys.BR300;
 
                 case 600:
-                    return SerialBasicSettings.BaudRateKeys.Baud600;
+                    return SerialBasicSettings.BaudRateKeys.BR600;
 
                 case 1200:
-                    return SerialBasicSettings.BaudRateKeys.Baud1200;
+                    return SerialBasicSettings.BaudRateKeys.BR1200;
 
                 case 2400:
-                    return SerialBasicSettings.BaudRateKeys.Baud2400;
+                    return SerialBasicSettings.BaudRateKeys.BR2400;
 
                 case 4800:
-                    return SerialBasicSettings.BaudRateKeys.Baud4800;
+                    return SerialBasicSettings.BaudRateKeys.BR4800;
 
                 case 9600:
-                    return SerialBasicSettings.BaudRateKeys.Baud9600;
+                    return SerialBasicSettings.BaudRateKeys.BR9600;
 
                 case 14400:
-                    return SerialBasicSettings.BaudRateKeys.Baud14400;
+                    return SerialBasicSettings.BaudRateKeys.BR14400;
 
                 case 19200:
-                    return SerialBasicSettings.BaudRateKeys.Baud19200;
+                    return SerialBasicSettings.BaudRateKeys.BR19200;
 
                 case 28800:
-                    return SerialBasicSettings.BaudRateKeys.Baud28800;
+                    return SerialBasicSettings.BaudRateKeys.BR28800;
 
                 case 38400:
-                    return SerialBasicSettings.BaudRateKeys.Baud38400;
+                    return SerialBasicSettings.BaudRateKeys.BR38400;
 
                 case 56000:
-                    return SerialBasicSettings.BaudRateKeys.Baud56000;
+                    return SerialBasicSettings.BaudRateKeys.BR56000;
 
                 case 57600:
-                    return SerialBasicSettings.BaudRateKeys.Baud57600;
+                    return SerialBasicSettings.BaudRateKeys.BR57600;
 
                 case 115200:
-                    return SerialBasicSettings.BaudRateKeys.Baud115200;
+                    return SerialBasicSettings.BaudRateKeys.BR115200;
 
                 case 128000:
-                    return SerialBasicSettings.BaudRateKeys.Baud128000;
+                    return SerialBasicSettings.BaudRateKeys.BR128000;
 
                 case 256000:
-                    return SerialBasicSettings.BaudRateKeys.Baud256000;
+                    return SerialBasicSettings.BaudRateKeys.BR256000;
 
                 default:
                     string message = string.Format(CultureInfo.InvariantCulture, "ConnnectionSettingsBuilder::MapBaudrateToBaudrateKey: Unknown baud rate {0}.", baudrate);
                     Logger.Fatal(message);
-                    return SerialBasicSettings.BaudRateKeys.Baud19200;
+                    return SerialBasicSettings.BaudRateKeys.BR19200;
             }
         }
 
@@ -478,21 +478,21 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
             switch (databits)
             {
                 case 5:
-                    return SerialBasicSettings.DataBitKeys.DataBits05;
+                    return SerialBasicSettings.DataBitKeys.DB5;
 
                 case 6:
-                    return SerialBasicSettings.DataBitKeys.DataBits06;
+                    return SerialBasicSettings.DataBitKeys.DB6;
 
                 case 7:
-                    return SerialBasicSettings.DataBitKeys.DataBits07;
+                    return SerialBasicSettings.DataBitKeys.DB7;
 
                 case 8:
-                    return SerialBasicSettings.DataBitKeys.DataBits08;
+                    return SerialBasicSettings.DataBitKeys.DB8;
 
                 default:
                     string message = string.Format(CultureInfo.InvariantCulture, "ConnnectionSettingsBuilder::MapDataBitToDataBitKey: Unknown data bit {0}.", databits);
                     Logger.Fatal(message);
-                    return SerialBasicSettings.DataBitKeys.DataBits08;
+                    return SerialBasicSettings.DataBitKeys.DB8;
             }
         }
 
@@ -508,18 +508,18 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
             switch (dialMode)
             {
                 case ModemDialMode.Default:
-                    return ModemChannel.DialModeKeys.DEFAULT;
+                    return ModemChannel.DialModeKeys.Default;
 
                 case ModemDialMode.Pulse:
-                    return ModemChannel.DialModeKeys.PULSE;
+                    return ModemChannel.DialModeKeys.Pulse;
 
                 case ModemDialMode.Tone:
-                    return ModemChannel.DialModeKeys.TONE;
+                    return ModemChannel.DialModeKeys.Tone;
             }
 
             string message = string.Format(CultureInfo.InvariantCulture, "ConnnectionSettingsBuilder::MapDialMode: Unknown dial mode {0}.", dialMode);
             Logger.Fatal(message);
-            return ModemChannel.DialModeKeys.DEFAULT;
+            return ModemChannel.DialModeKeys.Default;
         }
 
 

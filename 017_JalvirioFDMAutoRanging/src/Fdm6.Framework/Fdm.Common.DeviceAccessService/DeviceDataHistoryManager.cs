@@ -225,7 +225,7 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
                     continue;
                 }
 
-                List<ITemplateData> templateDatas = template.TemplateData;
+                IList<ITemplateData> templateDatas = template.TemplateData;
                 foreach (ITemplateData templateData in templateDatas)
                 {
                     if (device.DatabaseId == templateData.DeviceDatabaseId)

@@ -128,10 +128,10 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
             }
 
             var browseMessage = new StringBuilder();
-            if (inputArgs.Quality != DeviceRecordData.MassStorageQuality.IsUsable &&
-                inputArgs.Quality != DeviceRecordData.MassStorageQuality.NoRecordFilesFound &&
-                inputArgs.Quality != DeviceRecordData.MassStorageQuality.RecordsFoundWithErrors &&
-                inputArgs.Quality != DeviceRecordData.MassStorageQuality.NoRecordsTotally)
+            if (inputArgs.Quality != DeviceRecordData.MassStorageQuality.Ok &&
+                inputArgs.Quality != DeviceRecordData.MassStorageQuality.MassStorageEmpty &&
+                inputArgs.Quality != DeviceRecordData.MassStorageQuality.MassStorageReadPartially &&
+                inputArgs.Quality != DeviceRecordData.MassStorageQuality.MassStorageNotFound)
             {
                 AppendBrowseMessage(inputArgs.ErrorFiles, inputArgs.ErrorText, browseMessage);
             }
@@ -232,14 +232,14 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
                 }
                 switch (deviceRecord.Quality)
                 {
-                    case DeviceRecordData.MassStorageQuality.IsUsable:
+                    case DeviceRecordData.MassStorageQuality.Ok:
                         entry.Status = deviceAlreadyExists ? MassStorageStatus.Duplicate : MassStorageStatus.New; 
                         break;
-                    case DeviceRecordData.MassStorageQuality.RecordsFoundWithErrors:
-                    case DeviceRecordData.MassStorageQuality.NoRecordFilesFound:
+                    case DeviceRecordData.MassStorageQuality.MassStorageReadPartially:
+                    case DeviceRecordData.MassStorageQuality.MassStorageEmpty:
                         entry.Status = DetermineEmptyState(deviceRecord.RecordFiles, inputArgs.ErrorFiles, deviceAlreadyExists);
                         break;
-                    case DeviceRecordData.MassStorageQuality.NoRecordsTotally:
+                    case DeviceRecordData.MassStorageQuality.MassStorageNotFound:
                     default:
                         entry.Status = MassStorageStatus.Error;
                         break;

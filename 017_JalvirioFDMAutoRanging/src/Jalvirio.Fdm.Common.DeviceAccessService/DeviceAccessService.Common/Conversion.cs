@@ -411,11 +411,11 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
                     return AnalogChannelValueType.Average;
                 case RecorderAnalogChannel.AnalogChannelMode.TotalPositive:
                     return AnalogChannelValueType.TotalPositive;
-                case RecorderAnalogChannel.AnalogChannelMode.AverageValue:
+                case RecorderAnalogChannel.AnalogChannelMode.Average:
                     return AnalogChannelValueType.Average;
-                case RecorderAnalogChannel.AnalogChannelMode.MinValue:
+                case RecorderAnalogChannel.AnalogChannelMode.Min:
                     return AnalogChannelValueType.Min;
-                case RecorderAnalogChannel.AnalogChannelMode.MaxValue:
+                case RecorderAnalogChannel.AnalogChannelMode.Max:
                     return AnalogChannelValueType.Max;
                 case RecorderAnalogChannel.AnalogChannelMode.TotalPositiveMinusNegative:
                     return AnalogChannelValueType.TotalPositiveMinusNegative;
@@ -555,9 +555,9 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
                     return AnalogChannelValueType.Multiply;
                 case RecorderMathChannel.MathChannelMode.Difference:
                     return AnalogChannelValueType.Difference;
-                case RecorderMathChannel.MathChannelMode.Minimum:
+                case RecorderMathChannel.MathChannelMode.Min:
                     return AnalogChannelValueType.Min;
-                case RecorderMathChannel.MathChannelMode.Maximum:
+                case RecorderMathChannel.MathChannelMode.Max:
                     return AnalogChannelValueType.Max;
                 case RecorderMathChannel.MathChannelMode.And:
                     return AnalogChannelValueType.And;

@@ -201,7 +201,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
             {
                 case AutomaticChangeEvents.Stopped: Job.Activ = false; break;
                 case AutomaticChangeEvents.Created:
-                case AutomaticChangeEvents.Updated:
+                case AutomaticChangeEvents.Update:
                 case AutomaticChangeEvents.Started: Job = LoadAutomaticJobByHostAndDevice<AutomaticBinaryExportJob>(Job.Device)
                                                           ?? new AutomaticBinaryExportJob(Job.Device);
                     break;
@@ -505,7 +505,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
             this.timeSpanEditor.ShowUpDown = true;
             this.timeSpanEditor.Size = new System.Drawing.Size(170, 21);
             this.timeSpanEditor.TabIndex = 4;
-            this.timeSpanEditor.TabKeyNavigationMode = RenbeTra.SmartFieldPackEditor.FieldPackEditor.TabKeyNavigationModes.Field;
+            this.timeSpanEditor.TabKeyNavigationMode = RenbeTra.SmartFieldPackEditor.FieldPackEditor.TabKeyNavigationModes.EachField;
             this.timeSpanEditor.Value = System.TimeSpan.Parse("00:10:00");
             this.timeSpanEditor.ValueChanged += new System.EventHandler(this.TimeSpanEditorOnValueChanged);
             // 

@@ -155,7 +155,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
             {
                 switch (evtArgs.Event)
                 {
-                    case AutomaticChangeEvents.Deleted:
+                    case AutomaticChangeEvents.Delete:
                         this.Job.Activ = false;
                         break;
                     case AutomaticChangeEvents.Changed:

@@ -767,7 +767,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
             this.timeSpanEditor.ShowUpDown = true;
             this.timeSpanEditor.Size = new System.Drawing.Size(170, 21);
             this.timeSpanEditor.TabIndex = 4;
-            this.timeSpanEditor.TabKeyNavigationMode = RenbeTra.SmartFieldPackEditor.FieldPackEditor.TabKeyNavigationModes.ExitOnEnd;
+            this.timeSpanEditor.TabKeyNavigationMode = RenbeTra.SmartFieldPackEditor.FieldPackEditor.TabKeyNavigationModes.EachField;
             this.timeSpanEditor.Value = System.TimeSpan.Parse("00:01:00");
             this.timeSpanEditor.ValueChanged += new System.EventHandler(this.TimeSpanEditorOnValueChanged);
             // 

@@ -5,12 +5,12 @@ using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
 using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Jalvirio.Fdm.Common.Interfaces.Exceptions;
-using Visualization = Jalvirio.Fdm.Common.Resources.Visualization.Resources;
 using Jalvirio.Shared.Logging;
 using Infragistics.Win;
 
 namespace Jalvirio.Fdm.Common.SharedUserInterfaces.CommonSelections
 {
+    using Visualization = Jalvirio.Fdm.Common.Resources.Visualization.Resources;
 	internal class ReportTypesModel
 	{
 		private readonly EventLogger _logger = EventLogger.Instance;

@@ -1895,7 +1895,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
 
                                     if (!databaseResult.IsChecksumValid)
                                     {
-                                        this.DataIntegrity = VisualizationDataIntegrityType.ChecksumInvalid;
+                                        this.DataIntegrity = VisualizationDataIntegrityType.InvalidChecksum;
                                     }
 
                                     this.UpdatePrecision(combinedChannelInfo, databaseResult.Results);
@@ -1931,7 +1931,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
 
                             if (!databaseResult.IsChecksumValid)
                             {
-                                this.DataIntegrity = VisualizationDataIntegrityType.ChecksumInvalid;
+                                this.DataIntegrity = VisualizationDataIntegrityType.InvalidChecksum;
                             }
 
                             if (UtcConverter.DeviceSupportsUtc(device.DeviceType))
@@ -2061,7 +2061,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
 
                                     if (!databaseResult.IsChecksumValid)
                                     {
-                                        this.DataIntegrity = VisualizationDataIntegrityType.ChecksumInvalid;
+                                        this.DataIntegrity = VisualizationDataIntegrityType.InvalidChecksum;
                                     }
 
                                     this._cache.AddResults(combinedCannelInfo, period, databaseResult.Results);
@@ -2096,7 +2096,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
 
                             if (!databaseResult.IsChecksumValid)
                             {
-                                this.DataIntegrity = VisualizationDataIntegrityType.ChecksumInvalid;
+                                this.DataIntegrity = VisualizationDataIntegrityType.InvalidChecksum;
                             }
 
                             if (UtcConverter.DeviceSupportsUtc(device.DeviceType))
@@ -2182,7 +2182,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
 
                     if (!databaseSingleAlarm.IsChecksumValid)
                     {
-                        this.DataIntegrity = VisualizationDataIntegrityType.ChecksumInvalid;
+                        this.DataIntegrity = VisualizationDataIntegrityType.InvalidChecksum;
                     }
 
                     if (UtcConverter.DeviceSupportsUtc(device.DeviceType))
@@ -2257,7 +2257,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
 
                             if (!databaseResult.IsChecksumValid)
                             {
-                                this.DataIntegrity = VisualizationDataIntegrityType.ChecksumInvalid;
+                                this.DataIntegrity = VisualizationDataIntegrityType.InvalidChecksum;
                             }
 
                             if (UtcConverter.DeviceSupportsUtc(device.DeviceType))
@@ -2339,7 +2339,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
 
                             if (!databaseResult.IsChecksumValid)
                             {
-                                this.DataIntegrity = VisualizationDataIntegrityType.ChecksumInvalid;
+                                this.DataIntegrity = VisualizationDataIntegrityType.InvalidChecksum;
                             }
 
                             if (databaseResult.Results != null && device != null)
@@ -2415,7 +2415,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                                         this._databaseService.MeasurementDatabaseLayer.GetBatches(batchSetting.DatabaseId);
                                     if (!databaseResult.IsChecksumValid)
                                     {
-                                        this.DataIntegrity = VisualizationDataIntegrityType.ChecksumInvalid;
+                                        this.DataIntegrity = VisualizationDataIntegrityType.InvalidChecksum;
                                     }
 
                                     if (databaseResult.Results != null)
@@ -2525,7 +2525,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                 return new TableValue(null);
             }
 
-            bool isInvalidChecksum = report.DataIntegrity.IsChecksumInvalid() || this._baseDataIntegrity == VisualizationDataIntegrityType.ChecksumInvalid;
+            bool isInvalidChecksum = report.DataIntegrity.IsChecksumInvalid() || this._baseDataIntegrity == VisualizationDataIntegrityType.InvalidChecksum;
 
             bool isTimestamp = false;
 
@@ -2539,7 +2539,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
             {
                 object value = null;
                 StateType state = StateType.Ok;
-                LimitType limit = LimitType.None;
+                LimitType limit = LimitType.Ok;
                 switch (columnType)
                 {
                     case ColumnType.Min:
@@ -2630,7 +2630,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                     }
                 }
 
-                if (limit != LimitType.None)
+                if (limit != LimitType.Ok)
                 {
                     result.UseStyle = true;
                     result.BackColor = ColorRed;
@@ -2687,11 +2687,11 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
         /// <returns>The table value.</returns>
         private TableValue CreateDigitalReportTableValue(IDigitalChannelReport digitalChannelReport, ColumnType columnType)
         {
-            bool isInvalidChecksum = digitalChannelReport.DataIntegrity.IsChecksumInvalid() || this._baseDataIntegrity == VisualizationDataIntegrityType.ChecksumInvalid;
+            bool isInvalidChecksum = digitalChannelReport.DataIntegrity.IsChecksumInvalid() || this._baseDataIntegrity == VisualizationDataIntegrityType.InvalidChecksum;
 
             object value = null;
             StateType state = StateType.Ok;
-            LimitType limit = LimitType.None;
+            LimitType limit = LimitType.Ok;
             string textState = string.Empty;
             string textLimit = string.Empty;
 
@@ -2725,7 +2725,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                 dataIntegrityState = Resources.SharedUserInterface.Resources.Str_OriginalData;
             }
 
-            if (limit != LimitType.None)
+            if (limit != LimitType.Ok)
             {
                 result.UseStyle = true;
                 result.BackColor = ColorRed;
@@ -2917,7 +2917,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
         /// <returns>The table value.</returns>
         private TableValue FormatReportTableValue(object value, bool isAdditionalHour, DataIntegrityType dataIntegrity, StateType? state)
         {
-            bool isInvalidChecksum = dataIntegrity.IsChecksumInvalid() || this._baseDataIntegrity == VisualizationDataIntegrityType.ChecksumInvalid;
+            bool isInvalidChecksum = dataIntegrity.IsChecksumInvalid() || this._baseDataIntegrity == VisualizationDataIntegrityType.InvalidChecksum;
             TableValue result = new TableValue(value) { IsAdditionalHour = isAdditionalHour, IsInvalidChecksum = isInvalidChecksum };
 
             string dataIntegrityState;

@@ -7,6 +7,8 @@ using Jalvirio.Shared.Logging;
 
 namespace Jalvirio.Fdm.Common.SharedUserInterfaces
 {
+    using Resources = global::EH.Fdm.Common.Branding.Properties.Resources;
+
     [XmlRoot("TaskPane", IsNullable = false)]
     public class TaskPaneSettings
     {

@@ -12,7 +12,6 @@ using Jalvirio.Fdm.Common.BusinessEntities.Automatic;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Jalvirio.Shared.Logging;
 using Jalvirio.Fdm.Common.Resources.Automatic;
-using Jalvirio.Fdm.Common.Interfaces.Enums.MessageService;
 using Infragistics.Win.Misc;
 
 namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic

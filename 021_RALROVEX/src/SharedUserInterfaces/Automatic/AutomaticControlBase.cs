@@ -116,7 +116,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
             {
                 //-> 3 Months
                 triggerSettings.StartTime = new DateTime(2009, 1, 1, tss.Hours, tss.Minutes, tss.Seconds);
-                triggerSettings.EventKey = AutomaticTriggerTimeEvents.Quaterly;
+                triggerSettings.EventKey = AutomaticTriggerTimeEvents.Quarterly;
                 triggerSettings.RepeatAll = 1;
                 triggerSettings.StartDay = 1;
             }

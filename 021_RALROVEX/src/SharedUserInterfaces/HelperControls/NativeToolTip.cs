@@ -163,12 +163,12 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces
 
                 var param = (int)_icon;
                 var ptrTitle = Marshal.StringToHGlobalAuto(_title ?? String.Empty);
-                NativeMethods.SendMessageHelper(Handle, NativeMethods.TTM_SETTITLEW, param, ptrTitle);
+                NativeMethods.SendMessageHelper(Handle, NativeMethods.TTM_SETTITLE, param, ptrTitle);
                 Marshal.FreeHGlobal(ptrTitle);
             }
 
             if (newText)
-                NativeMethods.SendMessageHelper(Handle, NativeMethods.TTM_UPDATETIPTEXTW, 0, ptrToolInfo);
+                NativeMethods.SendMessageHelper(Handle, NativeMethods.TTM_UPDATETIPTEXT, 0, ptrToolInfo);
 
             if (different)
             {

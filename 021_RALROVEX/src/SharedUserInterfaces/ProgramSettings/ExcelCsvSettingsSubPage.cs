@@ -5,6 +5,8 @@ using Jalvirio.Fdm.Common.Resources.SharedUserInterface;
 
 namespace Jalvirio.Fdm.Common.SharedUserInterfaces.ProgramSettings
 {
+    using Resources = global::Jalvirio.Fdm.Common.Resources.SharedUserInterface.Resources;
+
     /// <summary>
     /// This is simple class, just a few settings. Used the whole space for those properties.
     /// </summary>

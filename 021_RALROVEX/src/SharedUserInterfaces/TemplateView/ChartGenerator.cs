@@ -242,49 +242,49 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.TemplateView
         {
             switch (timeRange)
             {
-                case PeriodRange.Years_1_Year:
+                case PeriodRange.Range1Year:
                     return currentTime.AddYears(1);
-                case PeriodRange.Months_6:
+                case PeriodRange.Range6Months:
                     return currentTime.AddMonths(6);
-                case PeriodRange.Months_3:
+                case PeriodRange.Range3Months:
                     return currentTime.AddMonths(3);
-                case PeriodRange.Months_1:
+                case PeriodRange.Range1Month:
                     return currentTime.AddMonths(1);
-                case PeriodRange.Days_21:
+                case PeriodRange.Range3Weeks:
                     return currentTime.AddDays(21);
-                case PeriodRange.Days_14:
+                case PeriodRange.Range2Weeks:
                     return currentTime.AddDays(14);
-                case PeriodRange.Days_07:
+                case PeriodRange.Range1Week:
                     return currentTime.AddDays(7);
-                case PeriodRange.Days_06:
+                case PeriodRange.Range6Days:
                     return currentTime.AddDays(6);
-                case PeriodRange.Days_05:
+                case PeriodRange.Range5Days:
                     return currentTime.AddDays(5);
-                case PeriodRange.Days_04:
+                case PeriodRange.Range4Days:
                     return currentTime.AddDays(4);
-                case PeriodRange.Days_03:
+                case PeriodRange.Range3Days:
                     return currentTime.AddDays(3);
-                case PeriodRange.Days_02:
+                case PeriodRange.Range2Days:
                     return currentTime.AddDays(2);
-                case PeriodRange.Days_01:
+                case PeriodRange.Range1Day:
                     return currentTime.AddDays(1);
-                case PeriodRange.Hours_16:
+                case PeriodRange.Range16Hours:
                     return currentTime.AddHours(16);
-                case PeriodRange.Hours_12:
+                case PeriodRange.Range12Hours:
                     return currentTime.AddHours(12);
-                case PeriodRange.Hours_08:
+                case PeriodRange.Range8Hours:
                     return currentTime.AddHours(8);
-                case PeriodRange.Hours_06:
+                case PeriodRange.Range6Hours:
                     return currentTime.AddHours(6);
-                case PeriodRange.Hours_04:
+                case PeriodRange.Range4Hours:
                     return currentTime.AddHours(4);
-                case PeriodRange.Hours_02:
+                case PeriodRange.Range2Hours:
                     return currentTime.AddHours(2);
-                case PeriodRange.Hours_01:
+                case PeriodRange.Range1Hour:
                     return currentTime.AddHours(1);
-                case PeriodRange.Minutes_30:
+                case PeriodRange.Range30Minutes:
                     return currentTime.AddMinutes(30);
-                case PeriodRange.Minutes_15:
+                case PeriodRange.Range15Minutes:
                     return currentTime.AddMinutes(15);
                 default:
                     throw new Exception("unknown PeriodRange");

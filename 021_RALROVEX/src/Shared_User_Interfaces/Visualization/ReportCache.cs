@@ -6,7 +6,6 @@ using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Reports;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Jalvirio.Fdm.Common.Interfaces;
-using Jalvirio.Shared.DataExchange;
 using Jalvirio.Fdm.Common.BusinessEntities;
 using Jalvirio.Fdm.Common.BusinessEntities.DataConversion;
 using Jalvirio.Fdm.Common.BusinessEntities.Reports;

@@ -62,8 +62,8 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
         {
             Device = device;
             maxFileSizeEditor.Items.Add(MaxFileSizeTypes.Unlimited, Resources.Export.Resources.Str_Unlimited);
-            maxFileSizeEditor.Items.Add(MaxFileSizeTypes.Cd, Resources.Export.Resources.Str_CD);
-            maxFileSizeEditor.Items.Add(MaxFileSizeTypes.Dvd, Resources.Export.Resources.Str_DVD);
+            maxFileSizeEditor.Items.Add(MaxFileSizeTypes.Size650, Resources.Export.Resources.Str_CD);
+            maxFileSizeEditor.Items.Add(MaxFileSizeTypes.Size4500, Resources.Export.Resources.Str_DVD);
             maxFileSizeEditor.SelectedIndex = 0;
             InitialzeUICulture();
             var preferedSize = System.Windows.Forms.TextRenderer.MeasureText(saveButton.Text, Font);

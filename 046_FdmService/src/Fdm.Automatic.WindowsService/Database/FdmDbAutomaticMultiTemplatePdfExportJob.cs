@@ -122,7 +122,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Database
 
         public override JobTypeKeys Typ
         {
-            get { return JobTypeKeys.GenericPdfMultiExport; }
+            get { return JobTypeKeys.MultiTemplatePdfExport; }
         }
 
         #endregion

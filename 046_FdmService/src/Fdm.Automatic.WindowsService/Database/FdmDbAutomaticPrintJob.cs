@@ -72,7 +72,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Database
 
         public override JobTypeKeys Typ
         {
-            get { return JobTypeKeys.Print; }
+            get { return JobTypeKeys.PrintTemplate; }
         }
 
         #endregion

@@ -6,7 +6,6 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Database
 	using System.Threading;
 	using EH.Fdm.Common.Branding.Properties;
 	using Jalvirio.Fdm.Automatic.InterProcessCommunication;
-	using Jalvirio.Fdm.Automatic.InterProcessCommunication.Parameters;
 	using Jalvirio.Fdm.Common.AccessControlService;
 	using Jalvirio.Fdm.Common.AuditTrailService;
 	using Jalvirio.Fdm.Common.BusinessEntities.Automatic;
@@ -1405,13 +1404,13 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Database
                 case JobTypeKeys.ReadValues:
                     job = automaticDbAccess.GetAutomaticJobById<AutomaticReadJob>(id);
                     break;
-                case JobTypeKeys.TimeSynchronize:
+                case JobTypeKeys.TimeSync:
                     job = automaticDbAccess.GetAutomaticJobById<AutomaticTimeSynchronizeJob>(id);
                     break;
-                case JobTypeKeys.PdfExportLandscape:
+                case JobTypeKeys.PdfExport:
                     job = automaticDbAccess.GetAutomaticJobById<AutomaticPdfExportJob>(id);
                     break;
-				case JobTypeKeys.MultiTemplatePdfExportLandscape:
+				case JobTypeKeys.MultiTemplatePdfExport:
 					job = automaticDbAccess.GetAutomaticJobById<AutomaticMultiTemplatePdfExportJob>( id );
 					break;
                 case JobTypeKeys.WebExport:

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using Jalvirio.Fdm.Automatic.InterProcessCommunication;
-using Jalvirio.Fdm.Automatic.WindowsService.Services;
 using Jalvirio.Fdm.Common.BusinessEntities;
 using Jalvirio.Fdm.Common.BusinessEntities.Automatic;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
@@ -709,7 +708,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Database
         {
             get
             {
-                return JobTypeKeys.Read;
+                return JobTypeKeys.ReadValues;
             }
         }
 

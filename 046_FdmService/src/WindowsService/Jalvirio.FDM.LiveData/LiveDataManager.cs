@@ -6,7 +6,6 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using EH.Fdm.Common.Branding.Properties;
 using Jalvirio.Fdm.Automatic.WindowsService.Database;
-using Jalvirio.Fdm.Automatic.WindowsService.LiveData.Properties;
 using Jalvirio.Fdm.Common.BusinessEntities.Automatic;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Automatic;
 using Jalvirio.Fdm.LiveDataServers;

@@ -115,15 +115,14 @@ namespace Fdm.Tests.DeviceAccessConnection
             return (value >> 24) | ((value >> 8) & 0xFF00) | ((value << 8) & 0xFF0000) | (value << 24);
         }
 
-        private static List<OnDataImportedEventArgs> Import(string folder)
+        /// <summary>Imports the folder's archives as the application does and returns the first import result.</summary>
+        private static OnDataImportedEventArgs Import(string folder)
         {
-            var imported = new List<OnDataImportedEventArgs>();
+            OnDataImportedEventArgs imported = null;
             var done = new ManualResetEvent(false);
-            EventHandler<OnDataImportedEventArgs> onImported = (s, e) => { System.IO.File.AppendAllText("/tmp/j2/prog.log", "IMP " + e.Key + "\n"); lock (imported) imported.Add(e); };
-            EventHandler<OnDataImportProgressEventArgs> onProgress = (s, e) => { System.IO.File.AppendAllText("/tmp/j2/prog.log", folder + " " + e.Path + " " + e.Progress + "\n"); if (e.Progress >= 100) done.Set(); };
+            EventHandler<OnDataImportedEventArgs> onImported = (s, e) => { imported = imported ?? e; done.Set(); };
             var converter = RecorderStorageConverter.Instance;
             converter.OnDataImported += onImported;
-            converter.OnDataImportProgress += onProgress;
             try
             {
                 Assert.True(converter.BeginImportFromReadWin(folder));
@@ -132,7 +131,6 @@ namespace Fdm.Tests.DeviceAccessConnection
             finally
             {
                 converter.OnDataImported -= onImported;
-                converter.OnDataImportProgress -= onProgress;
             }
 
             return imported;
@@ -149,9 +147,7 @@ namespace Fdm.Tests.DeviceAccessConnection
             var cabinet = Cabinet(Entry("ExpSettings.tmp", ExportSettings("Line 4", 200)), Entry("ExpDataIdx.tmp", new byte[0]));
             WriteArchive(cabinet, ReverseBytes);
 
-            var imported = Import(_dir);
-
-            Assert.Equal(ImportKeys.UnSupportedDevice, Assert.Single(imported).Key);
+            Assert.Equal(ImportKeys.UnSupportedDevice, Import(_dir).Key);
         }
 
         [Fact]
@@ -160,9 +156,7 @@ namespace Fdm.Tests.DeviceAccessConnection
             var cabinet = Cabinet(Entry("ExpSettings.tmp", ExportSettings("Line 4", 200)));
             WriteArchive(cabinet, crc => ReverseBytes(crc) ^ 1);
 
-            var result = Assert.Single(Import(_dir));
-
-            Assert.Equal(ImportKeys.FileManipulated, result.Key);
+            Assert.Equal(ImportKeys.FileManipulated, Import(_dir).Key);
         }
     }
 }

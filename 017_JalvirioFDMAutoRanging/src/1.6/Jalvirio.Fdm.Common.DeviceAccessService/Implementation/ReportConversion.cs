@@ -1420,19 +1420,19 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
                     return AnalysisType.Undefined;
                 case DeviceReportBase.ReportTypes.Interval:
                     return AnalysisType.Interval;
-                case DeviceReportBase.ReportTypes.Day:
+                case DeviceReportBase.ReportTypes.Daily:
                     return AnalysisType.Daily;
-                case DeviceReportBase.ReportTypes.Month:
+                case DeviceReportBase.ReportTypes.Monthly:
                     return AnalysisType.Monthly;
                 case DeviceReportBase.ReportTypes.AdditionalHour:
                     return AnalysisType.AdditionalHour;
                 case DeviceReportBase.ReportTypes.Batch:
                     return AnalysisType.Batch;
-                case DeviceReportBase.ReportTypes.Week:
+                case DeviceReportBase.ReportTypes.Weekly:
                     return AnalysisType.Weekly;
                 case DeviceReportBase.ReportTypes.Manual:
                     return AnalysisType.Manual;
-                case DeviceReportBase.ReportTypes.Year:
+                case DeviceReportBase.ReportTypes.Yearly:
                     return AnalysisType.Yearly;
                 case DeviceReportBase.ReportTypes.Period:
                     return AnalysisType.Period;

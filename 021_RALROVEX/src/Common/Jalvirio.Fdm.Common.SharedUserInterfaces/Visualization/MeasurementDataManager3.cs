@@ -12,14 +12,12 @@ using Jalvirio.Fdm.Common.BusinessEntities.Helper;
 using Jalvirio.Fdm.Common.BusinessEntities.Linq;
 using Jalvirio.Fdm.Common.BusinessEntities.Tables;
 using Jalvirio.Fdm.Common.BusinessEntities.Templates;
-using Jalvirio.Fdm.Common.BusinessEntities.WatchStructures;
 using Jalvirio.Fdm.Common.Interfaces;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
 using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Jalvirio.Fdm.Common.Interfaces.Events;
 using Jalvirio.Fdm.Common.Interfaces.Exceptions;
-using Jalvirio.Fdm.Common.Interfaces.Export;
 using Jalvirio.Fdm.Common.SharedUserInterfaces.CommonSelections;
 using Infragistics.Win.UltraWinDataSource;
 using Infragistics.Win.UltraWinGrid;
@@ -901,7 +899,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
             if (digitalMeasurement != null) {
                 string value = MeasurementFormatter.GetDigitalChannelValue((IDigitalChannel)channelInfo.Channel, digitalMeasurement.Value);
                 var cell = new TableValue(value);
-                if ((digitalMeasurement.MeasurementType & MeasurementType.Highspeed) == MeasurementType.Highspeed) {
+                if ((digitalMeasurement.MeasurementType & MeasurementType.IsHighspeed) == MeasurementType.IsHighspeed) {
                     cell.IsAdditionalHour = true;
                     cell.UseStyle = true;
                     cell.BackColor = ColorYellow;
@@ -954,7 +952,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
             {
                 tooltip = SharedUserInterface.Str_OriginalData;
             }
-            if ((analogMeasurement.MeasurementType & MeasurementType.Highspeed) == MeasurementType.Highspeed)
+            if ((analogMeasurement.MeasurementType & MeasurementType.IsHighspeed) == MeasurementType.IsHighspeed)
             {
                 cell.UseStyle = true;
                 cell.IsAdditionalHour = true;
@@ -985,7 +983,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                             break;
                     }
                 }
-                if (analogMeasurement.Limit != LimitType.None)
+                if (analogMeasurement.Limit != LimitType.Ok)
                 {
                     cell.UseStyle = true;
                     cell.BackColor = ColorRed;
@@ -1155,7 +1153,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
         {
             var channelList = channels.ToList();
             ChannelInfo firstChannel = channelList.First();
-            ChannelDataType dataType = firstChannel.Channel.IsAnalog ? ChannelDataType.AnalogMeasurement : ChannelDataType.DigitalMeasurement;
+            ChannelDataType dataType = firstChannel.Channel.IsAnalog ? ChannelDataType.AnalogMeasurements : ChannelDataType.DigitalMeasurements;
             var info = new CombinedChannelInfo(device, channelList, dataType) { AppendConfigName = appendConfigName };
             return info;
         }
@@ -1271,14 +1269,14 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                 for (var j = 0; j < measurementGroup.ChannelList.Count; j++) {
                     CombinedChannelInfo channelInfo = measurementGroup.ChannelList[j];
                     switch (channelInfo.DataType) {
-                        case ChannelDataType.AnalogMeasurement:
+                        case ChannelDataType.AnalogMeasurements:
                             IEnumerable<IAnalogMeasurement> analogMeasurements = GetAnalogMeasurementsForTable(channelInfo, measurementPeriod);
                             foreach (IAnalogMeasurement measurement in analogMeasurements) {
                                 var key = new ExtendedDateTime(measurement.Timestamp + startDifference, measurement.IsAdditionalHour);
                                 InsertValueInRow(currentColumn, key, measurement);
                             }
                             break;
-                        case ChannelDataType.DigitalMeasurement:
+                        case ChannelDataType.DigitalMeasurements:
                             IEnumerable<IDigitalMeasurement> digitalMeasurements = GetDigitalMeasurementsForTable(channelInfo, measurementPeriod);
                             foreach (IDigitalMeasurement measurement in digitalMeasurements) {
                                 var key = new ExtendedDateTime(measurement.Timestamp + startDifference, measurement.IsAdditionalHour);

@@ -16,7 +16,6 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
     using Jalvirio.Fdm.Common.Interfaces.DatabaseService.Automatic;
     using Jalvirio.Fdm.Common.Interfaces.Enums;
     using Jalvirio.Fdm.Common.Interfaces.Exceptions;
-    using Jalvirio.Fdm.Common.Interfaces.InfoServeService;
     using Jalvirio.Fdm.Common.Interfaces.TemplateService;
     using Jalvirio.Fdm.Common.Resources.Automatic;
     using Jalvirio.Fdm.Common.WebAccessService;
@@ -333,7 +332,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
 
             switch(evtArgs.Event)
             {
-                case AutomaticChangeEvents.Deleted:
+                case AutomaticChangeEvents.Delete:
                     {
                         Job.Activ = false;
                         break;

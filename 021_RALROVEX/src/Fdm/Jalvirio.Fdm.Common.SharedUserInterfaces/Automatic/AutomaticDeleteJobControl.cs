@@ -201,10 +201,10 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
             if (!evtArgs.Jobs.Exists(j => j.GetType() == typeof(AutomaticDeleteValuesJob) && ((AutomaticDeleteValuesJob)j).Device != null && this.Job.Device != null && this.Job.Device.DatabaseId == ((AutomaticDeleteValuesJob)j).Device.DatabaseId)) return;
             switch (evtArgs.Event)
             {
-                case AutomaticChangeEvents.Deleted:
+                case AutomaticChangeEvents.Delete:
                     this.Job.Activ = false;
                     break;
-                case AutomaticChangeEvents.Inserted:
+                case AutomaticChangeEvents.Insert:
                 case AutomaticChangeEvents.Moved:
                 case AutomaticChangeEvents.Modified:
                     this.Job = this.LoadAutomaticJobByHostAndDevice<AutomaticDeleteValuesJob>(this.Job.Device) ?? new AutomaticDeleteValuesJob(this.Job.Device);
@@ -460,7 +460,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
             this.timeSlotEditor.ShowUpDown = true;
             this.timeSlotEditor.Size = new Size(170, 21);
             this.timeSlotEditor.TabIndex = 4;
-            this.timeSlotEditor.TabKeyNavigationMode = FieldPackEditor.TabKeyNavigationModes.Fields;
+            this.timeSlotEditor.TabKeyNavigationMode = FieldPackEditor.TabKeyNavigationModes.EachField;
             this.timeSlotEditor.Value = TimeSpan.Parse("00:10:00");
             this.timeSlotEditor.ValueChanged += new EventHandler(this.TimeSlotEditorOnValueChanged);
             // 

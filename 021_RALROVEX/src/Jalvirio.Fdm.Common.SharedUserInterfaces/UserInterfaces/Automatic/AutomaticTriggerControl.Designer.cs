@@ -204,7 +204,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
             this.startDayTimeEditor.ShowUpDown = true;
             this.startDayTimeEditor.Size = new System.Drawing.Size(170, 21);
             this.startDayTimeEditor.TabIndex = 7;
-            this.startDayTimeEditor.TabKeyNavigationMode = RenbeTra.SmartFieldPackEditor.FieldPackEditor.TabKeyNavigationModes.FieldByField;
+            this.startDayTimeEditor.TabKeyNavigationMode = RenbeTra.SmartFieldPackEditor.FieldPackEditor.TabKeyNavigationModes.EachField;
             this.startDayTimeEditor.Value = new System.DateTime(2010, 1, 21, 21, 33, 26, 0);
             this.startDayTimeEditor.ValueChanged += new System.EventHandler(this.startDayTimeEditor_ValueChanged);
             // 
@@ -260,7 +260,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
             this.startTimeEditor.ShowUpDown = true;
             this.startTimeEditor.Size = new System.Drawing.Size(170, 20);
             this.startTimeEditor.TabIndex = 4;
-            this.startTimeEditor.TabKeyNavigationMode = RenbeTra.SmartFieldPackEditor.FieldPackEditor.TabKeyNavigationModes.FieldByField;
+            this.startTimeEditor.TabKeyNavigationMode = RenbeTra.SmartFieldPackEditor.FieldPackEditor.TabKeyNavigationModes.EachField;
             this.startTimeEditor.ValueChanged += new System.EventHandler(this.startTimeEditor_ValueChanged);
             // 
             // startTimeLabel
@@ -296,7 +296,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
             this.startTimeEditor2.ShowUpDown = true;
             this.startTimeEditor2.Size = new System.Drawing.Size(170, 21);
             this.startTimeEditor2.TabIndex = 6;
-            this.startTimeEditor2.TabKeyNavigationMode = RenbeTra.SmartFieldPackEditor.FieldPackEditor.TabKeyNavigationModes.FieldByField;
+            this.startTimeEditor2.TabKeyNavigationMode = RenbeTra.SmartFieldPackEditor.FieldPackEditor.TabKeyNavigationModes.EachField;
             this.startTimeEditor2.Value = new System.DateTime(2010, 1, 21, 21, 33, 26, 0);
             this.startTimeEditor2.ValueChanged += new System.EventHandler(this.startTimeEditor2_ValueChanged);
             // 

@@ -10,6 +10,7 @@ using Jalvirio.Fdm.Common.Resources.Automatic;
 
 namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
 {
+    using Resources = Jalvirio.Fdm.Common.Resources.Automatic.Resources;
     [DesignTimeVisible(true)]
     public partial class AutomaticTriggerControl : UserControl
     {
@@ -185,7 +186,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
 
             switch (key)
             {
-                case(AutomaticTriggerTimeEvents.Every_Minute):
+                case(AutomaticTriggerTimeEvents.Minutely):
 
                 case(AutomaticTriggerTimeEvents.Hourly):
 
@@ -194,7 +195,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
                 case (AutomaticTriggerTimeEvents.Every_Device_Communication):
                     return;
 
-                case (AutomaticTriggerTimeEvents.Every_Week):
+                case (AutomaticTriggerTimeEvents.Weekly):
                     startDayLabel.Text = Resources.StrStartDay;
                     startDayEditor.Items.Add(new ValueListItem() {DisplayText = Resources.Str_WeekDayMon, DataValue = 0});
                     startDayEditor.Items.Add(new ValueListItem() { DisplayText = Resources.Str_WeekDayTue, DataValue = 1 });
@@ -205,8 +206,8 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
                     startDayEditor.Items.Add(new ValueListItem() { DisplayText = Resources.Str_WeekDaySun, DataValue = 6 });
                     break;
 
-                case (AutomaticTriggerTimeEvents.Every_Month):
-                case (AutomaticTriggerTimeEvents.Every_Quarter):
+                case (AutomaticTriggerTimeEvents.Monthly):
+                case (AutomaticTriggerTimeEvents.Quarterly):
                     startDayLabel.Text = Resources.StrStartDay;
                     startDayEditor.Items.Add(new ValueListItem { DisplayText = Resources.StrLastInMonth, DataValue = 0 });
                     startDayEditor.Items.Add(new ValueListItem { DisplayText = Resources.StrFirstMondayOfMonth, DataValue = 1 });
@@ -245,7 +246,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
                     startDayEditor.Items.Add(new ValueListItem { DisplayText = "27.", DataValue = 34 });
                     startDayEditor.Items.Add(new ValueListItem { DisplayText = "28.", DataValue = 35 });
                     break;
-                case (AutomaticTriggerTimeEvents.Every_Year):
+                case (AutomaticTriggerTimeEvents.Yearly):
                     startDayLabel.Text = Resources.StrStartMonth;
                     startDayEditor.Items.Add(new ValueListItem(1, Resources.MonthFirstOfJanuary));
                     startDayEditor.Items.Add(new ValueListItem(2, Resources.MonthFirstOfFebruary));
@@ -269,13 +270,13 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
         {
             eventPeriodEditor.Items.Clear();
 
-            eventPeriodEditor.Items.Add(new ValueListItem((int)AutomaticTriggerTimeEvents.Every_Minute, Resources.Str_TimeBaseMin));
+            eventPeriodEditor.Items.Add(new ValueListItem((int)AutomaticTriggerTimeEvents.Minutely, Resources.Str_TimeBaseMin));
             eventPeriodEditor.Items.Add(new ValueListItem((int)AutomaticTriggerTimeEvents.Hourly, Resources.Str_TimeBaseHour));
             eventPeriodEditor.Items.Add(new ValueListItem((int)AutomaticTriggerTimeEvents.Daily, Resources.Str_TimeBaseDay));
-            eventPeriodEditor.Items.Add(new ValueListItem((int)AutomaticTriggerTimeEvents.Every_Week, Resources.Str_TimeBaseWeek));
-            eventPeriodEditor.Items.Add(new ValueListItem((int)AutomaticTriggerTimeEvents.Every_Month, Resources.Str_TimeBaseMonth));
-            eventPeriodEditor.Items.Add(new ValueListItem((int)AutomaticTriggerTimeEvents.Every_Quarter, Resources.Str_TimeBaseQuarterly));
-            eventPeriodEditor.Items.Add(new ValueListItem((int)AutomaticTriggerTimeEvents.Every_Year, Resources.Str_TimeBaseYear));
+            eventPeriodEditor.Items.Add(new ValueListItem((int)AutomaticTriggerTimeEvents.Weekly, Resources.Str_TimeBaseWeek));
+            eventPeriodEditor.Items.Add(new ValueListItem((int)AutomaticTriggerTimeEvents.Monthly, Resources.Str_TimeBaseMonth));
+            eventPeriodEditor.Items.Add(new ValueListItem((int)AutomaticTriggerTimeEvents.Quarterly, Resources.Str_TimeBaseQuarterly));
+            eventPeriodEditor.Items.Add(new ValueListItem((int)AutomaticTriggerTimeEvents.Yearly, Resources.Str_TimeBaseYear));
 
             eventPeriodEditor.SelectedIndex = 0;
         }
@@ -330,7 +331,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
 
             switch (key)
             {
-                case (AutomaticTriggerTimeEvents.Every_Minute):
+                case (AutomaticTriggerTimeEvents.Minutely):
                     repeatAllEditor.MaxValue = MaxMinInterval;
                     if (((int)repeatAllEditor.Value) >= ((int)repeatAllEditor.MaxValue))
                     {
@@ -355,22 +356,22 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
                     EnableExternalTriggeredUI(CanExtern, CanAdditionalExtern);
                     break;
 
-                case(AutomaticTriggerTimeEvents.Every_Week):
+                case(AutomaticTriggerTimeEvents.Weekly):
 
                     EnableExternalTriggeredUI(CanExtern, CanAdditionalExtern);
                     break;
 
-                case (AutomaticTriggerTimeEvents.Every_Month):
+                case (AutomaticTriggerTimeEvents.Monthly):
 
                     EnableExternalTriggeredUI(CanExtern, CanAdditionalExtern);
                     break;
 
-                case (AutomaticTriggerTimeEvents.Every_Quarter):
+                case (AutomaticTriggerTimeEvents.Quarterly):
 
                     EnableExternalTriggeredUI(CanExtern, CanAdditionalExtern);
                     break;
 
-                case (AutomaticTriggerTimeEvents.Every_Year):
+                case (AutomaticTriggerTimeEvents.Yearly):
 
                     EnableExternalTriggeredUI(CanExtern, CanAdditionalExtern);
                     break;
@@ -394,15 +395,15 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
 
                 switch ((AutomaticTriggerTimeEvents)(short)(int)eventPeriodEditor.Value)
                 {
-                    case (AutomaticTriggerTimeEvents.Every_Year):
+                    case (AutomaticTriggerTimeEvents.Yearly):
                         day = 1;
                         month = startDayEditor.SelectedItem != null ? Convert.ToInt16(startDayEditor.SelectedItem.DataValue) : (short) 0;
                         time = (DateTime?)startDayTimeEditor.Value;
                         break;
 
-                    case (AutomaticTriggerTimeEvents.Every_Week):
-                    case (AutomaticTriggerTimeEvents.Every_Month):
-                    case (AutomaticTriggerTimeEvents.Every_Quarter):
+                    case (AutomaticTriggerTimeEvents.Weekly):
+                    case (AutomaticTriggerTimeEvents.Monthly):
+                    case (AutomaticTriggerTimeEvents.Quarterly):
                         day = startDayEditor.SelectedIndex < 0 ? (short) 0 : (short)startDayEditor.SelectedIndex;
                         month = 0;
                         time = (DateTime?)startDayTimeEditor.Value;
@@ -420,7 +421,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
                         time = (DateTime?)startTimeEditor2.Value;
                         break;
 
-                    case(AutomaticTriggerTimeEvents.Every_Minute):
+                    case(AutomaticTriggerTimeEvents.Minutely):
                     case (AutomaticTriggerTimeEvents.Every_Device_Communication):
                         time = (DateTime?) startTimeEditor.Value;
                         day = startDayEditor.SelectedIndex < 0 ? (short) 0 : (short)startDayEditor.SelectedIndex;
@@ -514,7 +515,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
                                 : triggerSettings.RepeatAll;
                 repeatAllEditor.Value = triggerSettings.RepeatAll ?? 1;
 
-                if (triggerSettings.EventKey == AutomaticTriggerTimeEvents.Every_Year)
+                if (triggerSettings.EventKey == AutomaticTriggerTimeEvents.Yearly)
                 {
                     startDayEditor.Value = triggerSettings.StartMonth ?? (short)0;
                 }
@@ -678,7 +679,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
 
             AutomaticTriggerTimeEvents eventPeriodConverted = (AutomaticTriggerTimeEvents) Convert.ToInt16(eventPeriodEditor.SelectedItem.DataValue);
 
-            if (eventPeriodConverted == AutomaticTriggerTimeEvents.Every_Minute)
+            if (eventPeriodConverted == AutomaticTriggerTimeEvents.Minutely)
             {
                 InitRepeatAllEditor(eventPeriodConverted);
                 IsStartTimeEditor2Visible = false;
@@ -706,10 +707,10 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
                 startTimeEditor.Enabled = true;
             }
             else if (
-                eventPeriodConverted == AutomaticTriggerTimeEvents.Every_Week ||
-                eventPeriodConverted == AutomaticTriggerTimeEvents.Every_Month ||
-                eventPeriodConverted == AutomaticTriggerTimeEvents.Every_Quarter ||
-                eventPeriodConverted == AutomaticTriggerTimeEvents.Every_Year
+                eventPeriodConverted == AutomaticTriggerTimeEvents.Weekly ||
+                eventPeriodConverted == AutomaticTriggerTimeEvents.Monthly ||
+                eventPeriodConverted == AutomaticTriggerTimeEvents.Quarterly ||
+                eventPeriodConverted == AutomaticTriggerTimeEvents.Yearly
                 )
             {
                 EnableExternalTriggeredUI(CanExtern, CanAdditionalExtern);

@@ -1507,13 +1507,13 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                 // attach to specified axisY
                 if (axisKey.YAxisType != Jalvirio.Fdm.Common.Interfaces.Enums.YAxisType.Default)
                 {
-                    if (axisKey.YAxisType == Jalvirio.Fdm.Common.Interfaces.Enums.YAxisType.Left)
+                    if (axisKey.YAxisType == Jalvirio.Fdm.Common.Interfaces.Enums.YAxisType.LeftSide)
                     {
                         subAxisY.ParentAxis.SubAxes.Remove(subAxisY);
                         chartArea.AxisY.SubAxes.Add(subAxisY);
                     }
 
-                    if (axisKey.YAxisType == Jalvirio.Fdm.Common.Interfaces.Enums.YAxisType.Right)
+                    if (axisKey.YAxisType == Jalvirio.Fdm.Common.Interfaces.Enums.YAxisType.RightSide)
                     {
                         subAxisY.ParentAxis.SubAxes.Remove(subAxisY);
                         chartArea.AxisY2.SubAxes.Add(subAxisY);

@@ -791,7 +791,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                 m_zoomPosition.RightZoomPosition = m_zoomPosition.RightZoomPosition - delta;
             }
 
-            if (_chartState.Zoom == ZoomDirectionType.Xandy)
+            if (_chartState.Zoom == ZoomDirectionType.XAxisAndYAxis)
             {
                 if ((m_zoomPosition.LowerZoomPosition + 5) < (m_zoomPosition.UpperZoomPosition - 5))
                 {
@@ -827,7 +827,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                 m_zoomPosition.RightZoomPosition = 100;
             }
 
-            if (_chartState.Zoom == ZoomDirectionType.Xandy)
+            if (_chartState.Zoom == ZoomDirectionType.XAxisAndYAxis)
             {
                 if ((m_zoomPosition.LowerZoomPosition - 5) > 0)
                 {
@@ -1281,7 +1281,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                 }
                 #endregion
                 
-                    if (axisKey.YAxisType != YAxisType.LeftYAxis)
+                    if (axisKey.YAxisType != YAxisType.LeftSide)
                     {
                         if (axisKey.YAxisType == YAxisType.Yaxis2)
                         {
@@ -1294,7 +1294,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                             chartArea.AxisY.SubAxes.Add(subAxisY);
                         }
 
-                        if (axisKey.YAxisType == YAxisType.RightYAxis)
+                        if (axisKey.YAxisType == YAxisType.RightSide)
                         {
                             subAxisY.LocationOffset = 0;
                             subAxisY.ParentAxis.SubAxes.Remove(subAxisY);
@@ -1322,7 +1322,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                     subAxisY.Maximum = axisKey.Maximum;
                 }
 
-                if (_chartState.Zoom == ZoomDirectionType.Xandy)
+                if (_chartState.Zoom == ZoomDirectionType.XAxisAndYAxis)
                 {
                     if (m_zoomPosition.LowerZoomPosition != 0 || m_zoomPosition.UpperZoomPosition != 100)
                     {
@@ -1724,7 +1724,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                     }
                 }
 
-                if (_chartState.Zoom == ZoomDirectionType.Xandy)
+                if (_chartState.Zoom == ZoomDirectionType.XAxisAndYAxis)
                 {
                     if ((e.Axis.Type == AxisName.Y) || (e.Axis.Type == AxisName.Y2))
                     {
@@ -1828,7 +1828,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                 }
                 #endregion
 
-                if (axisKey.YAxisType != YAxisType.LeftYAxis)
+                if (axisKey.YAxisType != YAxisType.LeftSide)
                 {
                     subAxisY.ParentAxis.SubAxes.Remove(subAxisY);
 
@@ -1842,7 +1842,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                         chartArea.AxisY.SubAxes.Add(subAxisY);
                     }
 
-                    if (axisKey.YAxisType == YAxisType.RightYAxis)
+                    if (axisKey.YAxisType == YAxisType.RightSide)
                     {
                         subAxisY.LocationOffset = 0;
                         chartArea.AxisY2.SubAxes.Add(subAxisY);
@@ -2644,7 +2644,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                 chartArea.AxisX.ScrollBar.Enabled = true;
             }
 
-            if (_chartState.Zoom == ZoomDirectionType.Xandy)
+            if (_chartState.Zoom == ZoomDirectionType.XAxisAndYAxis)
             {
                 foreach (SubAxis subAxisY in chartArea.AxisY.SubAxes)
                 {
@@ -2672,7 +2672,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
 
         private void ApplyZoomSettingsToChartArea()
         {
-            var zoomInYDirection = _chartState.Zoom == ZoomDirectionType.Xandy;
+            var zoomInYDirection = _chartState.Zoom == ZoomDirectionType.XAxisAndYAxis;
 
             foreach (var chartArea in _chart.ChartAreas)
             {
@@ -3633,12 +3633,12 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                 axisKey.UniqueKey, measurementUnit, color, channelType, UseLargeLabels);
 
             ChartDashStyle gridLayoutAsStyle = (ChartDashStyle)_chartState.GridLineStyle;
-            if (axisKey.GridLayout == GridLayout.None) // FLDM-1174
+            if (axisKey.GridLayout == GridLayout.Disabled) // FLDM-1174
             {
                 gridLayoutAsStyle = ChartDashStyle.NotSet;
             }
 
-            if (axisKey.GridLayout == GridLayout.Custom) // FLDM-1181
+            if (axisKey.GridLayout == GridLayout.EnabledWithCustomInterval) // FLDM-1181
             {
                 subAxis.MajorGrid.Interval = axisKey.CustomGridInterval;
                 subAxis.MinorGrid.Interval = axisKey.CustomGridInterval;

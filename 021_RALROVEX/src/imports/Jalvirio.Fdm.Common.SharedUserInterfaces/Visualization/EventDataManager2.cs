@@ -185,7 +185,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                 UserName = userName,
                 SeqNumber = 0,
                 AdditionalEventInfo = null,
-                DataIntegrity = DataIntegrityType.ChecksumNok
+                DataIntegrity = DataIntegrityType.ChecksumInvalid
             };
 
             IMeasurementDatabaseLayer measurementDatabaseLayer;

@@ -7,10 +7,8 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
     using Jalvirio.Fdm.Common.BusinessEntities;
     using Jalvirio.Fdm.Automatic.WindowsService.Database;
     using Jalvirio.Fdm.Shared.DataAccess.DatabaseAbstraction.DbContext;
-    using Jalvirio.Fdm.Automatic.WindowsService.Database.DeviceConfiguration;
 
     using Jalvirio.Fdm.Common;
-    using Jalvirio.Fdm.Automatic.Core;
 
     using Quartz;
     using Jalvirio.Fdm.Automatic.WindowsService;

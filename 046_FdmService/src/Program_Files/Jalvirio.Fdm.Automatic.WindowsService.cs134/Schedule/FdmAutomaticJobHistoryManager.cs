@@ -1,14 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization.Json;
-using Jalvirio.Fdm.Interfaces;
 using System.Xml.Serialization;
 using System.Xml.XPath;
 using Jalvirio.Fdm.Automatic.InterProcessCommunication;
 using System.Globalization;
 using Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs;
-using Jalvirio.Shared.Util;
-using Jalvirio.Fdm.Common.OptionService.Business;
 
 namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule
 {

@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
-using Jalvirio.Fdm.Automatic.WindowsService.Utility;
 using Quartz;
 using Quartz.Impl;
 using Quartz.Impl.Triggers;
 using System.Globalization;
 using Jalvirio.Shared.Logging;
 using Jalvirio.Fdm.Automatic.WindowsService.Database;
-using Jalvirio.Shared.Diagnostics;
 using Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs;
 
 namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule

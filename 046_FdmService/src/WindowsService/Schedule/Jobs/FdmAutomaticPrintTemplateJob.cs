@@ -1,6 +1,5 @@
 using System;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Automatic;
-using Jalvirio.Fdm.Common.Automatic;
 using Jalvirio.Fdm.Common.BusinessEntities.Automatic;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Jalvirio.Fdm.Common.Interfaces.PrintService;
@@ -18,7 +17,6 @@ using Jalvirio.Fdm.Common.PrintService;
 using Jalvirio.Fdm.Common.BusinessEntities;
 using Jalvirio.Fdm.Common.TopologyService;
 using Jalvirio.Fdm.Automatic.WindowsService.Database;
-using Jalvirio.Fdm.Automatic.WindowsService.Schedule.Trigger;
 using System.Collections.Generic;
 using System.Drawing.Printing;
 using System.Globalization;

@@ -7,7 +7,6 @@ using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Automatic;
 using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
 using Jalvirio.Fdm.Common.Interfaces.DatabaseService.Automatic;
 using Jalvirio.Fdm.Common.Interfaces.OptionService;
-using Jalvirio.Fdm.Common.Utilities.ExtensionMethods;
 using Jalvirio.Shared.Logging;
 
 namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic

@@ -709,7 +709,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
         /// <param name="chartSetUpState">The current chart view set up state.</param>
         private static void CreateLabelsForAxisX(Axis axis, Cursor cursor, IPeriod visiblePeriod, IPeriod totalPeriod, IChartSetUpState chartSetUpState)
         {
-            if (chartSetUpState.GridIntervalType == GridIntervalType.Automatic)
+            if (chartSetUpState.GridIntervalType == GridIntervalType.Auto)
             {
                 CreateAutomaticLabelsForAxisX(axis, cursor, visiblePeriod, totalPeriod);
             }

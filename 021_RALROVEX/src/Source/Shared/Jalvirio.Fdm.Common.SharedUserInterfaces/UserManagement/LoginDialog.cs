@@ -10,6 +10,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.UserManagement
 	using SharedUserInterface = Jalvirio.Fdm.Common.Resources.SharedUserInterface.Resources;
 	using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
 	using Jalvirio.Fdm.Common.SharedUserInterfaces.SupportFile;
+	using Resources = EH.Fdm.Common.Branding.Properties.Resources;
 	using System.Globalization;
 
 	public partial class LoginDialog : Form

@@ -13,10 +13,7 @@ using Jalvirio.Fdm.Automatic.WindowsService.Database;
 using Jalvirio.Fdm.Automatic.WindowsService.Shared;
 using Jalvirio.Fdm.Common.BusinessEntities;
 using Jalvirio.Fdm.Common.BusinessEntities.Automatic;
-using Jalvirio.Fdm.Common.Internal;
-using Jalvirio.Fdm.Common.Internal.Device;
-using Jalvirio.Fdm.Common.TopologyService.Helper;
-using LogEntry = Jalvirio.Fdm.Automatic.InterProcessCommunication.LogEntry;
+using LogEntry = Jalvirio.Fdm.Automatic.WindowsService.LogEntry;
 using System.Text;
 
 namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs

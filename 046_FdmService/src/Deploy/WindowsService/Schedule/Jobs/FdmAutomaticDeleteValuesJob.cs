@@ -9,7 +9,6 @@ using Jalvirio.Fdm.Automatic.WindowsService.Database;
 using Jalvirio.Fdm.Common.BusinessEntities;
 using Jalvirio.Fdm.Common.BusinessEntities.Automatic;
 using Jalvirio.Fdm.Common.BusinessEntities.Reports;
-using Jalvirio.Fdm.Common.DatabaseService.DataSets;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Automatic;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Reports;

@@ -5,9 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading;
-using EH.Fdm.Common.Branding.Interfaces.Reports;
 using EH.Fdm.Common.Branding.Properties;
-using Jalvirio.DeviceAccess.Common.BusinessEntities.DeviceConfiguration;
 using Jalvirio.Fdm.Automatic.InterProcessCommunication;
 using Jalvirio.Fdm.Automatic.Resources;
 using Jalvirio.Fdm.Automatic.WindowsService.Database;
@@ -19,19 +17,14 @@ using Jalvirio.Fdm.Common.AccessControlService;
 using Jalvirio.Fdm.Common.BusinessEntities.Automatic;
 using Jalvirio.Fdm.Common.BusinessEntities.Helper;
 using Jalvirio.Fdm.Common.DatabaseService;
-using Jalvirio.Fdm.Common.DeviceAccessService.Types;
 using Jalvirio.Fdm.Common.Interfaces.AccessControlService;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Automatic;
-using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Devices;
-using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.OptionService;
 using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
 using Jalvirio.Fdm.Common.Interfaces.DeviceAccessService;
 using Jalvirio.Fdm.Common.OptionService;
 using Jalvirio.Shared.Logging;
 using Jalvirio.Fdm.Common.BusinessEntities;
 
-using Jalvirio.Fdm.Common.BusinessEntities.OptionService;
-using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Customization;
 
 
 namespace Jalvirio.Fdm.Automatic.WindowsService
@@ -305,7 +298,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService
                 case JobTypeKeys.TimeSync: return ExecutedJobTypes.TimeSync;
                 case JobTypeKeys.PdfExport: return ExecutedJobTypes.PdfExport;
                 case JobTypeKeys.WebExport: return ExecutedJobTypes.WebExport;
-                case JobTypeKeys.CerticationExport: return ExecutedJobTypes.CerticationExport;
+                case JobTypeKeys.CertificationExport: return ExecutedJobTypes.CerticationExport;
                 case JobTypeKeys.MultiTemplatePdfExport: return ExecutedJobTypes.MultiTemplatePdfExport;
             }
             return ExecutedJobTypes.None;
@@ -323,7 +316,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService
                 case JobTypeKeys.TimeSync: return ExecutedJobTypeKeys.TimeSync;
                 case JobTypeKeys.PdfExport: return ExecutedJobTypeKeys.PdfExport;
                 case JobTypeKeys.WebExport: return ExecutedJobTypeKeys.WebExport;
-                case JobTypeKeys.CerticationExport: return ExecutedJobTypeKeys.CertificationExport;
+                case JobTypeKeys.CertificationExport: return ExecutedJobTypeKeys.CertificationExport;
                 case JobTypeKeys.MultiTemplatePdfExport: return ExecutedJobTypeKeys.MultiTemplatePdfExport;
                 default: return ExecutedJobTypeKeys.None;
             }
@@ -339,7 +332,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService
             if (obj is FdmDbAutomaticTimeSynchronizeJob) return JobTypeKeys.TimeSync;
             if (obj is FdmDbAutomaticExcelExportJob) return JobTypeKeys.ExcelExport;
             if (obj is FdmDbAutomaticWebExportJob) return JobTypeKeys.WebExport;
-            if (obj is FdmDbAutomaticCertificationExportJob) return JobTypeKeys.CerticationExport;
+            if (obj is FdmDbAutomaticCertificationExportJob) return JobTypeKeys.CertificationExport;
             if (obj is FdmDbAutomaticMultiTemplatePdfExportJob) return JobTypeKeys.MultiTemplatePdfExport;
             return JobTypeKeys.None;
         }
@@ -445,7 +438,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService
                 case JobTypeKeys.TimeSync: WriteAuditTrail(AuditTrailEvents.AutomaticTimeSyncStarted, text); break;
                 case JobTypeKeys.PdfExport: WriteAuditTrail(AuditTrailEvents.AutomaticPdfExportStarted, text); break;
                 case JobTypeKeys.WebExport: WriteAuditTrail(AuditTrailEvents.AutomaticWebExportStarted, text); break;
-                case JobTypeKeys.CerticationExport: WriteAuditTrail(AuditTrailEvents.AutomaticCertificationExportStarted, text); break;
+                case JobTypeKeys.CertificationExport: WriteAuditTrail(AuditTrailEvents.AutomaticCertificationExportStarted, text); break;
                 case JobTypeKeys.MultiTemplatePdfExport: WriteAuditTrail(AuditTrailEvents.AutomaticMultiTemplatePdfExportStarted, text); break;
             }
         }

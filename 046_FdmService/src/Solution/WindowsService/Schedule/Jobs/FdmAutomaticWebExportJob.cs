@@ -23,7 +23,6 @@ using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Jalvirio.Fdm.Common.Interfaces.TemplateService;
 using Jalvirio.Fdm.Common.Interfaces.WebAccessService;
 using Jalvirio.Fdm.Common.WebAccessService;
-using Jalvirio.Shared.Databases;
 
 namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
 {

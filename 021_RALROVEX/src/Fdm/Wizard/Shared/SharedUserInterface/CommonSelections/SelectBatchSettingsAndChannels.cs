@@ -10,13 +10,13 @@ using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Jalvirio.Fdm.Common.Interfaces.Wizard;
 using Jalvirio.Fdm.Common.Resources.BusinessEntities;
 using SharedUserInterface = Jalvirio.Fdm.Common.Resources.SharedUserInterface.Resources;
-using Visualization = Jalvirio.Fdm.Common.Resources.Visualization.Resources;
 using Infragistics.Win;
 using Infragistics.Win.UltraWinTree;
 using Infragistics.Win.UltraWinEditors;
 
 namespace Jalvirio.Fdm.Common.SharedUserInterfaces.CommonSelections
 {
+    using Visualization = Jalvirio.Fdm.Common.Resources.Visualization.Resources;
     public partial class SelectBatchSettingsAndChannels : UserControl
     {
         public event EventHandler<PageStateChangedEventArgs> PageStateChanged;

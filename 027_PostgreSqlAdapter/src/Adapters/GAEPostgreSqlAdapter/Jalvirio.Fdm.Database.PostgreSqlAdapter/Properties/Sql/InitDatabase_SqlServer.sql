@@ -71,26 +71,46 @@ CREATE TABLE "LicenseContainer" ("id" bigserial PRIMARY KEY, "softwareId" text N
 CREATE TABLE "LicenseUsage" ("id" bigserial PRIMARY KEY, "licenseContainerRef" bigint NOT NULL REFERENCES "LicenseContainer"("id") ON DELETE CASCADE,
   "hostName" text NOT NULL, "userName" text NOT NULL, "product" smallint NOT NULL, "lastUpdated" timestamp NOT NULL, "crc" integer NOT NULL);
 
-CREATE FUNCTION insertAnalogValue(analogChannelRef bigint, startTime timestamp, startTimeOffset bigint, stopTime timestamp,
-  stopTimeOffset bigint, valueCount integer, blob bytea, checksum integer) RETURNS void AS $$
+CREATE FUNCTION insertAnalogValue("analogChannelRef" bigint, "startTime" timestamp, "startTimeOffset" bigint, "stopTime" timestamp,
+  "stopTimeOffset" bigint, "valueCount" integer, "blob" bytea, "checksum" integer) RETURNS void AS $$
   INSERT INTO "AnalogValue" ("analogChannelRef", "startTime", "startTimeOffset", "stopTime", "stopTimeOffset", "valueCount", "value", "crc")
   VALUES ($1, $2, $3, $4, $5, $6, $7, $8);
 $$ LANGUAGE sql;
-CREATE FUNCTION updateAnalogValue(analogChannelRef bigint, startTime timestamp, stopTime timestamp, stopTimeOffset bigint,
-  valueCount integer, blob bytea, checksum integer) RETURNS void AS $$
+CREATE FUNCTION updateAnalogValue("analogChannelRef" bigint, "startTime" timestamp, "stopTime" timestamp, "stopTimeOffset" bigint,
+  "valueCount" integer, "blob" bytea, "checksum" integer) RETURNS void AS $$
   UPDATE "AnalogValue" SET "stopTime" = $3, "stopTimeOffset" = $4, "valueCount" = $5, "value" = $6, "crc" = $7
   WHERE "analogChannelRef" = $1 AND "startTime" = $2;
 $$ LANGUAGE sql;
-CREATE FUNCTION insertDigitalValue(digitalChannelRef bigint, startTime timestamp, startTimeOffset bigint, stopTime timestamp,
-  stopTimeOffset bigint, valueCount integer, blob bytea, checksum integer) RETURNS void AS $$
+CREATE FUNCTION insertDigitalValue("digitalChannelRef" bigint, "startTime" timestamp, "startTimeOffset" bigint, "stopTime" timestamp,
+  "stopTimeOffset" bigint, "valueCount" integer, "blob" bytea, "checksum" integer) RETURNS void AS $$
   INSERT INTO "DigitalValue" ("digitalChannelRef", "startTime", "startTimeOffset", "stopTime", "stopTimeOffset", "valueCount", "value", "crc")
   VALUES ($1, $2, $3, $4, $5, $6, $7, $8);
 $$ LANGUAGE sql;
-CREATE FUNCTION updateDigitalValue(digitalChannelRef bigint, startTime timestamp, stopTime timestamp, stopTimeOffset bigint,
-  valueCount integer, blob bytea, checksum integer) RETURNS void AS $$
+CREATE FUNCTION updateDigitalValue("digitalChannelRef" bigint, "startTime" timestamp, "stopTime" timestamp, "stopTimeOffset" bigint,
+  "valueCount" integer, "blob" bytea, "checksum" integer) RETURNS void AS $$
   UPDATE "DigitalValue" SET "stopTime" = $3, "stopTimeOffset" = $4, "valueCount" = $5, "value" = $6, "crc" = $7
   WHERE "digitalChannelRef" = $1 AND "startTime" = $2;
 $$ LANGUAGE sql;
+
+-- automatic jobs (the columns of the [AutomaticQuery] statements of the 015 entities)
+CREATE TABLE "AutomaticBinaryExportJob" ("id" bigserial PRIMARY KEY, "name" text, "host" text, "activ" boolean, "trigger" bigint, "fileName" text, "dirName" text, "uncFilePath" text, "timeSpan" text, "timeSpanType" smallint, "device" bigint);
+CREATE TABLE "AutomaticCertificationExportHistory" ("id" bigserial PRIMARY KEY, "deviceId" bigint, "lastExportedCalibId" bigint);
+CREATE TABLE "AutomaticCertificationExportJob" ("id" bigserial PRIMARY KEY, "name" text, "host" text, "activ" boolean, "trigger" bigint, "device" bigint, "format" smallint, "fileName" text, "filePath" text, "uncFilePath" text, "fileHandling" smallint, "isCreateFolder" boolean, "isAddTimestamp" boolean);
+CREATE TABLE "AutomaticDataServerSettings" ("id" bigserial PRIMARY KEY, "port" integer, "hostname" text, "activ" boolean);
+CREATE TABLE "AutomaticDeleteValuesJob" ("id" bigserial PRIMARY KEY, "name" text, "host" text, "activ" boolean, "trigger" bigint, "timeSlot" text, "timeSpanType" smallint, "device" bigint);
+CREATE TABLE "AutomaticDeviceDataHistory" ("id" bigserial PRIMARY KEY, "hascurrentids" boolean, "lastanalogmeasurementid" bigint, "firstanalogmeasurementid" bigint, "lastdigitalmeasurementid" bigint, "firstdigitalmeasurementid" bigint, "lastreportid" bigint, "firstreportid" bigint, "lasteventid" bigint, "firsteventid" bigint, "deviceid" bigint, "configurationid" bigint, "firetime" bigint, "errorcode" bigint);
+CREATE TABLE "AutomaticExcelExportJob" ("id" bigserial PRIMARY KEY, "name" text, "host" text, "activ" boolean, "trigger" bigint, "layoutSettings" text, "timeSpan" text, "timeSpanType" smallint, "fileName" text, "filePath" text, "uncFilePath" text, "fileFormat" smallint, "maxFileSize" smallint, "exportTypes" smallint, "fileHandling" smallint, "template" bigint);
+CREATE TABLE "AutomaticExecutedBatchJob" ("id" bigserial PRIMARY KEY, "batchid" bigint, "batchsettingsid" bigint, "jobid" bigint);
+CREATE TABLE "AutomaticExecutedJobs" ("id" bigserial PRIMARY KEY, "jobid" bigint, "jobtype" bigint, "first" bigint, "last" bigint, "next" bigint, "deviceortemplate" text, "datahistory" text, "isfindlastmissedactiv" boolean, "repeatcount" integer, "isactiv" boolean, "isrunning" boolean, "isdirty" boolean, "deviceortemplateid" bigint, "infokey" integer, "hassucceeded" boolean, "hostname" text);
+CREATE TABLE "AutomaticHostState" ("id" bigserial PRIMARY KEY, "name" text, "readValuesJobActiv" boolean, "printTemplateJobActiv" boolean, "excelExportJobActiv" boolean, "pdfExportJobActiv" boolean, "binaryExportJobActiv" boolean, "timeSynchronizeJobActiv" boolean, "deleteValuesJobActiv" boolean, "isServiceActiv" boolean, "isWebExportActiv" boolean, "isCertExportActiv" boolean, "isMultiTemplatePdfExportActiv" boolean);
+CREATE TABLE "AutomaticJobTrigger" ("id" bigserial PRIMARY KEY, "eventPeriod" smallint, "interval" smallint, "month" smallint, "day" smallint, "hour" smallint, "min" smallint, "sec" smallint);
+CREATE TABLE "AutomaticMultiTemplatePdfExportJob" ("id" bigserial PRIMARY KEY, "name" text, "host" text, "activ" boolean, "layoutSettings" text, "timeSpan" text, "timeSpanType" smallint, "fileName" text, "filePath" text, "uncFilePath" text, "fileHandling" smallint, "exportEvents" boolean, "exportValues" boolean, "exportChart" boolean, "batchnaming" integer, "trigger" bigint);
+CREATE TABLE "AutomaticPdfExportJob" ("id" bigserial PRIMARY KEY, "name" text, "host" text, "activ" boolean, "layoutSettings" text, "timeSpan" text, "timeSpanType" smallint, "fileName" text, "filePath" text, "uncFilePath" text, "fileHandling" smallint, "exportEvents" boolean, "exportValues" boolean, "exportChart" boolean, "template" bigint, "batchnaming" integer, "trigger" bigint);
+CREATE TABLE "AutomaticPrintJob" ("id" bigserial PRIMARY KEY, "name" text, "host" text, "activ" boolean, "timeSpan" text, "timeSpanType" smallint, "fileName" text, "filePath" text, "printerName" text, "trigger" bigint, "layoutSettings" text, "template" bigint);
+CREATE TABLE "AutomaticReadJob" ("id" bigserial PRIMARY KEY, "name" text, "host" text, "activ" boolean, "trigger" bigint, "device" bigint, "additionalextern" boolean);
+CREATE TABLE "AutomaticSettings" ("id" bigserial PRIMARY KEY, "userName" text, "password" text);
+CREATE TABLE "AutomaticTimeSynchronizeJob" ("id" bigserial PRIMARY KEY, "name" text, "host" text, "activ" boolean, "tolerance" bigint, "device" bigint, "trigger" bigint);
+CREATE TABLE "AutomaticWebExportJob" ("id" bigserial PRIMARY KEY, "name" text, "host" text, "activ" boolean, "trigger" bigint, "url" text, "certpath" text, "password" text, "userName" text, "timeout" integer, "template" bigint);
 
 INSERT INTO "PlantNode" ("parentId", "name", "plantNodeType", "deviceOrConfigurationRef") VALUES (NULL, 'Root', 0, 0);
 INSERT INTO "FdmSchema" ("version") VALUES (47);

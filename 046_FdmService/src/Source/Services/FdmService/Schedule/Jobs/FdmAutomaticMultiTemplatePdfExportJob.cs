@@ -7,7 +7,6 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using Jalvirio.Fdm.Automatic.InterProcessCommunication;
 using Jalvirio.Fdm.Automatic.WindowsService.Database;
-using Jalvirio.Fdm.Automatic.WindowsService.Properties;
 using Jalvirio.Fdm.Automatic.WindowsService.Shared;
 using Jalvirio.Fdm.Common.AccessControlService;
 using Jalvirio.Fdm.Common.AuditTrailService;

@@ -484,17 +484,17 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
 
             if (job is AutomaticPrintJob)
             {
-                return ExecutedJobTypes.Print;
+                return ExecutedJobTypes.PrintTemplate;
             }
 
             if (job is AutomaticReadJob)
             {
-                return ExecutedJobTypes.Read;
+                return ExecutedJobTypes.ReadValues;
             }
 
             if (job is AutomaticTimeSynchronizeJob)
             {
-                return ExecutedJobTypes.TimeSynchronize;
+                return ExecutedJobTypes.TimeSync;
             }
 
             if (job is AutomaticWebExportJob)

@@ -1,0 +1,21 @@
+namespace Jalvirio.Fdm.Automatic.InterProcessCommunication
+{
+    /// <summary>
+    /// The kinds of automatic jobs (numbered like the service's ExecutedJobTypeKeys).
+    /// </summary>
+    public enum JobTypeKeys
+    {
+        None = 0,
+        BinaryExport = 1,
+        DeleteValues = 2,
+        ExcelExport = 3,
+        PdfExport = 4,
+        PrintTemplate = 5,
+        ReadValues = 6,
+        TimeSync = 7,
+        WebExport = 8,
+        CertificationExport = 9,
+        MultiTemplatePdfExport = 10,
+        Mix = 11
+    }
+}
