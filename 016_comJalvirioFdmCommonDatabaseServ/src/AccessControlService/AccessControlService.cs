@@ -79,12 +79,14 @@ namespace Jalvirio.Fdm.Common.AccessControlService
         private ILicensing _simpleLicensing;
         private ILdapManagement _ldap;
         private IUser _currentUser;
+        private IUserAdminSettings _userAdminSettings;
 
         public AccessControlService(IDatabaseService databaseService)
         {
             if (databaseService == null)
                 throw new ArgumentNullException("databaseService");
             _databaseService = databaseService;
+            _databaseService.ConnectionSettingChanged += (sender, e) => _userAdminSettings = null;
         }
 
         #region Events
@@ -460,13 +462,18 @@ namespace Jalvirio.Fdm.Common.AccessControlService
 
         #region Settings and licensing
 
+        /// <summary>
+        /// The user administration settings of the database, read once per database connection.
+        /// </summary>
         public IUserAdminSettings UserAdministrationSettings
         {
             get
             {
                 try
                 {
-                    return _databaseService.IsDatabaseLayerAvailable ? _databaseService.StructuralDatabaseLayer.UserAdminSettings : null;
+                    if (_userAdminSettings == null && _databaseService.IsDatabaseLayerAvailable)
+                        _userAdminSettings = _databaseService.StructuralDatabaseLayer.UserAdminSettings;
+                    return _userAdminSettings;
                 }
                 catch (DatabaseException e)
                 {
@@ -477,6 +484,7 @@ namespace Jalvirio.Fdm.Common.AccessControlService
             set
             {
                 _databaseService.StructuralDatabaseLayer.UpdateUserAdminSettings(value);
+                _userAdminSettings = value;
                 Raise(SettingsChanged);
             }
         }

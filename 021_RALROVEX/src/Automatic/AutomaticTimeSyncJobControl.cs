@@ -192,7 +192,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
             private set
             {
                 timeSyncJob = value;
-                ReferenceJob = timeSyncJob.Clone ();
+                ReferenceJob = (IAutomaticJob)timeSyncJob.Clone ();
             }
         }
 

@@ -128,7 +128,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
 
                     //// When a program stops before it is executed through the end, a program stop block exists to deal with this.
                     var programStopBlock = programLogbook.ProgramLogbook.ProgramBlock as IProgStopBlock;
-                    if (programStopBlock != null && programStopBlock.BlockType == ProgramBlockType.ProgStopBlock && programBlock != null)
+                    if (programStopBlock != null && programStopBlock.BlockType == ProgramBlockType.ProgramStop && programBlock != null)
                     {
 				        programLogbookBinding = new ProgramLogbookBinding(programLogbook.Configuration);
 

@@ -6,7 +6,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
     /// </summary>
     public class ValueEntry
     {
-        public ValueEntry(object entry, int precision)
+        public ValueEntry(object entry, byte precision)
         {
             Entry = entry;
             Precision = precision;
@@ -14,7 +14,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
 
         public object Entry { get; private set; }
 
-        public int Precision { get; private set; }
+        public byte Precision { get; private set; }
 
         public string ToolTip { get; set; }
     }

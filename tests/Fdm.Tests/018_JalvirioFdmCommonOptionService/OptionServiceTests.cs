@@ -36,6 +36,9 @@ namespace Fdm.Tests.OptionService
         Assert.Equal(42, reference.TemplateId);
         Assert.True(loaded.ExportCsvFileHistory.Contains("/data/export"));
         Assert.Equal(new Size(1024, 700), loaded.MainWindowSize);
+
+        // the saved settings go into the support files
+        Assert.Contains(settingsFile, new Jalvirio.Fdm.Common.OptionService.FilesSupportFileProvider().AdditionalLogFiles);
       }
       finally
       {

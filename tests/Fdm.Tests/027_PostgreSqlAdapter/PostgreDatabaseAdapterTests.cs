@@ -1,7 +1,11 @@
 using System;
 using System.Collections.Generic;
 using Jalvirio.Fdm.Common.BusinessEntities;
+using Jalvirio.Fdm.Common.BusinessEntities.Automatic;
+using Jalvirio.Fdm.Common.BusinessEntities.Reports;
+using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
+using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Reports;
 using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
 using Jalvirio.Fdm.Database.PostgreSqlAdapter;
 using Npgsql;
@@ -100,6 +104,126 @@ namespace Fdm.Tests.PostgreSqlAdapter
             Assert.Equal(10, read.Results.Count);
             Assert.Equal(13.5f, read.Results[9].Value);
             Assert.Equal(start.AddMinutes(3), read.Results[3].Timestamp);
+        }
+            [Fact]
+        public void AutomaticLayer_StoresAReadJob_AndListsIt()
+        {
+            var adapter = new PostgreDatabaseAdapter(_setting);
+            adapter.UpdateDatabaseSchema(false);
+            long deviceId = Convert.ToInt64(Scalar("INSERT INTO \"Device\" (\"name\", \"deviceType\", \"subType\", \"serialNumber\", \"dataIntegrity\", \"crc\") VALUES ('d', 0, 0, 'S1', 0, 0) RETURNING \"id\";"));
+            var job = new AutomaticReadJob(new Device { DatabaseId = deviceId, Name = "d" })
+            {
+                Name = "read d",
+                Host = "host1",
+                Activ = true,
+                Trigger = new AutomaticJobTrigger()
+            };
+
+            adapter.AutomaticDatabaseLayer.InsertOrUpdateAutomaticJob(job);
+            var jobs = adapter.AutomaticDatabaseLayer.GetAutomaticJobsByHost<AutomaticReadJob>("host1");
+
+            Assert.Single(jobs);
+            Assert.Equal("read d", jobs[0].Name);
+            Assert.Equal(deviceId, jobs[0].Device.DatabaseId);
+            Assert.Empty(adapter.AutomaticDatabaseLayer.GetAutomaticJobsByHost<AutomaticReadJob>("host2"));
+        }
+
+        [Fact]
+        public void LicenseLayer_CountsSeatsPerContainer()
+        {
+            var adapter = new PostgreDatabaseAdapter(_setting);
+            adapter.UpdateDatabaseSchema(false);
+            var now = new DateTime(2024, 1, 1, 12, 0, 0);
+            var container = new LicenseContainer("SW-1") { HostName = "host1", Quantity = 1, ReportingQuantity = 0, LastUpdated = now, BinaryData = new byte[] { 1, 2 } };
+            var layer = adapter.LicenseLayer;
+            layer.AddOrUpdateContainer(container);
+
+            Assert.Equal(LicenseErrorState.Successful, layer.AddOrUpdateLicense(container, Product.AddinSoftware, "host1", "user1", now));
+            Assert.Equal(LicenseErrorState.Successful, layer.AddOrUpdateLicense(container, Product.AddinSoftware, "host1", "user1", now.AddMinutes(1)));
+            Assert.Equal(LicenseErrorState.MaxLicensesUsed, layer.AddOrUpdateLicense(container, Product.AddinSoftware, "host2", "user2", now.AddMinutes(1)));
+            layer.RemoveLicense(Product.AddinSoftware, "host1", "user1");
+            Assert.Equal(LicenseErrorState.Successful, layer.AddOrUpdateLicense(container, Product.AddinSoftware, "host2", "user2", now.AddMinutes(2)));
+        }
+            private long CreateConfiguration()
+        {
+            long deviceId = Convert.ToInt64(Scalar("INSERT INTO \"Device\" (\"name\", \"deviceType\", \"subType\", \"serialNumber\", \"dataIntegrity\", \"crc\") VALUES ('d', 0, 0, 'S1', 0, 0) RETURNING \"id\";"));
+            return Convert.ToInt64(Scalar("INSERT INTO \"Configuration\" (\"deviceRef\", \"tag\", \"configNumber\", \"dataIntegrity\", \"crc\") VALUES (" + deviceId + ", 'c', 1, 0, 0) RETURNING \"id\";"));
+        }
+
+        [Fact]
+        public void DeviceEvents_StoredTwice_AreReadBackOnceForThePeriod()
+        {
+            var adapter = new PostgreDatabaseAdapter(_setting);
+            adapter.UpdateDatabaseSchema(false);
+            long configurationId = CreateConfiguration();
+            var start = new DateTime(2024, 1, 1, 0, 0, 0);
+            var events = new List<IDeviceEvent>();
+            for (int i = 0; i < 3; i++)
+            {
+                events.Add(new DeviceEvent { TimeStamp = start.AddMinutes(i), SeqNumber = (byte)i, EventText = "event " + i });
+            }
+
+            var layer = adapter.MeasurementDatabaseLayer;
+            layer.StoreIfNewDeviceEvents(configurationId, events);
+            layer.StoreIfNewDeviceEvents(configurationId, events);
+            var read = layer.GetDeviceEvents(new Configuration { DatabaseId = configurationId }, start, start.AddMinutes(1));
+
+            Assert.Equal(3, Convert.ToInt32(Scalar("SELECT COUNT(*) FROM \"DeviceEvent\";")));
+            Assert.Equal(2, read.Results.Count);
+            Assert.Equal("event 1", read.Results[1].EventText);
+        }
+
+        [Fact]
+        public void UsersAndAuditTrail_AreStoredAndReadBack()
+        {
+            var adapter = new PostgreDatabaseAdapter(_setting);
+            adapter.UpdateDatabaseSchema(false);
+            var layer = adapter.StructuralDatabaseLayer;
+            var now = new DateTime(2024, 1, 1, 12, 0, 0);
+
+            layer.CreateUser(new User { UserId = "anna", RealName = "Anna", AccessRole = UserRoleType.Administrator, Password = "p1", LoginTimeStamp = now, PasswordTimestamp = now, Enabled = true });
+            var users = layer.GetAllUsers();
+            layer.CreateAuditTrailEvent(new AuditTrailEvent { TimeStamp = now, Category = AuditTrailCategoryType.Application, EventId = 7, Text = "started", UserId = "anna", UserName = "Anna" });
+            var events = layer.GetAuditTrailEvents();
+
+            Assert.Single(users);
+            Assert.Equal("anna", users[0].UserId);
+            Assert.Equal(UserRoleType.Administrator, users[0].AccessRole);
+            Assert.True(users[0].Enabled);
+            Assert.Single(events.Results);
+            Assert.Equal("started", events.Results[0].Text);
+            Assert.Equal((short)7, events.Results[0].EventId);
+        }
+            [Fact]
+        public void AnalogChannelReports_StoredTwice_AreReadBackOnceForThePeriod()
+        {
+            var adapter = new PostgreDatabaseAdapter(_setting);
+            adapter.UpdateDatabaseSchema(false);
+            long configurationId = CreateConfiguration();
+            long channelId = Convert.ToInt64(Scalar("INSERT INTO \"AnalogChannel\" (\"configurationRef\", \"channelNumber\", \"typeFlag\", \"dataIntegrity\", \"tag\", \"unit\", \"processValue\", \"precision\", \"integration\", \"integrationDim\", \"scale\", \"standardUnit\", \"guiUnit\", \"standardFormat\", \"guiFormat\", \"crc\") VALUES (" + configurationId + ", 1, 0, 0, 'T', 'C', '', 1, 0, '', 0, 0, 0, 0, 0, 0) RETURNING \"id\";"));
+            var channel = new AnalogChannel { DatabaseId = channelId, ChannelNumber = 1 };
+            var start = new DateTime(2024, 1, 1, 0, 0, 0);
+            var reports = new List<IAnalogChannelReport>();
+            for (int hour = 0; hour < 3; hour++)
+            {
+                reports.Add(new AnalogChannelReport
+                {
+                    Channel = channel, AnalysisKind = AnalysisType.Hour1, StartTime = start.AddHours(hour), StopTime = start.AddHours(hour + 1),
+                    MinTimestamp = start.AddHours(hour), MaxTimestamp = start.AddHours(hour), Min = hour, Max = hour + 2, Average = hour + 1,
+                    TimePeriod = TimeSpan.FromHours(1)
+                });
+            }
+
+            var layer = adapter.MeasurementDatabaseLayer;
+            layer.StoreIfNewAnalogChannelReports(configurationId, reports);
+            layer.StoreIfNewAnalogChannelReports(configurationId, reports);
+            var read = layer.GetAnalogChannelReports(channel, configurationId, new Period(start, start.AddHours(2)));
+
+            Assert.Equal(3, Convert.ToInt32(Scalar("SELECT COUNT(*) FROM \"AnalogChannelReport\";")));
+            Assert.Equal(2, read.Results.Count);
+            Assert.Equal(2f, read.Results[1].Average);
+            Assert.Equal(AnalysisType.Hour1, read.Results[1].AnalysisKind);
+            Assert.True(read.IsChecksumValid);
         }
     }
 }

@@ -1213,7 +1213,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                         UltraGridColumn column = columns[currentColumn];
                         string tempCaption = ColumnFormatter.CreateColumnHeader(
                             device, 
-                            SpecialReportType.WasteWaterQuantityMinValue);
+                            SpecialReportType.QuantityMinValue);
                         column.Header.Caption = tempCaption;
                         this._columnHeaderTitles.Add(tempCaption);
                         column.CellClickAction = CellClickAction.EditAndSelectText;
@@ -1223,7 +1223,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                         column = columns[currentColumn];
                         tempCaption = ColumnFormatter.CreateColumnHeader(
                             device, 
-                            SpecialReportType.WasteWaterQuantityMinTime);
+                            SpecialReportType.QuantityMinTime);
                         column.Header.Caption = tempCaption;
                         this._columnHeaderTitles.Add(tempCaption);
                         column.CellClickAction = CellClickAction.EditAndSelectText;
@@ -1233,7 +1233,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                         column = columns[currentColumn];
                         tempCaption = ColumnFormatter.CreateColumnHeader(
                             device, 
-                            SpecialReportType.WasteWaterQuantityMaxValue);
+                            SpecialReportType.QuantityMaxValue);
                         column.Header.Caption = tempCaption;
                         this._columnHeaderTitles.Add(tempCaption);
                         column.CellClickAction = CellClickAction.EditAndSelectText;
@@ -1243,7 +1243,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                         column = columns[currentColumn];
                         tempCaption = ColumnFormatter.CreateColumnHeader(
                             device, 
-                            SpecialReportType.WasteWaterQuantityMaxTime);
+                            SpecialReportType.QuantityMaxTime);
                         column.Header.Caption = tempCaption;
                         this._columnHeaderTitles.Add(tempCaption);
                         column.CellClickAction = CellClickAction.EditAndSelectText;
@@ -1369,7 +1369,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                 if (this._columnIndexInfos.TryGetValue(column + 1, out extendedColumnInfo))
                 {
                     if (extendedColumnInfo.CombinedChannelInfo != null
-                        && extendedColumnInfo.CombinedChannelInfo.AnalysisType.IsExternal())
+                        && AnalyisTypeCheck.IsExternal(extendedColumnInfo.CombinedChannelInfo.AnalysisType))
                     {
                         reportDurationFormat = ReportDurationFormat.StartTime;
                     }
@@ -1752,22 +1752,22 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                     {
                         string columnHeader = ColumnFormatter.CreateColumnHeader(
                             channel, 
-                            SpecialReportType.WasteWaterQuantityMinValue);
+                            SpecialReportType.QuantityMinValue);
                         this._columnHeaderTitles.Add(columnHeader);
 
                         columnHeader = ColumnFormatter.CreateColumnHeader(
                             channel, 
-                            SpecialReportType.WasteWaterQuantityMinTime);
+                            SpecialReportType.QuantityMinTime);
                         this._columnHeaderTitles.Add(columnHeader);
 
                         columnHeader = ColumnFormatter.CreateColumnHeader(
                             channel, 
-                            SpecialReportType.WasteWaterQuantityMaxValue);
+                            SpecialReportType.QuantityMaxValue);
                         this._columnHeaderTitles.Add(columnHeader);
 
                         columnHeader = ColumnFormatter.CreateColumnHeader(
                             channel, 
-                            SpecialReportType.WasteWaterQuantityMaxTime);
+                            SpecialReportType.QuantityMaxTime);
                         this._columnHeaderTitles.Add(columnHeader);                    
                     }
                 }

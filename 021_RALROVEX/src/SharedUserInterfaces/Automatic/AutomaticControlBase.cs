@@ -64,7 +64,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
             }
         }
 
-        protected AutomaticTriggerSettings GetTriggerSettingsByTimeSlot(bool activ, IPeriod timeSlot)
+        protected AutomaticTriggerSettings GetTriggerSettingsByTimeSlot(bool activ, IPeriod timeSlot = null)
         {
             var ajt = new AutomaticJobTrigger();
             var triggerSettings = new AutomaticTriggerSettings

@@ -107,7 +107,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic {
     /// </summary>
     /// <returns></returns>
     private ServiceStatus GetAutomaticServiceState() {
-      return  WindowsServiceController.Instance.GetStatus(Resources.AutomaticServiceName);
+      return  WindowsServiceController.Instance.GetStatus(EH.Fdm.Common.Branding.Properties.Resources.AutomaticServiceName);
     }
 
     /// <summary>
@@ -202,10 +202,13 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic {
         case ServiceStatus.Running:
           sca = new StateChangeArgs( StateChangeArgs.ServiceStates.Running );
           break;
-        case ServiceStatus.Pending:
+        case ServiceStatus.Starting:
+        case ServiceStatus.Stopping:
+        case ServiceStatus.Continuing:
+        case ServiceStatus.Pausing:
           sca = new StateChangeArgs( StateChangeArgs.ServiceStates.Pending );
           break;
-        case ServiceStatus.Uninstalled:
+        case ServiceStatus.NotInstalled:
           sca = new StateChangeArgs( StateChangeArgs.ServiceStates.Uninstalled );
           break;
         case ServiceStatus.Unknown:

@@ -10,6 +10,7 @@ using Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Blocks;
 
 namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
 {
+    using Resources = Jalvirio.Fdm.Common.Resources.BusinessEntities.Resources;
     public class EventBinding2
     {
         public EventBinding2(IDeviceEvent deviceEvent, long configurationDatabaseId, string deviceName)
@@ -18,7 +19,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                 throw new ArgumentNullException("deviceEvent");
 
             ConfigurationDatabaseId = configurationDatabaseId;
-            var isAdditionalHour = (deviceEvent.Flags & 1) == 1;
+            var isAdditionalHour = ((int)deviceEvent.Flags & 1) == 1;
             TimeStamp = new EventTimeStamp  
             { 
                 DatabaseId = deviceEvent.DatabaseId, 
@@ -42,7 +43,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                 UserName = string.Empty;
             }
 
-            if ((deviceEvent.Flags & 2) == 2)
+            if (((int)deviceEvent.Flags & 2) == 2)
                 Status = EventBindingStatus.IsSavedLater;
 
             RainWaterInformation = deviceEvent.AdditionalEventInfo;
@@ -116,7 +117,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
             DeviceEventCategoryType result;
             switch (logbook.LogbookType)
             {
-                case LogbookType.Calibration:
+                case LogbookType.CalibrationLogbook:
                     result = DeviceEventCategoryType.set_calibration;
                     break;
                 case LogbookType.FwUpdate:
@@ -125,13 +126,13 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                 case LogbookType.Malfunction:
                     result = DeviceEventCategoryType.malfunction;
                     break;
-                case LogbookType.Operating:
+                case LogbookType.OperationLogbook:
                     result = DeviceEventCategoryType.operating_mode;
                     break;
                 case LogbookType.PasswordChange:
                     result = DeviceEventCategoryType.set_parameter;
                     break;
-                case LogbookType.Program:
+                case LogbookType.ProgramLogbook:
                     switch (((IProgramLogbook)logbook).ProgramBlock.BlockType)
                     {
                         case ProgramBlockType.Cooling:
@@ -166,7 +167,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                 case LogbookType.StateChange:
                     result = DeviceEventCategoryType.digital_in_out;
                     break;
-                case LogbookType.AnalyzerCalibration:
+                case LogbookType.AnalyzerCalibrationLogbook:
                     result = DeviceEventCategoryType.analyzer_calibration;
                     break;
                 default:
@@ -188,12 +189,12 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
             deviceEventText.Append(Resources.Str_SelfCalibration_SerialNumber).Append(": ").AppendLine(calibrationInfo.SerialNumber);
             deviceEventText.Append(Resources.Str_SelfCalibration_DeviceName ).Append(": ").AppendLine(calibrationInfo.DeviceName);
             deviceEventText.Append(Resources.Str_SelfCalibration_OperatingHours).Append(": ").Append(calibrationInfo.OperationHour).Append(" ").AppendLine(Resources.Str_SelfCalibration_HoursUnit);
-            deviceEventText.Append(Resources.Str_SelfCalibration_ReferenceTemperature ).Append(": ").Append(MeasurementFormatter.ConvertFloat(calibrationInfo.ReferenceTemperatur, calibrationInfo.Decimal)).Append(" ").AppendLine(calibrationInfo.TemperatureUnit.GetCalibrationUnit());
-            deviceEventText.Append(Resources.Str_SelfCalibration_MeasuredTemperature ).Append(": ").Append(MeasurementFormatter.ConvertFloat(calibrationInfo.MeasuredTemperatur, calibrationInfo.Decimal)).Append(" ").AppendLine(calibrationInfo.TemperatureUnit.GetCalibrationUnit());
-            deviceEventText.Append(Resources.Str_SelfCalibration_Deviation).Append(": ").Append(MeasurementFormatter.ConvertFloat(calibrationInfo.Deviation, calibrationInfo.Decimal)).Append(" ").AppendLine(calibrationInfo.TemperatureUnit.GetCalibrationUnit());
-            deviceEventText.Append(Resources.Str_SelfCalibration_Uncertainty).Append(": ").Append(MeasurementFormatter.ConvertFloat(calibrationInfo.Uncertainty, calibrationInfo.Decimal)).Append(" ").AppendLine(calibrationInfo.TemperatureUnit.GetCalibrationUnit());
-            deviceEventText.Append(Resources.Str_SelfCalibration_MaxAllowedDeviation ).Append(": ").Append(MeasurementFormatter.ConvertFloat(calibrationInfo.LowerAllowedDeviationLimit, calibrationInfo.Decimal)).Append(" ").Append(MeasurementFormatter.ConvertFloat(calibrationInfo.UpperAllowedDeviationLimit, calibrationInfo.Decimal)).Append(" ").AppendLine(calibrationInfo.TemperatureUnit.GetCalibrationUnit());
-            deviceEventText.Append(Resources.Str_SelfCalibration_Assessment ).Append(": ").AppendLine(calibrationInfo.Assessment.GetCalibrationAssessment());
+            deviceEventText.Append(Resources.Str_SelfCalibration_ReferenceTemperature ).Append(": ").Append(MeasurementFormatter.ConvertFloat(calibrationInfo.ReferenceTemperatur, calibrationInfo.Decimal)).Append(" ").AppendLine(TranslationHelper.GetCalibrationUnit(calibrationInfo.TemperatureUnit));
+            deviceEventText.Append(Resources.Str_SelfCalibration_MeasuredTemperature ).Append(": ").Append(MeasurementFormatter.ConvertFloat(calibrationInfo.MeasuredTemperatur, calibrationInfo.Decimal)).Append(" ").AppendLine(TranslationHelper.GetCalibrationUnit(calibrationInfo.TemperatureUnit));
+            deviceEventText.Append(Resources.Str_SelfCalibration_Deviation).Append(": ").Append(MeasurementFormatter.ConvertFloat(calibrationInfo.Deviation, calibrationInfo.Decimal)).Append(" ").AppendLine(TranslationHelper.GetCalibrationUnit(calibrationInfo.TemperatureUnit));
+            deviceEventText.Append(Resources.Str_SelfCalibration_Uncertainty).Append(": ").Append(MeasurementFormatter.ConvertFloat(calibrationInfo.Uncertainty, calibrationInfo.Decimal)).Append(" ").AppendLine(TranslationHelper.GetCalibrationUnit(calibrationInfo.TemperatureUnit));
+            deviceEventText.Append(Resources.Str_SelfCalibration_MaxAllowedDeviation ).Append(": ").Append(MeasurementFormatter.ConvertFloat(calibrationInfo.LowerAllowedDeviationLimit, calibrationInfo.Decimal)).Append(" ").Append(MeasurementFormatter.ConvertFloat(calibrationInfo.UpperAllowedDeviationLimit, calibrationInfo.Decimal)).Append(" ").AppendLine(TranslationHelper.GetCalibrationUnit(calibrationInfo.TemperatureUnit));
+            deviceEventText.Append(Resources.Str_SelfCalibration_Assessment ).Append(": ").AppendLine(TranslationHelper.GetCalibrationAssessment(calibrationInfo.Assessment));
 
             return deviceEventText.ToString();
         }

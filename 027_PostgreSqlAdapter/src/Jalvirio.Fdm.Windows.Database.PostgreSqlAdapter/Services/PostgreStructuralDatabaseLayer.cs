@@ -121,7 +121,7 @@ internal partial class PostgreStructuralDatabaseLayer : IStructuralDatabaseLayer
                     command.Parameters.Add(new NpgsqlParameter("templateName", NpgsqlTypes.NpgsqlDbType.Varchar));
                     command.Parameters[1].Value = name;
 
-                    command.Parameters.Add(new NpgsqlParameter("templateNodeType", NpgsqlTypes.NpgsqlDbType.Char));
+                    command.Parameters.Add(new NpgsqlParameter("templateNodeType", NpgsqlTypes.NpgsqlDbType.Smallint));
                     command.Parameters[2].Value = TemplateNodeType.FolderNode;
 
                     command.Parameters.Add(new NpgsqlParameter("visualizationTemplateId", NpgsqlTypes.NpgsqlDbType.Bigint));
@@ -218,7 +218,7 @@ internal partial class PostgreStructuralDatabaseLayer : IStructuralDatabaseLayer
                         command.Parameters.Add(new NpgsqlParameter("templateName", NpgsqlTypes.NpgsqlDbType.Varchar));
                         command.Parameters[1].Value = name;
 
-                        command.Parameters.Add(new NpgsqlParameter("templateNodeType", NpgsqlTypes.NpgsqlDbType.Char));
+                        command.Parameters.Add(new NpgsqlParameter("templateNodeType", NpgsqlTypes.NpgsqlDbType.Smallint));
                         command.Parameters[2].Value = visualizationTemplateBase != null ? (byte)TemplateNodeType.PredefinedVisualizationTemplate : (byte)TemplateNodeType.UserVisualizationTemplate;
 
                         command.Parameters.Add(new NpgsqlParameter("visualizationTemplateId", NpgsqlTypes.NpgsqlDbType.Bigint));
@@ -440,16 +440,16 @@ internal partial class PostgreStructuralDatabaseLayer : IStructuralDatabaseLayer
                         command.Parameters.Add(new NpgsqlParameter("realName", NpgsqlTypes.NpgsqlDbType.Varchar));
                         command.Parameters[1].Value = newUser.RealName;
 
-                        command.Parameters.Add(new NpgsqlParameter("userRole", NpgsqlTypes.NpgsqlDbType.Char));
+                        command.Parameters.Add(new NpgsqlParameter("userRole", NpgsqlTypes.NpgsqlDbType.Smallint));
                         command.Parameters[2].Value = (byte)newUser.AccessRole;
 
                         command.Parameters.Add(new NpgsqlParameter("userPassword", NpgsqlTypes.NpgsqlDbType.Varchar));
                         command.Parameters[3].Value = newUser.Password;
 
-                        command.Parameters.Add(new NpgsqlParameter("changePassword", NpgsqlTypes.NpgsqlDbType.Char));
+                        command.Parameters.Add(new NpgsqlParameter("changePassword", NpgsqlTypes.NpgsqlDbType.Smallint));
                         command.Parameters[4].Value = Convert.ToByte(newUser.ChangePasswordAfterFirstLogin);
 
-                        command.Parameters.Add(new NpgsqlParameter("failedLogins", NpgsqlTypes.NpgsqlDbType.Char));
+                        command.Parameters.Add(new NpgsqlParameter("failedLogins", NpgsqlTypes.NpgsqlDbType.Smallint));
                         command.Parameters[5].Value = Convert.ToByte(newUser.FailedLogins);
 
                         command.Parameters.Add(new NpgsqlParameter("loginTimestamp", NpgsqlTypes.NpgsqlDbType.Timestamp));
@@ -458,7 +458,7 @@ internal partial class PostgreStructuralDatabaseLayer : IStructuralDatabaseLayer
                         command.Parameters.Add(new NpgsqlParameter("passwordTimestamp", NpgsqlTypes.NpgsqlDbType.Timestamp));
                         command.Parameters[7].Value = newUser.PasswordTimestamp;
 
-                        command.Parameters.Add(new NpgsqlParameter("passwordEnabled", NpgsqlTypes.NpgsqlDbType.Char));
+                        command.Parameters.Add(new NpgsqlParameter("passwordEnabled", NpgsqlTypes.NpgsqlDbType.Smallint));
                         command.Parameters[8].Value = Convert.ToByte(newUser.Enabled);
 
                         var newId = Convert.ToInt64(command.ExecuteScalar(), CultureInfo.InvariantCulture);
@@ -528,16 +528,16 @@ internal partial class PostgreStructuralDatabaseLayer : IStructuralDatabaseLayer
                     command.Parameters.Add(new NpgsqlParameter("realName", NpgsqlTypes.NpgsqlDbType.Varchar));
                     command.Parameters[1].Value = user.RealName;
 
-                    command.Parameters.Add(new NpgsqlParameter("userRole", NpgsqlTypes.NpgsqlDbType.Char));
+                    command.Parameters.Add(new NpgsqlParameter("userRole", NpgsqlTypes.NpgsqlDbType.Smallint));
                     command.Parameters[2].Value = (byte)user.AccessRole;
 
                     command.Parameters.Add(new NpgsqlParameter("userPassword", NpgsqlTypes.NpgsqlDbType.Varchar));
                     command.Parameters[3].Value = user.Password;
 
-                    command.Parameters.Add(new NpgsqlParameter("changePassword", NpgsqlTypes.NpgsqlDbType.Char));
+                    command.Parameters.Add(new NpgsqlParameter("changePassword", NpgsqlTypes.NpgsqlDbType.Smallint));
                     command.Parameters[4].Value = Convert.ToByte(user.ChangePasswordAfterFirstLogin);
 
-                    command.Parameters.Add(new NpgsqlParameter("failedLogins", NpgsqlTypes.NpgsqlDbType.Char));
+                    command.Parameters.Add(new NpgsqlParameter("failedLogins", NpgsqlTypes.NpgsqlDbType.Smallint));
                     command.Parameters[5].Value = Convert.ToByte(user.FailedLogins);
 
                     command.Parameters.Add(new NpgsqlParameter("loginTimestamp", NpgsqlTypes.NpgsqlDbType.Timestamp));
@@ -546,7 +546,7 @@ internal partial class PostgreStructuralDatabaseLayer : IStructuralDatabaseLayer
                     command.Parameters.Add(new NpgsqlParameter("passwordTimestamp", NpgsqlTypes.NpgsqlDbType.Timestamp));
                     command.Parameters[7].Value = user.PasswordTimestamp;
 
-                    command.Parameters.Add(new NpgsqlParameter("passwordEnabled", NpgsqlTypes.NpgsqlDbType.Char));
+                    command.Parameters.Add(new NpgsqlParameter("passwordEnabled", NpgsqlTypes.NpgsqlDbType.Smallint));
                     command.Parameters[8].Value = Convert.ToByte(user.Enabled);
 
                     command.Parameters.Add(new NpgsqlParameter("databaseId", NpgsqlTypes.NpgsqlDbType.Bigint));

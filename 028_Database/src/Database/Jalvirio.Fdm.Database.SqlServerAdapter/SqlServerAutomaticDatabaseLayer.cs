@@ -8,13 +8,11 @@ using System.Data.Common;
 
 using Jalvirio.Shared.File;
 using Jalvirio.Shared.Logging;
-using Jalvirio.Fdm.Common.Interfaces.Context;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
 using Jalvirio.Fdm.Common.Interfaces.Exceptions;
 using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
 using Jalvirio.Fdm.Common.Interfaces.TemplateService;
 using Jalvirio.Fdm.Common.Interfaces.PrintService;
-using Jalvirio.Fdm.Common.Interfaces.DeviceService.Communication;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Automatic;
 using Jalvirio.Fdm.Common.Interfaces.DatabaseService.Automatic;
 using Jalvirio.Fdm.Common.BusinessEntities;

@@ -16,11 +16,10 @@ using Jalvirio.Fdm.Database.SqlServerAdapter.Properties;
 
 namespace Jalvirio.Fdm.Database.SqlServerAdapter
 {
-    internal class SqlServerMeasurementDatabaseLayer : IMeasurementDatabaseLayer
+    internal partial class SqlServerMeasurementDatabaseLayer : IMeasurementDatabaseLayer
     {
 		#region Fields
 
-        private readonly DatabaseConnectionFactory<SqlConnection> _factory;
 
 		#endregion Fields
 

@@ -18,8 +18,8 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Database {
             FilePath = eJob.FilePath;
             FileName = eJob.FileName;
             UNCPath = eJob.UncFilePath;
-            FileFormat = eJob.Format;
-            FileHandling = eJob.FileHandling;
+            FileFormat = (CertExportFormat)eJob.Format;
+            FileHandling = (CertExportFileHandling)eJob.FileHandling;
             IsCreateFolder = eJob.IsCreateFolder;
             IsAddTimestamp = eJob.IsAddTimestamp;
         }

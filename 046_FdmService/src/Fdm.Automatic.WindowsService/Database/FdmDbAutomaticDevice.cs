@@ -34,7 +34,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Database
             CommSettings = d.CommunicationSetting.Settings;
             CommObjSettings = new OnlineCommunicationSetting(CommSettings); 
             DeviceTag = d.Name;
-            DeviceType t = OnlineCommunicationSetting.Convert(CommObjSettings.DeviceCommunicationType);
+            DeviceType t = d.DeviceType;
             HasUTCTime = HasUTCSupport(t);
         }
 

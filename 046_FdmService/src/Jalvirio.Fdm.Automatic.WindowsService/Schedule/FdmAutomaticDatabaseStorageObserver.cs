@@ -40,7 +40,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule
         /// <summary>
         /// The logger. It enables new entries in the log files.
         /// </summary>
-        private EventLogger _logger = EventLogger.GetLogger(Properties.Settings.Default.Logger);
+        private EventLogger _logger = EventLogger.GetLogger(Settings.Default.Logger);
 
         /// <summary>
         /// Initializes a new instance of the <see cref="FdmAutomaticDatabaseStorageObserver"/> class.

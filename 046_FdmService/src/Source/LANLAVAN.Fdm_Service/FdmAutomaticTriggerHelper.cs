@@ -82,16 +82,16 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule
         public DateTime GetStartTime(DateTime fireTime, string timeslot, TimeSpanType timeSpanType)
         {
             switch (timeSpanType) {
-                case TimeSpanType.Timeslot:
+                case TimeSpanType.Custom:
                     if (string.IsNullOrEmpty(timeslot)) {
                         return DateTime.MaxValue;
                     }
                     return GetStartTime(fireTime, GetTimeSpan(timeslot));
-                case TimeSpanType.Month:
+                case TimeSpanType.LastMonth:
                     // Liefere den ersten Tag des letzten Monats.
                     DateTime lastMonth = fireTime.AddMonths(-1);
                     return new DateTime(lastMonth.Year, lastMonth.Month, 1);
-                case TimeSpanType.Year:
+                case TimeSpanType.LastYear:
                     // Liefere den ersten Tag des letzten Jahres.
                     DateTime lastYear = fireTime.AddYears(-1);
                     return new DateTime(lastYear.Year, 1, 1);
@@ -103,14 +103,14 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule
         public DateTime GetStopTime(DateTime time, TimeSpanType timeSpanType)
         {
             switch (timeSpanType) {
-                case TimeSpanType.Timeslot:
+                case TimeSpanType.Custom:
                     return time.AddSeconds(-time.Second); // Remove tewnties seconds often used in the trigger expression, because no suppress of times.
-                case TimeSpanType.Month:
+                case TimeSpanType.LastMonth:
                     // Liefere den letzten Tag des letzten Monats.
                     DateTime lastMonth = time.AddMonths(-1);
                     int days = DateTime.DaysInMonth(lastMonth.Year, lastMonth.Month);
                     return new DateTime(lastMonth.Year, lastMonth.Month, days, 23, 59, 59).AddMilliseconds(990);
-                case TimeSpanType.Year:
+                case TimeSpanType.LastYear:
                     // Liefere den letzten Tag des letzten Jahres.
                     DateTime lastYear = time.AddYears(-1);
                     return new DateTime(lastYear.Year, 12, 31, 23, 59, 59).AddMilliseconds(990);

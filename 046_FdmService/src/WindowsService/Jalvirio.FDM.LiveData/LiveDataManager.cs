@@ -13,6 +13,7 @@ using Jalvirio.Shared.Logging;
 
 namespace Jalvirio.Fdm.Automatic.WindowsService.LiveData
 {
+    using Resources = EH.Fdm.Common.Branding.Properties.Resources;
     /// <summary>
     /// Management class for the live data server.
     /// </summary>

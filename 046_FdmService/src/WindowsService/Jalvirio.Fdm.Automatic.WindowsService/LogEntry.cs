@@ -43,7 +43,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService
         /// <param name="id"></param>
         /// <param name="fireTime"></param>
         /// <param name="remedy"></param>
-        public LogEntry(string message, LogEntryType entryType, long id, DateTime? fireTime, string remedy)
+        public LogEntry(string message, LogEntryType entryType, long id = 0, DateTime? fireTime = null, string remedy = null)
         {
             Message = message;
             EntryType = entryType;

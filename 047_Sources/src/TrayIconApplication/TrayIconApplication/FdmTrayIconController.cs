@@ -551,7 +551,7 @@ namespace Jalvirio.Fdm.Automatic.TrayIconApplication
                 return;
             }
             dbAdapter.SaveAutomaticJobsState(AutomaticHostStateKeys.ExcelExportJobActiv, enable);
-            var eventID = enable ? AuditTrailEventType.StartAutoExcelExportJob : AuditTrailEventType.StopAutoExcelExportJob;
+            var eventID = enable ? AuditTrailEventType.AutomaticExcelCsvExportStarted : AuditTrailEventType.AutomaticExcelCsvExportStopped;
             auditTrailService.CreateAuditTrailEvent(eventID);
         }
 
@@ -566,7 +566,7 @@ namespace Jalvirio.Fdm.Automatic.TrayIconApplication
                 return;
             }
             dbAdapter.SaveAutomaticJobsState(AutomaticHostStateKeys.IsServiceActiv, enable);
-            var eventID = enable ? AuditTrailEventType.StartFdmService : AuditTrailEventType.StopFdmService;
+            var eventID = enable ? AuditTrailEventType.AutomaticServiceStarted : AuditTrailEventType.AutomaticServiceStopped;
             auditTrailService.CreateAuditTrailEvent(eventID);
         }
 
@@ -581,7 +581,7 @@ namespace Jalvirio.Fdm.Automatic.TrayIconApplication
                 return;
             }
             dbAdapter.SaveAutomaticJobsState(AutomaticHostStateKeys.PdfExportJobActiv, enable);
-            var eventID = enable ? AuditTrailEventType.StartAutoPdfExportJob : AuditTrailEventType.StopAutoPdfExportJob;
+            var eventID = enable ? AuditTrailEventType.AutomaticPdfExportStarted : AuditTrailEventType.AutomaticPdfExportStopped;
             auditTrailService.CreateAuditTrailEvent(eventID);
         }
 
@@ -596,7 +596,7 @@ namespace Jalvirio.Fdm.Automatic.TrayIconApplication
                 return;
             }
             dbAdapter.SaveAutomaticJobsState(AutomaticHostStateKeys.IsWebExportActiv, enable);
-            var eventID = enable ? AuditTrailEventType.StartAutoWebExport : AuditTrailEventType.StopAutoWebExport;
+            var eventID = enable ? AuditTrailEventType.AutomaticWebExportStarted : AuditTrailEventType.AutomaticWebExportStopped;
             auditTrailService.CreateAuditTrailEvent(eventID);
         }
 
@@ -612,7 +612,7 @@ namespace Jalvirio.Fdm.Automatic.TrayIconApplication
                 return;
             }
             dbAdapter.SaveAutomaticJobsState(AutomaticHostStateKeys.IsCertificationExportActiv, enable);
-            var eventID = enable ? AuditTrailEventType.StartCertificationExport : AuditTrailEventType.StopCertificationExport;
+            var eventID = enable ? AuditTrailEventType.AutomaticCertificationExportStarted : AuditTrailEventType.AutomaticCertificationExportStopped;
             auditTrailService.CreateAuditTrailEvent(eventID);
         }
         /// <summary>
@@ -626,7 +626,7 @@ namespace Jalvirio.Fdm.Automatic.TrayIconApplication
                 return;
             }
             dbAdapter.SaveAutomaticJobsState(AutomaticHostStateKeys.BinaryExportJobActiv, enable);
-            var eventID = enable ? AuditTrailEventType.StartAutoBinaryExportJob : AuditTrailEventType.StopAutoBinaryExportJob;
+            var eventID = enable ? AuditTrailEventType.AutomaticBinaryExportStarted : AuditTrailEventType.AutomaticBinaryExportStopped;
             auditTrailService.CreateAuditTrailEvent(eventID);
         }
 
@@ -642,7 +642,7 @@ namespace Jalvirio.Fdm.Automatic.TrayIconApplication
             }
             dbAdapter.SaveAutomaticJobsState(AutomaticHostStateKeys.TimeSynchronizeJobActiv, enable);
             var eventID = enable ?
-                AuditTrailEventType.StartAutoTimeSynchronizeJob : AuditTrailEventType.StopAutoTimeSynchronizeJob;
+                AuditTrailEventType.AutomaticTimeSyncStarted : AuditTrailEventType.AutomaticTimeSyncStopped;
             auditTrailService.CreateAuditTrailEvent(eventID);
         }
 
@@ -658,7 +658,7 @@ namespace Jalvirio.Fdm.Automatic.TrayIconApplication
             }
             dbAdapter.SaveAutomaticJobsState(AutomaticHostStateKeys.DeleteValuesJobActiv, enable);
             var eventID = enable ? 
-                AuditTrailEventType.StartAutoDeleteValuesBeforeDateJob : AuditTrailEventType.StopAutoDeleteValuesBeforeDateJob;
+                AuditTrailEventType.AutomaticDeleteValuesStarted : AuditTrailEventType.AutomaticDeleteValuesStopped;
             auditTrailService.CreateAuditTrailEvent(eventID);
         }
 
@@ -673,7 +673,7 @@ namespace Jalvirio.Fdm.Automatic.TrayIconApplication
                 return;
             }
             dbAdapter.SaveAutomaticJobsState(AutomaticHostStateKeys.PrintTemplateJobActiv, enable);
-            var eventID = enable ? AuditTrailEventType.StartAutoPrintTemplateJob : AuditTrailEventType.StopAutoPrintTemplateJob;
+            var eventID = enable ? AuditTrailEventType.AutomaticPrintStarted : AuditTrailEventType.AutomaticPrintStopped;
             auditTrailService.CreateAuditTrailEvent(eventID);
         }
 
@@ -688,7 +688,7 @@ namespace Jalvirio.Fdm.Automatic.TrayIconApplication
                 return;
             }
             dbAdapter.SaveAutomaticJobsState(AutomaticHostStateKeys.ReadValuesJobActiv, enable);
-            var eventID = enable ? AuditTrailEventType.StartReadValuesJob : AuditTrailEventType.StopReadValuesJob;
+            var eventID = enable ? AuditTrailEventType.AutomaticReadOutStarted : AuditTrailEventType.AutomaticReadOutStopped;
             auditTrailService.CreateAuditTrailEvent(eventID);
         }
 
@@ -749,7 +749,7 @@ namespace Jalvirio.Fdm.Automatic.TrayIconApplication
         {
             get
             {
-                return accessControlService.IsAllowed(PermissionType.StartStopAutomaticJobs);
+                return accessControlService.IsAllowed(PermissionType.AutomaticStartStopActions);
             }
         }
 

@@ -33,13 +33,21 @@ namespace Fdm.Tests.DeviceAccessConnection
             writer.Write(Encoding.ASCII.GetBytes(text));
         }
 
-        /// <summary>Writes a data logbook of the first file version: start block, channel, measurements, CRC-32.</summary>
-        private string WriteDataLogbook(params Tuple<DateTime, float>[] values)
+        /// <summary>
+        /// Writes a data logbook: start block, channel, measurements and CRC-32; file version 2 adds the version
+        /// structures (no major versions, one data set of 10 bytes), the unit version header and the data set id.
+        /// </summary>
+        private string WriteDataLogbook(ushort fileVersion, params Tuple<DateTime, float>[] values)
         {
             var path = Path.Combine(_dir, "LB_data.dat");
             using (var writer = new BinaryWriter(File.Create(path)))
             {
-                writer.Write((ushort)1);
+                writer.Write(fileVersion);
+                if (fileVersion == 2)
+                {
+                    writer.Write(new byte[] { 0, 0, 0, 0 });
+                }
+
                 writer.Write((byte)LogbookType.DataLogbook);
                 writer.Write((uint)values.Length);
                 WriteString(writer, "K1000A05G00");
@@ -51,6 +59,11 @@ namespace Fdm.Tests.DeviceAccessConnection
                 WriteString(writer, "Basin 1");
                 WriteString(writer, "CM442");
                 writer.Write((ushort)17);
+                if (fileVersion == 2)
+                {
+                    writer.Write(new byte[] { 1, 0, 0, 10, 0, 0, 0, 0 });
+                    writer.Write(new ushort[] { 4, 0, 0 }.SelectMany(BitConverter.GetBytes).ToArray());
+                }
 
                 WriteString(writer, "pH");
                 WriteString(writer, "CH1");
@@ -69,6 +82,11 @@ namespace Fdm.Tests.DeviceAccessConnection
                     writer.Write(value.Item2);
                     writer.Write((byte)ValueStates.Good);
                 }
+
+                if (fileVersion == 2)
+                {
+                    writer.Write(0u);
+                }
             }
 
             var crc = new CRC32().ComputeFileHash(path);
@@ -80,11 +98,13 @@ namespace Fdm.Tests.DeviceAccessConnection
             return path;
         }
 
-        [Fact]
-        public void BrowsedDataLogbookNamesTheSamplerAndItsValuesParse()
+        [Theory]
+        [InlineData(1)]
+        [InlineData(2)]
+        public void BrowsedDataLogbookNamesTheSamplerAndItsValuesParse(ushort fileVersion)
         {
             var first = new DateTime(2026, 5, 4, 10, 0, 0);
-            var file = WriteDataLogbook(Tuple.Create(first, 7.1f), Tuple.Create(first.AddMinutes(10), 7.3f));
+            var file = WriteDataLogbook(fileVersion, Tuple.Create(first, 7.1f), Tuple.Create(first.AddMinutes(10), 7.3f));
 
             var browsed = new MassStorageFileBrowser().Browse(_dir);
 
@@ -104,7 +124,7 @@ namespace Fdm.Tests.DeviceAccessConnection
         [Fact]
         public void AlteredLogbookFailsItsChecksum()
         {
-            var file = WriteDataLogbook(Tuple.Create(new DateTime(2026, 5, 4, 10, 0, 0), 7.1f));
+            var file = WriteDataLogbook(1, Tuple.Create(new DateTime(2026, 5, 4, 10, 0, 0), 7.1f));
             var bytes = File.ReadAllBytes(file);
             bytes[bytes.Length - 8] ^= 0x40;
             File.WriteAllBytes(file, bytes);

@@ -151,6 +151,45 @@ namespace Fdm.Tests.DeviceAccessConnection
         }
 
         [Fact]
+        public void ProbeSuccess()
+        {
+            var settings = ExportSettings("Line 4", 0);
+            foreach (var offset in new[] { 2584, 2588, 2592 })
+            {
+                BitConverter.GetBytes(1).CopyTo(settings, offset);
+            }
+            BitConverter.GetBytes(1).CopyTo(settings, 2624);
+
+            var rec = new System.IO.MemoryStream();
+            var w = new BinaryWriter(rec);
+            w.Write(new DateTime(2026, 1, 2, 3, 0, 0).ToOADate());
+            w.Write((short)1);
+            w.Write(0);
+            w.Write((ushort)0);
+            w.Write(1.5); w.Write(2.5); w.Write(0.5); w.Write(3.5);
+            var recBytes = rec.ToArray();
+            var tmp = Path.Combine(_dir, "rec.bin");
+            System.IO.File.WriteAllBytes(tmp, recBytes);
+            var crc = new CRC32().ComputeFileHash(tmp);
+            System.IO.File.Delete(tmp);
+            var analog = recBytes.Concat(BitConverter.GetBytes(crc)).ToArray();
+
+            var idx = new System.IO.MemoryStream();
+            var wi = new BinaryWriter(idx);
+            wi.Write((byte)0); wi.Write(1); wi.Write((byte)0);
+            for (int i = 0; i < 5; i++) wi.Write(0);
+            wi.Write(1);
+            wi.Write((byte)15); wi.Write(Encoding.ASCII.GetBytes("ANLGI_0_001.dat".PadRight(40, '\0')));
+            wi.Write(0u);
+
+            var cabinet = Cabinet(Entry("ExpSettings.tmp", settings), Entry("ExpDataIdx.tmp", idx.ToArray()), Entry("ANLGI_0_001.dat", analog));
+            WriteArchive(cabinet, ReverseBytes);
+
+            var result = Import(_dir);
+            System.IO.File.WriteAllText("/tmp/j2/probe.log", result.Key + " | " + result.Info + " | " + (result.Data?.Result?.DataBlock?.Count) + " | " + (result.Data?.Result?.DataBlock?.FirstOrDefault()?.DeviceConfiguration?.Name) + " | " + result.Data?.Result?.DataBlock?.FirstOrDefault()?.Values?.Count);
+        }
+
+        [Fact]
         public void ArchiveWithAnotherChecksumIsRefused()
         {
             var cabinet = Cabinet(Entry("ExpSettings.tmp", ExportSettings("Line 4", 200)));

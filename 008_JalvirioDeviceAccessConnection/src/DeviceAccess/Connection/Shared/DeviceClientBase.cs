@@ -90,7 +90,19 @@ namespace Jalvirio.DeviceAccess.Connection.Shared
             LiquiPort = 101,
             LiquilineCM44 = 102,
             LiquisystemCA80 = 103,
-            LiquilineUnknown = 122
+            LiquilineUnknown = 122,
+            CardioPlus,
+            EccoM_ModBus,
+            EccoS_ModBus,
+            EccoT_RSG35_ModBus,
+            EliaM_RSG45_ModBus,
+            Macs,
+            Map,
+            Memograph,
+            MemographM,
+            MemographS,
+            OfflineMap,
+            SmartView
         }
 
         /// <summary>

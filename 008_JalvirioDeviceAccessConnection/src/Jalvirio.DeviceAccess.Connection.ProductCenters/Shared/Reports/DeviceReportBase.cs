@@ -268,7 +268,32 @@ namespace Jalvirio.DeviceAccess.Connection.Shared.Reports
 			/// <summary>
 			/// Report type is specific external value 4 (#28).
 			/// </summary>
-			External4 = 27
+			External4 = 27,
+			AdditionalHour,
+			Batch,
+			DailySumDailyCutTotalizing,
+			DailySumDailyRecordIntervalLast,
+			DailySumIntervalTotalizing,
+			DifferenceDailyCutDivision,
+			DifferenceIntervalDivision,
+			EndValue,
+			HalfYear,
+			Hour,
+			Input,
+			Interval,
+			IntervalTotalizing,
+			Manual,
+			Minute,
+			Period,
+			Quarter,
+			ScaledValue,
+			Shift,
+			Signal,
+			SummerTime,
+			SupplyPower,
+			TimeChange,
+			Undefined,
+			WinterTime
 		}
 	}
 }

@@ -250,9 +250,9 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                         }
                         var analogChannel = (IAnalogChannel)channelInfo.Channel;
                         var convertedAnalogMeasurement = (IAnalogMeasurement)analogMeasurement.Clone();
-                        if (analogChannel.GuiUnit != UnitId.GuiFormatted) {
+                        if (analogChannel.GuiUnit != UnitId.NoConversion) {
                             UnitId guiUnitId = analogChannel.GuiUnit;
-                            if (guiUnitId == UnitId.AutoRange) {
+                            if (guiUnitId == UnitId.Autorange) {
                                 guiUnitId = combinedChannelInfo.AutoRangeUnit;
                             }
                             var unitValue = new UnitValuePair(analogChannel.StandardUnit, analogMeasurement.Value);
@@ -1034,13 +1034,13 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                 if (!hasLogbook) {
                     precision = analogChannel.Precision;
                 }
-                else if (analogChannel.GuiUnit == UnitId.GuiFormatted) {
+                else if (analogChannel.GuiUnit == UnitId.NoConversion) {
                     value = UnitConverter.FormatValue(analogMeasurement.Value, analogChannel.GuiFormat);
                 }
                 else {
                     var unitValue = new UnitValuePair(analogChannel.StandardUnit, analogMeasurement.Value);
                     UnitId convertToUnitId = analogChannel.GuiUnit;
-                    if (convertToUnitId == UnitId.AutoRange) {
+                    if (convertToUnitId == UnitId.Autorange) {
                         // Get unit for autorange from parent CombinedChannelInfo
                         convertToUnitId = combinedChannelInfo.AutoRangeUnit;
                     }
@@ -1145,7 +1145,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
 
         private IList<CombinedChannelInfo> CombineSimilarChannels(IList<ChannelInfo> channels, IDevice device, bool appendConfigName)
         {
-            IEnumerable<IGrouping<ChannelInfo, ChannelInfo>> groupedChannels = channels.GroupBy(info => info, new CombinableChannelInfoComparer());
+            IEnumerable<System.Linq.IGrouping<ChannelInfo, ChannelInfo>> groupedChannels = channels.GroupBy(info => info, new CombinableChannelInfoComparer());
             return groupedChannels.Select(i => CreateCombinedChannelInfo(i, device, appendConfigName)).ToList();
         }
 
@@ -1174,7 +1174,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
             if (analogChannel == null) {
                 return;
             }
-            if (analogChannel.GuiUnit == UnitId.AutoRange) {
+            if (analogChannel.GuiUnit == UnitId.Autorange) {
                 combinedChannelInfo.AutoRangeUnit = DetermineAutorangeUnit(combinedChannelInfo, period);
             }
         }

@@ -32,6 +32,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
     using IDevice = Jalvirio.Fdm.Common.Interfaces.BusinessEntities.IDevice;
     using AutomaticJobTrigger = Jalvirio.Fdm.Common.BusinessEntities.Automatic.AutomaticJobTrigger;
     using Appearance = Infragistics.Win.Appearance;
+    using Resources = Jalvirio.Fdm.Common.Resources.Automatic.Resources;
 
     public class AutomaticWebExportJobControl : AutomaticControlBase
     {

@@ -126,7 +126,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
 
             if (SaveAutomaticJob(this.Job))
             {
-                this.AuditTrailService.CreateAuditTrailEvent(AuditTrailEventType.AutomaticPdfChanged);
+                this.AuditTrailService.CreateAuditTrailEvent(AuditTrailEventType.AutomaticPdfExportUpdated);
             }
             else
             {

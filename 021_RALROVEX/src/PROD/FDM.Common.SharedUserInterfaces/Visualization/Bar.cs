@@ -178,7 +178,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                 switch (ChannelType)
                 {
                     case ChannelTypes.Analog:
-                        maxValueString = MaxValue.FormatAmountOfDigits(DecimalPlaces);
+                        maxValueString = UnitConverter.FormatAmountOfDigits(MaxValue, DecimalPlaces);
                         break;
                     case ChannelTypes.Digital:
                         maxValueString = Jalvirio.Fdm.Common.Resources.BusinessEntities.Resources.DigitalChannelDefaultValueForOn;
@@ -205,7 +205,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                 switch (ChannelType)
                 {
                     case ChannelTypes.Analog:
-                        minValueString = MinValue.FormatAmountOfDigits(DecimalPlaces);
+                        minValueString = UnitConverter.FormatAmountOfDigits(MinValue, DecimalPlaces);
                         break;
                     case ChannelTypes.Digital:
                         minValueString = Jalvirio.Fdm.Common.Resources.BusinessEntities.Resources.DigitalChannelDefaultValueForOff;

@@ -94,7 +94,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
 
       // try to save the new job
       if( SaveAutomaticJob(Job) )
-        AuditTrailService.CreateAuditTrailEvent(AuditTrailEventType.AutomaticExcelExportConfigurationChanged);
+        AuditTrailService.CreateAuditTrailEvent(AuditTrailEventType.AutomaticExcelCsvExportUpdated);
       else
       {
         Logger.Error("Can't save the automatic xls/csv export changes!");

@@ -7,6 +7,7 @@ using Jalvirio.Fdm.Common.SharedUserInterfaces.Properties;
 
 namespace Jalvirio.Fdm.Common.SharedUserInterfaces.GenericSplitter
 {
+    using Resources = Jalvirio.Fdm.Common.SharedUserInterfaces.Properties.Resources;
     public partial class LogbooksSplitterPanel : GenericSplitterPanel
     {
         private readonly bool m_isIntialized;

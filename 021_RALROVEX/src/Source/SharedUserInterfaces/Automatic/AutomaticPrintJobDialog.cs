@@ -141,7 +141,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic {
 
       Job.Template = template;
       if (SaveAutomaticJob(Job)) {
-        AuditTrailService.CreateAuditTrailEvent(AuditTrailEventType.AutomaticPrintJobCreatedModified);
+        AuditTrailService.CreateAuditTrailEvent(AuditTrailEventType.AutomaticPrintUpdated);
         return true;
       }
       return false;

@@ -394,7 +394,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                                     eventCount++;
                                     eventBindings.Add(timeStampKey, eventBinding);
                                     ContainsLogbook = true;
-                                    if (logbookEntry.LogbookType == LogbookType.Program)
+                                    if (logbookEntry.LogbookType == LogbookType.ProgramLogbook)
                                         ContainsProgramLogbook = true;
                                 }
                                 if (!string.IsNullOrEmpty(eventBinding.UserName))

@@ -144,7 +144,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
                     Logger.Info(string.Format("Read Values Job Is Not Activ. Id: {0}, FireTime: {1}, Device: {2}, Communication: {3}", Id,
                         FireTime.ToString("hh:mm:ss tt", new CultureInfo("en-US")), DeviceTemplateName, commSettings.Settings));
 
-                    infoKey = AutomaticExecutedInfoKey.Inactiv;
+                    infoKey = AutomaticExecutedInfoKey.JobIsInactiv;
                     return true;
                 }
 
@@ -848,7 +848,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
 
             try
             {
-                IsDeleteErrorOccurred = e.Result == DeviceDataDeletedErrorCode.Error;
+                IsDeleteErrorOccurred = e.Result == DeviceDataDeletedErrorCode.Failed;
                 if (IsDeleteErrorOccurred == true)
                 {
                     SetReadoutError(ReadoutError.ConnectionInterrupt);
@@ -912,13 +912,13 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
                         Logger.Error(string.Format("Read values job - no data available. Id: {0}, FireTime: {1}, Device: {2}, Communication: {3}, Files: {4} ", 
                             Id, FireTime.ToFullString(), DeviceTemplateName, commSettings.Settings, e.DamagedMassStorageFiles.ToStr()));
                         return;
-                    case RecordStateType.ImportCanceled:
+                    case RecordStateType.Canceled:
                         IsReadErrorOccurred = true;
                         SetReadoutError(ReadoutError.ConnectionInterrupt);
                         Logger.Error(string.Format("Read values job was canceled. Id: {0}, FireTime: {1}, Device: {2}, Communication: {3}, Files: {4} ", 
                             Id, FireTime.ToFullString(), DeviceTemplateName, commSettings.Settings, e.DamagedMassStorageFiles.ToStr()));
                         return;
-                    case RecordStateType.PartialDataAvailable:
+                    case RecordStateType.BadQuality:
                         IsReadErrorOccurred = true;
                         e.DamagedMassStorageFiles.ToList().ForEach(LogDataConversionFailed);
                         Logger.Error(string.Format("Error with read values job. Some values have bad quality. Id: {0}, FireTime: {1}, Device: {2}, Communication: {3}, Files: {4} ", 
@@ -930,7 +930,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
                         Logger.Error(string.Format("Error with read values job. Database error. Id: {0}, FireTime: {1}, Device: {2}, Communication: {3}, Files: {4} ", 
                             Id, FireTime.ToFullString(), DeviceTemplateName, commSettings.Settings, e.DamagedMassStorageFiles.ToStr()));
                         break;
-                    case RecordStateType.GeneralError:
+                    case RecordStateType.GeneralCommunicationError:
                         IsReadErrorOccurred = true;
                         SetReadoutError(ReadoutError.NoConnection);
                         Logger.Error(string.Format("Error with read values job. General error. Id: {0}, FireTime: {1}, Device: {2}, Communication: {3}, Files: {4} ", 

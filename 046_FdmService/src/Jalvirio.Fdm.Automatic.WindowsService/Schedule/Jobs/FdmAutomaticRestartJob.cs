@@ -3,10 +3,8 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
     using System;
     using System.Runtime.CompilerServices;
 
-    using Jalvirio.PdmsFw.Common.BusinessEntities.DataExchange;
     using Jalvirio.Fdm.Common.BusinessEntities;
     using Jalvirio.Fdm.Automatic.WindowsService.Database;
-    using Jalvirio.Fdm.Shared.DataAccess.DatabaseAbstraction.DbContext;
 
     using Jalvirio.Fdm.Common;
 

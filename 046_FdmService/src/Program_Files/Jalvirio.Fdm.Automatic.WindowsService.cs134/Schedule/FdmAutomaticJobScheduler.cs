@@ -103,28 +103,28 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule
 
                 switch (settings.Day)
                 {
-                    case (short)MonthDayKeys.Last:                        
+                    case (short)MonthDayKeys.LastDayOfMonth:                        
                         cron = string.Format("0 {0} {1} L * ?", settings.Min, settings.Hour); //Monthly    
                         break;
-                    case (short)MonthDayKeys.Monday:
+                    case (short)MonthDayKeys.FirstMondayOfMonth:
                         cron = string.Format("0 {0} {1} ? * 2#1", settings.Min, settings.Hour); //Monthly
                         break;
-                    case (short)MonthDayKeys.Tuesday:
+                    case (short)MonthDayKeys.FirstThuesdayOfMonth:
                         cron = string.Format("0 {0} {1} ? * 3#1", settings.Min, settings.Hour); //Monthly
                         break;
-                    case (short)MonthDayKeys.Wednesday:
+                    case (short)MonthDayKeys.FirstWednesdayOfMonth:
                         cron = string.Format("0 {0} {1} ? * 4#1", settings.Min, settings.Hour); //Monthly   
                         break;
-                    case (short)MonthDayKeys.Thursday:
+                    case (short)MonthDayKeys.FirstThursdayOfMonth:
                         cron = string.Format("0 {0} {1} ? * 5#1", settings.Min, settings.Hour); //Monthly
                         break;
-                    case (short)MonthDayKeys.Friday:
+                    case (short)MonthDayKeys.FirstFridayOfMonth:
                         cron = string.Format("0 {0} {1} ? * 6#1", settings.Min, settings.Hour); //Monthly
                         break;
-                    case (short)MonthDayKeys.Saturday:
+                    case (short)MonthDayKeys.FirstSaterdayOfMonth:
                         cron = string.Format("0 {0} {1} ? * 0#1", settings.Min, settings.Hour); //Monthly   
                         break;
-                    case (short)MonthDayKeys.Sunday:
+                    case (short)MonthDayKeys.FirstSundayOfMonth:
                         cron = string.Format("0 {0} {1} ? * 1#1", settings.Min, settings.Hour); //Monthly
                         break;
                     default:
@@ -169,28 +169,28 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule
 
                 switch (settings.Day)
                 {
-                    case (short)MonthDayKeys.Last:
+                    case (short)MonthDayKeys.LastDayOfMonth:
                         cron = string.Format("0 {0} {1} L */3 ?", settings.Min, settings.Hour); //Quarterly
                         break;
-                    case (short)MonthDayKeys.Monday:
+                    case (short)MonthDayKeys.FirstMondayOfMonth:
                         cron = string.Format("0 {0} {1} ? */3 2#1", settings.Min, settings.Hour); //Quarterly
                         break;
-                    case (short)MonthDayKeys.Tuesday:
+                    case (short)MonthDayKeys.FirstThuesdayOfMonth:
                         cron = string.Format("0 {0} {1} ? */3 3#1", settings.Min, settings.Hour); //Quarterly
                         break;
-                    case (short)MonthDayKeys.Wednesday:
+                    case (short)MonthDayKeys.FirstWednesdayOfMonth:
                         cron = string.Format("0 {0} {1} ? */3 4#1", settings.Min, settings.Hour); //Quarterly    
                         break;
-                    case (short)MonthDayKeys.Thursday:
+                    case (short)MonthDayKeys.FirstThursdayOfMonth:
                         cron = string.Format("0 {0} {1} ? */3 5#1", settings.Min, settings.Hour); //Quarterly
                         break;
-                    case (short)MonthDayKeys.Friday:
+                    case (short)MonthDayKeys.FirstFridayOfMonth:
                         cron = string.Format("0 {0} {1} ? */3 6#1", settings.Min, settings.Hour); //Quarterly
                         break;
-                    case (short)MonthDayKeys.Saturday:
+                    case (short)MonthDayKeys.FirstSaterdayOfMonth:
                         cron = string.Format("0 {0} {1} ? */3 0#1", settings.Min, settings.Hour); //Quarterly     
                         break;
-                    case (short)MonthDayKeys.Sunday:
+                    case (short)MonthDayKeys.FirstSundayOfMonth:
                         cron = string.Format("0 {0} {1} ? */3 1#1", settings.Min, settings.Hour); //Quarterly    
                         break;
                     default:

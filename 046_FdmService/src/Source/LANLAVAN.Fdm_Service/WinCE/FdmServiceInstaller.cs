@@ -10,6 +10,7 @@ using Jalvirio.Shared.Logging;
 
 namespace Jalvirio.Fdm.Automatic.WindowsService
 {
+    using Resources = EH.Fdm.Common.Branding.Properties.Resources;
     [RunInstaller(true)]
     public class FdmServiceInstaller : Installer
     {

@@ -19,6 +19,7 @@ using Jalvirio.Fdm.Common.TopologyService;
 using Jalvirio.Fdm.Automatic.WindowsService.Database;
 using System.Collections.Generic;
 using System.Drawing.Printing;
+using PrinterSettings = Jalvirio.Fdm.Common.BusinessEntities.PrinterSettings;
 using System.Globalization;
 using System.IO;
 using System.Runtime.CompilerServices;
@@ -109,26 +110,26 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
             UpdateToLayoutSaving();
         }
 
-        private PrinterSettings GetPrinterSettings(string printerName)
+        private System.Drawing.Printing.PrinterSettings GetPrinterSettings(string printerName)
         {
             if (string.IsNullOrEmpty(printerName))
             {
                 return null;
             }
 
-            foreach (string name in PrinterSettings.InstalledPrinters)
+            foreach (string name in System.Drawing.Printing.PrinterSettings.InstalledPrinters)
             {
                 if (!printerName.Equals(name))
                 {
                     continue;
                 }
 
-                return new PrinterSettings { PrinterName = name };
+                return new System.Drawing.Printing.PrinterSettings { PrinterName = name };
             }
 
             if (printerName.StartsWith(@"\\"))
             {
-                return new PrinterSettings { PrinterName = printerName };
+                return new System.Drawing.Printing.PrinterSettings { PrinterName = printerName };
             }
 
             return null;
@@ -259,8 +260,8 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
             DateTime startTime = triggerHelper.GetStartTime(FireTime, printSettings.TimeSpan, printSettings.TimeSpanType);
             DateTime stopTime = triggerHelper.GetStopTime(FireTime, printSettings.TimeSpanType);
 
-            String log = String.Format(CultureInfo.InvariantCulture, LogEntries.PrintTemplateJobPrinterError, PrinterName, DeviceTemplateName, startTime.ToFullString(), stopTime.ToFullString());
-            LogEntry entry = new LogEntry(log, LogEntryType.Error, Id, FireTime, LogEntries.PrintTemplateJobPrinterErrorRemedy);
+            String log = String.Format(CultureInfo.InvariantCulture, Resources.LogEntries.PrintTemplateJobPrinterError, PrinterName, DeviceTemplateName, startTime.ToFullString(), stopTime.ToFullString());
+            LogEntry entry = new LogEntry(log, LogEntryType.Error, Id, FireTime, Resources.LogEntries.PrintTemplateJobPrinterErrorRemedy);
 
             LogEntries.Add(entry);
         }
@@ -270,8 +271,8 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
             DateTime startTime = triggerHelper.GetStartTime(FireTime, printSettings.TimeSpan, printSettings.TimeSpanType);
             DateTime stopTime = triggerHelper.GetStopTime(FireTime, printSettings.TimeSpanType);
 
-            String log = String.Format(CultureInfo.InvariantCulture, LogEntries.PrintTemplateJobNoDataAvailable, PrinterName, DeviceTemplateName, startTime.ToFullString(), stopTime.ToFullString());
-            LogEntry entry = new LogEntry(log, LogEntryType.Error, Id, FireTime, LogEntries.PrintTemplateJobNoDataAvailableRemedy);
+            String log = String.Format(CultureInfo.InvariantCulture, Resources.LogEntries.PrintTemplateJobNoDataAvailable, PrinterName, DeviceTemplateName, startTime.ToFullString(), stopTime.ToFullString());
+            LogEntry entry = new LogEntry(log, LogEntryType.Error, Id, FireTime, Resources.LogEntries.PrintTemplateJobNoDataAvailableRemedy);
 
             LogEntries.Add(entry);
         }
@@ -281,8 +282,8 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
             DateTime startTime = triggerHelper.GetStartTime(FireTime, printSettings.TimeSpan, printSettings.TimeSpanType);
             DateTime stopTime = triggerHelper.GetStopTime(FireTime, printSettings.TimeSpanType);
 
-            String log = String.Format(CultureInfo.InvariantCulture, LogEntries.PrintTemplateJobTooManyDataAvailable, PrinterName, DeviceTemplateName, startTime.ToFullString(), stopTime.ToFullString());
-            LogEntry entry = new LogEntry(log, LogEntryType.Error, Id, FireTime, LogEntries.PrintTemplateJobTooManyDataAvailableRemedy);
+            String log = String.Format(CultureInfo.InvariantCulture, Resources.LogEntries.PrintTemplateJobTooManyDataAvailable, PrinterName, DeviceTemplateName, startTime.ToFullString(), stopTime.ToFullString());
+            LogEntry entry = new LogEntry(log, LogEntryType.Error, Id, FireTime, Resources.LogEntries.PrintTemplateJobTooManyDataAvailableRemedy);
 
             LogEntries.Add(entry);
         }
@@ -292,7 +293,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
             DateTime startTime = triggerHelper.GetStartTime(FireTime, printSettings.TimeSpan, printSettings.TimeSpanType);
             DateTime stopTime = triggerHelper.GetStopTime(FireTime, printSettings.TimeSpanType);
 
-            String log = String.Format(CultureInfo.InvariantCulture, LogEntries.PrintTemplateJobSuccessful, PrinterName, DeviceTemplateName, startTime.ToFullString(), stopTime.ToFullString());
+            String log = String.Format(CultureInfo.InvariantCulture, Resources.LogEntries.PrintTemplateJobSuccessful, PrinterName, DeviceTemplateName, startTime.ToFullString(), stopTime.ToFullString());
             LogEntry entry = new LogEntry(log, LogEntryType.Successful, Id, FireTime, null);
 
             LogEntries.Add(entry);
@@ -343,7 +344,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
                                 $"which is out of date because of some device configuration changes. The template will be updated automatically. It is possible" +
                                 $" that not all values are exported. Please check this and maybe do a manualy export. FireTime: {FireTime.ToFullString()}");
 
-                            FdmDbAutomaticPrintJob actual = DbAdapter.GetAutomaticJobById<FdmDbAutomaticPrintJob>(printSettings.Id);
+                            FdmDbAutomaticPrintJob actual = (FdmDbAutomaticPrintJob)DbAdapter.GetAutomaticJobById<FdmDbAutomaticPrintJob>(printSettings.Id);
 
                             if (actual != null && actual.DeviceTemplateId != printSettings.DeviceTemplateId)
                             {
@@ -406,7 +407,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
                 {
                     Logger.Info($"Print Template Job Is Not Activ. Id: {Id}, FireTime: {FireTime.ToFullString()}, Template Id:{DeviceTemplateId}, Template Name: {DeviceTemplateName}");
 
-                    infoKey = AutomaticExecutedInfoKey.Inactiv;
+                    infoKey = AutomaticExecutedInfoKey.JobIsInactiv;
                     return true;
                 }
 

@@ -198,10 +198,10 @@ namespace Jalvirio.Fdm.Automatic.TrayIconApplication.Database
                 switch (evt)
                 {
                     case AuditTrailEvents.AutomaticTrayIconStopped:
-                        auditTailService.CreateAuditTrailEvent(AuditTrailEventType.IfmAutomaticTrayIconStopped, text);
+                        auditTailService.CreateAuditTrailEvent(AuditTrailEventType.AutomaticTrayIconStopped, text);
                         break;
                     case AuditTrailEvents.AutomaticTrayIconStarted:
-                        auditTailService.CreateAuditTrailEvent(AuditTrailEventType.IfmAutomaticTrayIconStarted, text);
+                        auditTailService.CreateAuditTrailEvent(AuditTrailEventType.AutomaticTrayIconStarted, text);
                         break;
                 }
             }

@@ -15,6 +15,18 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Sh
     Hour_4 = 12,
     Hour_6 = 13,
     Hour_8 = 14,
-    Hour_12 = 15
+    Hour_12 = 15,
+    Day = 16,
+    HalfAnHour = 17,
+    HalfHour = 18,
+    Minute20 = 19,
+    Month = 20,
+    QuarterHour = 21,
+    Second = 22,
+    Second1 = 23,
+    Second10 = 24,
+    Second12 = 25,
+    Second15 = 26,
+    Second2 = 27
   }
 }

@@ -7,6 +7,14 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Sh
     Month = 3,
     Year = 4,
     BillingDate = 5,
-    External = 6
+    External = 6,
+    DailyCleaningApplicationAnalysis = 7,
+    MeanStandardAnalysis = 8,
+    MeanValuesPeriodAnalysis = 9,
+    ValueRangeAnalysis = 10,
+    StatisticsAnalysis = 11,
+    DailyLimitValueExceedingAnalysis = 12,
+    LimitValueExceedingAnalysis = 13,
+    DailyValueRangeAnalysis = 14
   }
 }

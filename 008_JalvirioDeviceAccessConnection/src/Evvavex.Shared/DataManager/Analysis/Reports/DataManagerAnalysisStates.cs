@@ -6,6 +6,8 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Sh
     UnderRange = 3,
     InvalidValue = 4,
     ErrorValue = 6,
-    SensorFailure = 7
+    SensorFailure = 7,
+    NoValue = 8,
+    UnknownAnalysisState = 9
   }
 }

@@ -5,6 +5,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Sh
     Average = 1,
     Counter = 2,
     CounterType2 = 3,
-    Count = 4
+    Count = 4,
+    EnergyCounter = 5
   }
 }

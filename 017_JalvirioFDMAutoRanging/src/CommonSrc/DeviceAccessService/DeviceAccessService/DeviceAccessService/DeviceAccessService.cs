@@ -34,10 +34,12 @@ using Jalvirio.Fdm.Common.Interfaces;
 using Jalvirio.Fdm.Common.Interfaces.AccessControlService;
 using Jalvirio.Fdm.Common.Interfaces.AuditTrailService;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
+using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Probenehmer;
 using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
 using Jalvirio.Fdm.Common.Interfaces.DeviceAccessService;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Jalvirio.Fdm.Common.Interfaces.Events;
+using Jalvirio.Fdm.Common.Interfaces.Exceptions;
 using Jalvirio.Fdm.Common.Interfaces.OptionService;
 using Jalvirio.Fdm.Common.Resources.DataManagement;
 using Jalvirio.Fdm.Common.TemplateService;
@@ -1456,7 +1458,7 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
 
                 IConfiguration fdmConfiguration = Conversion.MapConfiguration(deviceConfiguration);
 
-                IList<IDeviceChannel> deviceChannels = block.DeviceConfiguration.Channels;
+                List<IDeviceChannel> deviceChannels = block.DeviceConfiguration.Channels;
 
                 RecordStateType recordState;
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
+using Jalvirio.Fdm.Common.BusinessEntities.Automatic;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Automatic;
 using Jalvirio.Fdm.Common.Interfaces.DatabaseService;

@@ -26,6 +26,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
 
     internal static class GraphGeneratorHelper
     {
+        internal const string DefaultName = "Default";
         internal const string SeriesChannelDateType = "ChannelDataType";
         internal const double MinimalTimeDurationInMs = 100.0d;
         internal const float MaximumChartValue = 2.0E28f;

@@ -73,10 +73,10 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
                             LogPathNotFound(info);
                             IsExportErrorOccurred = true;
                             break;
-                        case ExportSelfCalibrationErrorInfo.OperationAbortedByUser:
+                        case ExportSelfCalibrationErrorInfo.CanceledByUser:
                             LogCanceledByUser(info);
                             break;
-                        case ExportSelfCalibrationErrorInfo.CannotOverrideExistingFile:
+                        case ExportSelfCalibrationErrorInfo.CannotOverwriteExistingFile:
                             LogCannotOverrideExistingFile(info);
                             IsExportErrorOccurred = true;
                             break;
@@ -264,7 +264,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
     public override bool Execute()
     {
       int count = 0;
-      AutomaticExecutedInfoKey infoKey = AutomaticExecutedInfoKey.OperationSuccessful;
+      AutomaticExecutedInfoKey infoKey = AutomaticExecutedInfoKey.Ok;
       try
       {
         if (!exportSettings.Activ)
@@ -291,7 +291,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
           {
             LogUncPathNotFound();
             Logger.Error(string.Format("Cetification Export Job Error. File path not found: {0}, FireTime: {1}. Please also check your network credentials. Device: {2}", mappedPath, FireTime.ToFullString(), DeviceTemplateName));
-            infoKey = AutomaticExecutedInfoKey.PathNotFound;
+            infoKey = AutomaticExecutedInfoKey.ExportPathNotFound;
             return false;
           }
           lock (this)
@@ -327,7 +327,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
           {
             LogExportRunIntoWaitTimeout();
             Logger.Error(string.Format("Error with Certification Export Job. Id: {0}, FireTime: {1}, Device: {2}", Id, FireTime.ToFullString(), DeviceTemplateName));
-            infoKey = AutomaticExecutedInfoKey.TimeOutWhileExecutingAJob;
+            infoKey = AutomaticExecutedInfoKey.WaitTimeout;
             return false;
           }
           return !IsExportErrorOccurred;

@@ -90,7 +90,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
 		/// </returns>
 		public override bool Execute()
 		{
-			var status = AutomaticExecutedInfoKey.Successful;
+			var status = AutomaticExecutedInfoKey.Ok;
 			var insertedHistoryId = 0;
 			try
 			{
@@ -100,7 +100,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
 					if (!deleteJobSettings.Activ)
 					{
 						Logger.Info(string.Format("Delete Device Values Job Is Not Activ. Id: {0}, FireTime: {1}", Id, FireTime.ToString("yyyy-MM-dd hh:mm:ss", CultureInfo.InvariantCulture)));
-						status = AutomaticExecutedInfoKey.NotActiv;
+						status = AutomaticExecutedInfoKey.JobIsInactiv;
 						return true;
 					}
 
@@ -205,7 +205,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
 						e.Message,
 						DeviceTemplateName));
 
-				status = AutomaticExecutedInfoKey.ExceptionError;
+				status = AutomaticExecutedInfoKey.ExceptionOccurred;
 			}
 			finally
 			{

@@ -10,6 +10,7 @@ using Jalvirio.Fdm.Automatic.InterProcessCommunication;
 using Jalvirio.Fdm.Automatic.Resources;
 using Jalvirio.Fdm.Automatic.WindowsService.Database;
 using Jalvirio.Fdm.Automatic.WindowsService.Email;
+using Jalvirio.Fdm.Automatic.WindowsService.InterProcess;
 using Jalvirio.Fdm.Automatic.WindowsService.LiveData;
 using Jalvirio.Fdm.Automatic.WindowsService.Schedule;
 using Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs;
@@ -51,6 +52,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService
         private FdmDatabaseAdapter dbAdapter = null;
         private FdmAutomaticJobBase executingJob = null;
         private LiveDataManager liveDataManager = null;
+        private FdmInterProcessServer interProcessServer = null;
         private OptionService optionService = null;
         private Thread executeJobThread = null;
         private bool abort;
@@ -82,6 +84,8 @@ namespace Jalvirio.Fdm.Automatic.WindowsService
                 // LiveDataManagerBase
                 liveDataManager = new LiveDataManager(dbAdapter);
                 liveDataManager.Start(); // Register Remoting Handler
+                interProcessServer = new FdmInterProcessServer();
+                interProcessServer.Start(); // the IPC server that the FDM application's automatic plug-in (034) reaches
                 _databaseStorageObserver = new FdmAutomaticDatabaseStorageObserver(dbAdapter, this);
                 // JobScheduler
                 jobScheduler = new FdmAutomaticJobScheduler(dbAdapter);
@@ -107,6 +111,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService
             {
                 abort = true;
                 liveDataManager.Stop(); // Unregister Remoting Handler
+                if (interProcessServer != null) interProcessServer.Dispose();
                 if (_databaseStorageObserver != null) _databaseStorageObserver.Dispose();
                 // clear job arrays
                 lock (automaticJobs)
@@ -290,15 +295,15 @@ namespace Jalvirio.Fdm.Automatic.WindowsService
         {
             switch (key)
             {
-                case JobTypeKeys.BinaryExport: return ExecutedJobTypes.BinExport;
+                case JobTypeKeys.BinaryExport: return ExecutedJobTypes.BinaryExport;
                 case JobTypeKeys.DeleteValues: return ExecutedJobTypes.VMDelete;
                 case JobTypeKeys.ExcelExport: return ExecutedJobTypes.ExcelExport;
-                case JobTypeKeys.PrintTemplate: return ExecutedJobTypes.Print;
+                case JobTypeKeys.PrintTemplate: return ExecutedJobTypes.PrintTemplate;
                 case JobTypeKeys.ReadValues: return ExecutedJobTypes.VMImport;
                 case JobTypeKeys.TimeSync: return ExecutedJobTypes.TimeSync;
                 case JobTypeKeys.PdfExport: return ExecutedJobTypes.PdfExport;
                 case JobTypeKeys.WebExport: return ExecutedJobTypes.WebExport;
-                case JobTypeKeys.CertificationExport: return ExecutedJobTypes.CerticationExport;
+                case JobTypeKeys.CertificationExport: return ExecutedJobTypes.CertificationExport;
                 case JobTypeKeys.MultiTemplatePdfExport: return ExecutedJobTypes.MultiTemplatePdfExport;
             }
             return ExecutedJobTypes.None;
@@ -477,7 +482,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService
             bool isAllowed = true;
             switch (accessControlService.Licensing.CurrentLicense)
             {
-                case LicenseType.None: isAllowed = false; break;
+                case LicenseType.NoLicense: isAllowed = false; break;
                 case  LicenseType.Analyse:
                 case LicenseType.VersionWithRunningRuntime:
                     if (job is FdmAutomaticPrintTemplateJob || job is FdmAutomaticExcelExportJob

@@ -6,6 +6,7 @@ using System.IO;
 using System.Text;
 using Jalvirio.Fdm.Automatic.InterProcessCommunication;
 using Jalvirio.Fdm.Automatic.WindowsService.Database;
+using ExportFileHandling = Jalvirio.Fdm.Automatic.WindowsService.Database.ExportFileHandling;
 using Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs;
 using Jalvirio.Fdm.Automatic.WindowsService.Shared;
 using Jalvirio.Fdm.Common.ArchivService;
@@ -137,7 +138,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
                 else if(e.FileNames != null)
                 {
                     var files = new StringBuilder();
-                    e.FileNames.ForEach(fn => { files.Append(string.Format("{0};", fn)); });
+                    new List<string>(e.FileNames).ForEach(fn => { files.Append(string.Format("{0};", fn)); });
                     _exportedFiles.Add(GetFileNameKey(e.RequestedPeriod.StartTime, e.RequestedPeriod.StopTime), files.ToString().TrimEnd(' ', ';'));
                 }
             }
@@ -176,7 +177,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
                     return FileExportMode.None;
 
                 case ExportFileHandling.New:
-                    return FileExportMode.New;
+                    return FileExportMode.CreateNew;
 
                 case ExportFileHandling.Append:
                     return FileExportMode.Append;
@@ -441,7 +442,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
                     {
                         LogNoDataAvailable();
                         Logger.Error(string.Format("FdmAutomaticExcelExportJob.IsExecutable Error. Message: {0}", ex.Message));
-                        UpdateExecutedJobHistory(AutomaticExecutedInfoKey.IsExecutableError);
+                        UpdateExecutedJobHistory(AutomaticExecutedInfoKey.IsExecutableExceptionOccurred);
                         return false;
                     }
                     return true;
@@ -663,10 +664,10 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
                     FileExportMode exportMode = ToFdmExportMode(exportSettings.FileExportMode);
                     var fileExportSettings = new ExportSettings
                     {
-                        AppendTimeStamp = (exportMode == FileExportMode.New),
+                        AppendTimeStamp = (exportMode == FileExportMode.CreateNew),
                         AppendToExistingFile = (exportMode == FileExportMode.Append),
-                        ExportData = (this.exportSettings.ExportValues & ExportValues.ExportMeasurements) == ExportValues.ExportMeasurements,
-                        ExportEvents = (this.exportSettings.ExportValues & ExportValues.ExportEvents) == ExportValues.ExportEvents,
+                        ExportData = (this.exportSettings.ExportValues & Database.ExportTypes.Data) == Database.ExportTypes.Data,
+                        ExportEvents = (this.exportSettings.ExportValues & Database.ExportTypes.Events) == Database.ExportTypes.Events,
                         ReportSelection = ReportSelectionType.CurrentValues,
                         UseEnergyMonitoringFormat = this.exportSettings.FileFormat == ExcelFormats.CSVEnergyMonitoring
                     };

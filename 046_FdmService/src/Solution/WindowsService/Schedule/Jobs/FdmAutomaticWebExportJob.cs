@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using System.Globalization;
 using System.Xml.Serialization;
@@ -156,7 +157,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
 					    AddLostDataWithConfigurationChange(templateConfigDatas, deviceChannelManager, device);
 						foreach (ITemplateData templateData in templateConfigDatas)
 						{
-                            Jalvirio.Fdm.Common.Interfaces.BusinessEntities.IConfiguration templateConfiguration = device.Configurations.Find(c => c.DatabaseId == templateData.ConfigurationDatabaseId);
+                            Jalvirio.Fdm.Common.Interfaces.BusinessEntities.IConfiguration templateConfiguration = device.Configurations.FirstOrDefault(c => c.DatabaseId == templateData.ConfigurationDatabaseId);
                             if (templateConfiguration == null)
                             {
                                 continue;
@@ -268,7 +269,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
 			if (templateData.ChannelData.Count <= 0 && deviceChannelManager.UpdateChannelData(false, device.DatabaseId, templateConfiguration.DatabaseId, isMarkedForDeleting))
 			{
                 LogTextData("Measurement UpdateExecutedJobHistory. ChannelData Count: {0}, IsMarkedForDelete: {1}", templateData.ChannelData.Count, isMarkedForDeleting);
-                UpdateExecutedJobHistory(executedJob, deviceChannelManager.UploadHistoryAsString);
+                UpdateExecutedJobHistory(executedJob, deviceChannelManager.UploadHistoryAsString, ExecutedJobTypes.WebExport);
 			}
 
             foreach (ITemplateChannelData data in templateData.ChannelData)
@@ -316,7 +317,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
 									deviceChannelManager.UpdateChannelData(channelData, nextId, hasMore, device.DatabaseId, templateData.ConfigurationDatabaseId, isMarkedForDeleting);
 
 									LogTextData("Measurement Count > 0. UpdateExecutedJobHistory. History: {0}", deviceChannelManager.UploadHistoryAsString);
-									UpdateExecutedJobHistory(executedJob, deviceChannelManager.UploadHistoryAsString);
+									UpdateExecutedJobHistory(executedJob, deviceChannelManager.UploadHistoryAsString, ExecutedJobTypes.WebExport);
 								}
 							}
                             LogWebRequestResponseData(this.infoServeWebAccess);
@@ -326,7 +327,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
                             deviceChannelManager.UpdateChannelData(channelData, channelData.LastUploadedId, false, device.DatabaseId, templateData.ConfigurationDatabaseId, isMarkedForDeleting);
 
                             LogTextData("Measurement Count < 0. UpdateExecutedJobHistory. History: {0}", deviceChannelManager.UploadHistoryAsString);
-                            UpdateExecutedJobHistory(executedJob, deviceChannelManager.UploadHistoryAsString);
+                            UpdateExecutedJobHistory(executedJob, deviceChannelManager.UploadHistoryAsString, ExecutedJobTypes.WebExport);
                         }
                     }
                 }
@@ -351,13 +352,13 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
 
 			AnalogChannelValueType analogValueType = analogChannel.AnalogValueType;
 
-			bool isEnvelopeMin = (analogValueType == AnalogChannelValueType.EnvelopeMin) || (analogValueType == AnalogChannelValueType.InstantEnvelopeMin);
+			bool isEnvelopeMin = (analogValueType == AnalogChannelValueType.EnvelopeCurveMin) || (analogValueType == AnalogChannelValueType.InstantEnvelopeMin);
 			if (isEnvelopeMin && !templateChannelData.IsMin)
 			{
 				return true;
 			}
 
-			bool isEnvelopeMax = (analogValueType == AnalogChannelValueType.EnvelopeMax) || (analogValueType == AnalogChannelValueType.InstantEnvelopeMax);
+			bool isEnvelopeMax = (analogValueType == AnalogChannelValueType.EnvelopeCurveMax) || (analogValueType == AnalogChannelValueType.InstantEnvelopeMax);
 			if (isEnvelopeMax && !templateChannelData.IsMax)
 			{
 				return true;
@@ -382,7 +383,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
 			if (templateData.ChannelData.Count <= 0 && deviceChannelManager.UpdateChannelData(false, device.DatabaseId, templateConfiguration.DatabaseId, isMarkedForDeleting))
 			{
                 LogTextData("Reports UpdateExecutedJobHistory. ChannelData Count: {0}, IsMarkedForDelete: {1}", templateData.ChannelData.Count, isMarkedForDeleting);
-                UpdateExecutedJobHistory(lastWebExport, deviceChannelManager.UploadHistoryAsString);
+                UpdateExecutedJobHistory(lastWebExport, deviceChannelManager.UploadHistoryAsString, ExecutedJobTypes.WebExport);
 			}
 			
             foreach (ITemplateChannelData data in templateData.ChannelData)
@@ -424,7 +425,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
 									deviceChannelManager.UpdateChannelData(channelData, nextId, hasMore, device.DatabaseId, templateData.ConfigurationDatabaseId, isMarkedForDeleting);
 
 									LogTextData("Report Count < 0. UpdateExecutedJobHistory. History: {0}", deviceChannelManager.UploadHistoryAsString);
-									UpdateExecutedJobHistory(lastWebExport, deviceChannelManager.UploadHistoryAsString);
+									UpdateExecutedJobHistory(lastWebExport, deviceChannelManager.UploadHistoryAsString, ExecutedJobTypes.WebExport);
 								}
                             }
                             LogWebRequestResponseData(this.infoServeWebAccess);
@@ -434,7 +435,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
                             deviceChannelManager.UpdateChannelData(channelData, channelData.LastUploadedId, false, device.DatabaseId, templateData.ConfigurationDatabaseId, isMarkedForDeleting);
 
                             LogTextData("Report Count < 0. UpdateExecutedJobHistory. History: {0}", deviceChannelManager.UploadHistoryAsString);
-                            UpdateExecutedJobHistory(lastWebExport, deviceChannelManager.UploadHistoryAsString);
+                            UpdateExecutedJobHistory(lastWebExport, deviceChannelManager.UploadHistoryAsString, ExecutedJobTypes.WebExport);
                         }
                     }
                 }
@@ -587,7 +588,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
 						if (this.webExportSettings == null || this.webExportSettings.Template == null || this.webExportSettings.Trigger == null)
 						{
 							Logger.Error("FdmAutomaticWebExportJob.IsExecutable Settings Invalid.");
-							UpdateExecutedJobHistory(AutomaticExecutedInfoKey.TemplateNotAvailable);
+							UpdateExecutedJobHistory(AutomaticExecutedInfoKey.TemplateNotFound);
 							return false;
 						}
 
@@ -629,13 +630,13 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
 
         public override bool Execute()
         {
-            AutomaticExecutedInfoKey executedKey = AutomaticExecutedInfoKey.Success;
+            AutomaticExecutedInfoKey executedKey = AutomaticExecutedInfoKey.Ok;
 			try
 			{
                 if (!this.webExportSettings.Activ)
                 {
                     Logger.Info(String.Format("Web export job is not activ. Id: {0}, FireTime: {1}, Template: {2}, Template Name: {3}", Id, FireTime.ToFullString(), webExportSettings.Template.Id, DeviceTemplateName));
-                    executedKey = AutomaticExecutedInfoKey.NotActiv;
+                    executedKey = AutomaticExecutedInfoKey.JobIsInactiv;
 					return true;
                 }
 
@@ -645,7 +646,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
 				{
 					LogUploadError();
 					Logger.Error(String.Format("Web export server not available! Template Name: {0}, FireTime: {1}, Url: {2}, User: {3}", DeviceTemplateName, FireTime.ToFullString(), this.webExportSettings.Url, this.webExportSettings.UserName));
-					executedKey = AutomaticExecutedInfoKey.WebServiceNotAvailable;
+					executedKey = AutomaticExecutedInfoKey.WebserviceNotAvailable;
 					return false;
 				}
 
@@ -655,7 +656,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
 				{
 					LogUploadError();
 					Logger.Error(String.Format("Web export job template not found! Template Id: {0}, Template Name: {1}, FireTime: {2}", this.webExportSettings.Template.Id, DeviceTemplateName, FireTime.ToFullString()));
-					executedKey = AutomaticExecutedInfoKey.TemplateNotAvailable;
+					executedKey = AutomaticExecutedInfoKey.TemplateNotFound;
 					return false;
 				}
 				var templateConfigDatas = (List<ITemplateData>) template.TemplateData;
@@ -666,7 +667,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
                 {
                     LogUploadError();
                     Logger.Error(String.Format("Web export job no devices found within the template! Template Id: {0}, Template Name: {1}, FireTime: {2}", this.webExportSettings.Template.Id, DeviceTemplateName, FireTime.ToFullString()));
-					executedKey = AutomaticExecutedInfoKey.NoDevices;
+					executedKey = AutomaticExecutedInfoKey.NoDevicesWithinTheTemplate;
 					return false;
 				}
 
@@ -693,7 +694,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
             {
                 LogUploadError();
                 Logger.Error(ex, String.Format("Error With Web Export Job. Id: {0}, FireTime: {1}, Template: {2}, Message: {3}, Url: {4}, UserName: {5}", Id, FireTime.ToFullString(), DeviceTemplateName, ex, this.webExportSettings.Url, this.webExportSettings.UserName));
-				executedKey = AutomaticExecutedInfoKey.Exception;
+				executedKey = AutomaticExecutedInfoKey.ExceptionOccurred;
             }
             finally
             {
@@ -1510,7 +1511,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
                 {
                     return false;
                 }
-                return (analogChannel.AnalogValueType == AnalogChannelValueType.EnvelopeMin) || (analogChannel.AnalogValueType == AnalogChannelValueType.InstantEnvelopeMin);
+                return (analogChannel.AnalogValueType == AnalogChannelValueType.EnvelopeCurveMin) || (analogChannel.AnalogValueType == AnalogChannelValueType.InstantEnvelopeMin);
             }
 
             public static bool IsEnvelopeMax(Jalvirio.Fdm.Common.Interfaces.BusinessEntities.IChannel channel)
@@ -1525,7 +1526,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
                 {
                     return false;
                 }
-                return (analogChannel.AnalogValueType == AnalogChannelValueType.EnvelopeMax) || (analogChannel.AnalogValueType == AnalogChannelValueType.InstantEnvelopeMax);
+                return (analogChannel.AnalogValueType == AnalogChannelValueType.EnvelopeCurveMax) || (analogChannel.AnalogValueType == AnalogChannelValueType.InstantEnvelopeMax);
             }
         }
         #endregion

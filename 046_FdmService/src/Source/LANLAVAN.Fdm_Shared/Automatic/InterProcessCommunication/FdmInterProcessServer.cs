@@ -17,6 +17,7 @@ using Jalvirio.Shared.Logging;
 
 namespace Jalvirio.Fdm.Automatic.WindowsService.InterProcess
 {
+    using Resources = EH.Fdm.Common.Branding.Properties.Resources;
     public sealed class FdmInterProcessServer :IDisposable
     {
         #region Properties

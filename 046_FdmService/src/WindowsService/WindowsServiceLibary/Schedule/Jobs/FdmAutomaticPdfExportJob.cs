@@ -8,6 +8,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
     using Jalvirio.Fdm.Automatic.InterProcessCommunication;
     using Jalvirio.Fdm.Automatic.Resources;
     using Jalvirio.Fdm.Automatic.WindowsService.Database;
+    using ExportFileHandling = Jalvirio.Fdm.Automatic.WindowsService.Database.ExportFileHandling;
     using Jalvirio.Fdm.Automatic.WindowsService.Shared;
     using Jalvirio.Fdm.Common.AccessControlService;
     using Jalvirio.Fdm.Common.AuditTrailService;
@@ -183,7 +184,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
                 case ExportFileHandling.None:
                     return FileExportMode.None;
                 case ExportFileHandling.New:
-                    return FileExportMode.New;
+                    return FileExportMode.CreateNew;
                 case ExportFileHandling.Append:
                     return FileExportMode.Append;
                 case ExportFileHandling.Override:
@@ -215,7 +216,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
             string dateString;
             switch (exportMode)
             {
-                case FileExportMode.New:
+                case FileExportMode.CreateNew:
                     dateString = string.Format(CultureInfo.InvariantCulture, "{0:0000}{1:00}{2:00}-{3:00}{4:00}{5:00}", start.Year, start.Month, start.Day, start.Hour, start.Minute, start.Second);
                     return string.Format("{0}_{1}{2}", fileNameWithoutExtension, dateString, extension);
                 default:
@@ -248,22 +249,22 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
 
             if (IsSpecialExternName(batch))
             {
-                if (IsBatchKeyEnabled(pdfExportSettings.Batchnaming, PdfBatchNamingKeys.Description) && !string.IsNullOrEmpty(batch.Description))
+                if (IsBatchKeyEnabled(pdfExportSettings.Batchnaming, PdfBatchNamingKeys.AddBatchDesc) && !string.IsNullOrEmpty(batch.Description))
                 {
                     fileNameWithoutExtension = fileNameWithoutExtension + "_" + ReplaceSpecialCharacters(batch.Description);
                 }
 
-                if (IsBatchKeyEnabled(pdfExportSettings.Batchnaming, PdfBatchNamingKeys.Name) && !string.IsNullOrEmpty(batch.Name))
+                if (IsBatchKeyEnabled(pdfExportSettings.Batchnaming, PdfBatchNamingKeys.AddBatchName) && !string.IsNullOrEmpty(batch.Name))
                 {
                     fileNameWithoutExtension = fileNameWithoutExtension + "_" + ReplaceSpecialCharacters(batch.Name);
                 }
 
-                if (IsBatchKeyEnabled(pdfExportSettings.Batchnaming, PdfBatchNamingKeys.BatchNumber) && !string.IsNullOrEmpty(batch.BatchNumber))
+                if (IsBatchKeyEnabled(pdfExportSettings.Batchnaming, PdfBatchNamingKeys.AddBatchNumber) && !string.IsNullOrEmpty(batch.BatchNumber))
                 {
                     fileNameWithoutExtension = fileNameWithoutExtension + "_" + batch.BatchNumber;
                 }
 
-                if (IsBatchKeyEnabled(pdfExportSettings.Batchnaming, PdfBatchNamingKeys.StartTime))
+                if (IsBatchKeyEnabled(pdfExportSettings.Batchnaming, PdfBatchNamingKeys.UseBatchTime))
                 {
                     fileNameWithoutExtension = fileNameWithoutExtension + "_" + string.Format(
                         CultureInfo.InvariantCulture,
@@ -271,7 +272,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
                         batch.StartTime.Year, batch.StartTime.Month, batch.StartTime.Day,
                         batch.StartTime.Hour, batch.StartTime.Minute, batch.StartTime.Second);
                 }
-                else if (exportMode == FileExportMode.New)
+                else if (exportMode == FileExportMode.CreateNew)
                 {
                     fileNameWithoutExtension = fileNameWithoutExtension + "_" + string.Format(
                         CultureInfo.InvariantCulture,
@@ -285,7 +286,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
 
             switch (exportMode)
             {
-                case FileExportMode.New:
+                case FileExportMode.CreateNew:
                     {
                         var dateString = string.Format(CultureInfo.InvariantCulture, "{0:0000}{1:00}{2:00}-{3:00}{4:00}{5:00}", start.Year, start.Month, start.Day, start.Hour, start.Minute, start.Second);
                         return string.Format("{0}_{1}{2}", fileNameWithoutExtension, dateString, extension);
@@ -522,7 +523,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
                         if (pdfExportSettings == null || pdfExportSettings.Template == null || pdfExportSettings.Trigger == null)
                         {
                             Logger.Error("FdmAutomaticPdfExportJob.IsExecutable Settings Invalid.");
-                            UpdateExecutedJobHistory(AutomaticExecutedInfoKey.JobTemplateNotFound);
+                            UpdateExecutedJobHistory(AutomaticExecutedInfoKey.TemplateNotFound);
                             return false;
                         }
 
@@ -624,7 +625,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
                 if (pdfExportSettings.Activ == false)
                 {
                     Logger.Info(string.Format("Pdf Export Job Is Not Activ. Id: {0}, FireTime: {1}, Template Id:{2}, Template Name:{3}", Id, FireTime.ToFullString(), DeviceTemplateId, DeviceTemplateName));
-                    jobStatus = AutomaticExecutedInfoKey.JobIsNotActive;
+                    jobStatus = AutomaticExecutedInfoKey.JobIsInactiv;
                     return true;
                 }
 
@@ -635,7 +636,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
                 {
                     LogNoDataAvailable();
                     Logger.Error(string.Format("Pdf Export Job Template Not Found! Template Id: {0}, Template Name: {1}, FireTime: {2}", DeviceTemplateId, DeviceTemplateName, FireTime.ToFullString()));
-                    jobStatus = AutomaticExecutedInfoKey.JobTemplateNotFound;
+                    jobStatus = AutomaticExecutedInfoKey.TemplateNotFound;
                     return false;
                 }
 

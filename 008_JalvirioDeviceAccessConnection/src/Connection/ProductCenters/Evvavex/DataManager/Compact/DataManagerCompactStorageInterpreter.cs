@@ -224,7 +224,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Co
                     //already read or unknown => skip memory block. Go to the next one.
                     var go2NextPos = br.ReadUInt16();
 
-                    if (go2NextPos == (ushort)DataManagerConfigChars.ConfigStart)
+                    if (go2NextPos == (ushort)DataManagerConfigChars.Stop)
                         return MassStorageQuality.Ok;
 
                     Logger.Error("DataManagerCompactStorageInterpreter. Can't find next configuration block to read! Skip it... . File: " + ((FileStream)br.BaseStream).Name, DeviceAccessCodes.MethodParameterError);
@@ -233,7 +233,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Co
                 var bla2 = br.ReadUInt16();
 
                 var nextConfigStart = br.ReadUInt16();
-                return nextConfigStart == (ushort)DataManagerConfigChars.ConfigStart ? MassStorageQuality.Ok : MassStorageQuality.MassStorageDamaged;
+                return nextConfigStart == (ushort)DataManagerConfigChars.Stop ? MassStorageQuality.Ok : MassStorageQuality.MassStorageDamaged;
             }
             catch (DeviceClientException)
             {

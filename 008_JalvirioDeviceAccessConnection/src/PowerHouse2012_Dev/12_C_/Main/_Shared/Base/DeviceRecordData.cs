@@ -30,7 +30,8 @@ namespace Jalvirio.DeviceAccess.Connection.Shared
             MassStorageEmpty = 7,
             MassStorageReadPartially = 8,
             MassStoragePathTooLong = 9,
-            MassStoragePathNoAccessRights = 10
+            MassStoragePathNoAccessRights = 10,
+            NotSet
         }
 
         #region constructor's

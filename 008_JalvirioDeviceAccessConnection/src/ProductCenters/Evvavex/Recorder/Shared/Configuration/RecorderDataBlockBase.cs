@@ -153,7 +153,9 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
 
         public enum ValueModeKeys : int
         {
-            None = -1, Integration = 0, OperationTime = 1
+            None = -1, Integration = 0, OperationTime = 1,
+            EnergyCounter,
+            RunningCounter
         }
 
         public enum ValueStateKeys : int
@@ -174,6 +176,16 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
             NoData = 8,
             Uncertain = 9,
             MaskValid = 15,
+            IsAlarm,
+            IsAuto,
+            IsDigiInputOff,
+            IsDigiInputOn,
+            IsExternalDigital,
+            IsFaultyExternalAnalog,
+            IsFurnace,
+            IsNormal,
+            IsValidExternalAnalog,
+            IsWarning
         }
 
         [Flags]
@@ -218,6 +230,22 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
             Limit_reserve2 = 0x400,
             UseErrorValue = 0x4000,
             CounterOverflow = 0x8000,
+            EqualsOverLoadMax = 0x10000,
+            EqualsOverLoadMin,
+            IsOutsideLimitsMin,
+            IsOverLoadMaxAbove,
+            IsOverLoadMaxBelow,
+            IsOverLoadMaxMinAbove,
+            IsOverLoadMaxMinBetween,
+            IsOverLoadMaxMinOutside,
+            IsOverLoadMinAbove,
+            IsOverLoadMinBelow,
+            IsOverLoadMinBetween,
+            IsOverLoadMinMaxAbove,
+            IsOverLoadMinMaxBelow,
+            IsOverLoadMinMaxWithin,
+            IsWithinLimitsMax,
+            IsWithinLimitsMin
         }
 
         [Flags]

@@ -52,7 +52,7 @@ CREATE TABLE "DeviceEvent" ("id" bigserial PRIMARY KEY, "configurationRef" bigin
   "eventText" text NOT NULL, "eventFlags" smallint NOT NULL, "userId" text, "userName" text, "crc" integer NOT NULL,
   "timeStampOffset" bigint NOT NULL);
 CREATE TABLE "AdditionalEventInfo" ("id" bigserial PRIMARY KEY, "deviceEventRef" bigint NOT NULL REFERENCES "DeviceEvent"("id") ON DELETE CASCADE,
-  "flags" integer NOT NULL, "channelNumber" integer NOT NULL, "startTime" timestamp NOT NULL, "duration" numeric NOT NULL,
+  "flags" smallint NOT NULL, "channelNumber" integer NOT NULL, "startTime" timestamp NOT NULL, "duration" numeric NOT NULL,
   "highValue" integer NOT NULL, "highValueDimension" text, "amount" bigint NOT NULL, "amountDimension" text, "crc" integer NOT NULL,
   "startTimeOffset" bigint NOT NULL);
 CREATE TABLE "AdditionalCalibrationInfo" ("id" bigserial PRIMARY KEY, "deviceEventRef" bigint NOT NULL REFERENCES "DeviceEvent"("id") ON DELETE CASCADE,
@@ -90,6 +90,142 @@ CREATE FUNCTION updateDigitalValue("digitalChannelRef" bigint, "startTime" times
   "valueCount" integer, "blob" bytea, "checksum" integer) RETURNS void AS $$
   UPDATE "DigitalValue" SET "stopTime" = $3, "stopTimeOffset" = $4, "valueCount" = $5, "value" = $6, "crc" = $7
   WHERE "digitalChannelRef" = $1 AND "startTime" = $2;
+$$ LANGUAGE sql;
+
+-- analyses (one row per report period and kind of a configuration) and the channel reports
+CREATE TABLE "Analysis" ("id" bigserial PRIMARY KEY, "configurationRef" bigint NOT NULL REFERENCES "Configuration"("id") ON DELETE CASCADE,
+  "startTime" timestamp NOT NULL, "startTimeOffset" bigint NOT NULL, "stopTime" timestamp NOT NULL, "stopTimeOffset" bigint NOT NULL,
+  "kind" integer NOT NULL, "flags" smallint NOT NULL, "duration" bigint NOT NULL);
+CREATE INDEX "Analysis_configuration_time" ON "Analysis" ("configurationRef", "stopTime");
+CREATE TABLE "AnalogChannelReport" ("id" bigserial PRIMARY KEY, "analysisRef" bigint NOT NULL REFERENCES "Analysis"("id") ON DELETE CASCADE,
+  "analogChannelRef" bigint NOT NULL REFERENCES "AnalogChannel"("id") ON DELETE CASCADE,
+  "minValue" integer NOT NULL, "minTimestamp" timestamp NOT NULL, "minTimestampOffset" bigint NOT NULL,
+  "maxValue" integer NOT NULL, "maxTimestamp" timestamp NOT NULL, "maxTimestampOffset" bigint NOT NULL, "averageValue" integer NOT NULL,
+  "valueState" smallint NOT NULL, "valueLimit" smallint NOT NULL, "valueMode" smallint NOT NULL, "counterValue" bigint NOT NULL,
+  "totalCounterValue" bigint NOT NULL, "precision" smallint NOT NULL, "counterState" smallint NOT NULL, "counterLimit" smallint NOT NULL,
+  "counterMode" smallint NOT NULL, "dataIntegrity" smallint NOT NULL, "crc" integer NOT NULL);
+CREATE TABLE "AnalogChannelReportBatch" ("analogChannelReportsRef" bigint PRIMARY KEY REFERENCES "AnalogChannelReport"("id") ON DELETE CASCADE,
+  "name" text NOT NULL, "batchNumber" bigint NOT NULL, "batchState" smallint NOT NULL, "dataIntegrity" smallint NOT NULL, "crc" integer NOT NULL);
+CREATE TABLE "DigitalChannelReport" ("id" bigserial PRIMARY KEY, "analysisRef" bigint NOT NULL REFERENCES "Analysis"("id") ON DELETE CASCADE,
+  "digitalChannelRef" bigint NOT NULL REFERENCES "DigitalChannel"("id") ON DELETE CASCADE,
+  "counterValue" bigint NOT NULL, "totalCounterValue" bigint NOT NULL, "precision" smallint NOT NULL, "counterState" smallint NOT NULL,
+  "counterLimit" smallint NOT NULL, "counterMode" smallint NOT NULL, "dataIntegrity" smallint NOT NULL, "crc" integer NOT NULL);
+
+-- the analysis of a report period, created when it is new
+CREATE FUNCTION fdmAnalysisId("configurationRef" bigint, "startTime" timestamp, "startTimeOffset" bigint, "stopTime" timestamp,
+  "stopTimeOffset" bigint, "analysisKind" integer, "durationParam" bigint, "flagsParam" smallint) RETURNS bigint AS $$
+DECLARE
+  result bigint;
+BEGIN
+  SELECT a."id" INTO result FROM "Analysis" a WHERE a."configurationRef" = $1 AND a."startTime" = $2 AND a."stopTime" = $4
+    AND a."kind" = $6 AND a."duration" = $7 AND a."flags" = $8;
+  IF result IS NULL THEN
+    INSERT INTO "Analysis" ("configurationRef", "startTime", "startTimeOffset", "stopTime", "stopTimeOffset", "kind", "flags", "duration")
+    VALUES ($1, $2, $3, $4, $5, $6, $8, $7) RETURNING "id" INTO result;
+  END IF;
+  RETURN result;
+END;
+$$ LANGUAGE plpgsql;
+CREATE FUNCTION insertAnalogChannelReports3("configurationRef" bigint, "startTime" timestamp, "startTimeOffset" bigint, "stopTime" timestamp,
+  "stopTimeOffset" bigint, "analysisKind" integer, "analogChannelRef" bigint, "minValue" integer, "minTimestamp" timestamp,
+  "minTimestampOffset" bigint, "maxValue" integer, "maxTimestamp" timestamp, "maxTimestampOffset" bigint, "averageValue" integer,
+  "valueState" smallint, "valueLimit" smallint, "valueMode" smallint, "counterValue" bigint, "totalCounterValue" bigint,
+  "precisin" smallint, "counterState" smallint, "counterLimit" smallint, "counterMode" smallint, "dataIntegrity" smallint,
+  "checksum" integer, "durationParam" bigint, "flagsParam" smallint, OUT "analysisRef" bigint, OUT "analogChannelReportRef" bigint) AS $$
+BEGIN
+  "analysisRef" := fdmAnalysisId($1, $2, $3, $4, $5, $6, $26, $27);
+  SELECT r."id" INTO "analogChannelReportRef" FROM "AnalogChannelReport" r WHERE r."analysisRef" = "analysisRef" AND r."analogChannelRef" = $7;
+  IF "analogChannelReportRef" IS NULL THEN
+    INSERT INTO "AnalogChannelReport" ("analysisRef", "analogChannelRef", "minValue", "minTimestamp", "minTimestampOffset", "maxValue",
+      "maxTimestamp", "maxTimestampOffset", "averageValue", "valueState", "valueLimit", "valueMode", "counterValue", "totalCounterValue",
+      "precision", "counterState", "counterLimit", "counterMode", "dataIntegrity", "crc")
+    VALUES ("analysisRef", $7, $8, $9, $10, $11, $12, $13, $14, $15, $16, $17, $18, $19, $20, $21, $22, $23, $24, $25)
+    RETURNING "id" INTO "analogChannelReportRef";
+  END IF;
+END;
+$$ LANGUAGE plpgsql;
+CREATE FUNCTION insertAnalogChannelReportBatch("analogChannelReportsRef" bigint, "batchName" varchar, "batchNumber" bigint,
+  "batchState" smallint, "dataIntegrity" smallint, "checksum" integer) RETURNS void AS $$
+  INSERT INTO "AnalogChannelReportBatch" ("analogChannelReportsRef", "name", "batchNumber", "batchState", "dataIntegrity", "crc")
+  VALUES ($1, $2, $3, $4, $5, $6) ON CONFLICT ("analogChannelReportsRef") DO NOTHING;
+$$ LANGUAGE sql;
+CREATE FUNCTION insertDigitalChannelReports3("configurationRef" bigint, "startTime" timestamp, "startTimeOffset" bigint, "stopTime" timestamp,
+  "stopTimeOffset" bigint, "analysisKind" integer, "digitalChannelRef" bigint, "counterValue" bigint, "totalCounterValue" bigint,
+  "precisin" smallint, "counterState" smallint, "counterLimit" smallint, "counterMode" smallint, "dataIntegrity" smallint,
+  "checksum" integer, "durationParam" bigint, "flagsParam" smallint, OUT "analysisRef" bigint) AS $$
+BEGIN
+  "analysisRef" := fdmAnalysisId($1, $2, $3, $4, $5, $6, $16, $17);
+  IF NOT EXISTS (SELECT 1 FROM "DigitalChannelReport" r WHERE r."analysisRef" = "analysisRef" AND r."digitalChannelRef" = $7) THEN
+    INSERT INTO "DigitalChannelReport" ("analysisRef", "digitalChannelRef", "counterValue", "totalCounterValue", "precision",
+      "counterState", "counterLimit", "counterMode", "dataIntegrity", "crc")
+    VALUES ("analysisRef", $7, $8, $9, $10, $11, $12, $13, $14, $15);
+  END IF;
+END;
+$$ LANGUAGE plpgsql;
+
+-- users, passwords, user administration and the audit trail
+CREATE TABLE "User" ("id" bigserial PRIMARY KEY, "userId" text NOT NULL, "name" text NOT NULL, "role" smallint NOT NULL,
+  "password" text, "changePassword" smallint NOT NULL, "failedLogins" smallint NOT NULL, "loginTimestamp" timestamp NOT NULL,
+  "passwordTimestamp" timestamp NOT NULL, "enabled" smallint NOT NULL);
+CREATE TABLE "UserPassword" ("id" bigserial PRIMARY KEY, "userRef" bigint NOT NULL REFERENCES "User"("id") ON DELETE CASCADE,
+  "passwordTimestamp" timestamp NOT NULL, "password" text NOT NULL);
+CREATE TABLE "UserAdminSettings" ("id" integer PRIMARY KEY, "enabled" smallint NOT NULL, "fdaEnabled" smallint NOT NULL,
+  "maxRetries" smallint NOT NULL, "expiration" smallint NOT NULL, "maxDifferentPasswords" smallint NOT NULL,
+  "minimumLength" smallint NOT NULL, "requiresNumbers" smallint NOT NULL, "requiresSpecialCharacters" smallint NOT NULL,
+  "requiresUpperLowerCase" smallint NOT NULL, "authMode" smallint NOT NULL, "crc" integer NOT NULL);
+INSERT INTO "UserAdminSettings" VALUES (1, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0);
+CREATE TABLE "FdmEvent" ("id" bigserial PRIMARY KEY, "timestamp" timestamp NOT NULL, "eventCategory" smallint NOT NULL,
+  "eventId" smallint NOT NULL, "eventText" text NOT NULL, "userId" text NOT NULL, "userName" text NOT NULL,
+  "eventFlags" smallint NOT NULL, "deviceOrConfigurationRef" bigint, "crc" integer NOT NULL);
+
+CREATE FUNCTION insertUser("userId" varchar, "realName" varchar, "userRole" smallint, "userPassword" varchar, "changePassword" smallint,
+  "failedLogins" smallint, "loginTimestamp" timestamp, "passwordTimestamp" timestamp, "passwordEnabled" smallint) RETURNS bigint AS $$
+  INSERT INTO "User" ("userId", "name", "role", "password", "changePassword", "failedLogins", "loginTimestamp", "passwordTimestamp", "enabled")
+  VALUES ($1, $2, $3, $4, $5, $6, $7, $8, $9) RETURNING "id";
+$$ LANGUAGE sql;
+CREATE FUNCTION updateUser("userId" varchar, "realName" varchar, "userRole" smallint, "userPassword" varchar, "changePassword" smallint,
+  "failedLogins" smallint, "loginTimestamp" timestamp, "passwordTimestamp" timestamp, "passwordEnabled" smallint, "databaseId" bigint) RETURNS void AS $$
+  UPDATE "User" SET "userId" = $1, "name" = $2, "role" = $3, "password" = $4, "changePassword" = $5,
+    "failedLogins" = $6, "loginTimestamp" = $7, "passwordTimestamp" = $8, "enabled" = $9 WHERE "id" = $10;
+$$ LANGUAGE sql;
+CREATE FUNCTION deleteUser("databaseId" bigint) RETURNS void AS $$
+  DELETE FROM "User" WHERE "id" = $1;
+$$ LANGUAGE sql;
+CREATE FUNCTION selectAllUsers() RETURNS SETOF "User" AS $$
+  SELECT * FROM "User" ORDER BY "id";
+$$ LANGUAGE sql;
+CREATE FUNCTION selectUserByUserId("userId" varchar) RETURNS SETOF "User" AS $$
+  SELECT * FROM "User" u WHERE u."userId" = $1;
+$$ LANGUAGE sql;
+CREATE FUNCTION selectUserByDatabaseId("databaseId" bigint) RETURNS SETOF "User" AS $$
+  SELECT * FROM "User" WHERE "id" = $1;
+$$ LANGUAGE sql;
+CREATE FUNCTION selectOldPasswords("userRef" bigint) RETURNS TABLE ("password" text) AS $$
+  SELECT p."password" FROM "UserPassword" p WHERE p."userRef" = $1 ORDER BY p."passwordTimestamp" DESC, p."id" DESC;
+$$ LANGUAGE sql;
+CREATE FUNCTION insertUserPassword("userRef" bigint, "passwordTimestamp" timestamp, "userPassword" varchar) RETURNS bigint AS $$
+  INSERT INTO "UserPassword" ("userRef", "passwordTimestamp", "password") VALUES ($1, $2, $3) RETURNING "id";
+$$ LANGUAGE sql;
+CREATE FUNCTION updateUserPassword("userPassword" varchar, "databaseId" bigint, "passwordTimestamp" timestamp) RETURNS void AS $$
+  UPDATE "User" SET "password" = $1, "passwordTimestamp" = $3 WHERE "id" = $2;
+$$ LANGUAGE sql;
+CREATE FUNCTION selectUserAdminSettings() RETURNS SETOF "UserAdminSettings" AS $$
+  SELECT * FROM "UserAdminSettings" ORDER BY "id" LIMIT 1;
+$$ LANGUAGE sql;
+CREATE FUNCTION updateUserAdminSettings("maxRetries" smallint, "passwordExpiration" smallint, "minimumLength" smallint,
+  "requiresNumbers" smallint, "requiresUpperLowerCase" smallint, "requiresSpecialCharacters" smallint, "maxDifferentPasswords" smallint,
+  "passwordEnabled" smallint, "fdaEnabled" smallint, "authMode" smallint, "checksum" integer, "databaseId" integer) RETURNS void AS $$
+  UPDATE "UserAdminSettings" SET "maxRetries" = $1, "expiration" = $2, "minimumLength" = $3, "requiresNumbers" = $4,
+    "requiresUpperLowerCase" = $5, "requiresSpecialCharacters" = $6, "maxDifferentPasswords" = $7, "enabled" = $8,
+    "fdaEnabled" = $9, "authMode" = $10, "crc" = $11;
+$$ LANGUAGE sql;
+CREATE FUNCTION insertFdmEvent("timestmp" timestamp, "eventCategory" smallint, "eventId" smallint, "eventText" varchar,
+  "userId" varchar, "userName" varchar, "eventFlags" smallint, "deviceOrConfigurationRef" bigint, "checksum" integer) RETURNS void AS $$
+  INSERT INTO "FdmEvent" ("timestamp", "eventCategory", "eventId", "eventText", "userId", "userName", "eventFlags", "deviceOrConfigurationRef", "crc")
+  VALUES ($1, $2, $3, $4, $5, $6, $7, $8, $9);
+$$ LANGUAGE sql;
+CREATE FUNCTION selectFdmEvents() RETURNS SETOF "FdmEvent" AS $$
+  SELECT * FROM "FdmEvent" ORDER BY "timestamp", "id";
 $$ LANGUAGE sql;
 
 -- automatic jobs (the columns of the [AutomaticQuery] statements of the 015 entities)

@@ -7,6 +7,7 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using Jalvirio.Fdm.Automatic.InterProcessCommunication;
 using Jalvirio.Fdm.Automatic.WindowsService.Database;
+using ExportFileHandling = Jalvirio.Fdm.Automatic.WindowsService.Database.ExportFileHandling;
 using Jalvirio.Fdm.Automatic.WindowsService.Shared;
 using Jalvirio.Fdm.Common.AccessControlService;
 using Jalvirio.Fdm.Common.AuditTrailService;
@@ -123,7 +124,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
                 case ExportFileHandling.None:
                     return Common.Interfaces.Enums.FileExportMode.NoExport;
                 case ExportFileHandling.New:
-                    return Common.Interfaces.Enums.FileExportMode.New;
+                    return Common.Interfaces.Enums.FileExportMode.CreateNew;
                 case ExportFileHandling.Append:
                     return Common.Interfaces.Enums.FileExportMode.Append;
                 case ExportFileHandling.Override:
@@ -139,7 +140,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
             string appendix;
             switch (exportMode)
             {
-                case FileExportMode.New:
+                case FileExportMode.CreateNew:
                     appendix = string.Format(CultureInfo.InvariantCulture, "{0:0000}{1:00}{2:00}-{3:00}{4:00}{5:00}", start.Year, start.Month, start.Day, start.Hour, start.Minute, start.Second);
                     return string.Format("{0}_{1}{2}", newFileName, appendix, fileExt);
                 default:
@@ -156,19 +157,19 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
                 {
                     newFileName = newFileName + "_" + ReplaceSpecialCharacters(batch.Description);
                 }
-                if (IsBatchKeyEnabled(_pdfExportSettings.Batchnaming, PdfBatchNamingKeys.Batchname) && !string.IsNullOrEmpty(batch.Name))
+                if (IsBatchKeyEnabled(_pdfExportSettings.Batchnaming, PdfBatchNamingKeys.AddBatchName) && !string.IsNullOrEmpty(batch.Name))
                 {
                     newFileName = newFileName + "_" + ReplaceSpecialCharacters(batch.Name);
                 }
-                if (IsBatchKeyEnabled(_pdfExportSettings.Batchnaming, PdfBatchNamingKeys.BatchnumberOperator) && !string.IsNullOrEmpty(batch.BatchNumber))
+                if (IsBatchKeyEnabled(_pdfExportSettings.Batchnaming, PdfBatchNamingKeys.AddBatchNumber) && !string.IsNullOrEmpty(batch.BatchNumber))
                 {
                     newFileName = newFileName + "_" + batch.BatchNumber;
                 }
-                if (IsBatchKeyEnabled(_pdfExportSettings.Batchnaming, PdfBatchNamingKeys.Datetime))
+                if (IsBatchKeyEnabled(_pdfExportSettings.Batchnaming, PdfBatchNamingKeys.UseBatchTime))
                 {
                     newFileName = newFileName + "_" + string.Format(CultureInfo.InvariantCulture, "{0:0000}{1:00}{2:00}-{3:00}{4:00}{5:00}", batch.StartTime.Year, batch.StartTime.Month, batch.StartTime.Day, batch.StartTime.Hour, batch.StartTime.Minute, batch.StartTime.Second);
                 }
-                else if (exportMode == FileExportMode.New)
+                else if (exportMode == FileExportMode.CreateNew)
                 {
                     newFileName = newFileName + "_" + string.Format(CultureInfo.InvariantCulture, "{0:0000}{1:00}{2:00}-{3:00}{4:00}{5:00}", start.Year, start.Month, start.Day, start.Hour, start.Minute, start.Second);
                 }
@@ -176,7 +177,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
             }
             switch (exportMode)
             {
-                case FileExportMode.New:
+                case FileExportMode.CreateNew:
                     var appendix = string.Format(CultureInfo.InvariantCulture, "{0:0000}{1:00}{2:00}-{3:00}{4:00}{5:00}", start.Year, start.Month, start.Day, start.Hour, start.Minute, start.Second);
                     return string.Format("{0}_{1}{2}", newFileName, appendix, fileExt);
                 default:
@@ -388,7 +389,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
         }
         public override bool Execute()
         {
-            var historyExecutedInfo = AutomaticExecutedInfoKey.Successful;
+            var historyExecutedInfo = AutomaticExecutedInfoKey.Ok;
             var historyWarningsChanged = 0;
             try
             {

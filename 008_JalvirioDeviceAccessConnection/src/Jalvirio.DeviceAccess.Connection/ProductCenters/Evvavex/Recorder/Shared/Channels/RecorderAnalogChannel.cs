@@ -38,7 +38,11 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
             Max,
             EnvelopeCurve,
             Counter,
-            InstantAndCounter
+            InstantAndCounter,
+            CalculatedByInputValues,
+            TotalPositive,
+            TotalPositiveDivide1000,
+            TotalPositiveMinusNegative
         }
 
         protected RecorderAnalogChannel()

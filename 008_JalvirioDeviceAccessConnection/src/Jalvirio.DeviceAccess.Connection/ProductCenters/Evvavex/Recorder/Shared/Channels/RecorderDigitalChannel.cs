@@ -17,7 +17,15 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
             OperationalTime,
             EventAndOperationTime,
             QuantityFromTime,
-            ProfibusDB
+            ProfibusDB,
+            ActualValue,
+            MaxOffValue,
+            MinOnValue,
+            NoValue,
+            OnOffValue,
+            TotalOffValue,
+            TotalOnValue,
+            TotalValue
         }
         #endregion
 

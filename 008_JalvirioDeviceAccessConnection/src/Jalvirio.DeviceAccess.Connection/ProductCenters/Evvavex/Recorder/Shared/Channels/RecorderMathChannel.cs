@@ -18,7 +18,14 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
             Envelope,
             DigitalState,
             DigitalCounter,
-            DigitalOperationTime
+            DigitalOperationTime,
+            Add,
+            And,
+            Difference,
+            Multiply,
+            Or,
+            Substract,
+            TimeDelay
         };
 
         public enum MathChannelInput
