@@ -112,7 +112,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
 
                     if ( storedChecksum != calculatedChecksum || report.DataIntegrity.IsChecksumInvalid( ) )
                     {
-                      report.DataIntegrity = report.DataIntegrity | DataIntegrityType.InvalidChecksum;
+                      report.DataIntegrity = report.DataIntegrity | DataIntegrityType.ChecksumInvalid;
                       isValid = false;
                     }
 

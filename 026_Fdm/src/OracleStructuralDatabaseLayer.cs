@@ -20,7 +20,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
 {
     #region OracleStructuralDatabaseLayer
 
-    internal class OracleStructuralDatabaseLayer : IStructuralDatabaseLayer
+    internal partial class OracleStructuralDatabaseLayer : IStructuralDatabaseLayer
     {
         #region private fields
 
@@ -242,7 +242,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                                         var crc = Convert.ToInt32(row["crc"], CultureInfo.InvariantCulture);
                                         var calcChk = Checksum.CalculateChecksum(settings);
                                         var isValid = crc == calcChk || crc == 0; // 0 for backwards compatibility => no crc
-                                        settings.DataIntegrity = isValid ? Interfaces.Enums.DataIntegrityType.Valid : Interfaces.Enums.DataIntegrityType.Invalid;
+                                        settings.DataIntegrity = isValid ? Jalvirio.Fdm.Common.Interfaces.Enums.DataIntegrityType.OriginalData : Jalvirio.Fdm.Common.Interfaces.Enums.DataIntegrityType.Invalid;
                                             
                                         return settings;
                                     }

@@ -125,7 +125,7 @@ namespace Jalvirio.Fdm.Common.ArchivService
 
             var executionResultState = GetImportActivityResultState();
 
-            if (executionResultState.Equals(ActivityResultState.Failed))
+            if (executionResultState.Equals(ActivityResultState.Error))
             {
                 _archivService.RaiseActionFailedEvent();
             }
@@ -144,7 +144,7 @@ namespace Jalvirio.Fdm.Common.ArchivService
                     {
                     }
 
-                    trail.CreateAuditTrailEvent(AuditTrailEventType.ImportCsv, fileName);
+                    trail.CreateAuditTrailEvent(AuditTrailEventType.ArchivingImportCSV, fileName);
                 }
 
                 _archivService.RaiseActionCompleteEvent(executionResultState, _resultInfo, null);
@@ -174,7 +174,7 @@ namespace Jalvirio.Fdm.Common.ArchivService
 
             var executionResultState = GetImportActivityResultState();
 
-            if (executionResultState.Equals(ActivityResultState.Failed))
+            if (executionResultState.Equals(ActivityResultState.Error))
             {
                 _archivService.RaiseActionFailedEvent();
             }
@@ -193,7 +193,7 @@ namespace Jalvirio.Fdm.Common.ArchivService
                     {
                     }
 
-                    trail.CreateAuditTrailEvent(AuditTrailEventType.ImportXls, fileName);
+                    trail.CreateAuditTrailEvent(AuditTrailEventType.ArchivingImportExcel, fileName);
                 }
 
                 _archivService.RaiseActionCompleteEvent(executionResultState, _resultInfo, null);
@@ -280,7 +280,7 @@ namespace Jalvirio.Fdm.Common.ArchivService
             else
                 Logger.Error(ex, message);
 
-            SetImportActivityResultState(ActivityResultState.Failed);
+            SetImportActivityResultState(ActivityResultState.Error);
         }
 
         /// <summary>
@@ -291,7 +291,7 @@ namespace Jalvirio.Fdm.Common.ArchivService
         {
             Logger.Error(message);
 
-            SetImportActivityResultState(ActivityResultState.Failed);
+            SetImportActivityResultState(ActivityResultState.Error);
         }
 
         /// <summary>
@@ -831,7 +831,7 @@ namespace Jalvirio.Fdm.Common.ArchivService
 
             measurement.Timestamp = timestamp;
             measurement.MeasurementType = Interfaces.BusinessEntities.MeasurementType.Imported;
-            measurement.Limit = LimitType.NoLimitProfile;
+            measurement.Limit = LimitType.Ok;
             measurement.State = StateType.Unknown;
 
             float analogValue;

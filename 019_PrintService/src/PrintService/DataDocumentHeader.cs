@@ -211,7 +211,7 @@ namespace Jalvirio.Fdm.Common.PrintService
                 IPeriod timeLapse = timeSlots[i];
 
                 headerText.AppendFormat(CultureInfo.InvariantCulture, "{0}: ", Resources.PrintService.Resources.Str_TimeSpan);
-                if (timeLapse.Range == PeriodRange.AllData)
+                if (timeLapse.Range == PeriodRange.RangeAllDataAvailable)
                 {
                     headerText.Append(Resources.SharedUserInterface.Resources.Str_RangeAllDataAvailable);
                     rowCount++;

@@ -50,7 +50,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Batch
                 for (int i = 0; i < batchBindingDataManager.ChannelReportColumnInfos.Count; i++)
                 {
                     var info = batchBindingDataManager.ChannelReportColumnInfos[i];
-                    int index = _grid.Columns.Add("ChannelReport" + i, info.Channel.Name + " " + info.UnboundColumnType);
+                    int index = _grid.Columns.Add("ChannelReport" + i, info.Channel.Tag + " " + info.UnboundColumnType);
                     foreach (DataGridViewRow row in _grid.Rows)
                     {
                         object[] values;

@@ -83,6 +83,41 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Properties {
             }
         }
         
+        public static System.Drawing.Bitmap AutomaticBinJob {
+            get {
+                object obj = ResourceManager.GetObject("AutomaticBinJob", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        public static System.Drawing.Bitmap AutomaticCertificateJob {
+            get {
+                object obj = ResourceManager.GetObject("AutomaticCertificateJob", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        public static System.Drawing.Bitmap AutomaticDeleteJob {
+            get {
+                object obj = ResourceManager.GetObject("AutomaticDeleteJob", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        public static System.Drawing.Bitmap AutomaticReadJob {
+            get {
+                object obj = ResourceManager.GetObject("AutomaticReadJob", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        public static System.Drawing.Bitmap AutomaticTimeSyncJob {
+            get {
+                object obj = ResourceManager.GetObject("AutomaticTimeSyncJob", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
         public static System.Drawing.Bitmap back {
             get {
                 object obj = ResourceManager.GetObject("back", resourceCulture);
@@ -107,6 +142,13 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Properties {
         public static System.Drawing.Bitmap cut {
             get {
                 object obj = ResourceManager.GetObject("cut", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        public static System.Drawing.Bitmap DataInformation {
+            get {
+                object obj = ResourceManager.GetObject("DataInformation", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
@@ -174,6 +216,13 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Properties {
             }
         }
         
+        public static System.Drawing.Bitmap Logbook {
+            get {
+                object obj = ResourceManager.GetObject("Logbook", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
         public static System.Drawing.Bitmap LogbookDisabled {
             get {
                 object obj = ResourceManager.GetObject("LogbookDisabled", resourceCulture);
@@ -216,6 +265,20 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Properties {
             }
         }
         
+        public static System.Drawing.Bitmap PDF_24 {
+            get {
+                object obj = ResourceManager.GetObject("PDF_24", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        public static System.Drawing.Bitmap print {
+            get {
+                object obj = ResourceManager.GetObject("print", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
         public static System.Drawing.Bitmap processCell {
             get {
                 object obj = ResourceManager.GetObject("processCell", resourceCulture);
@@ -244,6 +307,13 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Properties {
             }
         }
         
+        public static System.Drawing.Bitmap SettingsConnection {
+            get {
+                object obj = ResourceManager.GetObject("SettingsConnection", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
         public static System.Drawing.Bitmap site {
             get {
                 object obj = ResourceManager.GetObject("site", resourceCulture);
@@ -254,6 +324,13 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Properties {
         public static System.Drawing.Bitmap Speicherkarte_32 {
             get {
                 object obj = ResourceManager.GetObject("Speicherkarte_32", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        public static System.Drawing.Bitmap TimeZone {
+            get {
+                object obj = ResourceManager.GetObject("TimeZone", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
             }
         }

@@ -1,6 +1,5 @@
 using System;
 using Jalvirio.Fdm.Common.BusinessEntities.Database;
-using Jalvirio.Fdm.Common.BusinessEntities.TemplateService;
 using Oracle.DataAccess.Client;
 using Jalvirio.Fdm.Common.Interfaces.Exceptions;
 using System.Data;

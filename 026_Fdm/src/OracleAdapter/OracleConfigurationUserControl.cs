@@ -326,7 +326,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                 _reportingTestInfoLabel.Appearance.ForeColor = Color.Green;
                 _reportingTestInfoLabel.Text = DataResources.ReportSettingsSuccessful;
             }
-            else if ((connectionState & ReportingSettingsErrorCode.ReportServerNotAvailable) != 0)
+            else if ((connectionState & ReportingSettingsErrorCode.ErrorReportingServerNotAvailable) != 0)
             {
                 _reportingTestInfoLabel.Appearance.ForeColor = Color.Red;
                 _reportingTestInfoLabel.Text = DataResources.ReportSettingsErrorReportingServerNotAvailable;
@@ -337,7 +337,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                 _reportingTestInfoLabel.Appearance.ForeColor = Color.Red;
                 _reportingTestInfoLabel.Text = DataResources.ReportSettingsErrorCannotConnectToDatabase;
             }
-            else if ((connectionState & ReportingSettingsErrorCode.ReadonlyUserHasTooManyAccessRights) == ReportingSettingsErrorCode.ReadonlyUserHasTooManyAccessRights)
+            else if ((connectionState & ReportingSettingsErrorCode.WarningReadonlyUserHasTooManyAccessRights) == ReportingSettingsErrorCode.WarningReadonlyUserHasTooManyAccessRights)
             {
                 _reportingTestInfoLabel.Appearance.ForeColor = Color.DarkOrange;
                 _reportingTestInfoLabel.Text = DataResources.ReportSettingsWarningReadonlyUserHasTooManyAccessRights;

@@ -454,7 +454,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                                         // the user defined project folder as parent
                                         long topNodeId = useParentNode ? parentNode.DatabaseId : PostgreStructuralDatabaseLayerHelper.GetPlantNodeRootId(connection, transaction);
 
-                                        createdNode = PostgreStructuralDatabaseLayerHelper.CreatePlantNodeAddTo(topNodeId, deviceInfo.PlantNodeName, PlantNodeType.Configuration, newDevice.DatabaseId, command);
+                                        createdNode = PostgreStructuralDatabaseLayerHelper.CreatePlantNodeAddTo(topNodeId, deviceInfo.PlantNodeName, PlantNodeType.Device, newDevice.DatabaseId, command);
                                         createConfigurationStatus = CreateDeviceStatus.Saved;
                                     }
                                 }
@@ -609,7 +609,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                                         // the user defined project folder as parent
                                         long topNodeId = useParentNode ? parentNode.DatabaseId : PostgreStructuralDatabaseLayerHelper.GetPlantNodeRootId(connection, transaction);
 
-                                        createdNode = PostgreStructuralDatabaseLayerHelper.CreatePlantNodeAddTo(topNodeId, deviceInfo.PlantNodeName, PlantNodeType.Configuration, newDevice.DatabaseId, command);
+                                        createdNode = PostgreStructuralDatabaseLayerHelper.CreatePlantNodeAddTo(topNodeId, deviceInfo.PlantNodeName, PlantNodeType.Device, newDevice.DatabaseId, command);
                                         createConfigurationStatus = CreateDeviceStatus.Saved;
                                     }
                                 }

@@ -193,7 +193,7 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
                                     }
                                     else if (isKindAvailable)
                                     {
-                                        if (kind.IsExternal())
+                                        if (AnalyisTypeCheck.IsExternal(kind))
                                         {
                                             command.CommandText = SqlProperties.MSResources.Sql_SelectAnalogChannelReportBatchWithKind;
                                         }
@@ -260,9 +260,9 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
 
                                             // Extract flags from the database value
                                             byte flagData = Convert.ToByte(row["flags"], CultureInfo.InvariantCulture);
-                                            report.IsAdditionalHour = flagData.IsAdditionalHour();
+                                            report.IsAdditionalHour = DatabaseHelper.IsAdditionalHour(flagData);
 
-                                            if (!isKindAvailable || kind.IsExternal())
+                                            if (!isKindAvailable || AnalyisTypeCheck.IsExternal(kind))
                                             {
                                                 if (!row.IsNull(30))
                                                 {

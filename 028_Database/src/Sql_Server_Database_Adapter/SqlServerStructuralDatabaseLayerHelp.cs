@@ -1313,7 +1313,7 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
             command.Parameters.Clear();
             command.Parameters.AddWithValue("@groupRef", groupId);
             command.Parameters.AddWithValue("@channelNumber", channelInGroup.Number);
-            command.Parameters.AddWithValue("@channelType", DatabaseHelper.GetChannelType(channelInGroup));
+            command.Parameters.AddWithValue("@channelType", channelInGroup.IsAnalog ? (byte)0 : (byte)1);
 
 
             command.ExecuteNonQuery();

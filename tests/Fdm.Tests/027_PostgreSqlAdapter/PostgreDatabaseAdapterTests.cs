@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
+using Jalvirio.Fdm.Common.AccessControlService;
 using Jalvirio.Fdm.Common.BusinessEntities;
 using Jalvirio.Fdm.Common.BusinessEntities.Automatic;
 using Jalvirio.Fdm.Common.BusinessEntities.Reports;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Reports;
+using Jalvirio.Fdm.Common.Interfaces;
 using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
 using Jalvirio.Fdm.Database.PostgreSqlAdapter;
 using Npgsql;
@@ -224,6 +226,35 @@ namespace Fdm.Tests.PostgreSqlAdapter
             Assert.Equal(2f, read.Results[1].Average);
             Assert.Equal(AnalysisType.Hour1, read.Results[1].AnalysisKind);
             Assert.True(read.IsChecksumValid);
+        }
+            [Fact]
+        public void StructuralLayer_StoresADeviceWithItsConfigurationOnce_AndReadsItBack()
+        {
+            var adapter = new PostgreDatabaseAdapter(_setting);
+            adapter.UpdateDatabaseSchema(false);
+            var databaseService = new InterfaceFake<IDatabaseService>()
+                .Returns("get_IsDatabaseLayerAvailable", true)
+                .Returns("get_StructuralDatabaseLayer", adapter.StructuralDatabaseLayer);
+            var accessControl = new AccessControlService(databaseService.Object);
+            var deviceInfo = new DeviceInfo
+            {
+                Name = "Recorder", HumanReadableDeviceName = "Recorder 1", PlantNodeName = "Recorder 1", DeviceType = DeviceType.MemographM,
+                SerialNumber = "SN-1", VersionNumber = "1.0", OnlineSetting = new OnlineCommunicationSetting(string.Empty),
+                OrderCode = string.Empty, OrderIdent = string.Empty, ProgramInformation = string.Empty, EnpVersion = string.Empty
+            };
+            var configInfo = new ConfigurationInfo { Tag = "cfg", PlantNodeName = "cfg", ConfigNumber = 1 };
+            configInfo.AddChannels(new IChannel[] { new AnalogChannel { ChannelNumber = 1, Tag = "T1", MeasurementUnit = "C", IntegrationDimension = string.Empty } });
+
+            var layer = adapter.StructuralDatabaseLayer;
+            var created = layer.CreateIfNewDevice(accessControl, deviceInfo, configInfo);
+            var again = layer.CreateIfNewDevice(accessControl, deviceInfo, configInfo);
+            var read = layer.GetDevice(created.Device.DatabaseId);
+
+            Assert.Equal(created.Device.DatabaseId, again.Device.DatabaseId);
+            Assert.Equal(1, Convert.ToInt32(Scalar("SELECT COUNT(*) FROM \"Configuration\";")));
+            Assert.Equal("SN-1", read.Result.SerialNumber);
+            Assert.Single(read.Result.Configurations);
+            Assert.Equal("T1", read.Result.Configurations[0].Channels[0].Tag);
         }
     }
 }

@@ -102,7 +102,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Settings
                         if (_cancellationToken.IsCancellationRequested)
                         {
                             zip.CloseArchive();
-                            _info.Add(new SettingsProgressResult(SettingsResult.Canceled, settingsFile.Category, Resources.ExportSettings_CanceledByUser, _options.FileName));
+                            _info.Add(new SettingsProgressResult(SettingsResult.Cancel, settingsFile.Category, Resources.ExportSettings_CanceledByUser, _options.FileName));
                             _progress.OnCompleted(_info);
 
                             return;

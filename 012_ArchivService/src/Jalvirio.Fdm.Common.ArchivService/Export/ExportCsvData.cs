@@ -45,10 +45,10 @@ namespace Jalvirio.Fdm.Common.ArchivService.Export
                 case ColumnSeparatorTypes.Semicolon:
                     _delimiter = ';'.ToString(CultureInfo.InvariantCulture);
                     break;
-                case ColumnSeparatorTypes.Spaces:
+                case ColumnSeparatorTypes.Space:
                     _delimiter = ' '.ToString(CultureInfo.InvariantCulture);
                     break;
-                case ColumnSeparatorTypes.Tabulators:
+                case ColumnSeparatorTypes.Tabulator:
                     _delimiter = '\t'.ToString(CultureInfo.InvariantCulture);
                     break;
             }

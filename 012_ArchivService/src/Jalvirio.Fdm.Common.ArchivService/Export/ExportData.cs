@@ -215,7 +215,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Export
             string template;
             switch (analysisType)
             {
-                case AnalysisType.InstantaneousValue:
+                case AnalysisType.Instantaneous:
                     if (showTimestamp) template = Resources.ExportInstantaneousChannelReportWithTimeStampFileName;
                     else template = Resources.ExportInstantaneousChannelReportFileName;
                     break;
@@ -223,19 +223,19 @@ namespace Jalvirio.Fdm.Common.ArchivService.Export
                     if (showTimestamp) template = Resources.ExportIntermediateChannelReportWithTimeStampFileName;
                     else template = Resources.ExportIntermediateChannelReportFileName;
                     break;
-                case AnalysisType.DailyIntegration:
+                case AnalysisType.Daily:
                     if (showTimestamp) template = Resources.ExportDailyChannelReportWithTimeStampFileName;
                     else template = Resources.ExportDailyChannelReportFileName;
                     break;
-                case AnalysisType.WeeklyIntegration:
+                case AnalysisType.Weekly:
                     if (showTimestamp) template = Resources.ExportWeeklyChannelReportWithTimeStampFileName;
                     else template = Resources.ExportWeeklyChannelReportFileName;
                     break;
-                case AnalysisType.MonthlyIntegration:
+                case AnalysisType.Monthly:
                     if (showTimestamp) template = Resources.ExportMonthlyChannelReportWithTimeStampFileName;
                     else template = Resources.ExportMonthlyChannelReportFileName;
                     break;
-                case AnalysisType.YearlyIntegration:
+                case AnalysisType.Yearly:
                     if (showTimestamp) template = Resources.ExportYearlyChannelReportWithTimeStampFileName;
                     else template = Resources.ExportYearlyChannelReportFileName;
                     break;
@@ -243,59 +243,59 @@ namespace Jalvirio.Fdm.Common.ArchivService.Export
                     if (showTimestamp) template = Resources.ExportExternalChannelReportWithTimeStampFileName;
                     else template = Resources.ExportExternalChannelReportFileName;
                     break;
-                case AnalysisType.CutOff:
+                case AnalysisType.CutOffDate:
                     if (showTimestamp) template = Resources.ExportCutoffChannelReportWithTimeStampFileName;
                     else template = Resources.ExportCutoffChannelReportFileName;
                     break;
-                case AnalysisType.MinuteEveryMinute:
+                case AnalysisType.Min1:
                     template = GetMinuteTypeFilenameTemplate(1, showTimestamp);
                     break;
-                case AnalysisType.MinuteTwoMinutes:
+                case AnalysisType.Min2:
                     template = GetMinuteTypeFilenameTemplate(2, showTimestamp);
                     break;
-                case AnalysisType.MinuteThreeMinutes:
+                case AnalysisType.Min3:
                     template = GetMinuteTypeFilenameTemplate(3, showTimestamp);
                     break;
-                case AnalysisType.MinuteFourMinutes:
+                case AnalysisType.Min4:
                     template = GetMinuteTypeFilenameTemplate(4, showTimestamp);
                     break;
-                case AnalysisType.MinuteFiveMinutes:
+                case AnalysisType.Min5:
                     template = GetMinuteTypeFilenameTemplate(5, showTimestamp);
                     break;
-                case AnalysisType.MinuteTenMinutes:
+                case AnalysisType.Min10:
                     template = GetMinuteTypeFilenameTemplate(10, showTimestamp);
                     break;
-                case AnalysisType.MinuteFifteenMinutes:
+                case AnalysisType.Min15:
                     template = GetMinuteTypeFilenameTemplate(15, showTimestamp);
                     break;
-                case AnalysisType.MinuteThirtyMinutes:
+                case AnalysisType.Min30:
                     template = GetMinuteTypeFilenameTemplate(30, showTimestamp);
                     break;
-                case AnalysisType.HourlyOneHour:
+                case AnalysisType.Hour1:
                     template = GetHourTypeFilenameTemplate(1, showTimestamp);
                     break;
-                case AnalysisType.HourlyTwoHours:
+                case AnalysisType.Hour2:
                     template = GetHourTypeFilenameTemplate(2, showTimestamp);
                     break;
-                case AnalysisType.HourlyThreeHours:
+                case AnalysisType.Hour3:
                     template = GetHourTypeFilenameTemplate(3, showTimestamp);
                     break;
-                case AnalysisType.HourlyFourHours:
+                case AnalysisType.Hour4:
                     template = GetHourTypeFilenameTemplate(4, showTimestamp);
                     break;
-                case AnalysisType.HourlySixHours:
+                case AnalysisType.Hour6:
                     template = GetHourTypeFilenameTemplate(6, showTimestamp);
                     break;
-                case AnalysisType.HourlyEightHours:
+                case AnalysisType.Hour8:
                     template = GetHourTypeFilenameTemplate(8, showTimestamp);
                     break;
-                case AnalysisType.HourlyTwelveHours:
+                case AnalysisType.Hour12:
                     template = GetHourTypeFilenameTemplate(12, showTimestamp);
                     break;
-                case AnalysisType.IntermediateX2:
-                case AnalysisType.IntermediateX3:
-                case AnalysisType.IntermediateX4:
-                    int divider = ((int)analysisType - (int)AnalysisType.IntermediateX2) + 2;
+                case AnalysisType.Intermediate2:
+                case AnalysisType.Intermediate3:
+                case AnalysisType.Intermediate4:
+                    int divider = ((int)analysisType - (int)AnalysisType.Intermediate2) + 2;
                     if (showTimestamp) template = string.Format(CultureInfo.InvariantCulture, Resources.ExportIntermediateXChannelReportWithTimeStampFileName, "{0}", "{1}", divider);
                     else template = string.Format(CultureInfo.InvariantCulture, Resources.ExportIntermediateXChannelReportFileName, "{0}", divider);
                     break;

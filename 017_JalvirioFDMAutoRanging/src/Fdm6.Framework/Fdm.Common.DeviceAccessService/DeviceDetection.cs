@@ -187,8 +187,8 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
                     _setting.DeviceAddress,
                     _setting.EthernetServerAddress,
                     _setting.EthernetPort.Value,
-                    ref client,
-                    ref deviceInfo);
+                    out client,
+                    out deviceInfo);
 
                 if (client != null && client.IsConnected)
                 {
@@ -250,8 +250,8 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
             {
                 var canConnect = _deviceAccessConnector.CanConnectSerialDevice(
                     _setting.DeviceAddress,
-                    ref client,
-                    ref deviceInfo);
+                    out client,
+                    out deviceInfo);
                 if (!canConnect)
                 {
                     RaiseDeviceDetectionFinished(DeviceDetectionState.Error);
@@ -326,7 +326,7 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
             IDeviceClient client = null;
             try
             {
-                var foundDevices = this._deviceAccessConnector.GetAllConnectedUSBDevices(ref client);
+                var foundDevices = this._deviceAccessConnector.GetAllConnectedUSBDevices(out client);
                 if (foundDevices == null || foundDevices.Count == 0)
                 {
                     RaiseDeviceDetectionFinished(DeviceDetectionState.Error);

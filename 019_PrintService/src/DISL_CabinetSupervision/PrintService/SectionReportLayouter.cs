@@ -575,7 +575,7 @@ namespace Jalvirio.Fdm.Common.PrintService
 
 				string periodText;
 
-				if (period.Period.Range == PeriodRange.AllDataAvailable)
+				if (period.Period.Range == PeriodRange.RangeAllDataAvailable)
 				{
 					periodText = Jalvirio.Fdm.Common.Resources.SharedUserInterface.Resources.Str_RangeAllDataAvailable;
 				}

@@ -115,7 +115,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.FileDialog
 
             if (visualizationTemplate.ContainsBatchSetting)
             {
-                _isValuesEnabled = (visualizationTemplate.TemplateType == TemplateType.Value);
+                _isValuesEnabled = (visualizationTemplate.TemplateType == AnalysisType.RawData);
                 _isReportsEnabled = true;
             }
             else if (visualizationTemplate.IsReportTemplate)

@@ -3,30 +3,17 @@ using System.Data;
 using System.Globalization;
 
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Blocks;
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Contracts;
 using Jalvirio.Fdm.Common.BusinessEntities.DataConversion;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
 using Jalvirio.Fdm.Common.BusinessEntities;
 using Oracle.DataAccess.Client;
-using Jalvirio.Fdm.Common.LogHistory;
 using Jalvirio.Fdm.Database.GenericAdapter;
 using Jalvirio.Fdm.Database.OracleAdapter.Properties;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Probenehmer;
-using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Probenehmer.Calibration;
-using Jalvirio.Fdm.Common.Interfaces.PerformanceValidation;
-using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Logbook;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.IO;
 using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
-using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Probenehmer.Information;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Blocks.AnalyzerCalibrationBlocks;
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Blocks.DosingCalibrationBlocks;
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Contracts.Sampling;
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Contracts.Calibration;
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Contracts.Analysis;
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Contracts.Logbook;
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.DataCompression;
-using Jalvirio.Fdm.Interfaces;
 namespace Jalvirio.Fdm.Database.OracleAdapter
 {
     internal partial class OracleMeasurementDatabaseLayer : IMeasurementDatabaseLayer
@@ -127,7 +114,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                 command.Parameters.Clear();
                 command.Parameters.Add(new OracleParameter("logbookRef", OracleDbType.Int64)); command.Parameters[0].Value = logbookRef;
                 command.Parameters.Add(new OracleParameter("calibrationNumber", OracleDbType.Int16)); command.Parameters[1].Value = count;
-                command.Parameters.Add(new OracleParameter("resultType", OracleDbType.Int16)); command.Parameters[2].Value = (int)CalibrationResultType.CalAdditionalInfo;
+                command.Parameters.Add(new OracleParameter("resultType", OracleDbType.Int16)); command.Parameters[2].Value = (int)CalibrationResultType.AdditionalInfo;
                 command.Parameters.Add(new OracleParameter("calibrationData", OracleDbType.Blob, buffer.Length)); command.Parameters[3].Value = buffer;
                 command.Parameters.Add(new OracleParameter("dataIntegrity", OracleDbType.Int16)); command.Parameters[4].Value = wrapper.DataIntegrity;
                 command.Parameters.Add(new OracleParameter("checksum", OracleDbType.Int32)); command.Parameters[5].Value = Checksum.CalculateChecksum(additionalInfoBlock);
@@ -155,7 +142,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                 command.Parameters.Clear();
                 command.Parameters.Add(new OracleParameter("logbookRef", OracleDbType.Int64)); command.Parameters[0].Value = logbookRef;
                 command.Parameters.Add(new OracleParameter("calibrationNumber", OracleDbType.Int16)); command.Parameters[1].Value = count;
-                command.Parameters.Add(new OracleParameter("resultType", OracleDbType.Int16)); command.Parameters[2].Value = (int)CalibrationResultType.CalPoint;
+                command.Parameters.Add(new OracleParameter("resultType", OracleDbType.Int16)); command.Parameters[2].Value = (int)CalibrationResultType.PointData;
                 command.Parameters.Add(new OracleParameter("calibrationData", OracleDbType.Blob, buffer.Length)); command.Parameters[3].Value = buffer;
                 command.Parameters.Add(new OracleParameter("dataIntegrity", OracleDbType.Int16)); command.Parameters[4].Value = wrapper.DataIntegrity;
                 command.Parameters.Add(new OracleParameter("checksum", OracleDbType.Int32)); command.Parameters[5].Value = Checksum.CalculateChecksum(pointBlock);
@@ -244,7 +231,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                 command.Parameters.Clear();
                 command.Parameters.Add(new OracleParameter("logbookRef", OracleDbType.Int64)); command.Parameters[0].Value = logbookRef;
                 command.Parameters.Add(new OracleParameter("calibrationNumber", OracleDbType.Int16)); command.Parameters[1].Value = count;
-                command.Parameters.Add(new OracleParameter("resultType", OracleDbType.Int16)); command.Parameters[2].Value = (int)CalibrationResultType.CalDataSet;
+                command.Parameters.Add(new OracleParameter("resultType", OracleDbType.Int16)); command.Parameters[2].Value = (int)CalibrationResultType.DataSet;
                 command.Parameters.Add(new OracleParameter("calibrationData", OracleDbType.Blob, buffer.Length)); command.Parameters[3].Value = buffer;
                 command.Parameters.Add(new OracleParameter("dataIntegrity", OracleDbType.Int16)); command.Parameters[4].Value = wrapper.DataIntegrity;
                 command.Parameters.Add(new OracleParameter("checksum", OracleDbType.Int32)); command.Parameters[5].Value = Checksum.CalculateChecksum(dataSet);
@@ -273,7 +260,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                 command.Parameters.Clear();
                 command.Parameters.Add(new OracleParameter("logbookRef", OracleDbType.Int64)); command.Parameters[0].Value = logbookRef;
                 command.Parameters.Add(new OracleParameter("calibrationNumber", OracleDbType.Int16)); command.Parameters[1].Value = count;
-                command.Parameters.Add(new OracleParameter("resultType", OracleDbType.Int16)); command.Parameters[2].Value = (int)CalibrationResultType.CalStandardAddition;
+                command.Parameters.Add(new OracleParameter("resultType", OracleDbType.Int16)); command.Parameters[2].Value = (int)CalibrationResultType.StandardAddition;
                 command.Parameters.Add(new OracleParameter("calibrationData", OracleDbType.Blob, buffer.Length)); command.Parameters[3].Value = buffer;
                 command.Parameters.Add(new OracleParameter("dataIntegrity", OracleDbType.Int16)); command.Parameters[4].Value = wrapper.DataIntegrity;
                 command.Parameters.Add(new OracleParameter("checksum", OracleDbType.Int32)); command.Parameters[5].Value = Checksum.CalculateChecksum(standardAdditionBlock);
@@ -301,7 +288,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                 command.Parameters.Clear();
                 command.Parameters.Add(new OracleParameter("logbookRef", OracleDbType.Int64)); command.Parameters[0].Value = logbookRef;
                 command.Parameters.Add(new OracleParameter("calibrationNumber", OracleDbType.Int16)); command.Parameters[1].Value = count;
-                command.Parameters.Add(new OracleParameter("resultType", OracleDbType.Int16)); command.Parameters[2].Value = (int)CalibrationResultType.CalSample;
+                command.Parameters.Add(new OracleParameter("resultType", OracleDbType.Int16)); command.Parameters[2].Value = (int)CalibrationResultType.Sample;
                 command.Parameters.Add(new OracleParameter("calibrationData", OracleDbType.Blob, buffer.Length)); command.Parameters[3].Value = buffer;
                 command.Parameters.Add(new OracleParameter("dataIntegrity", OracleDbType.Int16)); command.Parameters[4].Value = wrapper.DataIntegrity;
                 command.Parameters.Add(new OracleParameter("checksum", OracleDbType.Int32)); command.Parameters[5].Value = Checksum.CalculateChecksum(sample);

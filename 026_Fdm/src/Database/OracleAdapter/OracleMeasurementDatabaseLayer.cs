@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
-using Jalvirio.Fdm.Common.BusinessEntities.Analysis;
 using Jalvirio.Fdm.Common.BusinessEntities.DataConversion;
 using Jalvirio.Fdm.Common.BusinessEntities.Database;
 using Jalvirio.Fdm.Common.BusinessEntities;
@@ -12,8 +11,6 @@ using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Jalvirio.Fdm.Common.Interfaces.Exceptions;
 using Oracle.DataAccess.Client;
 using Jalvirio.Fdm.Database.OracleAdapter.Properties;
-using Jalvirio.Fdm.Common.Interfaces.Services;
-using Jalvirio.Fdm.Common.BusinessEntities.FlagAndStatusHelper;
 
 namespace Jalvirio.Fdm.Database.OracleAdapter
 {
@@ -101,7 +98,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
 											var checksum = Checksum.CalculateChecksum(deviceEvent);
 											if (crc != checksum || deviceEvent.DataIntegrity.IsChecksumInvalid())
 											{
-												deviceEvent.DataIntegrity |= DataIntegrityType.ChecksumDataInvalid;
+												deviceEvent.DataIntegrity |= DataIntegrityType.ChecksumInvalid;
 												isDataIntegrityValid = false;
 											}
 
@@ -125,7 +122,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
 												checksum = Checksum.CalculateChecksum(eventInfo);
 												if (crc != checksum)
 												{
-													deviceEvent.DataIntegrity |= DataIntegrityType.ChecksumDataInvalid;
+													deviceEvent.DataIntegrity |= DataIntegrityType.ChecksumInvalid;
 													isDataIntegrityValid = false;
 												}
 												deviceEvent.AdditionalEventInfo = eventInfo;
@@ -166,7 +163,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
 												checksum = Checksum.CalculateChecksum(calibrationInfo);
 												if (crc != checksum)
 												{
-													deviceEvent.DataIntegrity |= DataIntegrityType.ChecksumDataInvalid;
+													deviceEvent.DataIntegrity |= DataIntegrityType.ChecksumInvalid;
 													isDataIntegrityValid = false;
 												}
 												deviceEvent.AdditionalCalibrationInfo = calibrationInfo;
@@ -270,7 +267,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
 									var checksum = Checksum.CalculateChecksum(batch);
 									if (crc != checksum || batch.DataIntegrity.IsChecksumInvalid())
 									{
-										batch.DataIntegrity |= DataIntegrityType.ChecksumDataInvalid;
+										batch.DataIntegrity |= DataIntegrityType.ChecksumInvalid;
 										isDataIntegrityValid = false;
 									}
 

@@ -554,7 +554,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
 
                                         if (!configurationResult.IsChecksumValid || device.DataIntegrity.IsChecksumInvalid())
                                         {
-                                            device.DataIntegrity |= DataIntegrityType.ChecksumError;
+                                            device.DataIntegrity |= DataIntegrityType.ChecksumInvalid;
                                             isChecksumValid = false;
                                         }
 

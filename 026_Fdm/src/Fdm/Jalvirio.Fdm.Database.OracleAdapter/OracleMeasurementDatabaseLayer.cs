@@ -6,7 +6,6 @@ using Jalvirio.Fdm.Common.BusinessEntities.Database;
 using Jalvirio.Fdm.Common.BusinessEntities.DataConversion;
 using Jalvirio.Fdm.Common.BusinessEntities.Reports;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
-using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Profiles;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Reports;
 using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
@@ -61,7 +60,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                                     }
                                     else if (isKindAvailable)
                                     {
-                                        if(kind.IsExternal())  
+                                        if(AnalyisTypeCheck.IsExternal(kind))  
                                             command.CommandText = ORResources.Sql_SelectAnalogChannelReportBatchWithKind;
                                         else
                                             command.CommandText = ORResources.Sql_SelectAnalogChannelReportWithKind;
@@ -125,7 +124,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                                             var flagByte = Convert.ToByte(row["flags"], CultureInfo.InvariantCulture);
                                             report.IsAdditionalHour = DatabaseHelper.IsAdditionalHour(flagByte);
 
-                                            if (!isKindAvailable || kind.IsExternal())
+                                            if (!isKindAvailable || AnalyisTypeCheck.IsExternal(kind))
                                             {
                                                 if (!row.IsNull(30))
                                                 { 
@@ -143,7 +142,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                                             int checksum = Checksum.CalculateChecksum(report);
                                             if (crc != checksum || report.DataIntegrity.IsChecksumInvalid())
                                             {
-                                                report.DataIntegrity |= DataIntegrityType.ChecksumError;
+                                                report.DataIntegrity |= DataIntegrityType.ChecksumInvalid;
                                                 valid = false;
                                             }
 
@@ -272,7 +271,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                                             int checksum = Checksum.CalculateChecksum(report);
                                             if (crc != checksum || report.DataIntegrity.IsChecksumInvalid())
                                             {
-                                                report.DataIntegrity |= DataIntegrityType.ChecksumError;
+                                                report.DataIntegrity |= DataIntegrityType.ChecksumInvalid;
                                                 valid = false;
                                             }
 

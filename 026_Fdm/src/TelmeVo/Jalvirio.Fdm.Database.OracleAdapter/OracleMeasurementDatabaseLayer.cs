@@ -3,20 +3,15 @@ using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
 
-using Jalvirio.Fdm.Common.BusinessEntities.Comparer;
 
 using Oracle.DataAccess.Client;
 
 using Jalvirio.Fdm.Common.BusinessEntities;
-using Jalvirio.Fdm.Common.BusinessEntities.Components;
 using Jalvirio.Fdm.Common.BusinessEntities.DataConversion;
 using Jalvirio.Fdm.Common.BusinessEntities.Database;
 using Jalvirio.Fdm.Common.BusinessEntities.Reports;
 
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
-using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Components;
-using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Database;
-using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Exchange;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Reports;
 
 using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
@@ -25,7 +20,6 @@ using Jalvirio.Fdm.Common.Interfaces.Exceptions;
 
 using Jalvirio.Fdm.Database.OracleAdapter.Properties;
 
-using Jalvirio.Fdm.Common.Interfaces.Logger;
 
 namespace Jalvirio.Fdm.Database.OracleAdapter
 {
@@ -156,7 +150,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
 
                                             if (checksum != calcChecksum || report.DataIntegrity.IsChecksumInvalid())
                                             {
-                                                report.DataIntegrity |= DataIntegrityType.ErrorChecksumInvalid;
+                                                report.DataIntegrity |= DataIntegrityType.ChecksumInvalid;
                                                 valid = false;
                                             }
 
@@ -318,7 +312,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
 
                                             if (checksum != calcChecksum || report.DataIntegrity.IsChecksumInvalid())
                                             {
-                                                report.DataIntegrity |= DataIntegrityType.ErrorChecksumInvalid;
+                                                report.DataIntegrity |= DataIntegrityType.ChecksumInvalid;
                                                 valid = false;
                                             }
 

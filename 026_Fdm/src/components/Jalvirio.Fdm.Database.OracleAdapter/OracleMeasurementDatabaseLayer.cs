@@ -3,12 +3,8 @@ using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
 using Jalvirio.Fdm.Common.BusinessEntities;
-using Jalvirio.Fdm.Common.BusinessEntities.Converter;
 using Jalvirio.Fdm.Common.BusinessEntities.DataConversion;
 using Jalvirio.Fdm.Common.BusinessEntities.Database;
-using Jalvirio.Fdm.Common.BusinessEntities.IronPythonVariant;
-using Jalvirio.Fdm.Common.Database.Helper;
-using Jalvirio.Fdm.Common.DataConversion;
 using Jalvirio.Fdm.Common.Interfaces;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Reports;
@@ -17,13 +13,7 @@ using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Jalvirio.Fdm.Common.Interfaces.Exceptions;
 using Jalvirio.Fdm.Database.OracleAdapter.Properties;
 using Oracle.DataAccess.Client;
-using CustomerSettingsDatabaseHelper = Jalvirio.Fdm.Common.BusinessEntities.CustomerSettingsDatabaseHelper;
 using DatabaseHelper = Jalvirio.Fdm.Common.BusinessEntities.DataConversion.DatabaseHelper;
-using Enum = Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Enum;
-using EnumValue = Jalvirio.Fdm.Common.Interfaces.BusinessEntities.EnumValue;
-using GenericDataConverter = Jalvirio.Fdm.Common.Interfaces.DataConverter.GenericDataConverter;
-using ProgrammingError = Jalvirio.Fdm.Common.Interfaces.Exceptions.ProgrammingError;
-using TypedValue = Jalvirio.Fdm.Common.BusinessEntities.TypedValue;
 
 namespace Jalvirio.Fdm.Database.OracleAdapter
 {

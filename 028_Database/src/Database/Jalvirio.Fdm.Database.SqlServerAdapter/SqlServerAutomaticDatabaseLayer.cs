@@ -23,7 +23,7 @@ using Jalvirio.Fdm.Database.GenericAdapter;
 
 namespace Jalvirio.Fdm.Database.SqlServerAdapter
 {
-    internal class SqlServerAutomaticDatabaseLayer : AutomaticDatabaseLayerBase
+    internal partial class SqlServerAutomaticDatabaseLayer : AutomaticDatabaseLayerBase
     {
         private readonly EventLogger logger = EventLogger.Instance;
         private readonly GenericAutomaticAdapter dbAdapter = GenericAutomaticAdapter.Instance;
@@ -777,7 +777,7 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
                     if (entities == null || entities.Count <= 0)
                     {
                         AutomaticServiceSettings settings = new AutomaticServiceSettings();
-                        return this.dbAdapter.InsertOrUpdate(settings, connection, typeof(SqlParameter), AutomaticQueryAttribute.DatabaseKeys.SqlServer);
+                        return (IAutomaticServiceSettings)this.dbAdapter.InsertOrUpdate(settings, connection, typeof(SqlParameter), AutomaticQueryAttribute.DatabaseKeys.SqlServer);
                     }
 
                     return entities[0];
@@ -797,7 +797,7 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
                 {
                     connection.Open();
 
-                    return this.dbAdapter.InsertOrUpdate(settings, connection, typeof(SqlParameter), AutomaticQueryAttribute.DatabaseKeys.SqlServer);
+                    return (IAutomaticServiceSettings)this.dbAdapter.InsertOrUpdate(settings, connection, typeof(SqlParameter), AutomaticQueryAttribute.DatabaseKeys.SqlServer);
                 }
                 catch (SqlException sqlexception)
                 {
@@ -1244,7 +1244,7 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
                     connection.Open();
 
                     this.dbAdapter.InsertOrUpdateRefs(job, connection, typeof(SqlParameter), AutomaticQueryAttribute.DatabaseKeys.SqlServer);
-                    return this.dbAdapter.InsertOrUpdate(job, connection, typeof(SqlParameter), AutomaticQueryAttribute.DatabaseKeys.SqlServer);
+                    return (IAutomaticJob)this.dbAdapter.InsertOrUpdate(job, connection, typeof(SqlParameter), AutomaticQueryAttribute.DatabaseKeys.SqlServer);
                 }
                 catch (SqlException sqlexception)
                 {
@@ -1304,7 +1304,7 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
                     connection.Open();
 
                     this.dbAdapter.InsertOrUpdateRefs(state, connection, typeof(SqlParameter), AutomaticQueryAttribute.DatabaseKeys.SqlServer);
-                    return this.dbAdapter.InsertOrUpdate(state, connection, typeof(SqlParameter), AutomaticQueryAttribute.DatabaseKeys.SqlServer);
+                    return (IAutomaticHostState)this.dbAdapter.InsertOrUpdate(state, connection, typeof(SqlParameter), AutomaticQueryAttribute.DatabaseKeys.SqlServer);
                 }
                 catch (SqlException sqlexception)
                 {
@@ -1349,7 +1349,7 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
                             IsMultiTemplatePdfExportActiv = true,
                             Name = host,
                         };
-                        return this.dbAdapter.InsertOrUpdate(state, connection, typeof(SqlParameter), AutomaticQueryAttribute.DatabaseKeys.SqlServer);
+                        return (IAutomaticHostState)this.dbAdapter.InsertOrUpdate(state, connection, typeof(SqlParameter), AutomaticQueryAttribute.DatabaseKeys.SqlServer);
                     }
                     return states[0];
                 }
@@ -1573,52 +1573,52 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
                     List<AutomaticBinaryExportJob> binaryJobs = this.dbAdapter.GetAutomaticEntities<AutomaticBinaryExportJob>(connection, null, AutomaticQueryAttribute.DatabaseKeys.SqlServer, "SelectAll");
                     if (binaryJobs != null)
                     {
-                        binaryJobs.ForEach(b => { if (b.Trigger.EventPeriod == AutomaticTriggerTimeEvents.ExternTriggered) { jobs.Add(b); } });
+                        binaryJobs.ForEach(b => { if (b.Trigger.EventPeriod == AutomaticTriggerTimeEvents.Extern) { jobs.Add(b); } });
                     }
                     List<AutomaticTimeSynchronizeJob> synchJobs = this.dbAdapter.GetAutomaticEntities<AutomaticTimeSynchronizeJob>(connection, null, AutomaticQueryAttribute.DatabaseKeys.SqlServer, "SelectAll");
                     if (synchJobs != null)
                     {
-                        synchJobs.ForEach(b => { if (b.Trigger.EventPeriod == AutomaticTriggerTimeEvents.ExternTriggered) { jobs.Add(b); } });
+                        synchJobs.ForEach(b => { if (b.Trigger.EventPeriod == AutomaticTriggerTimeEvents.Extern) { jobs.Add(b); } });
                     }
                     List<AutomaticDeleteValuesJob> deleteJobs = this.dbAdapter.GetAutomaticEntities<AutomaticDeleteValuesJob>(connection, null, AutomaticQueryAttribute.DatabaseKeys.SqlServer, "SelectAll");
                     if (deleteJobs != null)
                     {
-                        deleteJobs.ForEach(b => { if (b.Trigger.EventPeriod == AutomaticTriggerTimeEvents.ExternTriggered) { jobs.Add(b); } });
+                        deleteJobs.ForEach(b => { if (b.Trigger.EventPeriod == AutomaticTriggerTimeEvents.Extern) { jobs.Add(b); } });
                     }
                     List<AutomaticReadJob> readJobs = this.dbAdapter.GetAutomaticEntities<AutomaticReadJob>(connection, null, AutomaticQueryAttribute.DatabaseKeys.SqlServer, "SelectAll");
                     if (readJobs != null)
                     {
-                        readJobs.ForEach(b => { if (b.Trigger.EventPeriod == AutomaticTriggerTimeEvents.ExternTriggered || b.IsAdditionalExtern) { jobs.Add(b); } });
+                        readJobs.ForEach(b => { if (b.Trigger.EventPeriod == AutomaticTriggerTimeEvents.Extern || b.IsAdditionalExtern) { jobs.Add(b); } });
                     }
                     List<AutomaticPrintJob> printJobs = this.dbAdapter.GetAutomaticEntities<AutomaticPrintJob>(connection, null, AutomaticQueryAttribute.DatabaseKeys.SqlServer, "SelectAll");
                     if (printJobs != null)
                     {
-                        printJobs.ForEach(b => { if (b.Trigger.EventPeriod == AutomaticTriggerTimeEvents.ExternTriggered) { jobs.Add(b); } });
+                        printJobs.ForEach(b => { if (b.Trigger.EventPeriod == AutomaticTriggerTimeEvents.Extern) { jobs.Add(b); } });
                     }
                     List<AutomaticExcelExportJob> excelJobs = this.dbAdapter.GetAutomaticEntities<AutomaticExcelExportJob>(connection, null, AutomaticQueryAttribute.DatabaseKeys.SqlServer, "SelectAll");
                     if (excelJobs != null)
                     {
-                        excelJobs.ForEach(b => { if (b.Trigger.EventPeriod == AutomaticTriggerTimeEvents.ExternTriggered) { jobs.Add(b); } });
+                        excelJobs.ForEach(b => { if (b.Trigger.EventPeriod == AutomaticTriggerTimeEvents.Extern) { jobs.Add(b); } });
                     }
                     List<AutomaticPdfExportJob> pdfJobs = this.dbAdapter.GetAutomaticEntities<AutomaticPdfExportJob>(connection, null, AutomaticQueryAttribute.DatabaseKeys.SqlServer, "SelectAll");
                     if (pdfJobs != null)
                     {
-                        pdfJobs.ForEach(b => { if (b.Trigger.EventPeriod == AutomaticTriggerTimeEvents.ExternTriggered) { jobs.Add(b); } });
+                        pdfJobs.ForEach(b => { if (b.Trigger.EventPeriod == AutomaticTriggerTimeEvents.Extern) { jobs.Add(b); } });
                     }
                     List<AutomaticMultiTemplatePdfExportJob> multiPdfJobs = this.dbAdapter.GetAutomaticEntities<AutomaticMultiTemplatePdfExportJob>(connection, null, AutomaticQueryAttribute.DatabaseKeys.SqlServer, "SelectAll");
                     if (multiPdfJobs != null)
                     {
-                        multiPdfJobs.ForEach(b => { if (b.Trigger.EventPeriod == AutomaticTriggerTimeEvents.ExternTriggered) { jobs.Add(b); } });
+                        multiPdfJobs.ForEach(b => { if (b.Trigger.EventPeriod == AutomaticTriggerTimeEvents.Extern) { jobs.Add(b); } });
                     }
                     List<AutomaticWebExportJob> webExportJobs = this.dbAdapter.GetAutomaticEntities<AutomaticWebExportJob>(connection, null, AutomaticQueryAttribute.DatabaseKeys.SqlServer, "SelectAll");
                     if (webExportJobs != null)
                     {
-                        webExportJobs.ForEach(j => { if (j.Trigger.EventPeriod == AutomaticTriggerTimeEvents.ExternTriggered) { jobs.Add(j); } });
+                        webExportJobs.ForEach(j => { if (j.Trigger.EventPeriod == AutomaticTriggerTimeEvents.Extern) { jobs.Add(j); } });
                     }
                     List<AutomaticCertificationExportJob> certificationJobs = this.dbAdapter.GetAutomaticEntities<AutomaticCertificationExportJob>(connection, null, AutomaticQueryAttribute.DatabaseKeys.SqlServer, "SelectAll");
                     if (certificationJobs != null)
                     {
-                        certificationJobs.ForEach(c => { if (c.Trigger.EventPeriod == AutomaticTriggerTimeEvents.ExternTriggered) { jobs.Add(c); } });
+                        certificationJobs.ForEach(c => { if (c.Trigger.EventPeriod == AutomaticTriggerTimeEvents.Extern) { jobs.Add(c); } });
                     }
 
                     return jobs;

@@ -120,7 +120,7 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
                                     {
                                         if (ch.IsAnalog)
                                         {
-                                            var reportCount = this.GetAvailableMeasurementsPeriod(ch, Period.AllDataAvailable, sqlCmd);
+                                            var reportCount = GetAvailableMeasurementsPeriod(ch, Period.AllDataAvailable, sqlCmd);
                                             count += reportCount.MeasurementCount;
                                         }
                                     }
@@ -183,7 +183,7 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
                                     {
                                         if (!ch.IsAnalog)
                                         {
-                                            var reportCount = this.GetAvailableMeasurementsPeriod(ch, Period.AllDataAvailable, sqlCmd);
+                                            var reportCount = GetAvailableMeasurementsPeriod(ch, Period.AllDataAvailable, sqlCmd);
                                             count += reportCount.MeasurementCount;
                                         }
                                     }
@@ -246,7 +246,7 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
                                     {
                                         if (ch.IsAnalog)
                                         {
-                                            var reportCount = this.GetAvailableReportsPeriod(c.DatabaseId, ch, Period.AllDataAvailable, sqlCmd);
+                                            var reportCount = GetAvailableReportsPeriod(c.DatabaseId, ch, Period.AllDataAvailable, sqlCmd);
                                             count += reportCount.MeasurementCount;
                                         }
                                     }
@@ -309,7 +309,7 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
                                     {
                                         if (!ch.IsAnalog)
                                         {
-                                            var reportCount = this.GetAvailableReportsPeriod(c.DatabaseId, ch, Period.AllDataAvailable, sqlCmd);
+                                            var reportCount = GetAvailableReportsPeriod(c.DatabaseId, ch, Period.AllDataAvailable, sqlCmd);
                                             count += reportCount.MeasurementCount;
                                         }
                                     }

@@ -114,7 +114,7 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
 
 		                                    if (validityChecksum != actualChecksum || report.DataIntegrity.IsChecksumInvalid())
 		                                    {
-		                                    	report.DataIntegrity |= DataIntegrityType.InvalidChecksum;
+		                                    	report.DataIntegrity |= DataIntegrityType.ChecksumInvalid;
 		                                    	
 		                                        isIntegrityValid = false;
 		                                    }
@@ -226,7 +226,7 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
 
 		                                    if (validityChecksum != actualChecksum || report.DataIntegrity.IsChecksumInvalid())
 		                                    {
-		                                        report.DataIntegrity |= DataIntegrityType.InvalidChecksum;
+		                                        report.DataIntegrity |= DataIntegrityType.ChecksumInvalid;
 
 		                                        isIntegrityValid = false;
 		                                    }
@@ -344,7 +344,7 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
 
 		                                    if (validityChecksum != actualChecksum || report.DataIntegrity.IsChecksumInvalid())
 		                                    {
-		                                        report.DataIntegrity |= DataIntegrityType.InvalidChecksum;
+		                                        report.DataIntegrity |= DataIntegrityType.ChecksumInvalid;
 
 		                                        isIntegrityValid = false;
 		                                    }

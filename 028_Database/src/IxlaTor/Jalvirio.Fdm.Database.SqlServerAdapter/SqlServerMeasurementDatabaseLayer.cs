@@ -121,7 +121,7 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
                       
                       if (checksum != readChecksum || ((DataIntegrityType)report.DataIntegrity).IsChecksumInvalid())
                       {
-                        report.DataIntegrity |= DataIntegrityType.ChecksumError; // set flag checksum error
+                        report.DataIntegrity |= DataIntegrityType.ChecksumInvalid; // set flag checksum error
                         checksumOk = false;
                       }
 

@@ -739,7 +739,7 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
 
                                 if (isOverlapping)
                                 {
-                                    return MergeConfigurationsResult.OverlappingTimeSpan;
+                                    return MergeConfigurationsResult.ErrorOverlappingTimespans;
                                 }
 
                                 command.CommandText = "updateConfigurationReferences";
@@ -807,7 +807,7 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
 
                                 transaction.Commit();
 
-                                return MergeConfigurationsResult.Success;
+                                return MergeConfigurationsResult.Successful;
                             }
                             catch (SqlException ex)
                             {
@@ -887,7 +887,7 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
 
                                         if (sourceConfigPeriod.StopTime > targetConfigPeriod.StartTime && sourceConfigPeriod.StartTime < targetConfigPeriod.StopTime)
                                         {
-                                            return MergeDevicesResult.OverlappingConfigurationTimestamps;
+                                            return MergeDevicesResult.ErrorOverlappingTimespans;
                                         }
                                     }
                                 }
@@ -920,7 +920,7 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
 
                                 transaction.Commit();
 
-                                return MergeDevicesResult.Success;
+                                return MergeDevicesResult.Successful;
                             }
                             catch (SqlException ex)
                             {
@@ -1855,7 +1855,7 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
 
             switch (templateNode.NodeType)
             {
-                case TemplateNodeType.LiveView:
+                case TemplateNodeType.LiveTemplate:
                     template = new Jalvirio.Fdm.Common.BusinessEntities.Templates.LiveViewTemplate();
                     break;
 
@@ -1881,7 +1881,7 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
 
             ITemplate template;
 
-            if (templateNodeType == TemplateNodeType.LiveView)
+            if (templateNodeType == TemplateNodeType.LiveTemplate)
             {
                 template = new Jalvirio.Fdm.Common.BusinessEntities.Templates.LiveViewTemplate();
             }
@@ -2083,7 +2083,7 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
                         command.Parameters.Add(new SqlParameter("templateName", SqlDbType.NVarChar));
                         command.Parameters[1].Value = name;
                         command.Parameters.Add(new SqlParameter("templateNodeType", SqlDbType.SmallInt));
-                        command.Parameters[2].Value = TemplateNodeType.Folder;
+                        command.Parameters[2].Value = TemplateNodeType.FolderNode;
                         command.Parameters.Add(new SqlParameter("visualizationTemplateId", SqlDbType.BigInt));
                         command.Parameters[3].Value = DBNull.Value;
                         command.Parameters.Add(new SqlParameter("returnValue", SqlDbType.BigInt));
@@ -2094,7 +2094,7 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
                         {
                             Parent = parentNode,
                             Name = name,
-                            NodeType = TemplateNodeType.Folder,
+                            NodeType = TemplateNodeType.FolderNode,
                             DatabaseId = result
                         };
                     }
@@ -2189,7 +2189,7 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
                                 }
                                 else
                                 {
-                                    command.Parameters[2].Value = (byte)TemplateNodeType.LiveView;
+                                    command.Parameters[2].Value = (byte)TemplateNodeType.LiveTemplate;
                                 }
 
                                 command.Parameters.Add(new SqlParameter("visualizationTemplateId", SqlDbType.BigInt));
@@ -2205,7 +2205,7 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
                                     { 
                                         Parent = parentNode, 
                                         Name = name, 
-                                        NodeType = visTemplate == null ? TemplateNodeType.LiveView : TemplateNodeType.VisualizationTemplate, 
+                                        NodeType = visTemplate == null ? TemplateNodeType.LiveTemplate : TemplateNodeType.VisualizationTemplate, 
                                         DatabaseId = result, 
                                         VisualizationTemplateRef = templateIdentifier
                                     };                              
@@ -3048,7 +3048,7 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
 
                                             bool checksumIsValid = existingChecksum == calculatedChecksum || existingChecksum == 0;
 
-                                            newSettings.DataIntegrity = checksumIsValid ? DataIntegrityType.OK : DataIntegrityType.ChecksumInvalid;
+                                            newSettings.DataIntegrity = checksumIsValid ? DataIntegrityType.OriginalData : DataIntegrityType.ChecksumInvalid;
 
                                             return newSettings;
                                         }
@@ -3634,7 +3634,7 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
                                     {
                                         if (!accessControlService.IsAllowed(PermissionType.CreateNewDevice))
                                         {
-                                            return new DeviceResult(null, CreateDeviceStatus.NotAllowedToCreateNew, null);
+                                            return new DeviceResult(null, CreateDeviceStatus.ErrorNoRightsToCreateNewDevice, null);
                                         }
 
                                         command.CommandText = Jalvirio.Fdm.Database.SqlServerAdapter.Properties.MSResources.Sql_InsertDevice;
@@ -3812,7 +3812,7 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
                                     {
                                         if (!accessControlService.IsAllowed(PermissionType.CreateNewDevice))
                                         {
-                                            return new DeviceResult(null, CreateDeviceStatus.NotAllowedToCreateNew, null);
+                                            return new DeviceResult(null, CreateDeviceStatus.ErrorNoRightsToCreateNewDevice, null);
                                         }
 
                                         command.CommandText = Jalvirio.Fdm.Database.SqlServerAdapter.Properties.MSResources.Sql_InsertDevice;
@@ -3937,15 +3937,15 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
 
             switch (comparisonMethod)
             {
-                case ExistingDeviceComparisonMethod.NameAndSerial:
+                case ExistingDeviceComparisonMethod.FullCompare:
                     command.CommandText = Jalvirio.Fdm.Database.SqlServerAdapter.Properties.MSResources.Sql_SelectExistingDevice;
                     break;
 
-                case ExistingDeviceComparisonMethod.Serial:
+                case ExistingDeviceComparisonMethod.WithoutName:
                     command.CommandText = Jalvirio.Fdm.Database.SqlServerAdapter.Properties.MSResources.Sql_SelectExistingDeviceWithoutName;
                     break;
 
-                case ExistingDeviceComparisonMethod.SerialDeviceTypeAndSubType:
+                case ExistingDeviceComparisonMethod.WithoutNameAndSubDeviceType:
                     command.CommandText = Jalvirio.Fdm.Database.SqlServerAdapter.Properties.MSResources.Sql_SelectExistingDeviceWithoutNameAndDeviceSubType;
                     break;
             }

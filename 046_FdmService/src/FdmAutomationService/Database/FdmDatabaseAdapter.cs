@@ -109,7 +109,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Database
                     return true;
                 }
 
-                this.dbService = this.dbService ?? (this.dbService = new DatabaseService(null));
+                this.dbService = this.dbService ?? (this.dbService = new DatabaseService());
                 this.accessControlService = new AutomaticAccessControlService(this.dbService, false);
                 if (this.dbService.LoadConnectionSettings())
                 {
@@ -705,7 +705,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Database
                     return null;
                 }
 
-                return this.dbService.AutomaticDatabaseLayer.GetExecutedJobById(executedJob, jobType);
+                return this.dbService.AutomaticDatabaseLayer.GetExecutedJobById(executedJob, (ExecutedJobTypes)jobType);
             }
             catch (Exception ex)
             {

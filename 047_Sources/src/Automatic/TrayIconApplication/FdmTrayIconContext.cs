@@ -3,6 +3,7 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Windows.Forms;
+using Jalvirio.Fdm.Automatic.AuditTrail;
 using Jalvirio.Fdm.Automatic.TrayIconApplication.Database;
 using Jalvirio.Shared.Logging;
 

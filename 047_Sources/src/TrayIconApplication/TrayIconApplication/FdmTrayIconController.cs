@@ -25,8 +25,6 @@ using System.Globalization;
 using EH.Fdm.Common.Branding.Properties;
 using Jalvirio.Fdm.Automatic.Resources;
 using Jalvirio.Fdm.Common.BusinessEntities.Helper;
-using Jalvirio.Fdm.Common.IPCContainer;
-using Jalvirio.Fdm.Common.Qualifications;
 using Jalvirio.Fdm.Common.Interfaces;
 using Jalvirio.Fdm.Common.SharedUserInterfaces.UserManagement;
 

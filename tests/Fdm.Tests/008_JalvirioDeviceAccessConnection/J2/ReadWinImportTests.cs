@@ -74,14 +74,58 @@ namespace Fdm.Tests.DeviceAccessConnection
             return stream.ToArray();
         }
 
-        /// <summary>ReadWin's export settings: the unit settings (name, type) and no optional records or data files.</summary>
-        private static byte[] ExportSettings(string unitName, byte unitType)
+        /// <summary>
+        /// ReadWin's export settings (ExpSettings.tmp) as the importer reads them: the unit settings (name at 4, type at 90;
+        /// 2650 bytes), then the flags of the optional records (display, value and group settings present, none stored)
+        /// and the number of data files.
+        /// </summary>
+        private static byte[] ExportSettings(string unitName, byte unitType, int dataFileCount)
         {
-            var settings = new byte[2580 + 72 + 512];
+            var settings = new byte[2722];
             settings[4] = (byte)unitName.Length;
             Encoding.ASCII.GetBytes(unitName).CopyTo(settings, 5);
             settings[90] = unitType;
+            foreach (var offset in new[] { 2654, 2658, 2662 })
+            {
+                BitConverter.GetBytes(1).CopyTo(settings, offset);
+            }
+
+            BitConverter.GetBytes(dataFileCount).CopyTo(settings, 2694);
             return settings;
+        }
+
+        /// <summary>An entry of ExpDataIdx.tmp: store type (0 = analog), channel, report type, flags, count, file name.</summary>
+        private static byte[] DataIndexEntry(string fileName)
+        {
+            var stream = new MemoryStream();
+            var writer = new BinaryWriter(stream);
+            writer.Write((byte)0);
+            writer.Write(1);
+            writer.Write((byte)0);
+            writer.Write(new byte[20]);
+            writer.Write(1);
+            writer.Write((byte)fileName.Length);
+            writer.Write(Encoding.ASCII.GetBytes(fileName.PadRight(40, '\0')));
+            writer.Write(0u);
+            return stream.ToArray();
+        }
+
+        /// <summary>An analog value record: time, channel, 25th hour, flags, instant/average/min/max value, CRC-32.</summary>
+        private byte[] AnalogRecord(DateTime time, double value)
+        {
+            var stream = new MemoryStream();
+            var writer = new BinaryWriter(stream);
+            writer.Write(time.ToOADate());
+            writer.Write((short)1);
+            writer.Write(0);
+            writer.Write((ushort)0);
+            writer.Write(new[] { value, value, value, value }.SelectMany(BitConverter.GetBytes).ToArray());
+            var record = stream.ToArray();
+            var file = Path.Combine(_dir, "record.tmp");
+            File.WriteAllBytes(file, record);
+            var crc = new CRC32().ComputeFileHash(file);
+            File.Delete(file);
+            return record.Concat(BitConverter.GetBytes(crc)).ToArray();
         }
 
         /// <summary>Writes a .rsd archive: the 53 byte header with the cabinet's CRC-32 (bytes reversed), then the cabinet.</summary>
@@ -144,55 +188,31 @@ namespace Fdm.Tests.DeviceAccessConnection
         [Fact]
         public void ArchiveIsUnpackedAndItsUnitTypeChecked()
         {
-            var cabinet = Cabinet(Entry("ExpSettings.tmp", ExportSettings("Line 4", 200)), Entry("ExpDataIdx.tmp", new byte[0]));
+            var cabinet = Cabinet(Entry("ExpSettings.tmp", ExportSettings("Line 4", 200, 0)), Entry("ExpDataIdx.tmp", new byte[0]));
             WriteArchive(cabinet, ReverseBytes);
 
             Assert.Equal(ImportKeys.UnSupportedDevice, Import(_dir).Key);
         }
 
         [Fact]
-        public void ProbeSuccess()
+        public void ArchiveOfAMemographImportsItsDataFileUnderTheUnitsName()
         {
-            var settings = ExportSettings("Line 4", 0);
-            foreach (var offset in new[] { 2584, 2588, 2592 })
-            {
-                BitConverter.GetBytes(1).CopyTo(settings, offset);
-            }
-            BitConverter.GetBytes(1).CopyTo(settings, 2624);
-
-            var rec = new System.IO.MemoryStream();
-            var w = new BinaryWriter(rec);
-            w.Write(new DateTime(2026, 1, 2, 3, 0, 0).ToOADate());
-            w.Write((short)1);
-            w.Write(0);
-            w.Write((ushort)0);
-            w.Write(1.5); w.Write(2.5); w.Write(0.5); w.Write(3.5);
-            var recBytes = rec.ToArray();
-            var tmp = Path.Combine(_dir, "rec.bin");
-            System.IO.File.WriteAllBytes(tmp, recBytes);
-            var crc = new CRC32().ComputeFileHash(tmp);
-            System.IO.File.Delete(tmp);
-            var analog = recBytes.Concat(BitConverter.GetBytes(crc)).ToArray();
-
-            var idx = new System.IO.MemoryStream();
-            var wi = new BinaryWriter(idx);
-            wi.Write((byte)0); wi.Write(1); wi.Write((byte)0);
-            for (int i = 0; i < 5; i++) wi.Write(0);
-            wi.Write(1);
-            wi.Write((byte)15); wi.Write(Encoding.ASCII.GetBytes("ANLGI_0_001.dat".PadRight(40, '\0')));
-            wi.Write(0u);
-
-            var cabinet = Cabinet(Entry("ExpSettings.tmp", settings), Entry("ExpDataIdx.tmp", idx.ToArray()), Entry("ANLGI_0_001.dat", analog));
+            var cabinet = Cabinet(
+                Entry("ExpSettings.tmp", ExportSettings("Line 4", 0, 1)),
+                Entry("ExpDataIdx.tmp", DataIndexEntry("ANLGI_0_001.dat")),
+                Entry("ANLGI_0_001.dat", AnalogRecord(new DateTime(2026, 1, 2, 3, 0, 0), 1.5)));
             WriteArchive(cabinet, ReverseBytes);
 
             var result = Import(_dir);
-            System.IO.File.WriteAllText("/tmp/j2/probe.log", result.Key + " | " + result.Info + " | " + (result.Data?.Result?.DataBlock?.Count) + " | " + (result.Data?.Result?.DataBlock?.FirstOrDefault()?.DeviceConfiguration?.Name) + " | " + result.Data?.Result?.DataBlock?.FirstOrDefault()?.Values?.Count);
+
+            Assert.Equal(ImportKeys.Ok, result.Key);
+            Assert.Equal("Line 4", Assert.Single(result.Data.Result.DataBlock).DeviceConfiguration.Name);
         }
 
         [Fact]
         public void ArchiveWithAnotherChecksumIsRefused()
         {
-            var cabinet = Cabinet(Entry("ExpSettings.tmp", ExportSettings("Line 4", 200)));
+            var cabinet = Cabinet(Entry("ExpSettings.tmp", ExportSettings("Line 4", 200, 0)));
             WriteArchive(cabinet, crc => ReverseBytes(crc) ^ 1);
 
             Assert.Equal(ImportKeys.FileManipulated, Import(_dir).Key);

@@ -275,7 +275,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.BinaryFile.ImporterDamagedFile
 
             if (!wasteWaterReports.IsChecksumValid)
             {
-                m_archivService.RaiseActionCompleteEvent(ActivityResultState.Failure, ResultInfo.CRCError, new Period(m_startTime, m_stopTime));
+                m_archivService.RaiseActionCompleteEvent(ActivityResultState.Error, ResultInfo.CRCError, new Period(m_startTime, m_stopTime));
                 return false;
             }
 
@@ -290,7 +290,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.BinaryFile.ImporterDamagedFile
 
             if (!externalWaterReports.IsChecksumValid)
             {
-                m_archivService.RaiseActionCompleteEvent(ActivityResultState.Failure, ResultInfo.CRCError, new Period(m_startTime, m_stopTime));
+                m_archivService.RaiseActionCompleteEvent(ActivityResultState.Error, ResultInfo.CRCError, new Period(m_startTime, m_stopTime));
                 return false;
             }
 
@@ -456,7 +456,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.BinaryFile.ImporterDamagedFile
 
                 if (!analogChannelMeasurements.IsChecksumValid)
                 {
-                    m_archivService.RaiseActionCompleteEvent(ActivityResultState.Failure, ResultInfo.CRCError, new Period(m_startTime, m_stopTime));
+                    m_archivService.RaiseActionCompleteEvent(ActivityResultState.Error, ResultInfo.CRCError, new Period(m_startTime, m_stopTime));
                     return false;
                 }
 
@@ -552,7 +552,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.BinaryFile.ImporterDamagedFile
 
                 if (!analogChannelReports.IsChecksumValid)
                 {
-                    m_archivService.RaiseActionCompleteEvent(ActivityResultState.Failure, ResultInfo.CRCError, new Period(m_startTime, m_stopTime));
+                    m_archivService.RaiseActionCompleteEvent(ActivityResultState.Error, ResultInfo.CRCError, new Period(m_startTime, m_stopTime));
                     return false;
                 }
 
@@ -646,7 +646,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.BinaryFile.ImporterDamagedFile
 
                 if (!digitalChannelMeasurements.IsChecksumValid)
                 {
-                    m_archivService.RaiseActionCompleteEvent(ActivityResultState.Failure, ResultInfo.CRCError, new Period(m_startTime, m_stopTime));
+                    m_archivService.RaiseActionCompleteEvent(ActivityResultState.Error, ResultInfo.CRCError, new Period(m_startTime, m_stopTime));
                     return false;
                 }
 
@@ -744,7 +744,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.BinaryFile.ImporterDamagedFile
 
                 if (!digitalChannelReports.IsChecksumValid)
                 {
-                    m_archivService.RaiseActionCompleteEvent(ActivityResultState.Failure, ResultInfo.CRCError, new Period(m_startTime, m_stopTime));
+                    m_archivService.RaiseActionCompleteEvent(ActivityResultState.Error, ResultInfo.CRCError, new Period(m_startTime, m_stopTime));
                     return false;
                 }
 

@@ -117,7 +117,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Settings.Files
                 string message = string.Format(CultureInfo.InvariantCulture, Jalvirio.Fdm.Common.Resources.Import.Resources.ImportSettings_ImportSuccessful, Path.GetFileName(fileName));
                 return new List<SettingsProgressResult>
                            {
-                               new SettingsProgressResult(SettingsResult.Successful, Category, message, Path.GetFileName(fileName))
+                               new SettingsProgressResult(SettingsResult.Success, Category, message, Path.GetFileName(fileName))
                            };
             }
         }

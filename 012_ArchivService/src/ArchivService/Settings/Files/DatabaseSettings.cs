@@ -116,7 +116,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Settings.Files
             // All is done.
             {
                 string message = string.Format(CultureInfo.InvariantCulture, Jalvirio.Fdm.Common.Resources.Import.Resources.ImportSettings_ImportSuccessful, FileName);
-                return new SettingsProgressResult(SettingsResult.Successful, SettingsCategory.Codemeter, message, fileName);
+                return new SettingsProgressResult(SettingsResult.Success, SettingsCategory.Codemeter, message, fileName);
             }
         }
     }

@@ -234,7 +234,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Settings.Files
                 }
             }
 
-            if (root.NodeType == TemplateNodeType.Folder)
+            if (root.NodeType == TemplateNodeType.FolderNode)
             {
                 var newFolders = new List<string>(folders) { root.Name };
                 foreach (var child in root.Children)
@@ -243,7 +243,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Settings.Files
                 }
             }
 
-            if (root.NodeType == TemplateNodeType.Root)
+            if (root.NodeType == TemplateNodeType.RootNode)
             {
                 foreach (var child in root.Children)
                 {

@@ -178,7 +178,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Export
                     _optionSettings.UseInvertedCommaValues = false;
 
                     _optionSettings.TextInInvertedCommas = false;
-                    _optionSettings.ColumnSeperator = ColumnSeparatorTypes.COMMA; // For '.DAT' files separator must be set for ','
+                    _optionSettings.ColumnSeperator = ColumnSeparatorTypes.Comma; // For '.DAT' files separator must be set for ','
                     exportSettingsClone.ExportEvents = false; // For Energy Monitoring Format no events should be exported
                 }
                 else
@@ -188,7 +188,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Export
                     _optionSettings.ExportLimitInformation = _optionService.CsvExportOptions.ExportLimitInformation;
                     _optionSettings.DateTimeToDifferentColumns = _optionService.CsvExportOptions.DateTimeToDifferentColumns;
                     _optionSettings.TimeFormat = _optionService.CsvExportOptions.TimeFormat;
-                    _optionSettings.UseCommaDigit = (_optionService.CsvExportOptions.DecimalCharacter == DecimalCharacterTypes.COMMA);
+                    _optionSettings.UseCommaDigit = (_optionService.CsvExportOptions.DecimalCharacter == DecimalCharacterTypes.Comma);
                     _optionSettings.UseInvertedCommaValues = _optionService.CsvExportOptions.ValuesInInvertedCommas;
                     _optionSettings.TextInInvertedCommas = _optionService.CsvExportOptions.TextInInvertedCommas;
                     _optionSettings.ColumnSeperator = _optionService.CsvExportOptions.ColumnSeparator;

@@ -407,7 +407,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.BinaryFile.ImporterFileVersion1
                 m_archivService.AccessControlService,
                 deviceInfo,
                 configurationInfo);
-            if (deviceResult.Status == CreateDeviceStatus.DeviceNewlyCreated && m_archivService.AuditTrailService != null)
+            if (deviceResult.Status == CreateDeviceStatus.NewDeviceCreated && m_archivService.AuditTrailService != null)
             {
                 m_archivService.AuditTrailService.CreateAuditTrailEventForDevice(AuditTrailEventType.ImportedDeviceData, deviceInfo.PlantNodeName, deviceResult.NewlyCreatedPlantNode.DeviceOrConfigurationId);
             }

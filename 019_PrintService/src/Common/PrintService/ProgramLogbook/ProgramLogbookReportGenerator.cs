@@ -15,9 +15,6 @@ using AutoRanging;
 using Jalvirio.Fdm.Common.Resources.BusinessEntities;
 using Jalvirio.Fdm.Common.Interfaces;
 using Jalvirio.Fdm.Common.Interfaces.Exceptions;
-using Jalvirio.Shared.CodeContracts;
-using EH.Fdm.ApplicationBase.Common;
-using EH.Fdm.Common.BusinessEntities.Base;
 
 namespace Jalvirio.Fdm.Common.PrintService.ProgramLogbook
 {

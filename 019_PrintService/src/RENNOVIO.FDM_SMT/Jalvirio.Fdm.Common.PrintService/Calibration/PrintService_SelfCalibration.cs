@@ -228,7 +228,7 @@ namespace Jalvirio.Fdm.Common.PrintService.Calibration
                 if (_isCanceled == true)
                 {
                     fileInfo.AddError(
-                        ExportSelfCalibrationErrorInfo.ErrorCanceledByUser,
+                        ExportSelfCalibrationErrorInfo.CanceledByUser,
                         evt,
                         Resources.SelfCalibrationPrintWorkflow_ErrorCanceledByUser
                         );
@@ -254,7 +254,7 @@ namespace Jalvirio.Fdm.Common.PrintService.Calibration
                 if (_isCanceled == true)
                 {
                     fileInfo.AddError(
-                        ExportSelfCalibrationErrorInfo.ErrorCanceledByUser,
+                        ExportSelfCalibrationErrorInfo.CanceledByUser,
                         evt,
                         Resources.SelfCalibrationPrintWorkflow_ErrorCanceledByUser
                         );
@@ -311,7 +311,7 @@ namespace Jalvirio.Fdm.Common.PrintService.Calibration
                     );
 
                     fileInfo.AddError(
-                        ExportSelfCalibrationErrorInfo.ErrorDirectoryNotFound,
+                        ExportSelfCalibrationErrorInfo.CannotFindDirectory,
                         selfCalibrationEvent,
                         fmtMsg
                     );
@@ -344,7 +344,7 @@ namespace Jalvirio.Fdm.Common.PrintService.Calibration
             );
 
             fileInfo.AddError(
-                ExportSelfCalibrationErrorInfo.ErrorCannotCreateDirectory,
+                ExportSelfCalibrationErrorInfo.CannotCreateDirectory,
                 selfCalibrationEvent,
                 msg);
 
@@ -472,7 +472,7 @@ namespace Jalvirio.Fdm.Common.PrintService.Calibration
                     Resources.SelfCalibrationPrintWorkflow_Error_CannotWriteFile, fileName
                 );
 
-                fileInfo.AddError(ExportSelfCalibrationErrorInfo.ErrorWriteFailed, selfCalibrationEvent, fmtMsg, fileName);
+                fileInfo.AddError(ExportSelfCalibrationErrorInfo.CannotWriteFile, selfCalibrationEvent, fmtMsg, fileName);
                 Logger.Error(ex, "Cannot create file: " + fileName);
             }
         }

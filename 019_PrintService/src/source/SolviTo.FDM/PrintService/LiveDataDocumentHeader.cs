@@ -38,7 +38,7 @@ namespace Jalvirio.Fdm.Common.PrintService
                 case LiveViewType.Curve:
                     headerTitle = Resources.Visualization.Resources.Str_LiveViewTitle_Curves;
                     break;
-                case LiveViewType.BarGraph:
+                case LiveViewType.Bargraph:
                     headerTitle = Resources.Visualization.Resources.Str_LiveViewTitle_Bargraph;
                     break;
                 case LiveViewType.Digital:

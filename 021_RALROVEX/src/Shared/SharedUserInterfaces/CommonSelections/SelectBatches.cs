@@ -9,6 +9,7 @@ using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Jalvirio.Fdm.Common.Interfaces.Exceptions;
 using Jalvirio.Fdm.Common.Interfaces.Wizard;
+using Jalvirio.Fdm.Common.BusinessEntities;
 using Jalvirio.Fdm.Common.BusinessEntities.Helper;
 using Jalvirio.Fdm.Common.SharedUserInterfaces.Batch;
 using Jalvirio.Shared.Logging;

@@ -1459,7 +1459,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
             command.Parameters.Clear();
             command.Parameters.Add(":groupRef", groupId);
             command.Parameters.Add(":channelNumber", channelInGroup.Number);
-            command.Parameters.Add(":channelType", DatabaseHelper.GetChannelType(channelInGroup));
+            command.Parameters.Add(":channelType", channelInGroup.IsAnalog ? (byte)0 : (byte)1);
             command.ExecuteNonQuery();
         }
 

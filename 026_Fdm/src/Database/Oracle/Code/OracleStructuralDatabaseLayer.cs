@@ -106,14 +106,14 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
 									var configs = OracleStructuralDatabaseLayerHelper.GetConfigurationsForDevice(device.DatabaseId, command);
 									device.Configurations = configs.Results;
 
-									createStatus = CreateDeviceStatus.ExistingDeviceInfoUsed;
+									createStatus = CreateDeviceStatus.ExistingDeviceUsed;
 								}
 								else
 								{
                                     // The caller is not allowed to create new devices, return a blank device and the create status is CreationFailedDueToLackOfPermission
 									if (!accessControlService.IsAllowed(Jalvirio.Fdm.Common.Interfaces.Enums.PermissionType.ManageDeviceInfo))
                                     {
-										return new DeviceResult(null, CreateDeviceStatus.CreationFailedDueToLackOfPermission, null);
+										return new DeviceResult(null, CreateDeviceStatus.ErrorNoRightsToCreateNewDevice, null);
                                     }
 
 									command.CommandText = ORResources.Sql_InsertDevice;
@@ -277,14 +277,14 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
 									var configs = OracleStructuralDatabaseLayerHelper.GetConfigurationsForDevice(device.DatabaseId, command);
 									device.Configurations = configs.Results;
 
-									createStatus = CreateDeviceStatus.ExistingDeviceInfoUsed;
+									createStatus = CreateDeviceStatus.ExistingDeviceUsed;
 								}
 								else
 								{
                                     // The caller is not allowed to create new devices, return a blank device and the create status is CreationFailedDueToLackOfPermission
 									if (!accessControlService.IsAllowed(Jalvirio.Fdm.Common.Interfaces.Enums.PermissionType.ManageDeviceInfo))
                                     {
-										return new DeviceResult(null, CreateDeviceStatus.CreationFailedDueToLackOfPermission, null);
+										return new DeviceResult(null, CreateDeviceStatus.ErrorNoRightsToCreateNewDevice, null);
                                     }
 
 									command.CommandText = ORResources.Sql_InsertDevice;
@@ -395,7 +395,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
 			object name = string.IsNullOrEmpty(deviceInfo.Name) ? DBNull.Value : (object)deviceInfo.Name;
 			switch (comparisonMethod)
 			{
-				case ExistingDeviceComparisonMethod.WithName:
+				case ExistingDeviceComparisonMethod.FullCompare:
 					command.CommandText = ORResources.Sql_SelectExistingDevice;
 					command.Parameters.Add(":name", OracleDbType.Varchar2, name, ParameterDirection.Input);
 					command.Parameters.Add(":name", OracleDbType.Varchar2, name, ParameterDirection.Input); // Yes, this is always passed twice
@@ -413,7 +413,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
 					command.Parameters.Add(":serialNumber", OracleDbType.Varchar2, deviceInfo.SerialNumber, ParameterDirection.Input); // Yes, this is always passed twice
 					command.Parameters.Add(":dataIntegrity", (byte)deviceInfo.DataIntegrity);
 					break;
-				case ExistingDeviceComparisonMethod.WithoutNameAndDeviceSubType:
+				case ExistingDeviceComparisonMethod.WithoutNameAndSubDeviceType:
 					command.CommandText = ORResources.Sql_SelectExistingDeviceWithoutNameAndDeviceSubType;
 					command.Parameters.Add(":deviceType", (byte)deviceInfo.DeviceType);
 					command.Parameters.Add(":serialNumber", OracleDbType.Varchar2, deviceInfo.SerialNumber, ParameterDirection.Input);

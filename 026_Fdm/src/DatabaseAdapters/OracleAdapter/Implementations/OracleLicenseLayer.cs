@@ -10,7 +10,6 @@ using Jalvirio.Fdm.Common.BusinessEntities;
 using Jalvirio.Fdm.Common.BusinessEntities.DataConversion;
 using Jalvirio.Fdm.Common.Interfaces.AccessControlService;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
-using Jalvirio.Fdm.Common.Interfaces.DataConversion;
 using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Jalvirio.Fdm.Common.Interfaces.Exceptions;

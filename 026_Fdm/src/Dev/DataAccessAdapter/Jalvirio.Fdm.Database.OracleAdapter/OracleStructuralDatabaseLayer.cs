@@ -548,7 +548,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
             ITemplate template;
             switch ( templateNode.NodeType )
             {
-                case TemplateNodeType.LiveView:
+                case TemplateNodeType.LiveTemplate:
                     template = new LiveViewTemplate();
                     break;
                 case TemplateNodeType.PostAnalysis:

@@ -32,7 +32,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
         {
             TemplateNodeType templateType = GetTemplateType(databaseId);
             ITemplate template;
-            if (templateType == TemplateNodeType.LiveView)
+            if (templateType == TemplateNodeType.LiveTemplate)
             {
                 // Create an instance of an ITemplate interface object.
                 template = new LiveViewTemplate();
@@ -255,7 +255,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                         databaseCommand.Parameters.Add(new OracleParameter("templateName", OracleDbType.NVarchar2));
                         databaseCommand.Parameters[1].Value = name;
                         databaseCommand.Parameters.Add(new OracleParameter("templateNodeType", OracleDbType.Byte));
-                        databaseCommand.Parameters[2].Value = TemplateNodeType.Folder;
+                        databaseCommand.Parameters[2].Value = TemplateNodeType.FolderNode;
                         databaseCommand.Parameters.Add(new OracleParameter("visualizationTemplateId", OracleDbType.Decimal));
                         databaseCommand.Parameters[3].Value = null;
                         // Sets the parameter in the database command collection to return a value.
@@ -272,7 +272,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                                        {
                                            Parent = parentNode,
                                            Name = name,
-                                           NodeType = TemplateNodeType.Folder,
+                                           NodeType = TemplateNodeType.FolderNode,
                                            DatabaseId = newTemplateID
                                        };
                     }
@@ -381,7 +381,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                                 }
                                 else
                                 {
-                                    databaseCommand.Parameters[2].Value = (byte)TemplateNodeType.LiveView;
+                                    databaseCommand.Parameters[2].Value = (byte)TemplateNodeType.LiveTemplate;
                                 }
                                 databaseCommand.Parameters.Add(new OracleParameter("visualizationTemplateId", OracleDbType.Decimal));
                                 databaseCommand.Parameters[3].Value = newVisTemplateID;
@@ -403,7 +403,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                                 {
                                     Parent = parentNode,
                                     Name = name,
-                                    NodeType = visTemplate != null ? TemplateNodeType.VisualizationTemplate : TemplateNodeType.LiveView,
+                                    NodeType = visTemplate != null ? TemplateNodeType.VisualizationTemplate : TemplateNodeType.LiveTemplate,
                                     DatabaseId = newTemplateID,
                                     VisualizationTemplateRef = newVisTemplateID
                                 };

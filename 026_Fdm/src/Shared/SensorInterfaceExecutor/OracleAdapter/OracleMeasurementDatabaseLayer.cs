@@ -14,7 +14,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
     /// <summary>
     /// Provides measurement layer for Oracle database.
     /// </summary>
-    internal class OracleMeasurementDatabaseLayer : IMeasurementDatabaseLayer
+    internal partial class OracleMeasurementDatabaseLayer : IMeasurementDatabaseLayer
     {
         #region Constants
 

@@ -5,27 +5,12 @@ using Jalvirio.Fdm.Common.BusinessEntities.Database;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Reports;
 using Reports = Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Reports;
-using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Events;
 using Oracle.DataAccess.Client;
 using Oracle.DataAccess.Types;
-using Jalvirio.Fdm.Common.Interfaces.Log;
 using System.Globalization;
 using System.Data;
-using Measurements = Jalvirio.Fdm.Common.BusinessEntities.Measurements;
-using Configurations = Jalvirio.Fdm.Common.BusinessEntities.Configurations;
-using Jalvirio.Fdm.Common.BusinessEntities.Measurement.Analysis;
 using Jalvirio.Fdm.Common.BusinessEntities.DataConversion;
-using Jalvirio.Fdm.Common.BusinessEntities.Measurement.Descriptive;
-using Jalvirio.Fdm.Common.BusinessEntities.Measurement.EventTable;
-using Events = Jalvirio.Fdm.Common.BusinessEntities.Events;
-using Jalvirio.Fdm.Common.BusinessEntities.Measurement;
-using Jalvirio.Fdm.Common.BusinessEntities.Events;
 using Jalvirio.Fdm.Common.BusinessEntities.Reports;
-using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Measurement;
-using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Measurement.Descriptive;
-using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Measurement.EventTable;
-using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Measurement.TimeTable;
-using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Measurement.Analysis;
 
 namespace Jalvirio.Fdm.Database.OracleAdapter
 {
@@ -184,7 +169,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                   {
                     if (channel.IsAnalog)
                     {
-                      IMeasurementSizeInfo info = this.GetAvailableMeasurementsPeriod(channel, Period.AllDataAvailable, command);
+                      IMeasurementSizeInfo info = GetAvailableMeasurementsPeriod(channel, Period.AllDataAvailable, command);
                       valueCount = valueCount + info.MeasurementCount;
                     }
                   }
@@ -247,7 +232,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                   {
                     if (!channel.IsAnalog)
                     {
-                      IMeasurementSizeInfo info = this.GetAvailableMeasurementsPeriod(channel, Period.AllDataAvailable, command);
+                      IMeasurementSizeInfo info = GetAvailableMeasurementsPeriod(channel, Period.AllDataAvailable, command);
                       valueCount = valueCount + info.MeasurementCount;
                     }
                   }
@@ -310,7 +295,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                   {
                     if (channel.IsAnalog)
                     {
-                      IMeasurementSizeInfo info = this.GetAvailableReportsPeriod(configuration.DatabaseId, channel, Period.AllDataAvailable, command);
+                      IMeasurementSizeInfo info = GetAvailableReportsPeriod(configuration.DatabaseId, channel, Period.AllDataAvailable, command);
                       valueCount = valueCount + info.MeasurementCount;
                     }
                   }
@@ -373,7 +358,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                   {
                     if (!channel.IsAnalog)
                     {
-                      IMeasurementSizeInfo info = this.GetAvailableReportsPeriod(configuration.DatabaseId, channel, Period.AllDataAvailable, command);
+                      IMeasurementSizeInfo info = GetAvailableReportsPeriod(configuration.DatabaseId, channel, Period.AllDataAvailable, command);
                       valueCount = valueCount + info.MeasurementCount;
                     }
                   }

@@ -122,7 +122,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule
                         cron = string.Format("0 {0} {1} ? * 6#1", settings.Min, settings.Hour); //Monthly
                         break;
                     case (short)MonthDayKeys.FirstSaterdayOfMonth:
-                        cron = string.Format("0 {0} {1} ? * 0#1", settings.Min, settings.Hour); //Monthly   
+                        cron = string.Format("0 {0} {1} ? * 7#1", settings.Min, settings.Hour); //Monthly   
                         break;
                     case (short)MonthDayKeys.FirstSundayOfMonth:
                         cron = string.Format("0 {0} {1} ? * 1#1", settings.Min, settings.Hour); //Monthly
@@ -188,7 +188,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule
                         cron = string.Format("0 {0} {1} ? */3 6#1", settings.Min, settings.Hour); //Quarterly
                         break;
                     case (short)MonthDayKeys.FirstSaterdayOfMonth:
-                        cron = string.Format("0 {0} {1} ? */3 0#1", settings.Min, settings.Hour); //Quarterly     
+                        cron = string.Format("0 {0} {1} ? */3 7#1", settings.Min, settings.Hour); //Quarterly     
                         break;
                     case (short)MonthDayKeys.FirstSundayOfMonth:
                         cron = string.Format("0 {0} {1} ? */3 1#1", settings.Min, settings.Hour); //Quarterly    

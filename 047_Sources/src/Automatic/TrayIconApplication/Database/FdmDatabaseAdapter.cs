@@ -7,9 +7,10 @@ using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Automatic;
 using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
 using Jalvirio.Fdm.Common.Interfaces.DatabaseService.Automatic;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
-using Jalvirio.Fdm.Automatic.TrayIconApplication.Shared;
+using Jalvirio.Fdm.Automatic.AuditTrail;
 using Jalvirio.Fdm.Common.AccessControlService;
 using Jalvirio.Fdm.Common.DatabaseService;
+using Jalvirio.DeviceAccess.Common;
 using Jalvirio.Shared.Logging;
 
 namespace Jalvirio.Fdm.Automatic.TrayIconApplication.Database

@@ -66,7 +66,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.BinaryFile.ImporterDamagedFile
                 var fileVersion = zipStream.ReadFileVersion();
                 if (FileVersion < fileVersion)
                 {
-                    this.m_archivService.RaiseActionCompleteEvent(ActivityResultState.Failed, ResultInfo.FailedFileWrongVersion, null);
+                    this.m_archivService.RaiseActionCompleteEvent(ActivityResultState.Error, ResultInfo.FailedFileWrongVersion, null);
                     return;
                 }
 
@@ -124,7 +124,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.BinaryFile.ImporterDamagedFile
 
             if (!DeviceLicenseInfo.IsDeviceSupportedByWhitelist(device.DeviceType, device.ManufacturerIdent))
             {
-                _importFinishedState = ActivityResultState.Failed;
+                _importFinishedState = ActivityResultState.Error;
                 _importFinishedInfo = ResultInfo.FailedDeviceManufacturerIdIsntOnWhitelist;
                 return;
             }
@@ -229,9 +229,9 @@ namespace Jalvirio.Fdm.Common.ArchivService.BinaryFile.ImporterDamagedFile
 
             DeviceResult result = structuralDBLayer.CreateIfNewDevice(accessControlService, deviceInfo, configInfo);
 
-            if (CreateDeviceStatus.NewCreated == result.Status && null != archivService.AuditTrailService)
+            if (CreateDeviceStatus.NewDeviceCreated == result.Status && null != archivService.AuditTrailService)
             {
-                archivService.AuditTrailService.CreateAuditTrailEventForDevice(AuditTrailEventType.NewDeviceCreated, deviceInfo.PlantNodeName, result.NewlyCreatedPlantNode.DeviceOrConfigurationId);
+                archivService.AuditTrailService.CreateAuditTrailEventForDevice(AuditTrailEventType.DeviceCreated, deviceInfo.PlantNodeName, result.NewlyCreatedPlantNode.DeviceOrConfigurationId);
             }
 
             if (archivService.AccessControlService.UserRole != UserRoleType.Administrator)

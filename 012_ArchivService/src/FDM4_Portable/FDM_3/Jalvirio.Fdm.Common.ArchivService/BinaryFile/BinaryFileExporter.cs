@@ -116,7 +116,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.BinaryFile
                 var result = m_archivService.RaiseOverrideFileEvent();
                 if (!result)
                 {
-                    m_archivService.RaiseActionCompleteEvent(ActivityResultState.OK, new Period(beginTimestamp, endTimestamp));
+                    m_archivService.RaiseActionCompleteEvent(ActivityResultState.Success, new Period(beginTimestamp, endTimestamp));
                     return;
                 }
 
@@ -126,10 +126,10 @@ namespace Jalvirio.Fdm.Common.ArchivService.BinaryFile
             var fileSize = ZipStreamVolumeSize.Unlimited;
             switch (maxFileSize)
             {
-                case MaxFileSizeTypes.SizeUnlimited:
+                case MaxFileSizeTypes.Unlimited:
                     fileSize = ZipStreamVolumeSize.Unlimited;
                     break;
-                case MaxFileSizeTypes.Size650MB:
+                case MaxFileSizeTypes.Size650:
                     fileSize = ZipStreamVolumeSize.Split650MB;
                     break;
                 case MaxFileSizeTypes.Size4700MB:
@@ -140,7 +140,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.BinaryFile
             var zipStreamMode = ZipStreamMode.None;
             switch (fileExportMode)
             {
-                case FileExportMode.New:
+                case FileExportMode.CreateNew:
                     zipStreamMode = ZipStreamMode.WriteOnly;
                     break;
                 case FileExportMode.Append:
@@ -170,7 +170,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.BinaryFile
                         }
                         if (m_canceled)
                         {
-                            m_archivService.RaiseActionCompleteEvent(ActivityResultState.OK, ResultInfo.UserCancelled, new Period(beginTimestamp, endTimestamp));
+                            m_archivService.RaiseActionCompleteEvent(ActivityResultState.Success, ResultInfo.UserCancelled, new Period(beginTimestamp, endTimestamp));
                             break;
                         }
                         currentProgress += (double)ProgressBarMaxValue / validDevices.Count;
@@ -197,7 +197,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.BinaryFile
             {
                 auditTrailService.CreateAuditTrailEvent(AuditTrailEventType.TransducerDataArchivedToBinary, fullFileName);
             }
-            m_archivService.RaiseActionCompleteEvent(ActivityResultState.OK, new Period(beginTimestamp, endTimestamp));
+            m_archivService.RaiseActionCompleteEvent(ActivityResultState.Success, new Period(beginTimestamp, endTimestamp));
         }
 
         //--- End Public Members ----------------------------------

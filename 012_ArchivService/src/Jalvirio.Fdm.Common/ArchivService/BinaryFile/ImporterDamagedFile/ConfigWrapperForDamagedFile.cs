@@ -292,7 +292,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.BinaryFile.ImporterDamagedFile
             var alarmReportsResult = measurementDatabaseLayer.GetAlarmReports(m_configuration, new Period(m_startTime, m_stopTime));
             if (!alarmReportsResult.IsChecksumValid)
             {
-                m_archivService.RaiseActionCompleteEvent(ActivityResultState.ResultError, ResultInfo.CalculatedFileIntegrityInvalid, new Period(m_startTime, m_stopTime));                
+                m_archivService.RaiseActionCompleteEvent(ActivityResultState.Error, ResultInfo.CalculatedFileIntegrityInvalid, new Period(m_startTime, m_stopTime));                
                 return;
             }
             writer.Write(alarmReportsResult.Results.Count);
@@ -391,7 +391,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.BinaryFile.ImporterDamagedFile
                 DatabaseResultList<IDeviceEvent> eventResult = measurementDatabaseLayer.GetDeviceEvents(m_configuration, indexStart, indexNext);
                 if (!eventResult.IsChecksumValid)
                 {
-                    m_archivService.RaiseActionCompleteEvent(ActivityResultState.ResultError, ResultInfo.CalculatedFileIntegrityInvalid, new Period(m_startTime, m_stopTime));
+                    m_archivService.RaiseActionCompleteEvent(ActivityResultState.Error, ResultInfo.CalculatedFileIntegrityInvalid, new Period(m_startTime, m_stopTime));
                     return false;
                 }
                 if (eventResult.Results.Count > 0)
@@ -455,7 +455,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.BinaryFile.ImporterDamagedFile
                 DatabaseResultList<ILogbook> logbookEntries = measurementDatabaseLayer.GetLogbookEntries(m_configuration, new Period(indexStart, indexNext));
                 if (!logbookEntries.IsChecksumValid)
                 {
-                    m_archivService.RaiseActionCompleteEvent(ActivityResultState.ResultError, ResultInfo.CalculatedFileIntegrityInvalid, new Period(m_startTime, m_stopTime));
+                    m_archivService.RaiseActionCompleteEvent(ActivityResultState.Error, ResultInfo.CalculatedFileIntegrityInvalid, new Period(m_startTime, m_stopTime));
                     return false;
                 }
                 if (logbookEntries.Results.Count > 0)

@@ -2333,7 +2333,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.PlantView
                     case PlantNodeType.Device:
                     case PlantNodeType.Configuration:
                     case PlantNodeType.Unit:
-                        reallyDelete = m_accessControlService.RequestFdaPermission(PermissionType.DeleteNode, ref reason);
+                        reallyDelete = m_accessControlService.RequestFdaPermission(PermissionType.DeleteNode, out reason);
                         break;
                 }
             }

@@ -21,7 +21,7 @@ using Jalvirio.Shared.File;
 
 namespace Jalvirio.Fdm.Database.OracleAdapter
 {
-    internal class OracleAutomaticDatabaseLayer : AutomaticDatabaseLayerBase
+    internal partial class OracleAutomaticDatabaseLayer : AutomaticDatabaseLayerBase
     {
         private readonly EventLogger logger = EventLogger.Instance;
         private readonly GenericAutomaticAdapter dbAdapter = GenericAutomaticAdapter.Instance;
@@ -104,7 +104,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                 try
                 {
                     connection.Open();
-                    List<AutomaticCertificationExportHistory> historyCollection = dbAdapter.GetAutomaticEntities<AutomaticCertificationExportHistory>(connection, new OracleParameter[] { new OracleParameter(":deviceId", deviceId) }, AutomaticQueryAttribute.DatabaseKeys.ORACLE, "SelectByDevice");
+                    List<AutomaticCertificationExportHistory> historyCollection = dbAdapter.GetAutomaticEntities<AutomaticCertificationExportHistory>(connection, new OracleParameter[] { new OracleParameter(":deviceId", deviceId) }, AutomaticQueryAttribute.DatabaseKeys.Oracle, "SelectByDevice");
                     if (historyCollection != null && historyCollection.Count > 0)
                         return historyCollection[0];
                 }
@@ -127,7 +127,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                 try
                 {
                     connection.Open();
-                    this.dbAdapter.InsertOrUpdate(history, connection, typeof(OracleParameter), AutomaticQueryAttribute.DatabaseKeys.ORACLE);
+                    this.dbAdapter.InsertOrUpdate(history, connection, typeof(OracleParameter), AutomaticQueryAttribute.DatabaseKeys.Oracle);
                     return history;
                 }
                 catch (OracleException oe)
@@ -235,7 +235,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                 try
                 {
                     connection.Open();
-                    dbAdapter.InsertOrUpdate(settings, connection, typeof(OracleParameter), AutomaticQueryAttribute.DatabaseKeys.ORACLE);
+                    dbAdapter.InsertOrUpdate(settings, connection, typeof(OracleParameter), AutomaticQueryAttribute.DatabaseKeys.Oracle);
                     return settings;
                 }
                 catch (OracleException oe)
@@ -256,7 +256,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                 try
                 {
                     connection.Open();
-                    dbAdapter.Delete(settings, connection, new OracleParameter[] { new OracleParameter(":id", settings.Id) }, AutomaticQueryAttribute.DatabaseKeys.ORACLE);
+                    dbAdapter.Delete(settings, connection, new OracleParameter[] { new OracleParameter(":id", settings.Id) }, AutomaticQueryAttribute.DatabaseKeys.Oracle);
                 }
                 catch (OracleException oe)
                 {
@@ -276,7 +276,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                 try
                 {
                     connection.Open();
-                    return dbAdapter.GetAutomaticEntities<T>(connection, null, AutomaticQueryAttribute.DatabaseKeys.ORACLE, "SelectWhereLayoutSettingsNull");
+                    return dbAdapter.GetAutomaticEntities<T>(connection, null, AutomaticQueryAttribute.DatabaseKeys.Oracle, "SelectWhereLayoutSettingsNull");
                 }
                 catch (OracleException oe)
                 {
@@ -299,7 +299,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                     connection.Open();
                     foreach (var dataId in dataHistoryIds)
                     {
-                        List<AutomaticDeviceDataHistory> historyCollection = dbAdapter.GetAutomaticEntities<AutomaticDeviceDataHistory>(connection, new OracleParameter[] { new OracleParameter(":id", dataId) }, AutomaticQueryAttribute.DatabaseKeys.ORACLE, "SelectById");
+                        List<AutomaticDeviceDataHistory> historyCollection = dbAdapter.GetAutomaticEntities<AutomaticDeviceDataHistory>(connection, new OracleParameter[] { new OracleParameter(":id", dataId) }, AutomaticQueryAttribute.DatabaseKeys.Oracle, "SelectById");
                         if (historyCollection != null && historyCollection.Count > 0)
                             history.Add(historyCollection[0]);
                     }
@@ -341,7 +341,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                 try
                 {
                     connection.Open();
-                    List<AutomaticDeviceDataHistory> historyCollection = dbAdapter.GetAutomaticEntities<AutomaticDeviceDataHistory>(connection, new OracleParameter[] { new OracleParameter(":deviceid", deviceId), new OracleParameter(":hascurrentids", (short)1) }, AutomaticQueryAttribute.DatabaseKeys.ORACLE, "SelectByDeviceAndCurrent");
+                    List<AutomaticDeviceDataHistory> historyCollection = dbAdapter.GetAutomaticEntities<AutomaticDeviceDataHistory>(connection, new OracleParameter[] { new OracleParameter(":deviceid", deviceId), new OracleParameter(":hascurrentids", (short)1) }, AutomaticQueryAttribute.DatabaseKeys.Oracle, "SelectByDeviceAndCurrent");
                     if (historyCollection == null)
                         return new List<IAutomaticDeviceDataHistory>();
 
@@ -365,7 +365,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                 try
                 {
                     connection.Open();
-                    List<AutomaticDeviceDataHistory> historyCollection = dbAdapter.GetAutomaticEntities<AutomaticDeviceDataHistory>(connection, null, AutomaticQueryAttribute.DatabaseKeys.ORACLE, "Select");
+                    List<AutomaticDeviceDataHistory> historyCollection = dbAdapter.GetAutomaticEntities<AutomaticDeviceDataHistory>(connection, null, AutomaticQueryAttribute.DatabaseKeys.Oracle, "Select");
                     if (historyCollection == null)
                         return new List<IAutomaticDeviceDataHistory>();
 
@@ -394,7 +394,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                     connection.Open();
                     foreach (var data in unUsedDataHistory)
                     {
-                        dbAdapter.Delete(data, connection, new OracleParameter[] { new OracleParameter(":id", data.Id) }, AutomaticQueryAttribute.DatabaseKeys.ORACLE);
+                        dbAdapter.Delete(data, connection, new OracleParameter[] { new OracleParameter(":id", data.Id) }, AutomaticQueryAttribute.DatabaseKeys.Oracle);
                     }
                 }
                 catch (OracleException oe)
@@ -415,7 +415,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                 try
                 {
                     connection.Open();
-                    dbAdapter.InsertOrUpdate(dataHistory, connection, typeof(OracleParameter), AutomaticQueryAttribute.DatabaseKeys.ORACLE);
+                    dbAdapter.InsertOrUpdate(dataHistory, connection, typeof(OracleParameter), AutomaticQueryAttribute.DatabaseKeys.Oracle);
                     return dataHistory;
                 }
                 catch (OracleException oe)
@@ -472,7 +472,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                 try
                 {
                     connection.Open();
-                    List<AutomaticExecutedJobs> executedJobs = dbAdapter.GetAutomaticEntities<AutomaticExecutedJobs>(connection, null, AutomaticQueryAttribute.DatabaseKeys.ORACLE, "Select");
+                    List<AutomaticExecutedJobs> executedJobs = dbAdapter.GetAutomaticEntities<AutomaticExecutedJobs>(connection, null, AutomaticQueryAttribute.DatabaseKeys.Oracle, "Select");
                     return executedJobs.ConvertAll(e => { return (IAutomaticExecutedJobs)e; });
                 }
                 catch (OracleException oe)
@@ -513,7 +513,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                 try
                 {
                     connection.Open();
-                    List<AutomaticExecutedJobs> execJobs = dbAdapter.GetAutomaticEntities<AutomaticExecutedJobs>(connection, new OracleParameter[] { new OracleParameter(":jobid", jobId), new OracleParameter(":jobtype", (int)type) }, AutomaticQueryAttribute.DatabaseKeys.ORACLE, "SelectByJob");
+                    List<AutomaticExecutedJobs> execJobs = dbAdapter.GetAutomaticEntities<AutomaticExecutedJobs>(connection, new OracleParameter[] { new OracleParameter(":jobid", jobId), new OracleParameter(":jobtype", (int)type) }, AutomaticQueryAttribute.DatabaseKeys.Oracle, "SelectByJob");
                     if (execJobs == null || execJobs.Count <= 0)
                         return null;
 
@@ -538,11 +538,11 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                     List<AutomaticExecutedJobs> executedJobs;
                     if (string.IsNullOrEmpty(hostName))
                     {
-                        executedJobs = dbAdapter.GetAutomaticEntities<AutomaticExecutedJobs>(connection, null, AutomaticQueryAttribute.DatabaseKeys.ORACLE, "SelectByHostNameIsNull");
+                        executedJobs = dbAdapter.GetAutomaticEntities<AutomaticExecutedJobs>(connection, null, AutomaticQueryAttribute.DatabaseKeys.Oracle, "SelectByHostNameIsNull");
                     }
                     else
                     {
-                        executedJobs = dbAdapter.GetAutomaticEntities<AutomaticExecutedJobs>(connection, new OracleParameter[] { new OracleParameter(":hostname", hostName) }, AutomaticQueryAttribute.DatabaseKeys.ORACLE, "SelectByHostName");
+                        executedJobs = dbAdapter.GetAutomaticEntities<AutomaticExecutedJobs>(connection, new OracleParameter[] { new OracleParameter(":hostname", hostName) }, AutomaticQueryAttribute.DatabaseKeys.Oracle, "SelectByHostName");
                     }
 
                     if (executedJobs == null || executedJobs.Count <= 0)
@@ -575,7 +575,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                         if (job.IsDirty)
                         {
                             job.IsDirty = false;
-                            this.dbAdapter.InsertOrUpdate(job, connection, typeof(OracleParameter), AutomaticQueryAttribute.DatabaseKeys.ORACLE);
+                            this.dbAdapter.InsertOrUpdate(job, connection, typeof(OracleParameter), AutomaticQueryAttribute.DatabaseKeys.Oracle);
                         }
                     }
                 }
@@ -626,7 +626,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                 try
                 {
                     connection.Open();
-                    this.dbAdapter.InsertOrUpdate(job, connection, typeof(OracleParameter), AutomaticQueryAttribute.DatabaseKeys.ORACLE);
+                    this.dbAdapter.InsertOrUpdate(job, connection, typeof(OracleParameter), AutomaticQueryAttribute.DatabaseKeys.Oracle);
                     return job;
                 }
                 catch (OracleException oe)
@@ -692,11 +692,11 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                 try
                 {
                     connection.Open();
-                    var settings = dbAdapter.GetAutomaticEntities<AutomaticServiceSettings>(connection, null, AutomaticQueryAttribute.DatabaseKeys.ORACLE, "Select");
+                    var settings = dbAdapter.GetAutomaticEntities<AutomaticServiceSettings>(connection, null, AutomaticQueryAttribute.DatabaseKeys.Oracle, "Select");
                     if (settings == null || settings.Count <= 0)
                     {
                         AutomaticServiceSettings emptyDbSettings = new AutomaticServiceSettings();
-                        return (IAutomaticServiceSettings)dbAdapter.InsertOrUpdate(emptyDbSettings, connection, typeof(OracleParameter), AutomaticQueryAttribute.DatabaseKeys.ORACLE);
+                        return (IAutomaticServiceSettings)dbAdapter.InsertOrUpdate(emptyDbSettings, connection, typeof(OracleParameter), AutomaticQueryAttribute.DatabaseKeys.Oracle);
                     }
                     return settings[0];
                 }
@@ -714,7 +714,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                 try
                 {
                     connection.Open();
-                    return (IAutomaticServiceSettings)dbAdapter.InsertOrUpdate(settings, connection, typeof(OracleParameter), AutomaticQueryAttribute.DatabaseKeys.ORACLE);
+                    return (IAutomaticServiceSettings)dbAdapter.InsertOrUpdate(settings, connection, typeof(OracleParameter), AutomaticQueryAttribute.DatabaseKeys.Oracle);
                 }
                 catch (OracleException oe)
                 {
@@ -903,7 +903,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                 try
                 {
                     connection.Open();
-                    this.dbAdapter.InsertOrUpdate(job, connection, typeof(OracleParameter), AutomaticQueryAttribute.DatabaseKeys.ORACLE);
+                    this.dbAdapter.InsertOrUpdate(job, connection, typeof(OracleParameter), AutomaticQueryAttribute.DatabaseKeys.Oracle);
                     return job;
                 }
                 catch (OracleException oe)
@@ -927,7 +927,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                     OracleCommand command = connection.CreateCommand();
                     command.CommandText = ORResources.Sql_SelectNameFromPlantNodeByDeviceId;
                     command.Parameters.Add(":deviceId", deviceId);
-                    command.Parameters.Add(":nodeType", (short)PlantTreeNodeTypes.DEVICE);
+                    command.Parameters.Add(":nodeType", (short)Jalvirio.Fdm.Common.Interfaces.Enums.PlantNodeType.Device);
                     using (DataSet ds = new DataSet())
                     {
                         ds.Locale = CultureInfo.InvariantCulture;
@@ -963,7 +963,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
             try
             {
                 connection.Open();
-                var jobs = dbAdapter.GetAutomaticEntities<T>(connection, new OracleParameter[] { new OracleParameter(":id", id) }, AutomaticQueryAttribute.DatabaseKeys.ORACLE, "SelectById");
+                var jobs = dbAdapter.GetAutomaticEntities<T>(connection, new OracleParameter[] { new OracleParameter(":id", id) }, AutomaticQueryAttribute.DatabaseKeys.Oracle, "SelectById");
                 if (jobs != null && jobs.Count == 1)
                     return jobs[0];
                 return default(T);
@@ -989,7 +989,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                 try
                 {
                     connection.Open();
-                    List<T> jobs = dbAdapter.GetAutomaticEntities<T>(connection, new OracleParameter[] { new OracleParameter(":id", id) }, AutomaticQueryAttribute.DatabaseKeys.ORACLE, "SelectById");
+                    List<T> jobs = dbAdapter.GetAutomaticEntities<T>(connection, new OracleParameter[] { new OracleParameter(":id", id) }, AutomaticQueryAttribute.DatabaseKeys.Oracle, "SelectById");
                     if (jobs != null && jobs.Count == 1)
                         return true;
                     return false;
@@ -1009,7 +1009,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                 try
                 {
                     connection.Open();
-                    return dbAdapter.GetAutomaticEntities<T>(connection, null, AutomaticQueryAttribute.DatabaseKeys.ORACLE, "SelectAll");
+                    return dbAdapter.GetAutomaticEntities<T>(connection, null, AutomaticQueryAttribute.DatabaseKeys.Oracle, "SelectAll");
                 }
                 catch (OracleException oe)
                 {
@@ -1029,7 +1029,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                 try
                 {
                     connection.Open();
-                    return dbAdapter.GetAutomaticEntities<T>(connection, new OracleParameter[] { new OracleParameter(":host", host) }, AutomaticQueryAttribute.DatabaseKeys.ORACLE, "SelectByHost");
+                    return dbAdapter.GetAutomaticEntities<T>(connection, new OracleParameter[] { new OracleParameter(":host", host) }, AutomaticQueryAttribute.DatabaseKeys.Oracle, "SelectByHost");
                 }
                 catch (OracleException oe)
                 {
@@ -1049,7 +1049,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                 try
                 {
                     connection.Open();
-                    return dbAdapter.GetAutomaticEntities<T>(connection, new OracleParameter[] { new OracleParameter(":host", host), new OracleParameter(":deviceId", device.DatabaseId) }, AutomaticQueryAttribute.DatabaseKeys.ORACLE, "SelectByHostAndDevice");
+                    return dbAdapter.GetAutomaticEntities<T>(connection, new OracleParameter[] { new OracleParameter(":host", host), new OracleParameter(":deviceId", device.DatabaseId) }, AutomaticQueryAttribute.DatabaseKeys.Oracle, "SelectByHostAndDevice");
                 }
                 catch (OracleException oe)
                 {
@@ -1068,7 +1068,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                 try
                 {
                     connection.Open();
-                    return dbAdapter.GetAutomaticEntities<T>(connection, new OracleParameter[] { new OracleParameter(":host", host), new OracleParameter(":templateId", templateId) }, AutomaticQueryAttribute.DatabaseKeys.ORACLE, "SelectByHostAndTemplate");
+                    return dbAdapter.GetAutomaticEntities<T>(connection, new OracleParameter[] { new OracleParameter(":host", host), new OracleParameter(":templateId", templateId) }, AutomaticQueryAttribute.DatabaseKeys.Oracle, "SelectByHostAndTemplate");
                 }
                 catch (OracleException oe)
                 {
@@ -1088,8 +1088,8 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                 try
                 {
                     connection.Open();
-                    dbAdapter.InsertOrUpdateRefs(job, connection, typeof(OracleParameter), AutomaticQueryAttribute.DatabaseKeys.ORACLE);
-                    return (IAutomaticJob)dbAdapter.InsertOrUpdate(job, connection, typeof(OracleParameter), AutomaticQueryAttribute.DatabaseKeys.ORACLE);
+                    dbAdapter.InsertOrUpdateRefs(job, connection, typeof(OracleParameter), AutomaticQueryAttribute.DatabaseKeys.Oracle);
+                    return (IAutomaticJob)dbAdapter.InsertOrUpdate(job, connection, typeof(OracleParameter), AutomaticQueryAttribute.DatabaseKeys.Oracle);
                 }
                 catch (OracleException oe)
                 {
@@ -1097,7 +1097,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                 }
                 finally
                 {
-                    FireAutomaticJobSettingsChanged(AutomaticChangeEvents.INSERTORUPDATE, job);
+                    FireAutomaticJobSettingsChanged(AutomaticChangeEvents.InsertOrUpdate, job);
                 }
             }
         }
@@ -1115,8 +1115,8 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                     connection.Open();
                     foreach (IAutomaticJob job in jobs)
                     {
-                        dbAdapter.InsertOrUpdateRefs(job, connection, typeof(OracleParameter), AutomaticQueryAttribute.DatabaseKeys.ORACLE);
-                        dbAdapter.InsertOrUpdate(job, connection, typeof(OracleParameter), AutomaticQueryAttribute.DatabaseKeys.ORACLE);
+                        dbAdapter.InsertOrUpdateRefs(job, connection, typeof(OracleParameter), AutomaticQueryAttribute.DatabaseKeys.Oracle);
+                        dbAdapter.InsertOrUpdate(job, connection, typeof(OracleParameter), AutomaticQueryAttribute.DatabaseKeys.Oracle);
                     }
                     return jobs;
                 }
@@ -1126,7 +1126,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                 }
                 finally
                 {
-                    FireAutomaticJobSettingsChanged(AutomaticChangeEvents.INSERTORUPDATE, jobs);
+                    FireAutomaticJobSettingsChanged(AutomaticChangeEvents.InsertOrUpdate, jobs);
                 }
             }
         }
@@ -1142,8 +1142,8 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                 try
                 {
                     connection.Open();
-                    dbAdapter.InsertOrUpdateRefs(state, connection, typeof(OracleParameter), AutomaticQueryAttribute.DatabaseKeys.ORACLE);
-                    return (IAutomaticHostState)dbAdapter.InsertOrUpdate(state, connection, typeof(OracleParameter), AutomaticQueryAttribute.DatabaseKeys.ORACLE);
+                    dbAdapter.InsertOrUpdateRefs(state, connection, typeof(OracleParameter), AutomaticQueryAttribute.DatabaseKeys.Oracle);
+                    return (IAutomaticHostState)dbAdapter.InsertOrUpdate(state, connection, typeof(OracleParameter), AutomaticQueryAttribute.DatabaseKeys.Oracle);
                 }
                 catch (OracleException oe)
                 {
@@ -1163,7 +1163,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                 try
                 {
                     connection.Open();
-                    var states = dbAdapter.GetAutomaticEntities<AutomaticHostState>(connection, new OracleParameter[] { new OracleParameter(":host", host) }, AutomaticQueryAttribute.DatabaseKeys.ORACLE, "SelectByHost");
+                    var states = dbAdapter.GetAutomaticEntities<AutomaticHostState>(connection, new OracleParameter[] { new OracleParameter(":host", host) }, AutomaticQueryAttribute.DatabaseKeys.Oracle, "SelectByHost");
                     if (states == null || states.Count <= 0)
                     {
                         AutomaticHostState emptyState = new AutomaticHostState
@@ -1181,7 +1181,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                             IsMultiTemplatePdfExportActiv = true,
                             Name = host
                         };
-                        return (AutomaticHostState)dbAdapter.InsertOrUpdate(emptyState, connection, typeof(OracleParameter), AutomaticQueryAttribute.DatabaseKeys.ORACLE);
+                        return (AutomaticHostState)dbAdapter.InsertOrUpdate(emptyState, connection, typeof(OracleParameter), AutomaticQueryAttribute.DatabaseKeys.Oracle);
                     }
                     return states[0];
                 }
@@ -1203,8 +1203,8 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                 try
                 {
                     connection.Open();
-                    dbAdapter.Delete(job.Trigger, connection, new OracleParameter[] { new OracleParameter(":id", job.Trigger.Id) }, AutomaticQueryAttribute.DatabaseKeys.ORACLE);
-                    dbAdapter.Delete(job, connection, new OracleParameter[] { new OracleParameter(":id", job.Id) }, AutomaticQueryAttribute.DatabaseKeys.ORACLE);
+                    dbAdapter.Delete(job.Trigger, connection, new OracleParameter[] { new OracleParameter(":id", job.Trigger.Id) }, AutomaticQueryAttribute.DatabaseKeys.Oracle);
+                    dbAdapter.Delete(job, connection, new OracleParameter[] { new OracleParameter(":id", job.Id) }, AutomaticQueryAttribute.DatabaseKeys.Oracle);
                     DeleteAutomaticExecutedBatchJobsById(job.Id);
                 }
                 catch (OracleException oe)
@@ -1254,30 +1254,30 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                 try
                 {
                     connection.Open();
-                    List<AutomaticBinaryExportJob> binExcJob = dbAdapter.GetAutomaticEntities<AutomaticBinaryExportJob>(connection, new OracleParameter[] { new OracleParameter(":deviceId", deviceId) }, AutomaticQueryAttribute.DatabaseKeys.ORACLE, "SelectByDevice");
+                    List<AutomaticBinaryExportJob> binExcJob = dbAdapter.GetAutomaticEntities<AutomaticBinaryExportJob>(connection, new OracleParameter[] { new OracleParameter(":deviceId", deviceId) }, AutomaticQueryAttribute.DatabaseKeys.Oracle, "SelectByDevice");
                     binExcJob.ForEach(j => DeleteAutomaticJob(connection, j));
                     binExcJob.ForEach(j => DeleteAutomaticExecutedBatchJobsById(j.Id));
                     binExcJob.ForEach(deletedJobs.Add);
 
-                    List<AutomaticTimeSynchronizeJob> timeSyncJob = dbAdapter.GetAutomaticEntities<AutomaticTimeSynchronizeJob>(connection, new OracleParameter[] { new OracleParameter(":deviceId", deviceId) }, AutomaticQueryAttribute.DatabaseKeys.ORACLE, "SelectByDevice");
+                    List<AutomaticTimeSynchronizeJob> timeSyncJob = dbAdapter.GetAutomaticEntities<AutomaticTimeSynchronizeJob>(connection, new OracleParameter[] { new OracleParameter(":deviceId", deviceId) }, AutomaticQueryAttribute.DatabaseKeys.Oracle, "SelectByDevice");
                     timeSyncJob.ForEach(j => DeleteAutomaticJob(connection, j));
                     timeSyncJob.ForEach(j => DeleteAutomaticExecutedBatchJobsById(j.Id));
                     timeSyncJob.ForEach(deletedJobs.Add);
 
-                    List<AutomaticDeleteValuesJob> delValueJob = dbAdapter.GetAutomaticEntities<AutomaticDeleteValuesJob>(connection, new OracleParameter[] { new OracleParameter(":deviceId", deviceId) }, AutomaticQueryAttribute.DatabaseKeys.ORACLE, "SelectByDevice");
+                    List<AutomaticDeleteValuesJob> delValueJob = dbAdapter.GetAutomaticEntities<AutomaticDeleteValuesJob>(connection, new OracleParameter[] { new OracleParameter(":deviceId", deviceId) }, AutomaticQueryAttribute.DatabaseKeys.Oracle, "SelectByDevice");
                     delValueJob.ForEach(j => DeleteAutomaticJob(connection, j));
                     delValueJob.ForEach(j => DeleteAutomaticExecutedBatchJobsById(j.Id));
                     delValueJob.ForEach(deletedJobs.Add);
 
-                    List<AutomaticReadJob> readValueJob = dbAdapter.GetAutomaticEntities<AutomaticReadJob>(connection, new OracleParameter[] { new OracleParameter(":deviceId", deviceId) }, AutomaticQueryAttribute.DatabaseKeys.ORACLE, "SelectByDevice");
+                    List<AutomaticReadJob> readValueJob = dbAdapter.GetAutomaticEntities<AutomaticReadJob>(connection, new OracleParameter[] { new OracleParameter(":deviceId", deviceId) }, AutomaticQueryAttribute.DatabaseKeys.Oracle, "SelectByDevice");
                     readValueJob.ForEach(j => DeleteAutomaticJob(connection, j));
                     readValueJob.ForEach(j => DeleteAutomaticExecutedBatchJobsById(j.Id));
                     readValueJob.ForEach(deletedJobs.Add);
 
-                    List<AutomaticCertificationExportJob> certificationJob = dbAdapter.GetAutomaticEntities<AutomaticCertificationExportJob>(connection, new OracleParameter[] { new OracleParameter(":deviceId", deviceId) }, AutomaticQueryAttribute.DatabaseKeys.ORACLE, "SelectByDevice");
+                    List<AutomaticCertificationExportJob> certificationJob = dbAdapter.GetAutomaticEntities<AutomaticCertificationExportJob>(connection, new OracleParameter[] { new OracleParameter(":deviceId", deviceId) }, AutomaticQueryAttribute.DatabaseKeys.Oracle, "SelectByDevice");
                     certificationJob.ForEach(j => DeleteAutomaticJob(connection, j));
-                    List<AutomaticCertificationExportHistory> certificationJobHistory = dbAdapter.GetAutomaticEntities<AutomaticCertificationExportHistory>(connection, new OracleParameter[] { new OracleParameter(":deviceId", deviceId) }, AutomaticQueryAttribute.DatabaseKeys.ORACLE, "SelectByDevice");
-                    certificationJobHistory.ForEach(j => dbAdapter.Delete(j, connection, new OracleParameter[] { new OracleParameter(":id", j.Id) }, AutomaticQueryAttribute.DatabaseKeys.ORACLE));
+                    List<AutomaticCertificationExportHistory> certificationJobHistory = dbAdapter.GetAutomaticEntities<AutomaticCertificationExportHistory>(connection, new OracleParameter[] { new OracleParameter(":deviceId", deviceId) }, AutomaticQueryAttribute.DatabaseKeys.Oracle, "SelectByDevice");
+                    certificationJobHistory.ForEach(j => dbAdapter.Delete(j, connection, new OracleParameter[] { new OracleParameter(":id", j.Id) }, AutomaticQueryAttribute.DatabaseKeys.Oracle));
                     certificationJob.ForEach(deletedJobs.Add);
 
                     List<IAutomaticDeviceDataHistory> device2 = GetDeviceDataHistory();
@@ -1304,22 +1304,22 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                 try
                 {
                     connection.Open();
-                    List<AutomaticPrintJob> printJob = dbAdapter.GetAutomaticEntities<AutomaticPrintJob>(connection, new OracleParameter[] { new OracleParameter(":templateId", templateId) }, AutomaticQueryAttribute.DatabaseKeys.ORACLE, "SelectByTemplate");
+                    List<AutomaticPrintJob> printJob = dbAdapter.GetAutomaticEntities<AutomaticPrintJob>(connection, new OracleParameter[] { new OracleParameter(":templateId", templateId) }, AutomaticQueryAttribute.DatabaseKeys.Oracle, "SelectByTemplate");
                     printJob.ForEach(j => DeleteAutomaticJob(connection, j));
                     printJob.ForEach(j => DeleteAutomaticExecutedBatchJobsById(j.Id));
                     printJob.ForEach(deletedJobs.Add);
 
-                    List<AutomaticExcelExportJob> excelJob = dbAdapter.GetAutomaticEntities<AutomaticExcelExportJob>(connection, new OracleParameter[] { new OracleParameter(":templateId", templateId) }, AutomaticQueryAttribute.DatabaseKeys.ORACLE, "SelectByTemplate");
+                    List<AutomaticExcelExportJob> excelJob = dbAdapter.GetAutomaticEntities<AutomaticExcelExportJob>(connection, new OracleParameter[] { new OracleParameter(":templateId", templateId) }, AutomaticQueryAttribute.DatabaseKeys.Oracle, "SelectByTemplate");
                     excelJob.ForEach(j => DeleteAutomaticJob(connection, j));
                     excelJob.ForEach(j => DeleteAutomaticExecutedBatchJobsById(j.Id));
                     excelJob.ForEach(deletedJobs.Add);
 
-                    List<AutomaticPdfExportJob> pdfJob = dbAdapter.GetAutomaticEntities<AutomaticPdfExportJob>(connection, new OracleParameter[] { new OracleParameter(":templateId", templateId) }, AutomaticQueryAttribute.DatabaseKeys.ORACLE, "SelectByTemplate");
+                    List<AutomaticPdfExportJob> pdfJob = dbAdapter.GetAutomaticEntities<AutomaticPdfExportJob>(connection, new OracleParameter[] { new OracleParameter(":templateId", templateId) }, AutomaticQueryAttribute.DatabaseKeys.Oracle, "SelectByTemplate");
                     pdfJob.ForEach(j => DeleteAutomaticJob(connection, j));
                     pdfJob.ForEach(j => DeleteAutomaticExecutedBatchJobsById(j.Id));
                     pdfJob.ForEach(deletedJobs.Add);
 
-                    List<AutomaticWebExportJob> webExportJob = dbAdapter.GetAutomaticEntities<AutomaticWebExportJob>(connection, new OracleParameter[] { new OracleParameter(":templateId", templateId) }, AutomaticQueryAttribute.DatabaseKeys.ORACLE, "SelectByTemplate");
+                    List<AutomaticWebExportJob> webExportJob = dbAdapter.GetAutomaticEntities<AutomaticWebExportJob>(connection, new OracleParameter[] { new OracleParameter(":templateId", templateId) }, AutomaticQueryAttribute.DatabaseKeys.Oracle, "SelectByTemplate");
                     webExportJob.ForEach(j => DeleteAutomaticJob(connection, j));
                     webExportJob.ForEach(j => DeleteAutomaticExecutedBatchJobsById(j.Id));
                     webExportJob.ForEach(deletedJobs.Add);
@@ -1346,7 +1346,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                 try
                 {
                     connection.Open();
-                    dbAdapter.Delete(trigger, connection, new OracleParameter[] { new OracleParameter(":id", trigger.Id) }, AutomaticQueryAttribute.DatabaseKeys.ORACLE);
+                    dbAdapter.Delete(trigger, connection, new OracleParameter[] { new OracleParameter(":id", trigger.Id) }, AutomaticQueryAttribute.DatabaseKeys.Oracle);
                 }
                 catch (OracleException oe)
                 {
@@ -1366,7 +1366,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                 try
                 {
                     connection.Open();
-                    dbAdapter.Delete(hostState, connection, new OracleParameter[] { new OracleParameter(":id", hostState.Id) }, AutomaticQueryAttribute.DatabaseKeys.ORACLE);
+                    dbAdapter.Delete(hostState, connection, new OracleParameter[] { new OracleParameter(":id", hostState.Id) }, AutomaticQueryAttribute.DatabaseKeys.Oracle);
                 }
                 catch (OracleException oe)
                 {
@@ -1384,34 +1384,34 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                 try
                 {
                     connection.Open();
-                    var binExJobs = dbAdapter.GetAutomaticEntities<AutomaticBinaryExportJob>(connection, null, AutomaticQueryAttribute.DatabaseKeys.ORACLE, "SelectAll");
+                    var binExJobs = dbAdapter.GetAutomaticEntities<AutomaticBinaryExportJob>(connection, null, AutomaticQueryAttribute.DatabaseKeys.Oracle, "SelectAll");
                     if (binExJobs != null)
                         binExJobs.ForEach(b => { if (b.Trigger.EventPeriod == AutomaticTriggerTimeEvents.ONEVENT) jobs.Add(b); });
-                    var timeSynJobs = dbAdapter.GetAutomaticEntities<AutomaticTimeSynchronizeJob>(connection, null, AutomaticQueryAttribute.DatabaseKeys.ORACLE, "SelectAll");
+                    var timeSynJobs = dbAdapter.GetAutomaticEntities<AutomaticTimeSynchronizeJob>(connection, null, AutomaticQueryAttribute.DatabaseKeys.Oracle, "SelectAll");
                     if (timeSynJobs != null)
                         timeSynJobs.ForEach(b => { if (b.Trigger.EventPeriod == AutomaticTriggerTimeEvents.ONEVENT) jobs.Add(b); });
-                    var delValJobs = dbAdapter.GetAutomaticEntities<AutomaticDeleteValuesJob>(connection, null, AutomaticQueryAttribute.DatabaseKeys.ORACLE, "SelectAll");
+                    var delValJobs = dbAdapter.GetAutomaticEntities<AutomaticDeleteValuesJob>(connection, null, AutomaticQueryAttribute.DatabaseKeys.Oracle, "SelectAll");
                     if (delValJobs != null)
                         delValJobs.ForEach(b => { if (b.Trigger.EventPeriod == AutomaticTriggerTimeEvents.ONEVENT) jobs.Add(b); });
-                    var readJobs = dbAdapter.GetAutomaticEntities<AutomaticReadJob>(connection, null, AutomaticQueryAttribute.DatabaseKeys.ORACLE, "SelectAll");
+                    var readJobs = dbAdapter.GetAutomaticEntities<AutomaticReadJob>(connection, null, AutomaticQueryAttribute.DatabaseKeys.Oracle, "SelectAll");
                     if (readJobs != null)
                         readJobs.ForEach(b => { if (b.Trigger.EventPeriod == AutomaticTriggerTimeEvents.ONEVENT || b.IsAdditionalExtern) jobs.Add(b); });
-                    var printJobs = dbAdapter.GetAutomaticEntities<AutomaticPrintJob>(connection, null, AutomaticQueryAttribute.DatabaseKeys.ORACLE, "SelectAll");
+                    var printJobs = dbAdapter.GetAutomaticEntities<AutomaticPrintJob>(connection, null, AutomaticQueryAttribute.DatabaseKeys.Oracle, "SelectAll");
                     if (printJobs != null)
                         printJobs.ForEach(b => { if (b.Trigger.EventPeriod == AutomaticTriggerTimeEvents.ONEVENT) jobs.Add(b); });
-                    var excelJobs = dbAdapter.GetAutomaticEntities<AutomaticExcelExportJob>(connection, null, AutomaticQueryAttribute.DatabaseKeys.ORACLE, "SelectAll");
+                    var excelJobs = dbAdapter.GetAutomaticEntities<AutomaticExcelExportJob>(connection, null, AutomaticQueryAttribute.DatabaseKeys.Oracle, "SelectAll");
                     if (excelJobs != null)
                         excelJobs.ForEach(b => { if (b.Trigger.EventPeriod == AutomaticTriggerTimeEvents.ONEVENT) jobs.Add(b); });
-                    var pdfJobs = dbAdapter.GetAutomaticEntities<AutomaticPdfExportJob>(connection, null, AutomaticQueryAttribute.DatabaseKeys.ORACLE, "SelectAll");
+                    var pdfJobs = dbAdapter.GetAutomaticEntities<AutomaticPdfExportJob>(connection, null, AutomaticQueryAttribute.DatabaseKeys.Oracle, "SelectAll");
                     if (pdfJobs != null)
                         pdfJobs.ForEach(b => { if (b.Trigger.EventPeriod == AutomaticTriggerTimeEvents.ONEVENT) jobs.Add(b); });
-                    var multiJobs = dbAdapter.GetAutomaticEntities<AutomaticMultiTemplatePdfExportJob>(connection, null, AutomaticQueryAttribute.DatabaseKeys.ORACLE, "SelectAll");
+                    var multiJobs = dbAdapter.GetAutomaticEntities<AutomaticMultiTemplatePdfExportJob>(connection, null, AutomaticQueryAttribute.DatabaseKeys.Oracle, "SelectAll");
                     if (multiJobs != null)
                         multiJobs.ForEach(b => { if (b.Trigger.EventPeriod == AutomaticTriggerTimeEvents.ONEVENT) jobs.Add(b); });
-                    var webExportJobs = dbAdapter.GetAutomaticEntities<AutomaticWebExportJob>(connection, null, AutomaticQueryAttribute.DatabaseKeys.ORACLE, "SelectAll");
+                    var webExportJobs = dbAdapter.GetAutomaticEntities<AutomaticWebExportJob>(connection, null, AutomaticQueryAttribute.DatabaseKeys.Oracle, "SelectAll");
                     if (webExportJobs != null)
                         webExportJobs.ForEach(b => { if (b.Trigger.EventPeriod == AutomaticTriggerTimeEvents.ONEVENT) jobs.Add(b); });
-                    var certificationExportJobs = dbAdapter.GetAutomaticEntities<AutomaticCertificationExportJob>(connection, null, AutomaticQueryAttribute.DatabaseKeys.ORACLE, "SelectAll");
+                    var certificationExportJobs = dbAdapter.GetAutomaticEntities<AutomaticCertificationExportJob>(connection, null, AutomaticQueryAttribute.DatabaseKeys.Oracle, "SelectAll");
                     if (certificationExportJobs != null)
                         certificationExportJobs.ForEach(b => { if (b.Trigger.EventPeriod == AutomaticTriggerTimeEvents.ONEVENT) jobs.Add(b); });
                 }
@@ -1436,7 +1436,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                     connection.Open();
                     foreach (IAutomaticMultiTemplate multiTemp in multiTemplates)
                     {
-                        dbAdapter.Delete(multiTemp, connection, new OracleParameter[] { new OracleParameter(":id", multiTemp.Id) }, AutomaticQueryAttribute.DatabaseKeys.ORACLE);
+                        dbAdapter.Delete(multiTemp, connection, new OracleParameter[] { new OracleParameter(":id", multiTemp.Id) }, AutomaticQueryAttribute.DatabaseKeys.Oracle);
                     }
                 }
                 catch (OracleException oe)
@@ -1457,7 +1457,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                 try
                 {
                     connection.Open();
-                    dbAdapter.InsertOrUpdate(multiTemplate, connection, typeof(OracleParameter), AutomaticQueryAttribute.DatabaseKeys.ORACLE);
+                    dbAdapter.InsertOrUpdate(multiTemplate, connection, typeof(OracleParameter), AutomaticQueryAttribute.DatabaseKeys.Oracle);
                     return multiTemplate;
                 }
                 catch (OracleException oe)
@@ -1473,8 +1473,8 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
             {
                 if (connection.State != ConnectionState.Open)
                     return false;
-                dbAdapter.Delete(job.Trigger, connection, new OracleParameter[] { new OracleParameter(":id", job.Trigger.Id) }, AutomaticQueryAttribute.DatabaseKeys.ORACLE);
-                dbAdapter.Delete(job, connection, new OracleParameter[] { new OracleParameter(":id", job.Id) }, AutomaticQueryAttribute.DatabaseKeys.ORACLE);
+                dbAdapter.Delete(job.Trigger, connection, new OracleParameter[] { new OracleParameter(":id", job.Trigger.Id) }, AutomaticQueryAttribute.DatabaseKeys.Oracle);
+                dbAdapter.Delete(job, connection, new OracleParameter[] { new OracleParameter(":id", job.Id) }, AutomaticQueryAttribute.DatabaseKeys.Oracle);
                 DeleteAutomaticExecutedBatchJobsById(job.Id);
                 DeleteExecutedJobById(job.Id, job.JobType, job.Host);
                 return true;

@@ -252,7 +252,7 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
                 command.Parameters.Add(new SqlParameter("calibrationNumber", SqlDbType.SmallInt));
                 command.Parameters[1].Value = num;
                 command.Parameters.Add(new SqlParameter("resultType", SqlDbType.SmallInt));
-                command.Parameters[2].Value = (int)Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Probenehmer.CalibrationResultType.AnalyzerCalAdditionalInfoBlock;
+                command.Parameters[2].Value = (int)Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Probenehmer.CalibrationResultType.AdditionalInfo;
                 command.Parameters.Add(new SqlParameter("calibrationData", SqlDbType.VarBinary));
                 command.Parameters[3].Value = data;
                 command.Parameters.Add(new SqlParameter("dataIntegrity", SqlDbType.SmallInt));
@@ -285,7 +285,7 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
                 command.Parameters.Add(new SqlParameter("calibrationNumber", SqlDbType.SmallInt));
                 command.Parameters[1].Value = num;
                 command.Parameters.Add(new SqlParameter("resultType", SqlDbType.SmallInt));
-                command.Parameters[2].Value = (int)Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Probenehmer.CalibrationResultType.AnalyzerCalPointBlock;
+                command.Parameters[2].Value = (int)Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Probenehmer.CalibrationResultType.PointData;
                 command.Parameters.Add(new SqlParameter("calibrationData", SqlDbType.VarBinary));
                 command.Parameters[3].Value = data;
                 command.Parameters.Add(new SqlParameter("dataIntegrity", SqlDbType.SmallInt));

@@ -567,11 +567,11 @@ namespace Jalvirio.Fdm.Common.ArchivService.Export
                     return "Deficit counter";
                     case AnalogChannelValueType.Power:
                     return "Power";
-                    case AnalogChannelValueType.DischargingEnergy:
+                    case AnalogChannelValueType.DischargeEnergy:
                     return "Discharging energy";
                     case AnalogChannelValueType.HeatCounter:
                     return "Heat counter";
-                    case AnalogChannelValueType.ChargingEnergy:
+                    case AnalogChannelValueType.ChargeEnergy:
                     return "Charging energy";
                     case AnalogChannelValueType.TemperatureCold:
                     return "Temperature cold";

@@ -114,6 +114,7 @@ CREATE TABLE "DigitalChannelReport" ("id" bigserial PRIMARY KEY, "analysisRef" b
 -- the analysis of a report period, created when it is new
 CREATE FUNCTION fdmAnalysisId("configurationRef" bigint, "startTime" timestamp, "startTimeOffset" bigint, "stopTime" timestamp,
   "stopTimeOffset" bigint, "analysisKind" integer, "durationParam" bigint, "flagsParam" smallint) RETURNS bigint AS $$
+#variable_conflict use_variable
 DECLARE
   result bigint;
 BEGIN
@@ -132,6 +133,7 @@ CREATE FUNCTION insertAnalogChannelReports3("configurationRef" bigint, "startTim
   "valueState" smallint, "valueLimit" smallint, "valueMode" smallint, "counterValue" bigint, "totalCounterValue" bigint,
   "precisin" smallint, "counterState" smallint, "counterLimit" smallint, "counterMode" smallint, "dataIntegrity" smallint,
   "checksum" integer, "durationParam" bigint, "flagsParam" smallint, OUT "analysisRef" bigint, OUT "analogChannelReportRef" bigint) AS $$
+#variable_conflict use_variable
 BEGIN
   "analysisRef" := fdmAnalysisId($1, $2, $3, $4, $5, $6, $26, $27);
   SELECT r."id" INTO "analogChannelReportRef" FROM "AnalogChannelReport" r WHERE r."analysisRef" = "analysisRef" AND r."analogChannelRef" = $7;
@@ -153,6 +155,7 @@ CREATE FUNCTION insertDigitalChannelReports3("configurationRef" bigint, "startTi
   "stopTimeOffset" bigint, "analysisKind" integer, "digitalChannelRef" bigint, "counterValue" bigint, "totalCounterValue" bigint,
   "precisin" smallint, "counterState" smallint, "counterLimit" smallint, "counterMode" smallint, "dataIntegrity" smallint,
   "checksum" integer, "durationParam" bigint, "flagsParam" smallint, OUT "analysisRef" bigint) AS $$
+#variable_conflict use_variable
 BEGIN
   "analysisRef" := fdmAnalysisId($1, $2, $3, $4, $5, $6, $16, $17);
   IF NOT EXISTS (SELECT 1 FROM "DigitalChannelReport" r WHERE r."analysisRef" = "analysisRef" AND r."digitalChannelRef" = $7) THEN

@@ -40,7 +40,7 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
                 throw new ArgumentNullException("settings");
             }
 
-            if (settings.AdapterType != Jalvirio.Fdm.Common.Interfaces.Enums.DatabaseAdapterType.SQL_SERVER_4_0)
+            if (settings.AdapterType != Jalvirio.Fdm.Common.Interfaces.Enums.DatabaseAdapterType.SqlServer2005)
             {
                 throw new ArgumentException("Wrong AdapterType property.");
             }

@@ -108,7 +108,7 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
                                 container.DatabaseId = Convert.ToInt64(
                                     command.ExecuteScalar(), CultureInfo.InvariantCulture);
 
-                                container.DataIntegrity = DataIntegrityType.Valid;
+                                container.DataIntegrity = DataIntegrityType.OriginalData;
                             }
                             else
                             {
@@ -337,11 +337,11 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
                                     Int32 actualUsageCount = Convert.ToInt32(
                                         command.ExecuteScalar(), CultureInfo.InvariantCulture);
 
-                                    if (product == Product.FDM && actualUsageCount >= container.Quantity)
+                                    if (product == Product.FieldDataManager && actualUsageCount >= container.Quantity)
                                     {
                                         retState = LicenseErrorState.Full;
                                     }
-                                    else if (product == Product.REPORTING && actualUsageCount >= container.ReportingQuantity)
+                                    else if (product == Product.Reporting && actualUsageCount >= container.ReportingQuantity)
                                     {
                                         retState = LicenseErrorState.Full;
                                     }
@@ -692,7 +692,7 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
                         Int32 expectedCRC = (Int32)row["crc"];
                         if (actualCRC != expectedCRC)
                         {
-                            container.DataIntegrity = DataIntegrityType.ChecksumMismatch;
+                            container.DataIntegrity = DataIntegrityType.ChecksumInvalid;
                             valid = false;
                         }
 
@@ -722,7 +722,7 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
 
                 if (containerChecksum != 0 && containerChecksum != checksum)
                 {
-                    container.DataIntegrity = DataIntegrityType.ChecksumMismatch;
+                    container.DataIntegrity = DataIntegrityType.ChecksumInvalid;
                     valid = false;
                 }
             }

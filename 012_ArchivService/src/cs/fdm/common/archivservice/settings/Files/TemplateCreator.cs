@@ -35,7 +35,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Settings.Files
 			foreach (string folder in templateSetting.Folders)
 			{
 				string folder1 = folder;
-				templateNode = templateNode.Children.FirstOrDefault(c => c.NodeType == TemplateNodeType.Folder && c.Name == folder1);
+				templateNode = templateNode.Children.FirstOrDefault(c => c.NodeType == TemplateNodeType.FolderNode && c.Name == folder1);
 
 				if (templateNode == null)
 				{
@@ -162,12 +162,12 @@ namespace Jalvirio.Fdm.Common.ArchivService.Settings.Files
 					templateSetting.Configurations.TryGetValue(templateData.ConfigurationDatabaseId, out configurationSetting); // Configuration might be null.
 
 					DeviceResult createDeviceResult = _deviceCreator.CreateDevice(deviceSetting, configurationSetting);
-					if (createDeviceResult.Status == CreateDeviceStatus.DeviceCreated)
+					if (createDeviceResult.Status == CreateDeviceStatus.NewDeviceCreated)
 					{
 						importState.NewlyImportedDevices.Add(deviceSetting);
 
 						string message = string.Format(CultureInfo.InvariantCulture, Resources.Import.Resources.ImportSettings_CreatedDevice, createDeviceResult.NewlyCreatedPlantNode.Name);
-						results.Add(new SettingsProgressResult(SettingsResult.Information, SettingsCategory.Template, message, fileName));
+						results.Add(new SettingsProgressResult(SettingsResult.Information, SettingsCategory.Templates, message, fileName));
 					}
 
 					device = createDeviceResult.Device;
@@ -197,7 +197,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Settings.Files
 
 			{
 				string message = string.Format(CultureInfo.InvariantCulture, Resources.Import.Resources.ImportSettings_TemplateImportSuccessful, templateSetting.Template.Name);
-				results.Add(new SettingsProgressResult(SettingsResult.Information, SettingsCategory.Template, message, fileName));
+				results.Add(new SettingsProgressResult(SettingsResult.Information, SettingsCategory.Templates, message, fileName));
 				return results;
 			}
 		}
@@ -217,12 +217,12 @@ namespace Jalvirio.Fdm.Common.ArchivService.Settings.Files
 					if (templateSetting.Devices.TryGetValue(liveDevice, out deviceSetting))
 					{
 						DeviceResult createDeviceResult = _deviceCreator.CreateDevice(deviceSetting, null);
-						if (createDeviceResult.Status == CreateDeviceStatus.DeviceCreated)
+						if (createDeviceResult.Status == CreateDeviceStatus.NewDeviceCreated)
 						{
 							importState.NewlyImportedDevices.Add(deviceSetting);
 
 							string message = string.Format(CultureInfo.InvariantCulture, Resources.Import.Resources.ImportSettings_CreatedDevice, createDeviceResult.NewlyCreatedPlantNode.Name);
-							results.Add(new SettingsProgressResult(SettingsResult.Information, SettingsCategory.Template, message, fileName));
+							results.Add(new SettingsProgressResult(SettingsResult.Information, SettingsCategory.Templates, message, fileName));
 						}
 
 						device = createDeviceResult.Device;
@@ -246,7 +246,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Settings.Files
 
 				{
 					string message = string.Format(CultureInfo.InvariantCulture, Resources.Import.Resources.ImportSettings_TemplateImportSuccessful, templateSetting.Template.Name);
-					results.Add(new SettingsProgressResult(SettingsResult.Information, SettingsCategory.Template, message, fileName));
+					results.Add(new SettingsProgressResult(SettingsResult.Information, SettingsCategory.Templates, message, fileName));
 					return results;
 				}
 			}
@@ -258,7 +258,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Settings.Files
 			foreach (string folder in folders)
 			{
 				string folder1 = folder;
-				node = parent.Children.FirstOrDefault(c => c.NodeType == TemplateNodeType.Folder && c.Name == folder1);
+				node = parent.Children.FirstOrDefault(c => c.NodeType == TemplateNodeType.FolderNode && c.Name == folder1);
 
 				if (node == null)
 				{
@@ -275,7 +275,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Settings.Files
 
 		private bool IsTemplateNode(ITemplateNode templateNode)
 		{
-			return templateNode.NodeType == TemplateNodeType.VisualizationTemplate || templateNode.NodeType == TemplateNodeType.LiveViewTemplate;
+			return templateNode.NodeType == TemplateNodeType.VisualizationTemplate || templateNode.NodeType == TemplateNodeType.LiveTemplate;
 		}
 
 		private IList<ITemplateChannelData> CreateUpdatedChannels(IConfiguration configuration, ITemplateData templateData)

@@ -1,0 +1,90 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using Jalvirio.Fdm.Common.BusinessEntities;
+using Jalvirio.Fdm.Common.BusinessEntities.Automatic;
+using Jalvirio.Fdm.Common.BusinessEntities.Helper;
+using Jalvirio.Fdm.Common.BusinessEntities.Tables;
+using Jalvirio.Fdm.Common.Interfaces;
+using Jalvirio.Fdm.Common.Interfaces.AccessControlService;
+using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
+using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
+using Jalvirio.Fdm.Common.Interfaces.Enums;
+using Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic;
+using Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization;
+using Xunit;
+
+namespace Fdm.Tests.SharedUserInterfaces
+{
+  public class AutomaticAndVisualizationTests
+  {
+    [Fact]
+    public void AutomaticJobsAreLicensedByLicenceJobTypeAndDeviceType()
+    {
+      var helper = AutomaticEntityHelper.Instance;
+
+      Assert.False(helper.IsAccessLicensed(typeof(AutomaticReadJob), DeviceType.Unknown, LicenseType.Unknown));
+      Assert.True(helper.IsAccessLicensed(typeof(AutomaticPdfExportJob), DeviceType.Unknown, LicenseType.Professional));
+      Assert.False(helper.IsAccessLicensed(typeof(AutomaticPdfExportJob), DeviceType.Unknown, LicenseType.Advanced));
+      Assert.True(helper.IsAccessLicensed(typeof(AutomaticReadJob), DeviceType.Unknown, LicenseType.Advanced));
+      Assert.False(helper.IsAccessLicensed(typeof(AutomaticReadJob), DeviceType.Jalvirio_UHW, LicenseType.OEMAdvanced));
+      Assert.False(helper.IsAccessLicensed((Type)null, DeviceType.Unknown, LicenseType.Professional));
+    }
+
+    [Fact]
+    public void ServiceStateControllerReportsUnknownWhileTheDatabaseIsUnavailable()
+    {
+      var database = new InterfaceFake<IDatabaseService>().Returns("get_IsDatabaseLayerAvailable", false);
+      var controller = new AutomaticServiceStateController(database.Object);
+      var reported = new ManualResetEvent(false);
+      StateChangeArgs.ServiceStates? state = null;
+      controller.OnStateChanged += args => { state = args.State; reported.Set(); };
+
+      controller.Start();
+      try
+      {
+        Assert.True(reported.WaitOne(TimeSpan.FromSeconds(30)));
+      }
+      finally
+      {
+        controller.Stop();
+      }
+
+      Assert.Equal(StateChangeArgs.ServiceStates.Unknown, state);
+      Assert.Equal(StateChangeArgs.ServiceStates.Unknown, controller.CurrentState);
+    }
+
+    [Fact]
+    public void MeasurementCacheKeepsTheRowsOfTheFirstTimeSlotAndAnswersByPeriod()
+    {
+      var start = new DateTime(2024, 3, 1, 0, 0, 0);
+      var channelFake = new InterfaceFake<IAnalogChannel>()
+        .Returns("get_Tag", "T1").Returns("get_MeasurementUnit", "m").Returns("get_IsAnalog", true);
+      var channel = channelFake.Object;
+      channelFake.On("Equals", args => ReferenceEquals(args[0], channel));
+      var configuration = new InterfaceFake<IConfiguration>().Returns("get_DatabaseId", 7L).Object;
+      var channelInfo = new ChannelInfo(configuration, channel, AnalysisType.RawData, WizardChannelTypes.Measurement, "config");
+      var combined = new CombinedChannelInfo(new InterfaceFake<IDevice>().Object, new List<ChannelInfo> { channelInfo }, ChannelDataType.AnalogMeasurements);
+      var slot = new Period(start, start.AddHours(1));
+      var measurements = new List<IAnalogMeasurement>();
+      for (int minute = 0; minute < 60; minute += 10)
+      {
+        measurements.Add(new AnalogMeasurement { Timestamp = start.AddMinutes(minute), Value = minute });
+      }
+
+      var cache = new MeasurementCache();
+      cache.InitOrUpdateTimeSlots(new List<IPeriod> { slot });
+      cache.AddResults(combined, slot, measurements);
+
+      Assert.Equal(6, cache.RowCount);
+      var between = cache.GetAnalogMeasurements(combined, new Period(start.AddMinutes(15), start.AddMinutes(40)));
+      Assert.Equal(new[] { 20f, 30f, 40f }, new[] { between[0].Value, between[1].Value, between[2].Value });
+      Assert.Equal(3, between.Count);
+      Assert.Empty(cache.GetAnalogMeasurements(combined, new Period(start.AddMinutes(40), start.AddMinutes(15))));
+
+      cache.InitOrUpdateTimeSlots(new List<IPeriod> { new Period(start.AddMinutes(25), start.AddHours(2)) });
+      Assert.Equal(3, cache.RowCount);
+      Assert.Equal(start.AddMinutes(30), cache.GetMainTimestampForRow(0).TimeStamp);
+    }
+  }
+}

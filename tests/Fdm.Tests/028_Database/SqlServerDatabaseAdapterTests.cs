@@ -1,0 +1,58 @@
+using System;
+using System.Data.SqlClient;
+using System.Net;
+using System.Net.Sockets;
+using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
+using Jalvirio.Fdm.Common.Interfaces.Exceptions;
+using Jalvirio.Fdm.Database.SqlServerAdapter;
+using Xunit;
+
+namespace Fdm.Tests.SqlServerAdapter
+{
+    /// <summary>
+    /// No SQL Server runs here: the setting points at a closed port on this machine.
+    /// </summary>
+    public class SqlServerDatabaseAdapterTests
+    {
+        private static SqlServerConnectionSetting UnreachableSetting()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int closedPort = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+
+            var setting = new SqlServerConnectionSetting(null);
+            setting.ConnectionString = new SqlConnectionStringBuilder(setting.ConnectionString)
+            {
+                DataSource = "127.0.0.1," + closedPort,
+                IntegratedSecurity = false,
+                UserID = "fdm",
+                Password = "fdm",
+                ConnectTimeout = 3,
+                Pooling = false
+            }.ConnectionString;
+            return setting;
+        }
+
+        [Fact]
+        public void TheAdapterSelectedForASqlServerSetting_FailsAsAnUnreachableServerDoes()
+        {
+            var setting = UnreachableSetting();
+            var adapter = new SqlServerDatabaseAdapter(setting);
+
+            var schema = Assert.Throws<DatabaseException>(() => adapter.UpdateDatabaseSchema(false));
+            Assert.IsType<SqlException>(schema.InnerException);
+            var layer = Assert.Throws<DatabaseException>(() => adapter.MeasurementDatabaseLayer.StoreIfNewLogbookEntry(1L, new Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Probenehmer.ILogbook[0]));
+            Assert.IsType<SqlException>(layer.InnerException);
+            Assert.False(adapter.IsDatabaseInUse);
+            Assert.Equal(ConnectionSettingsErrorCode.NoConnection, setting.IsDatabaseConfigurationValid());
+        }
+
+        [Fact]
+        public void AnAdapterRejectsASettingOfAnotherDatabase()
+        {
+            var other = new Jalvirio.Fdm.Database.OracleAdapter.OracleConnectionSetting(null);
+            Assert.Throws<ArgumentException>(() => new SqlServerDatabaseAdapter(other));
+        }
+    }
+}
