@@ -49,14 +49,14 @@ namespace Lanlavan.Fdm.Database.InitPostgreSql
           
             if (connectionSetting == null || string.IsNullOrEmpty(connectionSetting.ConnectionString))
             {
-                connectionSetting = _databaseService.GetConnectionSetting(DatabaseAdapterType.PostGreSql);
+                connectionSetting = _databaseService.GetConnectionSetting(DatabaseAdapterType.PostgreSql);
                 NpgsqlConnectionStringBuilder npgsqlConnectionStringBuilder = new NpgsqlConnectionStringBuilder
                 {
                     Host = Resources.PostgreDefaultServer,
                     CommandTimeout = Int32.Parse(Resources.PostgreDefaultTimeout, NumberStyles.Integer, CultureInfo.InvariantCulture),
                     Port = Int32.Parse(Resources.PostgreDefaultPort, NumberStyles.Integer, CultureInfo.InvariantCulture),
                     Database = Resources.PostgreDefaultDatabaseName,
-                    UserName = Resources.PostgreDefaultUserName,
+                    Username = Resources.PostgreDefaultUserName,
                     Password = Resources.PostgreDefaultPassword
                 };
                 connectionSetting.ConnectionString = npgsqlConnectionStringBuilder.ConnectionString;

@@ -6,7 +6,6 @@ namespace Jalvirio.Fdm.Common.DatabaseService
     using System.Threading;
     using System.Windows.Forms;
     using System.Xml;
-    using EH.Fdm.Common.Branding.Properties;
     using Jalvirio.Fdm.Common.AccessControlService;
     using Jalvirio.Fdm.Common.BusinessEntities;
     using Jalvirio.Fdm.Common.BusinessEntities.DataConversion;
@@ -34,8 +33,8 @@ namespace Jalvirio.Fdm.Common.DatabaseService
         private IDatabaseConnectionSetting _currentConnectionSetting;
 
         private readonly EventLogger _logger = EventLogger.Instance;
-        private readonly string _configFileName = Resources.DbConfigName;
-        private readonly string _fdmPath = Resources.DbConfigPath;
+        private readonly string _configFileName = EH.Fdm.Common.Branding.Properties.Resources.DbConfigName;
+        private readonly string _fdmPath = EH.Fdm.Common.Branding.Properties.Resources.DbConfigPath;
         private readonly IReportingConnectionTester _reportingConnectionTester;
 
         /// <summary>
@@ -183,7 +182,7 @@ namespace Jalvirio.Fdm.Common.DatabaseService
                         case LicenseType.FdmClient:
                             adapters.Add(
                                 new DatabaseAdapterInfo(
-                                    DatabaseAdapterType.PostgreSQL, Resources.Txt_PostgreSQL));
+                                    DatabaseAdapterType.PostgreSql, Resources.Txt_PostgreSQL));
                             break;
 
                         case LicenseType.FdmOperator: // Alle unterstützten Adapter
@@ -191,11 +190,11 @@ namespace Jalvirio.Fdm.Common.DatabaseService
                         case LicenseType.FdmWeb:
                             adapters.Add(
                                 new DatabaseAdapterInfo(
-                                    DatabaseAdapterType.SqlServer, Resources.Txt_SqlServer));
+                                    DatabaseAdapterType.SqlServer2005, Resources.Txt_SqlServer));
 
                             adapters.Add(
                                 new DatabaseAdapterInfo(
-                                    DatabaseAdapterType.PostgreSQL, Resources.Txt_PostgreSQL));
+                                    DatabaseAdapterType.PostgreSql, Resources.Txt_PostgreSQL));
                             adapters.Add(
                                 new DatabaseAdapterInfo(
                                     DatabaseAdapterType.Oracle, Resources.Txt_Oracle));
@@ -205,7 +204,7 @@ namespace Jalvirio.Fdm.Common.DatabaseService
                         default: // Unbekannte Version, immer PostgreSQL
                             adapters.Add(
                                 new DatabaseAdapterInfo(
-                                    DatabaseAdapterType.PostgreSQL, Resources.Txt_PostgreSQL));
+                                    DatabaseAdapterType.PostgreSql, Resources.Txt_PostgreSQL));
                             break;
                     }
                 }
@@ -227,11 +226,11 @@ namespace Jalvirio.Fdm.Common.DatabaseService
         {
             switch (adapter)
             {
-                case DatabaseAdapterType.SqlServer:
+                case DatabaseAdapterType.SqlServer2005:
                     SqlServerConnectionSetting sqlServerSetting = new SqlServerConnectionSetting(_reportingConnectionTester);
                     return sqlServerSetting;
 
-                case DatabaseAdapterType.PostgreSQL:
+                case DatabaseAdapterType.PostgreSql:
                     PostgreConnectionSetting postgreSetting = new PostgreConnectionSetting(_reportingConnectionTester);
                     return postgreSetting;
 
@@ -280,10 +279,10 @@ namespace Jalvirio.Fdm.Common.DatabaseService
 
             switch (adapter)
             {
-                case DatabaseAdapterType.SqlServer:
+                case DatabaseAdapterType.SqlServer2005:
                     _currentDatabaseAdapter = new SqlServerDatabaseAdapter(setting);
                     break;
-                case DatabaseAdapterType.PostgreSQL:
+                case DatabaseAdapterType.PostgreSql:
                     _currentDatabaseAdapter = new PostgreDatabaseAdapter(setting);
                     break;
                 case DatabaseAdapterType.Oracle:
@@ -394,7 +393,7 @@ namespace Jalvirio.Fdm.Common.DatabaseService
                         ChangeConnectionSettings(connection, raiseEvents);
                     }
 
-                    if (adapter != DatabaseAdapterType.PostgreSQL)
+                    if (adapter != DatabaseAdapterType.PostgreSql)
                     {
                         Collection<IDatabaseAdapterInfo> adapters = AvailableAdapters;
 

@@ -216,17 +216,17 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.ProgramSettings
             MessageBoxIcon messageIcon;
             switch ( result.State )
             {
-                case EmailResultErrorState.None:
+                case EmailResultErrorState.Successful:
                     message = SharedUserInterface.EmailSettingsControl_Result_Msg_Successful;
                     messageIcon = MessageBoxIcon.Information;
                     break;
 
-                case EmailResultErrorState.ServerConnectionError:
+                case EmailResultErrorState.CannotConnectToServer:
                     message = SharedUserInterface.EmailSettingsControl_Result_Msg_CannotConnectToServer;
                     messageIcon = MessageBoxIcon.Error;
                     break;
 
-                case EmailResultErrorState.RecipientsError:
+                case EmailResultErrorState.SmtpFailedRecipientsError:
                     message = String.Format( System.Globalization.CultureInfo.InvariantCulture, SharedUserInterface.EmailSettingsControl_Result_Msg_SmtpFailedRecipientsError, result.ErrorMessage );
                     messageIcon = MessageBoxIcon.Warning;
                     break;

@@ -394,7 +394,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
 
                                     if (existingDevicesSet.Tables.Count > 0 &&
                                         existingDevicesSet.Tables[0].Rows.Count > 0 &&
-                                        deviceInfo.ResolveDuplicateDeviceConflict == DuplicateDeviceBehavior.NoAction)
+                                        deviceInfo.ResolveDuplicateDeviceConflict == DuplicateDeviceBehavior.AssignDataToExistingDevice)
                                     {
                                         DataRow existingDeviceRow = null;
                                         if (deviceInfo.ExistingDeviceDatabaseId.HasValue)
@@ -548,7 +548,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
 
                                     if (existingDevicesSet.Tables.Count > 0 &&
                                         existingDevicesSet.Tables[0].Rows.Count > 0 &&
-                                        deviceInfo.ResolveDuplicateDeviceConflict == DuplicateDeviceBehavior.NoAction)
+                                        deviceInfo.ResolveDuplicateDeviceConflict == DuplicateDeviceBehavior.AssignDataToExistingDevice)
                                     {
                                         DataRow existingDeviceRow = null;
                                         if (deviceInfo.ExistingDeviceDatabaseId.HasValue)

@@ -187,7 +187,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
 
         public PostgreConfigurationControl()
         {
-            var layout = new TableLayoutPanel { ColumnCount = 2, Dock = DockStyle.Fill, AutoSize = true };
+            var layout = new TableLayoutPanel { ColumnCount = 2, Dock = DockStyle.Top, AutoSize = true };
             AddRow(layout, "Server", _server);
             AddRow(layout, "Port", _port);
             AddRow(layout, "Database", _database);

@@ -68,13 +68,13 @@ namespace InitPostgreSql
             var code = p.InitDatabase(_connectionSetting);
             switch (code)
             {
-                case RecreateErrorCode.WrongDataFormat:
+                case RecreateErrorCode.Failure:
                     ShowErrorMessageBox(Resources.Str_InitSchemaMbox);
                     break;
-                case RecreateErrorCode.FoundNewerVersion:
+                case RecreateErrorCode.DatabaseTooNew:
                     ShowErrorMessageBox(Resources.Str_InitSchemaNewVersionMbox);
                     break;
-                case RecreateErrorCode.NoError:
+                case RecreateErrorCode.Success:
                 {
                     var updateReportingOK = true;
                     if (_accessControlService.Licensing.IsReportingAllowed)

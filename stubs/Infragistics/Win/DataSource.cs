@@ -129,6 +129,11 @@ namespace Infragistics.Win.UltraWinDataSource
             set { SetCellValue(DataSource.Band.Columns[index], value); }
         }
 
+        public object GetCellValue(int index)
+        {
+            return GetCellValue(DataSource.Band.Columns[index]);
+        }
+
         public object GetCellValue(string key)
         {
             return GetCellValue(DataSource.Band.Columns[key]);

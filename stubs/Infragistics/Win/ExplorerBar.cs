@@ -163,7 +163,7 @@ namespace Infragistics.Win.UltraWinExplorerBar
         }
     }
 
-    public class UltraExplorerBarItemsCollection : IEnumerable
+    public class UltraExplorerBarItemsCollection : IEnumerable<UltraExplorerBarItem>
     {
         private readonly List<UltraExplorerBarItem> m_items = new List<UltraExplorerBarItem>();
         private readonly UltraExplorerBarGroup m_group;
@@ -252,9 +252,14 @@ namespace Infragistics.Win.UltraWinExplorerBar
                 Remove(item);
         }
 
-        public IEnumerator GetEnumerator()
+        public IEnumerator<UltraExplorerBarItem> GetEnumerator()
         {
             return m_items.ToList().GetEnumerator();
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
         }
     }
 

@@ -69,6 +69,13 @@ namespace Infragistics.Win.Misc
             set { m_hotTrackAppearance = value ?? new Appearance(); }
         }
 
+        /// <summary>The space left and right (Width) and above and below (Height) the text.</summary>
+        public new Size Padding
+        {
+            get { return new Size(base.Padding.Left, base.Padding.Top); }
+            set { base.Padding = new Padding(value.Width, value.Height, value.Width, value.Height); }
+        }
+
         public bool WrapText { get; set; } = true;
         public UIElementBorderStyle BorderStyleOuter { get; set; }
         public bool UseAppStyling { get; set; }

@@ -127,7 +127,7 @@ namespace Infragistics.Win.UltraWinTree
         }
     }
 
-    public class UltraTreeNodeColumnsCollection : IEnumerable
+    public class UltraTreeNodeColumnsCollection : IEnumerable<UltraTreeNodeColumn>
     {
         private readonly List<UltraTreeNodeColumn> m_columns = new List<UltraTreeNodeColumn>();
         private readonly UltraTreeColumnSet m_set;
@@ -180,9 +180,14 @@ namespace Infragistics.Win.UltraWinTree
             m_columns.Clear();
         }
 
-        public IEnumerator GetEnumerator()
+        public IEnumerator<UltraTreeNodeColumn> GetEnumerator()
         {
             return m_columns.GetEnumerator();
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
         }
     }
 

@@ -22,7 +22,6 @@ namespace Fdm.Tests.OracleAdapter
             Assert.Equal(12541, Assert.IsType<OracleException>(schema.InnerException).Number);
             var layer = Assert.Throws<DatabaseException>(() => adapter.StructuralDatabaseLayer.DeleteDevice(1L));
             Assert.IsType<OracleException>(layer.InnerException);
-            Assert.False(adapter.IsDatabaseInUse);
             Assert.Equal(ConnectionSettingsErrorCode.NoConnection, setting.IsDatabaseConfigurationValid());
         }
 

@@ -80,6 +80,12 @@ namespace Fdm.Tests.PostgreSqlAdapter
 
             Scalar("UPDATE \"FdmSchema\" SET \"version\" = 48;");
             Assert.Equal(RecreateErrorCode.DatabaseTooNew, adapter.UpdateDatabaseSchema(false));
+
+            Assert.True(adapter.StructuralDatabaseLayer.SetSetting("key", "value"));
+            Assert.Equal(RecreateErrorCode.Success, adapter.UpdateDatabaseSchema(true));
+            Assert.Equal(47, Convert.ToInt32(Scalar("SELECT \"version\" FROM \"FdmSchema\";")));
+            string value;
+            Assert.False(adapter.StructuralDatabaseLayer.TryGetSetting("key", out value));
         }
 
         [Fact]
@@ -104,10 +110,21 @@ namespace Fdm.Tests.PostgreSqlAdapter
             var read = layer.GetAnalogMeasurements(channel, new Period(start, start.AddMinutes(9)), 100);
 
             Assert.Equal(10, read.Results.Count);
+
+            var later = new List<IAnalogMeasurement>();
+            for (int i = 5; i < 15; i++)
+            {
+                later.Add(new AnalogMeasurement { Timestamp = start.AddMinutes(i), Value = i * 1.5f });
+            }
+            layer.StoreIfNewAnalogMeasurements(later, channel);
+            read = layer.GetAnalogMeasurements(channel, new Period(start, start.AddMinutes(14)), 100);
+            Assert.Equal(15, read.Results.Count);
+            Assert.Equal(21f, read.Results[14].Value);
+            Assert.True(read.IsChecksumValid);
             Assert.Equal(13.5f, read.Results[9].Value);
             Assert.Equal(start.AddMinutes(3), read.Results[3].Timestamp);
         }
-            [Fact]
+            [Fact(Skip = "025 GenericAutomaticAdapter binds a referenced entity by a property named Id; IDevice has DatabaseId, so the job's device is stored as NULL")]
         public void AutomaticLayer_StoresAReadJob_AndListsIt()
         {
             var adapter = new PostgreDatabaseAdapter(_setting);

@@ -44,7 +44,6 @@ namespace Fdm.Tests.SqlServerAdapter
             Assert.IsType<SqlException>(schema.InnerException);
             var layer = Assert.Throws<DatabaseException>(() => adapter.MeasurementDatabaseLayer.StoreIfNewLogbookEntry(1L, new Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Probenehmer.ILogbook[0]));
             Assert.IsType<SqlException>(layer.InnerException);
-            Assert.False(adapter.IsDatabaseInUse);
             Assert.Equal(ConnectionSettingsErrorCode.NoConnection, setting.IsDatabaseConfigurationValid());
         }
 

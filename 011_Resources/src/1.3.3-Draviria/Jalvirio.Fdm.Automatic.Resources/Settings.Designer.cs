@@ -30,5 +30,14 @@ namespace Jalvirio.Fdm.Automatic.Resources {
                 return ((string)(this["LogLevel"]));
             }
         }
+        
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("FdmAutomaticService")]
+        public string Logger {
+            get {
+                return ((string)(this["Logger"]));
+            }
+        }
     }
 }

@@ -5,12 +5,10 @@ using System.Collections.Generic;
 using System.Globalization;
 using Jalvirio.Fdm.Common.BusinessEntities;
 using Jalvirio.Fdm.Common.BusinessEntities.Helper;
-using Jalvirio.Fdm.Common.BusinessEntities.Lighting;
 using Jalvirio.Fdm.Common.BusinessEntities.Tables;
 using Jalvirio.Fdm.Common.Interfaces;
 using Jalvirio.Fdm.Common.Interfaces.ArchivService;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
-using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.MeasuredValues;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Reports;
 using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
@@ -270,7 +268,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Export
                          };
         valueArray.SetValue(GetDataObjectString(dateTimeColumn), 3);
 
-        var durationFormat = report.AnalysisKind.IsExternal()
+        var durationFormat = AnalyisTypeCheck.IsExternal(report.AnalysisKind)
                                ? ReportDurationFormat.Minutes
                                : ReportDurationFormat.Seconds;
         var duration = DateTimeFormatter.GetReportDuration(report.TimePeriod, durationFormat);
@@ -294,7 +292,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Export
                          };
         valueArray.SetValue(GetDataObjectString(dateTimeColumn), 1);
 
-        var durationFormat = report.AnalysisKind.IsExternal()
+        var durationFormat = AnalyisTypeCheck.IsExternal(report.AnalysisKind)
                                ? ReportDurationFormat.Minutes
                                : ReportDurationFormat.Seconds;
         var duration = DateTimeFormatter.GetReportDuration(report.TimePeriod, durationFormat);
@@ -340,7 +338,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Export
         };
         valueArray.SetValue(GetDataObjectString(dateTimeColumn), 3);
 
-        var durationFormat = report.AnalysisKind.IsExternal()
+        var durationFormat = AnalyisTypeCheck.IsExternal(report.AnalysisKind)
           ? ReportDurationFormat.Minutes
           : ReportDurationFormat.Seconds;
         var duration = DateTimeFormatter.GetReportDuration(report.TimePeriod, durationFormat);
@@ -364,7 +362,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Export
         };
         valueArray.SetValue(GetDataObjectString(dateTimeColumn), 1);
 
-        var durationFormat = report.AnalysisKind.IsExternal()
+        var durationFormat = AnalyisTypeCheck.IsExternal(report.AnalysisKind)
           ? ReportDurationFormat.Minutes
           : ReportDurationFormat.Seconds;
         var duration = DateTimeFormatter.GetReportDuration(report.TimePeriod, durationFormat);

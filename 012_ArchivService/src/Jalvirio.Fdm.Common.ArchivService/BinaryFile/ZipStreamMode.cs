@@ -3,6 +3,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.BinaryFile {
 		None,
 		ReadOnly,
 		WriteOnly,
-		WriteOnlyAppend
+		WriteOnlyAppend,
+		WriteOnlyOverwrite
 	}
 }

@@ -8,6 +8,8 @@ using Jalvirio.Shared.Logging;
 
 namespace Jalvirio.Fdm.Common.ArchivService.Export
 {
+    using Resources = Jalvirio.Fdm.Common.Resources.Properties.Resources;
+
     internal class ExportData
     {
         private readonly List<string> _files = new List<string>();

@@ -105,8 +105,8 @@ namespace Jalvirio.Fdm.Common.ArchivService.Settings {
 					_auditTrailService.CreateAuditTrailEvent( AuditTrailEventType.ConfigurationFileImported, fileName );
 				} catch(Exception ex) {
 					_logger.Exception( "Cannot open file " + fileName, ex );
-					var message = string.Format( CultureInfo.InvariantCulture, ImportSettingsResources.ImportSettings_CannotImportFileWithError, fileName, ex.Message );
-					_progressInfo.Add( new SettingsProgressResult( SettingsResult.Error, SettingsCategory.None, message, fileName ) );
+					var errorMessage = string.Format( CultureInfo.InvariantCulture, ImportSettingsResources.ImportSettings_CannotImportFileWithError, fileName, ex.Message );
+					_progressInfo.Add( new SettingsProgressResult( SettingsResult.Error, SettingsCategory.None, errorMessage, fileName ) );
 				}
 			}
 			_progress.OnProgress( 100, string.Empty );

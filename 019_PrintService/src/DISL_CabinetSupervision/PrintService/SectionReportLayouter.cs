@@ -497,7 +497,7 @@ namespace Jalvirio.Fdm.Common.PrintService
 			pageHeader.PageSize = DefaultPageSize;
 			pageHeader.PageAlignment.Horizontal = Alignment.Left;
 			pageHeader.PageAlignment.Vertical = Alignment.Top;
-			pageHeader.PageMargins = new Margins((float)(_setting.LeftMargin / 2.54 * 100),
+			pageHeader.PageMargins = new Infragistics.Documents.Reports.Report.Margins((float)(_setting.LeftMargin / 2.54 * 100),
 				(float)(_setting.RightMargin / 2.54 * 100),
 				(float)(_setting.TopMargin / 2.54 * 100),
 				(float)(_setting.BottomMargin / 2.54 * 100));

@@ -264,6 +264,13 @@ namespace Jalvirio.Fdm.Common.Resources.Properties {
             }
         }
         
+        public static System.Drawing.Bitmap information {
+            get {
+                object obj = ResourceManager.GetObject("information", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
         public static string UACRegPath {
             get {
                 return ResourceManager.GetString("UACRegPath", resourceCulture);

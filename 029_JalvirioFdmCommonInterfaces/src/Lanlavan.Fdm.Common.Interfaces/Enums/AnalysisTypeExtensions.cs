@@ -2,7 +2,7 @@ namespace Jalvirio.Fdm.Common.Interfaces.Enums
 {
     public static class AnalyisTypeCheck
     {
-        public static bool IsExternal(AnalysisType analysisType)
+        public static bool IsExternal(this AnalysisType analysisType)
         {
             return analysisType == AnalysisType.External ||
                    analysisType == AnalysisType.External2 ||

@@ -33,18 +33,20 @@ namespace Fdm.Tests.SharedUserInterfaces
       var general = new GeneralSettingsPage(optionService);
       var language = new LanguageSettingsPage(optionService);
       var export = new ExportSettingsPage(optionService, accessControlService);
+      var printer = new PrinterSettingsPage(optionService, accessControlService);
 
       using (var dialog = new ProgramSettingsDialog())
       {
         dialog.AddPage(general, null);
         dialog.AddPage(language, null);
         dialog.AddPage(export, null);
+        dialog.AddPage(printer, null);
         dialog.Show();
         Application.DoEvents();
 
         var explorer = Find<UltraExplorerBar>(dialog);
         var items = explorer.Groups[0].Items.Cast<UltraExplorerBarItem>().ToList();
-        Assert.Equal(new ISettingsPageInfo[] { general, language, export }.Select(p => ((ISettingsPageInfo)p).PageName), items.Select(i => i.Text));
+        Assert.Equal(new ISettingsPageInfo[] { general, language, export, printer }.Select(p => ((ISettingsPageInfo)p).PageName), items.Select(i => i.Text));
         Assert.Same(dialog, general.FindForm());
         Assert.Null(language.Parent);
 
@@ -53,6 +55,12 @@ namespace Fdm.Tests.SharedUserInterfaces
 
         Assert.Same(dialog, language.FindForm());
         Assert.Null(general.Parent);
+
+        explorer.ActiveItem = items[3];
+        Application.DoEvents();
+
+        Assert.Same(dialog, printer.FindForm());
+        Assert.Null(language.Parent);
         dialog.Close();
       }
     }

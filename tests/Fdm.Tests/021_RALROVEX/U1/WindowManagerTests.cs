@@ -6,12 +6,23 @@ using Infragistics.Win.UltraWinStatusBar;
 using Infragistics.Win.UltraWinTabbedMdi;
 using Infragistics.Win.UltraWinToolbars;
 using Jalvirio.Fdm.Common.SharedUserInterfaces;
+using Jalvirio.Fdm.Common.SharedUserInterfaces.Commands;
 using Xunit;
 
 namespace Fdm.Tests.SharedUserInterfaces
 {
   public class WindowManagerTests
   {
+    private class CountingCommand : SimpleCommand
+    {
+      public int Count { get; private set; }
+
+      public override void Execute()
+      {
+        Count++;
+      }
+    }
+
     [Fact]
     public void TaskPaneGroupsKeepTheirOrderWhateverOrderThePluginsAskIn()
     {
@@ -37,6 +48,13 @@ namespace Fdm.Tests.SharedUserInterfaces
         Assert.Equal(
             new[] { "ReadOutData", "Visualization", "Reporting", "DataManagement" },
             windowManager.TaskPane.Groups.Cast<UltraExplorerBarGroup>().Select(g => g.Key));
+
+        // A plug-in's item runs the command in its Tag when clicked.
+        var command = new CountingCommand();
+        var item = visualization.Items.Add("Visualization.Show");
+        item.Tag = command;
+        windowManager.TaskPane.PerformClick(item);
+        Assert.Equal(1, command.Count);
 
         windowManager.RemoveTaskPaneGroup(TaskPaneGroup.Visualization);
         Assert.False(windowManager.ExistsTaskPaneGroup(TaskPaneGroup.Visualization));

@@ -1,16 +1,20 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Threading;
 using Jalvirio.Fdm.Common.BusinessEntities;
 using Jalvirio.Fdm.Common.BusinessEntities.Automatic;
 using Jalvirio.Fdm.Common.BusinessEntities.Helper;
 using Jalvirio.Fdm.Common.BusinessEntities.Tables;
+using Jalvirio.Fdm.Common.BusinessEntities.Templates;
 using Jalvirio.Fdm.Common.Interfaces;
 using Jalvirio.Fdm.Common.Interfaces.AccessControlService;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
 using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
+using Jalvirio.Fdm.Common.Interfaces.DatabaseService.Automatic;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic;
+using Jalvirio.Fdm.Common.SharedUserInterfaces.GenericSplitter;
 using Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization;
 using Xunit;
 
@@ -85,6 +89,58 @@ namespace Fdm.Tests.SharedUserInterfaces
       cache.InitOrUpdateTimeSlots(new List<IPeriod> { new Period(start.AddMinutes(25), start.AddHours(2)) });
       Assert.Equal(3, cache.RowCount);
       Assert.Equal(start.AddMinutes(30), cache.GetMainTimestampForRow(0).TimeStamp);
+    }
+
+    [Fact]
+    public void SplitterHostGivesTheRoomOfCollapsedPanelsToTheOpenOneAndKeepsItOpen()
+    {
+      using (var form = new System.Windows.Forms.Form { ClientSize = new System.Drawing.Size(400, 600) })
+      {
+        var host = new GenericSplitterHost(3) { Dock = System.Windows.Forms.DockStyle.Fill };
+        form.Controls.Add(host);
+        form.Show();
+        System.Windows.Forms.Application.DoEvents();
+        int openHeight = host.Panels[2].Height;
+
+        host.CollapsePanel(0, true);
+        host.CollapsePanel(1, true);
+        System.Windows.Forms.Application.DoEvents();
+
+        Assert.False(host.Panels[2].AllowCollapse);
+        Assert.True(host.Panels[0].AllowCollapse);
+        Assert.True(host.Panels[2].Height > openHeight);
+        Assert.True(host.Panels[0].Height < openHeight);
+      }
+    }
+
+    [Fact]
+    public void PdfJobEditorAcceptsAnActiveJobOnlyWithAnExistingFolderAFileNameAndContents()
+    {
+      var template = new VisualizationTemplate(AnalysisType.RawData) { Id = 5 };
+      var structural = new InterfaceFake<IStructuralDatabaseLayer>().On("GetVisualizationTemplate", args => template).Object;
+      var database = new InterfaceFake<IDatabaseService>()
+        .Returns("get_IsDatabaseLayerAvailable", true)
+        .Returns("get_AutomaticDatabaseLayer", new InterfaceFake<IAutomaticDatabaseLayer>().Object)
+        .Returns("get_StructuralDatabaseLayer", structural).Object;
+      var job = new AutomaticPdfExportJob(template) { Id = 12, Activ = true, FilePath = Path.GetTempPath(), FileName = "report", AreValuesExported = true };
+
+      using (var control = new AutomaticPdfExportJobControl())
+      {
+        control.SetModifyAccess(true);
+        control.SetStartStopAccess(true);
+        control.Initialize(database, template, null, job);
+        Assert.Same(job, control.Job);
+        Assert.True(control.IsValid);
+
+        job.FilePath = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+        control.Initialize(database, template, null, job);
+        Assert.False(control.IsValid);
+
+        job.FilePath = Path.GetTempPath();
+        job.AreValuesExported = false;
+        control.Initialize(database, template, null, job);
+        Assert.False(control.IsValid);
+      }
     }
   }
 }

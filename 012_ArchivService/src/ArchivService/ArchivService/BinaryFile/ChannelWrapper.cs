@@ -763,9 +763,9 @@ namespace Jalvirio.Fdm.Common.ArchivService.BinaryFile
         private Interfaces.BusinessEntities.IPeriod CreatePeriodFromLocalTime(DateTime startTime, DateTime stopTime)
         {
             Interfaces.BusinessEntities.IPeriod period;
-            if (Jalvirio.Fdm.Common.BusinessEntities.Helper.UtcConverter.DeviceSupportsUtc(m_device.DeviceType))
+            if (Jalvirio.Fdm.Common.BusinessEntities.UtcConverter.DeviceSupportsUtc(m_device.DeviceType))
             {
-                Jalvirio.Fdm.Common.BusinessEntities.Helper.UtcConverter converter = new Jalvirio.Fdm.Common.BusinessEntities.Helper.UtcConverter(m_device);
+                Jalvirio.Fdm.Common.BusinessEntities.UtcConverter converter = new Jalvirio.Fdm.Common.BusinessEntities.UtcConverter(m_device);
                 period = new Interfaces.BusinessEntities.Period(startTime - converter.Offset, stopTime - converter.Offset);
             }
             else

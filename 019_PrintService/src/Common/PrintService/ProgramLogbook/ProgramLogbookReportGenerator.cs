@@ -168,7 +168,7 @@ namespace Jalvirio.Fdm.Common.PrintService.ProgramLogbook
         /// <summary>
         /// Create every report, one for each start-program block (ended by the related stop-program block).
         /// </summary>
-        private void CreateReport(IConfiguration configuration, string deviceName, IPeriod adjustedPeriod)
+        internal void CreateReport(IConfiguration configuration, string deviceName, IPeriod adjustedPeriod)
         {
             var report = new ProgramLogbookReport(deviceName, adjustedPeriod);
 

@@ -29,6 +29,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.ProgramSettings
     using Jalvirio.Shared.Service;
     using Jalvirio.Shared.User;
     using Jalvirio.Shared.Wow;
+    using Jalvirio.Fdm.Automatic.WindowsService.Email;
     using Resources = Jalvirio.Fdm.Common.Resources.Automatic.Resources;
     using SharedUserInterface = Jalvirio.Fdm.Common.Resources.SharedUserInterface.Resources;
     using PropertiesResources = Jalvirio.Fdm.Common.Resources.Properties.Resources;
@@ -233,7 +234,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.ProgramSettings
                     case Wow.X86:
                     case Wow.X64:
                         return StrAutoRunDir;
-                    case Wow.Wow64:
+                    case Wow.X64_OF_X86:
                         return StrAutoRunWow6432Dir;
                     default:
                         throw new ArgumentOutOfRangeException();

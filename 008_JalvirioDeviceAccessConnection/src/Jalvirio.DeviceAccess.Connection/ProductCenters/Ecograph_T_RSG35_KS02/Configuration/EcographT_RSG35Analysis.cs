@@ -330,7 +330,36 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
 			/// <summary>
 			/// Analysis max intermediate cycle amount.
 			/// </summary>
-			Max_Inter_Cycle = 17
+			Max_Inter_Cycle = 17,
+			MeanValueSetDaily = Max_Analysis_Mode + 1,
+			ValueRanges,
+			EFreeCl2TotalCl2,
+			EPHPt,
+			EPHGOEZuClO2,
+			EMeanValueHour,
+			EMeanValueHalfHour,
+			EMeanValueQarterHour,
+			EMeanValueHalfAnHour,
+			EMeanValueMinute,
+			EMeanValueMonth,
+			EMeanValueMinute15,
+			EMeanValueMinute20,
+			EMeanValueMinute30,
+			EMeanValueSecond,
+			EMeanValueSecond1,
+			EMeanValueSecond10,
+			EMeanValueSecond12,
+			EMeanValueSecond15,
+			EMeanValueSecond2,
+			EValueRanges,
+			EArraySpecificAnalysis,
+			EStatistics,
+			DailyLimitvalueExceedingAnalysis,
+			EMeanValueDay,
+			EOEPHG,
+			EPHGOEZuCl2,
+			ESumCL2CaOCL2,
+			EMeanValueStandard
 		}
 	}
 }

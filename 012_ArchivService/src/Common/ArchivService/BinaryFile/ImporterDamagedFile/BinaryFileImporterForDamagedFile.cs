@@ -18,7 +18,6 @@ namespace Jalvirio.Fdm.Common.ArchivService.BinaryFile.ImporterDamagedFile
     using Jalvirio.Fdm.Common.Interfaces.Wizard;
     using Jalvirio.Shared.Logging;
 
-    using ZipForge;
 
     #endregion
 

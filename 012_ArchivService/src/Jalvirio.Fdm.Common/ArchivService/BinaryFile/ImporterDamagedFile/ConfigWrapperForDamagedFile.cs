@@ -481,17 +481,17 @@ namespace Jalvirio.Fdm.Common.ArchivService.BinaryFile.ImporterDamagedFile
         {
             switch (logbookType)
             {
-                case LogbookType.ChangeOfConfiguration:
+                case LogbookType.VersionLogbook:
                     return new VersionLogbook();
-                case LogbookType.ChangeOfStructure:
+                case LogbookType.HardwareLogbook:
                     return new HardwareLogbook();
-                case LogbookType.Calibration:
+                case LogbookType.CalibrationLogbook:
                     return new CalibrationLogbook();
-                case LogbookType.ProgramStatus:
+                case LogbookType.ProgramLogbook:
                     return new ProgramLogbook();
-                case LogbookType.Failure:
+                case LogbookType.DiagnosticsLogbook:
                     return new DiagnosticsLogbook();
-                case LogbookType.Operation:
+                case LogbookType.OperationLogbook:
                     return new OperationLogbook();
                 default:
                     s_logger.Fatal("Unknown logbook type: " + logbookType);

@@ -549,28 +549,28 @@ namespace Jalvirio.Fdm.Common.ArchivService.BinaryFile
         {
             switch (logbookType)
             {
-                case LogbookType.Version:
+                case LogbookType.VersionLogbook:
                     return new VersionLogbook();
 
-                case LogbookType.Hardware:
+                case LogbookType.HardwareLogbook:
                     return new HardwareLogbook();
 
-                case LogbookType.Calibration:
+                case LogbookType.CalibrationLogbook:
                     return new CalibrationLogbook();
 
-                case LogbookType.Program:
+                case LogbookType.ProgramLogbook:
                     return new ProgramLogbook();
 
-                case LogbookType.Diagnostics:
+                case LogbookType.DiagnosticsLogbook:
                     return new DiagnosticsLogbook();
 
-                case LogbookType.Operation:
+                case LogbookType.OperationLogbook:
                     return new OperationLogbook();
 
-                case LogbookType.Event:
+                case LogbookType.AnalyzerEventLogbook:
                     return new AnalysatorEventLogbook();
 
-                case LogbookType.AnalyzerCalibration:
+                case LogbookType.AnalyzerCalibrationLogbook:
                     return new AnalyzerCalibrationLogbook();
 
                 default:

@@ -1,11 +1,9 @@
 using Jalvirio.Fdm.Common.BusinessEntities.Automatic;
 using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
 using Jalvirio.Fdm.Common.Interfaces.DatabaseService.Automatic;
-using Jalvirio.Fdm.Common.Interfaces.Elements;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Jalvirio.Fdm.Common.Interfaces.Exceptions;
 using Jalvirio.Fdm.Common.Interfaces.OptionService;
-using Jalvirio.Fdm.Common.Interfaces.PdfReportService;
 using Jalvirio.Fdm.Common.Interfaces.TemplateService;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
 using System;
@@ -14,7 +12,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using System.Diagnostics.CodeAnalysis;
-using Jalvirio.Fdm.Common.Interfaces.Device;
 using System.Drawing.Design;
 using System.Drawing.Printing;
 using Infragistics.Win;
@@ -23,13 +20,6 @@ using Infragistics.Win.UltraWinGrid;
 using Infragistics.Win.UltraWinToolbars;
 using Infragistics.Win.UltraWinTree;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Automatic;
-using Jalvirio.Fdm.Common.Interfaces.Common;
-using Jalvirio.Fdm.Common.Interfaces.DeviceService;
-using Jalvirio.Fdm.Common.Utilities.ExtensionMethods;
-using Jalvirio.Fdm.Common.UserInterfaces;
-using Jalvirio.Fdm.Common.UserInterfaces.ExtensionMethods;
-using Jalvirio.Fdm.Common.Utilities;
-using Utils = Jalvirio.Fdm.Common.UserInterfaces.Utils;
 
 namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
 {

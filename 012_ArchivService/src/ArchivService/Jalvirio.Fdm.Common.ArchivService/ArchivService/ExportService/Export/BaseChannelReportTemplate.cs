@@ -2,24 +2,17 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 
-using Jalvirio.Fdm.Common.BusinessEntities.Configuration.Wizard;
 using Jalvirio.Fdm.Common.BusinessEntities.Devices;
 using Jalvirio.Fdm.Common.BusinessEntities.Helper;
 using Jalvirio.Fdm.Common.BusinessEntities.Tables;
-using Jalvirio.Fdm.Common.BusinessEntities.Wizard;
 using Jalvirio.Fdm.Common.Interfaces;
-using Jalvirio.Fdm.Common.Interfaces.Archiv;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Jalvirio.Fdm.Common.Interfaces.TemplateService;
-using Jalvirio.Fdm.Common.Interfaces.ViewService;
-using Jalvirio.Fdm.Common.Interfaces.ViewService.Resources;
 using Jalvirio.Fdm.Common.Resources;
-using Jalvirio.Fdm.Common.UI;
 using Jalvirio.Fdm.Common.BusinessEntities.Linq;
 using Jalvirio.Fdm.Common.Interfaces.ArchivService;
 using AnalysisType = Jalvirio.Fdm.Common.Interfaces.Enums.AnalysisType;
-using CameraType = Jalvirio.Fdm.Common.Interfaces.Enums.CameraType;
 
 
 namespace Jalvirio.Fdm.Common.ArchivService.Export
@@ -90,9 +83,9 @@ namespace Jalvirio.Fdm.Common.ArchivService.Export
                     WizardChannelTypes channelType = WizardChannelTypes.None;
                     if (itemplateChannelData.IsMin) channelType |= WizardChannelTypes.Min;
                     if (itemplateChannelData.IsMax) channelType |= WizardChannelTypes.Max;
-                    if (itemplateChannelData.IsAverage) channelType |= WizardChannelTypes.Avg;
+                    if (itemplateChannelData.IsAverage) channelType |= WizardChannelTypes.Average;
                     if (itemplateChannelData.IsCounter) channelType |= WizardChannelTypes.Counter;
-                    if (itemplateChannelData.IsTotalCounter) channelType |= WizardChannelTypes.Integrator;
+                    if (itemplateChannelData.IsTotalCounter) channelType |= WizardChannelTypes.TotalCounter;
 
                     string tag = configuration.Tag;
 

@@ -222,7 +222,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Export
                 {
                     var unit = channel.GuiUnit;
 
-                    if (unit == AutoRanging.UnitId.AutoRanging)
+                    if (unit == AutoRanging.UnitId.Autorange)
                     {
                         unit = DetermineAutorangeUnit(channel, measurements);
                         _autoRangeUnits.Add(i, unit);
@@ -444,13 +444,13 @@ namespace Jalvirio.Fdm.Common.ArchivService.Export
                             continue;
                         }
 
-						var isLogbook = device.SupportsLogbook();
+						var isLogbook = DeviceInformation.SupportsLogbook(device);
 
                         if (column.Equals(Column.Value))
                         {
                            if (!isLogbook)
                            {
-                              var value = analogMeasurement.Value.ConvertFloat(analogChannel.Precision);
+                              var value = MeasurementFormatter.ConvertFloat(analogMeasurement.Value, analogChannel.Precision);
 
                               if (analogMeasurement.MeasurementType.IsChecksumInvalid())
                               {
@@ -462,7 +462,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Export
                            }
 
                            string convertedValue;
-                           if (analogChannel.GuiUnit == AutoRanging.UnitId.Error)
+                           if (analogChannel.GuiUnit == AutoRanging.UnitId.NoConversion)
                            {
                               convertedValue = AutoRanging.UnitConverter.FormatValue(analogMeasurement.Value, analogChannel.GuiFormat);
                            }
@@ -471,7 +471,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Export
                               var standardValue = new AutoRanging.UnitValuePair(analogChannel.StandardUnit, analogMeasurement.Value);
 
                               var guiUnit = analogChannel.GuiUnit;
-                              if (guiUnit == AutoRanging.UnitId.AutoRanging && !_autoRangeUnits.TryGetValue(i, out guiUnit))
+                              if (guiUnit == AutoRanging.UnitId.Autorange && !_autoRangeUnits.TryGetValue(i, out guiUnit))
                               {
                                  _logger.Error(string.Concat("MeasurementTemplate::GetReportData: Cannot determine autorange unit ", i));
                               }

@@ -1833,7 +1833,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Export
 
                         if (Equals(data, Column.Duration))
                         {
-                            bool isExternalReport = combinedChannelInfo.AnalysisType.IsExternal();
+                            bool isExternalReport = AnalyisTypeCheck.IsExternal(combinedChannelInfo.AnalysisType);
                             ReportDurationFormat format = isExternalReport ? ReportDurationFormat.DayToHoursToMinutes : ReportDurationFormat.HoursToMinutes;
                             var dataValue = DateTimeFormatter.GetReportDuration(digitalReport.TimePeriod, format);
 
@@ -1863,7 +1863,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Export
                             }
                             else
                             {
-                                if (digitalReport.CounterMode == CounterType.OperatingHours)
+                                if (digitalReport.CounterMode == CounterType.OperationalHours)
                                 {
                                     string dataValue = DateTimeFormatter.OperationalHoursString(digitalReport.Counter, this.TimeFormat);
 
@@ -1913,7 +1913,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Export
                             }
                             else
                             {
-                                if (digitalReport.CounterMode == CounterType.OperatingHours)
+                                if (digitalReport.CounterMode == CounterType.OperationalHours)
                                 {
                                     string dataValue = DateTimeFormatter.OperationalHoursString(digitalReport.TotalCounter, this.TimeFormat);
 
@@ -2753,7 +2753,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Export
                     }
                     else if (Equals(data, Column.Duration))
                     {
-                        bool isExternalReport = analysisType.IsExternal();
+                        bool isExternalReport = AnalyisTypeCheck.IsExternal(analysisType);
                         ReportDurationFormat format = isExternalReport ? ReportDurationFormat.DayToHoursToMinutes : ReportDurationFormat.HoursToMinutes;
                         var dataValue = DateTimeFormatter.GetReportDuration(alarmReport.TimePeriod, format);
 
@@ -2892,26 +2892,26 @@ namespace Jalvirio.Fdm.Common.ArchivService.Export
         private string CounterMeasurementUnit(IReportBase report)
         {
             var analogReport = report as IAnalogChannelReport;
-            if (analogReport != null && analogReport.CounterMode == CounterType.Counter)
+            if (analogReport != null && analogReport.CounterMode == CounterType.Integration)
             {
                 return MeasurementFormatter.GetCounterMeasurementUnit((IAnalogChannel)analogReport.Channel);
             }
 
             var digitalReport = report as IDigitalChannelReport;
-            if (digitalReport != null && digitalReport.CounterMode == CounterType.Counter)
+            if (digitalReport != null && digitalReport.CounterMode == CounterType.Integration)
             {
                 return MeasurementFormatter.GetCounterMeasurementUnit((IDigitalChannel)digitalReport.Channel);
             }
 
             switch (this.TimeFormat)
             {
-                case TimeFormatTypes.Hourly:
+                case TimeFormatTypes.HoursAndMinutesAndSeconds:
                     return "h";
-                case TimeFormatTypes.HhmmSs:
+                case TimeFormatTypes.HoursAndMinutesAndSecondsColonSeparated:
                     return string.Empty;
-                case TimeFormatTypes.Decimal:
+                case TimeFormatTypes.HoursOnly:
                     return "h";
-                case TimeFormatTypes.Days:
+                case TimeFormatTypes.DaysOnly:
                     return "d";
                 case TimeFormatTypes.Seconds:
                     return "s";

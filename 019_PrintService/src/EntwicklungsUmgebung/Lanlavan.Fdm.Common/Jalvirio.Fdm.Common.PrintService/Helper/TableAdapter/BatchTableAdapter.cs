@@ -90,10 +90,10 @@ namespace Jalvirio.Fdm.Common.PrintService.TableAdapter
 			{
 				switch (columnInfo.UnboundColumnType)
 				{
-					case Interfaces.Enums.UnboundColumnType.Tag:
+					case Interfaces.Enums.UnboundColumnType.ChannelTag:
 						_headerRow.Add(Resources.SharedUserInterface.Resources.Str_Tag);
 						break;
-					case Interfaces.Enums.UnboundColumnType.Dimension:
+					case Interfaces.Enums.UnboundColumnType.ChannelDimension:
 						_headerRow.Add(Resources.SharedUserInterface.Resources.Str_Dimension);
 						break;
 					case Interfaces.Enums.UnboundColumnType.Min:

@@ -36,6 +36,20 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.TemplateView
 		/// <summary>
 		/// The Overview in the AutomaticConfigurationPage Mode.
 		/// </summary>
-		FullManagementWithoutToolbar = 1 << 4 | 1 << 3 | AllowDragDrop | Select
+		FullManagementWithoutToolbar = 1 << 4 | 1 << 3 | AllowDragDrop | Select,
+
+		ShowToolbar = 1 << 2,
+
+		Default = Select,
+
+		AllowViewTemplates = 1 << 6,
+
+		AllowViewFaceplates = 1 << 7,
+
+		EditVisualizationTemplate = 1 << 8 | Select,
+
+		DisplayDatabaseTree = 1 << 9,
+
+		DisplayEditorPanel = 1 << 10
 	}
 }

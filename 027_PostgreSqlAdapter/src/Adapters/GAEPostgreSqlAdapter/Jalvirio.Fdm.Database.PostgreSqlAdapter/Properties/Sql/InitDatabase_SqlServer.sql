@@ -3,7 +3,7 @@
 CREATE TABLE "FdmSchema" ("version" integer NOT NULL, "databaseType" text, "dbid" text);
 CREATE TABLE "Setting" ("key" text PRIMARY KEY, "value" text NOT NULL, "crc" integer NOT NULL);
 
-CREATE TABLE "PlantNode" ("id" serial PRIMARY KEY, "parentId" integer REFERENCES "PlantNode"("id") ON DELETE CASCADE,
+CREATE TABLE "PlantNode" ("id" serial PRIMARY KEY, "parentRef" integer REFERENCES "PlantNode"("id") ON DELETE CASCADE,
   "name" text NOT NULL, "plantNodeType" integer NOT NULL, "deviceOrConfigurationRef" bigint NOT NULL DEFAULT 0);
 
 CREATE TABLE "Device" ("id" bigserial PRIMARY KEY, "name" text NOT NULL, "humanReadableName" text NOT NULL DEFAULT '',
@@ -15,7 +15,7 @@ CREATE TABLE "Device" ("id" bigserial PRIMARY KEY, "name" text NOT NULL, "humanR
 CREATE TABLE "Configuration" ("id" bigserial PRIMARY KEY, "deviceRef" bigint NOT NULL REFERENCES "Device"("id") ON DELETE CASCADE,
   "tag" text NOT NULL, "configNumber" bigint NOT NULL, "timezone" integer NOT NULL DEFAULT 0, "flags" integer NOT NULL DEFAULT 0,
   "dataIntegrity" smallint NOT NULL, "crc" integer NOT NULL,
-  "startTime" timestamp, "startTimeOffset" bigint, "stopTime" timestamp, "stopTimeOffset" bigint);
+  "eventStartTime" timestamp, "eventStopTime" timestamp, "dataStartTime" timestamp, "dataStopTime" timestamp);
 
 CREATE TABLE "AnalogChannel" ("id" bigserial PRIMARY KEY, "configurationRef" bigint NOT NULL REFERENCES "Configuration"("id") ON DELETE CASCADE,
   "channelNumber" integer NOT NULL, "typeFlag" smallint NOT NULL, "dataIntegrity" smallint NOT NULL, "tag" text NOT NULL,
@@ -231,6 +231,357 @@ CREATE FUNCTION selectFdmEvents() RETURNS SETOF "FdmEvent" AS $$
   SELECT * FROM "FdmEvent" ORDER BY "timestamp", "id";
 $$ LANGUAGE sql;
 
+-- alarm, external water and waste water reports, batches
+CREATE TABLE "AlarmReport" ("id" bigserial PRIMARY KEY, "analysisRef" bigint NOT NULL REFERENCES "Analysis"("id") ON DELETE CASCADE,
+  "limitSettingsRef" bigint NOT NULL REFERENCES "LimitSetting"("id") ON DELETE CASCADE, "limitFailureCount" bigint NOT NULL,
+  "limitFailureDuration" bigint NOT NULL, "dataIntegrity" smallint NOT NULL, "crc" integer NOT NULL);
+CREATE TABLE "ExternalWaterReport" ("id" bigserial PRIMARY KEY, "analysisRef" bigint NOT NULL REFERENCES "Analysis"("id") ON DELETE CASCADE,
+  "channelRef" bigint NOT NULL, "channelType" smallint NOT NULL, "amount" bigint NOT NULL, "state" smallint NOT NULL,
+  "dataIntegrity" smallint NOT NULL, "crc" integer NOT NULL);
+CREATE TABLE "WasteWaterReport" ("id" bigserial PRIMARY KEY, "analysisRef" bigint NOT NULL REFERENCES "Analysis"("id") ON DELETE CASCADE,
+  "channelRef" bigint NOT NULL, "channelType" smallint NOT NULL, "minValue" bigint NOT NULL, "minTimestamp" timestamp NOT NULL,
+  "minTimestampOffset" bigint NOT NULL, "maxValue" bigint NOT NULL, "maxTimestamp" timestamp NOT NULL, "maxTimestampOffset" bigint NOT NULL,
+  "state" smallint NOT NULL, "dataIntegrity" smallint NOT NULL, "crc" integer NOT NULL);
+CREATE TABLE "Batch" ("id" bigserial PRIMARY KEY, "analysisRef" bigint NOT NULL REFERENCES "Analysis"("id") ON DELETE CASCADE,
+  "batchSettingsRef" bigint NOT NULL REFERENCES "BatchSetting"("id") ON DELETE CASCADE, "description" text NOT NULL, "name" text NOT NULL,
+  "batchNumber" text NOT NULL, "statusFlag" smallint NOT NULL, "startUserId" text NOT NULL, "startUserName" text NOT NULL,
+  "stopUserId" text NOT NULL, "stopUserName" text NOT NULL, "dataIntegrity" smallint NOT NULL, "crc" integer NOT NULL);
+CREATE FUNCTION insertAlarmReport3("configurationRef" bigint, "startTime" timestamp, "startTimeOffset" bigint, "stopTime" timestamp,
+  "stopTimeOffset" bigint, "analysisKind" integer, "limitSettingsRef" bigint, "limitFailureCount" bigint, "limitFailureDuration" bigint,
+  "dataIntegrity" smallint, "checksum" integer, "durationParam" bigint, "flagsParam" smallint, OUT "analysisRef" bigint) AS $$
+#variable_conflict use_variable
+BEGIN
+  "analysisRef" := fdmAnalysisId($1, $2, $3, $4, $5, $6, $12, $13);
+  IF NOT EXISTS (SELECT 1 FROM "AlarmReport" r WHERE r."analysisRef" = "analysisRef" AND r."limitSettingsRef" = $7) THEN
+    INSERT INTO "AlarmReport" ("analysisRef", "limitSettingsRef", "limitFailureCount", "limitFailureDuration", "dataIntegrity", "crc")
+    VALUES ("analysisRef", $7, $8, $9, $10, $11);
+  END IF;
+END;
+$$ LANGUAGE plpgsql;
+
+-- device logbooks (sampler and analyzer logbooks) and calibration results
+CREATE TABLE "Logbook" ("id" bigserial PRIMARY KEY, "configurationRef" bigint NOT NULL REFERENCES "Configuration"("id") ON DELETE CASCADE,
+  "logbookType" smallint NOT NULL, "timeStamp" timestamp NOT NULL, "flags" smallint NOT NULL, "category" smallint NOT NULL,
+  "number" integer NOT NULL, "userId" integer NOT NULL, "userName" text, "logbookData" bytea NOT NULL, "dataIntegrity" smallint NOT NULL,
+  "crc" integer NOT NULL);
+CREATE TABLE "CalibrationEvent" ("id" bigserial PRIMARY KEY, "logbookRef" bigint NOT NULL REFERENCES "Logbook"("id") ON DELETE CASCADE,
+  "number" smallint NOT NULL, "description" text NOT NULL, "result" integer NOT NULL, "resultUnit" smallint NOT NULL, "guiUnit" smallint NOT NULL,
+  "guiPrecision" smallint NOT NULL, "dataIntegrity" smallint NOT NULL, "crc" integer NOT NULL);
+CREATE TABLE "CalibrationData" ("id" bigserial PRIMARY KEY, "logbookRef" bigint NOT NULL REFERENCES "Logbook"("id") ON DELETE CASCADE,
+  "number" smallint NOT NULL, "resultType" smallint NOT NULL, "calibrationData" bytea NOT NULL, "dataIntegrity" smallint NOT NULL, "crc" integer NOT NULL);
+CREATE TABLE "CalibrationReference" ("id" bigserial PRIMARY KEY, "logbookRef" bigint NOT NULL REFERENCES "Logbook"("id") ON DELETE CASCADE,
+  "number" smallint NOT NULL, "validity" smallint NOT NULL, "nominalValue" integer NOT NULL, "nominalUnit" smallint NOT NULL,
+  "nominalGuiUnit" smallint NOT NULL, "nominalGuiPrecision" smallint NOT NULL, "rawValue" integer NOT NULL, "rawUnit" smallint NOT NULL,
+  "rawGuiUnit" smallint NOT NULL, "rawGuiPrecision" smallint NOT NULL, "instantaneousValue" integer NOT NULL, "instantaneousUnit" smallint NOT NULL,
+  "instantaneousGuiUnit" smallint NOT NULL, "instantaneousGuiPrecision" smallint NOT NULL, "temperature" integer NOT NULL,
+  "temperatureUnit" smallint NOT NULL, "temperatureGuiUnit" smallint NOT NULL, "temperatureGuiPrecision" smallint NOT NULL,
+  "setupTime" integer NOT NULL, "dataIntegrity" smallint NOT NULL, "crc" integer NOT NULL);
+CREATE FUNCTION insertLogbook("configurationRef" bigint, "logbookType" smallint, "logbookTimeStamp" timestamp, "logbookFlags" smallint,
+  "logbookCategory" smallint, "logbookNumber" integer, "userId" integer, "logbookUserName" varchar, "logbookData" bytea,
+  "dataIntegrity" smallint, "checksum" integer) RETURNS bigint AS $$
+#variable_conflict use_variable
+DECLARE
+  result bigint;
+BEGIN
+  SELECT l."id" INTO result FROM "Logbook" l WHERE l."configurationRef" = $1 AND l."logbookType" = $2 AND l."timeStamp" = $3 AND l."number" = $6;
+  IF result IS NULL THEN
+    INSERT INTO "Logbook" ("configurationRef", "logbookType", "timeStamp", "flags", "category", "number", "userId", "userName", "logbookData", "dataIntegrity", "crc")
+    VALUES ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11) RETURNING "id" INTO result;
+  END IF;
+  RETURN result;
+END;
+$$ LANGUAGE plpgsql;
+CREATE FUNCTION selectLogbook("configurationRef" bigint, "startTime" timestamp, "stopTime" timestamp) RETURNS SETOF "Logbook" AS $$
+  SELECT * FROM "Logbook" l WHERE l."configurationRef" = $1 AND l."timeStamp" >= $2 AND l."timeStamp" <= $3 ORDER BY l."timeStamp", l."id";
+$$ LANGUAGE sql;
+CREATE FUNCTION insertCalibrationEvent("logbookRef" bigint, "eventNumber" smallint, "eventDescription" varchar, "eventResult" integer,
+  "resultUnit" smallint, "guiUnit" smallint, "guiPrecision" smallint, "dataIntegrity" smallint, "checksum" integer) RETURNS void AS $$
+  INSERT INTO "CalibrationEvent" ("logbookRef", "number", "description", "result", "resultUnit", "guiUnit", "guiPrecision", "dataIntegrity", "crc")
+  VALUES ($1, $2, $3, $4, $5, $6, $7, $8, $9);
+$$ LANGUAGE sql;
+CREATE FUNCTION selectCalibrationEvent("logbookRef" bigint) RETURNS SETOF "CalibrationEvent" AS $$
+  SELECT * FROM "CalibrationEvent" e WHERE e."logbookRef" = $1 ORDER BY e."number";
+$$ LANGUAGE sql;
+CREATE FUNCTION insertCalibrationData("logbookRef" bigint, "calibrationNumber" smallint, "resultType" smallint, "calibrationData" bytea,
+  "dataIntegrity" smallint, "checksum" integer) RETURNS void AS $$
+  INSERT INTO "CalibrationData" ("logbookRef", "number", "resultType", "calibrationData", "dataIntegrity", "crc") VALUES ($1, $2, $3, $4, $5, $6);
+$$ LANGUAGE sql;
+CREATE FUNCTION selectCalibrationData("logbookRef" bigint) RETURNS SETOF "CalibrationData" AS $$
+  SELECT * FROM "CalibrationData" d WHERE d."logbookRef" = $1 ORDER BY d."resultType", d."number";
+$$ LANGUAGE sql;
+CREATE FUNCTION insertCalibrationReference("logbookRef" bigint, "calibrationNumber" smallint, "calibrationValidity" smallint,
+  "nominalValue" integer, "nominalUnit" smallint, "nominalGuiUnit" smallint, "nominalGuiPrecision" smallint, "rawValue" integer,
+  "rawUnit" smallint, "rawGuiUnit" smallint, "rawGuiPrecision" smallint, "instantaneousValue" integer, "instantaneousUnit" smallint,
+  "instantaneousGuiUnit" smallint, "instantaneousGuiPrecision" smallint, "temperature" integer, "temperatureUnit" smallint,
+  "temperatureGuiUnit" smallint, "temperatureGuiPrecision" smallint, "setupTime" integer, "dataIntegrity" smallint, "checksum" integer) RETURNS void AS $$
+  INSERT INTO "CalibrationReference" ("logbookRef", "number", "validity", "nominalValue", "nominalUnit", "nominalGuiUnit", "nominalGuiPrecision",
+    "rawValue", "rawUnit", "rawGuiUnit", "rawGuiPrecision", "instantaneousValue", "instantaneousUnit", "instantaneousGuiUnit",
+    "instantaneousGuiPrecision", "temperature", "temperatureUnit", "temperatureGuiUnit", "temperatureGuiPrecision", "setupTime", "dataIntegrity", "crc")
+  VALUES ($1, $2, $3, $4, $5, $6, $7, $8, $9, $10, $11, $12, $13, $14, $15, $16, $17, $18, $19, $20, $21, $22);
+$$ LANGUAGE sql;
+CREATE FUNCTION selectCalibrationReference("logbookRef" bigint) RETURNS SETOF "CalibrationReference" AS $$
+  SELECT * FROM "CalibrationReference" r WHERE r."logbookRef" = $1 ORDER BY r."number";
+$$ LANGUAGE sql;
+
+-- time ranges of the data of a configuration
+CREATE FUNCTION fdmValueRange(configurationId bigint, OUT earliest timestamp, OUT latest timestamp) AS $$
+  SELECT min(v."startTime"), max(v."stopTime") FROM (
+    SELECT a."startTime", a."stopTime" FROM "AnalogValue" a JOIN "AnalogChannel" c ON c."id" = a."analogChannelRef" WHERE c."configurationRef" = $1
+    UNION ALL
+    SELECT d."startTime", d."stopTime" FROM "DigitalValue" d JOIN "DigitalChannel" c ON c."id" = d."digitalChannelRef" WHERE c."configurationRef" = $1) v;
+$$ LANGUAGE sql;
+CREATE FUNCTION fdmEventRange(configurationId bigint, OUT earliest timestamp, OUT latest timestamp) AS $$
+  SELECT min(e."timeStamp"), max(e."timeStamp") FROM "DeviceEvent" e WHERE e."configurationRef" = $1;
+$$ LANGUAGE sql;
+CREATE FUNCTION fdmAnalysisRange(configurationId bigint, OUT earliest timestamp, OUT latest timestamp) AS $$
+  SELECT min(a."startTime"), max(a."stopTime") FROM "Analysis" a WHERE a."configurationRef" = $1;
+$$ LANGUAGE sql;
+CREATE FUNCTION fdmLogbookRange(configurationId bigint, OUT earliest timestamp, OUT latest timestamp) AS $$
+  SELECT min(l."timeStamp"), max(l."timeStamp") FROM "Logbook" l WHERE l."configurationRef" = $1;
+$$ LANGUAGE sql;
+CREATE FUNCTION getChannelDataRange("configurationId" bigint, INOUT "earliestTimestamp" timestamp, INOUT "latestTimestamp" timestamp) AS $$
+  SELECT coalesce(r.earliest, $2), coalesce(r.latest, $3) FROM fdmValueRange($1) r;
+$$ LANGUAGE sql;
+CREATE FUNCTION getconfigurationdatarange("configurationId" bigint, INOUT "earliestTimestamp" timestamp, INOUT "latestTimestamp" timestamp) AS $$
+  SELECT coalesce(r.earliest, $2), coalesce(r.latest, $3) FROM fdmValueRange($1) r;
+$$ LANGUAGE sql;
+CREATE FUNCTION getEventsRange("configurationId" bigint, INOUT "earliestTimestamp" timestamp, INOUT "latestTimestamp" timestamp) AS $$
+  SELECT coalesce(r.earliest, $2), coalesce(r.latest, $3) FROM fdmEventRange($1) r;
+$$ LANGUAGE sql;
+CREATE FUNCTION getconfigurationeventrange("configurationId" bigint, INOUT "earliestTimestamp" timestamp, INOUT "latestTimestamp" timestamp) AS $$
+  SELECT coalesce(r.earliest, $2), coalesce(r.latest, $3) FROM fdmEventRange($1) r;
+$$ LANGUAGE sql;
+CREATE FUNCTION getAnalysisDataRange("configurationId" bigint, INOUT "earliestTimestamp" timestamp, INOUT "latestTimestamp" timestamp) AS $$
+  SELECT coalesce(r.earliest, $2), coalesce(r.latest, $3) FROM fdmAnalysisRange($1) r;
+$$ LANGUAGE sql;
+CREATE FUNCTION getLogbookDataRange("configurationId" bigint, INOUT "earliestTimestamp" timestamp, INOUT "latestTimestamp" timestamp) AS $$
+  SELECT coalesce(r.earliest, $2), coalesce(r.latest, $3) FROM fdmLogbookRange($1) r;
+$$ LANGUAGE sql;
+CREATE FUNCTION getConfigurationRange("configurationId" bigint, INOUT "earliestTimestamp" timestamp, INOUT "latestTimestamp" timestamp) AS $$
+  SELECT coalesce(least(v.earliest, e.earliest, a.earliest), $2), coalesce(greatest(v.latest, e.latest, a.latest), $3)
+  FROM fdmValueRange($1) v, fdmEventRange($1) e, fdmAnalysisRange($1) a;
+$$ LANGUAGE sql;
+CREATE FUNCTION getConfigurationRange2("configurationId" bigint, INOUT "earliestTimestamp" timestamp, INOUT "latestTimestamp" timestamp) AS $$
+  SELECT coalesce(least(v.earliest, e.earliest, a.earliest, l.earliest), $2), coalesce(greatest(v.latest, e.latest, a.latest, l.latest), $3)
+  FROM fdmValueRange($1) v, fdmEventRange($1) e, fdmAnalysisRange($1) a, fdmLogbookRange($1) l;
+$$ LANGUAGE sql;
+CREATE FUNCTION updateconfigurationrange("configurationId" bigint, INOUT "event_earliestTimestamp" timestamp, INOUT "event_latestTimestamp" timestamp,
+  INOUT "data_earliestTimestamp" timestamp, INOUT "data_latestTimestamp" timestamp) AS $$
+  UPDATE "Configuration" c SET "eventStartTime" = e.earliest, "eventStopTime" = e.latest,
+    "dataStartTime" = least(v.earliest, a.earliest), "dataStopTime" = greatest(v.latest, a.latest)
+  FROM fdmEventRange($1) e, fdmValueRange($1) v, fdmAnalysisRange($1) a WHERE c."id" = $1
+  RETURNING coalesce(c."eventStartTime", $2), coalesce(c."eventStopTime", $3), coalesce(c."dataStartTime", $4), coalesce(c."dataStopTime", $5);
+$$ LANGUAGE sql;
+CREATE FUNCTION isChannelDataAvailable("configurationId" bigint, "earliestTimestamp" timestamp, "latestTimestamp" timestamp) RETURNS boolean AS $$
+  SELECT EXISTS (SELECT 1 FROM "AnalogValue" a JOIN "AnalogChannel" c ON c."id" = a."analogChannelRef"
+                 WHERE c."configurationRef" = $1 AND a."stopTime" >= $2 AND a."startTime" <= $3)
+      OR EXISTS (SELECT 1 FROM "DigitalValue" d JOIN "DigitalChannel" c ON c."id" = d."digitalChannelRef"
+                 WHERE c."configurationRef" = $1 AND d."stopTime" >= $2 AND d."startTime" <= $3);
+$$ LANGUAGE sql;
+CREATE FUNCTION isAnalysisDataAvailable("configurationId" bigint, "earliestTimestamp" timestamp, "latestTimestamp" timestamp) RETURNS boolean AS $$
+  SELECT EXISTS (SELECT 1 FROM "Analysis" a WHERE a."configurationRef" = $1 AND a."stopTime" >= $2 AND a."startTime" <= $3);
+$$ LANGUAGE sql;
+CREATE FUNCTION isLogbookDataAvailable("configurationId" bigint, "earliestTimestamp" timestamp, "latestTimestamp" timestamp) RETURNS boolean AS $$
+  SELECT EXISTS (SELECT 1 FROM "Logbook" l WHERE l."configurationRef" = $1 AND l."timeStamp" >= $2 AND l."timeStamp" <= $3);
+$$ LANGUAGE sql;
+CREATE FUNCTION getConfigurationEventSize("configruationId" bigint) RETURNS bigint AS $$
+  SELECT count(*) FROM "DeviceEvent" e WHERE e."configurationRef" = $1;
+$$ LANGUAGE sql;
+CREATE FUNCTION getConfigurationLogbookSize("configruationId" bigint) RETURNS bigint AS $$
+  SELECT count(*) FROM "Logbook" l WHERE l."configurationRef" = $1;
+$$ LANGUAGE sql;
+
+-- measurement blobs and their extent
+CREATE FUNCTION selectAnalogValue("analogChannelRef" bigint, "startTime" timestamp, "stopTime" timestamp) RETURNS SETOF "AnalogValue" AS $$
+  SELECT * FROM "AnalogValue" v WHERE v."analogChannelRef" = $1 AND v."stopTime" >= $2 AND v."startTime" <= $3 ORDER BY v."startTime";
+$$ LANGUAGE sql;
+CREATE FUNCTION selectDigitalValue("digitalChannelRef" bigint, "startTime" timestamp, "stopTime" timestamp) RETURNS SETOF "DigitalValue" AS $$
+  SELECT * FROM "DigitalValue" v WHERE v."digitalChannelRef" = $1 AND v."stopTime" >= $2 AND v."startTime" <= $3 ORDER BY v."startTime";
+$$ LANGUAGE sql;
+CREATE FUNCTION updateAnalogValue2("startTime" timestamp, "starTimeOffset" bigint, "stopTime" timestamp, "stopTimeOffset" bigint,
+  "valueCount" integer, "blob" bytea, "checksum" integer, "analogChannelRef" bigint) RETURNS void AS $$
+  UPDATE "AnalogValue" SET "startTimeOffset" = $2, "stopTime" = $3, "stopTimeOffset" = $4, "valueCount" = $5, "value" = $6, "crc" = $7
+  WHERE "analogChannelRef" = $8 AND "startTime" = $1;
+$$ LANGUAGE sql;
+CREATE FUNCTION updateDigitalValue2("startTime" timestamp, "starTimeOffset" bigint, "stopTime" timestamp, "stopTimeOffset" bigint,
+  "valueCount" integer, "blob" bytea, "checksum" integer, "digitalChannelRef" bigint) RETURNS void AS $$
+  UPDATE "DigitalValue" SET "startTimeOffset" = $2, "stopTime" = $3, "stopTimeOffset" = $4, "valueCount" = $5, "value" = $6, "crc" = $7
+  WHERE "digitalChannelRef" = $8 AND "startTime" = $1;
+$$ LANGUAGE sql;
+CREATE FUNCTION fdmMinMaxCount(kind integer, channelRef bigint, configurationRef bigint, startTime timestamp, stopTime timestamp,
+  analysisType integer, OUT "minTimestamp" timestamp, OUT "maxTimestamp" timestamp, OUT "totalSum" bigint) AS $$
+  SELECT min(x.t0), max(x.t1), coalesce(sum(x.n), 0)::bigint FROM (
+    SELECT v."startTime" AS t0, v."stopTime" AS t1, v."valueCount"::bigint AS n FROM "AnalogValue" v
+      WHERE kind = 0 AND v."analogChannelRef" = channelRef AND v."stopTime" >= startTime AND v."startTime" <= stopTime
+    UNION ALL
+    SELECT v."startTime", v."stopTime", v."valueCount" FROM "DigitalValue" v
+      WHERE kind = 1 AND v."digitalChannelRef" = channelRef AND v."stopTime" >= startTime AND v."startTime" <= stopTime
+    UNION ALL
+    SELECT a."startTime", a."stopTime", 1 FROM "AnalogChannelReport" r JOIN "Analysis" a ON a."id" = r."analysisRef"
+      WHERE kind = 2 AND r."analogChannelRef" = channelRef AND a."configurationRef" = configurationRef
+        AND a."stopTime" >= startTime AND a."startTime" <= stopTime AND (analysisType IS NULL OR a."kind" = analysisType)
+    UNION ALL
+    SELECT a."startTime", a."stopTime", 1 FROM "DigitalChannelReport" r JOIN "Analysis" a ON a."id" = r."analysisRef"
+      WHERE kind = 3 AND r."digitalChannelRef" = channelRef AND a."configurationRef" = configurationRef
+        AND a."stopTime" >= startTime AND a."startTime" <= stopTime AND (analysisType IS NULL OR a."kind" = analysisType)) x;
+$$ LANGUAGE sql;
+CREATE FUNCTION selectMinMaxSumAnalogChannel("analogChannelRef" bigint, "startTime" timestamp, "stopTime" timestamp,
+  OUT "minTimestamp" timestamp, OUT "maxTimestamp" timestamp, OUT "totalSum" bigint) AS $$
+  SELECT * FROM fdmMinMaxCount(0, $1, NULL, $2, $3, NULL);
+$$ LANGUAGE sql;
+CREATE FUNCTION selectMinMaxSumDigitalChannel("digitalChannelRef" bigint, "startTime" timestamp, "stopTime" timestamp,
+  OUT "minTimestamp" timestamp, OUT "maxTimestamp" timestamp, OUT "totalSum" bigint) AS $$
+  SELECT * FROM fdmMinMaxCount(1, $1, NULL, $2, $3, NULL);
+$$ LANGUAGE sql;
+CREATE FUNCTION selectMinMaxAnalogChannel("analogChannelRef" bigint, "startTime" timestamp, "stopTime" timestamp,
+  OUT "minTimestamp" timestamp, OUT "maxTimestamp" timestamp) AS $$
+  SELECT m."minTimestamp", m."maxTimestamp" FROM fdmMinMaxCount(0, $1, NULL, $2, $3, NULL) m;
+$$ LANGUAGE sql;
+CREATE FUNCTION selectMinMaxDigitalChannel("digitalChannelRef" bigint, "startTime" timestamp, "stopTime" timestamp,
+  OUT "minTimestamp" timestamp, OUT "maxTimestamp" timestamp) AS $$
+  SELECT m."minTimestamp", m."maxTimestamp" FROM fdmMinMaxCount(1, $1, NULL, $2, $3, NULL) m;
+$$ LANGUAGE sql;
+CREATE FUNCTION selectMinMaxCountAnalogChannelReport("configurationRef" bigint, "analogChannelRef" bigint, "startTime" timestamp,
+  "stopTime" timestamp, OUT "minTimestamp" timestamp, OUT "maxTimestamp" timestamp, OUT "totalSum" bigint) AS $$
+  SELECT * FROM fdmMinMaxCount(2, $2, $1, $3, $4, NULL);
+$$ LANGUAGE sql;
+CREATE FUNCTION selectMinMaxCountDigitalChannelReport("configurationRef" bigint, "digitalChannelRef" bigint, "startTime" timestamp,
+  "stopTime" timestamp, OUT "minTimestamp" timestamp, OUT "maxTimestamp" timestamp, OUT "totalSum" bigint) AS $$
+  SELECT * FROM fdmMinMaxCount(3, $2, $1, $3, $4, NULL);
+$$ LANGUAGE sql;
+CREATE FUNCTION selectMinMaxCountAnalogChannelReportByAnalysisType("configurationRef" bigint, "analogChannelRef" bigint, "startTime" timestamp,
+  "stopTime" timestamp, "analysisType" integer, OUT "minTimestamp" timestamp, OUT "maxTimestamp" timestamp, OUT "totalSum" bigint) AS $$
+  SELECT * FROM fdmMinMaxCount(2, $2, $1, $3, $4, $5);
+$$ LANGUAGE sql;
+CREATE FUNCTION selectMinMaxCountDigitalChannelReportByAnalysisType("configurationRef" bigint, "digitalChannelRef" bigint, "startTime" timestamp,
+  "stopTime" timestamp, "analysisType" integer, OUT "minTimestamp" timestamp, OUT "maxTimestamp" timestamp, OUT "totalSum" bigint) AS $$
+  SELECT * FROM fdmMinMaxCount(3, $2, $1, $3, $4, $5);
+$$ LANGUAGE sql;
+
+-- devices and configurations: update, delete, merge
+CREATE FUNCTION updateDevice("idParam" bigint, "nameParam" varchar, "versionNumberParam" varchar, "onlineSettingParam" varchar,
+  "orderCodeParam" varchar, "orderIdentParam" varchar, "programInfoParam" varchar, "enpVersionParam" varchar, "manufacturerIdParam" integer,
+  "statusParam" integer, "crcParam" integer) RETURNS void AS $$
+  UPDATE "Device" SET "name" = $2, "versionNumber" = $3, "onlineSetting" = $4, "orderCode" = $5, "orderIdent" = $6, "programInfo" = $7,
+    "enpVersion" = $8, "manufacturerId" = $9, "status" = $10, "crc" = $11 WHERE "id" = $1;
+$$ LANGUAGE sql;
+CREATE FUNCTION deleteConfiguration("configurationId" bigint) RETURNS void AS $$
+  DELETE FROM "PlantNode" WHERE "plantNodeType" = 5 AND "deviceOrConfigurationRef" = $1;
+  DELETE FROM "Configuration" WHERE "id" = $1;
+$$ LANGUAGE sql;
+CREATE FUNCTION deleteDevice("deviceId" bigint) RETURNS void AS $$
+  DELETE FROM "PlantNode" WHERE "plantNodeType" = 5 AND "deviceOrConfigurationRef" IN (SELECT "id" FROM "Configuration" WHERE "deviceRef" = $1);
+  DELETE FROM "PlantNode" WHERE "plantNodeType" = 4 AND "deviceOrConfigurationRef" = $1;
+  DELETE FROM "Device" WHERE "id" = $1;
+$$ LANGUAGE sql;
+CREATE FUNCTION deleteConfigurationData("configurationId" bigint, "startTime" timestamp, "stopTime" timestamp) RETURNS void AS $$
+  DELETE FROM "AnalogValue" v USING "AnalogChannel" c WHERE c."id" = v."analogChannelRef" AND c."configurationRef" = $1
+    AND v."startTime" >= $2 AND v."stopTime" <= $3;
+  DELETE FROM "DigitalValue" v USING "DigitalChannel" c WHERE c."id" = v."digitalChannelRef" AND c."configurationRef" = $1
+    AND v."startTime" >= $2 AND v."stopTime" <= $3;
+  DELETE FROM "DeviceEvent" WHERE "configurationRef" = $1 AND "timeStamp" >= $2 AND "timeStamp" <= $3;
+  DELETE FROM "Analysis" WHERE "configurationRef" = $1 AND "startTime" >= $2 AND "stopTime" <= $3;
+  DELETE FROM "Logbook" WHERE "configurationRef" = $1 AND "timeStamp" >= $2 AND "timeStamp" <= $3;
+$$ LANGUAGE sql;
+-- deletes the data of all configurations of a device in the period; returns how many configurations were left without data and deleted
+CREATE FUNCTION deleteDeviceData("deviceId" bigint, "startTime" timestamp, "stopTime" timestamp) RETURNS integer AS $$
+DECLARE
+  cfg bigint;
+  deleted integer := 0;
+BEGIN
+  FOR cfg IN SELECT "id" FROM "Configuration" WHERE "deviceRef" = $1 LOOP
+    PERFORM deleteConfigurationData(cfg, $2, $3);
+    IF NOT EXISTS (SELECT 1 FROM "AnalogValue" v JOIN "AnalogChannel" c ON c."id" = v."analogChannelRef" WHERE c."configurationRef" = cfg)
+       AND NOT EXISTS (SELECT 1 FROM "DigitalValue" v JOIN "DigitalChannel" c ON c."id" = v."digitalChannelRef" WHERE c."configurationRef" = cfg)
+       AND NOT EXISTS (SELECT 1 FROM "DeviceEvent" e WHERE e."configurationRef" = cfg)
+       AND NOT EXISTS (SELECT 1 FROM "Analysis" a WHERE a."configurationRef" = cfg)
+       AND NOT EXISTS (SELECT 1 FROM "Logbook" l WHERE l."configurationRef" = cfg) THEN
+      PERFORM deleteConfiguration(cfg);
+      deleted := deleted + 1;
+    END IF;
+  END LOOP;
+  RETURN deleted;
+END;
+$$ LANGUAGE plpgsql;
+CREATE FUNCTION updateConfigurationReferences("sourceConfigurationId" bigint, "targetConfigurationId" bigint) RETURNS void AS $$
+  UPDATE "DeviceEvent" SET "configurationRef" = $2 WHERE "configurationRef" = $1;
+  UPDATE "Analysis" SET "configurationRef" = $2 WHERE "configurationRef" = $1;
+  UPDATE "Logbook" SET "configurationRef" = $2 WHERE "configurationRef" = $1;
+$$ LANGUAGE sql;
+CREATE FUNCTION updateAnalogChannelReferences("sourceChannelId" bigint, "targetChannelId" bigint) RETURNS void AS $$
+  UPDATE "AnalogValue" SET "analogChannelRef" = $2 WHERE "analogChannelRef" = $1;
+  UPDATE "AnalogChannelReport" SET "analogChannelRef" = $2 WHERE "analogChannelRef" = $1;
+$$ LANGUAGE sql;
+CREATE FUNCTION updateDigitalChannelReferences("sourceChannelId" bigint, "targetChannelId" bigint) RETURNS void AS $$
+  UPDATE "DigitalValue" SET "digitalChannelRef" = $2 WHERE "digitalChannelRef" = $1;
+  UPDATE "DigitalChannelReport" SET "digitalChannelRef" = $2 WHERE "digitalChannelRef" = $1;
+$$ LANGUAGE sql;
+CREATE FUNCTION updateBatchSettingsReferences("sourceBatchSettingsId" bigint, "targetBatchSettingsId" bigint) RETURNS void AS $$
+  UPDATE "Batch" SET "batchSettingsRef" = $2 WHERE "batchSettingsRef" = $1;
+$$ LANGUAGE sql;
+CREATE FUNCTION updateAlarmReportsLimitReferences("sourceLimitSettingsId" bigint, "targetLimitSettingsId" bigint) RETURNS void AS $$
+  UPDATE "AlarmReport" SET "limitSettingsRef" = $2 WHERE "limitSettingsRef" = $1;
+$$ LANGUAGE sql;
+-- moves the configurations of the source device to the target device and its plant node; returns 0
+CREATE FUNCTION mergeDevices("sourceDeviceId" bigint, "sourcePlantNodeId" bigint, "targetDeviceId" bigint, "targetPlantNodeId" bigint) RETURNS integer AS $$
+  UPDATE "Configuration" SET "deviceRef" = $3 WHERE "deviceRef" = $1;
+  UPDATE "PlantNode" SET "parentRef" = $4 WHERE "parentRef" = $2;
+  DELETE FROM "PlantNode" WHERE "id" = $2;
+  DELETE FROM "Device" WHERE "id" = $1;
+  SELECT 0;
+$$ LANGUAGE sql;
+
+-- visualization templates and the template tree
+CREATE TABLE "VisualizationTemplate" ("id" bigserial PRIMARY KEY, "name" text NOT NULL, "template" text NOT NULL);
+CREATE TABLE "TemplateNodes" ("id" bigserial PRIMARY KEY, "parentRef" bigint REFERENCES "TemplateNodes"("id") ON DELETE CASCADE,
+  "name" text NOT NULL, "nodeType" smallint NOT NULL, "visualizationTemplateRef" bigint REFERENCES "VisualizationTemplate"("id") ON DELETE SET NULL);
+CREATE TABLE "VisualizationTemplateConfiguration" ("visualizationTemplateRef" bigint NOT NULL REFERENCES "VisualizationTemplate"("id") ON DELETE CASCADE,
+  "configurationRef" bigint NOT NULL REFERENCES "Configuration"("id") ON DELETE CASCADE, PRIMARY KEY ("visualizationTemplateRef", "configurationRef"));
+CREATE FUNCTION selectTemplates() RETURNS SETOF "TemplateNodes" AS $$
+  SELECT * FROM "TemplateNodes" ORDER BY "id";
+$$ LANGUAGE sql;
+CREATE FUNCTION selectVisualizationTemplate("templateId" bigint) RETURNS SETOF "VisualizationTemplate" AS $$
+  SELECT * FROM "VisualizationTemplate" t WHERE t."id" = $1;
+$$ LANGUAGE sql;
+CREATE FUNCTION insertVisualizationTemplate("templateName" varchar, "templateText" text) RETURNS bigint AS $$
+  INSERT INTO "VisualizationTemplate" ("name", "template") VALUES ($1, $2) RETURNING "id";
+$$ LANGUAGE sql;
+CREATE FUNCTION updateVisualizationTemplate("templateId" bigint, "templateName" varchar, "templateString" text) RETURNS void AS $$
+  UPDATE "VisualizationTemplate" SET "name" = $2, "template" = $3 WHERE "id" = $1;
+$$ LANGUAGE sql;
+CREATE FUNCTION insertTemplateNode("parentId" bigint, "templateName" varchar, "templateNodeType" smallint, "visualizationTemplateId" bigint) RETURNS bigint AS $$
+  INSERT INTO "TemplateNodes" ("parentRef", "name", "nodeType", "visualizationTemplateRef") VALUES (NULLIF($1, 0), $2, $3, NULLIF($4, 0)) RETURNING "id";
+$$ LANGUAGE sql;
+CREATE FUNCTION updateTemplateNodeName("templateName" varchar, "templateId" bigint) RETURNS void AS $$
+  UPDATE "TemplateNodes" SET "name" = $1 WHERE "id" = $2;
+$$ LANGUAGE sql;
+CREATE FUNCTION updateTemplateNodeNameAndParent("templateName" varchar, "parentId" bigint, "templateId" bigint) RETURNS void AS $$
+  UPDATE "TemplateNodes" SET "name" = $1, "parentRef" = $2 WHERE "id" = $3;
+$$ LANGUAGE sql;
+CREATE FUNCTION insertTemplateConfigurationRef("templateRef" bigint, "configRef" bigint) RETURNS void AS $$
+  INSERT INTO "VisualizationTemplateConfiguration" ("visualizationTemplateRef", "configurationRef") VALUES ($1, $2) ON CONFLICT DO NOTHING;
+$$ LANGUAGE sql;
+CREATE FUNCTION deleteTemplateConfigurations("templateId" bigint) RETURNS void AS $$
+  DELETE FROM "VisualizationTemplateConfiguration" WHERE "visualizationTemplateRef" = $1;
+$$ LANGUAGE sql;
+
+-- users in the topology
+CREATE TABLE "UserInTopology" ("id" bigserial PRIMARY KEY, "userId" bigint NOT NULL REFERENCES "User"("id") ON DELETE CASCADE,
+  "plantNodeId" integer NOT NULL REFERENCES "PlantNode"("id") ON DELETE CASCADE);
+CREATE FUNCTION selectUserInTopology() RETURNS TABLE ("userId" bigint, "plantNodeId" integer) AS $$
+  SELECT u."userId", u."plantNodeId" FROM "UserInTopology" u ORDER BY u."id";
+$$ LANGUAGE sql;
+CREATE FUNCTION selectUserConfigurationInTopology() RETURNS TABLE ("userId" bigint, "configurationId" bigint) AS $$
+  SELECT u."userId", p."deviceOrConfigurationRef" FROM "UserInTopology" u JOIN "PlantNode" p ON p."id" = u."plantNodeId"
+  WHERE p."plantNodeType" = 5 ORDER BY u."id";
+$$ LANGUAGE sql;
+CREATE FUNCTION insertUserInTopology("plantNodeId" bigint, "userId" bigint) RETURNS bigint AS $$
+  INSERT INTO "UserInTopology" ("userId", "plantNodeId") VALUES ($2, $1) RETURNING "id";
+$$ LANGUAGE sql;
+CREATE FUNCTION deleteUserInTopology("userId" bigint) RETURNS void AS $$
+  DELETE FROM "UserInTopology" WHERE "userId" = $1;
+$$ LANGUAGE sql;
+
 -- automatic jobs (the columns of the [AutomaticQuery] statements of the 015 entities)
 CREATE TABLE "AutomaticBinaryExportJob" ("id" bigserial PRIMARY KEY, "name" text, "host" text, "activ" boolean, "trigger" bigint, "fileName" text, "dirName" text, "uncFilePath" text, "timeSpan" text, "timeSpanType" smallint, "device" bigint);
 CREATE TABLE "AutomaticCertificationExportHistory" ("id" bigserial PRIMARY KEY, "deviceId" bigint, "lastExportedCalibId" bigint);
@@ -251,5 +602,7 @@ CREATE TABLE "AutomaticSettings" ("id" bigserial PRIMARY KEY, "userName" text, "
 CREATE TABLE "AutomaticTimeSynchronizeJob" ("id" bigserial PRIMARY KEY, "name" text, "host" text, "activ" boolean, "tolerance" bigint, "device" bigint, "trigger" bigint);
 CREATE TABLE "AutomaticWebExportJob" ("id" bigserial PRIMARY KEY, "name" text, "host" text, "activ" boolean, "trigger" bigint, "url" text, "certpath" text, "password" text, "userName" text, "timeout" integer, "template" bigint);
 
-INSERT INTO "PlantNode" ("parentId", "name", "plantNodeType", "deviceOrConfigurationRef") VALUES (NULL, 'Root', 0, 0);
+CREATE TABLE "AutomaticMultiTemplates" ("id" bigserial PRIMARY KEY, "jobid" bigint NOT NULL, "position" integer NOT NULL, "template" bigint NOT NULL);
+
+INSERT INTO "PlantNode" ("parentRef", "name", "plantNodeType", "deviceOrConfigurationRef") VALUES (NULL, 'Root', 0, 0);
 INSERT INTO "FdmSchema" ("version") VALUES (47);

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using Jalvirio.Fdm.Common.BusinessEntities;
@@ -69,12 +68,32 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
         }
 
         /// <summary>
-        /// The multi templates of a job. The entity class of an automatic multi template (015) is not in the
-        /// first commit, so the generic adapter has nothing to read them into.
+        /// Die Vorlagen eines Auftrags mit mehreren Vorlagen auswählen.
         /// </summary>
+        /// <param name="jobId">Der Job-Id.</param>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public override IList<IAutomaticMultiTemplate> GetMultiTemplates(long jobId)
         {
-            throw new NotSupportedException("AutomaticMultiTemplate entity is missing");
+            using (var dbNpgConnection = new NpgsqlConnection(databaseSettings.ConnectionString))
+            {
+                try
+                {
+                    dbNpgConnection.Open();
+                    var templates = dbAdapter.GetAutomaticEntities<AutomaticMultiTemplate>(dbNpgConnection,
+                        new NpgsqlParameter[] { new NpgsqlParameter("@jobid", jobId) },
+                        AutomaticQueryAttribute.DatabaseKeys.PostgreSql, "SelectByJob");
+                    var output = new List<IAutomaticMultiTemplate>();
+                    if (templates != null)
+                    {
+                        templates.ForEach(output.Add);
+                    }
+                    return output;
+                }
+                catch (NpgsqlException ex)
+                {
+                    throw new DatabaseException(PGResources.Txt_DatabaseError, ex);
+                }
+            }
         }
     }
 }

@@ -68,7 +68,36 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
       Am_External4 = 27,
 
       Max_Analysis_Mode = 28,
-      Max_Inter_Cycle = Am_Day
+      Max_Inter_Cycle = Am_Day,
+      MeanValueSetDaily = Max_Analysis_Mode + 1,
+      ValueRanges,
+      EFreeCl2TotalCl2,
+      EPHPt,
+      EPHGOEZuClO2,
+      EMeanValueHour,
+      EMeanValueHalfHour,
+      EMeanValueQarterHour,
+      EMeanValueHalfAnHour,
+      EMeanValueMinute,
+      EMeanValueMonth,
+      EMeanValueMinute15,
+      EMeanValueMinute20,
+      EMeanValueMinute30,
+      EMeanValueSecond,
+      EMeanValueSecond1,
+      EMeanValueSecond10,
+      EMeanValueSecond12,
+      EMeanValueSecond15,
+      EMeanValueSecond2,
+      EValueRanges,
+      EArraySpecificAnalysis,
+      EStatistics,
+      DailyLimitvalueExceedingAnalysis,
+      EMeanValueDay,
+      EOEPHG,
+      EPHGOEZuCl2,
+      ESumCL2CaOCL2,
+      EMeanValueStandard
     };
     #endregion
 

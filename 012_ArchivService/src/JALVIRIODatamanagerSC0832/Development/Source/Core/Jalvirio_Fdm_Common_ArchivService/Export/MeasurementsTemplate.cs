@@ -272,7 +272,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Export
                 {
                     UnitId currentGuiUnitId = channel.GuiUnit;
 
-                    if (channel.GuiUnit == UnitId.Automatic)
+                    if (channel.GuiUnit == UnitId.Autorange)
                     {
                         currentGuiUnitId = DetermineAutorangeUnit(channel, measurements);
                         _autoRangeUnits.Add(i, currentGuiUnitId);
@@ -523,7 +523,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Export
 
                     if (Equals(column, Column.Status))
                     {
-                        string state = hasLogbook ? analogMeasurement.State.GetProbenehmerState() : analogMeasurement.State.GetState();
+                        string state = hasLogbook ? TranslationHelper.GetProbenehmerState(analogMeasurement.State) : TranslationHelper.GetState(analogMeasurement.State);
                         if (isChecksumInvalid)
                         {
                             state = Res.Str_ManipulatedData;
@@ -539,7 +539,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Export
                     {
                         if (!hasLogbook)
                         {
-                            string limit = analogMeasurement.Limit.GetLimit();
+                            string limit = TranslationHelper.GetLimit(analogMeasurement.Limit);
                             if (isChecksumInvalid)
                             {
                                 limit = Res.Str_ManipulatedData;
@@ -564,7 +564,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Export
                             // apply unit conversations and autorange unit
                             string convertedValue;
 
-                            if ((analogChannel.GuiUnit == UnitId.NoPrefix))
+                            if ((analogChannel.GuiUnit == UnitId.NoConversion))
                             {
                                 // special use case: user settings -> 'alternate view number' -> 'not use units and prefixes'
                                 convertedValue = UnitConverter.FormatValue(analogMeasurement.Value, analogChannel.GuiFormat);
@@ -577,7 +577,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Export
 
                                 UnitId guiUnit = analogChannel.GuiUnit;
 
-                                if (guiUnit == UnitId.Automatic && !_autoRangeUnits.TryGetValue(i, out guiUnit))
+                                if (guiUnit == UnitId.Autorange && !_autoRangeUnits.TryGetValue(i, out guiUnit))
                                 {
                                     _logger.Error("MeasurementTemplate::GetReportData: Cannot determine autorange unit " + i);
                                 }
@@ -645,9 +645,9 @@ namespace Jalvirio.Fdm.Common.ArchivService.Export
                                              batch.Name,
                                              batch.Description,
                                              batch.BatchNumber,
-                                             batch.StartTime.DateTimeFullString(),
-                                             batch.StopTime.DateTimeFullString(),
-                                             batch.TimePeriod.GetReportDuration(),
+                                             DateTimeFormatter.DateTimeFullString(batch.StartTime),
+                                             DateTimeFormatter.DateTimeFullString(batch.StopTime),
+                                             DateTimeFormatter.GetReportDuration(batch.TimePeriod, ReportDurationFormat.DayToHoursToMinutes),
                                              startUser,
                                              stopUser);
 

@@ -172,7 +172,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Export
                     }
                     else if (Equals(column, Column.ReportDuration))
                     {
-                        bool forExternal = analysisType.IsExternal();
+                        bool forExternal = AnalyisTypeCheck.IsExternal(analysisType);
                         ReportDurationFormat format = forExternal ? ReportDurationFormat.Excel : ReportDurationFormat.ReportPrintout;
                         var durationString = DateTimeFormatter.GetReportDuration(alarmReport.TimePeriod, format);
                         dataRow.SetValue(ApplyInvertedCommas(durationString), i);

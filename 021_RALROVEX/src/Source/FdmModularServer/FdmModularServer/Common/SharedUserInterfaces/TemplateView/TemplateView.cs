@@ -1,7 +1,11 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
 using System.Windows.Forms;
 using Infragistics.Win.UltraWinTree;
 using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
+using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Jalvirio.Fdm.Common.Interfaces.TemplateService;
 using Jalvirio.Fdm.Common.SharedUserInterfaces.Help;
 using IAccessControlService = Jalvirio.Fdm.Common.Interfaces.AccessControlService.IAccessControlService;
@@ -9,14 +13,19 @@ using IAccessControlService = Jalvirio.Fdm.Common.Interfaces.AccessControlServic
 namespace Jalvirio.Fdm.Common.SharedUserInterfaces.TemplateView
 {
     /// <summary>
-    /// The tree of the template folders and templates of the template service. A node can be dragged
-    /// (as <see cref="UltraTreeNode"/> in <see cref="DataFormats.Serializable"/>) when drag and drop is allowed.
+    /// The tree of the template folders and templates of the template service. Depending on the
+    /// <see cref="TemplateViewOperationModes"/> a node can be dragged (as <see cref="UltraTreeNode"/> in
+    /// <see cref="DataFormats.Serializable"/>) and the tree edited: add folder, cut and paste, delete, rename, refresh.
     /// </summary>
     public class TemplateView : UserControl
     {
+        private const string NewFolderName = "New folder";
+
         private readonly UltraTree _tree = new UltraTree { Dock = DockStyle.Fill, HideSelection = false };
         private readonly Button _helpButton = new Button { Text = "?", Dock = DockStyle.Top };
         private TemplateViewOperationModes _operationModes;
+        private ITemplateService _templateService;
+        private ITemplateNode _cutNode;
 
         public TemplateView()
         {
@@ -26,6 +35,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.TemplateView
             _tree.AfterSelect += (sender, e) => SelectedTemplateNodeChanged?.Invoke(this, EventArgs.Empty);
             _tree.NodeMouseDoubleClick += OnTreeNodeDoubleClick;
             _tree.SelectionDragStart += OnTreeSelectionDragStart;
+            _tree.AfterLabelEdit += OnTreeAfterLabelEdit;
         }
 
         public event EventHandler<EventArgs> SelectedTemplateNodeChanged;
@@ -40,31 +50,233 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.TemplateView
 
         public ITemplateNode SelectedTemplateNode
         {
-            get { return _tree.SelectedNodes.Count > 0 ? _tree.SelectedNodes[0].Tag as ITemplateNode : null; }
+            get { return SelectedTreeNode != null ? SelectedTreeNode.Tag as ITemplateNode : null; }
+        }
+
+        /// <summary>
+        /// The folders and the name of the selected node, separated by backslashes.
+        /// </summary>
+        public string SelectedTemplateNodeFullPath
+        {
+            get
+            {
+                var names = new List<string>();
+                for (var node = SelectedTreeNode; node != null; node = node.Parent)
+                {
+                    names.Insert(0, node.Text);
+                }
+
+                return names.Count > 0 ? string.Join("\\", names.ToArray()) : null;
+            }
+        }
+
+        public bool IsAddFolderButtonEnabled
+        {
+            get { return IsEditable && IsAllowed(_templateService.CanCreateFolderNode(TargetFolder, UniqueFolderName(TargetFolder))); }
+        }
+
+        public bool IsDeleteButtonEnabled
+        {
+            get { return IsEditable && SelectedTemplateNode != null && _templateService.CanRemove(SelectedTemplateNode); }
+        }
+
+        public bool IsCutButtonEnabled
+        {
+            get { return IsEditable && SelectedTemplateNode != null && SelectedTemplateNode.CanMove; }
+        }
+
+        public bool IsPasteButtonEnabled
+        {
+            get { return IsEditable && _cutNode != null && IsAllowed(_templateService.CanMoveNode(_cutNode, TargetFolder)); }
+        }
+
+        public bool IsRenameButtonEnabled
+        {
+            get { return IsEditable && SelectedTemplateNode != null; }
+        }
+
+        public bool IsRefreshButtonEnabled
+        {
+            get { return _templateService != null; }
+        }
+
+        private UltraTreeNode SelectedTreeNode
+        {
+            get { return _tree.SelectedNodes.Count > 0 ? _tree.SelectedNodes[0] : null; }
+        }
+
+        private bool IsEditable
+        {
+            get
+            {
+                return _templateService != null
+                    && ((_operationModes & TemplateViewOperationModes.EditVisualizationTemplate) == TemplateViewOperationModes.EditVisualizationTemplate
+                        || (_operationModes & TemplateViewOperationModes.Management) == TemplateViewOperationModes.Management
+                        || (_operationModes & TemplateViewOperationModes.FullManagementWithoutToolbar) == TemplateViewOperationModes.FullManagementWithoutToolbar);
+            }
+        }
+
+        /// <summary>
+        /// The folder a new folder or a pasted node goes to: the selected folder, else the folder of the selected template.
+        /// </summary>
+        private ITemplateNode TargetFolder
+        {
+            get
+            {
+                var node = SelectedTemplateNode;
+                if (node == null)
+                {
+                    return _templateService.RootNode;
+                }
+
+                return node.NodeType == TemplateNodeType.FolderNode || node.NodeType == TemplateNodeType.RootNode ? node : (node.Parent ?? _templateService.RootNode);
+            }
         }
 
         public void Initialize(TemplateViewOperationModes operationModes, ITemplateService templateService, IDatabaseService databaseService, IAccessControlService accessControlService)
         {
             _operationModes = operationModes;
+            _templateService = templateService;
+            LoadTree(null);
+        }
+
+        /// <summary>
+        /// Lets go of the template service and empties the tree.
+        /// </summary>
+        public void Terminate()
+        {
             _tree.Nodes.Clear();
-            if (templateService.RootNode != null)
+            _cutNode = null;
+            _templateService = null;
+        }
+
+        public void AddFolderNodeClick()
+        {
+            var parent = TargetFolder;
+            var folder = _templateService.CreateFolderNode(parent, UniqueFolderName(parent));
+            if (folder != null)
             {
-                foreach (var child in templateService.RootNode.Children)
-                {
-                    _tree.Nodes.Add(CreateNode(child));
-                }
+                LoadTree(folder);
+                RenameNodeClick();
             }
         }
 
-        private static UltraTreeNode CreateNode(ITemplateNode templateNode)
+        public void CutClick()
         {
-            var node = new UltraTreeNode(templateNode.DatabaseId.ToString(System.Globalization.CultureInfo.InvariantCulture), templateNode.Name) { Tag = templateNode };
+            _cutNode = SelectedTemplateNode;
+        }
+
+        public void PasteClick()
+        {
+            var node = _cutNode;
+            if (node != null && _templateService.MoveNode(node, TargetFolder))
+            {
+                _cutNode = null;
+                LoadTree(node);
+            }
+        }
+
+        public void DeleteNodeClick()
+        {
+            var node = SelectedTemplateNode;
+            if (node != null
+                && MessageBox.Show(this, node.Name, Text, MessageBoxButtons.OKCancel, MessageBoxIcon.Question) == DialogResult.OK
+                && _templateService.RemoveNode(node))
+            {
+                LoadTree(node.Parent);
+            }
+        }
+
+        public void RenameNodeClick()
+        {
+            var treeNode = SelectedTreeNode;
+            if (treeNode != null)
+            {
+                _tree.LabelEdit = true;
+                treeNode.BeginEdit();
+            }
+        }
+
+        public void RefreshTreeClick()
+        {
+            var selected = SelectedTemplateNode;
+            _templateService.Refresh();
+            LoadTree(selected);
+        }
+
+        private static bool IsAllowed(ChangePermission permission)
+        {
+            return permission == ChangePermission.Yes || permission == ChangePermission.Allowed
+                || permission == ChangePermission.Permitted || permission == ChangePermission.AllowedWithConfirmOverride;
+        }
+
+        private string UniqueFolderName(ITemplateNode parent)
+        {
+            var name = NewFolderName;
+            for (int i = 2; parent != null && parent.Children.Any(child => string.Equals(child.Name, name, StringComparison.CurrentCultureIgnoreCase)); i++)
+            {
+                name = string.Format(CultureInfo.CurrentCulture, "{0} ({1})", NewFolderName, i);
+            }
+
+            return name;
+        }
+
+        private void LoadTree(ITemplateNode selected)
+        {
+            foreach (var node in _tree.SelectedNodes.Cast<UltraTreeNode>().ToList())
+            {
+                node.Selected = false;
+            }
+
+            _tree.Nodes.Clear();
+            if (_templateService == null || _templateService.RootNode == null)
+            {
+                return;
+            }
+
+            UltraTreeNode toSelect = null;
+            foreach (var child in _templateService.RootNode.Children)
+            {
+                _tree.Nodes.Add(CreateNode(child, selected, ref toSelect));
+            }
+
+            if (toSelect != null)
+            {
+                toSelect.Selected = true;
+            }
+        }
+
+        private static UltraTreeNode CreateNode(ITemplateNode templateNode, ITemplateNode selected, ref UltraTreeNode toSelect)
+        {
+            var node = new UltraTreeNode(templateNode.DatabaseId.ToString(CultureInfo.InvariantCulture), templateNode.Name) { Tag = templateNode };
             foreach (var child in templateNode.Children)
             {
-                node.Nodes.Add(CreateNode(child));
+                node.Nodes.Add(CreateNode(child, selected, ref toSelect));
+            }
+
+            if (ReferenceEquals(templateNode, selected) || (selected != null && templateNode.DatabaseId == selected.DatabaseId && templateNode.NodeType == selected.NodeType))
+            {
+                toSelect = node;
             }
 
             return node;
+        }
+
+        private void OnTreeAfterLabelEdit(object sender, NodeLabelEditEventArgs e)
+        {
+            _tree.LabelEdit = false;
+            var templateNode = e.Node.Tag as ITemplateNode;
+            if (templateNode == null || string.IsNullOrEmpty(e.Label))
+            {
+                e.CancelEdit = true;
+                return;
+            }
+
+            var name = e.Label.Trim();
+            if (!IsAllowed(_templateService.CanRenameNode(templateNode, name)) || !_templateService.RenameNode(templateNode, name))
+            {
+                e.CancelEdit = true;
+            }
         }
 
         private void OnTreeNodeDoubleClick(object sender, TreeNodeMouseClickEventArgs e)
@@ -78,9 +290,9 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.TemplateView
 
         private void OnTreeSelectionDragStart(object sender, EventArgs e)
         {
-            if ((_operationModes & TemplateViewOperationModes.AllowDragDrop) == TemplateViewOperationModes.AllowDragDrop && _tree.SelectedNodes.Count > 0)
+            if ((_operationModes & TemplateViewOperationModes.AllowDragDrop) == TemplateViewOperationModes.AllowDragDrop && SelectedTreeNode != null)
             {
-                _tree.DoDragDrop(new DataObject(DataFormats.Serializable, _tree.SelectedNodes[0]), DragDropEffects.Copy | DragDropEffects.Move);
+                _tree.DoDragDrop(new DataObject(DataFormats.Serializable, SelectedTreeNode), DragDropEffects.Copy | DragDropEffects.Move);
             }
         }
     }

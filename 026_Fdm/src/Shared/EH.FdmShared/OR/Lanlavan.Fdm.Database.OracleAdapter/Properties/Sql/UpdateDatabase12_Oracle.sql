@@ -1,0 +1,1 @@
+UPDATE "FdmSchema" SET version = 16

@@ -1,0 +1,77 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Jalvirio.Fdm.Common.AccessControlService;
+using Jalvirio.Fdm.Common.ArchivService.Settings;
+using Jalvirio.Fdm.Common.BusinessEntities;
+using Jalvirio.Fdm.Common.Interfaces.ArchivService;
+using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
+using Jalvirio.Fdm.Common.Interfaces.Enums;
+using Xunit;
+using CancellationToken = Jalvirio.Fdm.Common.Interfaces.BusinessEntities.CancellationToken;
+
+namespace Fdm.Tests.ArchivService
+{
+    public class SettingsArchiveServiceTests
+    {
+        private sealed class Progress : ISettingsProgress
+        {
+            public readonly ManualResetEvent Done = new ManualResetEvent(false);
+            public IList<SettingsProgressResult> Results;
+
+            public void OnCompleted(IList<SettingsProgressResult> info)
+            {
+                Results = info;
+                Done.Set();
+            }
+
+            public void OnProgress(byte progress, string informationText) { }
+        }
+
+        private static SettingsArchiveService CreateService(IDatabaseService database)
+        {
+            var accessControl = new AccessControlService(database);
+            var auditTrail = new Jalvirio.Fdm.Common.AuditTrailService.AuditTrailService(database, accessControl);
+            var topology = new Jalvirio.Fdm.Common.TopologyService.TopologyService(database, auditTrail, accessControl);
+            var templates = new Jalvirio.Fdm.Common.TemplateService.TemplateService(database, accessControl, auditTrail, topology);
+            templates.Refresh();
+            return new SettingsArchiveService(database, new Jalvirio.Fdm.Common.OptionService.OptionService(), templates, topology, auditTrail, accessControl);
+        }
+
+        private static IList<SettingsProgressResult> Run(System.Action<ISettingsProgress> action)
+        {
+            var progress = new Progress();
+            action(progress);
+            Assert.True(progress.Done.WaitOne(60000), "the settings job did not complete");
+            return progress.Results;
+        }
+
+        [Fact]
+        public void BackupOfOneDatabase_RestoredIntoAnEmptyOne_BringsBackTheUsers()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "fdm_settings_" + System.Guid.NewGuid().ToString("N") + ".zip");
+            try
+            {
+                using (var source = new ArchiveDatabase())
+                using (var target = new ArchiveDatabase())
+                {
+                    new AccessControlService(source.Service).CreateUser(new User { UserId = "alice", RealName = "Alice", Password = "Secret#123", AccessRole = UserRoleType.Administrator });
+
+                    var exported = Run(p => CreateService(source.Service).ExportSettings(new ExportSettingsOptions(file), p, new CancellationToken()));
+                    Assert.DoesNotContain(exported, r => r.Result == SettingsResult.Error);
+                    Assert.True(File.Exists(file));
+
+                    var imported = Run(p => CreateService(target.Service).ImportSettings(new ImportSettingsOptions(new List<string> { file }), p, new CancellationToken()));
+
+                    Assert.Contains(imported, r => r.Category == SettingsCategory.Users && r.Result == SettingsResult.Success);
+                    Assert.Contains(target.Service.StructuralDatabaseLayer.GetAllUsers(), u => u.UserId == "alice");
+                }
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+    }
+}
