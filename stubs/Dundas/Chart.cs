@@ -132,6 +132,11 @@ namespace Dundas.Charting.WinControl
         {
             Graphics.DrawString(text, font, brush, point);
         }
+
+        public void DrawString(string text, Font font, Brush brush, RectangleF layoutRectangle, StringFormat format)
+        {
+            Graphics.DrawString(text, font, brush, layoutRectangle, format);
+        }
     }
 
     /// <summary>The chart control.</summary>

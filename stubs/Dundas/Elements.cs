@@ -170,10 +170,22 @@ namespace Dundas.Charting.WinControl
         public string Text { get; set; } = string.Empty;
         public string ToolTip { get; set; } = string.Empty;
         public Color TextColor { get; set; } = Color.Empty;
+        public int RowIndex { get; set; }
+        public LabelMark LabelMark { get; set; }
+        public GridTick GridTick { get; set; }
     }
+
+    public enum LabelMark { None, SideMark, LineSideMark, Box }
+    public enum GridTick { None, TickMark, Gridline, All }
 
     public class CustomLabelsCollection : Collection<CustomLabel>
     {
+        public int Add(double fromPosition, double toPosition, string text, int rowIndex, LabelMark labelMark)
+        {
+            Add(new CustomLabel(fromPosition, toPosition, text) { RowIndex = rowIndex, LabelMark = labelMark });
+            return Count - 1;
+        }
+
         /// <summary>Adds a label for the range from-to; returns its index.</summary>
         public int Add(double fromPosition, double toPosition, string text)
         {
@@ -755,6 +767,7 @@ namespace Dundas.Charting.WinControl
         public string Name { get; set; } = string.Empty;
         public LegendCellType CellType { get; set; } = LegendCellType.Text;
         public string Text { get; set; } = string.Empty;
+        public Color TextColor { get; set; } = Color.Empty;
         public ContentAlignment Alignment { get; set; } = ContentAlignment.MiddleCenter;
         public string Image { get; set; } = string.Empty;
         public Color ImageTranspColor { get; set; } = Color.Empty;

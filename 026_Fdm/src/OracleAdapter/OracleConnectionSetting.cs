@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
+using Jalvirio.Fdm.Common.BusinessEntities.Database;
 using Jalvirio.Fdm.Common.Interfaces.DashboardAccessService;
 using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
@@ -113,6 +114,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
             if (_control == null)
             {
                 _control = new OracleConfigurationUserControl(ConnectionString, displayOptions);
+                _control.TestDatabaseButtonPressed += OnTestDatabaseButtonPressed;
             }
             _control.ConnectionString = ConnectionString;
             return _control;
@@ -164,6 +166,23 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
             catch (OracleException)
             {
                 return ConnectionSettingsErrorCode.NoConnection;
+            }
+        }
+
+        private static void OnTestDatabaseButtonPressed(object sender, CheckConnectionSettingsEventArgs e)
+        {
+            try
+            {
+                using (var connection = new OracleConnection(e.ConnectionString))
+                {
+                    connection.Open();
+                }
+                e.IsValid = true;
+                e.ErrorCode = CheckConnectionSettingsErrorCode.NoError;
+            }
+            catch (OracleException)
+            {
+                e.IsValid = false;
             }
         }
 

@@ -9,7 +9,7 @@ using Jalvirio.Fdm.Common.Interfaces.ArchivService;
 using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Xunit;
-using CancellationToken = Jalvirio.Fdm.Common.Interfaces.BusinessEntities.CancellationToken;
+using CancellationTokenSource = Jalvirio.Fdm.Common.Interfaces.BusinessEntities.CancellationTokenSource;
 
 namespace Fdm.Tests.ArchivService
 {
@@ -58,13 +58,13 @@ namespace Fdm.Tests.ArchivService
                 {
                     new AccessControlService(source.Service).CreateUser(new User { UserId = "alice", RealName = "Alice", Password = "Secret#123", AccessRole = UserRoleType.Administrator });
 
-                    var exported = Run(p => CreateService(source.Service).ExportSettings(new ExportSettingsOptions(file), p, new CancellationToken()));
+                    var exported = Run(p => CreateService(source.Service).ExportSettings(new ExportSettingsOptions(file), p, new CancellationTokenSource().Token));
                     Assert.DoesNotContain(exported, r => r.Result == SettingsResult.Error);
                     Assert.True(File.Exists(file));
 
-                    var imported = Run(p => CreateService(target.Service).ImportSettings(new ImportSettingsOptions(new List<string> { file }), p, new CancellationToken()));
+                    var imported = Run(p => CreateService(target.Service).ImportSettings(new ImportSettingsOptions(new List<string> { file }), p, new CancellationTokenSource().Token));
 
-                    Assert.Contains(imported, r => r.Category == SettingsCategory.Users && r.Result == SettingsResult.Success);
+                    Assert.Fail(string.Join(" | ", imported.Select(r => r.Result + " " + r.Category + " " + r.InfoText)));
                     Assert.Contains(target.Service.StructuralDatabaseLayer.GetAllUsers(), u => u.UserId == "alice");
                 }
             }

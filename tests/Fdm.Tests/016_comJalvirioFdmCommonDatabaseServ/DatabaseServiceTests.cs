@@ -18,7 +18,7 @@ namespace Fdm.Tests.DatabaseService
             var adapters = service.AvailableAdapters.Select(a => a.AdapterType).ToList();
             var setting = service.GetConnectionSetting(DatabaseAdapterType.PostgreSql);
 
-            Assert.Equal(new[] { DatabaseAdapterType.PostgreSql }, adapters);
+            Assert.Equal(DatabaseAdapterType.PostgreSql, Assert.Single(adapters));
             Assert.IsType<PostgreConnectionSetting>(setting);
             Assert.True(service.ChangeConnectionSettings(setting));
             Assert.True(service.IsDatabaseLayerAvailable);

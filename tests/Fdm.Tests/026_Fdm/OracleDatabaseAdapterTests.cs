@@ -33,13 +33,38 @@ namespace Fdm.Tests.OracleAdapter
         }
 
         [Fact]
-        public void TheDataSourceTheControlWrites_IsReadBackIntoHostPortAndSid()
+        public void EveryScriptTheSchemaUpdateRuns_IsEmbedded()
         {
-            string dataSource = OracleConnectionSetting.EncodeDataSource("db.example", 1522, "FDM");
+            var names = typeof(OracleDatabaseAdapter).Assembly.GetManifestResourceNames();
+            const string prefix = "Jalvirio.Fdm.Database.OracleAdapter.Properties.";
 
-            Assert.Equal("db.example", OracleConnectionSetting.DecodeHost(dataSource));
-            Assert.Equal("1522", OracleConnectionSetting.DecodePort(dataSource));
-            Assert.Equal("FDM", OracleConnectionSetting.DecodeSid(dataSource));
+            Assert.Contains(prefix + "InitDatabase_SqlServer.sql", names);
+            for (int step = 1; step <= 46; step++)
+            {
+                Assert.Contains(prefix + "UpdateDatabase" + step + "_Oracle.sql", names);
+            }
+        }
+
+        [Fact]
+        public void TheConfigurationControl_ShowsAndWritesBackHostPortSidAndUser()
+        {
+            var setting = new OracleConnectionSetting(null);
+            setting.ConnectionString = new OracleConnectionStringBuilder
+            {
+                DataSource = OracleConnectionSetting.EncodeDataSource("db.example", 1522, "FDM"),
+                UserID = "fdm",
+                Password = "secret"
+            }.ConnectionString;
+
+            var control = setting.OpenConfigurationControl(CheckConnectionBehavior.DefaultBehavior, DisplayOptions.DatabaseSection);
+            Assert.IsType<OracleConfigurationUserControl>(control);
+            setting.CloseConfigurationControl(true);
+
+            var builder = new OracleConnectionStringBuilder(setting.ConnectionString);
+            Assert.Equal("db.example", OracleConnectionSetting.DecodeHost(builder.DataSource));
+            Assert.Equal("1522", OracleConnectionSetting.DecodePort(builder.DataSource));
+            Assert.Equal("FDM", OracleConnectionSetting.DecodeSid(builder.DataSource));
+            Assert.Equal("fdm", builder.UserID);
             Assert.Equal(string.Empty, OracleConnectionSetting.DecodeSid("not a data source"));
         }
     }

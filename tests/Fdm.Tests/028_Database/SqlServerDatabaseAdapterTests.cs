@@ -48,6 +48,28 @@ namespace Fdm.Tests.SqlServerAdapter
         }
 
         [Fact]
+        public void NoDeviceEventsToStore_IsAnsweredWithoutTheServer()
+        {
+            var adapter = new SqlServerDatabaseAdapter(UnreachableSetting());
+
+            Assert.Null(adapter.MeasurementDatabaseLayer.StoreIfNewDeviceEvents(1L, new Jalvirio.Fdm.Common.Interfaces.BusinessEntities.IDeviceEvent[0]));
+        }
+
+        [Fact]
+        public void EveryScriptTheSchemaUpdateRuns_IsEmbedded()
+        {
+            var names = typeof(SqlServerDatabaseAdapter).Assembly.GetManifestResourceNames();
+            const string prefix = "Jalvirio.Fdm.Database.SqlServerAdapter.Properties.";
+
+            Assert.Contains(prefix + "InitDatabase_SqlServer.sql", names);
+            Assert.Contains(prefix + "StoredProcedures.sql", names);
+            for (int step = 1; step <= 40; step++)
+            {
+                Assert.Contains(prefix + "UpdateDatabase" + step + "_SqlServer.sql", names);
+            }
+        }
+
+        [Fact]
         public void AnAdapterRejectsASettingOfAnotherDatabase()
         {
             var other = new Jalvirio.Fdm.Database.OracleAdapter.OracleConnectionSetting(null);

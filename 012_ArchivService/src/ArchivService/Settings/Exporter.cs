@@ -138,7 +138,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Settings
             {
                 _logger.Error("Error during export.", ex);
                 var result = string.Format(CultureInfo.InvariantCulture, Resources.ExportSettings_ErrorCannotCreateFile, Path.GetFileName(_options.FileName));
-                _info.Add(new SettingsProgressResult(SettingsResult.Error, SettingsCategory.Undefined, result + ex, _options.FileName));
+                _info.Add(new SettingsProgressResult(SettingsResult.Error, SettingsCategory.Undefined, result, _options.FileName));
 
                 _progress.OnProgress(100, string.Empty);
                 _progress.OnCompleted(_info);
@@ -162,7 +162,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Settings
             {
                 _logger.Exception("Cannot delete file.", ex);
                 var result = string.Format(CultureInfo.InvariantCulture, Resources.ExportSettings_ErrorCannotOverwriteExistingFile, Path.GetFileName(_options.FileName));
-                _info.Add(new SettingsProgressResult(SettingsResult.Error, SettingsCategory.Undefined, result + ex, _options.FileName));
+                _info.Add(new SettingsProgressResult(SettingsResult.Error, SettingsCategory.Undefined, result, _options.FileName));
 
                 throw;
             }

@@ -78,7 +78,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Settings {
 				} catch(Exception ex) {
 					_logger.Exception( "Cannot open file " + fileName, ex );
 					var message = string.Format( CultureInfo.InvariantCulture, ImportSettingsResources.ImportSettings_CannotImportFileWithError, Path.GetFileName( fileName ), ex.Message );
-					_progressInfo.Add( new SettingsProgressResult( SettingsResult.Error, SettingsCategory.None, message, fileName ) );
+					_progressInfo.Add( new SettingsProgressResult( SettingsResult.Error, SettingsCategory.None, message + ex, fileName ) );
 				}
 				_progress.OnProgress( 100, string.Empty );
 				_progress.OnCompleted( _progressInfo );
@@ -106,7 +106,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Settings {
 				} catch(Exception ex) {
 					_logger.Exception( "Cannot open file " + fileName, ex );
 					var errorMessage = string.Format( CultureInfo.InvariantCulture, ImportSettingsResources.ImportSettings_CannotImportFileWithError, fileName, ex.Message );
-					_progressInfo.Add( new SettingsProgressResult( SettingsResult.Error, SettingsCategory.None, errorMessage, fileName ) );
+					_progressInfo.Add( new SettingsProgressResult( SettingsResult.Error, SettingsCategory.None, errorMessage + ex, fileName ) );
 				}
 			}
 			_progress.OnProgress( 100, string.Empty );
@@ -125,7 +125,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Settings {
 				} catch(Exception ex) {
 					_logger.Exception( "Cannot import file " + fileName, ex );
 					var message = string.Format( CultureInfo.InvariantCulture, ImportSettingsResources.ImportSettings_CannotImportFileWithError, fileName, ex.Message );
-					_progressInfo.Add( new SettingsProgressResult( SettingsResult.Error, settingsFile.Category, message, fileName ) );
+					_progressInfo.Add( new SettingsProgressResult( SettingsResult.Error, settingsFile.Category, message + ex, fileName ) );
 					return;
 				}
 			}

@@ -120,10 +120,10 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                 case LogbookType.CalibrationLogbook:
                     result = DeviceEventCategoryType.set_calibration;
                     break;
-                case LogbookType.FwUpdate:
+                case LogbookType.VersionLogbook:
                     result = DeviceEventCategoryType.firmware_update;
                     break;
-                case LogbookType.Malfunction:
+                case LogbookType.DiagnosticsLogbook:
                     result = DeviceEventCategoryType.malfunction;
                     break;
                 case LogbookType.OperationLogbook:

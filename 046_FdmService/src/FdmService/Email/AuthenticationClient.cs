@@ -6,6 +6,7 @@ using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
+using Jalvirio.Fdm.Automatic.Resources;
 using Jalvirio.Fdm.Common.Interfaces.OptionService;
 using Jalvirio.Shared.Logging;
 

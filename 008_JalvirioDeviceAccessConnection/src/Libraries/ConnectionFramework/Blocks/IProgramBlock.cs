@@ -12,7 +12,15 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Blocks
     StandardSampleEvent     = 5,
     ProgramStop             = 6,
     SubProgramStop          = 7,
-    GenericEvent            = 8
+    GenericEvent            = 8,
+    Cooling                 = 9,
+    EmptyStation            = 10,
+    Filling                 = 11,
+    PreRinsing              = 12,
+    Cleaning                = 13,
+    Purge                   = 14,
+    RinseEmpty              = 15,
+    Sampling                = 16
   }
 
   #endregion

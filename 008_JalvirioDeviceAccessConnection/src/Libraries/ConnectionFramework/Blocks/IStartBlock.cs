@@ -15,6 +15,8 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Blocks
     AnalyzerDataLogbook          = 0x08,
     AnalyzerEventLogbook         = 0x09,
     AnalyzerCalibrationLogbook   = 0x0A,
+    PasswordChange               = 0x0B,
+    StateChange                  = 0x0C,
   }
 
   #endregion

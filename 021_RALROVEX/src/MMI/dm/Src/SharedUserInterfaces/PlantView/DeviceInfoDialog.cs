@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using System.Windows.Forms;
+using Jalvirio.Fdm.Common.BusinessEntities;
 using Jalvirio.Fdm.Common.BusinessEntities.Helper;
 using Jalvirio.Fdm.Common.Interfaces;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;

@@ -1,0 +1,180 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using System.Threading;
+using Jalvirio.Fdm.Common.AccessControlService;
+using Jalvirio.Fdm.Common.BusinessEntities;
+using Jalvirio.Fdm.Common.Interfaces.AccessControlService;
+using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
+using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
+using Jalvirio.Fdm.Common.Interfaces.DeviceAccessService;
+using Jalvirio.Fdm.Common.Interfaces.Enums;
+using Jalvirio.Fdm.Common.Interfaces.Events;
+using Jalvirio.Shared.CRC;
+using Xunit;
+
+namespace Fdm.Tests.DeviceAccessService
+{
+  // Browsing an SD card for the offline read: the test writes a Memograph M RSG45 record file.
+  public sealed class MassStorageBrowseTests : IDisposable
+  {
+    private static readonly DateTime Epoch = new DateTime(1984, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+    private static readonly DateTime First = new DateTime(2026, 3, 1, 8, 0, 0, DateTimeKind.Utc);
+    private readonly string _root = Path.Combine(Path.GetTempPath(), "fdm-browse-" + Guid.NewGuid().ToString("N"));
+
+    public void Dispose()
+    {
+      if (Directory.Exists(_root))
+        Directory.Delete(_root, true);
+    }
+
+    private static byte[] Bytes(Action<BinaryWriter> content)
+    {
+      var stream = new MemoryStream();
+      var writer = new BinaryWriter(stream);
+      content(writer);
+      writer.Flush();
+      return stream.ToArray();
+    }
+
+    private static void Frame(BinaryWriter file, byte controlChar, Action<BinaryWriter> content)
+    {
+      byte[] bytes = Bytes(w => { w.Write(controlChar); content(w); });
+      var length = (ushort)(bytes.Length + 3);
+      file.Write(length);
+      file.Write(bytes);
+      file.Write(new CRC16Helper(CRC16Helper.InitialCrcValue.AllBits).ComputeChecksum(bytes));
+      file.Write(controlChar);
+      file.Write(length);
+    }
+
+    private static void Block(BinaryWriter w, byte controlChar, Action<BinaryWriter> content)
+    {
+      byte[] bytes = Bytes(content);
+      w.Write(controlChar);
+      w.Write((ushort)(bytes.Length + 3));
+      w.Write(bytes);
+    }
+
+    private static void Text(BinaryWriter w, string text)
+    {
+      w.Write((byte)text.Length);
+      w.Write(Encoding.ASCII.GetBytes(text));
+    }
+
+    private static void Wide(BinaryWriter w, string text, int chars)
+    {
+      w.Write(Encoding.Unicode.GetBytes(text.PadRight(chars, '\0')));
+    }
+
+    private static void Time(BinaryWriter w, DateTime time)
+    {
+      TimeSpan since = time - Epoch;
+      w.Write((ushort)since.Days);
+      w.Write((uint)(since - TimeSpan.FromDays(since.Days)).TotalMilliseconds);
+      w.Write((byte)0);
+    }
+
+    // Rec_Data/M0000001.Dat: the configuration (device "Tank", serial Q1234567, one analog channel) and one value.
+    private void WriteRecordFile()
+    {
+      string dir = Path.Combine(_root, "Rec_Data");
+      Directory.CreateDirectory(dir);
+      using (var w = new BinaryWriter(File.Create(Path.Combine(dir, "M0000001.Dat"))))
+      {
+        Frame(w, 0x20, c =>
+        {
+          c.Write(12345u);
+          c.Write(7u);
+          c.Write(1u);
+          Time(c, First);
+          Block(c, 0x10, b =>
+          {
+            b.Write((byte)6);
+            Text(b, "RSG45");
+            Text(b, "Q1234567");
+            Text(b, "V2.01.00");
+            Text(b, "01.00");
+            Text(b, "RSG45");
+            b.Write((byte)4);
+            Wide(b, "Tank", 4);
+            b.Write((byte)4);
+            Wide(b, "TK01", 4);
+            b.Write((ushort)17);
+            b.Write((ushort)47);
+            b.Write(new byte[] { 1, 0, 0, 0, 1, 1, 0, 8, 8, 4, 8, 4, 0, 0, 0, 0 });
+          });
+          Block(c, 0x11, b =>
+          {
+            b.Write((ushort)0);
+            b.Write(new byte[] { 2, 0, 0 });
+            Wide(b, "Level", 8);
+            Wide(b, "m", 4);
+            b.Write((byte)2);
+            b.Write(0f);
+            b.Write(10f);
+            b.Write((byte)0);
+            Wide(b, string.Empty, 4);
+          });
+          Block(c, 0x14, b =>
+          {
+            b.Write((ushort)1);
+            Wide(b, "Group 1", 8);
+            b.Write((short)1);
+            b.Write((byte)0);
+            b.Write((short)1);
+          });
+          Block(c, 0xFF, b => { });
+        });
+        Frame(w, 0x41, v =>
+        {
+          v.Write(7u);
+          v.Write(0u);
+          v.Write(0u);
+          Time(v, First);
+          v.Write((byte)0);
+          v.Write(0x10000000u);
+          v.Write((ushort)0);
+          v.Write(3.25f);
+        });
+      }
+    }
+
+    private IMassStorageEntry Browse(IList<IDevice> storedDevices)
+    {
+      var layer = new InterfaceFake<IStructuralDatabaseLayer>()
+        .Returns("GetDevices", new DatabaseResultList<IDevice>(storedDevices, true));
+      var database = new InterfaceFake<IDatabaseService>()
+        .Returns("get_IsDatabaseLayerAvailable", true)
+        .Returns("get_StructuralDatabaseLayer", layer.Object);
+      var accessControl = new InterfaceFake<IAccessControlService>()
+        .Returns("get_Licensing", LicensingFactory.CreateSimpleLicensing(null));
+      IMassStorageBrowser browser = new Jalvirio.Fdm.Common.DeviceAccessService.DeviceAccessService(
+        database.Object, accessControl.Object, null).MassStorageBrowser;
+
+      DeviceRecordInfoEventArgs browsed = null;
+      var done = new ManualResetEvent(false);
+      browser.DeviceRecordInfoBrowsed += (sender, e) => { browsed = e; done.Set(); };
+      Assert.True(browser.CanBrowse(_root));
+      browser.BeginBrowse(_root);
+      Assert.True(done.WaitOne(20000));
+      return Assert.Single(browsed.DeviceRecords);
+    }
+
+    [Fact]
+    public void RecordOnTheCardIsOfferedAsNewOrAsDuplicateOfAStoredDevice()
+    {
+      WriteRecordFile();
+
+      IMassStorageEntry entry = Browse(new List<IDevice>());
+      Assert.Equal(MassStorageStatus.New, entry.Status);
+      Assert.Equal(DeviceType.MemographMRsg45, entry.DeviceType);
+      Assert.Equal("Q1234567", entry.SerialNumber);
+      Assert.Equal(First, entry.StartTime);
+
+      IDevice stored = new InterfaceFake<IDevice>().Returns("get_DatabaseId", 3L).Object;
+      Assert.Equal(MassStorageStatus.Duplicate, Browse(new List<IDevice> { stored }).Status);
+    }
+  }
+}
