@@ -145,7 +145,7 @@ namespace Jalvirio.Fdm.Common.PrintService
         {
             ValueDataTableAdapter tempTable = 
                 new ValueDataTableAdapter(_databaseService, _topologyService, _template, _timeslots, _outputSettings);
-            if (tempTable.State != LoadValuesResult.Success)
+            if (tempTable.State != LoadValuesResult.Successful)
             {
                 _logger.Error("Error {0} occurred when loading measurement values.",
                               tempTable.State.ToString());
@@ -198,7 +198,7 @@ namespace Jalvirio.Fdm.Common.PrintService
         {
             PrintServiceReportSelectionType reportSelectionType = _outputSettings.ReportSelection;
             var table = new ReportDataTableAdapter(_databaseService, _topologyService, _template, _timeslots, _outputSettings, reportSelectionType);
-            if (table.State != LoadValuesResult.Success)
+            if (table.State != LoadValuesResult.Successful)
             {
                 _logger.Error("Error {0} occurred when loading reports.", table.State.ToString());
                 _errorOccurred = true;

@@ -177,7 +177,7 @@ namespace Jalvirio.Fdm.Application.Gui
 
             if (m_connectionCheckingErrorCode == CheckConnectionSettingsErrorCode.NoError)
             {
-                ServiceManager.Instance.AuditTrailService.CreateAuditTrailEvent(AuditTrailEventType.EndFdmClient);
+                ServiceManager.Instance.AuditTrailService.CreateAuditTrailEvent(AuditTrailEventType.ExitApplication);
             }
 
             base.OnClosing(e);
@@ -360,7 +360,7 @@ namespace Jalvirio.Fdm.Application.Gui
             }
             else
             {
-                ServiceManager.Instance.AuditTrailService.CreateAuditTrailEvent(AuditTrailEventType.StartFdmClient);
+                ServiceManager.Instance.AuditTrailService.CreateAuditTrailEvent(AuditTrailEventType.StartApplication);
                 m_startFdmAuditTrailMessageCreated = true;
 
                 if(m_isUserManagementEnabled)
@@ -453,7 +453,7 @@ namespace Jalvirio.Fdm.Application.Gui
             var accessControlService = ServiceManager.Instance.AccessControlService;
             m_ToolbarsManager.Tools["LoginUnderOtherUserName"].SharedProps.Visible = m_isUserManagementEnabled;
             m_ToolbarsManager.Tools["ChangePassword"].SharedProps.Visible = m_isUserManagementEnabled &&
-                                                                            accessControlService.IsAllowed(PermissionType.ChangePassword);
+                                                                            accessControlService.IsAllowed(PermissionType.UserAdministrationChangePassword);
             m_ToolbarsManager.Tools["Logoff"].SharedProps.Visible = m_isUserManagementEnabled;
 
             var isViewTaskBarAllowed = accessControlService.IsAllowed(PermissionType.ShowTaskPane);
@@ -492,7 +492,7 @@ namespace Jalvirio.Fdm.Application.Gui
                 StopAutomaticStatusDisplay();
                 if (m_connectionCheckingErrorCode == CheckConnectionSettingsErrorCode.NoError)
                 {
-                    ServiceManager.Instance.AuditTrailService.CreateAuditTrailEvent(AuditTrailEventType.EndFdmClient);
+                    ServiceManager.Instance.AuditTrailService.CreateAuditTrailEvent(AuditTrailEventType.ExitApplication);
                 }
                 base.OnClosing(new System.ComponentModel.CancelEventArgs());
                 return;
@@ -512,11 +512,11 @@ namespace Jalvirio.Fdm.Application.Gui
             var auditTrailService = ServiceManager.Instance.AuditTrailService;
             if (args.IsAutomaticallyLoggedOut)
             {
-                auditTrailService.CreateAuditTrailEvent(AuditTrailEventType.LogoutTimeoutUser);
+                auditTrailService.CreateAuditTrailEvent(AuditTrailEventType.AutoLogoffLogout);
             }
             else
             {
-                auditTrailService.CreateAuditTrailEvent(AuditTrailEventType.LogoutUser);
+                auditTrailService.CreateAuditTrailEvent(AuditTrailEventType.Logout);
             }
         }
 
@@ -587,7 +587,7 @@ namespace Jalvirio.Fdm.Application.Gui
 
             var taskPane = ServiceManager.Instance.WindowManager.TaskPane;
             #region Remove All temporary groupes
-            foreach (var group in taskPane.Groups)
+            foreach (UltraExplorerBarGroup group in taskPane.Groups)
             {
                 if (group.Text == "New Group")
                 {
@@ -599,7 +599,7 @@ namespace Jalvirio.Fdm.Application.Gui
             #endregion
 
             var databaseService = ServiceManager.Instance.DatabaseService;
-            var testResult = databaseService.TestDatabaseConnection();
+            var testResult = databaseService.TestDatabaseConnection(1);
             if (testResult != CheckConnectionSettingsErrorCode.NoError)
             {
                 mainStatusBar.Panels["userInfo"].Text = Jalvirio.Fdm.Common.Resources.Gui.Resources.Str_NoDatabaseConnection;
@@ -777,7 +777,7 @@ namespace Jalvirio.Fdm.Application.Gui
 
             var command = new ShowAdministratorLoginCommand(this);
             command.Execute();
-            if (command.Result == DialogResult.OK && accessControlService.UserRole == UserRoleType.Admin)
+            if (command.Result == DialogResult.OK && accessControlService.UserRole == UserRoleType.Administrator)
             {
                 m_isUserManagementEnabled = true;
                 ShowMenuEntriesForUser();
@@ -810,10 +810,10 @@ namespace Jalvirio.Fdm.Application.Gui
         private void OnDatabaseServiceConnectionSettingSaved(object sender, EventArgs e)
         {
             var databaseService = ServiceManager.Instance.DatabaseService;
-            m_connectionCheckingErrorCode = databaseService.TestDatabaseConnection();
+            m_connectionCheckingErrorCode = databaseService.TestDatabaseConnection(1);
             if (m_connectionCheckingErrorCode == CheckConnectionSettingsErrorCode.NoError && !m_startFdmAuditTrailMessageCreated)
             {
-                ServiceManager.Instance.AuditTrailService.CreateAuditTrailEvent(AuditTrailEventType.StartFdmClient);
+                ServiceManager.Instance.AuditTrailService.CreateAuditTrailEvent(AuditTrailEventType.StartApplication);
                 m_startFdmAuditTrailMessageCreated = true;
             }
         }
@@ -826,7 +826,7 @@ namespace Jalvirio.Fdm.Application.Gui
         /// <param name="hlpevent">The <see cref="HelpEventArgs"/> instance containing the event data.</param>
         private void OnHelpRequested(object sender, HelpEventArgs hlpevent)
         {
-            OnlineHelp.OpenHelp(this, OnlineHelpKey.None);
+            OnlineHelp.OpenHelp(this, OnlineHelpKey.Overview);
             hlpevent.Handled = true;
         }
 
@@ -930,7 +930,7 @@ namespace Jalvirio.Fdm.Application.Gui
                     icon = Images.gear_warning;
                     break;
 
-                case StateChangeArgs.ServiceStates.NotInstalled:
+                case StateChangeArgs.ServiceStates.Uninstalled:
                     statusBarText = Resources.Str_AutomaticStatusNotInstalled;
                     tooltipText = Resources.Str_AutomaticStatusNotInstalled;
                     icon = Images.gear_forbidden;

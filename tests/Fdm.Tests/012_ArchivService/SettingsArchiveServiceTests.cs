@@ -57,6 +57,7 @@ namespace Fdm.Tests.ArchivService
                 using (var target = new ArchiveDatabase())
                 {
                     new AccessControlService(source.Service).CreateUser(new User { UserId = "alice", RealName = "Alice", Password = "Secret#123", AccessRole = UserRoleType.Administrator });
+                    Assert.Contains(source.Service.StructuralDatabaseLayer.GetAllUsers(), u => u.UserId == "alice");
 
                     var exported = Run(p => CreateService(source.Service).ExportSettings(new ExportSettingsOptions(file), p, new CancellationTokenSource().Token));
                     Assert.DoesNotContain(exported, r => r.Result == SettingsResult.Error);
@@ -64,7 +65,7 @@ namespace Fdm.Tests.ArchivService
 
                     var imported = Run(p => CreateService(target.Service).ImportSettings(new ImportSettingsOptions(new List<string> { file }), p, new CancellationTokenSource().Token));
 
-                    Assert.Fail(string.Join(" | ", imported.Select(r => r.Result + " " + r.Category + " " + r.InfoText)));
+                    Assert.Contains(imported, r => r.Category == SettingsCategory.Users && r.Result == SettingsResult.Success);
                     Assert.Contains(target.Service.StructuralDatabaseLayer.GetAllUsers(), u => u.UserId == "alice");
                 }
             }

@@ -124,7 +124,7 @@ namespace Fdm.Tests.PostgreSqlAdapter
             Assert.Equal(13.5f, read.Results[9].Value);
             Assert.Equal(start.AddMinutes(3), read.Results[3].Timestamp);
         }
-            [Fact(Skip = "025 GenericAutomaticAdapter binds a referenced entity by a property named Id; IDevice has DatabaseId, so the job's device is stored as NULL")]
+            [Fact]
         public void AutomaticLayer_StoresAReadJob_AndListsIt()
         {
             var adapter = new PostgreDatabaseAdapter(_setting);

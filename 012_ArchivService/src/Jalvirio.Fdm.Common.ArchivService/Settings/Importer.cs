@@ -57,7 +57,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Settings {
 					foreach(ArchiveItem item in zip) {
 						i++;
 						var progress = (double)i / total * 100;
-						var message = string.Format( CultureInfo.InvariantCulture, ImportSettingsResources.ImportSettings_ProgressInfo, fileName );
+						var message = string.Format( CultureInfo.InvariantCulture, ImportSettingsResources.ImportSettings_ProgressInfo, i, total );
 						_progress.OnProgress( (byte)progress, message );
 						if(_cancellationToken.IsCancellationRequested) {
 							zip.EndUpdate();
@@ -78,7 +78,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Settings {
 				} catch(Exception ex) {
 					_logger.Exception( "Cannot open file " + fileName, ex );
 					var message = string.Format( CultureInfo.InvariantCulture, ImportSettingsResources.ImportSettings_CannotImportFileWithError, Path.GetFileName( fileName ), ex.Message );
-					_progressInfo.Add( new SettingsProgressResult( SettingsResult.Error, SettingsCategory.None, message + ex, fileName ) );
+					_progressInfo.Add( new SettingsProgressResult( SettingsResult.Error, SettingsCategory.None, message, fileName ) );
 				}
 				_progress.OnProgress( 100, string.Empty );
 				_progress.OnCompleted( _progressInfo );
@@ -91,7 +91,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Settings {
 			foreach(var fileName in fileNames) {
 				i++;
 				var progress = (double)i / total * 100;
-				var message = string.Format( CultureInfo.InvariantCulture, ImportSettingsResources.ImportSettings_ProgressInfo, fileName );
+				var message = string.Format( CultureInfo.InvariantCulture, ImportSettingsResources.ImportSettings_ProgressInfo, i, total );
 				_progress.OnProgress( (byte)progress, message );
 				if(_cancellationToken.IsCancellationRequested) {
 					_progressInfo.Add( new SettingsProgressResult( SettingsResult.Warning, SettingsCategory.None, ImportSettingsResources.ImportSettings_CanceledByUser, fileName ) );
@@ -106,7 +106,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Settings {
 				} catch(Exception ex) {
 					_logger.Exception( "Cannot open file " + fileName, ex );
 					var errorMessage = string.Format( CultureInfo.InvariantCulture, ImportSettingsResources.ImportSettings_CannotImportFileWithError, fileName, ex.Message );
-					_progressInfo.Add( new SettingsProgressResult( SettingsResult.Error, SettingsCategory.None, errorMessage + ex, fileName ) );
+					_progressInfo.Add( new SettingsProgressResult( SettingsResult.Error, SettingsCategory.None, errorMessage, fileName ) );
 				}
 			}
 			_progress.OnProgress( 100, string.Empty );
@@ -125,7 +125,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Settings {
 				} catch(Exception ex) {
 					_logger.Exception( "Cannot import file " + fileName, ex );
 					var message = string.Format( CultureInfo.InvariantCulture, ImportSettingsResources.ImportSettings_CannotImportFileWithError, fileName, ex.Message );
-					_progressInfo.Add( new SettingsProgressResult( SettingsResult.Error, settingsFile.Category, message + ex, fileName ) );
+					_progressInfo.Add( new SettingsProgressResult( SettingsResult.Error, settingsFile.Category, message, fileName ) );
 					return;
 				}
 			}

@@ -56,6 +56,10 @@ namespace Fdm.Tests.SharedUserInterfaces
         windowManager.TaskPane.PerformClick(item);
         Assert.Equal(1, command.Count);
 
+        // A group is removed only once its plug-ins have taken out their items.
+        windowManager.RemoveTaskPaneGroup(TaskPaneGroup.Visualization);
+        Assert.True(windowManager.ExistsTaskPaneGroup(TaskPaneGroup.Visualization));
+        visualization.Items.Remove(item);
         windowManager.RemoveTaskPaneGroup(TaskPaneGroup.Visualization);
         Assert.False(windowManager.ExistsTaskPaneGroup(TaskPaneGroup.Visualization));
       }

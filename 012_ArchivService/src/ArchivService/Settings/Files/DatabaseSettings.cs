@@ -176,7 +176,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Settings.Files
                 }
             }
 
-            if (type.Assembly == System.Reflection.Assembly.GetExecutingAssembly())
+            if (type.Assembly == System.Reflection.Assembly.GetExecutingAssembly() || type.Assembly.GetName().Name.StartsWith("Jalvirio.", StringComparison.Ordinal))
             {
                 return true;
             }

@@ -18,6 +18,8 @@ using Jalvirio.Fdm.Common.Interfaces.Exceptions;
 
 namespace Jalvirio.Fdm.Common.PrintService.ProgramLogbook
 {
+    using Resources = Jalvirio.Fdm.Common.Resources.BusinessEntities.Resources;
+
     /// <summary>
     /// Creates a list of reports with program blocks of the visualization templates. One report for one program.
     /// </summary>
@@ -170,7 +172,7 @@ namespace Jalvirio.Fdm.Common.PrintService.ProgramLogbook
         /// </summary>
         internal void CreateReport(IConfiguration configuration, string deviceName, IPeriod adjustedPeriod)
         {
-            var report = new ProgramLogbookReport(deviceName, adjustedPeriod);
+            var report = new ProgramLogbookReport(deviceName);
 
             // fetch logbook entries from database
             var logbookEntries = new SortedList<IProgramLogbook, IProgramBlock>(new ProgramLogbookComparer());
@@ -184,64 +186,44 @@ namespace Jalvirio.Fdm.Common.PrintService.ProgramLogbook
                 }
             }
 
-            var dictionary = new SortedDictionary<string, List<string>>();
-
             // set texts
-            foreach (var programBlock in logbookEntries.Values)
+            foreach (var entry in logbookEntries)
             {
+                var programBlock = entry.Value;
                 List<string> block;
                 if (programBlock is IProgStandardConfigurationBlock)
                 {
                     block = GetStandardConfigurationBlock(programBlock as IProgStandardConfigurationBlock);
-                    dictionary.Add(block[0], block);
+                    report.AddReportItem(entry.Key, block);
                 }
                 else if (programBlock is IProgBasicConfigurationBlock)
                 {
                     block = GetBasicConfigurationBlock(programBlock as IProgBasicConfigurationBlock);
-                    dictionary.Add(block[0], block);
+                    report.AddReportItem(entry.Key, block);
                 }
                 else if (programBlock is IProgSubProgramConfigurationBlock)
                 {
                     block = GetPartProgramConfigurationBlock(programBlock as IProgSubProgramConfigurationBlock);
-                    dictionary.Add(block[0], block);
+                    report.AddReportItem(entry.Key, block);
                 }
                 else if (programBlock is IProgGenericEventBlock)
                 {
                     block = GetProgramGenericEventBlock(programBlock as IProgGenericEventBlock);
-                    dictionary.Add(block[0], block);
+                    report.AddReportItem(entry.Key, block);
                 }
                 else if (programBlock is IProgStopBlock)
                 {
-                    if (programBlock.ProgramName.StartsWith(Constants.PartProgramLogbookString, true, null))
+                    if (programBlock.BlockType == ProgramBlockType.SubProgramStop)
                         block = GetPartProgramStopBlock(programBlock as IProgStopBlock);
                     else
                         block = GetProgramStopBlock(programBlock as IProgStopBlock);
-                    dictionary.Add(block[0], block);
+                    report.AddReportItem(entry.Key, block);
                 }
             }
-
-            // create report
-            var result = new List<string>();
-            foreach (var keyValuePair in dictionary)
-            {
-                result.AddRange(keyValuePair.Value);
-            }
-
-            report.ProgramDescription = result;
-
-            // set descriptive texts
-            report.ProgramStateHeading = Resources.Str_DateTimeColumnCaption;
-            report.ProgramStateColumnCaption = Resources.Str_ProgramStateHeader;
-
-            report.SampleEventReportServiceHeading = Resources.Str_SampleEventColumnCaption;
-            report.SampleEventReportServiceColumnCaption = Resources.Str_DateTimeColumnCaption;
 
             // set sample events
             foreach (var programBlockKVPair in logbookEntries)
             {
-                ILogbook logbook = programBlockKVPair.Key as ILogbook;
-                if (logbook != null) report.AddLogbookEventBlockForProductRegistryValue(logbook);
-
                 var sampleStartBlock = programBlockKVPair.Value;
 
                 // if the block is not a sample start block, ignore it
@@ -251,12 +233,9 @@ namespace Jalvirio.Fdm.Common.PrintService.ProgramLogbook
                     continue;
                 }
 
-                report.SampleHeadingTag = Resources.Str_SampleEventsHeading;
-                report.SampleTableValue = GetSampleEventTable(sampleStartBlock);
+                report.AddReportItem(programBlockKVPair.Key, GetSampleEventTable(sampleStartBlock));
             }
 
-
-            report.ResetSampleReportPageState();
             m_programReports.Add(report);
         }
 
@@ -446,7 +425,7 @@ namespace Jalvirio.Fdm.Common.PrintService.ProgramLogbook
             IDataTable result = new FdmDataTable(columns);
 
             object[] rowData = new object[columns.Count];
-            if (sampleEvent.BlockType == ProgramBlockType.ProgStandardSampleEvent)
+            if (sampleEvent.BlockType == ProgramBlockType.StandardSampleEvent)
             {
                 ProgStandardSampleEventBlock standardBlock = (ProgStandardSampleEventBlock)sampleEvent;
 
@@ -460,7 +439,7 @@ namespace Jalvirio.Fdm.Common.PrintService.ProgramLogbook
                 rowData[7] = standardBlock.ProgramName;
                 rowData[8] = standardBlock.SampleResult;
             }
-            else if (sampleEvent.BlockType == ProgramBlockType.ProgBasicSampleEvent)
+            else if (sampleEvent.BlockType == ProgramBlockType.BasicSampleEvent)
             {
                 ProgBasicSampleEventBlock basicBlock = (ProgBasicSampleEventBlock)sampleEvent;
 

@@ -40,7 +40,7 @@ namespace Jalvirio.Fdm.Database.GenericAdapter
                 object value = field.Value;
                 if (value != null && field.Key.IsRef)
                 {
-                    PropertyInfo id = value.GetType().GetProperty("Id");
+                    PropertyInfo id = value.GetType().GetProperty("Id") ?? value.GetType().GetProperty("DatabaseId");
                     value = id != null ? id.GetValue(value, null) : null;
                 }
                 else if (value is Enum)

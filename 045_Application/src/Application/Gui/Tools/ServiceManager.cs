@@ -141,8 +141,8 @@ namespace Jalvirio.Fdm.Application.Gui.Tools
       {
         if (_archivService == null)
         {
-          _archivService = new Jalvirio.Fdm.Common.ArchivService.ArchivService(OptionService, DatabaseService, TopologyService, AuditTrailService,
-                                                            _accessControlService);
+/*TEMP          _archivService = new Jalvirio.Fdm.Common.ArchivService.ArchivService(OptionService, DatabaseService, TopologyService, AuditTrailService,
+                                                            _accessControlService);TEMP*/
         }
         return _archivService;
       }
@@ -154,8 +154,8 @@ namespace Jalvirio.Fdm.Application.Gui.Tools
       {
         if (_printService == null)
         {
-          _printService = new Jalvirio.Fdm.Common.PrintService.PrintService(DatabaseService, OptionService, _accessControlService, _auditTrailService,
-                                                        TopologyService);
+/*TEMP          _printService = new Jalvirio.Fdm.Common.PrintService.PrintService(DatabaseService, OptionService, _accessControlService, _auditTrailService,
+                                                        TopologyService);TEMP*/
 
           _printService.MessageService = MessageService;
         }

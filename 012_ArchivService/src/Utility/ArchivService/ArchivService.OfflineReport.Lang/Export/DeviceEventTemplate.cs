@@ -201,7 +201,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Export
 
             eventDataColumns.Add(Column.DeviceName);
 
-            if ((additionalEventColumns & AdditionalEventColumns.UserName) == AdditionalEventColumns.UserName)
+            if ((additionalEventColumns & AdditionalEventColumns.UserInformation) == AdditionalEventColumns.UserInformation)
             {
                 eventDataColumns.Add(Column.UserName);
             }
@@ -223,7 +223,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Export
                 eventDataColumns.Add(Column.Event);
             }
 
-            if ((additionalEventColumns & AdditionalEventColumns.RainWater) == AdditionalEventColumns.RainWater)
+            if ((additionalEventColumns & AdditionalEventColumns.RainWaterStartTime) == AdditionalEventColumns.RainWaterStartTime)
             {
                 if (DateTimeToDifferentColumns)
                 {
@@ -236,17 +236,17 @@ namespace Jalvirio.Fdm.Common.ArchivService.Export
                 }
             }
 
-            if ((additionalEventColumns & AdditionalEventColumns.RainDuration) == AdditionalEventColumns.RainDuration)
+            if ((additionalEventColumns & AdditionalEventColumns.RainWaterDuration) == AdditionalEventColumns.RainWaterDuration)
             {
                 eventDataColumns.Add(Column.RainDuration);
             }
 
-            if ((additionalEventColumns & AdditionalEventColumns.RainHighValue) == AdditionalEventColumns.RainHighValue)
+            if ((additionalEventColumns & AdditionalEventColumns.RainWaterMaxValue) == AdditionalEventColumns.RainWaterMaxValue)
             {
                 eventDataColumns.Add(Column.RainMaxValue);
             }
 
-            if ((additionalEventColumns & AdditionalEventColumns.RainAmount) == AdditionalEventColumns.RainAmount)
+            if ((additionalEventColumns & AdditionalEventColumns.RainWaterQuantity) == AdditionalEventColumns.RainWaterQuantity)
             {
                 eventDataColumns.Add(Column.RainQuantity);
             }

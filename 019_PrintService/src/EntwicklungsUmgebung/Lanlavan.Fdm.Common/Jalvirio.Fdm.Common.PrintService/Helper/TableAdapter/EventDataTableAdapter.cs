@@ -75,15 +75,15 @@ namespace Jalvirio.Fdm.Common.PrintService.TableAdapter
 			dataRow[count++] = DateTimeFormatter.DateTimeFullString(binding.TimeStamp.TimeStamp);
 			dataRow[count++] = binding.DeviceName;
 
-			if ((_eventDataManager.AdditionalColumns & EventDataColumns.Username) == EventDataColumns.Username)
+			if ((_eventDataManager.AdditionalColumns & AdditionalEventColumns.UserInformation) == AdditionalEventColumns.UserInformation)
 			{
 				dataRow[count++] = binding.UserName ?? string.Empty;
 			}
 
-			bool reducedColumn = (_eventDataManager.AdditionalColumns & EventDataColumns.RecordStart) == EventDataColumns.RecordStart ||
-			                     (_eventDataManager.AdditionalColumns & EventDataColumns.Duration) == EventDataColumns.Duration ||
-			                     (_eventDataManager.AdditionalColumns & EventDataColumns.Maximum) == EventDataColumns.Maximum ||
-			                     (_eventDataManager.AdditionalColumns & EventDataColumns.AmountExceeded) == EventDataColumns.AmountExceeded;
+			bool reducedColumn = (_eventDataManager.AdditionalColumns & AdditionalEventColumns.RainWaterStartTime) == AdditionalEventColumns.RainWaterStartTime ||
+			                     (_eventDataManager.AdditionalColumns & AdditionalEventColumns.RainWaterDuration) == AdditionalEventColumns.RainWaterDuration ||
+			                     (_eventDataManager.AdditionalColumns & AdditionalEventColumns.RainWaterMaxValue) == AdditionalEventColumns.RainWaterMaxValue ||
+			                     (_eventDataManager.AdditionalColumns & AdditionalEventColumns.RainWaterQuantity) == AdditionalEventColumns.RainWaterQuantity;
 			if(!reducedColumn)
 			{
 				dataRow[count++] = TranslationHelper.GetDeviceEventCategoryName(binding.Category);
@@ -91,7 +91,7 @@ namespace Jalvirio.Fdm.Common.PrintService.TableAdapter
 			dataRow[count++] = binding.Text;
 
 			IAdditionalEventInfo additionalEventInfo = binding.RainWaterInformation;
-			if((_eventDataManager.AdditionalColumns & EventDataColumns.RecordStart) == EventDataColumns.RecordStart)
+			if((_eventDataManager.AdditionalColumns & AdditionalEventColumns.RainWaterStartTime) == AdditionalEventColumns.RainWaterStartTime)
 			{
 				if(additionalEventInfo != null && additionalEventInfo.IsStartTimeAvailable)
 				{
@@ -101,7 +101,7 @@ namespace Jalvirio.Fdm.Common.PrintService.TableAdapter
 					dataRow[count++] = string.Empty;
 				}
 			}
-			if((_eventDataManager.AdditionalColumns & EventDataColumns.Duration) == EventDataColumns.Duration)
+			if((_eventDataManager.AdditionalColumns & AdditionalEventColumns.RainWaterDuration) == AdditionalEventColumns.RainWaterDuration)
 			{
 				if(additionalEventInfo != null && additionalEventInfo.IsDurationAvailable)
 				{
@@ -112,7 +112,7 @@ namespace Jalvirio.Fdm.Common.PrintService.TableAdapter
 					dataRow[count++] = string.Empty;
 				}
 			}
-			if((_eventDataManager.AdditionalColumns & EventDataColumns.Maximum) == EventDataColumns.Maximum)
+			if((_eventDataManager.AdditionalColumns & AdditionalEventColumns.RainWaterMaxValue) == AdditionalEventColumns.RainWaterMaxValue)
 			{
 				if(additionalEventInfo != null && additionalEventInfo.IsHighValueAvailable)
 				{
@@ -123,7 +123,7 @@ namespace Jalvirio.Fdm.Common.PrintService.TableAdapter
 					dataRow[count++] = string.Empty;
 				}
 			}
-			if((_eventDataManager.AdditionalColumns & EventDataColumns.AmountExceeded) == EventDataColumns.AmountExceeded)
+			if((_eventDataManager.AdditionalColumns & AdditionalEventColumns.RainWaterQuantity) == AdditionalEventColumns.RainWaterQuantity)
 			{
 				if(additionalEventInfo != null && additionalEventInfo.IsAmountAvailable)
 				{
@@ -156,12 +156,12 @@ namespace Jalvirio.Fdm.Common.PrintService.TableAdapter
 		[SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity")]
 		public IList<ColumnsPerPage> GetColumnsPerPages(float pageWidth)
 		{
-			bool usernameVisible = (_eventDataManager.AdditionalColumns & EventDataColumns.Username) == EventDataColumns.Username;
+			bool usernameVisible = (_eventDataManager.AdditionalColumns & AdditionalEventColumns.UserInformation) == AdditionalEventColumns.UserInformation;
 			byte moreColumnsCount = 0;
-			if ((_eventDataManager.AdditionalColumns & EventDataColumns.RecordStart) == EventDataColumns.RecordStart) moreColumnsCount++;
-			if ((_eventDataManager.AdditionalColumns & EventDataColumns.Duration) == EventDataColumns.Duration) moreColumnsCount++;
-			if ((_eventDataManager.AdditionalColumns & EventDataColumns.Maximum) == EventDataColumns.Maximum) moreColumnsCount++;
-			if ((_eventDataManager.AdditionalColumns & EventDataColumns.AmountExceeded) == EventDataColumns.AmountExceeded) moreColumnsCount++;
+			if ((_eventDataManager.AdditionalColumns & AdditionalEventColumns.RainWaterStartTime) == AdditionalEventColumns.RainWaterStartTime) moreColumnsCount++;
+			if ((_eventDataManager.AdditionalColumns & AdditionalEventColumns.RainWaterDuration) == AdditionalEventColumns.RainWaterDuration) moreColumnsCount++;
+			if ((_eventDataManager.AdditionalColumns & AdditionalEventColumns.RainWaterMaxValue) == AdditionalEventColumns.RainWaterMaxValue) moreColumnsCount++;
+			if ((_eventDataManager.AdditionalColumns & AdditionalEventColumns.RainWaterQuantity) == AdditionalEventColumns.RainWaterQuantity) moreColumnsCount++;
 
 			if (usernameVisible && moreColumnsCount == 4)
 			{
@@ -249,15 +249,15 @@ namespace Jalvirio.Fdm.Common.PrintService.TableAdapter
 			_header.Add(Resources.Visualization.Resources.Str_Export_Header_TimeStamp);
 			_header.Add(Resources.Visualization.Resources.Str_Export_Header_DeviceName);
 
-			if ((_eventDataManager.AdditionalColumns & EventDataColumns.Username) == EventDataColumns.Username)
+			if ((_eventDataManager.AdditionalColumns & AdditionalEventColumns.UserInformation) == AdditionalEventColumns.UserInformation)
 			{
 				_header.Add(Resources.Visualization.Resources.Str_Export_Header_UserName);
 			}
 
-			bool reducedColumn = (_eventDataManager.AdditionalColumns & EventDataColumns.RecordStart) == EventDataColumns.RecordStart ||
-			                     (_eventDataManager.AdditionalColumns & EventDataColumns.Duration) == EventDataColumns.Duration ||
-			                     (_eventDataManager.AdditionalColumns & EventDataColumns.Maximum) == EventDataColumns.Maximum ||
-			                     (_eventDataManager.AdditionalColumns & EventDataColumns.AmountExceeded) == EventDataColumns.AmountExceeded;
+			bool reducedColumn = (_eventDataManager.AdditionalColumns & AdditionalEventColumns.RainWaterStartTime) == AdditionalEventColumns.RainWaterStartTime ||
+			                     (_eventDataManager.AdditionalColumns & AdditionalEventColumns.RainWaterDuration) == AdditionalEventColumns.RainWaterDuration ||
+			                     (_eventDataManager.AdditionalColumns & AdditionalEventColumns.RainWaterMaxValue) == AdditionalEventColumns.RainWaterMaxValue ||
+			                     (_eventDataManager.AdditionalColumns & AdditionalEventColumns.RainWaterQuantity) == AdditionalEventColumns.RainWaterQuantity;
 			if (!reducedColumn)
 			{
 				string categoryString = Resources.Visualization.Resources.Str_Export_Header_Category;
@@ -273,19 +273,19 @@ namespace Jalvirio.Fdm.Common.PrintService.TableAdapter
 
 			_header.Add(Resources.Visualization.Resources.Str_Export_Header_Text);
 
-			if ((_eventDataManager.AdditionalColumns & EventDataColumns.RecordStart) == EventDataColumns.RecordStart)
+			if ((_eventDataManager.AdditionalColumns & AdditionalEventColumns.RainWaterStartTime) == AdditionalEventColumns.RainWaterStartTime)
 			{
 				_header.Add(Resources.Visualization.Resources.Str_Export_Header_RecordStart);
 			}
-			if ((_eventDataManager.AdditionalColumns & EventDataColumns.Duration) == EventDataColumns.Duration)
+			if ((_eventDataManager.AdditionalColumns & AdditionalEventColumns.RainWaterDuration) == AdditionalEventColumns.RainWaterDuration)
 			{
 				_header.Add(Resources.Visualization.Resources.Str_Export_Header_Duration);
 			}
-			if ((_eventDataManager.AdditionalColumns & EventDataColumns.Maximum) == EventDataColumns.Maximum)
+			if ((_eventDataManager.AdditionalColumns & AdditionalEventColumns.RainWaterMaxValue) == AdditionalEventColumns.RainWaterMaxValue)
 			{
 				_header.Add(Resources.Visualization.Resources.Str_Export_Header_Maximum);
 			}
-			if ((_eventDataManager.AdditionalColumns & EventDataColumns.AmountExceeded) == EventDataColumns.AmountExceeded)
+			if ((_eventDataManager.AdditionalColumns & AdditionalEventColumns.RainWaterQuantity) == AdditionalEventColumns.RainWaterQuantity)
 			{
 				_header.Add(Resources.Visualization.Resources.Str_Export_Header_Quantity);
 			}
