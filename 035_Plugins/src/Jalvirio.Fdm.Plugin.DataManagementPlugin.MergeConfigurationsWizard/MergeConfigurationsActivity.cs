@@ -142,27 +142,27 @@ namespace Jalvirio.Fdm.Plugin.DataManagementPlugin.MergeConfigurationsWizard
                 {
                     _syncContext.Post(ReportCompletedCallback,
                         new ActivityResultInfo(Resources.Str_MergingConfigurationsCompleted,
-                            ActivityResultState.Succeeded));
+                            ActivityResultState.Success));
                 }
                 else
                 {
                     var failedMessages = CreateErrorMessage(result);
                     _syncContext.Post(ReportFailededCallback,
-                        new ActivityResultInfo(failedMessages, ActivityResultState.Failed));
+                        new ActivityResultInfo(failedMessages, ActivityResultState.Error));
                 }
             }
             catch (Fdm.Common.Interfaces.Exceptions.DatabaseException e)
             {
                 _logger.Error(e, "MergeDevicesResultPage::MergeDevices throws database exception.");
                 _syncContext.Post(ReportFailededCallback,
-                    new ActivityResultInfo(Resources.Str_MergingConfigurationsFailed, ActivityResultState.Failed));
+                    new ActivityResultInfo(Resources.Str_MergingConfigurationsFailed, ActivityResultState.Error));
             }
             catch (ArgumentException e)
             {
                 _logger.Error(e, "MergeDevicesResultPage::MergeDevices throws argument exception");
 
                 _syncContext.Post(ReportFailededCallback,
-                    new ActivityResultInfo(Resources.Str_MergingConfigurationsFailed, ActivityResultState.Failed));
+                    new ActivityResultInfo(Resources.Str_MergingConfigurationsFailed, ActivityResultState.Error));
             }
         }
 
@@ -259,7 +259,7 @@ namespace Jalvirio.Fdm.Plugin.DataManagementPlugin.MergeConfigurationsWizard
                 _syncContext.Post(ReportProgressCallback,
                     new ActivityProgressInfo(progess, Resources.Str_MergingConfigurationsInfo, Resources.Str_Merging));
 
-                if (mergeResult != MergeConfigurationsResult.OK)
+                if (mergeResult != MergeConfigurationsResult.Successful)
                 {
                     var mergeError = new MergeErrorResult(source, target, mergeResult);
                     result.Add(mergeError);
@@ -267,7 +267,7 @@ namespace Jalvirio.Fdm.Plugin.DataManagementPlugin.MergeConfigurationsWizard
                 }
 
                 // update ConfigurationRange of the target configuration if MergeConfigurations was successful
-                if (mergeResult == MergeConfigurationsResult.OK)
+                if (mergeResult == MergeConfigurationsResult.Successful)
                 {
                     UpdateConfigurationRange(
                         target.DatabaseId);

@@ -145,7 +145,7 @@ namespace Jalvirio.Fdm.Plugin.Reporting
 
                 List<IDashboard> dashboardList = this.host.Services.DashboardService.GetDashboardList();
                 dashboardList.Sort((IDashboard d1, IDashboard d2) => { return d1.Name.CompareTo(d2.Name); });
-                UltraExplorerBarGroup reportingGroup = this.host.WindowManager.GetTaskPaneGroup(TaskPaneGroup.Flow);
+                UltraExplorerBarGroup reportingGroup = this.host.WindowManager.GetTaskPaneGroup(TaskPaneGroup.Reporting);
 
                 // Remove error task pane item, if any error do no longer exist.
                 if (reportingGroup.Items.Count == 1 && reportingGroup.Items[0].Key.Equals(ShowErrorCommand.Uuid))
@@ -212,7 +212,7 @@ namespace Jalvirio.Fdm.Plugin.Reporting
             if (dashboard == null)
                 return null;
 
-            UltraExplorerBarGroup group = this.host.WindowManager.GetTaskPaneGroup(TaskPaneGroup.Flow);
+            UltraExplorerBarGroup group = this.host.WindowManager.GetTaskPaneGroup(TaskPaneGroup.Reporting);
             foreach (UltraExplorerBarItem item in group.Items)
             {
                 if (item.Tag is NewDashboardCommand)
@@ -260,7 +260,7 @@ namespace Jalvirio.Fdm.Plugin.Reporting
         // inserts a new taskpane item at given index (which represents the index of another item in the dashboard list)
         private UltraExplorerBarItem InsertDashboardTaskPaneItem(IDashboard dashboard, int index, ReportingWindow reportWindow)
         {
-            UltraExplorerBarGroup reportingGroup = this.host.WindowManager.GetTaskPaneGroup(TaskPaneGroup.Flow);
+            UltraExplorerBarGroup reportingGroup = this.host.WindowManager.GetTaskPaneGroup(TaskPaneGroup.Reporting);
 
             //remove all items which index is greater or equal than dashboard index
             List<UltraExplorerBarItem> removedItems = new List<UltraExplorerBarItem>();
@@ -299,12 +299,12 @@ namespace Jalvirio.Fdm.Plugin.Reporting
                 return null;
             }
 
-            if (host.AccessControlService.IsUserAdministrationEnabled && !host.Services.AccessControlService.IsAllowed(PermissionType.PermViewBpiDashboards))
+            if (host.AccessControlService.IsUserAdministrationEnabled && !host.Services.AccessControlService.IsAllowed(PermissionType.ReportingViewDashboards))
             {
                 return null; 
             }
 
-            UltraExplorerBarGroup reportingGroup = this.host.WindowManager.GetTaskPaneGroup(TaskPaneGroup.Flow);
+            UltraExplorerBarGroup reportingGroup = this.host.WindowManager.GetTaskPaneGroup(TaskPaneGroup.Reporting);
             Bitmap icon = (dashBoard.HasOwner) ? Resources.show_private_dashboard_48_48 : Resources.show_dashboard_48_48;
 
             if (!reportingGroup.Items.Exists(dashBoard.Id))
@@ -396,7 +396,7 @@ namespace Jalvirio.Fdm.Plugin.Reporting
 
         private void AddTaskPaneEntries()
         {
-            UltraExplorerBarGroup reportingGroup = this.host.WindowManager.GetTaskPaneGroup(TaskPaneGroup.Flow);
+            UltraExplorerBarGroup reportingGroup = this.host.WindowManager.GetTaskPaneGroup(TaskPaneGroup.Reporting);
 
             // can not access web application
             if (!host.Services.DashboardService.CanConnect())
@@ -462,7 +462,7 @@ namespace Jalvirio.Fdm.Plugin.Reporting
             }
 
             // assign dashboard
-            if (host.AccessControlService.IsUserAdministrationEnabled && host.AccessControlService.IsAllowed(PermissionType.PermReassignBpiDashboards) && !reportingGroup.Items.Exists(AssignDashboardCommand.Uuid))
+            if (host.AccessControlService.IsUserAdministrationEnabled && host.AccessControlService.IsAllowed(PermissionType.ReportingAssignDashboards) && !reportingGroup.Items.Exists(AssignDashboardCommand.Uuid))
             {
                 UltraExplorerBarItem item = reportingGroup.Items.Add(AssignDashboardCommand.Uuid, ReportingTexts.Str_TaskpaneItemAssignDashboardName);
                 item.Settings.AppearancesSmall.Appearance.Image = Resources.assign_dashboards_48_48;
@@ -509,19 +509,19 @@ namespace Jalvirio.Fdm.Plugin.Reporting
         private void RemoveTaskpaneEntries()
         {
             //fix dispose of the items on logout and login before
-            if (!host.WindowManager.ExistsTaskPaneGroup(TaskPaneGroup.Flow))
+            if (!host.WindowManager.ExistsTaskPaneGroup(TaskPaneGroup.Reporting))
             {
                 return;
             }
 
             // Dispose all taskpane items
-            UltraExplorerBarGroup reportingGroup = this.host.WindowManager.GetTaskPaneGroup(TaskPaneGroup.Flow);
+            UltraExplorerBarGroup reportingGroup = this.host.WindowManager.GetTaskPaneGroup(TaskPaneGroup.Reporting);
             for (int i = reportingGroup.Items.Count - 1; i >= 0; i--)
             {
                 UltraExplorerBarItem item = reportingGroup.Items[i]; reportingGroup.Items.Remove(reportingGroup.Items[i]);
                 ((IDisposable)item.Tag).Dispose();
             }
-            host.WindowManager.RemoveTaskPaneGroup(TaskPaneGroup.Flow);
+            host.WindowManager.RemoveTaskPaneGroup(TaskPaneGroup.Reporting);
         }
         #endregion AccessControlService
 

@@ -254,7 +254,7 @@ namespace Jalvirio.Fdm.Plugin.UserAdministration
 
         private void HelpButtonOnClick(object sender, EventArgs e)
         {
-            OnlineHelp.OpenHelp(this, OnlineHelpKey.UserManagement);    
+            OnlineHelp.OpenHelp(this, OnlineHelpKey.UserAdministration);    
         }
 
         private void CloseButtonClick(object sender, EventArgs e)
@@ -411,9 +411,9 @@ namespace Jalvirio.Fdm.Plugin.UserAdministration
         private void UpdateUserGrid()
         {
             _editUserButton.Enabled = SelectedUser != null;
-			_deleteUserButton.Enabled = _accessControlService.IsAllowed(PermissionType.DeleteUser) && SelectedUser != null;
-            _addUserButton.Enabled = _accessControlService.IsAllowed(PermissionType.AddUser);
-            _synchronizeUsersButton.Enabled = _accessControlService.IsAllowed(PermissionType.Synchronize);
+			_deleteUserButton.Enabled = _accessControlService.IsAllowed(PermissionType.UserAdministrationDeleteUser) && SelectedUser != null;
+            _addUserButton.Enabled = _accessControlService.IsAllowed(PermissionType.UserAdministrationAddUser);
+            _synchronizeUsersButton.Enabled = _accessControlService.IsAllowed(PermissionType.UserAdministrationSynchronizeUser);
 
             UpdateSaveButton();
             _userNameLabel.Text = SelectedUser == null ? "-" : SelectedUser.RealName;

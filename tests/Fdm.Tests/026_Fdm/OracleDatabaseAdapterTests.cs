@@ -1,5 +1,7 @@
 using System;
+using Jalvirio.Fdm.Common.DatabaseService;
 using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
+using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Jalvirio.Fdm.Common.Interfaces.Exceptions;
 using Jalvirio.Fdm.Database.OracleAdapter;
 using Oracle.DataAccess.Client;
@@ -15,14 +17,15 @@ namespace Fdm.Tests.OracleAdapter
         [Fact]
         public void TheAdapterSelectedForAnOracleSetting_FailsAsAnUnreachableServerDoes()
         {
-            var setting = new OracleConnectionSetting(null);
-            var adapter = new OracleDatabaseAdapter(setting);
+            var service = new DatabaseService((IReportingConnectionTester)null);
+            var setting = service.GetConnectionSetting(DatabaseAdapterType.Oracle);
+            Assert.True(service.ChangeConnectionSettings(setting));
 
-            var schema = Assert.Throws<DatabaseException>(() => adapter.UpdateDatabaseSchema(false));
-            Assert.Equal(12541, Assert.IsType<OracleException>(schema.InnerException).Number);
-            var layer = Assert.Throws<DatabaseException>(() => adapter.StructuralDatabaseLayer.DeleteDevice(1L));
-            Assert.IsType<OracleException>(layer.InnerException);
+            var layer = Assert.Throws<DatabaseException>(() => service.StructuralDatabaseLayer.DeleteDevice(1L));
+            Assert.Equal(12541, Assert.IsType<OracleException>(layer.InnerException).Number);
             Assert.Equal(ConnectionSettingsErrorCode.NoConnection, setting.IsDatabaseConfigurationValid());
+            var schema = Assert.Throws<DatabaseException>(() => new OracleDatabaseAdapter(setting).UpdateDatabaseSchema(false));
+            Assert.IsType<OracleException>(schema.InnerException);
         }
 
         [Fact]

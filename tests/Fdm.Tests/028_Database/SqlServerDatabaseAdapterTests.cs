@@ -2,7 +2,9 @@ using System;
 using System.Data.SqlClient;
 using System.Net;
 using System.Net.Sockets;
+using Jalvirio.Fdm.Common.DatabaseService;
 using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
+using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Jalvirio.Fdm.Common.Interfaces.Exceptions;
 using Jalvirio.Fdm.Database.SqlServerAdapter;
 using Xunit;
@@ -14,14 +16,13 @@ namespace Fdm.Tests.SqlServerAdapter
     /// </summary>
     public class SqlServerDatabaseAdapterTests
     {
-        private static SqlServerConnectionSetting UnreachableSetting()
+        private static IDatabaseConnectionSetting UnreachableSetting(IDatabaseConnectionSetting setting)
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             int closedPort = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
 
-            var setting = new SqlServerConnectionSetting(null);
             setting.ConnectionString = new SqlConnectionStringBuilder(setting.ConnectionString)
             {
                 DataSource = "127.0.0.1," + closedPort,
@@ -37,20 +38,21 @@ namespace Fdm.Tests.SqlServerAdapter
         [Fact]
         public void TheAdapterSelectedForASqlServerSetting_FailsAsAnUnreachableServerDoes()
         {
-            var setting = UnreachableSetting();
-            var adapter = new SqlServerDatabaseAdapter(setting);
+            var service = new DatabaseService((IReportingConnectionTester)null);
+            var setting = UnreachableSetting(service.GetConnectionSetting(DatabaseAdapterType.SqlServer2005));
+            Assert.True(service.ChangeConnectionSettings(setting));
 
-            var schema = Assert.Throws<DatabaseException>(() => adapter.UpdateDatabaseSchema(false));
-            Assert.IsType<SqlException>(schema.InnerException);
-            var layer = Assert.Throws<DatabaseException>(() => adapter.MeasurementDatabaseLayer.StoreIfNewLogbookEntry(1L, new Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Probenehmer.ILogbook[0]));
+            var layer = Assert.Throws<DatabaseException>(() => service.MeasurementDatabaseLayer.StoreIfNewLogbookEntry(1L, new Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Probenehmer.ILogbook[0]));
             Assert.IsType<SqlException>(layer.InnerException);
             Assert.Equal(ConnectionSettingsErrorCode.NoConnection, setting.IsDatabaseConfigurationValid());
+            var schema = Assert.Throws<DatabaseException>(() => new SqlServerDatabaseAdapter(setting).UpdateDatabaseSchema(false));
+            Assert.IsType<SqlException>(schema.InnerException);
         }
 
         [Fact]
         public void NoDeviceEventsToStore_IsAnsweredWithoutTheServer()
         {
-            var adapter = new SqlServerDatabaseAdapter(UnreachableSetting());
+            var adapter = new SqlServerDatabaseAdapter(UnreachableSetting(new SqlServerConnectionSetting(null)));
 
             Assert.Null(adapter.MeasurementDatabaseLayer.StoreIfNewDeviceEvents(1L, new Jalvirio.Fdm.Common.Interfaces.BusinessEntities.IDeviceEvent[0]));
         }

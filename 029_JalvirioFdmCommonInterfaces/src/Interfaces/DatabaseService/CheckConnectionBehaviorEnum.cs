@@ -47,11 +47,11 @@ namespace Jalvirio.Fdm.Common.Interfaces.DatabaseService
 		DatabaseVersionMustBeUpgraded,
 		DatabaseVersionTooHigh,
 		DatabaseVersionTooLow,
-		NoError,
 		NotImplemented,
-		Ok,
 		UnsupportedDatabaseVersion,
-		ValidConnection
+		NoError = None,
+		Ok = None,
+		ValidConnection = None
 	}
 
 	/// <summary>
@@ -112,12 +112,12 @@ namespace Jalvirio.Fdm.Common.Interfaces.DatabaseService
 		DatabaseVersionTooLow,
 		InvalidSettings,
 		MissingPatch,
-		NoError,
 		NoFdmDatabase,
-		Ok,
 		Unkown,
 		UnsupportedDatabase,
-		WrongVersion
+		WrongVersion,
+		NoError = None,
+		Ok = None
 	}
 
 	/// <summary>

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using Jalvirio.Fdm.Common.Interfaces;
 using Jalvirio.Fdm.Common.Interfaces.Wizard;
 using Jalvirio.Fdm.Common.SharedUserInterfaces.Help;
+using Jalvirio.Fdm.Plugin.DataManagementPlugin.MergeConfigurationsWizard;
 
 namespace Jalvirio.Fdm.Plugin.DataManagementPlugin.MergeDevicesWizard
 {
@@ -132,14 +133,14 @@ namespace Jalvirio.Fdm.Plugin.DataManagementPlugin.MergeDevicesWizard
       {
         return;
       }
-      OnlineHelpKey key = OnlineHelpKey.WizardMergeDevicesGeneral;
+      OnlineHelpKey key = OnlineHelpKey.MergeDevicesOverview;
       if(_currentPage is SelectDevicesPage)
       {
-        key = OnlineHelpKey.WizardMergeDevicesSelectPage;
+        key = OnlineHelpKey.MergeDevicesSelectDevices;
       }
       else if(_currentPage is MergingPage)
       {
-        key = OnlineHelpKey.WizardMergeDevicesMergingPage;
+        key = OnlineHelpKey.MergeDevicesShowResultInfo;
       }
 
       var activeControl = _currentPage.Page;

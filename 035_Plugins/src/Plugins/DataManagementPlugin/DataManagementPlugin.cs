@@ -159,7 +159,7 @@ namespace Jalvirio.Fdm.Plugin.DataManagementPlugin
 
 		private void AddTaskPaneEntries()
 		{
-			var parent = m_host.WindowManager.GetTaskPaneGroup(TaskPaneGroup.Tasks);
+			var parent = m_host.WindowManager.GetTaskPaneGroup(TaskPaneGroup.DataManagement);
 			if (!parent.Items.Exists(PlantViewTaskPaneItemKey))
 			{
 				m_taskPaneItem = parent.Items.Add(PlantViewTaskPaneItemKey, Resources.Str_PlantView);
@@ -178,13 +178,13 @@ namespace Jalvirio.Fdm.Plugin.DataManagementPlugin
 		private void RemoveTaskpaneEntries()
 		{
 			// if tasks group does not exist -> commit
-			if (!m_host.WindowManager.ExistsTaskPaneGroup(TaskPaneGroup.Tasks))
+			if (!m_host.WindowManager.ExistsTaskPaneGroup(TaskPaneGroup.DataManagement))
 			{
 				return;
 			}
 
 			// remove all (own) items
-			var items = m_host.WindowManager.GetTaskPaneGroup(TaskPaneGroup.Tasks);
+			var items = m_host.WindowManager.GetTaskPaneGroup(TaskPaneGroup.DataManagement);
 			if (items.Items.Exists(PlantViewTaskPaneItemKey))
 			{
 				var item = items.Items[PlantViewTaskPaneItemKey];
@@ -192,7 +192,7 @@ namespace Jalvirio.Fdm.Plugin.DataManagementPlugin
 			}
 
 			// remove tasks group from task pane when empty
-			m_host.WindowManager.RemoveTaskPaneGroup(TaskPaneGroup.Tasks);
+			m_host.WindowManager.RemoveTaskPaneGroup(TaskPaneGroup.DataManagement);
 		}
 
 		private void OnOpenDataManagementRequest(object sender, EventArgs e)

@@ -91,7 +91,7 @@ namespace Jalvirio.Fdm.Plugin.DataManagementPlugin
 			}
 
 			// check if permission is set
-			bool allowed = m_accessControlService.RequestFdaPermission(PermissionType.MergeDevicesCommand);
+			bool allowed = m_accessControlService.RequestFdaPermission(PermissionType.MergeDevices);
 			if (allowed)
 			{
 				m_showMergeDevicesWizardCommand = new ShowMergeDevicesWizardCommand(m_pluginHost, selectedNode);
@@ -114,7 +114,7 @@ namespace Jalvirio.Fdm.Plugin.DataManagementPlugin
 			}
 
 			// check if permission is set
-			bool allowed = m_accessControlService.RequestFdaPermission(PermissionType.MergeConfigurationsCommand);
+			bool allowed = m_accessControlService.RequestFdaPermission(PermissionType.MergeConfigurations);
 			if (allowed)
 			{
 				m_showMergeConfigurationsWizardCommand = new ShowMergeConfigurationsWizardCommand(m_pluginHost, m_plantView.SelectedNode);
@@ -128,7 +128,7 @@ namespace Jalvirio.Fdm.Plugin.DataManagementPlugin
         /// </summary>
         private void OnHelpRequested(object sender, HelpEventArgs hlpevent)
         {
-            OnlineHelp.OpenHelp(this, OnlineHelpKey.DataManagement);
+            OnlineHelp.OpenHelp(this, OnlineHelpKey.DataManagementWindow);
             hlpevent.Handled = true;
         }
 

@@ -75,7 +75,7 @@ namespace Jalvirio.Fdm.Plugin.DataManagementPlugin
 
 			m_dockingWindow = m_pluginHost.WindowManager.AddDockWindow(Resources.Str_MergeConfigurations,
 																	   m_wizardHost,
-																	   DockWindowStyles.Docked,
+																	   DockWindowStyles.Dockable,
 																	   Properties.Resources.mergeDevices);
 
 			m_wizardHost.RequestClose += HandleRequestClose;

@@ -49,7 +49,7 @@ namespace Jalvirio.Fdm.Plugin.Reporting
             }
             reportingWindow = new ReportingWindow(pluginHost, Uuid)
             {
-                HelpKey = OnlineHelpKey.DashboardAssignPage,
+                HelpKey = OnlineHelpKey.ReportingProject,
                 Text = DashboardName
             };
             dockWindow = pluginHost.WindowManager.AddDockWindowAtFirstPosition(DashboardName, reportingWindow, DockWindowStyles.Default & ~DockWindowStyles.HideOnClose, Resources.assign_dashboard_16_16);

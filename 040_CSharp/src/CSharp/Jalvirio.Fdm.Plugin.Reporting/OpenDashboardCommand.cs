@@ -61,7 +61,7 @@ namespace Jalvirio.Fdm.Plugin.Reporting
 
             reportingWindow = new ReportingWindow(pluginHost, Dashboard.Id)
                               {
-                                  HelpKey = OnlineHelpKey.DashboardViewTab,
+                                  HelpKey = OnlineHelpKey.ReportingOpen,
                                   Text = Dashboard.Name
                               };
             reportingWindow.OnReportingCallback += OnReportingCallback;

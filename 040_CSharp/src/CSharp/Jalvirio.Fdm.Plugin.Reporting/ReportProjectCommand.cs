@@ -51,7 +51,7 @@ namespace Jalvirio.Fdm.Plugin.Reporting
             }
             reportingWindow = new ReportingWindow(pluginHost, Uuid)
                               {
-                                  HelpKey = OnlineHelpKey.DashboardAssignPage,
+                                  HelpKey = OnlineHelpKey.ReportingProject,
                                   Text = DashboardName
                               };
             reportingWindow.OnReportingCallback += OnReportingCallback;

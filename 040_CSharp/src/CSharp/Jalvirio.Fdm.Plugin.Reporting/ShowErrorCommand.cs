@@ -36,7 +36,7 @@ namespace Jalvirio.Fdm.Plugin.Reporting
             }
             reportingWindow = new ReportingWindow(PluginHost, Uuid)
                                   {
-                                      HelpKey = OnlineHelpKey.ReportingElephantScalesPageUserError,
+                                      HelpKey = OnlineHelpKey.ReportingError,
                                       Text = ReportingResources.Str_Error
                                   };
             dockWindow = PluginHost.WindowManager.AddDockWindowAtFirstPosition(ReportingResources.Str_Error, reportingWindow, DockWindowStyles.Default & ~DockWindowStyles.HideOnClose, Resources.error_32_32);

@@ -45,7 +45,7 @@ namespace Jalvirio.Fdm.Plugin.UserAdministration
 
             _window = _pluginHost.WindowManager.AddDockWindow(UserAdministrationResources.Str_UserAdministration,
                                                               _userAdministrationWindow,
-                                                              DockWindowStyles.Leftdocked,
+                                                              DockWindowStyles.DockedLeft,
                                                               Resources.userAdmin);
 
             _window.DockWindowEventOccurred += HandleBeforeClose;

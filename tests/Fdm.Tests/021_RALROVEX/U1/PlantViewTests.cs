@@ -61,18 +61,18 @@ namespace Fdm.Tests.SharedUserInterfaces
         var view = new PlantView();
         form.Controls.Add(view);
         var tree = view.Controls.OfType<Control>().SelectMany(AllControls).OfType<UltraTree>().Single();
-        UltraTreeNodeColumn nameColumn = tree.ColumnSettings.RootColumnSet.Columns[0];
-
-        // All device types, each configuration of a device as a node of its own; offline devices are shown but disabled.
+        // All device types, each configuration of a device as a node of its own; offline devices are shown but
+        // disabled where a job can't run on them (the automatic job wizard's device page).
+        view.AreOfflineDevicesEnabled = false;
         view.Init(database.Object, topology, accessControl.Object, null, null, null, DeviceType.Invalid, false, true, false);
         UltraTreeNode north = tree.Nodes.Single().Nodes.Single();
-        Assert.Equal(new[] { "Boiler (Setup 1)", "Boiler (Setup 2)", "Pump" }, north.Nodes.Select(n => (string)n.GetCellValue(nameColumn)).OrderBy(n => n));
-        Assert.Equal(new[] { true, true, false }, north.Nodes.OrderBy(n => (string)n.GetCellValue(nameColumn)).Select(n => n.Enabled));
+        Assert.Equal(new[] { "Setup 1", "Setup 2", "Setup A" }, north.Nodes.Select(n => ((IPlantNode)n.Tag).Name).OrderBy(n => n));
+        Assert.Equal(new[] { true, true, false }, north.Nodes.OrderBy(n => ((IPlantNode)n.Tag).Name).Select(n => n.Enabled));
 
         // Only the Memograph M devices, without configurations.
         view.Init(database.Object, topology, accessControl.Object, null, null, null, DeviceType.MemographM, false, false, false);
         UltraTreeNode boiler = tree.Nodes.Single().Nodes.Single().Nodes.Single();
-        Assert.Equal("Boiler", boiler.GetCellValue(nameColumn));
+        Assert.Equal("Boiler", boiler.GetCellValue(tree.ColumnSettings.RootColumnSet.Columns[0]));
         Assert.Empty(boiler.Nodes);
       }
     }

@@ -5,6 +5,8 @@ using System.Linq;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Blocks;
 using Jalvirio.Fdm.Common.BusinessEntities;
 using Jalvirio.Fdm.Common.BusinessEntities.Automatic;
+using Jalvirio.Fdm.Common.BusinessEntities.Helper;
+using Jalvirio.Fdm.Common.BusinessEntities.Tables;
 using Jalvirio.Fdm.Common.BusinessEntities.Templates;
 using Jalvirio.Fdm.Common.Interfaces;
 using Jalvirio.Fdm.Common.Interfaces.ArchivService;
@@ -15,7 +17,6 @@ using Jalvirio.Fdm.Common.Interfaces.DatabaseService.Automatic;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Jalvirio.Fdm.Common.Interfaces.TemplateService;
 using Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic;
-using Jalvirio.Fdm.Common.SharedUserInterfaces.CommonSelections;
 using Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization;
 using Xunit;
 
@@ -66,38 +67,35 @@ namespace Fdm.Tests.SharedUserInterfaces
     }
 
     [Fact]
-    public void ChartDataManagerLoadsTheSelectedChannelAndAnswersTheValuesOfTheVisiblePeriod()
+    public void GraphGeneratorDrawsOneSeriesWithTheValuesOfEachSelectedChannel()
     {
       var start = new DateTime(2024, 6, 1, 0, 0, 0);
+      var period = new Period(start, start.AddHours(1));
       var channelFake = new InterfaceFake<IAnalogChannel>()
-        .Returns("get_DatabaseId", 11L).Returns("get_Tag", "Flow").Returns("get_IsAnalog", true).Returns("get_Precision", (byte)2);
+        .Returns("get_Tag", "Flow").Returns("get_MeasurementUnit", "m3/h").Returns("get_IsAnalog", true);
       var channel = channelFake.Object;
       channelFake.On("Equals", args => ReferenceEquals(args[0], channel));
-      var configuration = new InterfaceFake<IConfiguration>()
-        .Returns("get_DatabaseId", 7L).Returns("get_Channels", new List<IChannel> { channel }).Object;
-      var device = new InterfaceFake<IDevice>().Returns("get_DatabaseId", 3L).Object;
-      var measurements = new List<IAnalogMeasurement>();
-      for (int minute = 0; minute < 60; minute += 10)
+      var configuration = new InterfaceFake<IConfiguration>().Returns("get_DatabaseId", 7L).Object;
+      var flow = new CombinedChannelInfo(new InterfaceFake<IDevice>().Object,
+        new List<ChannelInfo> { new ChannelInfo(configuration, channel, AnalysisType.RawData, WizardChannelTypes.Measurement, "config") { ChannelState = new ChannelSetUpState() } },
+        ChannelDataType.Analog);
+      var group = new MeasurementGroup("Group", period);
+      group.AddRange(new List<CombinedChannelInfo> { flow });
+      var values = Enumerable.Range(0, 6).Select(i => new ValueEntry(new AnalogMeasurement { Timestamp = start.AddMinutes(10 * i), Value = i }, 1)).ToList();
+      var data = new InterfaceFake<IDataManager2>()
+        .Returns("get_MeasurementGroups", new List<MeasurementGroup> { group }).Returns("get_RowCount", 6)
+        .Returns("get_TotalPeriod", period).Returns("GetValues", values).Object;
+      var events = new EventDataManager2(new InterfaceFake<IDatabaseService>().Object, null);
+
+      using (var graph = new GraphGenerator())
       {
-        measurements.Add(new AnalogMeasurement { Timestamp = start.AddMinutes(minute), Value = minute });
+        graph.CreateChart(events, data, new VisualizationZoomPosition { RightZoomPosition = 100, LowerZoomPosition = 100 },
+          new ChartSetUpState(), VisualizationDataIntegrityType.Ok);
+        graph.SetDisplayArea();
+
+        var series = graph.Chart.Series.Cast<Dundas.Charting.WinControl.Series>().Single(s => s.Points.Count > 0);
+        Assert.Equal(new double[] { 0, 1, 2, 3, 4, 5 }, series.Points.Select(p => p.YValues[0]).ToArray());
       }
-      var measurementLayer = new InterfaceFake<IMeasurementDatabaseLayer>()
-        .On("GetAnalogMeasurements", args => new DatabaseResultList<IAnalogMeasurement>(new List<IAnalogMeasurement>(measurements), true)).Object;
-      var database = new InterfaceFake<IDatabaseService>()
-        .Returns("get_IsDatabaseLayerAvailable", true)
-        .Returns("get_StructuralDatabaseLayer", new InterfaceFake<IStructuralDatabaseLayer>().Object)
-        .Returns("get_MeasurementDatabaseLayer", measurementLayer).Object;
-      var selection = new ConfigurationSelection("Config", "Device", configuration, device, AnalysisType.TrendAnalysis, database);
-      selection.SelectedChildren.Add(new ChildSelection(channel));
-
-      var manager = new MeasurementDataManager3(database);
-      manager.InitOrUpdate(new[] { selection }, new List<IPeriod> { new Period(start, start.AddHours(1)) });
-      Assert.Equal(LoadValuesResult.Successful, manager.LoadValues());
-
-      var flow = manager.MeasurementGroups.Single().ChannelList.Single();
-      var visible = manager.GetValues(flow, new Period(start.AddMinutes(15), start.AddMinutes(45)), 500);
-      Assert.Equal(6, manager.RowCount);
-      Assert.Equal(new[] { 20f, 30f, 40f }, visible.Select(v => ((IAnalogMeasurement)v.Entry).Value).ToArray());
     }
 
     private static IDatabaseService JobDatabase(IVisualizationTemplate template)
@@ -145,6 +143,22 @@ namespace Fdm.Tests.SharedUserInterfaces
         job.FileFormat = FileFormatType.None;
         control.Initialize(database, template, null, null, job);
         Assert.False(control.IsValid);
+      }
+    }
+
+    [Fact]
+    public void MultiTemplatePdfEditorStartsANewJobForTheSelectedTemplatesInTheirOrder()
+    {
+      var first = new VisualizationTemplate(AnalysisType.RawData) { Id = 5 };
+      var second = new VisualizationTemplate(AnalysisType.RawData) { Id = 6 };
+      using (var control = new AutomaticMultiTemplatePdfExportJobControl())
+      {
+        control.Initialize(JobDatabase(first), null, new List<IVisualizationTemplate> { second, first }, null);
+
+        Assert.NotNull(control.Job);
+        Assert.False(control.Job.Activ);
+        Assert.True(control.IsValid);
+        Assert.Equal(new long[] { 6, 5 }, control.Templates.Select(t => t.Id).ToArray());
       }
     }
 

@@ -433,7 +433,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Export
             // For Energy Monitoring Format there is no "Device and event" Report needed
             // For Energy Monitoring Format there is one more report
             List<ExportReportType> reports = new List<ExportReportType>();
-            if (template.TemplateType == AnalysisType.MEASUREMENTS)
+            if (template.TemplateType == AnalysisType.Instantaneous)
             {
                 if (exportSettings.ExportData)
                 {
@@ -729,7 +729,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Export
                 {
                     foreach (ITemplateChannelData channelData in templateData.ChannelData)
                     {
-                        if (templateData.AnalysisType == AnalysisType.MEASUREMENTS)
+                        if (templateData.AnalysisType == AnalysisType.Instantaneous)
                         {
                             var availableMeasurementsPeriod = _databaseService.MeasurementDatabaseLayer.GetAvailableMeasurementsPeriod(channelData.Channel, period);
                             if (availableMeasurementsPeriod != null)
@@ -738,7 +738,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Export
                                 {
                                     maxNumberOfValues = availableMeasurementsPeriod.MeasurementCount;
                                     channelWithMostValues = channelData.Channel;
-                                    analysisType = AnalysisType.MEASUREMENTS;
+                                    analysisType = AnalysisType.Instantaneous;
                                 }
                             }
                         }
@@ -798,7 +798,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Export
                 }
 
                 DateTime nextStopTime = stopTime;
-                if (analysisType == AnalysisType.MEASUREMENTS)
+                if (analysisType == AnalysisType.Instantaneous)
                 {
                     if (channelWithMostValues.IsAnalog)
                     {

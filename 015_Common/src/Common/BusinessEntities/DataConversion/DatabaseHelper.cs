@@ -1,4 +1,4 @@
-namespace Jalvirio.Fdm.Common.BusinessEntities.DataConversion
+﻿namespace Jalvirio.Fdm.Common.BusinessEntities.DataConversion
 {
     using System;
     using System.Collections.Generic;
@@ -145,12 +145,8 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.DataConversion
             switch (errorCode)
             {
                 case ConnectionSettingsErrorCode.None:
-                    return CheckConnectionSettingsErrorCode.None;
-                case ConnectionSettingsErrorCode.NoError:
                 case ConnectionSettingsErrorCode.MissingPatch:
-                    return CheckConnectionSettingsErrorCode.NoError;
-                case ConnectionSettingsErrorCode.Ok:
-                    return CheckConnectionSettingsErrorCode.Ok;
+                    return CheckConnectionSettingsErrorCode.None;
                 case ConnectionSettingsErrorCode.FdmDatabaseNeedsUpdate:
                 case ConnectionSettingsErrorCode.NoFdmDatabase:
                     return CheckConnectionSettingsErrorCode.FdmDatabaseNeedsUpdate;

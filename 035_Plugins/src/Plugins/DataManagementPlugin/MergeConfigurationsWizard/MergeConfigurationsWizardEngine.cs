@@ -212,14 +212,14 @@ namespace Jalvirio.Fdm.Plugin.DataManagementPlugin.MergeConfigurationsWizard
 				return;
 			}
 
-			var key = OnlineHelpKey.DataManagementMergeConfigurationsWelcome;
+			var key = OnlineHelpKey.MergeConfigurationsOverview;
 			if (m_currentPage is SelectConfigurationsPage)
 			{
-				key = OnlineHelpKey.DataManagementMergeConfigurationsSelect;
+				key = OnlineHelpKey.MergeConfigurationsSelectConfigurations;
 			} 
 			else if(m_currentPage is MergingPage)
 			{
-				key = OnlineHelpKey.DataManagementMergeConfigurationsExecute;
+				key = OnlineHelpKey.MergeConfigurationsShowResultInfo;
 			}
 
 			var sender = (Control) m_currentPage.Page;

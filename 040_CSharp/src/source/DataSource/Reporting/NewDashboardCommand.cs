@@ -148,7 +148,7 @@ namespace Jalvirio.Fdm.Plugin.Reporting
             {
                 reportingWindow = new ReportingWindow(pluginHost, Uuid)
                 {
-                    HelpKey = OnlineHelpKey.RsMainWindow
+                    HelpKey = OnlineHelpKey.ReportingNew
                 };
 
                 reportingWindow.OnReportingCallback += OnReportingCallback;

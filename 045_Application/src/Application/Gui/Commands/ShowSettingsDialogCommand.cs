@@ -29,12 +29,16 @@ namespace Jalvirio.Fdm.Application.Gui.Commands
         dialog.AddPage(new GeneralSettingsPage(services.OptionService), Resources.settings);
         dialog.AddPage(new LanguageSettingsPage(services.OptionService), Resources.settings);
         dialog.AddPage(new DatabaseSettingsPage(services, services.WindowManager), Resources.settings);
-        dialog.AddPage(new UserAdminSettingsPage(m_accessControlService, services.AutoLogoffService,
-          services.WindowManager, services.AuditTrailService, services.DatabaseService), Resources.settings);
         dialog.AddPage(new PrinterSettingsPage(services.OptionService, m_accessControlService), Resources.settings);
         dialog.AddPage(new ExportSettingsPage(services.OptionService, m_accessControlService), Resources.settings);
-        dialog.AddPage(new AutomaticSettingsPage(services), Resources.settings);
-        dialog.AddPage(new VisualizationSettingsPage(m_accessControlService, services.DatabaseService), Resources.settings);
+        // these pages keep their settings in the database
+        if (services.DatabaseService.IsDatabaseLayerAvailable)
+        {
+          dialog.AddPage(new UserAdminSettingsPage(m_accessControlService, services.AutoLogoffService,
+            services.WindowManager, services.AuditTrailService, services.DatabaseService), Resources.settings);
+          dialog.AddPage(new AutomaticSettingsPage(services), Resources.settings);
+          dialog.AddPage(new VisualizationSettingsPage(m_accessControlService, services.DatabaseService), Resources.settings);
+        }
         dialog.ShowDialog(m_owner);
       }
     }

@@ -39,6 +39,12 @@ namespace Jalvirio.Fdm.Application.Gui.Tools
         case "LoginUnderOtherUserName":
           new ShowLoginDialogCommand(m_mainWindow, false).Execute();
           break;
+        case "ChangePassword":
+          using (var dialog = new ChangePasswordDialog(accessControlService))
+          {
+            dialog.ShowDialog(m_mainWindow);
+          }
+          break;
         case "Logoff":
           accessControlService.LogOut(false);
           break;

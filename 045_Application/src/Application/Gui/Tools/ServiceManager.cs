@@ -141,8 +141,8 @@ namespace Jalvirio.Fdm.Application.Gui.Tools
       {
         if (_archivService == null)
         {
-/*TEMP          _archivService = new Jalvirio.Fdm.Common.ArchivService.ArchivService(OptionService, DatabaseService, TopologyService, AuditTrailService,
-                                                            _accessControlService);TEMP*/
+          _archivService = new Jalvirio.Fdm.Common.ArchivService.ArchivService(OptionService, DatabaseService, TopologyService, AuditTrailService,
+                                                            _accessControlService);
         }
         return _archivService;
       }

@@ -296,10 +296,10 @@ namespace Jalvirio.Fdm.Automatic.WindowsService
             switch (key)
             {
                 case JobTypeKeys.BinaryExport: return ExecutedJobTypes.BinaryExport;
-                case JobTypeKeys.DeleteValues: return ExecutedJobTypes.VMDelete;
+                case JobTypeKeys.DeleteValues: return ExecutedJobTypes.DeleteValues;
                 case JobTypeKeys.ExcelExport: return ExecutedJobTypes.ExcelExport;
                 case JobTypeKeys.PrintTemplate: return ExecutedJobTypes.PrintTemplate;
-                case JobTypeKeys.ReadValues: return ExecutedJobTypes.VMImport;
+                case JobTypeKeys.ReadValues: return ExecutedJobTypes.ReadValues;
                 case JobTypeKeys.TimeSync: return ExecutedJobTypes.TimeSync;
                 case JobTypeKeys.PdfExport: return ExecutedJobTypes.PdfExport;
                 case JobTypeKeys.WebExport: return ExecutedJobTypes.WebExport;

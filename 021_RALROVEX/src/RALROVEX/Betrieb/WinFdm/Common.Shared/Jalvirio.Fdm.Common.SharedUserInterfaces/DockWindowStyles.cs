@@ -27,5 +27,25 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces
 		Floating = 1 << 5,
 
 		Grouped = 1 << 6,
+
+		HideOnClose = 1 << 7,
+
+		FillDockWindow = 1 << 8,
+
+		AllowScrollableControls = 1 << 9,
+
+		AllowDockingInCenterPane = 1 << 10,
+
+		AutoHide = 1 << 11,
+
+		Closeable = 1 << 12,
+
+		DropDownVisible = 1 << 13,
+
+		ToolWindow = 1 << 14,
+
+		WideSize = 1 << 15,
+
+		Default = HideOnClose,
 	}
 }
