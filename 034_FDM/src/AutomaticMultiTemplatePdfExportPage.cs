@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using Jalvirio.Fdm.Common.BusinessEntities.Automatic;
 using Jalvirio.Fdm.Common.BusinessEntities.Linq;
-using Jalvirio.Fdm.Common.Interfaces.Automatic;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Automatic;
 using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
 using Jalvirio.Fdm.Common.Interfaces.Enums;

@@ -394,7 +394,7 @@ namespace Jalvirio.Fdm.Application.Plugin.ReadDataOffline.Wizard
          UltraGridColumn statusColumn = m_DeviceView.DisplayLayout.Bands[0].Columns[StatusKey];
          statusColumn.Header.Caption = Resources.Str_Status;
          statusColumn.Hidden = false;
-         statusColumn.Style = ColumnStyle.Image;
+         statusColumn.Style = Infragistics.Win.UltraWinGrid.ColumnStyle.Image;
          statusColumn.Width = 50;
          statusColumn.CellClickAction = CellClickAction.RowSelect;
          statusColumn.TabStop = false;  // avoids the navigation trough this cell
@@ -425,7 +425,7 @@ namespace Jalvirio.Fdm.Application.Plugin.ReadDataOffline.Wizard
          beginColumn.Header.Caption = Resources.Str_BeginTime;
          beginColumn.Hidden = false;
          beginColumn.CellClickAction = CellClickAction.RowSelect;
-         beginColumn.Style = ColumnStyle.DateTime;
+         beginColumn.Style = Infragistics.Win.UltraWinGrid.ColumnStyle.DateTime;
          beginColumn.TabStop = false;  // avoids the navigation trough this cell
 
          UltraGridColumn endColumn = m_DeviceView.DisplayLayout.Bands[0].Columns[EndDateOrTimeKey];
@@ -433,7 +433,7 @@ namespace Jalvirio.Fdm.Application.Plugin.ReadDataOffline.Wizard
          endColumn.Header.Caption = Resources.Str_EndTime;
          endColumn.Hidden = false;
          endColumn.CellClickAction = CellClickAction.RowSelect;
-         endColumn.Style = ColumnStyle.DateTime;
+         endColumn.Style = Infragistics.Win.UltraWinGrid.ColumnStyle.DateTime;
          endColumn.TabStop = false;
 
          UltraGridColumn fileSizeColumn = m_DeviceView.DisplayLayout.Bands[0].Columns[FileSizeKey];

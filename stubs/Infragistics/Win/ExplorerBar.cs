@@ -230,6 +230,13 @@ namespace Infragistics.Win.UltraWinExplorerBar
             return item;
         }
 
+        public UltraExplorerBarItem Insert(int index, string key, string text)
+        {
+            var item = new UltraExplorerBarItem(key);
+            item.Text = text;
+            return Insert(index, item);
+        }
+
         public void Remove(UltraExplorerBarItem item)
         {
             if (!m_items.Remove(item))

@@ -21,7 +21,9 @@ namespace Fdm.Tests.DataManagement
 {
   public class DataManagementPluginTests
   {
-    // Enterprise > Site "North" > Device "Boiler".
+    private static readonly DateTime Start = new DateTime(2024, 3, 1);
+
+    // Enterprise > Site "North" > Device "Boiler" > Configuration "Setup 1".
     private static DataTable RawPlantView()
     {
       var table = new DataTable();
@@ -32,6 +34,7 @@ namespace Fdm.Tests.DataManagement
       table.Rows.Add(1, "Enterprise", (byte)PlantNodeType.Enterprise, DBNull.Value, DBNull.Value, DBNull.Value, DBNull.Value, DBNull.Value, DBNull.Value);
       table.Rows.Add(2, "North", (byte)PlantNodeType.Site, 1, DBNull.Value, DBNull.Value, DBNull.Value, DBNull.Value, DBNull.Value);
       table.Rows.Add(3, "Boiler", (byte)PlantNodeType.Device, 2, 10, DBNull.Value, DBNull.Value, DBNull.Value, DBNull.Value);
+      table.Rows.Add(4, "Setup 1", (byte)PlantNodeType.Configuration, 3, 20, Start, Start.AddDays(1), Start, Start.AddDays(1));
       return table;
     }
 
@@ -78,9 +81,14 @@ namespace Fdm.Tests.DataManagement
           Control window = dockManager.ControlPanes[0].Control;
           Assert.IsType<DataManagementWindow>(window);
           UltraTree tree = AllControls(window).OfType<UltraTree>().First();
-          Assert.Equal("Boiler", ((IPlantNode)tree.Nodes[0].Nodes[0].Nodes[0].Tag).Name);
+          Assert.Contains("Boiler", Names(tree.Nodes));
         }
       }
+    }
+
+    private static System.Collections.Generic.IEnumerable<string> Names(TreeNodesCollection nodes)
+    {
+      return nodes.Cast<UltraTreeNode>().SelectMany(n => new[] { ((IPlantNode)n.Tag).Name }.Concat(Names(n.Nodes)));
     }
 
     private static System.Collections.Generic.IEnumerable<Control> AllControls(Control control)

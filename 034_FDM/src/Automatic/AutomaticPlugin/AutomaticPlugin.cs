@@ -24,8 +24,6 @@ using Jalvirio.Fdm.Common.SharedUserInterfaces.Commands;
 
 using Jalvirio.Fdm.Common.BusinessEntities.Automatic;
 
-using Jalvirio.Shared.Application;
-using Jalvirio.Shared.Data;
 using Jalvirio.Shared.Service;
 
 namespace Jalvirio.Fdm.Plugin.AutomaticPlugin

@@ -132,7 +132,7 @@ namespace Jalvirio.Fdm.Plugin.AutomaticPlugin.Wizard
 
 		protected override AuditTrailEventType UpdatedAuditTrail
 		{
-			get { return AuditTrailEventType.AutomaticXlsCsvExportUpdated; }
+			get { return AuditTrailEventType.AutomaticExcelCsvExportUpdated; }
 		}
 
 		public override bool IsValid

@@ -58,7 +58,7 @@ namespace Jalvirio.Fdm.Plugin.DataManagementPlugin
 			// initialize the plantView ctrl
 			m_plantView.Init(pluginHost.Services.DatabaseService, pluginHost.Services.TopologyService, pluginHost.Services.AccessControlService, pluginHost.Services.AuditTrailService,
 							  pluginHost.Services.OptionService, pluginHost.Services.DeviceAccessService,
-							  DeviceType.None, true, true, true);
+							  DeviceType.Invalid, true, true, true);
 
 			// show the title of the plantView ctrl
 			m_plantView.ShowTitle(Properties.Resources.branch, Resources.Str_PlantView);

@@ -170,7 +170,7 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
 
 				// additional checks if open template option has been used
 				ITemplateNode templateNode = m_wizardState.TemplateNode;
-				if (templateNode == null || templateNode.NodeType != TemplateNodeType.Template)
+				if (templateNode == null || templateNode.NodeType != TemplateNodeType.TemplateNode)
 					return true;
 
 				// get template from templates API
@@ -272,7 +272,7 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
 						break;
 
                     case TemplateAction.Open:
-		                if (templateNode != null && templateNode.NodeType == TemplateNodeType.Template)
+		                if (templateNode != null && templateNode.NodeType == TemplateNodeType.TemplateNode)
 		                    allowNext = true;
 						break;
 				}
@@ -357,14 +357,14 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
 					// It seems to be reasonable to put a new template into the same directory.
 					if (m_wizardState.TemplateNode != null)
 					{
-						if (m_wizardState.TemplateNode.NodeType == TemplateNodeType.Template)
+						if (m_wizardState.TemplateNode.NodeType == TemplateNodeType.TemplateNode)
 							m_wizardState.TemplateNode = m_wizardState.TemplateNode.Parent;
 					}
 					break;
 				case TemplateAction.Open:
 					m_wizardState.TemplateNode = templateNode;
 					// Save template name in wizard state for issue #4421 
-					if (templateNode != null && templateNode.NodeType == TemplateNodeType.Template)
+					if (templateNode != null && templateNode.NodeType == TemplateNodeType.TemplateNode)
 					{
 						m_wizardState.TemplateName = templateNode.Name;
 					}

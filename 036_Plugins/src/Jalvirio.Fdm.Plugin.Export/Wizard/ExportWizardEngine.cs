@@ -195,11 +195,11 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
                     case FileFormatType.BinaryExport:
                         return NextBinaryExportPage();
 
-                    case FileFormatType.SettingsExport:
+                    case FileFormatType.Settings:
                         return NextSettingsPage();
 
-                    case FileFormatType.Excel:   
-                    case FileFormatType.Csv:
+                    case FileFormatType.Excel2003:   
+                    case FileFormatType.CSV:
                     case FileFormatType.Text:
                         return NextExcelCsvPage();
 
@@ -483,11 +483,11 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
                     case FileFormatType.BinaryExport:
                         return PreviousBinaryExportPage();
 
-                    case FileFormatType.SettingsExport:
+                    case FileFormatType.Settings:
                         return PreviousSettingsPage();
 
-                    case FileFormatType.Excel:
-                    case FileFormatType.Csv:
+                    case FileFormatType.Excel2003:
+                    case FileFormatType.CSV:
                     case FileFormatType.Text:
                         return PreviousExcelCsvPage();
 

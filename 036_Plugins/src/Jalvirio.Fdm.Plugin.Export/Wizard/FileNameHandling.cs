@@ -85,9 +85,9 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
 			{
 				case Common.Interfaces.Enums.FileFormatType.Fdm:
 					return FileExtensionFdm;
-				case Common.Interfaces.Enums.FileFormatType.Xls:
+				case Common.Interfaces.Enums.FileFormatType.Excel2003:
 					return FileExtensionXls;
-				case Common.Interfaces.Enums.FileFormatType.Csv:
+				case Common.Interfaces.Enums.FileFormatType.CSV:
 				case Common.Interfaces.Enums.FileFormatType.FdmCsv:
 					return FileExtensionCsv;
 				case Common.Interfaces.Enums.FileFormatType.Settings:

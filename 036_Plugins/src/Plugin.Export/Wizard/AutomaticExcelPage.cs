@@ -111,7 +111,7 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard {
 		/// </summary>
 		public string HeaderString {
 			get {
-				if ( wizardState.FileType != FileFormatType.Excel )
+				if ( wizardState.FileType != FileFormatType.Excel2003 )
 					return string.Format( CultureInfo.InvariantCulture, Jalvirio.Fdm.Common.Resources.Export.Resources.Str_Title_CommonSteps, 7, 8 ) + Jalvirio.Fdm.Common.Resources.Export.Resources.Str_Title_Automatic;
 				else
 					return string.Format( CultureInfo.InvariantCulture, Jalvirio.Fdm.Common.Resources.Export.Resources.Str_Title_CommonSteps, 5, 6 ) + Jalvirio.Fdm.Common.Resources.Export.Resources.Str_Title_Automatic;
@@ -180,11 +180,11 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard {
 
 
 		private bool IsModifyAccessAllowed {
-			get { return wizardState.AccessControlService.IsAllowed( PermissionType.AccessAutomaticModify ); }
+			get { return wizardState.AccessControlService.IsAllowed( PermissionType.AutomaticModifyActions ); }
 		}
 
 		private bool IsStartStopAccessAllowed {
-			get { return wizardState.AccessControlService.IsAllowed( PermissionType.AccessAutomaticStartStop ); }
+			get { return wizardState.AccessControlService.IsAllowed( PermissionType.AutomaticStartStopActions ); }
 		}
 
 		private bool IsAccessAllowed {

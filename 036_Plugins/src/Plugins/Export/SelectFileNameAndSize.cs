@@ -86,7 +86,7 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
                         case FileFormatType.Binary:
                             PopulateSourcePath(_wizardState.OptionService.ExportBinaryFileHistory);
                             break;
-                        case FileFormatType.Excel:
+                        case FileFormatType.Excel2003:
                             PopulateSourcePath(_wizardState.OptionService.ExportExcelFileHistory);
                             break;
                         case FileFormatType.GenericCsv:
@@ -237,8 +237,8 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
                 case FileFormatType.Binary:
                     m_SaveFileDialog.Filter = GetFileFilter(Export.Str_BinaryFiles, FileFormatType.Binary);
                     break;
-                case FileFormatType.Excel:
-                    m_SaveFileDialog.Filter = GetFileFilter(Export.Str_ExcelFiles, FileFormatType.Excel);
+                case FileFormatType.Excel2003:
+                    m_SaveFileDialog.Filter = GetFileFilter(Export.Str_ExcelFiles, FileFormatType.Excel2003);
                     break;
                 case FileFormatType.GenericCsv:
                 case FileFormatType.SurferCsv:
@@ -327,8 +327,8 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
         {
             m_MaxFileSize.Items.Clear();
             m_MaxFileSize.Items.Add(MaxFileSizeTypes.Unlimited, Export.Str_Unlimited);
-            m_MaxFileSize.Items.Add(MaxFileSizeTypes.CD, Export.Str_CD);
-            m_MaxFileSize.Items.Add(MaxFileSizeTypes.DVD, Export.Str_DVD);
+            m_MaxFileSize.Items.Add(MaxFileSizeTypes.Size650, Export.Str_CD);
+            m_MaxFileSize.Items.Add(MaxFileSizeTypes.Size4500, Export.Str_DVD);
             m_MaxFileSize.SelectedIndex = 0;
         }
 
@@ -338,7 +338,7 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
             m_data.Items.Clear();
             switch (_wizardState.FileType)
             {
-                case FileFormatType.Excel:
+                case FileFormatType.Excel2003:
                 case FileFormatType.GenericCsv:
                     m_data.Items.Add(ExportValues, Export.Str_Values);
                     m_data.Items.Add(ExportEvents, Export.Str_Events);
@@ -413,7 +413,7 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
             }
 
             // Automatic Settings Checkbox Initialization
-            if (_wizardState.FileType == FileFormatType.Excel || _wizardState.FileType == FileFormatType.GenericCsv || _wizardState.FileType == FileFormatType.SurferCsv)
+            if (_wizardState.FileType == FileFormatType.Excel2003 || _wizardState.FileType == FileFormatType.GenericCsv || _wizardState.FileType == FileFormatType.SurferCsv)
             {
                 if (_wizardState.TemplateAction == TemplateAction.None)
                 {

@@ -203,7 +203,7 @@ namespace Jalvirio.Fdm.Plugin.Import.Wizard
             {
                 case SettingsCategory.None:
                     return Resources.SettingsCategory_None;
-                case SettingsCategory.UserManagement:
+                case SettingsCategory.UserAdministration:
                     return Resources.SettingsCategory_UserManagement;
                 case SettingsCategory.SettingsFile:
                     return Resources.SettingsCategory_SettingsFile;

@@ -125,10 +125,10 @@ namespace Jalvirio.Fdm.Plugin.Import.Wizard
                 case FileFormatType.Binary:
                     ImportFromBinary();
                     break;
-                case FileFormatType.Excel:
+                case FileFormatType.Excel2003:
                     ImportFromXls();
                     break;
-                case FileFormatType.Csv:
+                case FileFormatType.CSV:
                     ImportFromCsv();
                     break;
                 case FileFormatType.ReadWinDevice:
@@ -199,7 +199,7 @@ namespace Jalvirio.Fdm.Plugin.Import.Wizard
         private void OnFailed(object sender, EventArgs args)
         {
             m_syncContext.Post(ReportFailedCallback, new ActivityResultInfo(ImportResources.Str_CompletedErrors, 
-                                                                            ActivityResultState.Errors));
+                                                                            ActivityResultState.Error));
         }
 
         /// <summary>
@@ -214,20 +214,20 @@ namespace Jalvirio.Fdm.Plugin.Import.Wizard
             m_wizardState.ArchivService.ActionFailed -= OnFailed;
 
             string resultInfo = ImportResources.Str_CompletedSuccess;
-            if (args.ResultState.Equals(ActivityResultState.Succeeded))
+            if (args.ResultState.Equals(ActivityResultState.Success))
             {
                 resultInfo = ImportResources.Str_CompletedSuccess;
             }
-            else if (args.ResultState.Equals(ActivityResultState.Warnings))
+            else if (args.ResultState.Equals(ActivityResultState.Warning))
             {
-                resultInfo = (args.ResultInfo == ResultInfo.Res_E_IncompleteFileData) ? ImportResources.Str_CompletedWarningFileIncomplete : ImportResources.Str_CompletedWarnings;
+                resultInfo = (args.ResultInfo == ResultInfo.FileIncomplete) ? ImportResources.Str_CompletedWarningFileIncomplete : ImportResources.Str_CompletedWarnings;
             }
-            else if (args.ResultState.Equals(ActivityResultState.Errors))
+            else if (args.ResultState.Equals(ActivityResultState.Error))
             {
                 resultInfo = ImportResources.Str_CompletedErrors;
             }
 
-            if (args.ResultInfo.Equals(ResultInfo.Res_E_InvalidVersionNumber))
+            if (args.ResultInfo.Equals(ResultInfo.ErrorInvalidVersionNumber))
             {
                 resultInfo = ImportResources.Str_CompletedErrorInvalidVersionNumber;
             }
@@ -239,7 +239,7 @@ namespace Jalvirio.Fdm.Plugin.Import.Wizard
             {
                 resultInfo = ImportResources.Str_ImportLicenseError;
             }
-            else if (args.ResultInfo.Equals(ResultInfo.Res_DeviceNotSupported))
+            else if (args.ResultInfo.Equals(ResultInfo.DeviceNotSupported))
             {
                 resultInfo = ImportResources.Str_DeviceNotSupported;
             }
@@ -292,10 +292,10 @@ namespace Jalvirio.Fdm.Plugin.Import.Wizard
             m_wizardState.DeviceAccessService.DataBlockRead -= OnDataBlockRead;
             m_wizardState.DeviceAccessService.ImportProgress -= OnImportProgress;
             string resultInfo;
-            var resultState = ActivityResultState.Succeeded;
+            var resultState = ActivityResultState.Success;
             switch (m_errorsOccuredDuringImport)
             {
-                case RecordStateType.Succeeded:
+                case RecordStateType.Ok:
                     resultInfo = ImportSuccededMessage;
                     break;
                 case RecordStateType.Warnings:
@@ -314,12 +314,12 @@ namespace Jalvirio.Fdm.Plugin.Import.Wizard
                     break;
                 case RecordStateType.Canceled:
                     resultInfo = DataManagementResources.Str_Canceled;
-                    resultState = ActivityResultState.Warnings;
+                    resultState = ActivityResultState.Warning;
                     break;
                 case RecordStateType.BadRecordPeriod:
                     string smfList = CreateMassStorageList(_damagedMassStorageFiles);
                     resultInfo = string.Format(CultureInfo.InvariantCulture, DataManagementResources.Str_CompletedBadQuality, smfList);
-                    resultState = ActivityResultState.Errors;
+                    resultState = ActivityResultState.Error;
                     break;
                 case RecordStateType.DatabaseError:
                     string smfErrorList = CreateMassStorageList(_damagedMassStorageFiles);
@@ -333,12 +333,12 @@ namespace Jalvirio.Fdm.Plugin.Import.Wizard
                         resultInfo = string.Format(CultureInfo.InvariantCulture, DataManagementResources.Str_CompletedDatabaseError, smfErrorList);
                     }
 
-                    resultState = ActivityResultState.Errors;
+                    resultState = ActivityResultState.Error;
                     break;
                 default:
                     string massStorageList = CreateMassStorageList(_damagedMassStorageFiles);
                     resultInfo = ErrorList + string.Format(CultureInfo.InvariantCulture, DataManagementResources.Str_CompletedErrors, massStorageList);
-                    resultState = ActivityResultState.Errors;
+                    resultState = ActivityResultState.Error;
                     break;
             }
 
@@ -361,7 +361,7 @@ namespace Jalvirio.Fdm.Plugin.Import.Wizard
 
                 foreach (var infoEntry in m_deviceInformation)
                 {
-                    if (infoEntry.DeviceStatus == CreateDeviceStatus.NoRight)
+                    if (infoEntry.DeviceStatus == CreateDeviceStatus.ErrorNoRightsToCreateNewDevice)
                     {
                         return true;
                     }
@@ -514,7 +514,7 @@ namespace Jalvirio.Fdm.Plugin.Import.Wizard
             {
                 m_errorsOccuredDuringImport = args.RecordState; 
             } 
-            else if (m_errorsOccuredDuringImport == RecordStateType.Succeeded && args.RecordState != RecordStateType.Succeeded) 
+            else if (m_errorsOccuredDuringImport == RecordStateType.Ok && args.RecordState != RecordStateType.Ok) 
             {
                 m_errorsOccuredDuringImport = args.RecordState;
             }

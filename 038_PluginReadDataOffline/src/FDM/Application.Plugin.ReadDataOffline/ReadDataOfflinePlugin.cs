@@ -150,7 +150,7 @@ namespace Jalvirio.Fdm.Application.Plugin.ReadDataOffline
         /// </summary>
         private void AddTaskPaneEntries()
         {
-            UltraExplorerBarGroup group = m_host.WindowManager.GetTaskPaneGroup(TaskPaneGroup.ViewMassStorageData);
+            UltraExplorerBarGroup group = m_host.WindowManager.GetTaskPaneGroup(TaskPaneGroup.ReadOut);
             if (!group.Items.Exists(ItemKey))
             {
                 UltraExplorerBarItem item = group.Items.Add(ItemKey, DataManagementResources.Str_MassStorage);
@@ -166,17 +166,17 @@ namespace Jalvirio.Fdm.Application.Plugin.ReadDataOffline
         /// </summary>
         private void RemoveTaskpaneEntries()
         {
-            if (!m_host.WindowManager.ExistsTaskPaneGroup(TaskPaneGroup.ViewMassStorageData))
+            if (!m_host.WindowManager.ExistsTaskPaneGroup(TaskPaneGroup.ReadOut))
             {
                 return;
             }
-            UltraExplorerBarGroup group = m_host.WindowManager.GetTaskPaneGroup(TaskPaneGroup.ViewMassStorageData);
+            UltraExplorerBarGroup group = m_host.WindowManager.GetTaskPaneGroup(TaskPaneGroup.ReadOut);
             if (group.Items.Exists(ItemKey))
             {
                 UltraExplorerBarItem item = group.Items[ItemKey];
                 group.Items.Remove(item);
             }
-            m_host.WindowManager.RemoveTaskPaneGroup(TaskPaneGroup.ViewMassStorageData);
+            m_host.WindowManager.RemoveTaskPaneGroup(TaskPaneGroup.ReadOut);
         }
 
         #endregion

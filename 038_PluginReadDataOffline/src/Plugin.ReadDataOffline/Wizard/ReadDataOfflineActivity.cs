@@ -81,8 +81,8 @@ namespace Jalvirio.Fdm.Application.Plugin.ReadDataOffline.Wizard
             }
             else
             {
-                if (_errorsOccuredDuringImport == RecordStateType.Success
-                && args.RecordState != RecordStateType.Success)
+                if (_errorsOccuredDuringImport == RecordStateType.Ok
+                && args.RecordState != RecordStateType.Ok)
                 {
                     _errorsOccuredDuringImport = args.RecordState;
                 }
@@ -109,7 +109,7 @@ namespace Jalvirio.Fdm.Application.Plugin.ReadDataOffline.Wizard
             switch (_errorsOccuredDuringImport)
             {
                 #region Success, Delete MSD Files No Success
-                case RecordStateType.Success:
+                case RecordStateType.Ok:
                     if (DeleteMassStorageFiles())
                     {
                         resultMessage = ImportSuccededMessage;
@@ -117,7 +117,7 @@ namespace Jalvirio.Fdm.Application.Plugin.ReadDataOffline.Wizard
                     else
                     {
                         resultMessage = Resources.Str_DeleteMassStorageNotSuccessful;
-                        state = ActivityResultState.Fail;
+                        state = ActivityResultState.Error;
                     }
                     break;
                 #endregion
@@ -153,7 +153,7 @@ namespace Jalvirio.Fdm.Application.Plugin.ReadDataOffline.Wizard
                     string badCheckSumNameList = CreateMassStorageList(_damagedMassStorageFiles);
                     resultMessage = string.Format(CultureInfo.InvariantCulture,
                         Resources.Str_CompletedBadQuality, badCheckSumNameList);
-                    state = ActivityResultState.Fail;
+                    state = ActivityResultState.Error;
                     break;
                 #endregion
 
@@ -172,7 +172,7 @@ namespace Jalvirio.Fdm.Application.Plugin.ReadDataOffline.Wizard
                         resultMessage = string.Format(CultureInfo.InvariantCulture,
                             Resources.Str_CompletedDatabaseError, databaseErrorList);
                     }
-                    state = ActivityResultState.Fail;
+                    state = ActivityResultState.Error;
                     break;
 
 
@@ -185,7 +185,7 @@ namespace Jalvirio.Fdm.Application.Plugin.ReadDataOffline.Wizard
                     string fileList = CreateMassStorageList(_damagedMassStorageFiles);
                     resultMessage = ErrorList
                         + string.Format(CultureInfo.InvariantCulture, Resources.Str_CompletedErrors, fileList);
-                    state = ActivityResultState.Fail;
+                    state = ActivityResultState.Error;
                     break;
 
                 #endregion
@@ -269,7 +269,7 @@ namespace Jalvirio.Fdm.Application.Plugin.ReadDataOffline.Wizard
 
                 foreach (var device in _deviceInformation)
                 {
-                    if (device.DeviceStatus == CreateDeviceStatus.NoRightToCreateDevice)
+                    if (device.DeviceStatus == CreateDeviceStatus.ErrorNoRightsToCreateNewDevice)
                     {
                         return true;
                     }

@@ -160,10 +160,10 @@ namespace Jalvirio.Fdm.Application.Plugin.ReadDataOffline.Wizard
         {
             if (m_currentPage == null) return;
 
-            var key = OnlineHelpKey.ReadDataPlugin;
-            if (m_currentPage is FolderSelectorPage) key = OnlineHelpKey.ReadDataPluginFolderSelectionPage;
-            else if (m_currentPage is DeviceSelectorPage) key = OnlineHelpKey.ReadDataPluginDeviceSelectionPage;
-            else if (m_currentPage is WorkingPage) key = OnlineHelpKey.ReadDataPluginWorkingPage;
+            var key = OnlineHelpKey.ReadMassStorageOverview;
+            if (m_currentPage is FolderSelectorPage) key = OnlineHelpKey.ReadMassStorageFolderSelection;
+            else if (m_currentPage is DeviceSelectorPage) key = OnlineHelpKey.ReadMassStorageSelectDevices;
+            else if (m_currentPage is WorkingPage) key = OnlineHelpKey.ReadMassStorageShowProgressInfo;
 
             Control currentPageControl = m_currentPage.Page;
             OnlineHelp.OpenHelp(currentPageControl, key);

@@ -315,7 +315,7 @@ namespace Jalvirio.Fdm.Plugin.ReadDataOnline.Wizard
 		/// </summary>
 		private void OnMemoryCardButtonClick(object sender, EventArgs e)
 		{
-			this._wizardState.DeviceMemorySource = DeviceMemorySource.DeviceMemoryCard;
+			this._wizardState.DeviceMemorySource = DeviceMemorySource.MemoryCardInDevice;
 			this._nextButton.OnButtonClick();
 		}
 

@@ -138,7 +138,7 @@ namespace Jalvirio.Fdm.Plugin.ReadDataOnline.Wizard
     {
       get
       {
-        return wizardState.AccessControlService.IsAllowed(Jalvirio.Fdm.Common.Interfaces.Enums.PermissionType.ModifyAutomatic);
+        return wizardState.AccessControlService.IsAllowed(Jalvirio.Fdm.Common.Interfaces.Enums.PermissionType.AutomaticModifyActions);
       }
     }
 
@@ -146,7 +146,7 @@ namespace Jalvirio.Fdm.Plugin.ReadDataOnline.Wizard
     {
       get
       {
-        return wizardState.AccessControlService.IsAllowed(Jalvirio.Fdm.Common.Interfaces.Enums.PermissionType.StartStopAutomatic);
+        return wizardState.AccessControlService.IsAllowed(Jalvirio.Fdm.Common.Interfaces.Enums.PermissionType.AutomaticStartStopActions);
       }
     }
 

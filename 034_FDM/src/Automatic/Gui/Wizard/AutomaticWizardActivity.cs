@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Jalvirio.Fdm.Common.Interfaces.Events;
 using Jalvirio.Fdm.Common.Interfaces.Wizard;
 using Jalvirio.Fdm.Common.Resources.Automatic;
-using HighLevelException = Jalvirio.Shared.Exceptions.HighLevelException;
 
 namespace Jalvirio.Fdm.Plugin.AutomaticPlugin.Wizard
 {

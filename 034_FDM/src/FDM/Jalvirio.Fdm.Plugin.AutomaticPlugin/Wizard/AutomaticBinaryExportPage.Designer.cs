@@ -1,4 +1,3 @@
-using Infragistics.Win.Editors;
 using Infragistics.Win.Misc;
 
 namespace Jalvirio.Fdm.Plugin.AutomaticPlugin.Wizard

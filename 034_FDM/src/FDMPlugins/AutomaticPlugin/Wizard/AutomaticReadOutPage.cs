@@ -85,7 +85,7 @@ namespace Jalvirio.Fdm.Plugin.AutomaticPlugin.Wizard
         {
             get
             {
-                return AuditTrailEventType.AutomaticReadJobUpdated;
+                return AuditTrailEventType.AutomaticReadOutUpdated;
             }
         }
 

@@ -256,7 +256,7 @@ namespace Jalvirio.Fdm.Plugin.AutomaticPlugin.Wizard
                     return DataBaseLayer.GetAutomaticJobById<AutomaticPrintJob>(jobId);
                 case ExecutedJobTypes.ReadValues:
                     return DataBaseLayer.GetAutomaticJobById<AutomaticReadJob>(jobId);
-                case ExecutedJobTypes.TimeSynchronize:
+                case ExecutedJobTypes.TimeSync:
                     return DataBaseLayer.GetAutomaticJobById<AutomaticTimeSynchronizeJob>(jobId);
                 case ExecutedJobTypes.WebExport:
                     return DataBaseLayer.GetAutomaticJobById<AutomaticWebExportJob>(jobId);
@@ -284,7 +284,7 @@ namespace Jalvirio.Fdm.Plugin.AutomaticPlugin.Wizard
                     return DataBaseLayer.ExistsAutomaticJob<AutomaticPrintJob>(jobState.JobId);
                 case ExecutedJobTypes.ReadValues:
                     return DataBaseLayer.ExistsAutomaticJob<AutomaticReadJob>(jobState.JobId);
-                case ExecutedJobTypes.TimeSynchronize:
+                case ExecutedJobTypes.TimeSync:
                     return DataBaseLayer.ExistsAutomaticJob<AutomaticTimeSynchronizeJob>(jobState.JobId);
                 case ExecutedJobTypes.WebExport:
                     return DataBaseLayer.ExistsAutomaticJob<AutomaticWebExportJob>(jobState.JobId);
@@ -309,7 +309,7 @@ namespace Jalvirio.Fdm.Plugin.AutomaticPlugin.Wizard
                     case ExecutedJobTypes.BinaryExport:
                     case ExecutedJobTypes.DeleteValues:
                     case ExecutedJobTypes.ReadValues:
-                    case ExecutedJobTypes.TimeSynchronize:
+                    case ExecutedJobTypes.TimeSync:
                     case ExecutedJobTypes.CertificationExport:
                         {
                             exists = (StructuralDatabaseLayer.GetDevice(jobState.DeviceOrTemplateId) != null);
@@ -386,7 +386,7 @@ namespace Jalvirio.Fdm.Plugin.AutomaticPlugin.Wizard
                     {
                         return state.ReadValuesJobActiv;
                     }
-                case ExecutedJobTypes.TimeSynchronize:
+                case ExecutedJobTypes.TimeSync:
                     {
                         return state.TimeSynchronizeJobActiv;
                     }
@@ -416,7 +416,7 @@ namespace Jalvirio.Fdm.Plugin.AutomaticPlugin.Wizard
                 case ExecutedJobTypes.BinaryExport:
                 case ExecutedJobTypes.DeleteValues:
                 case ExecutedJobTypes.ReadValues:
-                case ExecutedJobTypes.TimeSynchronize:
+                case ExecutedJobTypes.TimeSync:
                 case ExecutedJobTypes.CertificationExport:
                     {
                         try
@@ -539,7 +539,7 @@ namespace Jalvirio.Fdm.Plugin.AutomaticPlugin.Wizard
                     {
                         return hostState.ReadValuesJobActiv;
                     }
-                case ExecutedJobTypes.TimeSynchronize:
+                case ExecutedJobTypes.TimeSync:
                     {
                         return hostState.TimeSynchronizeJobActiv;
                     }
@@ -651,7 +651,7 @@ namespace Jalvirio.Fdm.Plugin.AutomaticPlugin.Wizard
                     return AutomaticEntityHelper.Instance.IsAccessLicensed(typeof (AutomaticPrintJob), deviceType, licenseType);
                 case ExecutedJobTypes.ReadValues:
                     return AutomaticEntityHelper.Instance.IsAccessLicensed(typeof (AutomaticReadJob), deviceType, licenseType);
-                case ExecutedJobTypes.TimeSynchronize:
+                case ExecutedJobTypes.TimeSync:
                     return AutomaticEntityHelper.Instance.IsAccessLicensed(typeof (AutomaticTimeSynchronizeJob), deviceType, licenseType);
                 case ExecutedJobTypes.PdfExport:
                     return AutomaticEntityHelper.Instance.IsAccessLicensed(typeof (AutomaticPdfExportJob), deviceType, licenseType);
@@ -782,62 +782,62 @@ namespace Jalvirio.Fdm.Plugin.AutomaticPlugin.Wizard
                 case ExecutedJobTypes.BinaryExport:
                     job = DataBaseLayer.GetAutomaticJobById<AutomaticBinaryExportJob>(entry.Id);
                     eventType = entry.Activ
-                        ? AuditTrailEventType.BinaryExportJobActiv
-                        : AuditTrailEventType.BinaryExportJobInactiv;
+                        ? AuditTrailEventType.AutomaticBinaryExportStarted
+                        : AuditTrailEventType.AutomaticBinaryExportStopped;
                     break;
                 case ExecutedJobTypes.DeleteValues:
                     job = DataBaseLayer.GetAutomaticJobById<AutomaticDeleteValuesJob>(entry.Id);
                     eventType = entry.Activ
-                        ? AuditTrailEventType.DeleteValuesJobActiv
-                        : AuditTrailEventType.DeleteValuesJobInactiv;
+                        ? AuditTrailEventType.AutomaticDeleteValuesStarted
+                        : AuditTrailEventType.AutomaticDeleteValuesStopped;
                     break;
                 case ExecutedJobTypes.ExcelExport:
                     job = DataBaseLayer.GetAutomaticJobById<AutomaticExcelExportJob>(entry.Id);
                     eventType = entry.Activ
-                        ? AuditTrailEventType.ExcelExportJobActiv
-                        : AuditTrailEventType.ExcelExportJobInactiv;
+                        ? AuditTrailEventType.AutomaticExcelCsvExportStarted
+                        : AuditTrailEventType.AutomaticExcelCsvExportStopped;
                     break;
                 case ExecutedJobTypes.PdfExport:
                     job = DataBaseLayer.GetAutomaticJobById<AutomaticPdfExportJob>(entry.Id);
                     eventType = entry.Activ
-                        ? AuditTrailEventType.ObjektPdfExportJobActiv
-                        : AuditTrailEventType.ObjektPdfExportJobInactiv;
+                        ? AuditTrailEventType.AutomaticPdfExportStarted
+                        : AuditTrailEventType.AutomaticPdfExportStopped;
                     break;
                 case ExecutedJobTypes.MultiTemplatePdfExport:
                     job = DataBaseLayer.GetAutomaticJobById<AutomaticMultiTemplatePdfExportJob>(entry.Id);
                     eventType = entry.Activ
-                        ? AuditTrailEventType.ObjektPdfExportJobActiv
-                        : AuditTrailEventType.ObjektPdfExportJobInactiv;
+                        ? AuditTrailEventType.AutomaticPdfExportStarted
+                        : AuditTrailEventType.AutomaticPdfExportStopped;
                     break;
                 case ExecutedJobTypes.PrintTemplate:
                     job = DataBaseLayer.GetAutomaticJobById<AutomaticPrintJob>(entry.Id);
                     eventType = entry.Activ
-                        ? AuditTrailEventType.PrintTemplateJobActiv
-                        : AuditTrailEventType.PrintTemplateJobInactiv;
+                        ? AuditTrailEventType.AutomaticPrintStarted
+                        : AuditTrailEventType.AutomaticPrintStopped;
                     break;
                 case ExecutedJobTypes.ReadValues:
                     job = DataBaseLayer.GetAutomaticJobById<AutomaticReadJob>(entry.Id);
                     eventType = entry.Activ
-                        ? AuditTrailEventType.ReadValuesJobActiv
-                        : AuditTrailEventType.ReadValuesJobInactiv;
+                        ? AuditTrailEventType.AutomaticReadOutStarted
+                        : AuditTrailEventType.AutomaticReadOutStopped;
                     break;
-                case ExecutedJobTypes.TimeSynchronize:
+                case ExecutedJobTypes.TimeSync:
                     job = DataBaseLayer.GetAutomaticJobById<AutomaticTimeSynchronizeJob>(entry.Id);
                     eventType = entry.Activ
-                        ? AuditTrailEventType.TimeSynchronizeJobActiv
-                        : AuditTrailEventType.TimeSynchronizeJobInactiv;
+                        ? AuditTrailEventType.AutomaticTimeSyncStarted
+                        : AuditTrailEventType.AutomaticTimeSyncStopped;
                     break;
                 case ExecutedJobTypes.WebExport:
                     job = DataBaseLayer.GetAutomaticJobById<AutomaticWebExportJob>(entry.Id);
                     eventType = entry.Activ
-                        ? AuditTrailEventType.WebExportJobActiv
-                        : AuditTrailEventType.WebExportJobInactiv;
+                        ? AuditTrailEventType.AutomaticWebExportStarted
+                        : AuditTrailEventType.AutomaticWebExportStopped;
                     break;
                 case ExecutedJobTypes.CertificationExport:
                     job = DataBaseLayer.GetAutomaticJobById<AutomaticCertificationExportJob>(entry.Id);
                     eventType = entry.Activ
-                    ? AuditTrailEventType.CertificationExportJobActiv
-                    : AuditTrailEventType.CertificationExportJobInactiv;
+                    ? AuditTrailEventType.AutomaticCertificationExportStarted
+                    : AuditTrailEventType.AutomaticCertificationExportStopped;
                     break;
             }
 
@@ -861,15 +861,15 @@ namespace Jalvirio.Fdm.Plugin.AutomaticPlugin.Wizard
             {
                 case ExecutedJobTypes.BinaryExport:
                     job = DataBaseLayer.GetAutomaticJobById<AutomaticBinaryExportJob>(entry.Id);
-                    eventType = AuditTrailEventType.BinaryExportJobDelete;
+                    eventType = AuditTrailEventType.AutomaticBinaryExportDeleted;
                     break;
                 case ExecutedJobTypes.DeleteValues:
                     job = DataBaseLayer.GetAutomaticJobById<AutomaticDeleteValuesJob>(entry.Id);
-                    eventType = AuditTrailEventType.DeleteValuesJobDelete;
+                    eventType = AuditTrailEventType.AutomaticDeleteValuesDeleted;
                     break;
                 case ExecutedJobTypes.PdfExport:
                     job = DataBaseLayer.GetAutomaticJobById<AutomaticPdfExportJob>(entry.Id);
-                    eventType = AuditTrailEventType.ObjektPdfExportJobDelete;
+                    eventType = AuditTrailEventType.AutomaticPdfExportDeleted;
                     break;
                 case ExecutedJobTypes.MultiTemplatePdfExport:
                     job = DataBaseLayer.GetAutomaticJobById<AutomaticMultiTemplatePdfExportJob>(entry.Id);
@@ -877,28 +877,28 @@ namespace Jalvirio.Fdm.Plugin.AutomaticPlugin.Wizard
                     break;
                 case ExecutedJobTypes.PrintTemplate:
                     job = DataBaseLayer.GetAutomaticJobById<AutomaticPrintJob>(entry.Id);
-                    eventType = AuditTrailEventType.PrintTemplateJobDelete;
+                    eventType = AuditTrailEventType.AutomaticPrintDeleted;
                     break;
                 case ExecutedJobTypes.ReadValues:
                     job = DataBaseLayer.GetAutomaticJobById<AutomaticReadJob>(entry.Id);
-                    eventType = AuditTrailEventType.ReadValuesJobDelete;
+                    eventType = AuditTrailEventType.AutomaticReadOutDeleted;
                     break;
-                case ExecutedJobTypes.TimeSynchronize:
+                case ExecutedJobTypes.TimeSync:
                     job = DataBaseLayer.GetAutomaticJobById<AutomaticTimeSynchronizeJob>(entry.Id);
-                    eventType = AuditTrailEventType.TimeSynchronizeJobDelete;
+                    eventType = AuditTrailEventType.AutomaticTimeSyncDeleted;
                     break;
                 case ExecutedJobTypes.ExcelExport:
                     job = DataBaseLayer.GetAutomaticJobById<AutomaticExcelExportJob>(entry.Id);
-                    eventType = AuditTrailEventType.ExcelExportJobDelete;
+                    eventType = AuditTrailEventType.AutomaticExcelCsvExportDeleted;
                     break;
                 case ExecutedJobTypes.WebExport:
                     job = DataBaseLayer.GetAutomaticJobById<AutomaticWebExportJob>(entry.Id);
-                    eventType = AuditTrailEventType.WebExportJobDelete;
+                    eventType = AuditTrailEventType.AutomaticWebExportDeleted;
                     break;
                 case ExecutedJobTypes.CertificationExport:
                 {
                     job = DataBaseLayer.GetAutomaticJobById<AutomaticCertificationExportJob>(entry.Id);
-                    eventType = AuditTrailEventType.CertificationExportJobDelete;
+                    eventType = AuditTrailEventType.AutomaticCertificationExportDeleted;
                     break;
                 }
             }
@@ -926,19 +926,19 @@ namespace Jalvirio.Fdm.Plugin.AutomaticPlugin.Wizard
                 {
                     case ExecutedJobTypes.BinaryExport:
                         job = DataBaseLayer.GetAutomaticJobById<AutomaticBinaryExportJob>(entry.Id);
-                        eventType = AuditTrailEventType.BinaryExportJobHostNameEdit;
+                        eventType = AuditTrailEventType.AutomaticBinaryExportHostChanged;
                         eventArgs = string.Format(ResourcesAutomatic.StrAutomaticHostNameChangeAdditionalDeviceAuditTrailText,
                             entry.TemplateDevice, oldValue, newValue, entry.Id);
                         break;
                     case ExecutedJobTypes.DeleteValues:
                         job = DataBaseLayer.GetAutomaticJobById<AutomaticDeleteValuesJob>(entry.Id);
-                        eventType = AuditTrailEventType.DeleteValuesJobHostNameEdit;
+                        eventType = AuditTrailEventType.AutomaticDeleteValuesHostChanged;
                         eventArgs = string.Format(ResourcesAutomatic.StrAutomaticHostNameChangeAdditionalDeviceAuditTrailText,
                             entry.TemplateDevice, oldValue, newValue, entry.Id);
                         break;
                     case ExecutedJobTypes.PdfExport:
                         job = DataBaseLayer.GetAutomaticJobById<AutomaticPdfExportJob>(entry.Id);
-                        eventType = AuditTrailEventType.ObjektPdfExportJobHostNameEdit;
+                        eventType = AuditTrailEventType.AutomaticPdfExportHostChanged;
                         eventArgs = string.Format(ResourcesAutomatic.StrAutomaticHostNameChangeAdditionalTemplateAuditTrailText,
                             entry.TemplateDevice, oldValue, newValue, entry.Id);
                         break;
@@ -950,38 +950,38 @@ namespace Jalvirio.Fdm.Plugin.AutomaticPlugin.Wizard
                         break;
                     case ExecutedJobTypes.PrintTemplate:
                         job = DataBaseLayer.GetAutomaticJobById<AutomaticPrintJob>(entry.Id);
-                        eventType = AuditTrailEventType.PrintTemplateJobHostNameEdit;
+                        eventType = AuditTrailEventType.AutomaticPrintHostChanged;
                         eventArgs = string.Format(ResourcesAutomatic.StrAutomaticHostNameChangeAdditionalTemplateAuditTrailText,
                             entry.TemplateDevice, oldValue, newValue, entry.Id);
                         break;
                     case ExecutedJobTypes.ReadValues:
                         job = DataBaseLayer.GetAutomaticJobById<AutomaticReadJob>(entry.Id);
-                        eventType = AuditTrailEventType.ReadValuesJobHostNameEdit;
+                        eventType = AuditTrailEventType.AutomaticReadOutHostChanged;
                         eventArgs = string.Format(ResourcesAutomatic.StrAutomaticHostNameChangeAdditionalDeviceAuditTrailText,
                             entry.TemplateDevice, oldValue, newValue, entry.Id);
                         break;
-                    case ExecutedJobTypes.TimeSynchronize:
+                    case ExecutedJobTypes.TimeSync:
                         job = DataBaseLayer.GetAutomaticJobById<AutomaticTimeSynchronizeJob>(entry.Id);
-                        eventType = AuditTrailEventType.TimeSynchronizeJobHostNameEdit;
+                        eventType = AuditTrailEventType.AutomaticTimeSyncHostChanged;
                         eventArgs = string.Format(ResourcesAutomatic.StrAutomaticHostNameChangeAdditionalDeviceAuditTrailText,
                             entry.TemplateDevice, oldValue, newValue, entry.Id);
                         break;
                     case ExecutedJobTypes.ExcelExport:
                         job = DataBaseLayer.GetAutomaticJobById<AutomaticExcelExportJob>(entry.Id);
-                        eventType = AuditTrailEventType.ExcelExportJobHostNameEdit;
+                        eventType = AuditTrailEventType.AutomaticExcelCsvExportHostChanged;
                         eventArgs = string.Format(ResourcesAutomatic.StrAutomaticHostNameChangeAdditionalTemplateAuditTrailText,
                             entry.TemplateDevice, oldValue, newValue, entry.Id);
                         break;
                     case ExecutedJobTypes.WebExport:
                         job = DataBaseLayer.GetAutomaticJobById<AutomaticWebExportJob>(entry.Id);
-                        eventType = AuditTrailEventType.WebExportJobHostNameEdit;
+                        eventType = AuditTrailEventType.AutomaticWebExportHostChanged;
                         eventArgs = string.Format(ResourcesAutomatic.StrAutomaticHostNameChangeAdditionalTemplateAuditTrailText,
                             entry.TemplateDevice, oldValue, newValue, entry.Id);
                         break;
                     case ExecutedJobTypes.CertificationExport:
                     {
                         job = DataBaseLayer.GetAutomaticJobById<AutomaticCertificationExportJob>(entry.Id);
-                        eventType = AuditTrailEventType.CertificationExportJobHostNameEdit;
+                        eventType = AuditTrailEventType.AutomaticCertificationExportHostChanged;
                         eventArgs = string.Format(ResourcesAutomatic.StrAutomaticHostNameChangeAdditionalDeviceAuditTrailText,
                             entry.TemplateDevice, oldValue, newValue, entry.Id);
                         break;
@@ -1035,12 +1035,12 @@ namespace Jalvirio.Fdm.Plugin.AutomaticPlugin.Wizard
 
         private bool IsStartStopAccessAllowed
         {
-            get { return WizardState.AccessControlService.IsAllowed(PermissionType.AutomaticStartStopAccess); }
+            get { return WizardState.AccessControlService.IsAllowed(PermissionType.AutomaticStartStopActions); }
         }
 
         private bool IsModificationAllowed
         {
-            get { return WizardState.AccessControlService.IsAllowed(PermissionType.AutomaticModification); }
+            get { return WizardState.AccessControlService.IsAllowed(PermissionType.AutomaticModifyActions); }
         }
 
         private enum ColumnKeys

@@ -73,12 +73,12 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
                         _wizardState.OptionService.AddToBinaryExportFileHistory(fullFilePath);
                         break;
 
-                    case FileFormatType.Excel:
+                    case FileFormatType.Excel2003:
                         _wizardState.OptionService.AddToExcelExportFileHistory(fullFilePath);
                         break;
 
                     case FileFormatType.CsvTechnical:
-                    case FileFormatType.CsvEnergyMonitoring:
+                    case FileFormatType.CSVEnergyMonitoring:
                         _wizardState.OptionService.AddToCsvExportFileHistory(fullFilePath);
                         break;
                 }
@@ -126,13 +126,13 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
                     ExportToBinary();
                     break;
 
-                case FileFormatType.Excel:
+                case FileFormatType.Excel2003:
                     ExportToXls();
                     break;
 
                 case FileFormatType.CsvTechnical:
-                case FileFormatType.CsvEnergyMonitoring:
-                    ExportToCsv(_wizardState.FileType == FileFormatType.CsvEnergyMonitoring);
+                case FileFormatType.CSVEnergyMonitoring:
+                    ExportToCsv(_wizardState.FileType == FileFormatType.CSVEnergyMonitoring);
                     break;
             }
         }
@@ -189,7 +189,7 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
 
             ReportFailedCallback(new ActivityResultInfo(
                 Resources.Str_CompletedErrors,
-                ActivityResultState.Failed
+                ActivityResultState.Error
             ));
         }
 
@@ -205,13 +205,13 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
             {
                 switch (_wizardState.FileType)
                 {
-                    case FileFormatType.Excel:
+                    case FileFormatType.Excel2003:
                         this.ExportToXls();
                         break;
 
                     case FileFormatType.CsvTechnical:
-                    case FileFormatType.CsvEnergyMonitoring:
-                        ExportToCsv(_wizardState.FileType == FileFormatType.CsvEnergyMonitoring);
+                    case FileFormatType.CSVEnergyMonitoring:
+                        ExportToCsv(_wizardState.FileType == FileFormatType.CSVEnergyMonitoring);
                         break;
                 }
             }
@@ -225,31 +225,31 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
                 _exportJobState = null;
 
                 bool deleteCompleted = true;
-                if (args.ResultState == ActivityResultState.Succeeded && args.ResultInfo != ResultInfo.Cancelled)
+                if (args.ResultState == ActivityResultState.Success && args.ResultInfo != ResultInfo.Canceled)
                 {
                     deleteCompleted = DeleteDevice();
                 }
 
                 if (!deleteCompleted)
                 {
-                    var resultInfo = new ActivityResultInfo(Resources.Str_DeleteNotSuccessful, ActivityResultState.Succeeded);
+                    var resultInfo = new ActivityResultInfo(Resources.Str_DeleteNotSuccessful, ActivityResultState.Success);
                     this.ReportCompletedCallback(resultInfo);
                     return;
                 }
 
-                if (args.ResultState == ActivityResultState.Succeeded && args.ResultInfo == ResultInfo.Cancelled)
+                if (args.ResultState == ActivityResultState.Success && args.ResultInfo == ResultInfo.Canceled)
                 {
                     var activityResultInfo = new ActivityResultInfo(Resources.Str_Canceled, ActivityResultState.Cancelled);
                     this.ReportCompletedCallback(activityResultInfo);
                     return;
                 }
-                if (args.ResultInfo == ResultInfo.ManipulatedValuesDetected)
+                if (args.ResultInfo == ResultInfo.ManipulatedDataDetected)
                 {
-                    var manipulatedValuesInfo = new ActivityResultInfo(Resources.Str_ManipulatedDataDetected, ActivityResultState.Failed);
+                    var manipulatedValuesInfo = new ActivityResultInfo(Resources.Str_ManipulatedDataDetected, ActivityResultState.Error);
                     this.ReportCompletedCallback(manipulatedValuesInfo);
                     return;
                 }
-                if (args.ResultState == ActivityResultState.Succeeded)
+                if (args.ResultState == ActivityResultState.Success)
                 {
                     string filePath = Path.Combine(_wizardState.FilePath, _wizardState.FileName);
                     string message = string.Format(
@@ -257,7 +257,7 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
                         Resources.Str_CompletedSuccess,
                         filePath
                     );
-                    var resultInfo = new ActivityResultInfo(message, ActivityResultState.Succeeded);
+                    var resultInfo = new ActivityResultInfo(message, ActivityResultState.Success);
                     this.ReportCompletedCallback(resultInfo);
                     return;
                 }
@@ -269,7 +269,7 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
                     return;
                 }
 
-                var resultInfo2 = new ActivityResultInfo(Resources.Str_CompletedErrors, ActivityResultState.Failed);
+                var resultInfo2 = new ActivityResultInfo(Resources.Str_CompletedErrors, ActivityResultState.Error);
                 this.ReportCompletedCallback(resultInfo2);
                 return;
             }
@@ -544,7 +544,7 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
                 if (_wizardState.TemplateAction == TemplateAction.New)
                 {
                     ITemplateNode parent = _wizardState.TemplateNode;
-                    if (parent == null || parent.NodeType == TemplateNodeType.Root)
+                    if (parent == null || parent.NodeType == TemplateNodeType.RootNode)
                     {
                         _logger.Fatal("Invalid template node");
                         return null;

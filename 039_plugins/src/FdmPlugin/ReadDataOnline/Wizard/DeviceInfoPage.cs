@@ -72,7 +72,7 @@ namespace Jalvirio.Fdm.Plugin.ReadDataOnline.Wizard
             if (_wizardState.DeviceMemorySource != null)
             {
                 var deviceMemorySource = _wizardState.DeviceMemorySource.Value;
-                var isDeviceMemoryCardMode = deviceMemorySource == DeviceMemorySource.DeviceMemoryCard;
+                var isDeviceMemoryCardMode = deviceMemorySource == DeviceMemorySource.MemoryCardInDevice;
                 _memoryCardContentControl.Visible = isDeviceMemoryCardMode;
                 
                 // initialize with null so no nodes gets pre-selected, we don't want to read the content yet
@@ -106,7 +106,7 @@ namespace Jalvirio.Fdm.Plugin.ReadDataOnline.Wizard
 
                 if (_wizardState.DeviceMemorySource != null)
                 {
-                    if (_wizardState.DeviceMemorySource.Value == DeviceMemorySource.DeviceMemoryCard)
+                    if (_wizardState.DeviceMemorySource.Value == DeviceMemorySource.MemoryCardInDevice)
                     {
                         _wizardState.ClearMemoryCardFiles();
 
@@ -156,25 +156,25 @@ namespace Jalvirio.Fdm.Plugin.ReadDataOnline.Wizard
 
             switch(args.Status)
             {
-                case ReadDeviceInfoStatus.InvalidSettings:
+                case ReadDeviceInfoStatus.InvalidConnectionSettings:
                     _errorDeviceInformation = string.IsNullOrEmpty(args.ErrorMessage) ? Resources.Str_InvalidSettings : args.ErrorMessage;
                     UpdateErrorLabel();
                     ClearDeviceInformationLabel();
                     break;
 
-                case ReadDeviceInfoStatus.DeviceNotFound:
+                case ReadDeviceInfoStatus.NoDeviceFound:
                     _errorDeviceInformation = string.IsNullOrEmpty(args.ErrorMessage) ? Resources.Str_DeviceNotFound : args.ErrorMessage;
                     UpdateErrorLabel();
                     ClearDeviceInformationLabel();
                     break;
 
-                case ReadDeviceInfoStatus.StatusCanceled:
+                case ReadDeviceInfoStatus.Canceled:
                     _errorDeviceInformation = string.IsNullOrEmpty(args.ErrorMessage) ? Resources.Str_Canceled : args.ErrorMessage;
                     UpdateErrorLabel();
                     ClearDeviceInformationLabel();
                     break;
 
-                case ReadDeviceInfoStatus.StatusOtherError:
+                case ReadDeviceInfoStatus.Error:
                     _errorDeviceInformation = string.IsNullOrEmpty(args.ErrorMessage) ? Resources.Str_ReadError : args.ErrorMessage;
                     UpdateErrorLabel();
                     ClearDeviceInformationLabel();
@@ -257,7 +257,7 @@ namespace Jalvirio.Fdm.Plugin.ReadDataOnline.Wizard
                 return;
             }
 
-            if (args.State == DeviceDetectionState.LicenseError)
+            if (args.State == DeviceDetectionState.LicenseViolation)
             {
                 m_errorInfoLabel.Text = Resources.Str_DeviceOnlySupportedInProfessionalVersionMBox;
                 m_errorInfoLabel.ForeColor = System.Drawing.Color.Red;
@@ -278,11 +278,11 @@ namespace Jalvirio.Fdm.Plugin.ReadDataOnline.Wizard
             _memoryCardReadoutInProgress = false;
             switch (args.ErrorCode)
             {
-                case MemoryCardReadErrorCode.NotLockedError:
+                case MemoryCardReadErrorCode.SdCardNotLocked:
                     _errorMemoryCard = DocumentationResources.Str_ErrorSdCardNotLocked;
                     break;
 
-                case MemoryCardReadErrorCode.CardNotFoundError:
+                case MemoryCardReadErrorCode.SdCardNotAvailableOrReady:
                     _errorMemoryCard = DocumentationResources.Str_ErrorSdCardNotFound;
                     break;
 

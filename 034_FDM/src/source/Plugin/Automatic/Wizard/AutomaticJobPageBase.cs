@@ -14,7 +14,6 @@ namespace Jalvirio.Fdm.Plugin.AutomaticPlugin.Wizard
     using Jalvirio.Fdm.Common.Resources.Automatic;
     using Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic;
     using Jalvirio.Shared.Logging;
-    using Jalvirio.Shared.Utils.EqualityComparers;
 
     public class AutomaticJobPageBase : UserControl, IWizardPage, IAutomaticLastPage, IAutomaticClosePage
     {
@@ -68,12 +67,12 @@ namespace Jalvirio.Fdm.Plugin.AutomaticPlugin.Wizard
 
         protected bool IsModifyAccessAllowed
         {
-            get { return WizardState.AccessControlService.IsAllowed(PermissionType.AutomaticModify); }
+            get { return WizardState.AccessControlService.IsAllowed(PermissionType.AutomaticModifyActions); }
         }
 
         protected bool IsStartStopAccessAllowed
         {
-            get { return WizardState.AccessControlService.IsAllowed(PermissionType.AutomaticStartStop); }
+            get { return WizardState.AccessControlService.IsAllowed(PermissionType.AutomaticStartStopActions); }
         }
 
         protected bool IsAccessLicensed

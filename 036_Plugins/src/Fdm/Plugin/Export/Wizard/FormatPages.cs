@@ -83,7 +83,7 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
         public void Activate(ICollection<IDefaultButton> defaultButtons, bool goForward)
         {
             if (!goForward &&
-                _wizardState.FileType == FileFormatType.BIN)
+                _wizardState.FileType == FileFormatType.Binary)
             {
                 // if we come back from the selection page we need to clear the
                 // selected devices since the user may selected a different device type
@@ -131,21 +131,21 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
                 bool hasPermission = false;
                 switch (fileType)
                 {
-                    case FileFormatType.BIN:
+                    case FileFormatType.Binary:
                         {
-                            hasPermission = _accessControlService.RequestFdaPermission(PermissionType.AppExportBinary);
+                            hasPermission = _accessControlService.RequestFdaPermission(PermissionType.ExportBinaryData);
                             break;
                         }
-                    case FileFormatType.XLS:
+                    case FileFormatType.Excel2003:
                     case FileFormatType.CSV:
                     case FileFormatType.CSVEnergyMonitoring:
                         {
-                            hasPermission = _accessControlService.RequestFdaPermission(PermissionType.AppExportExcel);
+                            hasPermission = _accessControlService.RequestFdaPermission(PermissionType.ExportExcelCsvData);
                             break;
                         }
                     case FileFormatType.TTSET:
                         {
-                            hasPermission = _accessControlService.RequestFdaPermission(PermissionType.AppExportSettings);
+                            hasPermission = _accessControlService.RequestFdaPermission(PermissionType.ExportSettings);
                             break;
                         }
                 }
@@ -183,16 +183,16 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
             _fileType.Items.Clear();
 
             // check permissions for each type
-            if (_accessControlService.IsAllowed(PermissionType.AppExportBinary))
+            if (_accessControlService.IsAllowed(PermissionType.ExportBinaryData))
             {
                 // add binary files
-                AddFileType(FileFormatType.BIN, Resources.Str_BinaryFiles);
+                AddFileType(FileFormatType.Binary, Resources.Str_BinaryFiles);
             }
 
-            if (_accessControlService.IsAllowed(PermissionType.AppExportExcel))
+            if (_accessControlService.IsAllowed(PermissionType.ExportExcelCsvData))
             {
                 // add EXCEL files
-                AddFileType(FileFormatType.XLS, Resources.Str_ExcelFiles);
+                AddFileType(FileFormatType.Excel2003, Resources.Str_ExcelFiles);
 
                 // add CSV files
                 AddFileType(FileFormatType.CSV, Resources.Str_CSVFiles);
@@ -205,7 +205,7 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
                 }
             }
 
-            if (_accessControlService.IsAllowed(PermissionType.AppExportSettings))
+            if (_accessControlService.IsAllowed(PermissionType.ExportSettings))
             {
                 // add settings files
                 AddFileType(FileFormatType.TTSET, Resources.Str_SettingsFiles);

@@ -169,7 +169,7 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
         {
             get
             {
-                if (wizardState.FileType != FileFormatType.BinaryFile)
+                if (wizardState.FileType != FileFormatType.Binary)
                 {
                     return 
                         String.Format(CultureInfo.InvariantCulture, Str.Str_Title_CommonSteps, 7, 8) + Str.Str_Title_Automatic;

@@ -150,7 +150,7 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
                         CultureInfo.InvariantCulture,
                         Resources.Str_CompletedSuccess,
                         _fileName);
-                    _activity.OnCompleted(new ActivityResultInfo(message, ActivityResultState.Successfull));
+                    _activity.OnCompleted(new ActivityResultInfo(message, ActivityResultState.Success));
                     return;
                 }
 
@@ -168,7 +168,7 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
                     return;
                 }
 
-                _activity.OnCompleted(new ActivityResultInfo(stringBuilder.ToString(), ActivityResultState.Failed));
+                _activity.OnCompleted(new ActivityResultInfo(stringBuilder.ToString(), ActivityResultState.Error));
             }
 
             public void OnProgress(byte progress, string informationText)

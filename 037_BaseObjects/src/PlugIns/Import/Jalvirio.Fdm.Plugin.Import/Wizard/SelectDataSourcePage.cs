@@ -94,28 +94,28 @@ namespace Jalvirio.Fdm.Plugin.Import.Wizard
                         if (_isBinaryFileAllowed)
                         {
                             isValid = _accessControlService.RequestFdaPermission(PermissionType.FdmBinaryFileImportAccess);
-                            _wizardState.FileType = Common.Interfaces.Enums.FileFormatType.BinaryFile;
+                            _wizardState.FileType = Common.Interfaces.Enums.FileFormatType.Binary;
                         }
                         break;
                     case FILE_EXTENSION_XLS:
                         if (_isExcelCsvFileAllowed)
                         {
                             isValid = _accessControlService.RequestFdaPermission(PermissionType.CsvFileImportAccess);
-                            _wizardState.FileType = Common.Interfaces.Enums.FileFormatType.ExcelFile;
+                            _wizardState.FileType = Common.Interfaces.Enums.FileFormatType.Excel2003;
                         }
                         break;
                     case FILE_EXTENSION_CSV:
                         if (_isExcelCsvFileAllowed)
                         {
                             isValid = _accessControlService.RequestFdaPermission(PermissionType.CsvFileImportAccess);
-                            _wizardState.FileType = Common.Interfaces.Enums.FileFormatType.CsvFile;
+                            _wizardState.FileType = Common.Interfaces.Enums.FileFormatType.CSV;
                         }
                         break;
                     case FILE_EXTENSION_RSD:
                         if (_isBinaryFileAllowed)
                         {
                             isValid = _accessControlService.RequestFdaPermission(PermissionType.FdmBinaryFileImportAccess);
-                            _wizardState.FileType = Common.Interfaces.Enums.FileFormatType.RsdBinaryFile;
+                            _wizardState.FileType = Common.Interfaces.Enums.FileFormatType.Rsd;
                         }
                         break;
                     case FILE_EXTENSION_SETTINGS:
@@ -125,7 +125,7 @@ namespace Jalvirio.Fdm.Plugin.Import.Wizard
                             break;
                         }
                         isValid = _accessControlService.RequestFdaPermission(PermissionType.FdaBinaryFileImportAccess);
-                        _wizardState.FileType = Common.Interfaces.Enums.FileFormatType.SettingsFile;
+                        _wizardState.FileType = Common.Interfaces.Enums.FileFormatType.Settings;
                         break;
                 }
 

@@ -481,7 +481,7 @@ namespace Jalvirio.Fdm.Plugin.ReadDataOnline.Wizard
                     }
 
                     break;
-                case RecordStateType.Cancel:
+                case RecordStateType.Canceled:
                     this.m_statusLabel.Text = Common.Resources.DataManagement.Resources.Str_Canceled;
                     this.m_statusLabel.ForeColor = Color.Orange;
                     this.UpdateNavigationButtons(false, false, true);
@@ -695,7 +695,7 @@ namespace Jalvirio.Fdm.Plugin.ReadDataOnline.Wizard
                 foreach (ReadDataDeviceInformation deviceInfo in this._deviceInformation)
                 {
                     // Device status = no rights to create a new device in project
-                    if (deviceInfo.DeviceStatus == CreateDeviceStatus.NoAccessRights)
+                    if (deviceInfo.DeviceStatus == CreateDeviceStatus.ErrorNoRightsToCreateNewDevice)
                     {
                         return true;
                     }
@@ -718,7 +718,7 @@ namespace Jalvirio.Fdm.Plugin.ReadDataOnline.Wizard
 
                 foreach (ReadDataDeviceInformation deviceInformation in this._deviceInformation)
                 {
-                    if (deviceInformation.DeviceStatus == CreateDeviceStatus.NewDevice
+                    if (deviceInformation.DeviceStatus == CreateDeviceStatus.NewDeviceCreated
                         && deviceInformation.DevicePlantNode != null)
                     {
                         if (counter > 0)
@@ -1079,7 +1079,7 @@ namespace Jalvirio.Fdm.Plugin.ReadDataOnline.Wizard
                 return;
             }
 
-            if (this._errorsOccuredDuringImport == RecordStateType.Cancel)
+            if (this._errorsOccuredDuringImport == RecordStateType.Canceled)
             {
                 return;
             }
