@@ -107,7 +107,7 @@ namespace Jalvirio.Fdm.Plugin.ReadDataOnline
 
     private void AddTaskPaneEntries()
     {
-      var group = m_host.WindowManager.GetTaskPaneGroup(TaskPaneGroup.Import);
+      var group = m_host.WindowManager.GetTaskPaneGroup(TaskPaneGroup.ReadOut);
 
       if (!group.Items.Exists(ItemKey))
       {
@@ -121,19 +121,19 @@ namespace Jalvirio.Fdm.Plugin.ReadDataOnline
 
     private void RemoveTaskpaneEntries()
     {
-      if (!m_host.WindowManager.ExistsTaskPaneGroup(TaskPaneGroup.Import))
+      if (!m_host.WindowManager.ExistsTaskPaneGroup(TaskPaneGroup.ReadOut))
       {
         return;
       }
 
-      var group = m_host.WindowManager.GetTaskPaneGroup(TaskPaneGroup.Import);
+      var group = m_host.WindowManager.GetTaskPaneGroup(TaskPaneGroup.ReadOut);
       if (group.Items.Exists(ItemKey))
       {
         var setupItem = group.Items[ItemKey];
         group.Items.Remove(setupItem);
       }
 
-      m_host.WindowManager.RemoveTaskPaneGroup(TaskPaneGroup.Import);
+      m_host.WindowManager.RemoveTaskPaneGroup(TaskPaneGroup.ReadOut);
     }
   }
 

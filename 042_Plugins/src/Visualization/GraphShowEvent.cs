@@ -197,7 +197,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard {
 
             AdditionalEventColumns additionalEventColumns = _visuWizardState.EventDataManager.AdditionalColumns;
 
-            if ((additionalEventColumns & AdditionalEventColumns.UserName) == AdditionalEventColumns.UserName) {
+            if ((additionalEventColumns & AdditionalEventColumns.UserInformation) == AdditionalEventColumns.UserInformation) {
                UltraGridCell userNameCell = e.Row.Cells[TABLE_EVENT_USERNAME];
                userNameCell.Appearance = m_EventGrid.DisplayLayout.Appearances["DeviceEventAdditionalHour"];
                userNameCell.ToolTipText = Resources.Str_AdditionalHour;
@@ -211,25 +211,25 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard {
             textCell.Appearance = m_EventGrid.DisplayLayout.Appearances["DeviceEventAdditionalHour"];
             textCell.ToolTipText = Resources.Str_AdditionalHour;
 
-            if ((additionalEventColumns & AdditionalEventColumns.RainWater_RecordStart) == AdditionalEventColumns.RainWater_RecordStart) {
+            if ((additionalEventColumns & AdditionalEventColumns.RainWaterStartTime) == AdditionalEventColumns.RainWaterStartTime) {
                UltraGridCell userNameCell = e.Row.Cells[TABLE_RAIN_WATER_RECORD_START];
                userNameCell.Appearance = m_EventGrid.DisplayLayout.Appearances["DeviceEventAdditionalHour"];
                userNameCell.ToolTipText = Resources.Str_AdditionalHour;
             }
 
-            if ((additionalEventColumns & AdditionalEventColumns.RainWater_Duration) == AdditionalEventColumns.RainWater_Duration) {
+            if ((additionalEventColumns & AdditionalEventColumns.RainWaterDuration) == AdditionalEventColumns.RainWaterDuration) {
                UltraGridCell userNameCell = e.Row.Cells[TABLE_RAIN_WATER_DURATION];
                userNameCell.Appearance = m_EventGrid.DisplayLayout.Appearances["DeviceEventAdditionalHour"];
                userNameCell.ToolTipText = Resources.Str_AdditionalHour;
             }
 
-            if ((additionalEventColumns & AdditionalEventColumns.RainWater_Maximum) == AdditionalEventColumns.RainWater_Maximum) {
+            if ((additionalEventColumns & AdditionalEventColumns.RainWaterMaxValue) == AdditionalEventColumns.RainWaterMaxValue) {
                UltraGridCell userNameCell = e.Row.Cells[TABLE_RAIN_WATER_MAXIMUM];
                userNameCell.Appearance = m_EventGrid.DisplayLayout.Appearances["DeviceEventAdditionalHour"];
                userNameCell.ToolTipText = Resources.Str_AdditionalHour;
             }
 
-            if ((additionalEventColumns & AdditionalEventColumns.RainWater_Quantity) == AdditionalEventColumns.RainWater_Quantity) {
+            if ((additionalEventColumns & AdditionalEventColumns.RainWaterQuantity) == AdditionalEventColumns.RainWaterQuantity) {
                UltraGridCell userNameCell = e.Row.Cells[TABLE_RAIN_WATER_QUANTITY];
                userNameCell.Appearance = m_EventGrid.DisplayLayout.Appearances["DeviceEventAdditionalHour"];
                userNameCell.ToolTipText = Resources.Str_AdditionalHour;
@@ -344,19 +344,19 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard {
          Int32 index = 0;
          foreach (EventBinding2 eventItem in events) {
             Int32 columnSize = 7;
-            if ((dataManager.AdditionalColumns & AdditionalEventColumns.UserName) == AdditionalEventColumns.UserName) {
+            if ((dataManager.AdditionalColumns & AdditionalEventColumns.UserInformation) == AdditionalEventColumns.UserInformation) {
                ++columnSize;
             }
-            if ((dataManager.AdditionalColumns & AdditionalEventColumns.RainWater_RecordStart) == AdditionalEventColumns.RainWater_RecordStart) {
+            if ((dataManager.AdditionalColumns & AdditionalEventColumns.RainWaterStartTime) == AdditionalEventColumns.RainWaterStartTime) {
                ++columnSize;
             }
-            if ((dataManager.AdditionalColumns & AdditionalEventColumns.RainWater_Duration) == AdditionalEventColumns.RainWater_Duration) {
+            if ((dataManager.AdditionalColumns & AdditionalEventColumns.RainWaterDuration) == AdditionalEventColumns.RainWaterDuration) {
                ++columnSize;
             }
-            if ((dataManager.AdditionalColumns & AdditionalEventColumns.RainWater_Maximum) == AdditionalEventColumns.RainWater_Maximum) {
+            if ((dataManager.AdditionalColumns & AdditionalEventColumns.RainWaterMaxValue) == AdditionalEventColumns.RainWaterMaxValue) {
                ++columnSize;
             }
-            if ((dataManager.AdditionalColumns & AdditionalEventColumns.RainWater_Quantity) == AdditionalEventColumns.RainWater_Quantity) {
+            if ((dataManager.AdditionalColumns & AdditionalEventColumns.RainWaterQuantity) == AdditionalEventColumns.RainWaterQuantity) {
                ++columnSize;
             }
 
@@ -373,7 +373,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard {
             columnValues[i++] = eventItem.TimeStamp.TimeStamp;
             columnValues[i++] = eventItem.DeviceName;
 
-            if ((dataManager.AdditionalColumns & AdditionalEventColumns.UserName) == AdditionalEventColumns.UserName) {
+            if ((dataManager.AdditionalColumns & AdditionalEventColumns.UserInformation) == AdditionalEventColumns.UserInformation) {
                columnValues[i++] = eventItem.UserName ?? String.Empty;
             }
 
@@ -383,21 +383,21 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard {
             IAdditionalEventInfo additionalEventInfo = eventItem.RainWaterInformation;
             // Rain-Water
 
-            if ((dataManager.AdditionalColumns & AdditionalEventColumns.RainWater_RecordStart) == AdditionalEventColumns.RainWater_RecordStart) {
+            if ((dataManager.AdditionalColumns & AdditionalEventColumns.RainWaterStartTime) == AdditionalEventColumns.RainWaterStartTime) {
                if (!ReferenceEquals(additionalEventInfo, null) && additionalEventInfo.IsStartTimeAvailable) {
                   columnValues[i++] = DateTimeFormatter.DateTimeFullString(additionalEventInfo.StartTime);
                } else {
                   columnValues[i++] = String.Empty;
                }
             }
-            if ((dataManager.AdditionalColumns & AdditionalEventColumns.RainWater_Duration) == AdditionalEventColumns.RainWater_Duration) {
+            if ((dataManager.AdditionalColumns & AdditionalEventColumns.RainWaterDuration) == AdditionalEventColumns.RainWaterDuration) {
                if (!ReferenceEquals(additionalEventInfo, null) && additionalEventInfo.IsDurationAvailable) {
                   columnValues[i++] = DateTimeFormatter.OperationalHoursString(additionalEventInfo.Duration, TimeFormatTypes.HoursMinutesLeadingZeros);
                } else {
                   columnValues[i++] = String.Empty;
                }
             }
-            if ((dataManager.AdditionalColumns & AdditionalEventColumns.RainWater_Maximum) == AdditionalEventColumns.RainWater_Maximum) {
+            if ((dataManager.AdditionalColumns & AdditionalEventColumns.RainWaterMaxValue) == AdditionalEventColumns.RainWaterMaxValue) {
                if (!ReferenceEquals(additionalEventInfo, null) && additionalEventInfo.IsHighValueAvailable) {
                   columnValues[i++] = ColumnFormatter.FormatMeasurement(additionalEventInfo.HighValue,
                                                                  additionalEventInfo.HighValueDimension,
@@ -406,7 +406,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard {
                   columnValues[i++] = String.Empty;
                }
             }
-            if ((dataManager.AdditionalColumns & AdditionalEventColumns.RainWater_Quantity) == AdditionalEventColumns.RainWater_Quantity) {
+            if ((dataManager.AdditionalColumns & AdditionalEventColumns.RainWaterQuantity) == AdditionalEventColumns.RainWaterQuantity) {
                if (!ReferenceEquals(additionalEventInfo, null) && additionalEventInfo.IsAmountAvailable) {
                   Double value = additionalEventInfo.Amount;
                   columnValues[i] = ColumnFormatter.FormatMeasurement(value, additionalEventInfo.AmountDimension,
@@ -460,7 +460,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard {
          dataSourceColumns.Add(TABLE_EVENT_DEVICENAME, typeof(String));
 
          // UserName
-         if ((dataManager.AdditionalColumns & AdditionalEventColumns.UserName) == AdditionalEventColumns.UserName) {
+         if ((dataManager.AdditionalColumns & AdditionalEventColumns.UserInformation) == AdditionalEventColumns.UserInformation) {
             dataSourceColumns.Add(TABLE_EVENT_USERNAME, typeof(String));
          }
 
@@ -472,16 +472,16 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard {
 
          // Rain-Water
 
-         if ((dataManager.AdditionalColumns & AdditionalEventColumns.RainWater_RecordStart) == AdditionalEventColumns.RainWater_RecordStart) {
+         if ((dataManager.AdditionalColumns & AdditionalEventColumns.RainWaterStartTime) == AdditionalEventColumns.RainWaterStartTime) {
             dataSourceColumns.Add(TABLE_RAIN_WATER_RECORD_START, typeof(String));
          }
-         if ((dataManager.AdditionalColumns & AdditionalEventColumns.RainWater_Duration) == AdditionalEventColumns.RainWater_Duration) {
+         if ((dataManager.AdditionalColumns & AdditionalEventColumns.RainWaterDuration) == AdditionalEventColumns.RainWaterDuration) {
             dataSourceColumns.Add(TABLE_RAIN_WATER_DURATION, typeof(String));
          }
-         if ((dataManager.AdditionalColumns & AdditionalEventColumns.RainWater_Maximum) == AdditionalEventColumns.RainWater_Maximum) {
+         if ((dataManager.AdditionalColumns & AdditionalEventColumns.RainWaterMaxValue) == AdditionalEventColumns.RainWaterMaxValue) {
             dataSourceColumns.Add(TABLE_RAIN_WATER_MAXIMUM, typeof(String));
          }
-         if ((dataManager.AdditionalColumns & AdditionalEventColumns.RainWater_Quantity) == AdditionalEventColumns.RainWater_Quantity) {
+         if ((dataManager.AdditionalColumns & AdditionalEventColumns.RainWaterQuantity) == AdditionalEventColumns.RainWaterQuantity) {
             dataSourceColumns.Add(TABLE_RAIN_WATER_QUANTITY, typeof(String));
          }
       }
@@ -524,7 +524,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard {
          column.CellClickAction = CellClickAction.RowSelect;
 
          // UserName
-         if ((dataManager.AdditionalColumns & AdditionalEventColumns.UserName) == AdditionalEventColumns.UserName) {
+         if ((dataManager.AdditionalColumns & AdditionalEventColumns.UserInformation) == AdditionalEventColumns.UserInformation) {
             column = m_EventGrid.DisplayLayout.Bands[0].Columns[TABLE_EVENT_USERNAME];
             column.Header.Caption = Resources.Str_Export_Header_UserName;
             column.Header.VisiblePosition = 3;
@@ -546,7 +546,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard {
 
          // Rain-Water
 
-         if ((dataManager.AdditionalColumns & AdditionalEventColumns.RainWater_RecordStart) == AdditionalEventColumns.RainWater_RecordStart) {
+         if ((dataManager.AdditionalColumns & AdditionalEventColumns.RainWaterStartTime) == AdditionalEventColumns.RainWaterStartTime) {
             column = m_EventGrid.DisplayLayout.Bands[0].Columns[TABLE_RAIN_WATER_RECORD_START];
             column.Header.Caption = Resources.Str_Export_Header_RecordStart;
             column.Header.VisiblePosition = 6;
@@ -556,7 +556,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard {
             column.CellActivation = Activation.NoEdit;
          }
 
-         if ((dataManager.AdditionalColumns & AdditionalEventColumns.RainWater_Duration) == AdditionalEventColumns.RainWater_Duration) {
+         if ((dataManager.AdditionalColumns & AdditionalEventColumns.RainWaterDuration) == AdditionalEventColumns.RainWaterDuration) {
             column = m_EventGrid.DisplayLayout.Bands[0].Columns[TABLE_RAIN_WATER_DURATION];
             column.Header.VisiblePosition = 7;
             column.Header.Caption = Resources.Str_Export_Header_Duration;
@@ -564,7 +564,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard {
             column.CellClickAction = CellClickAction.RowSelect;
          }
 
-         if ((dataManager.AdditionalColumns & AdditionalEventColumns.RainWater_Maximum) == AdditionalEventColumns.RainWater_Maximum) {
+         if ((dataManager.AdditionalColumns & AdditionalEventColumns.RainWaterMaxValue) == AdditionalEventColumns.RainWaterMaxValue) {
             column = m_EventGrid.DisplayLayout.Bands[0].Columns[TABLE_RAIN_WATER_MAXIMUM];
             column.Header.VisiblePosition = 8;
             column.Header.Caption = Resources.Str_Export_Header_Maximum;
@@ -572,7 +572,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard {
             column.CellClickAction = CellClickAction.RowSelect;
          }
 
-         if ((dataManager.AdditionalColumns & AdditionalEventColumns.RainWater_Quantity) == AdditionalEventColumns.RainWater_Quantity) {
+         if ((dataManager.AdditionalColumns & AdditionalEventColumns.RainWaterQuantity) == AdditionalEventColumns.RainWaterQuantity) {
             column = m_EventGrid.DisplayLayout.Bands[0].Columns[TABLE_RAIN_WATER_QUANTITY];
             column.Header.VisiblePosition = 9;
             column.Header.Caption = Resources.Str_Export_Header_Quantity;

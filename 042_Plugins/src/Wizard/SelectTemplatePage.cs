@@ -221,7 +221,6 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
             this.m_templateView.Dock = DockStyle.Fill;
             this.m_templateView.Location = new System.Drawing.Point(0, 0);
             this.m_templateView.Name = "m_templateView";
-            this.m_templateView.SelectedTemplateNode = null;
             this.m_templateView.Size = new System.Drawing.Size(400, 400);
             this.m_templateView.TabIndex = 0;
             // 

@@ -170,4 +170,13 @@ namespace Infragistics.Documents.Reports.Utils
     }
 
     public enum ImageConverters { None, RGB, Gray, Monochrome }
+
+    /// <summary>Unit conversion: screen pixels (96 per inch) to points (72 per inch).</summary>
+    public static class Converter
+    {
+        public static float PixelsToPoints(int pixels)
+        {
+            return pixels * 72f / 96f;
+        }
+    }
 }

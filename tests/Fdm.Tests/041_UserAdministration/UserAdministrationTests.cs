@@ -8,6 +8,9 @@ using Jalvirio.Fdm.Common.Interfaces.AuditTrailService;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
 using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
+using Infragistics.Win.UltraWinDock;
+using Infragistics.Win.UltraWinStatusBar;
+using Infragistics.Win.UltraWinTabbedMdi;
 using Jalvirio.Fdm.Common.SharedUserInterfaces;
 using Jalvirio.Fdm.Plugin.UserAdministration;
 using Jalvirio.Fdm.Plugin.UserAdministration.Model;
@@ -44,6 +47,66 @@ namespace Fdm.Tests.UserAdministration
     {
       Assert.True(MenuEntryShownFor(LicenseType.Demo));
       Assert.False(MenuEntryShownFor(LicenseType.Professional));
+    }
+
+    [Fact]
+    public void TheAdministratorOpensTheUserListFromTheExtrasMenu()
+    {
+      using (var form = new Form())
+      {
+        var toolbars = new UltraToolbarsManager();
+        toolbars.Tools.Add(new TaskPaneTool("TaskPane"));
+        var taskPaneToolbar = new UltraTaskPaneToolbar("TaskPane");
+        toolbars.Toolbars.Add(taskPaneToolbar);
+        taskPaneToolbar.Tools.AddTool("TaskPane");
+        var extras = new PopupMenuTool("Extras");
+        var view = new PopupMenuTool("View");
+        toolbars.Tools.Add(extras);
+        toolbars.Tools.Add(view);
+        var mainMenu = new UltraToolbar("MainMenu");
+        toolbars.Toolbars.Add(mainMenu);
+        mainMenu.Tools.AddTool("Extras");
+        mainMenu.Tools.AddTool("View");
+        var dockManager = new UltraDockManager { HostControl = form };
+        var windowManager = new WindowManager(toolbars, dockManager, new UltraTabbedMdiManager(), new UltraStatusBar(), form);
+        windowManager.Initialize();
+
+        var users = new List<IUser>
+        {
+          new User { DatabaseId = 1, UserId = "admin", RealName = "Ada Admin", AccessRole = UserRoleType.Administrator, Enabled = true },
+          new User { DatabaseId = 2, UserId = "op", RealName = "Otto Operator", AccessRole = UserRoleType.Operator, Enabled = true },
+        };
+        var licensing = new InterfaceFake<ILicensing>().Returns("get_CurrentLicense", LicenseType.Demo).Object;
+        var accessControl = new InterfaceFake<IAccessControlService>()
+          .Returns("IsAllowed", true).Returns("get_Licensing", licensing)
+          .Returns("get_AllUsers", users).Returns("GetUserAccessRights", new List<int>()).Object;
+        var topology = new InterfaceFake<Jalvirio.Fdm.Common.Interfaces.ITopologyService>().Object;
+        var services = new InterfaceFake<Jalvirio.Fdm.Common.Interfaces.IServiceManager>()
+          .Returns("get_AccessControlService", accessControl).Returns("get_TopologyService", topology)
+          .Returns("get_DatabaseService", new InterfaceFake<IDatabaseService>().Object).Object;
+        var host = new InterfaceFake<IPluginHost>()
+          .Returns("get_Services", services).Returns("get_WindowManager", windowManager)
+          .Returns("get_AccessControlService", accessControl)
+          .Returns("get_ToolbarsManager", toolbars).Returns("get_ExtrasMenu", extras).Object;
+
+        new UserAdministrationPlugin().Initialize(host);
+        var button = extras.Tools[0];
+        typeof(ToolBase).GetMethod("OnToolClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(button, null);
+
+        // The window lists the users once it is shown.
+        Control window = dockManager.ControlPanes[0].Control;
+        form.Controls.Add(window);
+        form.Show();
+        var grid = AllControls(window).OfType<SelectUsers>().Single();
+        Assert.Equal(2, grid.UserCount);
+        Assert.Equal("admin", grid.SelectedUser.UserId);
+        Assert.False(button.SharedProps.Enabled);
+      }
+    }
+
+    private static IEnumerable<Control> AllControls(Control control)
+    {
+      return new[] { control }.Concat(control.Controls.OfType<Control>().SelectMany(AllControls));
     }
 
     [Fact]

@@ -24,6 +24,7 @@ using Jalvirio.Fdm.Common.SharedUserInterfaces.Commands;
 
 using Jalvirio.Fdm.Common.BusinessEntities.Automatic;
 
+using Jalvirio.Shared.Application;
 using Jalvirio.Shared.Service;
 
 namespace Jalvirio.Fdm.Plugin.AutomaticPlugin
@@ -231,17 +232,13 @@ namespace Jalvirio.Fdm.Plugin.AutomaticPlugin
             {
                 switch (args.State)
                 {
-                    case StateChangeArgs.ServiceStates.StartPending:
-                    case StateChangeArgs.ServiceStates.StopPending:
-                    case StateChangeArgs.ServiceStates.ContinuePending:
+                    case StateChangeArgs.ServiceStates.Pending:
                         //disables enabling of the plugin while stopping/starting the service
                         m_taskPaneItem.Settings.Enabled = DefaultableBoolean.False;
                         break;
                     case StateChangeArgs.ServiceStates.Stopped:
                     case StateChangeArgs.ServiceStates.Running:
-                    case StateChangeArgs.ServiceStates.Idle:
-                    case StateChangeArgs.ServiceStates.Connected:
-                    case StateChangeArgs.ServiceStates.Busy:
+                    case StateChangeArgs.ServiceStates.Inactiv:
                         //enables enabling of the plugin otherwise
                         m_taskPaneItem.Settings.Enabled = DefaultableBoolean.True;
                         break;

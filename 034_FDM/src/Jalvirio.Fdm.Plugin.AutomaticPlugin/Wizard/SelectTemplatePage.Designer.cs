@@ -77,7 +77,6 @@ namespace Jalvirio.Fdm.Plugin.AutomaticPlugin.Wizard
             this.templateView.Dock = System.Windows.Forms.DockStyle.Fill;
             this.templateView.Location = new System.Drawing.Point(13, 31);
             this.templateView.Name = "templateView";
-            this.templateView.SelectedTemplateNode = null;
             this.templateView.Size = new System.Drawing.Size(820, 426);
             this.templateView.TabIndex = 0;
             // 

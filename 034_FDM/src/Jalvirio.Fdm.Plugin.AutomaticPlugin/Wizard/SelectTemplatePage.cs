@@ -144,7 +144,7 @@ namespace Jalvirio.Fdm.Plugin.AutomaticPlugin.Wizard
         /// <param name="goForward">True, if going forward, false otherwise.</param>
         public void Activate(System.Collections.Generic.ICollection<IDefaultButton> defaultButtons, bool goForward)
         {
-            this.templateView.Initialize(TemplateViewOperationModes.Selection, this.WizardState.TemplateService, this.WizardState.DatabaseService, this.WizardState.AccessControlService);
+            this.templateView.Initialize(TemplateViewOperationModes.Select, this.WizardState.TemplateService, this.WizardState.DatabaseService, this.WizardState.AccessControlService);
             this.templateView.SelectedTemplateNodeChanged += this.SelectedTemplateNodeChanged;
 
             this.FirePageStateChanged(this.IsValid);

@@ -144,7 +144,7 @@ namespace Jalvirio.Fdm.Plugin.AutomaticPlugin.Wizard
 		public override void Activate(ICollection<IDefaultButton> defaultButtons, bool goForward)
 		{
 			base.Activate(defaultButtons, goForward);
-			FirePageStateChanged(allButtonsVisible: true);
+			FirePageStateChanged(allowNext: true);
 		}
 
 		public override string HeaderString

@@ -508,55 +508,55 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
                 return;
             }
             
-            OnlineHelpKey helpKey = OnlineHelpKey.INF_Diag_Measurement_Export;
+            OnlineHelpKey helpKey = OnlineHelpKey.ExportOverview;
 
             if (_currentPage is SelectFormatPage)
             {
-                helpKey = OnlineHelpKey.INF_Diag_Measurement_Export_TypeOfFile;
+                helpKey = OnlineHelpKey.ExportSelectFormat;
             }
             else if (_currentPage is SelectDevicePage)
             {
-                helpKey = OnlineHelpKey.INF_Diag_Measurement_Export_Device;
+                helpKey = OnlineHelpKey.ExportBinarySelectDevice;
             }
             else if (_currentPage is BinarySelectTimeSlotPage)
             {
-                helpKey = OnlineHelpKey.INF_Diag_Measurement_Export_TimeRange;
+                helpKey = OnlineHelpKey.ExportBinarySelectTimeslot;
             }
             else if (_currentPage is SelectFileNameAndSizePage)
             {
-                helpKey = OnlineHelpKey.INF_Diag_Measurement_Export_FileNameSizeExtention;
+                helpKey = OnlineHelpKey.ExportSelectFilename;
             }
             else if (_currentPage is AutomaticBinaryPage)
             {
-                helpKey = OnlineHelpKey.INF_Diag_Measurement_Export_RepeteExport;
+                helpKey = OnlineHelpKey.ExportBinaryConfigureAutomatic;
             }
             else if (_currentPage is ExportingDataPage)
             {
-                helpKey = OnlineHelpKey.INF_Diag_Measurement_Export_ExportingData;
+                helpKey = OnlineHelpKey.ExportShowProgressInfo;
             }
             else if (_currentPage is SelectTemplatePage)
             {
-                helpKey = OnlineHelpKey.INF_Diag_Measurement_Export_ExcelTemplate;
+                helpKey = OnlineHelpKey.ExportSelectTemplate;
             }
             else if (_currentPage is SelectDevicesPage)
             {
-                helpKey = OnlineHelpKey.INF_Diag_Measurement_Export_ExportDevices;
+                helpKey = OnlineHelpKey.ExportSelectDevices;
             }
             else if (_currentPage is SelectChannelsPage)
             {
-                helpKey = OnlineHelpKey.INF_Diag_Measurement_Export_ExportSignals;
+                helpKey = OnlineHelpKey.ExportSelectChannels;
             }
             else if (_currentPage is SelectTimeSlotsPage)
             {
-                helpKey = OnlineHelpKey.INF_Diag_Measurement_Export_ExportTime;
+                helpKey = OnlineHelpKey.ExportSelectTimeslots;
             }
             else if (_currentPage is SelectBatchesPage)
             {
-                helpKey = OnlineHelpKey.INF_Diag_Measurement_Export_SelectBatches;
+                helpKey = OnlineHelpKey.ExportSelectBatches;
             }
             else if (_currentPage is AutomaticExcelPage)
             {
-                helpKey = OnlineHelpKey.INF_Diag_Measurement_Export_RepeteExport;
+                helpKey = OnlineHelpKey.ExportConfigureAutomatic;
             }
 
             Control hostPage = _currentPage.Page;

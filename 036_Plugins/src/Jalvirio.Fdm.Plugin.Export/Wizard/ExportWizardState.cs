@@ -351,7 +351,7 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
 			{
 				foreach (ChildSelection childSel in configSel.SelectedChildren)
 				{
-					if (childSel.DeviceType == DisplayDeviceTypes.BatchCollection)
+					if (childSel.DeviceType == DisplayDeviceTypes.BatchSettings)
 					{
 						return true;
 					}
@@ -442,8 +442,8 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
 			{
 				foreach (ChildSelection measurementChannel in configuration.SelectedChildren)
 				{
-					if ((measurementChannel.DeviceType == DisplayDeviceTypes.Channel) ||
-						(measurementChannel.DeviceType == DisplayDeviceTypes.CompositeChannel))
+					if ((measurementChannel.DeviceType == DisplayDeviceTypes.AnalogChannel) ||
+						(measurementChannel.DeviceType == DisplayDeviceTypes.DigitalChannel))
 					{
 						// Get the range for the reports
 						IMeasurementRangeInfo rangeInfo = DatabaseService.MeasurementDatabaseLayer.GetAvailableReportsRange(configuration.Configuration.DatabaseId, measurementChannel.Channel,

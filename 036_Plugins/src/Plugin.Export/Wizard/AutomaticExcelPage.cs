@@ -7,21 +7,15 @@ using Infragistics.Win.Misc;
 
 using Jalvirio.Fdm.Common.BusinessEntities;
 using Jalvirio.Fdm.Common.BusinessEntities.Automatic;
-using Jalvirio.Fdm.Common.BusinessEntities.Branding;
 using Jalvirio.Fdm.Common.Interfaces;
 using Jalvirio.Fdm.Common.Interfaces.ArchivService;
-using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Branding;
 using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
 using Jalvirio.Fdm.Common.Interfaces.Wizard;
 using Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic;
-using Jalvirio.Fdm.Common.SharedUserInterfaces.Branding;
 using Jalvirio.Fdm.Common.Interfaces.AccessControlService;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Automatic;
-using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Enums;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
-using Jalvirio.Fdm.Common.Interfaces.Automatic;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
-using Jalvirio.Fdm.Common.BusinessEntities.Enums;
 using Jalvirio.Fdm.Common.Interfaces.TemplateService;
 
 namespace Jalvirio.Fdm.Plugin.Export.Wizard {

@@ -265,19 +265,19 @@ namespace Jalvirio.Fdm.Plugin.Import.Wizard
 			{
 				return;
 			}
-			OnlineHelpKey helpKey = OnlineHelpKey.IM_WID_Import;
+			OnlineHelpKey helpKey = OnlineHelpKey.ImportOverview;
 
 			if ( _currentPage is SelectDataSourcePage )
 			{
-				helpKey = OnlineHelpKey.IM_WID_DataSource;
+				helpKey = OnlineHelpKey.ImportSelectDataSource;
 			}
 			else if ( _currentPage is SelectDevicePage )
 			{
-				helpKey = OnlineHelpKey.IM_WID_Device;
+				helpKey = OnlineHelpKey.ImportSelectTopologyNode;
 			}
 			else if ( _currentPage is ImportingDataPage )
 			{
-				helpKey = OnlineHelpKey.IM_WID_Progress;
+				helpKey = OnlineHelpKey.ImportShowProgressInformation;
 			}
 
 			Control wizardPage = _currentPage.Page;

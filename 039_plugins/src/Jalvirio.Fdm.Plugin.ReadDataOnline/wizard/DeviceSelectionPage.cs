@@ -299,12 +299,12 @@ namespace Jalvirio.Fdm.Plugin.ReadDataOnline.Wizard
 		/// </summary>
 		private void OnPlantViewContextMenuClicked(object sender, ReadOutDataEventArgs args)
 		{
-			if (args.MenuEntry == ReadOutDataEntry.MemoryCardButton)
+			if (args.MenuEntry == ReadOutDataEntry.MemoryCard)
 			{
 				this._wizardState.DeviceMemorySource = DeviceMemorySource.OpenWithMemoryCard;
 				this._nextButton.OnButtonClick();
 			}
-			else if (args.MenuEntry == ReadOutDataEntry.NextButton)
+			else if (args.MenuEntry == ReadOutDataEntry.DeviceMemory)
 			{
 				this.OnMemoryCardButtonClick(this, EventArgs.Empty);
 			}

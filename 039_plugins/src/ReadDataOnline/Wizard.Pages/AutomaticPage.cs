@@ -16,6 +16,7 @@ using Jalvirio.Fdm.Common.Interfaces.AccessControlService;
 
 using Jalvirio.Fdm.Common.BusinessEntities;
 using Jalvirio.Fdm.Common.BusinessEntities.Automatic;
+using Jalvirio.Fdm.Common.BusinessEntities.Devices;
 
 namespace Jalvirio.Fdm.Plugin.ReadDataOnline.Wizard
 {
@@ -63,7 +64,7 @@ namespace Jalvirio.Fdm.Plugin.ReadDataOnline.Wizard
 
       if (goForward)
       {
-        var convertedDeviceType = OnlineCommunicationSetting.Convert(wizardState.OnlineCommunicationSetting.DeviceCommunicationType);
+        var convertedDeviceType = DeviceTypeConversion.MapDeviceCommunicationType(wizardState.OnlineCommunicationSetting.DeviceCommunicationType);
 
         timeSyncJobControl.Enabled = IsTimeSyncJobSupported(convertedDeviceType);
 

@@ -121,7 +121,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization
 
     private void AddTaskPaneEntries()
     {
-      UltraExplorerBarGroup group = _host.WindowManager.GetTaskPaneGroup(TaskPaneGroup.ServiceTasks);
+      UltraExplorerBarGroup group = _host.WindowManager.GetTaskPaneGroup(TaskPaneGroup.Visualization);
 
       if (_accessControlService.IsAllowed(PermissionType.CanCreateNewVisualization))
       {
@@ -188,10 +188,10 @@ namespace Jalvirio.Fdm.Plugin.Visualization
 
     private void RemoveTaskpaneEntries()
     {
-      if (!_host.WindowManager.ExistsTaskPaneGroup(TaskPaneGroup.ServiceTasks))
+      if (!_host.WindowManager.ExistsTaskPaneGroup(TaskPaneGroup.Visualization))
         return;
 
-      UltraExplorerBarGroup group = _host.WindowManager.GetTaskPaneGroup(TaskPaneGroup.ServiceTasks);
+      UltraExplorerBarGroup group = _host.WindowManager.GetTaskPaneGroup(TaskPaneGroup.Visualization);
 
       if (group.Items.Exists(NewVisualizationKey))
       {
@@ -213,7 +213,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization
         group.Items.Remove(changeTemplateItem);
       }
 
-      _host.WindowManager.RemoveTaskPaneGroup(TaskPaneGroup.ServiceTasks);
+      _host.WindowManager.RemoveTaskPaneGroup(TaskPaneGroup.Visualization);
     }
 
     private void OnTemplateServiceTemplateSaved(object sender, TemplateInfoEventArgs args)

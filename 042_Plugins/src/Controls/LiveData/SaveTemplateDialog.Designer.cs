@@ -91,7 +91,6 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
             resources.ApplyResources(this.m_templateView, "m_templateView");
             this.m_templateView.IsHelpButtonVisible = true;
             this.m_templateView.Name = "m_templateView";
-            this.m_templateView.SelectedTemplateNode = null;
             // 
             // SaveTemplateDialog
             // 

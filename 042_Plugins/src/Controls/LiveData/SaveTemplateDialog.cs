@@ -31,7 +31,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
 
             InitializeComponent();
 
-            m_templateView.Initialize(TemplateViewOperationModes.All, m_templateService, m_databaseService, m_accessControlService);
+            m_templateView.Initialize(TemplateViewOperationModes.Management, m_templateService, m_databaseService, m_accessControlService);
             m_templateView.SelectedTemplateNodeChanged += OnTemplateViewSelectedTemplateNodeChanged;
             m_templateView.IsHelpButtonVisible = false;
         }
@@ -102,7 +102,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
 
         private void OnSaveTemplateDialogHelpRequested(object sender, HelpEventArgs hlpevent)
         {
-            OnlineHelp.OpenHelp(this, OnlineHelpKey.Wizard_Save_Template);
+            OnlineHelp.OpenHelp(this, OnlineHelpKey.VisualizationSaveTemplate);
             hlpevent.Handled = true;
         }
 

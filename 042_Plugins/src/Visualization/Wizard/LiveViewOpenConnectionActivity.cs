@@ -58,7 +58,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
     public void Cancel()
     {
       _visuWizardState.BeginUnSubscribeFromLiveChannels();
-      ReportInterrupt(Visualization.Resources.LiveViewFindChannelsCanceled);
+      ReportInterrupt(Jalvirio.Fdm.Common.Resources.Visualization.Resources.LiveViewFindChannelsCanceled);
     }
 
     public void Dispose()
@@ -86,7 +86,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
         if (!_liveDataClient.IsConnected)
         {
           ReportProgress(new ActivityProgressInfo(
-            0, Visualization.Resources.OpenConnectionToLiveDataServer, String.Empty));
+            0, Jalvirio.Fdm.Common.Resources.Visualization.Resources.OpenConnectionToLiveDataServer, String.Empty));
 
           IAutomaticDataServerSettings dataServerSettings =
             VisuHelpClass.GetDataServerSettings(_optionService, _databaseService);
@@ -96,7 +96,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
           }
           else
           {
-            ReportInterrupt(Visualization.Resources.StrNoDataServerSettingAvailable);
+            ReportInterrupt(Jalvirio.Fdm.Common.Resources.Visualization.Resources.StrNoDataServerSettingAvailable);
           }
         }
 
@@ -120,7 +120,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
       if(!dataRetrieved)
         return;
       
-      ReportProgress(new ActivityProgressInfo(50, Visualization.Resources.OpenConnectionToLiveDevices, String.Empty));
+      ReportProgress(new ActivityProgressInfo(50, Jalvirio.Fdm.Common.Resources.Visualization.Resources.OpenConnectionToLiveDevices, String.Empty));
       OpenConnectionToDevices();
     }
 
@@ -134,7 +134,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
           DatabaseResult<IDevice> dbResult = _databaseService.StructuralDatabaseLayer.GetDevice(id);
           if (dbResult.Result == null)
           {
-            ReportInterrupt(Visualization.Resources.OpenLiveViewDeviceUnknown);
+            ReportInterrupt(Jalvirio.Fdm.Common.Resources.Visualization.Resources.OpenLiveViewDeviceUnknown);
             return false;
           }
 
@@ -160,7 +160,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
       }
       catch (DatabaseException)
       {
-        ReportInterrupt(Visualization.Resources.OpenLiveViewDeviceUnknown);
+        ReportInterrupt(Jalvirio.Fdm.Common.Resources.Visualization.Resources.OpenLiveViewDeviceUnknown);
         return false;
       }
       // if we make it here, everything was successful

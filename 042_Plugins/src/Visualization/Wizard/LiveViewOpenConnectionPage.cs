@@ -30,12 +30,12 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
       if(state == ActivityResultState.Success)
         NextButton.OnButtonClick();
       else
-        FirePageStateChanged(false, true);
+        FirePageStateChanged(false, true, true);
     }
 
     protected override string GetHeaderString()
     {
-      return Visualization.Resources.str_LiveViewStep2;
+      return Jalvirio.Fdm.Common.Resources.Visualization.Resources.str_LiveViewStep2;
     }
 
     public override bool CloseRequested(bool isForced)
@@ -44,7 +44,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
         return true;
 
       _activity.Cancel();
-      FirePageStateChanged(false, true);
+      FirePageStateChanged(false, true, true);
       return isForced;
     }
 

@@ -19,6 +19,27 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Helper
             return ConvertDouble(value, precision);
         }
 
+        /// <summary>A value for a CSV file: invariant digits, a decimal comma if asked, in inverted commas if asked.</summary>
+        public static string ConvertDouble(double value, int precision, bool useDecimalComma, bool addInvertedCommas)
+        {
+            string text = value.ToString("F" + precision.ToString(CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
+            if (useDecimalComma)
+            {
+                text = text.Replace('.', ',');
+            }
+            return addInvertedCommas ? "\"" + text + "\"" : text;
+        }
+
+        public static string ConvertFloat(float value, int precision, bool useDecimalComma, bool addInvertedCommas)
+        {
+            return ConvertDouble(value, precision, useDecimalComma, addInvertedCommas);
+        }
+
+        public static string GetDigitalChannelReportCounterValue(IDigitalChannelReport report, double counterValue, byte precision, bool useDecimalComma, bool addInvertedCommas)
+        {
+            return ConvertDouble(counterValue, precision, useDecimalComma, addInvertedCommas);
+        }
+
         /// <summary>Unit of a counter of the analog channel: its integration dimension, else its unit.</summary>
         public static string GetCounterMeasurementUnit(IAnalogChannel channel)
         {

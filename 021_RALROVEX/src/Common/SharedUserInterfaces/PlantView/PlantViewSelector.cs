@@ -111,11 +111,11 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.PlantView
             this.m_PlantView.SupportLiveView = this.m_selectionInfo.SupportLiveView;
             if (this.m_selectionInfo.SelectedNodeType == PlantNodeType.Log)
             {
-                this.m_PlantView.Init(this.m_databaseService, this.m_topologyService, accessControlService, auditTrailService, this.m_optionService, this.m_deviceAccessService, DeviceType.Any, false, true, this.m_selectionInfo.ShowConfigurationAsChild);
+                this.m_PlantView.Init(this.m_databaseService, this.m_topologyService, accessControlService, auditTrailService, this.m_optionService, this.m_deviceAccessService, DeviceType.Invalid, false, true, this.m_selectionInfo.ShowConfigurationAsChild);
             }
             else
             {
-                this.m_PlantView.Init(this.m_databaseService, this.m_topologyService, accessControlService, auditTrailService, this.m_optionService, this.m_deviceAccessService, DeviceType.Any, false, false, this.m_selectionInfo.ShowConfigurationAsChild);
+                this.m_PlantView.Init(this.m_databaseService, this.m_topologyService, accessControlService, auditTrailService, this.m_optionService, this.m_deviceAccessService, DeviceType.Invalid, false, false, this.m_selectionInfo.ShowConfigurationAsChild);
             }
         }
 

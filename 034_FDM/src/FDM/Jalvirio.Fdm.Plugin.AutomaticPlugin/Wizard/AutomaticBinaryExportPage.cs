@@ -10,10 +10,10 @@ using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Automatic;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Jalvirio.Fdm.Common.Interfaces.Wizard;
 using Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic;
-using Automatic = Jalvirio.Fdm.Common.Resources.Automatic;
 
 namespace Jalvirio.Fdm.Plugin.AutomaticPlugin.Wizard
 {
+    using Automatic = Jalvirio.Fdm.Common.Resources.Automatic;
     [ToolboxItem(false)]
     public partial class AutomaticBinaryExportPage : AutomaticJobPageBase
     {

@@ -23,6 +23,8 @@ namespace Jalvirio.Fdm.Plugin.AutomaticPlugin.Wizard
 {
     public class AutomaticWizardEngine : IWizardEngine
     {
+        internal const int STEP_THREE = 3;
+
         private readonly IDictionary<string, IWizardPage> m_pages = new Dictionary<string, IWizardPage>();
         private readonly ToolBarItemCollection m_customButtons = new ToolBarItemCollection();
 
@@ -335,27 +337,27 @@ namespace Jalvirio.Fdm.Plugin.AutomaticPlugin.Wizard
             if (CurrentPage == null)
                 return;
 
-            var module = OnlineHelpKey.None;
+            var module = OnlineHelpKey.Overview;
 
             if (CurrentPage is AutomaticSelectTypePage)
             {
-                module = OnlineHelpKey.AutomaticPluginSelectTypePage;
+                module = OnlineHelpKey.AutomaticConfigSelectJob;
             }
             else if (CurrentPage is AutomaticOverviewPage)
             {
-                module = OnlineHelpKey.AutomaticPluginOverviewPage;
+                module = OnlineHelpKey.AutomaticOverviewPage;
             }
             else if (CurrentPage is AutomaticEventLogPage)
             {
-                module = OnlineHelpKey.AutomaticPluginEventLogPage;
+                module = OnlineHelpKey.AutomaticEventLogPage;
             }
             else if (CurrentPage is AutomaticSelectDevicePage)
             {
-                module = OnlineHelpKey.AutomaticPluginReadOutPage;
+                module = OnlineHelpKey.AutomaticConfigSelectDeviceTemplate;
             }
             else if (CurrentPage is AutomaticSelectTemplatePage)
             {
-                module = OnlineHelpKey.AutomaticPluginReadOutPage;
+                module = OnlineHelpKey.AutomaticConfigSelectDeviceTemplate;
             }
             else if (CurrentPage is AutomaticXlsCsvExportPage ||
                     CurrentPage is AutomaticPrintOutPage ||
@@ -369,7 +371,7 @@ namespace Jalvirio.Fdm.Plugin.AutomaticPlugin.Wizard
                     CurrentPage is AutomaticSelectMultiTemplatesPage || 
                     CurrentPage is AutomaticMultiTemplatePdfExportPage)
             {
-                module = OnlineHelpKey.AutomaticPluginSavePage;
+                module = OnlineHelpKey.AutomaticConfiguration;
             }
             OnlineHelp.OpenHelp(CurrentPage.Page, module);
         }

@@ -151,8 +151,8 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
                   // One for each child
                   foreach (ChildSelection childSelection in configurationSelection.SelectedChildren)
                   {
-                     if (childSelection.DeviceType == DisplayDeviceTypes.DamAlarm ||
-                         childSelection.DeviceType == DisplayDeviceTypes.DamTrendGroup)
+                     if (childSelection.DeviceType == DisplayDeviceTypes.DigitalChannel ||
+                         childSelection.DeviceType == DisplayDeviceTypes.AnalogChannel)
                      {
                         result = true;
                         break;

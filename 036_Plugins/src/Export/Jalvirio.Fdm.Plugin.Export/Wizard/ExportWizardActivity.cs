@@ -11,8 +11,6 @@ using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Automatic;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Reports;
 using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
 using Jalvirio.Fdm.Common.Interfaces.DatabaseService.Automatic;
-using Jalvirio.Fdm.Common.Interfaces.DataCache.Workspace;
-using Jalvirio.Fdm.Common.Interfaces.DataManagement.Selections;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Jalvirio.Fdm.Common.Interfaces.Events;
 using Jalvirio.Fdm.Common.Interfaces.TemplateService;

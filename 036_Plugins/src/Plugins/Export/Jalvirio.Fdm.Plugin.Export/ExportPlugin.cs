@@ -106,7 +106,7 @@ namespace Jalvirio.Fdm.Plugin.Export
 
         private void AddTaskPaneEntries()
         {
-            UltraExplorerBarGroup group = m_host.WindowManager.GetTaskPaneGroup(TaskPaneGroup.Port);
+            UltraExplorerBarGroup group = m_host.WindowManager.GetTaskPaneGroup(TaskPaneGroup.DataManagement);
             if (!group.Items.Exists(ExportTaskPaneItemKey))
             {
                 m_taskPaneItem = group.Items.Add(ExportTaskPaneItemKey, Str.Str_Export);
@@ -119,17 +119,17 @@ namespace Jalvirio.Fdm.Plugin.Export
 
         private void RemoveTaskpaneEntries()
         {
-            if (!m_host.WindowManager.ExistsTaskPaneGroup(TaskPaneGroup.Port))
+            if (!m_host.WindowManager.ExistsTaskPaneGroup(TaskPaneGroup.DataManagement))
             {
                 return;
             }
-            UltraExplorerBarGroup group = m_host.WindowManager.GetTaskPaneGroup(TaskPaneGroup.Port);
+            UltraExplorerBarGroup group = m_host.WindowManager.GetTaskPaneGroup(TaskPaneGroup.DataManagement);
             if (group.Items.Exists(ExportTaskPaneItemKey))
             {
                UltraExplorerBarItem item = group.Items[ExportTaskPaneItemKey];
                group.Items.Remove(item);
             }
-            m_host.WindowManager.RemoveTaskPaneGroup(TaskPaneGroup.Port);
+            m_host.WindowManager.RemoveTaskPaneGroup(TaskPaneGroup.DataManagement);
         }
    }
 }

@@ -52,7 +52,7 @@ namespace Jalvirio.Fdm.Plugin.Export
             m_dockWindow = m_pluginHost.WindowManager.AddDockWindow(
                 Str.Str_Export,
                 m_wizardHost,
-                DockWindowStyles.DefaultUserWindow, Resources.export);
+                DockWindowStyles.Default, Resources.export);
             m_wizardEngine.ExportWizardState.DockingWindow = m_dockWindow;
 
             m_wizardHost.RequestClose += OnCancelButtonPressed;

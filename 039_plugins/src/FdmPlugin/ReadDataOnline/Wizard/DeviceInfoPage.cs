@@ -420,7 +420,7 @@ namespace Jalvirio.Fdm.Plugin.ReadDataOnline.Wizard
             _deviceAssignmentCheckEditor.Enabled = false;
 
             _assignedDeviceDropDown.DataSource = null;
-            _assignedDeviceDropDown.DropDownButtonDisplayStyle = ButtonDisplayStyle.Never;
+            _assignedDeviceDropDown.DropDownButtonDisplayStyle = Infragistics.Win.ButtonDisplayStyle.Never;
 
             _wizardState.DuplicateDeviceBehavior = DuplicateDeviceBehavior.AlwaysCreate;
             _wizardState.NewDeviceName = null;
@@ -471,7 +471,7 @@ namespace Jalvirio.Fdm.Plugin.ReadDataOnline.Wizard
 
             if (_assignedDeviceDropDown.Rows.Count > 0)
             {
-                _assignedDeviceDropDown.DropDownButtonDisplayStyle = ButtonDisplayStyle.Always;
+                _assignedDeviceDropDown.DropDownButtonDisplayStyle = Infragistics.Win.ButtonDisplayStyle.Always;
                 _assignedDeviceDropDown.SelectedRow = _assignedDeviceDropDown.Rows[0];
             }
             else

@@ -88,7 +88,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
 		// Run by OTHER thread !!!
 		private void LoadData()
 		{
-			var result = LoadValuesResult.Success;
+			var result = LoadValuesResult.Successful;
 
 			var testEvent = _wizardState.EventDataManager.IsLoadingNecessary;
 			var testData = _wizardState.DataManager2.IsLoadingNecessary;
@@ -107,7 +107,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
 				{
 					_wizardState.EventDataManager.Progress -= OnProgress;
 				}
-				result = LoadValuesResult.Success;
+				result = LoadValuesResult.Successful;
 			}
 
 			if (_isCanceled)
@@ -115,7 +115,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
 				result = LoadValuesResult.Canceled;
 			}
 
-			if (result == LoadValuesResult.Success)
+			if (result == LoadValuesResult.Successful)
 			{
 				if (testData)
 				{
@@ -142,20 +142,20 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
 				switch (result)
 				{
 					case LoadValuesResult.OutOfMemory:
-						info = new ActivityResultInfo(SharedResources.LoadValuesResultOutOfMemory, ActivityResultState.Failure);
+						info = new ActivityResultInfo(SharedResources.LoadValuesResultOutOfMemory, ActivityResultState.Error);
 						break;
 					case LoadValuesResult.DatabaseException:
-						info = new ActivityResultInfo(SharedResources.LoadValuesResultDatabaseException, ActivityResultState.Failure);
+						info = new ActivityResultInfo(SharedResources.LoadValuesResultDatabaseException, ActivityResultState.Error);
 						break;
 					case LoadValuesResult.Canceled:
 						info = new ActivityResultInfo(SharedResources.LoadValuesResultCanceled, ActivityResultState.Canceled);
 						break;
-					case LoadValuesResult.Success:
+					case LoadValuesResult.Successful:
 						if (_wizardState.EventDataManager.AllEvents.Count == 0
 							&& _wizardState.DataManager2.RowCount == 0
 							&& !VisualizationTools.IsBatchSettingsSelected(_wizardState.SelectedConfigurations))
 						{
-							info = new ActivityResultInfo(Resources.Str_NoDataAvailableMbox, ActivityResultState.Failure);
+							info = new ActivityResultInfo(Resources.Str_NoDataAvailableMbox, ActivityResultState.Error);
 						}
 						else
 						{
@@ -166,7 +166,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
 						}
 						break;
 					default:
-						info = new ActivityResultInfo(String.Empty, ActivityResultState.Failure);
+						info = new ActivityResultInfo(String.Empty, ActivityResultState.Error);
 						break;
 				}
 				handler(info);

@@ -34,7 +34,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
 				case ActivityResultState.Canceled:
 					BackButton.OnButtonClick();
 					break;
-				case ActivityResultState.Failure:
+				case ActivityResultState.Error:
 					FirePageStateChanged(false, true, false);
 					break;
 			}

@@ -14,7 +14,6 @@ using Jalvirio.Fdm.Common.Interfaces.AuditTrailService;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Jalvirio.Fdm.Common.Interfaces.Events;
-using Jalvirio.Fdm.Common.Interfaces.FileExportService;
 using Jalvirio.Fdm.Common.Interfaces.PrintService;
 using Jalvirio.Fdm.Common.Interfaces.TemplateService;
 using Jalvirio.Fdm.Common.Interfaces.Wizard;

@@ -11,21 +11,17 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
     using Jalvirio.Fdm.Common.Interfaces.Enums;
     using Jalvirio.Fdm.Common.Interfaces.Events;
     using Jalvirio.Fdm.Common.Interfaces.TemplateService;
-    using Jalvirio.Fdm.Common.Resources.ResMenu;
     using Jalvirio.Fdm.Common.SharedUserInterfaces.CommonSelections;
     using Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization;
     using Jalvirio.Fdm.Plugin.Visualization.Wizard.ChannelSetUp;
     using Jalvirio.Fdm.Plugin.Visualization.Wizard.ChartLegend;
-    using Jalvirio.Shared.Interfaces.Enums.Templates;
     using Dundas.Charting.WinControl;
-    using itemViews = Jalvirio.Fdm.Common.Resources.Elements.Panels;
     using CommonSelections = Jalvirio.Fdm.Common.SharedUserInterfaces.CommonSelections;
     using CommonVisualization = Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization;
     using System.Security.Permissions;
     using System.Drawing;
     using System.IO;
     using Infragistics.Win.Printing;
-    using Dundas.Charting.WinControl.Formulas;
     using System.ComponentModel;
 
     #endregion
@@ -451,7 +447,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
             bool scanChanged;
             DialogResult dialogResult;
             using (var channelSetUpHostPage =
-                new ChannelSetUpHostPage(channelSetUp, chartLegendItem.LegendItem.Cells[2].Text))
+                new ChannelSetUpHostPage(channelSetUp, chartLegendItem.LegendItem.Cells[2].Text, null))
             {
                 channelSetUpHostPage.ShowInTaskbar = false;
 

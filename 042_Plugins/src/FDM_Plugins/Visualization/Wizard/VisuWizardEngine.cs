@@ -240,7 +240,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
             if (!NextPageAvailable) return null;
             if (_currentPage.GetType() == typeof(SelectConfigurationsPage))
             {
-                if (_visuWizardState.VisuType == VisualizationType.History)
+                if (_visuWizardState.VisuType == VisuType.SavedData)
                 {
                     _currentPage = _visuWizardState.IsBunkeringConditionFulfilled ? _pages[typeof(BunkeringProfilePage).FullName] : _pages[typeof(SelectChannelsPage).FullName];
                 }
@@ -370,55 +370,55 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
         public void HelpRequest()
         {
             if (_currentPage == null) return;
-            var currentOnlineKey = OnlineHelpKey.VisuWizardIndex;
+            var currentOnlineKey = OnlineHelpKey.VisualizationOverview;
 
             if (_currentPage is SelectConfigurationsPage)
             {
-                if (_visuWizardState.VisuType == VisualizationType.History)
+                if (_visuWizardState.VisuType == VisuType.SavedData)
                 {
-                    currentOnlineKey = OnlineHelpKey.VisuWizardSelectConfigurationsPage;
+                    currentOnlineKey = OnlineHelpKey.VisualizationSelectDevice;
                 }
                 else
                 {
-                    currentOnlineKey = OnlineHelpKey.VisuWizardLiveReadingSelectConfigurationsPage;
+                    currentOnlineKey = OnlineHelpKey.VisualizationSelectLiveDevice;
                 }
             }
             else if (_currentPage is SelectChannelsPage)
             {
-                currentOnlineKey = OnlineHelpKey.VisuWizardSelectChannelSinglePage;
+                currentOnlineKey = OnlineHelpKey.VisualizationSelectChannel;
             }
             else if (_currentPage is SelectTimeSlotPage)
             {
-                currentOnlineKey =  OnlineHelpKey.VisuWizardSelectTimeSlotPage;
+                currentOnlineKey =  OnlineHelpKey.VisualizationSelectTimeslots;
             }
             else if (_currentPage is SelectBatchesPage)
             {
-                currentOnlineKey = OnlineHelpKey.VisuWizardSelectBatchesPage;
+                currentOnlineKey = OnlineHelpKey.VisualizationSelectBatches;
             }
             else if (_currentPage is ShowGraphPage)
             {
-                currentOnlineKey = OnlineHelpKey.VisuWizardShowGraphicPage;
+                currentOnlineKey = OnlineHelpKey.VisualizationShowGraph;
             }
             else if (_currentPage is ReadingChannelsPage)
             {
-                currentOnlineKey = OnlineHelpKey.VisuWizardLiveReadingSelectChannelsPage;
+                currentOnlineKey = OnlineHelpKey.VisualizationReadLiveChannels;
             }
             else if (_currentPage is SelectLiveViewChannelsPage)
             {
-                currentOnlineKey = OnlineHelpKey.VisuWizardLiveViewSelectChannelsPage;
+                currentOnlineKey = OnlineHelpKey.VisualizationSelectLiveChannels;
             }
             else if (_currentPage is LiveViewPage)
             {
                 switch(_visuWizardState.LiveViewType)
                 {
                     case LiveViewType.Text:
-                        currentOnlineKey = OnlineHelpKey.VisuWizardLiveViewTextPage;
+                        currentOnlineKey = OnlineHelpKey.VisualizationLiveDigitalGauge;
                         break;
                     case LiveViewType.Alarm:
-                        currentOnlineKey = OnlineHelpKey.VisuWizardLiveViewAlarmPage;
+                        currentOnlineKey = OnlineHelpKey.VisualizationLiveBargraph;
                         break;
                     case LiveViewType.Chart:
-                        currentOnlineKey = OnlineHelpKey.VisuWizardLiveViewChartPage;
+                        currentOnlineKey = OnlineHelpKey.VisualizationLiveChart;
                         break;
                 }
             }

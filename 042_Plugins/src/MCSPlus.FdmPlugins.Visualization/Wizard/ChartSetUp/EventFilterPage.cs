@@ -135,23 +135,23 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard.ChartSetUp
         {
             if (_AnalysatorEventLogbook.Checked)
             {
-                _setUpState.FilteredDeviceEvents.Add(DeviceEventCategoryType.AnalysatorEvent);
+                _setUpState.FilteredDeviceEvents.Add(DeviceEventCategoryType.AnalysatorEventLogbook);
             }
             if (_hardwareLogbook.Checked)
             {
-                _setUpState.FilteredDeviceEvents.Add(DeviceEventCategoryType.Hardware);
+                _setUpState.FilteredDeviceEvents.Add(DeviceEventCategoryType.HardwareLogbook);
             }
             if (_versionLogbook.Checked)
             {
-                _setUpState.FilteredDeviceEvents.Add(DeviceEventCategoryType.Version);
+                _setUpState.FilteredDeviceEvents.Add(DeviceEventCategoryType.VersionLogbook);
             }
             if (_dianosisLogbook.Checked)
             {
-                _setUpState.FilteredDeviceEvents.Add(DeviceEventCategoryType.Diagnosis);
+                _setUpState.FilteredDeviceEvents.Add(DeviceEventCategoryType.DiagnosticsLogbook);
             }
             if (_operationLogbook.Checked)
             {
-                _setUpState.FilteredDeviceEvents.Add(DeviceEventCategoryType.Operation);
+                _setUpState.FilteredDeviceEvents.Add(DeviceEventCategoryType.OperationLogbook);
             }
             if (_calibrationLogbook.Checked)
             {
@@ -159,31 +159,31 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard.ChartSetUp
             }
             if (_AnalyzerCalibrationLogbook.Checked)
             {
-                _setUpState.FilteredDeviceEvents.Add(DeviceEventCategoryType.AnalyzerCalibration);
+                _setUpState.FilteredDeviceEvents.Add(DeviceEventCategoryType.AnalyzerCalibrationLogbook);
             }
             if (_programLogbook.Checked)
             {
-                _setUpState.FilteredDeviceEvents.Add(DeviceEventCategoryType.Program);
+                _setUpState.FilteredDeviceEvents.Add(DeviceEventCategoryType.ProgramLogbook);
             }
             if (_basicProgramConfig.Checked)
             {
-                _setUpState.FilteredDeviceEvents.Add(DeviceEventCategoryType.BasicProgramConfig);
+                _setUpState.FilteredDeviceEvents.Add(DeviceEventCategoryType.BasicConfiguration);
             }
             if (_standardProgramConfig.Checked)
             {
-                _setUpState.FilteredDeviceEvents.Add(DeviceEventCategoryType.StandardProgramConfig);
+                _setUpState.FilteredDeviceEvents.Add(DeviceEventCategoryType.StandardConfiguration);
             }
             if (_subprogramConfig.Checked)
             {
-                _setUpState.FilteredDeviceEvents.Add(DeviceEventCategoryType.SubProgramConfig);
+                _setUpState.FilteredDeviceEvents.Add(DeviceEventCategoryType.SubProgramConfiguration);
             }
             if (_basicProgramSampleEvent.Checked)
             {
-                _setUpState.FilteredDeviceEvents.Add(DeviceEventCategoryType.BasicProgramSampleEvent);
+                _setUpState.FilteredDeviceEvents.Add(DeviceEventCategoryType.BasicSampleEvent);
             }
             if (_standardProgramSampleEvent.Checked)
             {
-                _setUpState.FilteredDeviceEvents.Add(DeviceEventCategoryType.StandardProgramSampleEvent);
+                _setUpState.FilteredDeviceEvents.Add(DeviceEventCategoryType.StandardSampleEvent);
             }
             if (_programStop.Checked)
             {
@@ -230,7 +230,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard.ChartSetUp
             }
             if (_memoryCard.Checked)
             {
-                _setUpState.FilteredDeviceEvents.Add(DeviceEventCategoryType.MemoryCard);
+                _setUpState.FilteredDeviceEvents.Add(DeviceEventCategoryType.MemoryCardOrUsbStick);
             }
             if (_userAdmin.Checked)
             {
@@ -292,7 +292,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard.ChartSetUp
                     case DeviceEventCategoryType.Miscellaneous:
                         _miscellaneous.Checked = true;
                         break;
-                    case DeviceEventCategoryType.MemoryCard:
+                    case DeviceEventCategoryType.MemoryCardOrUsbStick:
                         _memoryCard.Checked = true;
                         break;
                     case DeviceEventCategoryType.UserAdministration:
@@ -310,43 +310,43 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard.ChartSetUp
                     case DeviceEventCategoryType.SelfCalibration:
                         _selfCalibration.Checked = true;
                         break;
-                    case DeviceEventCategoryType.Hardware:
+                    case DeviceEventCategoryType.HardwareLogbook:
                         _hardwareLogbook.Checked = true;
                         break;
-                    case DeviceEventCategoryType.Version:
+                    case DeviceEventCategoryType.VersionLogbook:
                         _versionLogbook.Checked = true;
                         break;
-                    case DeviceEventCategoryType.AnalysatorEvent:
+                    case DeviceEventCategoryType.AnalysatorEventLogbook:
                         _AnalysatorEventLogbook.Checked = true;
                         break;
-                    case DeviceEventCategoryType.Diagnosis:
+                    case DeviceEventCategoryType.DiagnosticsLogbook:
                         _dianosisLogbook.Checked = true;
                         break;
-                    case DeviceEventCategoryType.Operation:
+                    case DeviceEventCategoryType.OperationLogbook:
                         _operationLogbook.Checked = true;
                         break;
                     case DeviceEventCategoryType.Calibration:
                         _calibrationLogbook.Checked = true;
                         break;
-                    case DeviceEventCategoryType.AnalyzerCalibration:
+                    case DeviceEventCategoryType.AnalyzerCalibrationLogbook:
                         _AnalyzerCalibrationLogbook.Checked = true;
                         break;
-                    case DeviceEventCategoryType.Program:
+                    case DeviceEventCategoryType.ProgramLogbook:
                         _programLogbook.Checked = true;
                         break;
-                    case DeviceEventCategoryType.BasicProgramConfig:
+                    case DeviceEventCategoryType.BasicConfiguration:
                         _basicProgramConfig.Checked = true;
                         break;
-                    case DeviceEventCategoryType.StandardProgramConfig:
+                    case DeviceEventCategoryType.StandardConfiguration:
                         _standardProgramConfig.Checked = true;
                         break;
-                    case DeviceEventCategoryType.SubProgramConfig:
+                    case DeviceEventCategoryType.SubProgramConfiguration:
                         _subprogramConfig.Checked = true;
                         break;
-                    case DeviceEventCategoryType.BasicProgramSampleEvent:
+                    case DeviceEventCategoryType.BasicSampleEvent:
                         _basicProgramSampleEvent.Checked = true;
                         break;
-                    case DeviceEventCategoryType.StandardProgramSampleEvent:
+                    case DeviceEventCategoryType.StandardSampleEvent:
                         _standardProgramSampleEvent.Checked = true;
                         break;
                     case DeviceEventCategoryType.ProgramStop:

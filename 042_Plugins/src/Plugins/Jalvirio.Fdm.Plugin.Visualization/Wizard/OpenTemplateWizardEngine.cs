@@ -166,11 +166,11 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
                         returnValue = true;
                         break;
                     case InitTemplateErrorType.DeviceNotSupportedByLicense:
-                        MessageBox.Show(_windowManager.MainWindow, Jalvirio.Fdm.Common.Resources.TemplateService.Resources.Str_DeviceNotSupportedByLicenseMbox, Jalvirio.Fdm.Common.Resources.TemplateService.Resources.Str_DeviceNotSupportedByLicenseMboxTitle, MessageBoxButtons.OK, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1, MessageBoxOptions.None);
+                        MessageBox.Show(_windowManager.MainWindow, Jalvirio.Fdm.Common.Resources.TemplateService.Resources.Str_DeviceNotSupportedByLicenseMbox, Jalvirio.Fdm.Common.Resources.TemplateService.Resources.Str_DeviceNotSupportedByLicenseMboxTitle, MessageBoxButtons.OK, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1, 0);
                         returnValue = false;
                         break;
                     case InitTemplateErrorType.MultipleDevicesNotSupportedByLicense:
-                        MessageBox.Show(_windowManager.MainWindow, Jalvirio.Fdm.Common.Resources.TemplateService.Resources.Str_TemplateContainsMultipleDevicesMbox, Jalvirio.Fdm.Common.Resources.TemplateService.Resources.Str_TemplateContainsMultipleDevicesMboxTitle, MessageBoxButtons.OK, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1, MessageBoxOptions.None);
+                        MessageBox.Show(_windowManager.MainWindow, Jalvirio.Fdm.Common.Resources.TemplateService.Resources.Str_TemplateContainsMultipleDevicesMbox, Jalvirio.Fdm.Common.Resources.TemplateService.Resources.Str_TemplateContainsMultipleDevicesMboxTitle, MessageBoxButtons.OK, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1, 0);
                         returnValue = false;
                         break;
                     case InitTemplateErrorType.Successful:
@@ -355,44 +355,44 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
                 return;
             }
 
-            var helpKey = OnlineHelpKey.Visualization_General;
+            var helpKey = OnlineHelpKey.VisualizationOverview;
 
             if (_currentPage is SelectTemplatePage)
             {
-                helpKey = OnlineHelpKey.Visualization_SelectTemplate;
+                helpKey = OnlineHelpKey.VisualizationSelectTemplate;
             }
             else if(_currentPage is SelectTimeSlotPage)
             {
-                helpKey = OnlineHelpKey.Visualization_SelectTimeSlot;
+                helpKey = OnlineHelpKey.VisualizationSelectTimeslots;
             }
             else if(_currentPage is SelectBatchesPage)
             {
-                helpKey = OnlineHelpKey.Visualization_SelectBatches;
+                helpKey = OnlineHelpKey.VisualizationSelectBatches;
             }
             else if(_currentPage is ShowGraphPage)
             {
-                helpKey = OnlineHelpKey.Visualization_ShowVisualization;
+                helpKey = OnlineHelpKey.VisualizationShowGraph;
             }
             else if(_currentPage is SelectLiveViewChannelsPage)
             {
-                helpKey = OnlineHelpKey.Visualization_SelectLiveViewChannels;
+                helpKey = OnlineHelpKey.VisualizationSelectLiveChannels;
             }
             else if(_currentPage is LiveViewOpenConnectionPage)
             {
-                helpKey = OnlineHelpKey.Visualization_LiveViewOpenConnection;
+                helpKey = OnlineHelpKey.VisualizationSelectLiveDevice;
             }
             else if (_currentPage is LiveViewPage)
             {
                 switch (_visuWizardState.LiveViewType)
                 {
                     case LiveViewType.Graphic:
-                        helpKey = OnlineHelpKey.Visualization_LiveViewGraph;
+                        helpKey = OnlineHelpKey.VisualizationLiveChart;
                         break;
                     case LiveViewType.Numeric:
-                        helpKey = OnlineHelpKey.Visualization_LiveViewNumeric;
+                        helpKey = OnlineHelpKey.VisualizationLiveDigitalGauge;
                         break;
                     case LiveViewType.Mixed:
-                        helpKey = OnlineHelpKey.Visualization_LiveViewMixed;
+                        helpKey = OnlineHelpKey.VisualizationLiveChart;
                         break;
                 }
             }

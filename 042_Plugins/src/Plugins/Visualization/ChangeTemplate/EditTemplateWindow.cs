@@ -172,7 +172,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.ChangeTemplate
 
         private void OnDeleteTemplateWindowHelpRequested(object sender, HelpEventArgs hlpevent)
         {
-            OnlineHelp.OpenHelp(this, OnlineHelpKey.FDM_PLUGIN_VISUALIZATION_EDITTEMPLATE);
+            OnlineHelp.OpenHelp(this, OnlineHelpKey.TemplateManagement);
             hlpevent.Handled = true;
         }
 
@@ -357,7 +357,6 @@ namespace Jalvirio.Fdm.Plugin.Visualization.ChangeTemplate
             this._templateView.IsHelpButtonVisible = true;
             this._templateView.Location = new System.Drawing.Point(0, 0);
             this._templateView.Name = "_templateView";
-            this._templateView.SelectedTemplateNode = null;
             this._templateView.Size = new System.Drawing.Size(300, 600);
             this._templateView.TabIndex = 0;
             // 

@@ -283,23 +283,23 @@ namespace Jalvirio.Fdm.Plugin.Visualization.ChangeTemplate
             return;
          }
  
-         OnlineHelpKey helpKey = OnlineHelpKey.ChangeTemplateWizardTemplate;
+         OnlineHelpKey helpKey = OnlineHelpKey.TemplateManagement;
 
          if (_currentPage is EditTemplateWindow)
          {
-            helpKey = OnlineHelpKey.ChangeTemplateWizardTemplate;
+            helpKey = OnlineHelpKey.TemplateManagement;
          }
          else if ( _currentPage is SelectDevicesWindow )
          {
-            helpKey = OnlineHelpKey.ChangeTemplateWizardDevice;
+            helpKey = OnlineHelpKey.TemplateManagementSelectDevice;
          }
          else if ( _currentPage is SelectChannelsWindow )
          {
-            helpKey = OnlineHelpKey.ChangeTemplateWizardSignalSelection;
+            helpKey = OnlineHelpKey.TemplateManagementSelectChannels;
          }
          else if ( _currentPage is WorkingPageWindow )
          {
-            helpKey = OnlineHelpKey.ChangeTemplateWizardProgress;
+            helpKey = OnlineHelpKey.TemplateManagementWorkingPage;
          }
 
          OnlineHelp.OpenHelp(_currentPage.Page, helpKey);

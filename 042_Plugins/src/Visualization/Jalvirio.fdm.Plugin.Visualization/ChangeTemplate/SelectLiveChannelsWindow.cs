@@ -6,13 +6,11 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using Jalvirio.Fdm.Interfaces;
 using Jalvirio.Fdm.Common.BusinessEntities.Helper;
 using Jalvirio.Fdm.Common.Interfaces;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Jalvirio.Fdm.Common.Interfaces.TemplateService;
 using Jalvirio.Fdm.Common.Interfaces.Wizard;
-using Jalvirio.Fdm.Common.SharedUserInterfaces.CommonControls;
 using Jalvirio.Fdm.Common.SharedUserInterfaces.CommonSelections;
 using Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization;
 using Jalvirio.Fdm.LiveDataInterfaces;
@@ -295,7 +293,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.ChangeTemplate
                 VisualizationTranslationHelper.GetDeviceTypesText(device.Type), "");
             newDeviceNode.Cells[COLUMN_SELECTION].AllowEdit = AllowCellEdit.ReadOnly;
 
-            return AddUltraTree(newDeviceNode.Nodes, DisplayDeviceTypes.ChannelGroup, "",
+            return AddUltraTree(newDeviceNode.Nodes, DisplayDeviceTypes.ChannelGroupNode, "",
                 SharedUserInterface.Str_ChannelGroup, "", "");
         }
 
@@ -327,7 +325,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.ChangeTemplate
             DisplayDeviceTypes nodeType = GetNodeDeviceType(e.Node);
             switch (nodeType)
             {
-                case DisplayDeviceTypes.ChannelGroup:
+                case DisplayDeviceTypes.ChannelGroupNode:
                     foreach (UltraTreeNode node in e.Node.Nodes)
                     {
                         SetSelection(node, (bool?)e.Node.Cells[COLUMN_SELECTION].Value);

@@ -157,7 +157,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
       foreach (ILiveChannel liveChannel in liveChannels)
       {
         UltraTreeNode deviceNode = FindOrCreateDeviceNode(liveChannel.Device);
-        UltraTreeNode newChannel = AddUltraTree(deviceNode.Nodes, DisplayDeviceTypes.Channel, liveChannel.Name, liveChannel.Name, string.Empty, TranslationHelper.GetChannelTypesText(liveChannel));
+        UltraTreeNode newChannel = AddUltraTree(deviceNode.Nodes, DisplayDeviceTypes.AnalogChannel, liveChannel.Name, liveChannel.Name, string.Empty, TranslationHelper.GetChannelTypesText(liveChannel));
         newChannel.Tag = liveChannel;
       }
       m_TreeView.EndUpdate();
@@ -177,7 +177,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
       string displayNameText = m_visuWizardState.TopologyService.GetDeviceName(device);
       UltraTreeNode tmpNewDeviceNode = AddUltraTree(m_TreeView.Nodes, DisplayDeviceTypes.Device, device.Uuid, displayNameText, VisualizationTranslationHelper.GetDeviceTypesText(device.Type), string.Empty);
       tmpNewDeviceNode.Cells[ColumnSelection].AllowEdit = AllowCellEdit.False;
-      return AddUltraTree(tmpNewDeviceNode.Nodes, DisplayDeviceTypes.ChannelGroup, string.Empty, Jalvirio.Fdm.Common.Resources.SharedUserInterface.Resources.Str_ChannelGroup, string.Empty, string.Empty);
+      return AddUltraTree(tmpNewDeviceNode.Nodes, DisplayDeviceTypes.ChannelGroupNode, string.Empty, Jalvirio.Fdm.Common.Resources.SharedUserInterface.Resources.Str_ChannelGroup, string.Empty, string.Empty);
     }
 
     private static UltraTreeNode AddUltraTree(TreeNodesCollection siblings, DisplayDeviceTypes nodeType, string lineId, string name, string deviceType, string channelType)
@@ -208,7 +208,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
 
       switch (nodeDeviceType)
       {
-        case DisplayDeviceTypes.ChannelGroup: foreach (UltraTreeNode childNode in e.Node.Nodes)
+        case DisplayDeviceTypes.ChannelGroupNode: foreach (UltraTreeNode childNode in e.Node.Nodes)
             SetSelection(childNode, (bool)e.Node.Cells[ColumnSelection].Value);
           break;
         default: SetChannelGroupSelection(e.Node.Parent);

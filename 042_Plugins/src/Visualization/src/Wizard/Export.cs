@@ -185,7 +185,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
             _archivService.ActionFailed -= OnArchivServiceActionFailed;
             _archivService.OverrideExistingFile -= OnArchivServiceOverrideExistingFile;
 
-            var args1 = new ArchivingCompleteEventArgs(ActivityResultState.Failed, null, null);
+            var args1 = new ArchivingCompleteEventArgs(ActivityResultState.Error, null, null);
 
             if (ExportInProgress == false)
                 return;
@@ -321,7 +321,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
 
             if (args == null)
                 return;
-            if(args.ResultState == ActivityResultState.Successful && args.ResultInfo == ResultInfo.SourceFileCanNotBeOpened)
+            if(args.ResultState == ActivityResultState.Success && args.ResultInfo == ResultInfo.SourceFileCanNotBeOpened)
             {
                 // License expired while exporting.
                 // Wait for message from License notificationmanager
@@ -329,7 +329,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
             }
 
             string message;
-            if (args.ResultState == ActivityResultState.Successful)
+            if (args.ResultState == ActivityResultState.Success)
             {
                 message = Jalvirio.Fdm.Common.Resources.Visualization.Resources.Str_ExportFinishedSuccessfully;
             }

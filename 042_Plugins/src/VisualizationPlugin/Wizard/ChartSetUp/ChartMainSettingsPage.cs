@@ -87,7 +87,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard.ChartSetUp
 			_setUpState.ShowLegend = m_legendCheckBox.Checked;
 			_setUpState.ShowBottomButtons = m_buttonsCheckBox.Checked;
 			_setUpState.BackgroundActivated = m_activatedCheckBox.Checked;
-			_setUpState.Zoom = m_xAxisRadioBox.Checked ? ZoomDirectionType.XAxis : ZoomDirectionType.XAndYAxis;
+			_setUpState.Zoom = m_xAxisRadioBox.Checked ? ZoomDirectionType.XAxis : ZoomDirectionType.XAxisAndYAxis;
 			_setUpState.HelpLineColor = (HelpLineColorType)Enum.Parse(typeof(HelpLineColorType), m_helpLineColorCombobox.SelectedItem.DataValue.ToString());
 			_setUpState.HelpLinePenWidth = (int)m_penWidthNumericEditor.Value;
 			_setUpState.HelpLineStyle = (int)Enum.Parse(typeof(ChartDashStyle), m_lineStyleCombobox.SelectedItem.DataValue.ToString());
@@ -133,7 +133,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard.ChartSetUp
 
 			comboBox.Items.Add(HelpLineColorType.ChannelColor.ToString(), Jalvirio.Fdm.Common.Resources.Visualization.Resources.Str_HelpLineColor_ChannelColor);
 			comboBox.Items.Add(HelpLineColorType.Black.ToString(), Jalvirio.Fdm.Common.Resources.Visualization.Resources.Str_HelpLineColor_Black);
-			comboBox.Items.Add(HelpLineColorType.Grey.ToString(), Jalvirio.Fdm.Common.Resources.Visualization.Resources.Str_HelpLineColor_Grey);
+			comboBox.Items.Add(HelpLineColorType.Gray.ToString(), Jalvirio.Fdm.Common.Resources.Visualization.Resources.Str_HelpLineColor_Grey);
 
 			comboBox.SelectedIndex = 0;
 		}

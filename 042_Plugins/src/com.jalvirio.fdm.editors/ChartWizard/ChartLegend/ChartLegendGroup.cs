@@ -6,7 +6,6 @@ using Dundas.Charting.WinControl;
 using Jalvirio.Fdm.Common.Interfaces;
 using Jalvirio.Fdm.Common.Interfaces.TemplateService;
 using Jalvirio.Fdm.Common.SharedUserInterfaces;
-using Jalvirio.Fdm.LiveDataClient;
 using Jalvirio.Fdm.LiveDataInterfaces;
 using Infragistics.Win;
 using Infragistics.Win.UltraWinToolTip;

@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using Infragistics.Win.UltraWinToolbars;
 using Jalvirio.Fdm.Application.Gui.Commands;
-using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Jalvirio.Fdm.Common.SharedUserInterfaces.Commands;
 using Jalvirio.Fdm.Common.SharedUserInterfaces.Help;
 using EH.Fdm.Common.Branding.Properties;

@@ -110,7 +110,7 @@ namespace Jalvirio.Fdm.Plugin.Import
 
         private void AddTaskPaneEntries()
         {
-            var navBarGroup = m_host.WindowManager.GetTaskPaneGroup(TaskPaneGroup.ManageCommands);
+            var navBarGroup = m_host.WindowManager.GetTaskPaneGroup(TaskPaneGroup.DataManagement);
 
             if (!navBarGroup.Items.Exists(ImportTaskPaneItemKey))
             {
@@ -124,18 +124,18 @@ namespace Jalvirio.Fdm.Plugin.Import
 
         private void RemoveTaskpaneEntries()
         {
-            if (!m_host.WindowManager.ExistsTaskPaneGroup(TaskPaneGroup.ManageCommands))
+            if (!m_host.WindowManager.ExistsTaskPaneGroup(TaskPaneGroup.DataManagement))
             {
                 return;
             }
 
-            var navBarGroup = m_host.WindowManager.GetTaskPaneGroup(TaskPaneGroup.ManageCommands);
+            var navBarGroup = m_host.WindowManager.GetTaskPaneGroup(TaskPaneGroup.DataManagement);
             if (navBarGroup.Items.Exists(ImportTaskPaneItemKey))
             {
                 var item = navBarGroup.Items[ImportTaskPaneItemKey];
                 navBarGroup.Items.Remove(item);
             }
-            m_host.WindowManager.RemoveTaskPaneGroup(TaskPaneGroup.ManageCommands);
+            m_host.WindowManager.RemoveTaskPaneGroup(TaskPaneGroup.DataManagement);
         }
     }
 }

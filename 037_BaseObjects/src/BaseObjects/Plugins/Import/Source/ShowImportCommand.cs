@@ -31,7 +31,7 @@ namespace Jalvirio.Fdm.Plugin.Import
 
             m_wizardEngine = new ImportWizardEngine(this.m_pluginHost.Services);
             m_wizardHost = new WizardHost(m_wizardEngine);
-            m_dockWindow = m_pluginHost.WindowManager.AddDockWindow(Resources.Str_Import, m_wizardHost, DockWindowStyles.HideWhenClosed, Properties.Resources.Import);
+            m_dockWindow = m_pluginHost.WindowManager.AddDockWindow(Resources.Str_Import, m_wizardHost, DockWindowStyles.HideOnClose, Properties.Resources.Import);
             m_wizardHost.RequestClose += OnCancelButtonPressed;
             m_dockWindow.DockWindowEventOccurred += OnBeforeDockWindowEvent;
             m_dockWindow.DockPaneClosed += OnDockWindowDockPaneClosed;

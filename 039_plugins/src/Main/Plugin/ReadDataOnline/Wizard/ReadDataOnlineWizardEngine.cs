@@ -344,17 +344,17 @@ namespace Jalvirio.Fdm.Plugin.ReadDataOnline.Wizard
         public void HelpRequest()
         {
             if (this._currentPage == null) return;
-            OnlineHelpKey key = OnlineHelpKey.ReadDataOnline;
+            OnlineHelpKey key = OnlineHelpKey.ReadDataOnlineOverview;
             if (this._currentPage is DeviceSelectionPage)
-                key = OnlineHelpKey.ReadDataOnline1SelecteDevice;
+                key = OnlineHelpKey.ReadDataOnlineSelectDevice;
             else if (this._currentPage is SelectInterfacePage)
-                key = OnlineHelpKey.ReadDataOnline2InterfaceList;
+                key = OnlineHelpKey.ReadDataOnlineConfigureInterface;
             else if (this._currentPage is AutomaticPage)
-                key = OnlineHelpKey.ReadDataOnline3SchedulerOptions;
+                key = OnlineHelpKey.ReadDataOnlineConfigureAutomatic;
             else if (this._currentPage is DeviceInfoPage)
-                key = OnlineHelpKey.ReadDataOnline4EnterAccessInformation;
+                key = OnlineHelpKey.ReadDataOnlineShowDeviceInfo;
             else if (this._currentPage is WorkingPage)
-                key = OnlineHelpKey.ReadDataOnline5ReadProgress;
+                key = OnlineHelpKey.ReadDataOnlineShowProgressInfo;
 
             Control ctrl = this._currentPage.Page;
 

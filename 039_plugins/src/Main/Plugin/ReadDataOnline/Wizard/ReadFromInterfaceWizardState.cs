@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 
 using Jalvirio.Fdm.Common.Interfaces;
+using Jalvirio.Fdm.Common.BusinessEntities.Automatic;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Automatic;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Jalvirio.Fdm.Common.Interfaces.Events;
@@ -207,7 +208,7 @@ namespace Jalvirio.Fdm.Plugin.ReadDataOnline.Wizard
         /// the Sync Date and time job settings
         /// </summary>
         /// <value>The repeat job settings.</value>
-        public IAutomaticJob SyncTimeJobSettings
+        public AutomaticTimeSynchronizeJob SyncTimeJobSettings
         {
             get;
             set;
@@ -227,7 +228,7 @@ namespace Jalvirio.Fdm.Plugin.ReadDataOnline.Wizard
         /// the Automatic Read out job settings
         /// </summary>
         /// <value>The repeat job settings.</value>
-        public IAutomaticJob ReadOutJobSettings
+        public AutomaticReadJob ReadOutJobSettings
         {
             get;
             set;

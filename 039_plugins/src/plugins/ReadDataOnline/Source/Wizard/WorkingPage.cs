@@ -1140,6 +1140,14 @@ namespace Jalvirio.Fdm.Plugin.ReadDataOnline.Wizard
             return true;
         }
 
+        private bool ExistsJobForHostAndDevice<T>(IDevice device, out long jobId, out long triggerId) where T : IAutomaticJob
+        {
+            List<T> jobs = this._wizardState.DatabaseService.AutomaticDatabaseLayer.GetAutomaticJobsByHostAndDevice<T>(Environment.MachineName, device);
+            jobId = (jobs != null && jobs.Count > 0) ? jobs[0].Id : -1;
+            triggerId = (jobId >= 0 && jobs[0].Trigger != null) ? jobs[0].Trigger.Id : -1;
+            return jobId >= 0;
+        }
+
         private void SaveReadOutJobSettings(IDevice device, long jobId, long triggerId)
         {
             try

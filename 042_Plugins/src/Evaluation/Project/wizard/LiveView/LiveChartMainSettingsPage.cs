@@ -103,11 +103,11 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard.LiveView
 			comboBox.Items.Add(DeviceUpdateRateType.TwentySeconds, Resources.Str_DeviceUpdateRate_TwentySeconds);
 			comboBox.Items.Add(DeviceUpdateRateType.ThirtySeconds, Resources.Str_DeviceUpdateRate_ThirtySeconds);
 			comboBox.Items.Add(DeviceUpdateRateType.OneMinute, Resources.Str_DeviceUpdateRate_OneMinute);
-			comboBox.Items.Add(DeviceUpdateRateType.TwoMinute, Resources.Str_DeviceUpdateRate_TwoMinutes);
-			comboBox.Items.Add(DeviceUpdateRateType.FiveMinute, Resources.Str_DeviceUpdateRate_FiveMinutes);
-			comboBox.Items.Add(DeviceUpdateRateType.TenMinute, Resources.Str_DeviceUpdateRate_TenMinutes);
-			comboBox.Items.Add(DeviceUpdateRateType.FifteenMinute, Resources.Str_DeviceUpdateRate_FifteenMinutes);
-			comboBox.Items.Add(DeviceUpdateRateType.ThirtyMinute, Resources.Str_DeviceUpdateRate_ThirtyMinutes);
+			comboBox.Items.Add(DeviceUpdateRateType.TwoMinutes, Resources.Str_DeviceUpdateRate_TwoMinutes);
+			comboBox.Items.Add(DeviceUpdateRateType.FiveMinutes, Resources.Str_DeviceUpdateRate_FiveMinutes);
+			comboBox.Items.Add(DeviceUpdateRateType.TenMinutes, Resources.Str_DeviceUpdateRate_TenMinutes);
+			comboBox.Items.Add(DeviceUpdateRateType.FifteenMinutes, Resources.Str_DeviceUpdateRate_FifteenMinutes);
+			comboBox.Items.Add(DeviceUpdateRateType.ThirtyMinutes, Resources.Str_DeviceUpdateRate_ThirtyMinutes);
 			comboBox.SelectedIndex = 0;
 		}
 

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using Jalvirio.Fdm.Common.Interfaces.TemplateService;
 using Jalvirio.Fdm.Common.Resources.Visualization;
 using Jalvirio.Fdm.Common.SharedUserInterfaces.Help;
-using Jalvirio.Fdm.Plugin.Visualization.Wizard.ChartSetUp.GeneraSettings;
 using Jalvirio.Fdm.Plugin.Visualization.Wizard.LiveView;
 using Infragistics.Win.UltraWinExplorerBar;
 
@@ -51,7 +50,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard.ChartSetUp {
                 case LiveViewType.Chart:
                     SetupLiveViewPage(setUpState, visuWizardState, channelSetUpStates);
                     break;
-                case LiveViewType.BarGraph:
+                case LiveViewType.Bargraph:
                     SetupBarGraphPage(setUpState, channelSetUpStates);
                     break;
                 case LiveViewType.Digital:
@@ -139,7 +138,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard.ChartSetUp {
             var eventFilter = new EventFilterPage(setUpState, visuWizardState) {
                 Dock = DockStyle.Fill
             };
-            var channelSettings = new ChannelsSettingsPage(channelSetUpStates) {
+            var channelSettings = new ChannelsSettingsPage(channelSetUpStates, null) {
                 Dock = DockStyle.Fill
             };
             _currentPages.Add(mainSettings);
@@ -226,7 +225,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard.ChartSetUp {
             var mainSettings = new BarGraphMainSettingsPagePage(setUpState) {
                 Dock = DockStyle.Fill
             };
-            var channelSettings = new ChannelsSettingsPage(channelSetUpStates, LiveViewType.BarGraph) {
+            var channelSettings = new ChannelsSettingsPage(channelSetUpStates, LiveViewType.Bargraph) {
                 Dock = DockStyle.Fill
             };
             _currentPages.Add(mainSettings);
@@ -347,21 +346,21 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard.ChartSetUp {
 
             if (_liveViewType == null) {
 
-                OnlineHelp.OpenHelp(this, OnlineHelpKey.VisualizationChartSetup);
+                OnlineHelp.OpenHelp(this, OnlineHelpKey.VisualizationChartSettings);
                 return;
             }
             switch (_liveViewType.Value) {
                 case LiveViewType.Chart:
 
-                    OnlineHelp.OpenHelp(this, OnlineHelpKey.LiveViewChartSetupChart);
+                    OnlineHelp.OpenHelp(this, OnlineHelpKey.VisualizationLiveChartSettings);
                     break;
-                case LiveViewType.BarGraph:
+                case LiveViewType.Bargraph:
 
-                    OnlineHelp.OpenHelp(this, OnlineHelpKey.LiveViewChartSetupBarGraph);
+                    OnlineHelp.OpenHelp(this, OnlineHelpKey.VisualizationLiveBargraphSettings);
                     break;
                 case LiveViewType.Digital:
 
-                    OnlineHelp.OpenHelp(this, OnlineHelpKey.LiveViewChartSetupDigital);
+                    OnlineHelp.OpenHelp(this, OnlineHelpKey.VisualizationLiveDigitalGaugeSettings);
                     break;
             }
         }

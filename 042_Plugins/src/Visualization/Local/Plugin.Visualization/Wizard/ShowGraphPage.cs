@@ -14,7 +14,6 @@ using Jalvirio.Fdm.Common.BusinessEntities.Helper;
 using Jalvirio.Fdm.Common.BusinessEntities.Templates;
 using Jalvirio.Fdm.Common.Interfaces.AccessControlService;
 using Jalvirio.Fdm.Common.Interfaces.ArchivService;
-using Jalvirio.Fdm.Common.Interfaces.Automatic;
 using Jalvirio.Fdm.Common.Interfaces.AuditTrailService;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
 using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
@@ -1087,7 +1086,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
         private void OnConfigurationToolBarButtonClick(object sender, EventArgs e)
         {
             DialogResult result;
-            using (SetUpHost dlg = new SetUpHost(this._graphShowChart.ChartState, this._visuWizardState, this._graphShowChart.ChannelSetUpStates))
+            using (SetUpHost dlg = new SetUpHost(this._graphShowChart.ChartState, this._visuWizardState, this._graphShowChart.ChannelSetUpStates, null))
             {
                 dlg.ShowInTaskbar = false;
                 result = dlg.ShowDialog(this);
@@ -1778,7 +1777,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
         {
             foreach (IDefaultButton defaultButton in defaultButtons)
             {
-                if (defaultButton.ButtonType == DefaultButtonType.CancelButton)
+                if (defaultButton.ButtonType == DefaultButtonType.Cancel)
                 {
                     return defaultButton;
                 }
@@ -2115,7 +2114,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
         {
             get
             {
-                return this._accessControlService.IsAllowed(PermissionType.StartStopAutomatic);
+                return this._accessControlService.IsAllowed(PermissionType.AutomaticStartStopActions);
             }
         }
 

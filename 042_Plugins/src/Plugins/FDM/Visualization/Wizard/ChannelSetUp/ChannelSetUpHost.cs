@@ -106,7 +106,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard.ChannelSetUp
                     _subPages.Add(liveChartChannelSettingsPage);
                     m_panel.Controls.Add(liveChartChannelSettingsPage);
                     break;
-                case LiveViewType.BarGraph:
+                case LiveViewType.Bargraph:
                     // Delete the channel formatting page for the BargraPhndigital setup until all the settings of the BG are allowed.
                     subPageControl = new ChannelBarGraphSetUpPage(setUpState)
                     {

@@ -230,8 +230,8 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard.ChannelSetUp
             comboBox.Items.Clear();
             comboBox.Items.Add(YAxisType.Default.ToString(), Resources.Str_YAxisType_Default);
             comboBox.Items.Add(YAxisType.WithoutScale.ToString(), Resources.Str_YAxisType_WithoutScale);
-            comboBox.Items.Add(YAxisType.Left.ToString(), Resources.Str_YAxisType_Left);
-            comboBox.Items.Add(YAxisType.Right.ToString(), Resources.Str_YAxisType_Right);
+            comboBox.Items.Add(YAxisType.LeftSide.ToString(), Resources.Str_YAxisType_Left);
+            comboBox.Items.Add(YAxisType.RightSide.ToString(), Resources.Str_YAxisType_Right);
             comboBox.SelectedIndex = 0;
         }
 

@@ -33,7 +33,7 @@ namespace Jalvirio.Fdm.Plugin.AutomaticPlugin.Wizard
             try
             {
                 var template = WizardState.DatabaseService.StructuralDatabaseLayer.GetVisualizationTemplate(WizardState.TemplateIds.First());
-                pdfExportJobControl.Initialize(WizardState.DatabaseService, template as Jalvirio.Fdm.Common.Interfaces.TemplateService.IVisualizationTemplate, WizardState.OptionService);
+                pdfExportJobControl.Initialize(WizardState.DatabaseService, template as Jalvirio.Fdm.Common.Interfaces.TemplateService.IVisualizationTemplate, WizardState.OptionService, null);
 
                 pdfExportJobControl.SetModifyAccess(IsModifyAccessAllowed && IsAccessLicensed);
                 pdfExportJobControl.SetStartStopAccess(IsStartStopAccessAllowed && IsAccessLicensed);

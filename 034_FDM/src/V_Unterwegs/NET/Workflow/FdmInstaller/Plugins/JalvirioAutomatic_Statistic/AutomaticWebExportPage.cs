@@ -33,7 +33,7 @@ namespace Jalvirio.Fdm.Plugin.AutomaticPlugin.Wizard
             try
             {
                 var template = WizardState.DatabaseService.StructuralDatabaseLayer.GetVisualizationTemplate(WizardState.TemplateIds.First());
-                automaticWebExportJobControl.Initialize(WizardState.DatabaseService, template as Jalvirio.Fdm.Common.Interfaces.TemplateService.IVisualizationTemplate);
+                automaticWebExportJobControl.Initialize(WizardState.DatabaseService, template as Jalvirio.Fdm.Common.Interfaces.TemplateService.IVisualizationTemplate, WizardState.AccessControlService);
 
                 automaticWebExportJobControl.SetModifyAccess(IsModifyAccessAllowed && IsAccessLicensed);
                 automaticWebExportJobControl.SetStartStopAccess(IsStartStopAccessAllowed && IsAccessLicensed);

@@ -19,7 +19,6 @@ using Jalvirio.Fdm.Common.SharedUserInterfaces;
 using Jalvirio.Fdm.Common.SharedUserInterfaces.CommonSelections;
 using Jalvirio.Fdm.Common.SharedUserInterfaces.PeriodSelector;
 using Jalvirio.Fdm.Common.SharedUserInterfaces.Wizard;
-using Jalvirio.Fdm.Interfaces;
 using Jalvirio.Shared.Logging;
 
 namespace Jalvirio.Fdm.Plugin.Export.Wizard

@@ -65,6 +65,11 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
         /// <summary>
         /// Puts the wizard into modify mode to make changes
         /// </summary>
-        Open
+        Open,
+
+        /// <summary>
+        /// The template is used for this export only and is not saved
+        /// </summary>
+        Use
     }
 }

@@ -51,7 +51,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard.LiveView
 			InitLineStyles(m_lineStyleCombobox);
 			InitYAxisType(m_yAxisCombobox);
 			m_setUpState = setUpState;
-			m_isDigitalMeasurementChannel = setUpState.Formatting.DataType == ChannelDataType.DigitalMeasurement;
+			m_isDigitalMeasurementChannel = setUpState.Formatting.DataType == ChannelDataType.DigitalMeasurements;
 		}
 
 		#region ISetUpPageInfo members
@@ -161,8 +161,8 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard.LiveView
 			comboBox.Items.Clear();
 			comboBox.Items.Add(YAxisType.Default.ToString(), VisualizationResources.Str_YAxisType_Default);
 			comboBox.Items.Add(YAxisType.NoAxis.ToString(), VisualizationResources.Str_YAxisType_WithoutScale);
-			comboBox.Items.Add(YAxisType.Left.ToString(), VisualizationResources.Str_YAxisType_Left);
-			comboBox.Items.Add(YAxisType.Right.ToString(), VisualizationResources.Str_YAxisType_Right);
+			comboBox.Items.Add(YAxisType.LeftSide.ToString(), VisualizationResources.Str_YAxisType_Left);
+			comboBox.Items.Add(YAxisType.RightSide.ToString(), VisualizationResources.Str_YAxisType_Right);
 			comboBox.SelectedIndex = 0;
 		}
 
