@@ -522,19 +522,19 @@ namespace Jalvirio.Fdm.Application.Plugin.ReadDataOffline.Wizard
 
          switch (status)
          {
-            case MassStorageStatus.NewRecord:
+            case MassStorageStatus.NewDevice:
                e.Row.Cells[StatusKey].Appearance = m_DeviceView.DisplayLayout.Appearances["newdevice"];
                e.Row.Cells[StatusKey].ToolTipText = Resources.Str_New;
                break;
-            case MassStorageStatus.ExistingRecord:
+            case MassStorageStatus.ExistingDevice:
                e.Row.Cells[StatusKey].Appearance = m_DeviceView.DisplayLayout.Appearances["existingdevice"];
                e.Row.Cells[StatusKey].ToolTipText = Resources.Str_Existing;
                break;
-            case MassStorageStatus.BrokenRecord:
+            case MassStorageStatus.DamagedMassStorage:
                e.Row.Cells[StatusKey].Appearance = m_DeviceView.DisplayLayout.Appearances["conflict"];
                e.Row.Cells[StatusKey].ToolTipText = Resources.Str_Damaged;
                break;
-            case MassStorageStatus.EmptyRecord:
+            case MassStorageStatus.EmptyMassStorage:
                e.Row.Cells[StatusKey].Appearance = m_DeviceView.DisplayLayout.Appearances["empty"];
                e.Row.Cells[StatusKey].ToolTipText = Resources.Str_NoDataAvailable;
                break;

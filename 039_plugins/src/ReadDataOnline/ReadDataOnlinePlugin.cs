@@ -189,7 +189,7 @@ namespace Jalvirio.Fdm.Plugin.ReadDataOnline
 
     private void OnBeforeDockWindowEvent(object sender, DockWindowEventArgs args)
     {
-      if (args.DockWindowEvent == DockWindowEventTypes.WindowClosing)
+      if (args.DockWindowEvent == DockWindowEventTypes.BeforeClose)
       {
         args.AllowEvent = _wizardEngine.IsCloseAllowed(args.IsForced);
       }

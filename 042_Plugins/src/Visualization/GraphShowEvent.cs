@@ -503,7 +503,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard {
          // Status
          column = m_EventGrid.DisplayLayout.Bands[0].Columns[TABLE_EVENT_STATUS];
          column.Header.Caption = TABLE_EVENT_STATUS;
-         column.Style = ColumnStyle.Image;
+         column.Style = Infragistics.Win.UltraWinGrid.ColumnStyle.Image;
          column.Header.VisiblePosition = 0;
          column.Width = 50;
          column.CellClickAction = CellClickAction.RowSelect;

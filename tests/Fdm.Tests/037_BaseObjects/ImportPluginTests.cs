@@ -77,7 +77,7 @@ namespace Fdm.Tests.Import
     // every other file first asks for the device; back from importing a CSV file returns to the data source.
     [Theory]
     [InlineData(FileFormatType.CSV, "ImportingDataPage", "SelectDataSourcePage")]
-    [InlineData(FileFormatType.ImportModeModel, "SelectHostNamePage", "SelectDataSourcePage")]
+    [InlineData(FileFormatType.Settings, "SelectHostNamePage", "SelectDataSourcePage")]
     [InlineData(FileFormatType.Binary, "SelectDevicePage", "SelectDataSourcePage")]
     public void TheFileTypeDecidesWhichPageFollowsTheDataSource(FileFormatType fileType, string next, string back)
     {

@@ -192,7 +192,7 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
             {
                 switch (SelectedFileType)
                 {
-                    case FileFormatType.BinaryExport:
+                    case FileFormatType.Binary:
                         return NextBinaryExportPage();
 
                     case FileFormatType.Settings:
@@ -200,7 +200,7 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
 
                     case FileFormatType.Excel2003:   
                     case FileFormatType.CSV:
-                    case FileFormatType.Text:
+                    case FileFormatType.CSVEnergyMonitoring:
                         return NextExcelCsvPage();
 
                     default:
@@ -480,7 +480,7 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
             {
                 switch (SelectedFileType)
                 {
-                    case FileFormatType.BinaryExport:
+                    case FileFormatType.Binary:
                         return PreviousBinaryExportPage();
 
                     case FileFormatType.Settings:
@@ -488,7 +488,7 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
 
                     case FileFormatType.Excel2003:
                     case FileFormatType.CSV:
-                    case FileFormatType.Text:
+                    case FileFormatType.CSVEnergyMonitoring:
                         return PreviousExcelCsvPage();
 
                     default:

@@ -83,7 +83,7 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
 		{
 			switch (formatType)
 			{
-				case Common.Interfaces.Enums.FileFormatType.Fdm:
+				case Common.Interfaces.Enums.FileFormatType.Binary:
 					return FileExtensionFdm;
 				case Common.Interfaces.Enums.FileFormatType.Excel2003:
 					return FileExtensionXls;

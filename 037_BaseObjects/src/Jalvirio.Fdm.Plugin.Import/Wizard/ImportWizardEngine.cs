@@ -191,7 +191,7 @@ namespace Jalvirio.Fdm.Plugin.Import.Wizard
 					}
 
 					// Import from factory DB file - ask user for the host name
-					if ( _wizardState.FileType == Enums.FileFormatType.ImportModeModel )
+					if ( _wizardState.FileType == Enums.FileFormatType.Settings )
 					{
 						return GoToPage( typeof( SelectHostNamePage ) );
 					}

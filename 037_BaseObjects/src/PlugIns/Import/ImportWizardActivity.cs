@@ -129,7 +129,7 @@ namespace Jalvirio.Fdm.Plugin.Import.Wizard
                 case FileFormatType.CSV:
                     ImportFromCsv();
                     break;
-                case FileFormatType.ReadWinDevice:
+                case FileFormatType.Rsd:
                     ImportFromRsd();
                     break;
             }
@@ -140,7 +140,7 @@ namespace Jalvirio.Fdm.Plugin.Import.Wizard
         /// </summary>
         public void Cancel()
         {
-            if (m_wizardState.FileType == FileFormatType.ReadWinDevice)
+            if (m_wizardState.FileType == FileFormatType.Rsd)
             {
                 m_wizardState.DeviceAccessService.BeginCancelImportFromReadWin(m_wizardState.FullFileNames.First(), m_userGuid);
             }

@@ -217,7 +217,7 @@ namespace Jalvirio.Fdm.Plugin.ReadDataOnline.Wizard
             var selectedSource = m_onlineSettings.SelectedMemorySource;
             if (selectedSource.HasValue)
             {
-                return (m_onlineSettings.SelectedMemorySource.Value != DeviceMemorySource.SdCard);
+                return (m_onlineSettings.SelectedMemorySource.Value != DeviceMemorySource.MemoryCardInDevice);
             }
 
             return true;

@@ -301,7 +301,7 @@ namespace Jalvirio.Fdm.Plugin.ReadDataOnline.Wizard
 		{
 			if (args.MenuEntry == ReadOutDataEntry.MemoryCard)
 			{
-				this._wizardState.DeviceMemorySource = DeviceMemorySource.OpenWithMemoryCard;
+				this._wizardState.DeviceMemorySource = DeviceMemorySource.MemoryCardInDevice;
 				this._nextButton.OnButtonClick();
 			}
 			else if (args.MenuEntry == ReadOutDataEntry.DeviceMemory)

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Jalvirio.Fdm.Common.Interfaces;
+using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Jalvirio.Fdm.Common.BusinessEntities;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
 using Jalvirio.Fdm.Common.Interfaces.Events;
@@ -152,7 +153,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
 
             foreach (UltraGridRow row in m_measurmentGrid.Selected.Rows)
             {
-                if (_visuWizardState.SelectedReportType == ReportType.Measurement)
+                if (_visuWizardState.SelectedReportType == AnalysisType.None)
                 {
                     DateTime timestamp =
                         _dataManager2.TimestampOfRowIndex(row.Index);

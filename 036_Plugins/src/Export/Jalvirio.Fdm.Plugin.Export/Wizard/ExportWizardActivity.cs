@@ -67,7 +67,7 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
     
                 switch (_wizardState.FileType)
                 {
-                    case FileFormatType.BinaryExport:
+                    case FileFormatType.Binary:
                         _wizardState.OptionService.AddToBinaryExportFileHistory(fullFilePath);
                         break;
 
@@ -120,7 +120,7 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
 
             switch (_wizardState.FileType)
             {
-                case FileFormatType.BinaryExport:
+                case FileFormatType.Binary:
                     ExportToBinary();
                     break;
 
@@ -284,7 +284,7 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
 
             bool overWrite;
 
-            if (_wizardState.FileType == FileFormatType.BinaryExport && _wizardState.OverwriteFile)
+            if (_wizardState.FileType == FileFormatType.Binary && _wizardState.OverwriteFile)
             {
                 overWrite = true;
             }

@@ -97,7 +97,7 @@ namespace Jalvirio.Fdm.Plugin.Export
         ///</summary>
         private void OnBeforeDockWindowEvent(object sender, DockWindowEventArgs args)
         {
-            if (args.DockWindowEvent == DockWindowEventTypes.StatusChanging)
+            if (args.DockWindowEvent == DockWindowEventTypes.BeforeClose)
             {
                 args.AllowEvent = m_wizardEngine.CloseRequested(args.IsForced);
             }

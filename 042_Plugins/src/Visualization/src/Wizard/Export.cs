@@ -119,15 +119,15 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
             var ext = file.Extension;
 
             _exportToCvs = ext.Equals(".CSV", StringComparison.OrdinalIgnoreCase);
-            _energyMonitoringFormat = (exportSaveFileDialog.FileType == ExportFileType.EnergyMonitoringFormat);
+            _energyMonitoringFormat = (exportSaveFileDialog.FileType == ExportFileType.CsvEnergyMonitoring);
 
             switch (exportDataType)
             {
-                case ExportDataType.Events:
+                case ExportDataType.EventsTable:
                     _exportEvents = true;
                     _exportData = false;
                     break;
-                case ExportDataType.Data:
+                case ExportDataType.ValuesTable:
                     _exportEvents = false;
                     _exportData = true;
                     break;

@@ -154,8 +154,8 @@ namespace Jalvirio.Fdm.Application.Gui.Tools
       {
         if (_printService == null)
         {
-/*TEMP          _printService = new Jalvirio.Fdm.Common.PrintService.PrintService(DatabaseService, OptionService, _accessControlService, _auditTrailService,
-                                                        TopologyService);TEMP*/
+          _printService = new Jalvirio.Fdm.Common.PrintService.PrintService(DatabaseService, OptionService, _accessControlService, _auditTrailService,
+                                                        TopologyService);
 
           _printService.MessageService = MessageService;
         }

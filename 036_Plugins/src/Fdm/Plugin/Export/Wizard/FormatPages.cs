@@ -143,7 +143,7 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
                             hasPermission = _accessControlService.RequestFdaPermission(PermissionType.ExportExcelCsvData);
                             break;
                         }
-                    case FileFormatType.TTSET:
+                    case FileFormatType.Settings:
                         {
                             hasPermission = _accessControlService.RequestFdaPermission(PermissionType.ExportSettings);
                             break;
@@ -208,7 +208,7 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
             if (_accessControlService.IsAllowed(PermissionType.ExportSettings))
             {
                 // add settings files
-                AddFileType(FileFormatType.TTSET, Resources.Str_SettingsFiles);
+                AddFileType(FileFormatType.Settings, Resources.Str_SettingsFiles);
             }
 
             _fileType.SelectedIndex = 0;

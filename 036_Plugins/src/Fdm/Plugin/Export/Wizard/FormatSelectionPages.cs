@@ -90,7 +90,7 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
             {
                 // update wizard with new process path
                 _wizardState.FilePath = Path.GetDirectoryName(_fileName.Text);
-                _wizardState.FileName = Path.GetFileName(Path.ChangeExtension(_fileName.Text, FileNameHandling.GetFileExtension(FileFormatType.TTSET)));
+                _wizardState.FileName = Path.GetFileName(Path.ChangeExtension(_fileName.Text, FileNameHandling.GetFileExtension(FileFormatType.Settings)));
                 if (FileNameHandling.CheckForExistingFile(this, _wizardState))
                 {
                     // save valid files to the history list
@@ -133,7 +133,7 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
         /// </summary>
         private void SaveFileDialogOnClick(object sender, EventArgs e)
         {
-            string fileExtension = FileNameHandling.GetFileExtension(FileFormatType.TTSET);
+            string fileExtension = FileNameHandling.GetFileExtension(FileFormatType.Settings);
             _saveFileDialog.Filter = string.Format(CultureInfo.InvariantCulture, "{0} |*{1}", Resources.Str_SettingsFiles, fileExtension);
             if (_saveFileDialog.ShowDialog() == DialogResult.OK)
             {
@@ -181,7 +181,7 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
         {
             get
             {
-                return FileNameHandling.IsFileNameValid(_fileName.Text, FileFormatType.TTSET);
+                return FileNameHandling.IsFileNameValid(_fileName.Text, FileFormatType.Settings);
             }
         }
 

@@ -56,7 +56,7 @@ namespace Jalvirio.Fdm.Plugin.Import
 
         private void OnBeforeDockWindowEvent(object sender, DockWindowEventArgs args)
         {
-            if (args.DockWindowEvent == DockWindowEventTypes.DockWindowClosing)
+            if (args.DockWindowEvent == DockWindowEventTypes.BeforeClose)
             {
                 args.AllowEvent = m_wizardEngine.CloseRequested(args.IsForced);
             }

@@ -235,7 +235,7 @@ namespace Jalvirio.Fdm.Plugin.ReadDataOnline.Wizard
                 {
                     if (this._wizardState.IsDeviceSelected)
                     {
-                        if (_wizardState.DeviceMemorySource.HasValue && _wizardState.DeviceMemorySource.Value == DeviceMemorySource.MemoryCard)
+                        if (_wizardState.DeviceMemorySource.HasValue && _wizardState.DeviceMemorySource.Value == DeviceMemorySource.MemoryCardInDevice)
                         {
                             this._currentPage = _pages[typeof(DeviceInfoPage).FullName];
                         }
@@ -286,7 +286,7 @@ namespace Jalvirio.Fdm.Plugin.ReadDataOnline.Wizard
                 {
                     if (this._wizardState.IsDeviceSelected)
                     {
-                        if (_wizardState.DeviceMemorySource.HasValue && _wizardState.DeviceMemorySource.Value == DeviceMemorySource.MemoryCard)
+                        if (_wizardState.DeviceMemorySource.HasValue && _wizardState.DeviceMemorySource.Value == DeviceMemorySource.MemoryCardInDevice)
                         {
                             this._currentPage = _pages[typeof(DeviceInfoPage).FullName];
                         }

@@ -316,7 +316,7 @@ namespace Jalvirio.Fdm.Plugin.ReadDataOnline.Wizard
                 this._wizardState.UserIdentifier = Guid.NewGuid();
             }
 
-            DeviceMemorySource deviceMemorySource = DeviceMemorySource.Interface;
+            DeviceMemorySource deviceMemorySource = DeviceMemorySource.DeviceMemory;
             if (this._wizardState.DeviceMemorySource.HasValue)
             {
                 deviceMemorySource = this._wizardState.DeviceMemorySource.Value;
@@ -331,7 +331,7 @@ namespace Jalvirio.Fdm.Plugin.ReadDataOnline.Wizard
             };
 
             // inform device access service about reading
-            if (deviceMemorySource == DeviceMemorySource.SdCard)
+            if (deviceMemorySource == DeviceMemorySource.MemoryCardInDevice)
             {
                 this._wizardState.DeviceAccessService.BeginReadFromOnlineSdCard(
                     this._communicationSetting,
@@ -361,13 +361,13 @@ namespace Jalvirio.Fdm.Plugin.ReadDataOnline.Wizard
         private void StartDeleteDataFromDevice()
         {
             // delete data on %device
-            DeviceMemorySource deviceMemorySource = DeviceMemorySource.Interface;
+            DeviceMemorySource deviceMemorySource = DeviceMemorySource.DeviceMemory;
             if (this._wizardState.DeviceMemorySource.HasValue)
             {
                 deviceMemorySource = this._wizardState.DeviceMemorySource.Value;
             }
 
-            if (deviceMemorySource == DeviceMemorySource.SdCard)
+            if (deviceMemorySource == DeviceMemorySource.MemoryCardInDevice)
             {
                 // no data to be deleted on device
                 this.OnDeviceDataDeleted(

@@ -118,7 +118,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
         m_visuWizardState.SelectedReportType = m_selectBatchSettingsAndChannels.SelectedReportType;
         foreach (ConfigurationSelection deviceSel in m_visuWizardState.SelectedConfigurations)
         {
-          deviceSel.IsReport = (m_selectBatchSettingsAndChannels.SelectedReportType == ReportType.None ? false : true);
+          deviceSel.IsReport = (m_selectBatchSettingsAndChannels.SelectedReportType == Jalvirio.Fdm.Common.Interfaces.Enums.AnalysisType.None ? false : true);
           // the time slots
           if (deviceSel.IsConfigurationSelected.HasValue)
           {

@@ -24,7 +24,7 @@ namespace Jalvirio.Fdm.Plugin.Import.Wizard
 
         protected override string GetHeaderString()
         {
-            if (m_wizardState.FileType == FileFormatType.MeasurementValueExportBinary ||
+            if (m_wizardState.FileType == FileFormatType.Binary ||
                 m_wizardState.FileType == FileFormatType.MeasurementValueExportBinary2)
             {
                 return Resources.Str_ImportingBinaryData;
