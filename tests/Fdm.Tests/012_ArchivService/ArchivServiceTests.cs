@@ -15,7 +15,7 @@ using Jalvirio.Fdm.Common.Interfaces.Events;
 using Jalvirio.Fdm.Common.Interfaces.Wizard;
 using Xunit;
 
-namespace Fdm.Tests.ArchivService
+namespace Fdm.Tests.ArchivServiceTests
 {
     public class ArchivServiceTests
     {

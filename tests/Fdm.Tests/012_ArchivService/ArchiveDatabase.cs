@@ -4,7 +4,7 @@ using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Jalvirio.Fdm.Database.PostgreSqlAdapter;
 using Npgsql;
 
-namespace Fdm.Tests.ArchivService
+namespace Fdm.Tests.ArchivServiceTests
 {
     /// <summary>
     /// A fresh FDM database of its own on the PostgreSQL on 127.0.0.1, handed to the services as the program's

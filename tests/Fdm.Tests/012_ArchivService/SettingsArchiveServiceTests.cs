@@ -11,7 +11,7 @@ using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Xunit;
 using CancellationTokenSource = Jalvirio.Fdm.Common.Interfaces.BusinessEntities.CancellationTokenSource;
 
-namespace Fdm.Tests.ArchivService
+namespace Fdm.Tests.ArchivServiceTests
 {
     public class SettingsArchiveServiceTests
     {

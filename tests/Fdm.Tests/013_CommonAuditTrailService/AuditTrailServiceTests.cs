@@ -10,7 +10,7 @@ using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Xunit;
 using AuditTrailResources = Jalvirio.Fdm.Common.Resources.AuditTrail.Resources;
 
-namespace Fdm.Tests.AuditTrailService
+namespace Fdm.Tests.AuditTrailServiceTests
 {
   public class AuditTrailServiceTests
   {

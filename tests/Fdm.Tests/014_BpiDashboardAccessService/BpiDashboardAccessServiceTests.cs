@@ -12,7 +12,7 @@ using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Xunit;
 
-namespace Fdm.Tests.BpiDashboardAccessService
+namespace Fdm.Tests.BpiDashboardAccessServiceTests
 {
   public class BpiDashboardAccessServiceTests : IDisposable
   {

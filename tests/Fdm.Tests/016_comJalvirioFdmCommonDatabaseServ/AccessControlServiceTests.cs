@@ -9,7 +9,7 @@ using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Xunit;
 
-namespace Fdm.Tests.DatabaseService
+namespace Fdm.Tests.DatabaseServiceTests
 {
   public class AccessControlServiceTests
   {

@@ -5,7 +5,7 @@ using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Jalvirio.Fdm.Database.PostgreSqlAdapter;
 using Xunit;
 
-namespace Fdm.Tests.DatabaseService
+namespace Fdm.Tests.DatabaseServiceTests
 {
     public class DatabaseServiceTests
     {

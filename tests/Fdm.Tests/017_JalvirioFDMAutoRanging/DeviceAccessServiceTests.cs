@@ -18,7 +18,7 @@ using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Jalvirio.Fdm.Common.Interfaces.Events;
 using Xunit;
 
-namespace Fdm.Tests.DeviceAccessService
+namespace Fdm.Tests.DeviceAccessServiceTests
 {
   // The service reads an Ecograph online over PCW/TCP: the test plays the recorder on 127.0.0.1.
   [Collection("PCW protocol adapter")]

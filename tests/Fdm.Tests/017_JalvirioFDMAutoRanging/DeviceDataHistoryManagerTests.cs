@@ -11,7 +11,7 @@ using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Jalvirio.Fdm.Common.Interfaces.Events;
 using Xunit;
 
-namespace Fdm.Tests.DeviceAccessService
+namespace Fdm.Tests.DeviceAccessServiceTests
 {
   public class DeviceDataHistoryManagerTests
   {

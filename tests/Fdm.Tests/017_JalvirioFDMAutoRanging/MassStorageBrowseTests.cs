@@ -14,7 +14,7 @@ using Jalvirio.Fdm.Common.Interfaces.Events;
 using Jalvirio.Shared.CRC;
 using Xunit;
 
-namespace Fdm.Tests.DeviceAccessService
+namespace Fdm.Tests.DeviceAccessServiceTests
 {
   // Browsing an SD card for the offline read: the test writes a Memograph M RSG45 record file.
   public sealed class MassStorageBrowseTests : IDisposable

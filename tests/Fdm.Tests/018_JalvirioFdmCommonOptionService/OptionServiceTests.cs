@@ -7,7 +7,7 @@ using Jalvirio.Fdm.Common.Interfaces.OptionService;
 using Xunit;
 using BrandingResources = EH.Fdm.Common.Branding.Properties.Resources;
 
-namespace Fdm.Tests.OptionService
+namespace Fdm.Tests.OptionServiceTests
 {
   public class OptionServiceTests
   {

@@ -16,7 +16,7 @@ using Jalvirio.Fdm.Database.PostgreSqlAdapter;
 using Npgsql;
 using Xunit;
 
-namespace Fdm.Tests.PrintService
+namespace Fdm.Tests.PrintServiceTests
 {
     public sealed class PrintServiceTests : IDisposable
     {

@@ -8,7 +8,7 @@ using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Jalvirio.Fdm.Common.Interfaces.TemplateService;
 using Xunit;
 
-namespace Fdm.Tests.TemplateService
+namespace Fdm.Tests.TemplateServiceTests
 {
   public class TemplateServiceTests
   {

@@ -7,7 +7,7 @@ using Jalvirio.Fdm.Common.Interfaces.TemplateService;
 using Jalvirio.Fdm.Common.TemplateService;
 using Xunit;
 
-namespace Fdm.Tests.TemplateService
+namespace Fdm.Tests.TemplateServiceTests
 {
   public class TemplateUpdaterTests
   {

@@ -11,7 +11,7 @@ using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Xunit;
 
-namespace Fdm.Tests.TopologyService
+namespace Fdm.Tests.TopologyServiceTests
 {
   public class TopologyServiceTests
   {

@@ -14,7 +14,7 @@ using Jalvirio.Fdm.Common.Interfaces.WebAccessService;
 using Jalvirio.Fdm.Common.WebAccessService;
 using Xunit;
 
-namespace Fdm.Tests.WebAccessService
+namespace Fdm.Tests.WebAccessServiceTests
 {
   public class InfoServeWebAccessServiceTests
   {

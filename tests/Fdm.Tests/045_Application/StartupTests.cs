@@ -7,7 +7,7 @@ using Jalvirio.Fdm.Application.Gui.Tools;
 using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
 using Xunit;
 
-namespace Fdm.Tests.Application
+namespace Fdm.Tests.FdmApplication
 {
   public class StartupTests
   {
