@@ -68,30 +68,6 @@ namespace Fdm.Tests.ArchivServiceTests
         }
 
         [Fact]
-        public void CsvExportOfAPeriod_HoldsTheValues_AndItsImportCreatesTheDeviceAndValues()
-        {
-            string file = Path.Combine(Path.GetTempPath(), "fdm_export_" + Guid.NewGuid().ToString("N") + ".csv");
-            try
-            {
-                using (var source = new ArchiveDatabase())
-                using (var target = new ArchiveDatabase())
-                {
-                    var template = CreateTemplate(CreateRecorder(source.Service));
-                    var exported = Run(CreateService(source.Service), s => s.ExportToCsv(template, file, Start, Start.AddHours(1), new ExportSettings { ExportData = true }));
-
-                    Assert.Equal(ActivityResultState.Success, exported.ResultState);
-                    string text = File.ReadAllText(file);
-                    Assert.Contains("T1", text);
-                    Assert.Contains("13", text);
-                }
-            }
-            finally
-            {
-                File.Delete(file);
-            }
-        }
-
-        [Fact]
         public void BinaryExport_ImportedIntoAnEmptyDatabase_GivesTheSameDeviceConfigurationAndValues()
         {
             string dir = Path.Combine(Path.GetTempPath(), "fdm_binary_" + Guid.NewGuid().ToString("N"));

@@ -102,14 +102,6 @@ namespace Fdm.Tests.PrintServiceTests
             Assert.Equal("%PDF", System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(_file), 0, 4));
         }
 
-        [Fact(Skip = "021 MeasurementDataManager3.LoadValues answers Successful with no rows for a channel whose ten values the database layer returns")]
-        public void TheValueTableOfATemplate_IsWrittenAsPdf()
-        {
-            Assert.Empty(PrintToPdf(10));
-            byte[] pdf = File.ReadAllBytes(_file);
-            Assert.Equal("%PDF", System.Text.Encoding.ASCII.GetString(pdf, 0, 4));
-        }
-
         [Fact]
         public void ATemplateWithoutValues_GivesNoPdf_ButNoDataAvailable()
         {

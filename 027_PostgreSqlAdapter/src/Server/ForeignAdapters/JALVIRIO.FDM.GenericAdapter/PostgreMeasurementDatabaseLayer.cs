@@ -279,7 +279,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                                 if (reportStopId != null && maxResults != null)
                                 {
                                     command.CommandText = PGResources.Sql_SelectAlarmReportsByStopId;
-                                    command.Parameters.AddWithValue("@configurationRef ", configuration.DatabaseId);
+                                    command.Parameters.AddWithValue("@configurationRef", configuration.DatabaseId);
                                     command.Parameters.AddWithValue("@id", reportStopId.Value);
                                     command.Parameters.AddWithValue("@maxResults", maxResults.Value);
                                 }
@@ -294,7 +294,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                                     {
                                         command.CommandText = PGResources.Sql_SelectAlarmReports;
                                     }
-                                    command.Parameters.AddWithValue("@configurationRef ", configuration.DatabaseId);
+                                    command.Parameters.AddWithValue("@configurationRef", configuration.DatabaseId);
                                     command.Parameters.AddWithValue("@startTime", period.StartTime);
                                     command.Parameters.AddWithValue("@stopTime", period.StopTime);
                                 }
