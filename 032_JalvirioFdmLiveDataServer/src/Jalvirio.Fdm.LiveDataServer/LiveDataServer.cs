@@ -198,7 +198,7 @@ namespace Jalvirio.Fdm.LiveDataServers
         {
             var state = (LiveStateObject)ar.AsyncState;
             var socket = state.WorkSocket;
-            string device = socket.RemoteEndPoint.ToString();
+            string device = GetReceiver(socket);
             try
             {
                 int bytesRead = socket.EndReceive(ar);
@@ -290,6 +290,28 @@ namespace Jalvirio.Fdm.LiveDataServers
             }
             receiverList.Remove(receiver);
             subscriptionServer.BeginUnSubscribe(receiver);
+        }
+
+        // The name the socket was listed under when it was accepted: Mono reads a gone client's address no more.
+        [System.Runtime.CompilerServices.MethodImpl(
+            System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
+        private string GetReceiver(Socket socket)
+        {
+            foreach (var receiver in receiverList)
+            {
+                if (receiver.Value == socket)
+                {
+                    return receiver.Key;
+                }
+            }
+            try
+            {
+                return socket.RemoteEndPoint.ToString();
+            }
+            catch (Exception)
+            {
+                return string.Empty;
+            }
         }
 
         private bool ExistsSocket(string receiver)

@@ -6,6 +6,7 @@ using System.Threading;
 using Jalvirio.Fdm.Common.AccessControlService;
 using Jalvirio.Fdm.Common.BusinessEntities;
 using Jalvirio.Fdm.Common.BusinessEntities.Templates;
+using Jalvirio.Fdm.Common.Interfaces;
 using Jalvirio.Fdm.Common.Interfaces.ArchivService;
 using Jalvirio.Fdm.Common.Interfaces.TemplateService;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
@@ -39,12 +40,52 @@ namespace Fdm.Tests.ArchivServiceTests
             return database.StructuralDatabaseLayer.GetDevice(created.Device.DatabaseId).Result;
         }
 
-        private static Jalvirio.Fdm.Common.ArchivService.ArchivService CreateService(IDatabaseService database)
+        private static Jalvirio.Fdm.Common.ArchivService.ArchivService CreateService(IDatabaseService database, Jalvirio.Fdm.Common.OptionService.OptionService options = null)
+        {
+            return CreateService(database, out _, options);
+        }
+
+        private static Jalvirio.Fdm.Common.ArchivService.ArchivService CreateService(IDatabaseService database, out ITopologyService topology, Jalvirio.Fdm.Common.OptionService.OptionService options = null)
         {
             var accessControl = new AccessControlService(database);
             var auditTrail = new Jalvirio.Fdm.Common.AuditTrailService.AuditTrailService(database, accessControl);
-            var topology = new Jalvirio.Fdm.Common.TopologyService.TopologyService(database, auditTrail, accessControl);
-            return new Jalvirio.Fdm.Common.ArchivService.ArchivService(new Jalvirio.Fdm.Common.OptionService.OptionService(), database, topology, auditTrail, accessControl);
+            topology = new Jalvirio.Fdm.Common.TopologyService.TopologyService(database, auditTrail, accessControl);
+            return new Jalvirio.Fdm.Common.ArchivService.ArchivService(options ?? new Jalvirio.Fdm.Common.OptionService.OptionService(), database, topology, auditTrail, accessControl);
+        }
+
+        /// <summary>Exports the recorder's values of the hour from <paramref name="begin"/> to CSV or Excel (by the file's extension) and returns the job's outcome.</summary>
+        private static ArchivingCompleteEventArgs Export(string extension, DateTime begin, Jalvirio.Fdm.Common.OptionService.OptionService options = null)
+        {
+            string file = Path.Combine(Path.GetTempPath(), "fdm_export_" + Guid.NewGuid().ToString("N") + extension);
+            using (var source = new ArchiveDatabase())
+            {
+                var template = CreateTemplate(CreateRecorder(source.Service));
+                var settings = new ExportSettings { ExportData = true };
+                return Run(CreateService(source.Service, options), s =>
+                {
+                    if (extension == ".csv")
+                        s.ExportToCsv(template, file, begin, begin.AddHours(1), settings);
+                    else
+                        s.ExportToExcel(template, file, begin, begin.AddHours(1), settings);
+                });
+            }
+        }
+
+        private static ArchivingCompleteEventArgs ImportCsv(ArchiveDatabase target, params string[] lines)
+        {
+            string file = Path.Combine(Path.GetTempPath(), "fdm_import_" + Guid.NewGuid().ToString("N") + ".csv");
+            if (lines.Length > 0)
+                File.WriteAllLines(file, lines);
+            try
+            {
+                var service = CreateService(target.Service, out ITopologyService topology);
+                topology.Refresh();
+                return Run(service, s => s.ImportFromCsv(topology.RootNode, file));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
         }
 
         /// <summary>Runs the job and waits for its ActionComplete.</summary>
@@ -96,6 +137,138 @@ namespace Fdm.Tests.ArchivServiceTests
             finally
             {
                 Directory.Delete(dir, true);
+            }
+        }
+            [Fact]
+        public void CsvExportOfAPeriod_WritesTheChannelAndItsValues()
+        {
+            var exported = Export(".csv", Start);
+            try
+            {
+                Assert.Equal(ActivityResultState.Success, exported.ResultState);
+                string[] lines = File.ReadAllLines(exported.FileNames.Single());
+                Assert.EndsWith(",T1", lines[1]);
+                Assert.Equal(Enumerable.Range(0, 10).Select(i => (i * 1.5).ToString("0.0", System.Globalization.CultureInfo.InvariantCulture)), lines.Skip(4).Select(l => l.Split(',').Last()));
+            }
+            finally
+            {
+                exported.FileNames.ToList().ForEach(File.Delete);
+            }
+        }
+
+        [Fact]
+        public void ExcelExportOfAPeriod_WritesTheChannelAndItsValues()
+        {
+            var exported = Export(".xlsx", Start);
+            try
+            {
+                Assert.Equal(ActivityResultState.Success, exported.ResultState);
+                using (var stream = File.OpenRead(exported.FileNames.Single()))
+                {
+                    var sheet = NPOI.SS.UserModel.WorkbookFactory.Create(stream).GetSheetAt(0);
+                    Assert.Equal("T1", sheet.GetRow(1).Cells.Last().StringCellValue);
+                    Assert.Equal(Enumerable.Range(0, 10).Select(i => i * 1.5), Enumerable.Range(4, 10).Select(r => sheet.GetRow(r).Cells.Last().NumericCellValue));
+                }
+            }
+            finally
+            {
+                exported.FileNames.ToList().ForEach(File.Delete);
+            }
+        }
+
+        [Fact]
+        public void CsvExport_BeyondTheMaximumRowCount_GoesOnInANumberedFile_WithTheHeaderAgain()
+        {
+            var options = new Jalvirio.Fdm.Common.OptionService.OptionService { CsvExportMaxRows = 10 };
+            var exported = Export(".csv", Start, options);
+            try
+            {
+                Assert.Equal(2, exported.FileNames.Count);
+                Assert.EndsWith("_Value_1.csv", exported.FileNames[1]);
+                var files = exported.FileNames.Select(File.ReadAllLines).ToList();
+                Assert.All(files, lines => Assert.EndsWith(",T1", lines[1]));
+                Assert.Equal(new[] { 10, 8 }, files.Select(lines => lines.Length));
+            }
+            finally
+            {
+                exported.FileNames.ToList().ForEach(File.Delete);
+            }
+        }
+
+        [Fact]
+        public void CsvExportAppendedToTheFileOfAnEarlierOne_AddsOnlyTheNewValues()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "fdm_export_" + Guid.NewGuid().ToString("N") + ".csv");
+            var settings = new ExportSettings { ExportData = true, AppendToExistingFile = true };
+            ArchivingCompleteEventArgs appended = null;
+            try
+            {
+                using (var source = new ArchiveDatabase())
+                {
+                    var template = CreateTemplate(CreateRecorder(source.Service));
+                    Run(CreateService(source.Service), s => s.ExportToCsv(template, file, Start, Start.AddMinutes(4.5), settings));
+                    appended = Run(CreateService(source.Service), s => s.ExportToCsv(template, file, Start.AddMinutes(4.5), Start.AddHours(1), settings));
+                }
+
+                string[] lines = File.ReadAllLines(appended.FileNames.Single());
+                Assert.Single(lines, l => l.EndsWith(",T1"));
+                Assert.Equal(Enumerable.Range(0, 10).Select(i => (i * 1.5).ToString("0.0", System.Globalization.CultureInfo.InvariantCulture)), lines.Skip(4).Select(l => l.Split(',').Last()));
+            }
+            finally
+            {
+                appended?.FileNames.ToList().ForEach(File.Delete);
+            }
+        }
+
+        [Fact]
+        public void ExportOfAPeriodWithoutValues_ReportsNoData_AndWritesNoFile()
+        {
+            var exported = Export(".csv", Start.AddHours(-2));
+
+            Assert.Equal(ActivityResultState.NoData, exported.ResultState);
+            Assert.Equal(ResultInfo.NoDataAreAvailableForTheCurrentExportInterval, exported.ResultInfo);
+            Assert.Empty(exported.FileNames);
+        }
+
+        [Fact]
+        public void CsvImport_CreatesTheDeviceItsChannelsAndValues()
+        {
+            using (var target = new ArchiveDatabase())
+            {
+                var imported = ImportCsv(target, "dd.MM.yyyy HH:mm;T1;Pump", ";C;", "01.01.2024 00:00;1.5;on", "01.01.2024 00:01;3;off");
+
+                Assert.Equal(ActivityResultState.Success, imported.ResultState);
+                var channels = target.Service.StructuralDatabaseLayer.GetAllDevices().Results.Single().Configurations.Single().Channels;
+                Assert.Equal(new[] { "T1", "Pump" }, channels.Select(c => c.Tag));
+                Assert.Equal("C", channels[0].MeasurementUnit);
+                Assert.False(channels[1].IsAnalog);
+                var values = target.Service.MeasurementDatabaseLayer.GetAnalogMeasurements((IAnalogChannel)channels[0], new Period(Start, Start.AddHours(1)), 100).Results;
+                Assert.Equal(new[] { Start, Start.AddMinutes(1) }, values.Select(v => v.Timestamp));
+                Assert.Equal(new[] { 1.5f, 3f }, values.Select(v => v.Value));
+                var states = target.Service.MeasurementDatabaseLayer.GetDigitalMeasurements((IDigitalChannel)channels[1], new Period(Start, Start.AddHours(1)), 100).Results;
+                Assert.Equal(new[] { true, false }, states.Select(v => v.Value));
+            }
+        }
+
+        [Fact]
+        public void CsvImport_OfAFileWithoutValues_IsRefused_AndCreatesNoDevice()
+        {
+            using (var target = new ArchiveDatabase())
+            {
+                var imported = ImportCsv(target, "dd.MM.yyyy HH:mm;T1", ";C");
+
+                Assert.Equal(ActivityResultState.CompletedWithWarnings, imported.ResultState);
+                Assert.Equal(ResultInfo.Failure, imported.ResultInfo);
+                Assert.Empty(target.Service.StructuralDatabaseLayer.GetAllDevices().Results);
+            }
+        }
+
+        [Fact]
+        public void CsvImport_OfAMissingFile_Fails()
+        {
+            using (var target = new ArchiveDatabase())
+            {
+                Assert.Null(ImportCsv(target));
             }
         }
     }

@@ -168,13 +168,13 @@ namespace Fdm.Tests.DeviceAccessServiceTests
       WriteRecordFile();
 
       IMassStorageEntry entry = Browse(new List<IDevice>());
-      Assert.Equal(MassStorageStatus.New, entry.Status);
+      Assert.Equal(MassStorageStatus.NewDevice, entry.Status);
       Assert.Equal(DeviceType.MemographMRsg45, entry.DeviceType);
       Assert.Equal("Q1234567", entry.SerialNumber);
       Assert.Equal(First, entry.StartTime);
 
       IDevice stored = new InterfaceFake<IDevice>().Returns("get_DatabaseId", 3L).Object;
-      Assert.Equal(MassStorageStatus.Duplicate, Browse(new List<IDevice> { stored }).Status);
+      Assert.Equal(MassStorageStatus.ExistingDevice, Browse(new List<IDevice> { stored }).Status);
     }
   }
 }

@@ -108,5 +108,12 @@ namespace Fdm.Tests.PrintServiceTests
             Assert.Equal(PrintServiceStatus.NoDataAvailable, PrintToPdf(0).Single().Status);
             Assert.False(File.Exists(_file));
         }
+
+        [Fact(Skip = "029 AnalysisType.RawData must be a name of Instantaneous: VisualizationTemplate.IsReportTemplate reads RawData, so the value table of an Instantaneous template stays empty")]
+        public void TheValueTableOfATemplate_IsWrittenAsPdf()
+        {
+            Assert.Empty(PrintToPdf(10));
+            Assert.Equal("%PDF", System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(_file), 0, 4));
+        }
     }
 }

@@ -249,6 +249,53 @@ namespace Fdm.Tests.LiveDataServers
             }
         }
 
+        // A client that is gone with a reset (its process ended): the server's receive handles it (under Mono the
+        // client's address can't be read any more) and the server goes on serving another client.
+        [Fact]
+        public void ServerHandlesAClientThatIsGoneWithAResetAndGoesOnServingAnother()
+        {
+            var log = new NLog.Targets.MemoryTarget { Layout = "${message}" };
+            var previous = NLog.LogManager.Configuration;
+            var config = new NLog.Config.LoggingConfiguration();
+            config.AddRuleForAllLevels(log);
+            NLog.LogManager.Configuration = config;
+            var server = StartServer(out int port);
+            try
+            {
+                var gone = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+                gone.Connect(IPAddress.Loopback, port);
+                Thread.Sleep(300); // the server waits in a receive on it
+                gone.LingerState = new LingerOption(true, 0);
+                gone.Close();
+                const string handled = "LiveDataServer.ReadCallback Error. Client connection not correctly closed";
+                for (int i = 0; i < 100 && !log.Logs.Contains(handled); i++) Thread.Sleep(50);
+                Assert.Contains(handled, log.Logs);
+
+                using (var other = new TcpClient())
+                {
+                    other.Connect(IPAddress.Loopback, port);
+                    other.ReceiveTimeout = 10000;
+                    var request = new LiveMessageFactory().CreateRequestMessage(new LiveDisconnectData(true), LiveMessageKeys.ClientDisconnectRequest);
+                    var stream = other.GetStream();
+                    stream.Write(request.Data.ToArray(), 0, request.Data.Count);
+                    var received = new List<byte>();
+                    var buffer = new byte[1024];
+                    while (!LiveMessage.IsComplete(received))
+                    {
+                        int n = stream.Read(buffer, 0, buffer.Length);
+                        Assert.True(n > 0, "the server closed the connection");
+                        received.AddRange(buffer.Take(n));
+                    }
+                    Assert.Equal(request.Uuid, new LiveMessage("server", received).Uuid);
+                }
+            }
+            finally
+            {
+                server.Close();
+                NLog.LogManager.Configuration = previous;
+            }
+        }
+
         [Fact]
         public void FramesAreReadOneAfterAnotherFromOneBufferAndBytesThatAreNoFrameAreRefused()
         {

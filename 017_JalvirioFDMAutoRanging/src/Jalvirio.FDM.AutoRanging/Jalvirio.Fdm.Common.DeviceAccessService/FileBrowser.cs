@@ -233,7 +233,7 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
                 switch (deviceRecord.Quality)
                 {
                     case DeviceRecordData.MassStorageQuality.Ok:
-                        entry.Status = deviceAlreadyExists ? MassStorageStatus.Duplicate : MassStorageStatus.New; 
+                        entry.Status = deviceAlreadyExists ? MassStorageStatus.ExistingDevice : MassStorageStatus.NewDevice; 
                         break;
                     case DeviceRecordData.MassStorageQuality.MassStorageReadPartially:
                     case DeviceRecordData.MassStorageQuality.MassStorageEmpty:
@@ -241,7 +241,7 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
                         break;
                     case DeviceRecordData.MassStorageQuality.MassStorageNotFound:
                     default:
-                        entry.Status = MassStorageStatus.Error;
+                        entry.Status = MassStorageStatus.DamagedMassStorage;
                         break;
                 }
 
@@ -289,16 +289,16 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
 
             // attachment is erroneous
             if (attachmentErroneous)
-                return MassStorageStatus.ErroneousFile;
+                return MassStorageStatus.DamagedMassStorage;
 
             // parts of the record are erroneous - report Duplicate state anyway
             if (isDuplicate)
             {
-                return MassStorageStatus.Duplicate;
+                return MassStorageStatus.ExistingDevice;
             }
 
             //it seems to be a new file with erroneous parts
-            return MassStorageStatus.New;
+            return MassStorageStatus.NewDevice;
         }
 
         /// <summary>

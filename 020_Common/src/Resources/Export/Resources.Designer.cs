@@ -623,6 +623,12 @@ namespace Jalvirio.Fdm.Common.Resources.Export {
             }
         }
         
+        public static string Str_Title_SelectBatches {
+            get {
+                return ResourceManager.GetString("Str_Title_SelectBatches", resourceCulture);
+            }
+        }
+        
         public static string Str_Title_SelectChannels {
             get {
                 return ResourceManager.GetString("Str_Title_SelectChannels", resourceCulture);

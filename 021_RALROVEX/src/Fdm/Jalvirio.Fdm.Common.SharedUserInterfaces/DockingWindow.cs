@@ -155,7 +155,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces
             {
                 return true;
             }
-            var eventArgs = new DockWindowEventArgs(DockWindowEventTypes.PaneClosing, isForced);
+            var eventArgs = new DockWindowEventArgs(DockWindowEventTypes.BeforeClose, isForced);
             DockWindowEventOccurred(this, eventArgs);
             return eventArgs.AllowEvent;
         }
@@ -171,7 +171,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces
             {
                 if (DockWindowEventOccurred != null && e.Button == PaneButton.Close)
                 {
-                    var eventArgs = new DockWindowEventArgs(DockWindowEventTypes.PaneClosing, false);
+                    var eventArgs = new DockWindowEventArgs(DockWindowEventTypes.BeforeClose, false);
                     DockWindowEventOccurred(this, eventArgs);
                     if (!eventArgs.AllowEvent)
                     {

@@ -104,7 +104,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization
 
             private static void OnBeforeDockWindowEvent(object sender, DockWindowEventArgs args)
             {
-                if (args.DockWindowEvent == DockWindowEventTypes.Close)
+                if (args.DockWindowEvent == DockWindowEventTypes.BeforeClose)
                 {
                     args.AllowEvent = true;
                 }

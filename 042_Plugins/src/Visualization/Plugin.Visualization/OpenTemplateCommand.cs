@@ -174,7 +174,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization
             /// <param name="args">The <see cref="DockWindowEventArgs"/> instance containing the event data.</param>
             private void OnBeforeDockWindowEvent(object sender, DockWindowEventArgs args)
             {
-                if (args.DockWindowEvent == DockWindowEventTypes.Close)
+                if (args.DockWindowEvent == DockWindowEventTypes.BeforeClose)
                 {
                     args.AllowEvent = _wizardEngine.IsCloseAllowed(args.IsForced);
                 }

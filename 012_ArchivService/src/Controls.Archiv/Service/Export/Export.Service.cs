@@ -58,7 +58,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Export
             if (handler == null)
                 return;
 
-            var args = new ArchivingCompleteEventArgs(ActivityResultState.Completed, requestedPeriod, null) { ResultInfo = ResultInfo.ExportActionCanceled };
+            var args = new ArchivingCompleteEventArgs(ActivityResultState.Success, requestedPeriod, null) { ResultInfo = ResultInfo.Canceled };
             handler(this, args);
         }
 
@@ -279,7 +279,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Export
 
             if (hasData)
             {
-                RaiseActionCompleteEvent(ActivityResultState.Completed, ResultInfo.DataExportedSuccessFull, new Period(begin, end), createdFiles);
+                RaiseActionCompleteEvent(ActivityResultState.Success, ResultInfo.DataExportedSuccessFull, new Period(begin, end), createdFiles);
             }
             else
             {
@@ -396,7 +396,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Export
 
             if (hasData)
             {
-                RaiseActionCompleteEvent(ActivityResultState.Completed, ResultInfo.DataExportedSuccessFull, new Period(begin, end), createdFiles);
+                RaiseActionCompleteEvent(ActivityResultState.Success, ResultInfo.DataExportedSuccessFull, new Period(begin, end), createdFiles);
             }
             else
             {

@@ -448,7 +448,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
 
             ProgLogbookManager = new ProgramLogbookManager(DatabaseService.MeasurementDatabaseLayer, SelectedConfigurations, TimeSlots, _messageService);
 
-            if (SelectedReportType == AnalysisType.MeasurementValue)
+            if (SelectedReportType == AnalysisType.Instantaneous)
             {
                 if ((DataManager2 == null) || !(DataManager2 is MeasurementDataManager3))
                 {

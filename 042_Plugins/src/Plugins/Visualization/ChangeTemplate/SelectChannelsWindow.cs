@@ -212,8 +212,8 @@ namespace Jalvirio.Fdm.Plugin.Visualization.ChangeTemplate
                 foreach (var childSelection in configSelection.SelectedChildren)
                 {
                     // Leave id card and password only configurations out of this
-                    if (childSelection.DeviceType == DisplayDeviceTypes.Indicator ||
-                        childSelection.DeviceType == DisplayDeviceTypes.Recorder)
+                    if (childSelection.DeviceType == DisplayDeviceTypes.DigitalChannel ||
+                        childSelection.DeviceType == DisplayDeviceTypes.AnalogChannel)
                     {
                         atLeaseOneSelected = true;
                         break;

@@ -260,7 +260,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.ChangeTemplate
                 {
                     UltraTreeNode deviceNode = FindOrCreateDeviceNode(channel.Device);
                     string channelId = GetChannelId(channel);
-                    UltraTreeNode channelNode = AddUltraTree(deviceNode.Nodes, DisplayDeviceTypes.LiveChannel, channelId,
+                    UltraTreeNode channelNode = AddUltraTree(deviceNode.Nodes, DisplayDeviceTypes.AnalogChannel, channelId,
                         channel.Name, "", TranslationHelper.GetChannelTypesText(channel));
 
                     channelNode.Tag = channel;

@@ -170,7 +170,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.BinaryFile
                         }
                         if (m_canceled)
                         {
-                            m_archivService.RaiseActionCompleteEvent(ActivityResultState.Success, ResultInfo.UserCancelled, new Period(beginTimestamp, endTimestamp));
+                            m_archivService.RaiseActionCompleteEvent(ActivityResultState.Success, ResultInfo.Canceled, new Period(beginTimestamp, endTimestamp));
                             break;
                         }
                         currentProgress += (double)ProgressBarMaxValue / validDevices.Count;

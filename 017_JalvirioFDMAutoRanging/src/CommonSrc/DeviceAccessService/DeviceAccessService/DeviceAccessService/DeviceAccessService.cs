@@ -405,7 +405,7 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
                 throw new ArgumentNullException("onlineCommunicationSetting");
             }
 
-            var job = new ReadDeviceInformationJob(onlineCommunicationSetting, false, DeviceMemorySource.Internal);
+            var job = new ReadDeviceInformationJob(onlineCommunicationSetting, false, DeviceMemorySource.DeviceMemory);
             uint userEventId = _userManagement.AddJob(userIdentifier, job);
             ProcessJob(userEventId);
         }
@@ -417,7 +417,7 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
         /// <param name="userIdentifier">The unique User identifier.</param>
         public void BeginReadDeviceInformationHoldConnection(IOnlineCommunicationSetting onlineCommunicationSetting, Guid userIdentifier)
         {
-            BeginReadDeviceInformationHoldConnection(onlineCommunicationSetting, userIdentifier, DeviceMemorySource.Internal);
+            BeginReadDeviceInformationHoldConnection(onlineCommunicationSetting, userIdentifier, DeviceMemorySource.DeviceMemory);
         }
 
         /// <summary>
@@ -996,7 +996,7 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
                     throw new DeviceClientException(DeviceAccessCodes.NullArgument, DeviceAccessCatgories.Communication, "Can not get the deviceInfo instance");
                 }
 
-                if (job.MemorySource == DeviceMemorySource.SdCard)
+                if (job.MemorySource == DeviceMemorySource.MemoryCardInDevice)
                 {
                     var massStorageReader = deviceClient as IOnlineMassStorageReader;
                     if (massStorageReader != null && massStorageReader.IsOnlineMassStorageReadAllowed)

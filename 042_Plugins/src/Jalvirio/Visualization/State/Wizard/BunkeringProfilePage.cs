@@ -155,8 +155,8 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
                 configurationSelection.SelectedChildren.Clear();
                 foreach( var childSelection in configurationSelection.AvailableChildren )
                 {
-                    if( childSelection.DeviceType == DisplayDeviceTypes.Sensor ||
-                        childSelection.DeviceType == DisplayDeviceTypes.SensorGroup )
+                    if( childSelection.DeviceType == DisplayDeviceTypes.AnalogChannel ||
+                        childSelection.DeviceType == DisplayDeviceTypes.DigitalChannel )
                     {
                         childSelection.IsInstantaneousSelected = true;
                     }

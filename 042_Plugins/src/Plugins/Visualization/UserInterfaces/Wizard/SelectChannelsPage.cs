@@ -118,7 +118,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
         m_visuWizardState.SelectedReportType = m_selectBatchSettingsAndChannels.SelectedReportType;
         foreach (ConfigurationSelection deviceSel in m_visuWizardState.SelectedConfigurations)
         {
-          deviceSel.IsReport = (m_selectBatchSettingsAndChannels.SelectedReportType == Jalvirio.Fdm.Common.Interfaces.Enums.AnalysisType.None ? false : true);
+          deviceSel.IsReport = (m_selectBatchSettingsAndChannels.SelectedReportType == Jalvirio.Fdm.Common.Interfaces.Enums.AnalysisType.Instantaneous ? false : true);
           // the time slots
           if (deviceSel.IsConfigurationSelected.HasValue)
           {
@@ -131,7 +131,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
           // the channels...
           foreach (ChildSelection chanSel in deviceSel.SelectedChildren)
           {
-            if (chanSel.DeviceType == (DisplayDeviceTypes.AnalogChannel) || chanSel.DeviceType == (DisplayDeviceTypes.AnalogInput))
+            if (chanSel.DeviceType == (DisplayDeviceTypes.AnalogChannel) || chanSel.DeviceType == (DisplayDeviceTypes.DigitalChannel))
             {
               result = true;
               break;

@@ -100,7 +100,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization
             private void OnBeforeDockWindowEvent(object sender, DockWindowEventArgs args)
             {
                 // Check closing event
-                if (args.DockWindowEvent == DockWindowEventTypes.Close)
+                if (args.DockWindowEvent == DockWindowEventTypes.BeforeClose)
                 {
                     args.AllowEvent = m_wizardEngine.IsCloseAllowed(args.IsForced);
                 }

@@ -1211,7 +1211,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
             try
             {
                 var availableDataTester = new AvailableDataTester(this._databaseService, this._visuWizardState.SelectedConfigurations, this._visuWizardState.SelectedReportType);
-                if (this._visuWizardState.SelectedReportType == AnalysisType.UserDefined)
+                if (this._visuWizardState.SelectedReportType == AnalysisType.Instantaneous)
                 {
                     longestPeriod = availableDataTester.LongestMeasurementPeriod;
                 }
@@ -1378,7 +1378,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
             this._eventsSplitterPanel.DeviceEventsFilterHandler += this.FilterEvents;
 
             GenericSplitterHost host;
-            if (this._visuWizardState.SelectedReportType == AnalysisType.UserDefined)
+            if (this._visuWizardState.SelectedReportType == AnalysisType.Instantaneous)
             {
                 if (hasBatches)
                 {
@@ -1742,7 +1742,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
             }
 
             DateTime firstDateTime;
-            if (this._visuWizardState.SelectedReportType == AnalysisType.UserDefined)
+            if (this._visuWizardState.SelectedReportType == AnalysisType.Instantaneous)
             {
                 firstDateTime = dataManager.TimestampOfRowIndex(0);
             }

@@ -147,7 +147,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
 								break;
 
 							default: //TimeSpan type "time"
-								stopTime = triggerHelper.GetStartTime(FireTime, deleteJobSettings.TimeSlot, TimeSpanType.Per_CurrentDay); 
+								stopTime = triggerHelper.GetStartTime(FireTime, deleteJobSettings.TimeSlot, TimeSpanType.Custom); 
 								break;
 						}
 

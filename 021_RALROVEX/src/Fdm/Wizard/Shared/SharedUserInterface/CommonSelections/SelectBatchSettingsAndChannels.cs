@@ -100,7 +100,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.CommonSelections
                     return m_reportTypesModel.GetMainReportType(m_optionSet.CheckedIndex);
                 }
 
-                return AnalysisType.Invalid;
+                return AnalysisType.Instantaneous;
             }
         }
 
@@ -118,7 +118,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.CommonSelections
                 }
                 else
                 {
-                    confSelection.AnalysisType = AnalysisType.Invalid;
+                    confSelection.AnalysisType = AnalysisType.Instantaneous;
                 }
             }
 
@@ -478,7 +478,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.CommonSelections
                     continue;
                 }
 
-                if (analysisType == AnalysisType.Invalid && m_reportTypesModel.IsInstantaneousEnabled)
+                if (analysisType == AnalysisType.Instantaneous && m_reportTypesModel.IsInstantaneousEnabled)
                 {
                     m_isReportSelected = false;
                     m_instantaneousButton.CheckedIndex = 0;
@@ -1027,7 +1027,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.CommonSelections
             var configNode = batchSettingsRootNode.Parent;
             var configSelection = (ConfigurationSelection)configNode.Tag;
             var conf = configSelection.Configuration;
-            var analysisType = AnalysisType.Invalid;
+            var analysisType = AnalysisType.Instantaneous;
             if (m_isReportSelected)
             {
                 analysisType = m_reportTypesModel.GetSelectedAnalysisType(conf, m_optionSet.CheckedIndex);
@@ -1567,7 +1567,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.CommonSelections
                         UpdateSelectAllChannelsNode(channelGroupNode);
                     }
 
-                    EnableOrDisableBatchSelection(confLine, AnalysisType.Invalid);
+                    EnableOrDisableBatchSelection(confLine, AnalysisType.Instantaneous);
                 }
             }
         }

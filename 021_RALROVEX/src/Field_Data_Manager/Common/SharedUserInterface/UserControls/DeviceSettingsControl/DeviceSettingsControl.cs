@@ -86,7 +86,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.DeviceSettings
             _automaticDeviceDetection.Text = SharedUserInterface.Resources.Str_AutomaticDeviceDetection; // Automatic device detection
 
             _source.Items.Add(DeviceMemorySource.DeviceMemory, SharedUserInterface.Resources.Str_DeviceMemory); // Device memory
-            _source.Items.Add(DeviceMemorySource.ExternalMemoryCard,
+            _source.Items.Add(DeviceMemorySource.MemoryCardInDevice,
                 SharedUserInterface.Resources.Str_MemoryCardInDevice); // Storage card
         }
 

@@ -51,6 +51,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.TemplateView
         public ITemplateNode SelectedTemplateNode
         {
             get { return SelectedTreeNode != null ? SelectedTreeNode.Tag as ITemplateNode : null; }
+            set { LoadTree(value); }
         }
 
         /// <summary>

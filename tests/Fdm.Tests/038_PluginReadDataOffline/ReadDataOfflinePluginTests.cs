@@ -1,0 +1,128 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Infragistics.Win.UltraWinDock;
+using Infragistics.Win.UltraWinStatusBar;
+using Infragistics.Win.UltraWinTabbedMdi;
+using Infragistics.Win.UltraWinToolbars;
+using Jalvirio.Fdm.Common.Interfaces;
+using Jalvirio.Fdm.Common.Interfaces.AccessControlService;
+using Jalvirio.Fdm.Common.Interfaces.AuditTrailService;
+using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
+using Jalvirio.Fdm.Common.Interfaces.DeviceAccessService;
+using Jalvirio.Fdm.Common.Interfaces.Enums;
+using Jalvirio.Fdm.Common.Interfaces.Events;
+using Jalvirio.Fdm.Common.Interfaces.OptionService;
+using Jalvirio.Fdm.Common.Interfaces.Wizard;
+using Jalvirio.Fdm.Common.SharedUserInterfaces;
+using Jalvirio.Fdm.Common.SharedUserInterfaces.Wizard;
+using Jalvirio.Fdm.Application.Plugin.ReadDataOffline;
+using Jalvirio.Fdm.Application.Plugin.ReadDataOffline.Wizard;
+using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
+using Xunit;
+
+namespace Fdm.Tests.ReadDataOffline
+{
+  public class ReadDataOfflinePluginTests
+  {
+    // A mass-storage browser that finds every folder browsable and reports the given entries when it browses one.
+    private static IMassStorageBrowser Browser(params IMassStorageEntry[] entries)
+    {
+      EventHandler<DeviceRecordInfoEventArgs> browsed = null;
+      var browser = new InterfaceFake<IMassStorageBrowser>().On("CanBrowse", args => true)
+        .On("add_DeviceRecordInfoBrowsed", args => browsed += (EventHandler<DeviceRecordInfoEventArgs>)args[0])
+        .On("remove_DeviceRecordInfoBrowsed", args => browsed -= (EventHandler<DeviceRecordInfoEventArgs>)args[0]);
+      IMassStorageBrowser result = browser.Object;
+      browser.On("BeginBrowse", args => { browsed(result, new DeviceRecordInfoEventArgs(entries, null)); return null; });
+      return result;
+    }
+
+    private static IServiceManager Services(IAccessControlService accessControl, IMassStorageBrowser browser)
+    {
+      var folders = new StringCollection { Path.GetTempPath() };
+      var options = new InterfaceFake<IOptionService>().Returns("get_ReadOffLineFileHistory", folders).Object;
+      return new InterfaceFake<IServiceManager>().Returns("get_AccessControlService", accessControl).Returns("get_OptionService", options)
+        .Returns("get_DatabaseService", new InterfaceFake<IDatabaseService>().Object)
+        .Returns("get_TopologyService", new InterfaceFake<ITopologyService>().Object)
+        .Returns("get_AuditTrailService", new InterfaceFake<IAuditTrailService>().Object)
+        .Returns("get_DeviceAccessService", new InterfaceFake<IDeviceAccessService>().Returns("get_MassStorageBrowser", browser).Object).Object;
+    }
+
+    private static IAccessControlService AccessControl()
+    {
+      var licensing = new InterfaceFake<ILicensing>().Returns("get_CurrentLicense", LicenseType.Professional).Object;
+      return new InterfaceFake<IAccessControlService>().On("IsAllowed", args => true).Returns("get_Licensing", licensing).Object;
+    }
+
+    [Fact]
+    public void TheMassStorageItemOpensTheReadWizardAtTheFolderPage()
+    {
+      using (var form = new Form())
+      {
+        var toolbars = new UltraToolbarsManager();
+        toolbars.Tools.Add(new TaskPaneTool("TaskPane"));
+        var taskPaneToolbar = new UltraTaskPaneToolbar("TaskPane");
+        toolbars.Toolbars.Add(taskPaneToolbar);
+        taskPaneToolbar.Tools.AddTool("TaskPane");
+        var view = new PopupMenuTool("View");
+        toolbars.Tools.Add(view);
+        var mainMenu = new UltraToolbar("MainMenu");
+        toolbars.Toolbars.Add(mainMenu);
+        mainMenu.Tools.AddTool("View");
+        var dockManager = new UltraDockManager { HostControl = form };
+        var windowManager = new WindowManager(toolbars, dockManager, new UltraTabbedMdiManager(), new UltraStatusBar(), form);
+        windowManager.Initialize();
+        var accessControl = AccessControl();
+        var host = new InterfaceFake<IPluginHost>()
+          .Returns("get_Services", Services(accessControl, Browser())).Returns("get_WindowManager", windowManager)
+          .Returns("get_AccessControlService", accessControl).Object;
+
+        new ReadDataOfflinePlugin().Initialize(host);
+        var item = windowManager.GetTaskPaneGroup(TaskPaneGroup.ReadOut).Items["ReadOutData.MassStorage"];
+        windowManager.TaskPane.PerformClick(item);
+
+        Control window = dockManager.ControlPanes[0].Control;
+        Assert.IsType<WizardHost>(window);
+        Assert.Contains(AllControls(window), c => c.GetType().Name == "FolderSelectorPage");
+      }
+    }
+
+    private static IMassStorageEntry Entry(string tag, DateTime start, DateTime stop)
+    {
+      return new InterfaceFake<IMassStorageEntry>().Returns("get_Tag", tag).Returns("get_StartTime", start).Returns("get_StopTime", stop)
+        .Returns("get_Status", MassStorageStatus.NewDevice).Returns("get_DeviceType", DeviceType.Memograph)
+        .Returns("get_RecordFullFileNames", new List<string>()).Returns("get_ExistingDevices", new List<IDevice>()).Object;
+    }
+
+    // The folder page hands its folder to the device page, which browses it and selects every recorder found there;
+    // leaving it hands those entries to the reader with the period from the first start to the last stop.
+    [Fact]
+    public void TheDevicePageReadsEveryEntryFoundInTheFolderOverTheirWholePeriod()
+    {
+      var first = Entry("Boiler", new DateTime(2020, 1, 1), new DateTime(2020, 1, 5));
+      var second = Entry("Pump", new DateTime(2019, 12, 30), new DateTime(2020, 1, 3));
+      var engine = new ReadDataWizardEngine(Services(AccessControl(), Browser(first, second)));
+      engine.Initialize(null).Activate(new List<IDefaultButton>(), true);
+
+      IWizardPage devicePage = engine.NextPage();
+      devicePage.Activate(new List<IDefaultButton>(), true);
+      devicePage.Deactivate();
+
+      object state = typeof(ReadDataWizardEngine).GetField("m_readDataState", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(engine);
+      object entries = state.GetType().GetProperty("SelectedMassStorageEntries").GetValue(state);
+      var period = (IPeriod)state.GetType().GetProperty("SelectedPeriod").GetValue(state);
+      Assert.Equal(new[] { first, second }, (IEnumerable<IMassStorageEntry>)entries);
+      Assert.Equal(new DateTime(2019, 12, 30), period.StartTime);
+      Assert.Equal(new DateTime(2020, 1, 5), period.StopTime);
+    }
+
+    private static System.Collections.Generic.IEnumerable<Control> AllControls(Control control)
+    {
+      return new[] { control }.Concat(control.Controls.OfType<Control>().SelectMany(AllControls));
+    }
+  }
+}
