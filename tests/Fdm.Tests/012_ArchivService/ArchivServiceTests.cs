@@ -73,14 +73,25 @@ namespace Fdm.Tests.ArchivServiceTests
 
         private static ArchivingCompleteEventArgs ImportCsv(ArchiveDatabase target, params string[] lines)
         {
-            string file = Path.Combine(Path.GetTempPath(), "fdm_import_" + Guid.NewGuid().ToString("N") + ".csv");
-            if (lines.Length > 0)
-                File.WriteAllLines(file, lines);
+            return Import(target, ".csv", file => { if (lines.Length > 0) File.WriteAllLines(file, lines); });
+        }
+
+        /// <summary>Writes the file to import (CSV, or Excel by its extension) and imports it under the plant view's root.</summary>
+        private static ArchivingCompleteEventArgs Import(ArchiveDatabase target, string extension, Action<string> write)
+        {
+            string file = Path.Combine(Path.GetTempPath(), "fdm_import_" + Guid.NewGuid().ToString("N") + extension);
+            write(file);
             try
             {
                 var service = CreateService(target.Service, out ITopologyService topology);
                 topology.Refresh();
-                return Run(service, s => s.ImportFromCsv(topology.RootNode, file));
+                return Run(service, s =>
+                {
+                    if (extension == ".csv")
+                        s.ImportFromCsv(topology.RootNode, file);
+                    else
+                        s.ImportFromXls(topology.RootNode, file);
+                });
             }
             finally
             {
@@ -247,6 +258,34 @@ namespace Fdm.Tests.ArchivServiceTests
                 Assert.Equal(new[] { 1.5f, 3f }, values.Select(v => v.Value));
                 var states = target.Service.MeasurementDatabaseLayer.GetDigitalMeasurements((IDigitalChannel)channels[1], new Period(Start, Start.AddHours(1)), 100).Results;
                 Assert.Equal(new[] { true, false }, states.Select(v => v.Value));
+            }
+        }
+
+        [Fact]
+        public void ExcelImport_CreatesTheDeviceAndValues()
+        {
+            using (var target = new ArchiveDatabase())
+            {
+                var imported = Import(target, ".xlsx", file =>
+                {
+                    var workbook = new NPOI.XSSF.UserModel.XSSFWorkbook();
+                    var sheet = workbook.CreateSheet("Values");
+                    string[][] cells = { new[] { "dd.MM.yyyy HH:mm", "T1" }, new[] { string.Empty, "C" }, new[] { "01.01.2024 00:00", "1.5" }, new[] { "01.01.2024 00:01", "3" } };
+                    for (int r = 0; r < cells.Length; r++)
+                    {
+                        var row = sheet.CreateRow(r);
+                        for (int c = 0; c < 2; c++)
+                            row.CreateCell(c).SetCellValue(cells[r][c]);
+                    }
+                    using (var stream = File.Create(file))
+                        workbook.Write(stream);
+                });
+
+                Assert.Equal(ActivityResultState.Success, imported.ResultState);
+                var channel = (IAnalogChannel)target.Service.StructuralDatabaseLayer.GetAllDevices().Results.Single().Configurations.Single().Channels.Single();
+                Assert.Equal("T1", channel.Tag);
+                var values = target.Service.MeasurementDatabaseLayer.GetAnalogMeasurements(channel, new Period(Start, Start.AddHours(1)), 100).Results;
+                Assert.Equal(new[] { 1.5f, 3f }, values.Select(v => v.Value));
             }
         }
 

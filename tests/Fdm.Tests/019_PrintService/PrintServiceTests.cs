@@ -109,7 +109,7 @@ namespace Fdm.Tests.PrintServiceTests
             Assert.False(File.Exists(_file));
         }
 
-        [Fact(Skip = "029 AnalysisType.RawData must be a name of Instantaneous: VisualizationTemplate.IsReportTemplate reads RawData, so the value table of an Instantaneous template stays empty")]
+        [Fact]
         public void TheValueTableOfATemplate_IsWrittenAsPdf()
         {
             Assert.Empty(PrintToPdf(10));

@@ -190,7 +190,7 @@ namespace Jalvirio.Fdm.Common.Interfaces.Enums
         QuarterHourComparison = 184,
         QuarterHourReport = 185,
         Quartiles = 186,
-        RawData = 187,
+        RawData = Instantaneous,
         ReportB10DailyIntermediate = 188,
         ReportB11LimitIntermediate = 189,
         ReportB1Standard = 190,
