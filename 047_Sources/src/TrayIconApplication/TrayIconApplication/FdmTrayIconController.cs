@@ -264,7 +264,7 @@ namespace Jalvirio.Fdm.Automatic.TrayIconApplication
         /// </summary>
         public string LogFilePath
         {
-            get { return LogPath + @"\WindowsServiceLog.txt"; }
+            get { return Path.Combine(LogPath, "WindowsServiceLog.txt"); }
         }
 
         /// <summary>

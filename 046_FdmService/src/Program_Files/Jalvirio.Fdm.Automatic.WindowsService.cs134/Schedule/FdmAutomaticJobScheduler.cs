@@ -194,8 +194,8 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule
                         cron = string.Format("0 {0} {1} ? */3 1#1", settings.Min, settings.Hour); //Quarterly    
                         break;
                     default:
-                        var trigger = TriggerUtils.MakeMonthlyTrigger(settings.Day - (Enum.GetNames(typeof(MonthDayKeys)).Length - 1), settings.Hour, settings.Min);
-                        return trigger;
+                        cron = string.Format("0 {0} {1} {2} */3 ?", settings.Min, settings.Hour, settings.Day - (Enum.GetNames(typeof(MonthDayKeys)).Length - 1)); //Quarterly
+                        break;
                 }
 
                 return new CronTrigger { CronExpressionString = cron };

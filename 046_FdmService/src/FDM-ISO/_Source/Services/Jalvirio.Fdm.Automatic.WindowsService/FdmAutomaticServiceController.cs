@@ -144,7 +144,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService
 
         public string LogFilePath
         {
-            get { return LogPath+ "\\WindowsServiceLog.txt"; }
+            get { return Path.Combine(LogPath, "WindowsServiceLog.txt"); }
         }
 
         public CultureInfo Culture

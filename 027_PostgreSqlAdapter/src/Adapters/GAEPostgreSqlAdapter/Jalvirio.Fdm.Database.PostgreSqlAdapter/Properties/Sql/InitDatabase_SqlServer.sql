@@ -399,14 +399,14 @@ CREATE FUNCTION selectDigitalValue("digitalChannelRef" bigint, "startTime" times
   SELECT * FROM "DigitalValue" v WHERE v."digitalChannelRef" = $1 AND v."stopTime" >= $2 AND v."startTime" <= $3 ORDER BY v."startTime";
 $$ LANGUAGE sql;
 CREATE FUNCTION updateAnalogValue2("startTime" timestamp, "starTimeOffset" bigint, "stopTime" timestamp, "stopTimeOffset" bigint,
-  "valueCount" integer, "blob" bytea, "checksum" integer, "analogChannelRef" bigint) RETURNS void AS $$
-  UPDATE "AnalogValue" SET "startTimeOffset" = $2, "stopTime" = $3, "stopTimeOffset" = $4, "valueCount" = $5, "value" = $6, "crc" = $7
-  WHERE "analogChannelRef" = $8 AND "startTime" = $1;
+  "valueCount" integer, "blob" bytea, "checksum" integer, "analogChannelRef" bigint, "originalStartTime" timestamp) RETURNS void AS $$
+  UPDATE "AnalogValue" SET "startTime" = $1, "startTimeOffset" = $2, "stopTime" = $3, "stopTimeOffset" = $4, "valueCount" = $5, "value" = $6, "crc" = $7
+  WHERE "analogChannelRef" = $8 AND "startTime" = $9;
 $$ LANGUAGE sql;
 CREATE FUNCTION updateDigitalValue2("startTime" timestamp, "starTimeOffset" bigint, "stopTime" timestamp, "stopTimeOffset" bigint,
-  "valueCount" integer, "blob" bytea, "checksum" integer, "digitalChannelRef" bigint) RETURNS void AS $$
-  UPDATE "DigitalValue" SET "startTimeOffset" = $2, "stopTime" = $3, "stopTimeOffset" = $4, "valueCount" = $5, "value" = $6, "crc" = $7
-  WHERE "digitalChannelRef" = $8 AND "startTime" = $1;
+  "valueCount" integer, "blob" bytea, "checksum" integer, "digitalChannelRef" bigint, "originalStartTime" timestamp) RETURNS void AS $$
+  UPDATE "DigitalValue" SET "startTime" = $1, "startTimeOffset" = $2, "stopTime" = $3, "stopTimeOffset" = $4, "valueCount" = $5, "value" = $6, "crc" = $7
+  WHERE "digitalChannelRef" = $8 AND "startTime" = $9;
 $$ LANGUAGE sql;
 CREATE FUNCTION fdmMinMaxCount(kind integer, channelRef bigint, configurationRef bigint, startTime timestamp, stopTime timestamp,
   analysisType integer, OUT "minTimestamp" timestamp, OUT "maxTimestamp" timestamp, OUT "totalSum" bigint) AS $$

@@ -1,0 +1,264 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Jalvirio.Fdm.Automatic.Resources;
+using Jalvirio.Fdm.Automatic.WindowsService;
+using Jalvirio.Fdm.Automatic.WindowsService.Database;
+using Jalvirio.Fdm.Automatic.WindowsService.Email;
+using Jalvirio.Fdm.Automatic.WindowsService.Schedule;
+using Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs;
+using Jalvirio.Fdm.Common.AccessControlService;
+using Jalvirio.Fdm.Common.BusinessEntities;
+using Jalvirio.Fdm.Common.BusinessEntities.Automatic;
+using Jalvirio.Fdm.Common.BusinessEntities.Templates;
+using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
+using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Automatic;
+using Jalvirio.Fdm.Common.Interfaces.Enums;
+using Jalvirio.Fdm.Common.Interfaces.TemplateService;
+using Xunit;
+
+namespace Fdm.Tests.FdmService
+{
+    [Collection("Service database")]
+    public class FdmAutomaticJobTests
+    {
+        private static readonly DateTime Start = new DateTime(2024, 1, 1);
+        private readonly ServiceDatabase _database;
+
+        public FdmAutomaticJobTests(ServiceDatabase database)
+        {
+            _database = database;
+        }
+
+        /// <summary>A recorder with one analog channel and ten values, at 30 s past each minute from Start.</summary>
+        private IDevice CreateRecorder(string serialNumber)
+        {
+            var database = _database.Service;
+            var deviceInfo = new DeviceInfo
+            {
+                Name = serialNumber, HumanReadableDeviceName = serialNumber, PlantNodeName = serialNumber, DeviceType = DeviceType.MemographM,
+                SerialNumber = serialNumber, VersionNumber = "1.0", OnlineSetting = new OnlineCommunicationSetting(string.Empty),
+                OrderCode = string.Empty, OrderIdent = string.Empty, ProgramInformation = string.Empty, EnpVersion = string.Empty
+            };
+            var configInfo = new ConfigurationInfo { Tag = "cfg", PlantNodeName = "cfg", ConfigNumber = 1 };
+            configInfo.AddChannels(new IChannel[] { new AnalogChannel { ChannelNumber = 1, Tag = "T1", MeasurementUnit = "C", IntegrationDimension = string.Empty, Precision = 1 } });
+            var created = database.StructuralDatabaseLayer.CreateIfNewDevice(new AccessControlService(database), deviceInfo, configInfo);
+            var channel = (IAnalogChannel)created.Device.Configurations[0].Channels[0];
+            database.MeasurementDatabaseLayer.StoreIfNewAnalogMeasurements(
+                Enumerable.Range(0, 10).Select(i => (IAnalogMeasurement)new AnalogMeasurement { Timestamp = Start.AddMinutes(i).AddSeconds(30), Value = i }).ToList(), channel);
+            return database.StructuralDatabaseLayer.GetDevice(created.Device.DatabaseId).Result;
+        }
+
+        private List<float> Values(IDevice device)
+        {
+            var channel = (IAnalogChannel)device.Configurations[0].Channels[0];
+            return _database.Service.MeasurementDatabaseLayer.GetAnalogMeasurements(channel, new Period(Start, Start.AddHours(1)), 100).Results.Select(v => v.Value).ToList();
+        }
+
+        /// <summary>Stores a job for this host, as the automatic-jobs plug-in does, and reads it back as the service reads its jobs.</summary>
+        private T StoreJob<T>(IAutomaticJob job, FdmDatabaseAdapter dbAdapter) where T : FdmDbAutomaticJobBase
+        {
+            job.Host = Environment.MachineName;
+            long id = _database.Service.AutomaticDatabaseLayer.InsertOrUpdateAutomaticJob(job).Id;
+            return dbAdapter.GetAllAutomaticJobs().OfType<T>().Single(j => j.Id == id);
+        }
+
+        /// <summary>The executed-job record that the service controller writes when it schedules a job.</summary>
+        private static void RecordScheduled(FdmDatabaseAdapter dbAdapter, FdmDbAutomaticJobBase job, ExecutedJobTypes type)
+        {
+            dbAdapter.InsertOrUpdateExecutedJob(new AutomaticExecutedJobs
+            {
+                JobId = job.Id, JobType = type, DeviceOrTemplateName = job.DeviceTemplateName, DeviceOrTemplateId = job.DeviceTemplateId,
+                LastUsedDataHistory = string.Empty, IsActiv = job.Activ, IsDirty = true, HasSucceeded = true, HostName = Environment.MachineName
+            });
+        }
+
+        /// <summary>The first day from today on that matches, at hour:minute (local time), that is still to come.</summary>
+        private static DateTime NextDay(Func<DateTime, bool> matches, int hour, int minute)
+        {
+            var now = DateTime.Now;
+            for (var day = now.Date; ; day = day.AddDays(1))
+            {
+                var time = day.AddHours(hour).AddMinutes(minute);
+                if (matches(day) && time > now) return time;
+            }
+        }
+
+        [Fact]
+        public void Scheduler_GivesTheNextFireTimeOfEachSchedule()
+        {
+            using (var dbAdapter = new FdmDatabaseAdapter())
+            using (var scheduler = new FdmAutomaticJobScheduler(dbAdapter))
+            {
+                try
+                {
+                    Func<TriggerSettings, DateTime?> schedule = t => scheduler.StartJob(
+                        new JobSettings { Name = Guid.NewGuid().ToString(), Group = "test", Typ = typeof(FdmAutomaticQuartzJob) }, t);
+
+                    // minutely: the next minute that is a multiple of the interval, seconds cut off
+                    var before = DateTime.Now;
+                    var minutely = schedule(new TriggerSettings { EventPeriod = EventPeriod.Minutely, Interval = 15 }).Value;
+                    Assert.Equal(0, minutely.Minute % 15);
+                    Assert.Equal(0, minutely.Second);
+                    Assert.InRange(minutely, before, before.AddMinutes(15));
+
+                    // hourly: from today's hour and minute on
+                    Assert.Equal(DateTime.Today.AddHours(3).AddMinutes(30),
+                        schedule(new TriggerSettings { EventPeriod = EventPeriod.Hourly, Interval = 2, Hour = 3, Min = 30 }));
+
+                    // daily: starts today at the hour and minute
+                    Assert.Equal(DateTime.Today.AddHours(22).AddMinutes(5),
+                        schedule(new TriggerSettings { EventPeriod = EventPeriod.Daily, Hour = 22, Min = 5 }));
+
+                    // weekly: the day is counted from Monday (0) to Sunday (6)
+                    Assert.Equal(NextDay(d => d.DayOfWeek == DayOfWeek.Wednesday, 6, 15),
+                        schedule(new TriggerSettings { EventPeriod = EventPeriod.Weekly, Day = 2, Hour = 6, Min = 15 }));
+                    Assert.Equal(NextDay(d => d.DayOfWeek == DayOfWeek.Sunday, 6, 15),
+                        schedule(new TriggerSettings { EventPeriod = EventPeriod.Weekly, Day = 6, Hour = 6, Min = 15 }));
+
+                    // monthly: a day of the month comes after the eight named days; the last day; the first Monday
+                    Assert.Equal(NextDay(d => d.Day == 15, 8, 0),
+                        schedule(new TriggerSettings { EventPeriod = EventPeriod.Monthly, Day = 7 + 15, Hour = 8 }));
+                    Assert.Equal(NextDay(d => d.AddDays(1).Day == 1, 23, 0),
+                        schedule(new TriggerSettings { EventPeriod = EventPeriod.Monthly, Day = (short)MonthDayKeys.LastDayOfMonth, Hour = 23 }));
+                    Assert.Equal(NextDay(d => d.DayOfWeek == DayOfWeek.Monday && d.Day <= 7, 7, 45),
+                        schedule(new TriggerSettings { EventPeriod = EventPeriod.Monthly, Day = (short)MonthDayKeys.FirstMondayOfMonth, Hour = 7, Min = 45 }));
+
+                    // quarterly: in January, April, July and October
+                    Assert.Equal(NextDay(d => d.Month % 3 == 1 && d.Day == 15, 8, 0),
+                        schedule(new TriggerSettings { EventPeriod = EventPeriod.Quarterly, Day = 7 + 15, Hour = 8 }));
+                    Assert.Equal(NextDay(d => d.Month % 3 == 1 && d.DayOfWeek == DayOfWeek.Friday && d.Day <= 7, 9, 0),
+                        schedule(new TriggerSettings { EventPeriod = EventPeriod.Quarterly, Day = (short)MonthDayKeys.FirstFridayOfMonth, Hour = 9 }));
+
+                    // yearly: the first day of the month
+                    Assert.Equal(NextDay(d => d.Month == 3 && d.Day == 1, 1, 10),
+                        schedule(new TriggerSettings { EventPeriod = EventPeriod.Yearly, Month = 3, Hour = 1, Min = 10 }));
+                }
+                finally
+                {
+                    scheduler.Shutdown();
+                }
+            }
+        }
+
+        // Without a licence the job queue runs no job, logs the refusal, and sends no alarm mail
+        // (alarm mails need a Professional or Evaluation licence), though the mail is set up.
+        [Fact]
+        public void JobQueue_RefusesAJobWithoutLicenceAndLogsIt()
+        {
+            var device = CreateRecorder("SN-GATE");
+            var smtp = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            smtp.Start();
+            new EmailOptions
+            {
+                IsEnabled = true, SmtpServer = "127.0.0.1", Port = (ushort)((System.Net.IPEndPoint)smtp.LocalEndpoint).Port,
+                Authentication = Jalvirio.Fdm.Common.Interfaces.OptionService.EmailAuthentication.Login, AuthenticationUserName = "fdm", AuthenticationPassword = "secret",
+                Sender = "service@example.com", Receivers = new List<string> { "operator@example.com" }
+            }.WriteToDatabase(_database.Service.StructuralDatabaseLayer);
+            var controller = FdmAutomaticServiceController.Instance;
+            controller.Initialize();
+            try
+            {
+                using (var dbAdapter = new FdmDatabaseAdapter())
+                {
+                    var job = StoreJob<FdmDbAutomaticDeleteValuesJob>(new AutomaticDeleteValuesJob(device)
+                    {
+                        Name = "delete SN-GATE", Activ = true, TimeSlot = "1.00:00:00", TimeSpanType = TimeSpanType.Custom,
+                        Trigger = new AutomaticJobTrigger { EventPeriod = AutomaticTriggerTimeEvents.Daily, Hour = 3 }
+                    }, dbAdapter);
+                    string logged = File.Exists(controller.LogFilePath) ? File.ReadAllText(controller.LogFilePath) : string.Empty;
+
+                    // what the Quartz job hands on when the job fires
+                    controller.OnQuartzJobTriggerEventReceived(job, DateTime.UtcNow, DateTime.UtcNow, DateTime.UtcNow.AddDays(1), null, false);
+
+                    string added = string.Empty;
+                    for (int i = 0; i < 100 && !added.Contains(LogEntries.NoLicenseAvailableErrorRemedy); i++)
+                    {
+                        Thread.Sleep(100);
+                        added = File.Exists(controller.LogFilePath) ? File.ReadAllText(controller.LogFilePath).Substring(logged.Length) : string.Empty;
+                    }
+                    Assert.Contains(LogEntries.NoLicenseAvailableErrorRemedy, added);
+                    Assert.Contains(", " + LogEntries.Id + " " + job.Id + ",", added);
+                    Assert.Equal(Enumerable.Range(0, 10).Select(i => (float)i), Values(device));
+                    Thread.Sleep(500);
+                    Assert.False(smtp.Pending(), "an alarm mail was sent without licence");
+                }
+            }
+            finally
+            {
+                controller.Release();
+                smtp.Stop();
+            }
+        }
+
+        [Fact]
+        public void CsvExportJob_WritesTheValuesOfItsPeriodToItsFileAndRecordsTheRun()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "fdm_csv_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                var device = CreateRecorder("SN-CSV");
+                var configuration = device.Configurations[0];
+                var template = new VisualizationTemplate(AnalysisType.Instantaneous) { Name = "Boiler" };
+                template.AddTemplateData(new List<ITemplateData> { new TemplateData(device.DatabaseId, configuration.DatabaseId, AnalysisType.Instantaneous, new List<ITemplateChannelData> { new TemplateChannelData(configuration.Channels[0]) }) });
+                var layer = _database.Service.StructuralDatabaseLayer;
+                layer.CreateTemplateNode(layer.GetNodeByNameAndType("All", TemplateNodeType.ALL), "Boiler", template);
+                using (var dbAdapter = new FdmDatabaseAdapter())
+                {
+                    var settings = StoreJob<FdmDbAutomaticExcelExportJob>(new AutomaticExcelExportJob(template)
+                    {
+                        Name = "csv Boiler", Activ = true, FilePath = dir, FileName = "boiler.csv", FileFormat = FileFormatType.CSV,
+                        ExportValues = Jalvirio.Fdm.Common.Interfaces.ArchivService.ExportTypes.Data, FileHandling = Jalvirio.Fdm.Common.BusinessEntities.Automatic.ExportFileHandling.Override, TimeSpan = "00:05:00", TimeSpanType = TimeSpanType.Custom,
+                        Trigger = new AutomaticJobTrigger { EventPeriod = AutomaticTriggerTimeEvents.Daily }
+                    }, dbAdapter);
+                    RecordScheduled(dbAdapter, settings, ExecutedJobTypes.ExcelExport);
+                    var fireTime = Start.AddMinutes(5).AddSeconds(20); // the five minutes from Start
+                    var job = new FdmAutomaticExcelExportJob(settings, dbAdapter, fireTime, fireTime, fireTime.AddDays(1), null);
+
+                    Assert.True(job.IsExecutable, string.Join("\n", job.LogEntries.Select(e => e.Message)));
+                    Assert.True(job.Execute(), string.Join("\n", job.LogEntries.Select(e => e.Message)));
+
+                    string text = File.ReadAllText(Directory.GetFiles(dir).Single());
+                    Assert.Contains("T1", text);
+                    foreach (var minute in new[] { 0, 4 }) Assert.Contains(Start.AddMinutes(minute).AddSeconds(30).ToString("HH:mm:ss"), text);
+                    Assert.DoesNotContain(Start.AddMinutes(5).AddSeconds(30).ToString("HH:mm:ss"), text);
+                    var executed = dbAdapter.GetExecutedJob(settings.Id, ExecutedJobTypeKeys.ExcelExport);
+                    Assert.Equal(fireTime.Ticks, executed.Last);
+                    Assert.True(executed.HasSucceeded);
+                }
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
+        public void DeleteValuesJob_DeletesTheValuesOlderThanItsTimeSlotAndKeepsTheRest()
+        {
+            var device = CreateRecorder("SN-DELETE");
+            using (var dbAdapter = new FdmDatabaseAdapter())
+            {
+                var settings = StoreJob<FdmDbAutomaticDeleteValuesJob>(new AutomaticDeleteValuesJob(device)
+                {
+                    Name = "delete SN-DELETE", Activ = true, TimeSlot = "1.00:00:00", TimeSpanType = TimeSpanType.Custom,
+                    Trigger = new AutomaticJobTrigger { EventPeriod = AutomaticTriggerTimeEvents.Daily }
+                }, dbAdapter);
+                RecordScheduled(dbAdapter, settings, ExecutedJobTypes.DeleteValues);
+                var fireTime = Start.AddDays(1).AddMinutes(4).AddSeconds(20); // a day after Start + 4 min
+                var job = new FdmAutomaticDeleteValuesJob(settings, dbAdapter, fireTime, fireTime, fireTime.AddDays(1), null);
+
+                Assert.True(job.Execute(), string.Join("\n", job.LogEntries.Select(e => e.Message)));
+
+                Assert.Equal(new[] { 4f, 5f, 6f, 7f, 8f, 9f }, Values(device));
+                var executed = dbAdapter.GetExecutedJob(settings.Id, ExecutedJobTypeKeys.DeleteValues);
+                Assert.Equal(fireTime.Ticks, executed.Last);
+                Assert.True(executed.HasSucceeded);
+                Assert.False(executed.IsRunning);
+            }
+        }
+    }
+}
