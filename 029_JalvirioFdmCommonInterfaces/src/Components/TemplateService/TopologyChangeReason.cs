@@ -8,12 +8,12 @@ namespace Jalvirio.Fdm.Common.Interfaces.TemplateService
 		FolderAdded,
 		TemplateAdded,
 		NodeRemoved,
-		Create,
-		CreateTemplate,
-		NameChanged,
-		ReName,
-		Remove,
-		TopologyDeleted,
-		TopologyLoading
+		Create = FolderAdded,
+		CreateTemplate = TemplateAdded,
+		NameChanged = 8,
+		ReName = NodeRenamed,
+		Remove = NodeRemoved,
+		TopologyDeleted = 11,
+		TopologyLoading = 12
 	}
 }

@@ -5,15 +5,15 @@ namespace Jalvirio.Fdm.Common.Interfaces
     None,
     FullAccess,
     Restricted,
-    AttributeNotSelectable,
-    Denied,
-    ForAllDevices,
-    ForNoDevices,
-    LimitedAccess,
-    Measurements,
-    NoAccess,
-    ProfessionalVersion,
-    ReadOnly,
-    UnrestrictedAccess
+    AttributeNotSelectable = None,
+    Denied = 4,
+    ForAllDevices = 5,
+    ForNoDevices = 6,
+    LimitedAccess = 7,
+    Measurements = 8,
+    NoAccess = None,
+    ProfessionalVersion = 10,
+    ReadOnly = 11,
+    UnrestrictedAccess = FullAccess
   }
 }

@@ -35,13 +35,13 @@ namespace Jalvirio.Fdm.Common.PrintService
             string headerTitle = String.Empty;
             switch (visualizationTemplate.LiveViewType)
             {
-                case LiveViewType.Curve:
+                case LiveViewType.LineChart:
                     headerTitle = Resources.Visualization.Resources.Str_LiveViewTitle_Curves;
                     break;
                 case LiveViewType.Bargraph:
                     headerTitle = Resources.Visualization.Resources.Str_LiveViewTitle_Bargraph;
                     break;
-                case LiveViewType.Digital:
+                case LiveViewType.DigitalGauge:
                     headerTitle = Resources.Visualization.Resources.Str_LiveViewTitle_Digital;
                     break;
             }

@@ -2292,7 +2292,7 @@ namespace Jalvirio.Fdm.Common.Interfaces.Enums
 		BadTimestampQuality = 12,
 		Complete = 13,
 		DataIntegrityIssue = 14,
-		DatabaseProblem = 15,
+		DatabaseProblem = DatabaseError,
 		Empty = 16,
 		FaultyReadout = 17,
 		FdmUpdateNecessaryError = 18,
@@ -2561,7 +2561,7 @@ namespace Jalvirio.Fdm.Common.Interfaces.Enums
 		/// A live view template.
 		/// </summary>
 		LiveTemplate = 4,
-		ALL = 5,
+		ALL = RootNode,
 		AUTOGENARETED_FOLDER = 6,
 		ChannelTemplate = 7,
 		Control = 8,
@@ -2572,12 +2572,12 @@ namespace Jalvirio.Fdm.Common.Interfaces.Enums
 		Node = 13,
 		OTHER = 14,
 		PostAnalysis = 15,
-		PredefinedVisualizationTemplate = 16,
-		SystemRoot = 17,
+		PredefinedVisualizationTemplate = TemplateNode,
+		SystemRoot = RootNode,
 		TemplateObject = 18,
-		UserVisualizationTemplate = 19,
-		Visualization = 20,
-		VisualizationTemplate = 21
+		UserVisualizationTemplate = TemplateNode,
+		Visualization = TemplateNode,
+		VisualizationTemplate = TemplateNode
 	}
 	
 	

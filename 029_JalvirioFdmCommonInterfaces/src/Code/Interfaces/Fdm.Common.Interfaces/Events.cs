@@ -29,8 +29,8 @@ public enum DeviceDataDeletedErrorCode
 		DeviceDetected = 5,
 		DeviceFound = 6,
 		DeviceFoundButNotLicensed = 7,
-		Finished = 8,
-		NotAuthorized = 9,
+		Finished = Ok,
+		NotAuthorized = LicenseViolation,
 		NotSupported = 10
 	}
 	
