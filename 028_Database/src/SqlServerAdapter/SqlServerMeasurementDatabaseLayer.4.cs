@@ -46,75 +46,45 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
             long lastId = -1;
             long firstId = Int64.MaxValue;
 
-            using (var connection = _factory.Create(true))
+            ExecuteInTransaction(command =>
             {
-                try
+                // check for each device event, if it is already present in the database,
+                // if yes, just get its id, if no insert it.
+                foreach (IDeviceEvent deviceEvent in deviceEvents)
                 {
-                    SqlConnection newConnection = connection.Open();
-                    using (SqlTransaction transaction = newConnection.BeginTransaction(IsolationLevel.Serializable))
+                    command.Parameters.Clear();
+                    command.CommandText = deviceEvent.EventCategory == DeviceEventCategoryType.UserTextEvent
+                        ? MSResources.Sql_SelectDeviceEventIdWithEventText
+                        : MSResources.Sql_SelectDeviceEventId;
+                    command.Parameters.AddWithValue("@configurationRef", configurationId);
+                    command.Parameters.AddWithValue("@timeStamp", deviceEvent.TimeStamp);
+                    command.Parameters.AddWithValue("@seqNumber", deviceEvent.SeqNumber);
+                    command.Parameters.AddWithValue("@dataIntegrity", (byte)deviceEvent.DataIntegrity);
+                    if (deviceEvent.EventCategory == DeviceEventCategoryType.UserTextEvent)
                     {
-                        try
-                        {
-                            using (SqlCommand command = newConnection.CreateCommand())
-                            {
-                                command.Transaction = transaction;
+                        command.Parameters.AddWithValue("@eventText", SqlServerConverter.ConvertNullString(deviceEvent.EventText));
+                    }
 
-                                // check for each device event, if it is already present in the database,
-                                // if yes, just get its id, if no insert it.
-                                foreach (IDeviceEvent deviceEvent in deviceEvents)
-                                {
-                                    command.Parameters.Clear();
-                                    command.CommandText = deviceEvent.EventCategory == DeviceEventCategoryType.UserTextEvent
-                                        ? MSResources.Sql_SelectDeviceEventIdWithEventText
-                                        : MSResources.Sql_SelectDeviceEventId;
-                                    command.Parameters.AddWithValue("@configurationRef", configurationId);
-                                    command.Parameters.AddWithValue("@timeStamp", deviceEvent.TimeStamp);
-                                    command.Parameters.AddWithValue("@seqNumber", deviceEvent.SeqNumber);
-                                    command.Parameters.AddWithValue("@dataIntegrity", (byte)deviceEvent.DataIntegrity);
-                                    if (deviceEvent.EventCategory == DeviceEventCategoryType.UserTextEvent)
-                                    {
-                                        command.Parameters.AddWithValue("@eventText", SqlServerConverter.ConvertNullString(deviceEvent.EventText));
-                                    }
+                    object existingId = command.ExecuteScalar();
+                    if (existingId != null && existingId != DBNull.Value)
+                    {
+                        deviceEvent.DatabaseId = Convert.ToInt64(existingId, CultureInfo.InvariantCulture);
+                        continue;
+                    }
 
-                                    object existingId = command.ExecuteScalar();
-                                    if (existingId != null && existingId != DBNull.Value)
-                                    {
-                                        deviceEvent.DatabaseId = Convert.ToInt64(existingId, CultureInfo.InvariantCulture);
-                                        continue;
-                                    }
+                    InsertDeviceEvent(command, configurationId, deviceEvent);
 
-                                    InsertDeviceEvent(command, configurationId, deviceEvent);
+                    if (lastId < deviceEvent.DatabaseId)
+                    {
+                        lastId = deviceEvent.DatabaseId;
+                    }
 
-                                    if (lastId < deviceEvent.DatabaseId)
-                                    {
-                                        lastId = deviceEvent.DatabaseId;
-                                    }
-
-                                    if (deviceEvent.DatabaseId < firstId)
-                                    {
-                                        firstId = deviceEvent.DatabaseId;
-                                    }
-                                }
-
-                                transaction.Commit();
-                            }
-                        }
-                        catch (SqlException ex)
-                        {
-                            transaction.Rollback();
-                            throw new DatabaseException(MSResources.Txt_DatabaseError, ex);
-                        }
+                    if (deviceEvent.DatabaseId < firstId)
+                    {
+                        firstId = deviceEvent.DatabaseId;
                     }
                 }
-                catch (SqlException ex)
-                {
-                    throw new DatabaseException(MSResources.Txt_DatabaseError, ex);
-                }
-                catch (InvalidOperationException ex)
-                {
-                    throw new DatabaseException(MSResources.Txt_DatabaseError, ex);
-                }
-            }
+            });
 
             return new DatabaseIdInfo(firstId - 1, lastId);
         }
@@ -198,6 +168,53 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
                 throw new ArgumentNullException("deviceLogFiles");
             }
 
+            ExecuteInTransaction(command =>
+            {
+                command.CommandType = CommandType.StoredProcedure;
+
+                foreach (ILogbook entry in deviceLogFiles)
+                {
+                    var wrapper = new LogbookDatabaseWrapper(entry);
+
+                    command.CommandText = "insertLogbook";
+                    command.Parameters.Clear();
+                    command.Parameters.Add(new SqlParameter("configurationRef", SqlDbType.BigInt) { Value = configurationId });
+                    command.Parameters.Add(new SqlParameter("logbookType", SqlDbType.SmallInt) { Value = wrapper.LogbookType });
+                    command.Parameters.Add(new SqlParameter("logbookTimeStamp", SqlDbType.DateTime) { Value = wrapper.Timestamp });
+                    command.Parameters.Add(new SqlParameter("logbookFlags", SqlDbType.SmallInt) { Value = wrapper.Flags });
+                    command.Parameters.Add(new SqlParameter("logbookCategory", SqlDbType.SmallInt) { Value = wrapper.Category });
+                    command.Parameters.Add(new SqlParameter("logbookNumber", SqlDbType.Int) { Value = wrapper.Number });
+                    command.Parameters.Add(new SqlParameter("userId", SqlDbType.Int) { Value = wrapper.UserIdentifier });
+                    command.Parameters.Add(new SqlParameter("logbookUserName", SqlDbType.NVarChar) { Value = SqlServerConverter.ConvertNullString(wrapper.UserName) });
+                    command.Parameters.Add(new SqlParameter("logbookData", SqlDbType.VarBinary) { Value = (object)wrapper.LogbookData ?? DBNull.Value });
+                    command.Parameters.Add(new SqlParameter("dataIntegrity", SqlDbType.TinyInt) { Value = wrapper.DataIntegrity });
+                    command.Parameters.Add(new SqlParameter("checksum", SqlDbType.Int) { Value = wrapper.Checksum });
+                    command.Parameters.Add(new SqlParameter("returnValue", SqlDbType.BigInt) { Direction = ParameterDirection.Output });
+                    command.ExecuteNonQuery();
+
+                    var logbookRef = (long)command.Parameters["returnValue"].Value;
+
+                    var analyzerCalibrationLogbook = entry as IAnalyzerCalibrationLogbook;
+                    if (analyzerCalibrationLogbook != null)
+                    {
+                        InsertAnalyzerCalibrationLogbook(analyzerCalibrationLogbook, command, logbookRef, wrapper);
+                    }
+
+                    var calibrationLogbook = entry as ICalibrationLogbook;
+                    if (calibrationLogbook != null)
+                    {
+                        InsertCalibrationLogbook(calibrationLogbook, command, logbookRef, wrapper);
+                    }
+                }
+            });
+        }
+
+        /// <summary>
+        /// Runs the work with a command in a serializable transaction, committed when the work is done;
+        /// a SQL error rolls it back and is reported as a <see cref="DatabaseException" />.
+        /// </summary>
+        private void ExecuteInTransaction(Action<SqlCommand> work)
+        {
             using (var connection = _factory.Create(true))
             {
                 try
@@ -210,43 +227,7 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
                             using (SqlCommand command = newConnection.CreateCommand())
                             {
                                 command.Transaction = transaction;
-                                command.CommandType = CommandType.StoredProcedure;
-
-                                foreach (ILogbook entry in deviceLogFiles)
-                                {
-                                    var wrapper = new LogbookDatabaseWrapper(entry);
-
-                                    command.CommandText = "insertLogbook";
-                                    command.Parameters.Clear();
-                                    command.Parameters.Add(new SqlParameter("configurationRef", SqlDbType.BigInt) { Value = configurationId });
-                                    command.Parameters.Add(new SqlParameter("logbookType", SqlDbType.SmallInt) { Value = wrapper.LogbookType });
-                                    command.Parameters.Add(new SqlParameter("logbookTimeStamp", SqlDbType.DateTime) { Value = wrapper.Timestamp });
-                                    command.Parameters.Add(new SqlParameter("logbookFlags", SqlDbType.SmallInt) { Value = wrapper.Flags });
-                                    command.Parameters.Add(new SqlParameter("logbookCategory", SqlDbType.SmallInt) { Value = wrapper.Category });
-                                    command.Parameters.Add(new SqlParameter("logbookNumber", SqlDbType.Int) { Value = wrapper.Number });
-                                    command.Parameters.Add(new SqlParameter("userId", SqlDbType.Int) { Value = wrapper.UserIdentifier });
-                                    command.Parameters.Add(new SqlParameter("logbookUserName", SqlDbType.NVarChar) { Value = SqlServerConverter.ConvertNullString(wrapper.UserName) });
-                                    command.Parameters.Add(new SqlParameter("logbookData", SqlDbType.VarBinary) { Value = (object)wrapper.LogbookData ?? DBNull.Value });
-                                    command.Parameters.Add(new SqlParameter("dataIntegrity", SqlDbType.TinyInt) { Value = wrapper.DataIntegrity });
-                                    command.Parameters.Add(new SqlParameter("checksum", SqlDbType.Int) { Value = wrapper.Checksum });
-                                    command.Parameters.Add(new SqlParameter("returnValue", SqlDbType.BigInt) { Direction = ParameterDirection.Output });
-                                    command.ExecuteNonQuery();
-
-                                    var logbookRef = (long)command.Parameters["returnValue"].Value;
-
-                                    var analyzerCalibrationLogbook = entry as IAnalyzerCalibrationLogbook;
-                                    if (analyzerCalibrationLogbook != null)
-                                    {
-                                        InsertAnalyzerCalibrationLogbook(analyzerCalibrationLogbook, command, logbookRef, wrapper);
-                                    }
-
-                                    var calibrationLogbook = entry as ICalibrationLogbook;
-                                    if (calibrationLogbook != null)
-                                    {
-                                        InsertCalibrationLogbook(calibrationLogbook, command, logbookRef, wrapper);
-                                    }
-                                }
-
+                                work(command);
                                 transaction.Commit();
                             }
                         }

@@ -45,9 +45,9 @@ namespace Fdm.Tests.ArchivServiceTests
             return CreateService(database, out _, options);
         }
 
-        private static Jalvirio.Fdm.Common.ArchivService.ArchivService CreateService(IDatabaseService database, out ITopologyService topology, Jalvirio.Fdm.Common.OptionService.OptionService options = null)
+        private static Jalvirio.Fdm.Common.ArchivService.ArchivService CreateService(IDatabaseService database, out ITopologyService topology, Jalvirio.Fdm.Common.OptionService.OptionService options = null, AccessControlService accessControl = null)
         {
-            var accessControl = new AccessControlService(database);
+            accessControl = accessControl ?? new AccessControlService(database);
             var auditTrail = new Jalvirio.Fdm.Common.AuditTrailService.AuditTrailService(database, accessControl);
             topology = new Jalvirio.Fdm.Common.TopologyService.TopologyService(database, auditTrail, accessControl);
             return new Jalvirio.Fdm.Common.ArchivService.ArchivService(options ?? new Jalvirio.Fdm.Common.OptionService.OptionService(), database, topology, auditTrail, accessControl);
@@ -119,6 +119,17 @@ namespace Fdm.Tests.ArchivServiceTests
             return template;
         }
 
+        /// <summary>The access-control service with a licence granted by the test (the licence check itself stays as written).</summary>
+        private sealed class LicensedAccessControl : AccessControlService
+        {
+            public LicensedAccessControl(IDatabaseService database) : base(database) { }
+
+            public override Jalvirio.Fdm.Common.Interfaces.AccessControlService.ILicensing Licensing
+            {
+                get { return new InterfaceFake<Jalvirio.Fdm.Common.Interfaces.AccessControlService.ILicensing>().Returns("get_CurrentLicense", Jalvirio.Fdm.Common.Interfaces.AccessControlService.LicenseType.FamilyPack).Object; }
+            }
+        }
+
         [Fact]
         public void BinaryExport_ImportedIntoAnEmptyDatabase_GivesTheSameDeviceConfigurationAndValues()
         {
@@ -134,8 +145,14 @@ namespace Fdm.Tests.ArchivServiceTests
                     Assert.Equal(ActivityResultState.Success, exported.ResultState);
                     string file = Directory.GetFiles(dir).Single();
 
-                    var imported = Run(CreateService(target.Service), s => s.ImportFromBinary(file));
+                    // The licence gate: CodeMeter's stand-in finds no licence, so the recorder is skipped.
+                    var refused = Run(CreateService(target.Service), s => s.ImportFromBinary(file));
+                    Assert.Equal(ActivityResultState.CompletedSkippedSomeInputs, refused.ResultState);
+                    Assert.Equal(ResultInfo.MissingLicenseForDeviceType, refused.ResultInfo);
+                    Assert.Empty(target.Service.StructuralDatabaseLayer.GetAllDevices().Results);
 
+                    // Behind the gate: a licence that covers the recorder.
+                    var imported = Run(CreateService(target.Service, out _, null, new LicensedAccessControl(target.Service)), s => s.ImportFromBinary(file));
                     Assert.Equal(ActivityResultState.Success, imported.ResultState);
                     var copy = target.Service.StructuralDatabaseLayer.GetAllDevices().Results.Single();
                     Assert.Equal("SN-1", copy.SerialNumber);

@@ -27,7 +27,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
   /// <summary>
   /// Class describing ecographT storage interpreter
   /// </summary>
-  public sealed class EcographTStorageInterpreter : RecorderStorageInterpreter
+  public class EcographTStorageInterpreter : RecorderStorageInterpreter
   {
     #region overrides
 

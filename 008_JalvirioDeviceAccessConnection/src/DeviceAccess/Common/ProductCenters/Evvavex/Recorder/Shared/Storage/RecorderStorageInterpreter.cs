@@ -880,7 +880,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder
                 throw Logger.Fatal(new ArgumentException("GetRecordGroups config is not from type RecorderBasicConfiguration"));
             }
             groupFlagLen = 0;
-            var channelCount = ((RecorderBasicConfiguration)config).MaxChannelCount;
+            int channelCount = ((RecorderBasicConfiguration)config).MaxChannelCount;
 
             while (channelCount % 32 != 0 && channelCount >= 0)
             {
@@ -1094,7 +1094,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder
         protected string ReadString(EndianBinaryReader br, int length)
         {
             var value = new string(br.ReadChars(length));
-            if (value.StartsWith("\0"))
+            if (value.StartsWith("\0", StringComparison.Ordinal))
             {
                 return string.Empty;
             }
