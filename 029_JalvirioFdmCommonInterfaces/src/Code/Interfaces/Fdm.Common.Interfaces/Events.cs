@@ -116,16 +116,16 @@ public enum DeviceDataDeletedErrorCode
 		TooManyPages = 3,
 
 		NoPage = 4,
-		Error = 5,
-		ExceedMaximumPages = 6,
-		FailToBuildPdfDocumentTooMuchdata = 7,
-		MaximumPageCount = 8,
-		NoData = 9,
-		NoDataAvailable = 10,
-		NoValuesFound = 11,
+		Error = PrintError,
+		ExceedMaximumPages = TooManyPages,
+		FailToBuildPdfDocumentTooMuchdata = TooManyPages,
+		MaximumPageCount = TooManyPages,
+		NoData = NoPage,
+		NoDataAvailable = NoPage,
+		NoValuesFound = NoPage,
 		Success = 12,
-		TooManyDataAvailable = 13,
-		TooManyValuesFound = 14,
+		TooManyDataAvailable = TooManyPages,
+		TooManyValuesFound = TooManyPages,
 		UnexpectedError = 15
 	}
 
