@@ -349,7 +349,10 @@ namespace Jalvirio.Fdm.Common.ArchivService
                 try
                 {
                     // create if not existent
-                    var result = structuralDbLayer.CreateIfNewDevice(_archivService.AccessControlService, deviceInfo, configInfo, topologyNode);
+                    // the import wizard asks for no plant node for a CSV file: the device then goes under the root
+                    var result = topologyNode == null
+                        ? structuralDbLayer.CreateIfNewDevice(_archivService.AccessControlService, deviceInfo, configInfo)
+                        : structuralDbLayer.CreateIfNewDevice(_archivService.AccessControlService, deviceInfo, configInfo, topologyNode);
 
                     if (Jalvirio.Fdm.Common.Interfaces.DatabaseService.CreateDeviceStatus.NoParentCreated == result.Status)
                     {
@@ -1068,7 +1071,7 @@ namespace Jalvirio.Fdm.Common.ArchivService
 
         private static bool IsDeviceNode(IPlantNode topologyNode)
         {
-            return PlantNodeType.Device.Equals(topologyNode.PlantNodeType);
+            return topologyNode != null && PlantNodeType.Device.Equals(topologyNode.PlantNodeType);
         }
 
         private static bool GetBooleanValue(string value)
