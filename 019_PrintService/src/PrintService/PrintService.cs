@@ -284,39 +284,19 @@ namespace Jalvirio.Fdm.Common.PrintService
 
         private Report CreateAuditTrailReport(IAuditTrailEventFilter auditTrailEventFilter, IPrinterSettings settings)
         {
-            try
+            return CreateFilledReport(settings, "PrintService::CreateAuditTrailReport", (report, context) =>
             {
                 var table = new AuditTrailTableAdapter(_auditTrailService, auditTrailEventFilter);
-                PrintJobContext context = CreateContext(null, settings, false);
-                context.StartProgress();
-                Report report = new ReportFactory(_accessControlService).CreateEmptyReport();
-                bool hasContent = AddTable(report, table, new SimpleDocumentHeader(Jalvirio.Fdm.Common.Resources.AuditTrail.Resources.Str_AuditTrail), context, settings != null && settings.TableLandScape);
-                context.CompleteProgress();
-                if (!hasContent)
-                {
-                    RaiseActionFailed(PrintServiceStatus.NoDataAvailable, string.Empty);
-                    return null;
-                }
-
-                return report;
-            }
-            catch (Exception ex)
-            {
-                _logger.Error(ex, "PrintService::CreateAuditTrailReport");
-                RaiseActionFailed(PrintServiceStatus.Error, ex.Message);
-                return null;
-            }
+                return AddTable(report, table, new SimpleDocumentHeader(Jalvirio.Fdm.Common.Resources.AuditTrail.Resources.Str_AuditTrail), context, settings != null && settings.TableLandScape);
+            });
         }
 
         private Report CreateProgramLogbookReport(IConfiguration configuration, string deviceName, IPeriod period, IPrinterSettings settings, string programName)
         {
-            try
+            return CreateFilledReport(settings, "PrintService::CreateProgramLogbookReport", (report, context) =>
             {
                 var generator = new ProgramLogbookReportGenerator(_databaseService);
                 generator.CreateReport(configuration, deviceName, period);
-                PrintJobContext context = CreateContext(null, settings, false);
-                context.StartProgress();
-                Report report = new ReportFactory(_accessControlService).CreateEmptyReport();
                 bool hasContent = false;
                 foreach (ProgramLogbookReport logbookReport in generator.ProgramReports)
                 {
@@ -327,6 +307,22 @@ namespace Jalvirio.Fdm.Common.PrintService
                     }
                 }
 
+                return hasContent;
+            });
+        }
+
+        /// <summary>
+        /// Makes a report that <paramref name="addContent"/> fills and tells whether it added anything: raises
+        /// NoDataAvailable when it added nothing and Error when it failed.
+        /// </summary>
+        private Report CreateFilledReport(IPrinterSettings settings, string caller, Func<Report, PrintJobContext, bool> addContent)
+        {
+            try
+            {
+                PrintJobContext context = CreateContext(null, settings, false);
+                context.StartProgress();
+                Report report = new ReportFactory(_accessControlService).CreateEmptyReport();
+                bool hasContent = addContent(report, context);
                 context.CompleteProgress();
                 if (!hasContent)
                 {
@@ -338,7 +334,7 @@ namespace Jalvirio.Fdm.Common.PrintService
             }
             catch (Exception ex)
             {
-                _logger.Error(ex, "PrintService::CreateProgramLogbookReport");
+                _logger.Error(ex, caller);
                 RaiseActionFailed(PrintServiceStatus.Error, ex.Message);
                 return null;
             }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.IO;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
@@ -18,7 +17,6 @@ using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Jalvirio.Fdm.Common.Interfaces.OptionService;
 using Jalvirio.Fdm.Common.Interfaces.TemplateService;
 using Jalvirio.Shared.Serialization;
-using RenbeTra.SmartFieldPackEditor.Duration;
 
 namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
 {
@@ -28,37 +26,20 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
     /// Editor of an <see cref="AutomaticExcelExportJob"/>: schedule, export file, file format and size, file handling,
     /// exported contents (values, events) and time span of the template's Excel/CSV export.
     /// </summary>
-    public class AutomaticExcelExportJobControl2 : AutomaticControlBase
+    public class AutomaticExcelExportJobControl2 : AutomaticFileExportJobControlBase
     {
-        private const string DefaultTimeSpan = "00.00:10:00";
-
         private AutomaticExcelExportJob _job;
         private IVisualizationTemplate _templateRef;
-        private bool _isModifyAccessAllowed;
-        private bool _isStartStopAccessAllowed;
 
-        private readonly AutomaticTriggerControl _triggerControl = new AutomaticTriggerControl();
-        private readonly UltraLabel _filePathLabel = new UltraLabel();
-        private readonly UltraTextEditor _filePathEditor = new UltraTextEditor();
-        private readonly UltraButton _filePathButton = new UltraButton();
-        private readonly UltraLabel _fileNameLabel = new UltraLabel();
-        private readonly UltraTextEditor _fileNameEditor = new UltraTextEditor();
         private readonly UltraLabel _fileFormatLabel = new UltraLabel();
         private readonly UltraComboEditor _fileFormatEditor = new UltraComboEditor();
         private readonly UltraLabel _maxFileSizeLabel = new UltraLabel();
         private readonly UltraComboEditor _maxFileSizeEditor = new UltraComboEditor();
-        private readonly UltraLabel _fileHandlingLabel = new UltraLabel();
-        private readonly UltraComboEditor _fileHandlingEditor = new UltraComboEditor();
         private readonly UltraCheckEditor _valuesEditor = new UltraCheckEditor();
         private readonly UltraCheckEditor _eventsEditor = new UltraCheckEditor();
-        private readonly UltraLabel _timeSpanLabel = new UltraLabel();
-        private readonly TimeSpanEditor _timeSpanEditor = new TimeSpanEditor();
 
         public AutomaticExcelExportJobControl2()
         {
-            _filePathLabel.Text = Resources.Str_FilePath;
-            _filePathButton.Text = "...";
-            _fileNameLabel.Text = Resources.StrFileName;
             _fileFormatLabel.Text = Resources.Str_FileFormat;
             _fileFormatEditor.Items.Add(new ValueListItem(FileFormatType.CSV, Resources.StrCSVExportFormatText));
             _fileFormatEditor.Items.Add(new ValueListItem(FileFormatType.CSVEnergyMonitoring, Resources.StrCSVEnergyExportFormatText));
@@ -67,55 +48,14 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
             _maxFileSizeEditor.Items.Add(new ValueListItem(MaxFileSizeTypes.Unlimited, Jalvirio.Fdm.Common.Resources.Export.Resources.Str_Unlimited));
             _maxFileSizeEditor.Items.Add(new ValueListItem(MaxFileSizeTypes.Size650, Jalvirio.Fdm.Common.Resources.Export.Resources.Str_CD));
             _maxFileSizeEditor.Items.Add(new ValueListItem(MaxFileSizeTypes.Size4500, Jalvirio.Fdm.Common.Resources.Export.Resources.Str_DVD));
-            _fileHandlingLabel.Text = Resources.StrFileHandling;
-            _fileHandlingEditor.Items.Add(new ValueListItem(ExportFileHandling.New, Resources.Str_Create));
-            _fileHandlingEditor.Items.Add(new ValueListItem(ExportFileHandling.Append, Resources.Str_Append));
-            _fileHandlingEditor.Items.Add(new ValueListItem(ExportFileHandling.Override, Resources.Str_Override));
             _valuesEditor.Text = Resources.StrValues;
             _eventsEditor.Text = Resources.StrEvents;
-            _timeSpanLabel.Text = Resources.StrTimeSpan;
+            LayOut(new Control[] { _fileFormatLabel, _fileFormatEditor, _maxFileSizeLabel, _maxFileSizeEditor }, _valuesEditor, _eventsEditor);
 
-            var layout = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 3, AutoSize = true };
-            layout.ColumnStyles.Add(new ColumnStyle(SizeType.AutoSize));
-            layout.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100f));
-            layout.ColumnStyles.Add(new ColumnStyle(SizeType.AutoSize));
-            _triggerControl.Dock = DockStyle.Fill;
-            layout.Controls.Add(_triggerControl, 0, 0);
-            layout.SetColumnSpan(_triggerControl, 3);
-            AddRow(layout, 1, _filePathLabel, _filePathEditor, _filePathButton);
-            AddRow(layout, 2, _fileNameLabel, _fileNameEditor);
-            AddRow(layout, 3, _fileFormatLabel, _fileFormatEditor);
-            AddRow(layout, 4, _maxFileSizeLabel, _maxFileSizeEditor);
-            AddRow(layout, 5, _fileHandlingLabel, _fileHandlingEditor);
-            var contents = new FlowLayoutPanel { AutoSize = true, Dock = DockStyle.Fill };
-            contents.Controls.AddRange(new Control[] { _valuesEditor, _eventsEditor });
-            layout.Controls.Add(contents, 1, 6);
-            AddRow(layout, 7, _timeSpanLabel, _timeSpanEditor);
-            Controls.Add(layout);
-
-            _triggerControl.OnValueChanged += TriggerControlOnValueChanged;
-            _triggerControl.OnActiveStateChanged += TriggerControlOnActiveStateChanged;
-            _filePathButton.Click += FilePathButtonOnClick;
-            _filePathEditor.ValueChanged += (sender, e) => { if (Job != null) { Job.FilePath = _filePathEditor.Text; UpdateValidity(); } };
-            _fileNameEditor.ValueChanged += (sender, e) => { if (Job != null) { Job.FileName = _fileNameEditor.Text; UpdateValidity(); } };
             _fileFormatEditor.ValueChanged += (sender, e) => { if (Job != null && _fileFormatEditor.SelectedItem != null) { Job.FileFormat = (FileFormatType)_fileFormatEditor.SelectedItem.DataValue; UpdateValidity(); } };
             _maxFileSizeEditor.ValueChanged += (sender, e) => { if (Job != null && _maxFileSizeEditor.SelectedItem != null) { Job.MaxFileSize = (MaxFileSizeTypes)_maxFileSizeEditor.SelectedItem.DataValue; FireSettingsChanged(); } };
-            _fileHandlingEditor.ValueChanged += (sender, e) => { if (Job != null && _fileHandlingEditor.SelectedItem != null) { Job.FileHandling = (ExportFileHandling)_fileHandlingEditor.SelectedItem.DataValue; FireSettingsChanged(); } };
             _valuesEditor.CheckedChanged += (sender, e) => { if (Job != null) { Job.ExportValues = SetFlag(Job.ExportValues, ExportTypes.Data, _valuesEditor.Checked); UpdateValidity(); } };
             _eventsEditor.CheckedChanged += (sender, e) => { if (Job != null) { Job.ExportValues = SetFlag(Job.ExportValues, ExportTypes.Events, _eventsEditor.Checked); UpdateValidity(); } };
-            _timeSpanEditor.ValueChanged += (sender, e) => { if (Job != null) { Job.TimeSpan = ((TimeSpan)_timeSpanEditor.Value).ToString(); FireSettingsChanged(); } };
-        }
-
-        private static void AddRow(TableLayoutPanel layout, int row, Control label, Control editor, Control button = null)
-        {
-            label.Anchor = AnchorStyles.Left;
-            editor.Dock = DockStyle.Fill;
-            layout.Controls.Add(label, 0, row);
-            layout.Controls.Add(editor, 1, row);
-            if (button != null)
-            {
-                layout.Controls.Add(button, 2, row);
-            }
         }
 
         private static ExportTypes SetFlag(ExportTypes value, ExportTypes flag, bool isSet)
@@ -138,31 +78,6 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
 
         private IAccessControlService AccessControl { get; set; }
 
-        private IOptionService OptionService { get; set; }
-
-        public bool IsValid { get; private set; }
-
-        public bool IsDirty
-        {
-            get { return ReferenceJob != null && (!ReferenceJob.Equals(Job) || (IsRemoteUNCPath(Job.FilePath) && !ExistsNetworkIdentity)); }
-        }
-
-        [Description("Is reload allowed.")]
-        [Category("Properties")]
-        [Browsable(true)]
-        [DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
-        public bool IsReloadAllowed { get; set; }
-
-        [Description("Is the file handling visible.")]
-        [Category("Properties")]
-        [Browsable(true)]
-        [DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
-        public bool IsFileHandlingVisible
-        {
-            get { return _fileHandlingEditor.Visible; }
-            set { _fileHandlingEditor.Visible = _fileHandlingLabel.Visible = value; }
-        }
-
         /// <summary>
         /// Loads the job of this host for the template, else takes the given job, else a new one.
         /// </summary>
@@ -170,8 +85,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
         public void Initialize(IDatabaseService databaseService, IVisualizationTemplate template, IOptionService optionService,
             IAccessControlService accessControl, AutomaticExcelExportJob job)
         {
-            Initialize(databaseService);
-            OptionService = optionService;
+            Initialize(databaseService, optionService);
             AccessControl = accessControl;
             _templateRef = template;
 
@@ -194,8 +108,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
                 throw new ArgumentNullException("timeSlots");
             }
 
-            Initialize(databaseService);
-            OptionService = optionService;
+            Initialize(databaseService, optionService);
             AccessControl = accessControl;
 
             if (Job != null && template == _templateRef)
@@ -224,22 +137,6 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
             Job = newJob;
 
             UpdateUISettings();
-        }
-
-        private static ExportFileHandling ToExportFileHandling(FileExportMode exportMode)
-        {
-            switch (exportMode)
-            {
-                case FileExportMode.Append:
-                    return ExportFileHandling.Append;
-                case FileExportMode.Override:
-                    return ExportFileHandling.Override;
-                case FileExportMode.CreateNew:
-                case FileExportMode.SingleFile:
-                    return ExportFileHandling.New;
-                default:
-                    return ExportFileHandling.None;
-            }
         }
 
         /// <summary>
@@ -274,101 +171,41 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
             updateJob.LayoutSettings = Convert.ToBase64String(stream.ToArray());
         }
 
-        private void UpdateUISettings()
+        protected override AutomaticJobBase ExportJob
         {
-            AutomaticExcelExportJob job = Job;
-            UpdateToLayoutSaving(job, AccessControl);
-            AutomaticTriggerSettings settings = job.Id < 0 || job.Trigger == null
-                ? GetTriggerSettingsByTimeSlot(false, UserPeriod)
-                : new AutomaticTriggerSettings
-                    {
-                        EventKey = job.Trigger.EventPeriod,
-                        RepeatAll = job.Trigger.Interval,
-                        StartDay = job.Trigger.Day,
-                        StartMonth = job.Trigger.Month,
-                        StartTime = new DateTime(2009, 1, 1, job.Trigger.Hour, job.Trigger.Min, job.Trigger.Sec),
-                        IsActiv = job.Activ
-                    };
-            settings.CanExtern = false;
-            settings.CanAdditionalExtern = false;
-            UpdateSafeUI(settings);
+            get { return Job; }
         }
 
-        protected override void UpdateUI(AutomaticTriggerSettings settings)
+        protected override string JobFilePath { get { return Job.FilePath; } set { Job.FilePath = value; } }
+
+        protected override string JobFileName { get { return Job.FileName; } set { Job.FileName = value; } }
+
+        protected override ExportFileHandling JobFileHandling { get { return Job.FileHandling; } set { Job.FileHandling = value; } }
+
+        protected override string JobTimeSpan { get { return Job.TimeSpan; } set { Job.TimeSpan = value; } }
+
+        protected override bool CanExternallyTriggered()
         {
-            AutomaticExcelExportJob job = Job;
-            if (string.IsNullOrEmpty(job.TimeSpan))
-            {
-                job.TimeSpan = DefaultTimeSpan;
-            }
-            _filePathEditor.Text = job.FilePath ?? string.Empty;
-            _fileNameEditor.Text = job.FileName ?? string.Empty;
-            Select(_fileFormatEditor, job.FileFormat);
-            Select(_maxFileSizeEditor, job.MaxFileSize);
-            Select(_fileHandlingEditor, job.FileHandling);
-            _valuesEditor.Checked = (job.ExportValues & ExportTypes.Data) == ExportTypes.Data;
-            _eventsEditor.Checked = (job.ExportValues & ExportTypes.Events) == ExportTypes.Events;
-            _timeSpanEditor.Value = TimeSpan.Parse(job.TimeSpan);
-            _triggerControl.UpdateUISettings(settings);
-            UpdateValidity();
-            EnableEditors(job.Activ);
+            return false;
         }
 
-        private static void Select(UltraComboEditor editor, object value)
+        protected override void UpdateUISettings()
         {
-            foreach (ValueListItem item in editor.Items)
-            {
-                if (Equals(item.DataValue, value))
-                {
-                    editor.SelectedItem = item;
-                }
-            }
+            UpdateToLayoutSaving(Job, AccessControl);
+            base.UpdateUISettings();
         }
 
-        private void UpdateValidity()
+        protected override void ShowContents()
         {
-            AutomaticExcelExportJob job = Job;
-            IsValid = job == null || !job.Activ
-                      || (!string.IsNullOrEmpty(job.FilePath) && !string.IsNullOrEmpty(job.FileName)
-                          && (job.FilePath.StartsWith(@"\\") || Directory.Exists(job.FilePath))
-                          && job.FileFormat != FileFormatType.None
-                          && (job.ExportValues & ExportTypes.All) != ExportTypes.None);
-            FireSettingsChanged();
+            Select(_fileFormatEditor, Job.FileFormat);
+            Select(_maxFileSizeEditor, Job.MaxFileSize);
+            _valuesEditor.Checked = (Job.ExportValues & ExportTypes.Data) == ExportTypes.Data;
+            _eventsEditor.Checked = (Job.ExportValues & ExportTypes.Events) == ExportTypes.Events;
         }
 
-        public void SetModifyAccess(bool isAllowed)
+        protected override bool AreContentsValid()
         {
-            _isModifyAccessAllowed = isAllowed;
-            _triggerControl.SetModifyAccess(isAllowed);
-            EnableEditors(Job != null && Job.Activ);
-        }
-
-        public void SetStartStopAccess(bool isAllowed)
-        {
-            _isStartStopAccessAllowed = isAllowed;
-            _triggerControl.SetStartStopAccess(isAllowed);
-        }
-
-        /// <summary>
-        /// Asks for the service's network identity when an active job writes to a share and none is stored yet.
-        /// </summary>
-        public bool IsNetworkIdentityValid()
-        {
-            if (Job.Activ && IsRemoteUNCPath(Job.FilePath) && !ExistsNetworkIdentity)
-            {
-                var dialog = new AutomaticLoginDialog();
-                if ((DialogResult.OK != dialog.ShowDialog()) || (!dialog.IsValid))
-                {
-                    return false;
-                }
-                if (ServiceSettings == null)
-                {
-                    ServiceSettings = (AutomaticServiceSettings)DatabaseService.AutomaticDatabaseLayer.GetAutomaticSettings();
-                }
-                ServiceSettings.Password = dialog.Password;
-                ServiceSettings.UserName = dialog.User;
-            }
-            return true;
+            return Job.FileFormat != FileFormatType.None && (Job.ExportValues & ExportTypes.All) != ExportTypes.None;
         }
 
         [MethodImpl(MethodImplOptions.Synchronized)]
@@ -400,57 +237,6 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
             }
 
             UpdateUISettings();
-        }
-
-        private void EnableEditors(bool isActive)
-        {
-            bool enabled = isActive && _isModifyAccessAllowed;
-            foreach (Control editor in new Control[] { _filePathEditor, _filePathButton, _fileNameEditor, _fileFormatEditor, _maxFileSizeEditor, _fileHandlingEditor, _valuesEditor, _eventsEditor, _timeSpanEditor })
-            {
-                editor.Enabled = enabled;
-            }
-        }
-
-        private void TriggerControlOnActiveStateChanged(bool state)
-        {
-            if (Job == null)
-            {
-                return;
-            }
-            Job.Activ = state && _isStartStopAccessAllowed;
-            EnableEditors(state);
-            UpdateValidity();
-        }
-
-        private void TriggerControlOnValueChanged(AutomaticTriggerSettings settings)
-        {
-            if (settings == null || Job == null)
-            {
-                return;
-            }
-            Job.Trigger = Job.Trigger ?? new AutomaticJobTrigger();
-            Job.Trigger.EventPeriod = settings.EventKey;
-            Job.Trigger.Interval = (short)(settings.RepeatAll ?? 0);
-            Job.Trigger.Day = settings.StartDay ?? 0;
-            Job.Trigger.Month = settings.StartMonth ?? 0;
-            if (settings.StartTime.HasValue)
-            {
-                Job.Trigger.Hour = (short)settings.StartTime.Value.Hour;
-                Job.Trigger.Min = (short)settings.StartTime.Value.Minute;
-                Job.Trigger.Sec = (short)settings.StartTime.Value.Second;
-            }
-            FireSettingsChanged();
-        }
-
-        private void FilePathButtonOnClick(object sender, EventArgs e)
-        {
-            using (var dialog = new FolderBrowserDialog { SelectedPath = _filePathEditor.Text })
-            {
-                if (dialog.ShowDialog(this) == DialogResult.OK)
-                {
-                    _filePathEditor.Text = dialog.SelectedPath;
-                }
-            }
         }
     }
 }

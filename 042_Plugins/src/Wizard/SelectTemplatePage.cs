@@ -109,7 +109,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
         {
             get
             {
-                if ((m_selectedTemplateNode == null) || (m_selectedTemplateNode.NodeType < TemplateNodeType.DevicePartTemplate))
+                if ((m_selectedTemplateNode == null) || (m_selectedTemplateNode.NodeType < TemplateNodeType.TemplateNode))
                     return false;
 
                 return LoadTemplate();
@@ -126,8 +126,8 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
 
             if (PageStateChanged != null)
             {
-                var isValid = ((m_selectedTemplateNode != null) && ((m_selectedTemplateNode.NodeType == TemplateNodeType.DevicePartTemplate)
-                        || (m_selectedTemplateNode.NodeType == TemplateNodeType.ChannelTemplate)));
+                var isValid = ((m_selectedTemplateNode != null) && ((m_selectedTemplateNode.NodeType == TemplateNodeType.TemplateNode)
+                        || (m_selectedTemplateNode.NodeType == TemplateNodeType.LiveTemplate)));
                 PageStateChanged(this, new PageStateChangedEventArgs(isValid));
             }
         }

@@ -36,39 +36,47 @@ namespace Infragistics.Documents.Excel
         public Worksheet Worksheet { get { return Row.Worksheet; } }
     }
 
-    /// <summary>The cells of a row that have been used, by column.</summary>
-    public class WorksheetCellCollection : IEnumerable<WorksheetCell>
+    /// <summary>Items by index, each made when first asked for; enumerated in index order.</summary>
+    public abstract class SparseIndexedCollection<T> : IEnumerable<T>
     {
-        private readonly SortedDictionary<int, WorksheetCell> m_cells = new SortedDictionary<int, WorksheetCell>();
-        private readonly WorksheetRow m_row;
+        private readonly SortedDictionary<int, T> m_items = new SortedDictionary<int, T>();
+        private readonly Func<int, T> m_create;
 
-        internal WorksheetCellCollection(WorksheetRow row)
+        protected SparseIndexedCollection(Func<int, T> create)
         {
-            m_row = row;
+            m_create = create;
         }
 
-        /// <summary>The cell in column <paramref name="index"/>, made when first asked for.</summary>
-        public WorksheetCell this[int index]
+        /// <summary>The item at <paramref name="index"/>, made when first asked for.</summary>
+        public T this[int index]
         {
             get
             {
-                WorksheetCell cell;
-                if (!m_cells.TryGetValue(index, out cell))
+                T item;
+                if (!m_items.TryGetValue(index, out item))
                 {
-                    cell = new WorksheetCell(m_row, index);
-                    m_cells[index] = cell;
+                    item = m_create(index);
+                    m_items[index] = item;
                 }
-                return cell;
+                return item;
             }
         }
 
-        internal bool TryGet(int index, out WorksheetCell cell)
+        internal bool TryGet(int index, out T item)
         {
-            return m_cells.TryGetValue(index, out cell);
+            return m_items.TryGetValue(index, out item);
         }
 
-        public IEnumerator<WorksheetCell> GetEnumerator() { return m_cells.Values.ToList().GetEnumerator(); }
+        public IEnumerator<T> GetEnumerator() { return m_items.Values.ToList().GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
+    }
+
+    /// <summary>The cells of a row that have been used, by column.</summary>
+    public class WorksheetCellCollection : SparseIndexedCollection<WorksheetCell>
+    {
+        internal WorksheetCellCollection(WorksheetRow row) : base(index => new WorksheetCell(row, index))
+        {
+        }
     }
 
     public class WorksheetRow
@@ -97,33 +105,11 @@ namespace Infragistics.Documents.Excel
     }
 
     /// <summary>The rows of a sheet that have been used, by index.</summary>
-    public class WorksheetRowCollection : IEnumerable<WorksheetRow>
+    public class WorksheetRowCollection : SparseIndexedCollection<WorksheetRow>
     {
-        private readonly SortedDictionary<int, WorksheetRow> m_rows = new SortedDictionary<int, WorksheetRow>();
-        private readonly Worksheet m_worksheet;
-
-        internal WorksheetRowCollection(Worksheet worksheet)
+        internal WorksheetRowCollection(Worksheet worksheet) : base(index => new WorksheetRow(worksheet, index))
         {
-            m_worksheet = worksheet;
         }
-
-        /// <summary>The row at <paramref name="index"/>, made when first asked for.</summary>
-        public WorksheetRow this[int index]
-        {
-            get
-            {
-                WorksheetRow row;
-                if (!m_rows.TryGetValue(index, out row))
-                {
-                    row = new WorksheetRow(m_worksheet, index);
-                    m_rows[index] = row;
-                }
-                return row;
-            }
-        }
-
-        public IEnumerator<WorksheetRow> GetEnumerator() { return m_rows.Values.ToList().GetEnumerator(); }
-        IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }
 
     public class Worksheet

@@ -10,6 +10,8 @@ using System.Windows.Forms;
 
 namespace Infragistics.Win.UltraWinExplorerBar
 {
+    using Infragistics.Shared;
+
     public enum ItemStyle { Default, Button, StateButton, Label, Separator, SmallImagesWithText, LargeImagesWithText, Control }
     public enum GroupStyle { Default, SmallImagesWithText, LargeImagesWithText, Armada, ControlContainer, ListView }
     public enum ItemDragStyle { Default, None, WithinGroup, WithinAndAcrossGroups, Enabled }
@@ -163,43 +165,18 @@ namespace Infragistics.Win.UltraWinExplorerBar
         }
     }
 
-    public class UltraExplorerBarItemsCollection : IEnumerable<UltraExplorerBarItem>
+    public class UltraExplorerBarItemsCollection : KeyedItemsCollectionBase<UltraExplorerBarItem>
     {
-        private readonly List<UltraExplorerBarItem> m_items = new List<UltraExplorerBarItem>();
         private readonly UltraExplorerBarGroup m_group;
 
-        internal UltraExplorerBarItemsCollection(UltraExplorerBarGroup group)
+        internal UltraExplorerBarItemsCollection(UltraExplorerBarGroup group) : base(i => i.Key, "item")
         {
             m_group = group;
         }
 
-        public int Count { get { return m_items.Count; } }
-        public UltraExplorerBarItem this[int index] { get { return m_items[index]; } }
-
-        public UltraExplorerBarItem this[string key]
-        {
-            get
-            {
-                var item = m_items.FirstOrDefault(i => i.Key == key);
-                if (item == null)
-                    throw new KeyNotFoundException("No item has the key '" + key + "'.");
-                return item;
-            }
-        }
-
-        public bool Exists(string key)
-        {
-            return m_items.Any(i => i.Key == key);
-        }
-
-        public int IndexOf(UltraExplorerBarItem item)
-        {
-            return m_items.IndexOf(item);
-        }
-
         public UltraExplorerBarItem Add(UltraExplorerBarItem item)
         {
-            return Insert(m_items.Count, item);
+            return Insert(Count, item);
         }
 
         public UltraExplorerBarItem Add(string key)
@@ -224,10 +201,7 @@ namespace Infragistics.Win.UltraWinExplorerBar
         {
             if (item.Key != null && Exists(item.Key))
                 throw new ArgumentException("An item with the key '" + item.Key + "' exists already.");
-            m_items.Insert(index, item);
-            item.Group = m_group;
-            m_group.ExplorerBar?.Rebuild();
-            return item;
+            return InsertItem(index, item);
         }
 
         public UltraExplorerBarItem Insert(int index, string key, string text)
@@ -237,9 +211,15 @@ namespace Infragistics.Win.UltraWinExplorerBar
             return Insert(index, item);
         }
 
+        protected override void OnInserted(UltraExplorerBarItem item)
+        {
+            item.Group = m_group;
+            m_group.ExplorerBar?.Rebuild();
+        }
+
         public void Remove(UltraExplorerBarItem item)
         {
-            if (!m_items.Remove(item))
+            if (!RemoveItem(item))
                 return;
             var bar = m_group.ExplorerBar;
             if (bar != null && ReferenceEquals(bar.ActiveItem, item))
@@ -250,63 +230,28 @@ namespace Infragistics.Win.UltraWinExplorerBar
 
         public void RemoveAt(int index)
         {
-            Remove(m_items[index]);
+            Remove(this[index]);
         }
 
         public void Clear()
         {
-            foreach (var item in m_items.ToList())
+            foreach (var item in this)
                 Remove(item);
-        }
-
-        public IEnumerator<UltraExplorerBarItem> GetEnumerator()
-        {
-            return m_items.ToList().GetEnumerator();
-        }
-
-        IEnumerator IEnumerable.GetEnumerator()
-        {
-            return GetEnumerator();
         }
     }
 
-    public class UltraExplorerBarGroupsCollection : IEnumerable
+    public class UltraExplorerBarGroupsCollection : KeyedItemsCollectionBase<UltraExplorerBarGroup>
     {
-        private readonly List<UltraExplorerBarGroup> m_groups = new List<UltraExplorerBarGroup>();
         private readonly UltraExplorerBar m_bar;
 
-        internal UltraExplorerBarGroupsCollection(UltraExplorerBar bar)
+        internal UltraExplorerBarGroupsCollection(UltraExplorerBar bar) : base(g => g.Key, "group")
         {
             m_bar = bar;
         }
 
-        public int Count { get { return m_groups.Count; } }
-        public UltraExplorerBarGroup this[int index] { get { return m_groups[index]; } }
-
-        public UltraExplorerBarGroup this[string key]
-        {
-            get
-            {
-                var group = m_groups.FirstOrDefault(g => g.Key == key);
-                if (group == null)
-                    throw new KeyNotFoundException("No group has the key '" + key + "'.");
-                return group;
-            }
-        }
-
-        public bool Exists(string key)
-        {
-            return m_groups.Any(g => g.Key == key);
-        }
-
-        public int IndexOf(UltraExplorerBarGroup group)
-        {
-            return m_groups.IndexOf(group);
-        }
-
         public UltraExplorerBarGroup Add(UltraExplorerBarGroup group)
         {
-            return Insert(m_groups.Count, group);
+            return Insert(Count, group);
         }
 
         public UltraExplorerBarGroup Add(string key)
@@ -331,15 +276,18 @@ namespace Infragistics.Win.UltraWinExplorerBar
         {
             if (group.Key != null && Exists(group.Key))
                 throw new ArgumentException("A group with the key '" + group.Key + "' exists already.");
-            m_groups.Insert(index, group);
+            return InsertItem(index, group);
+        }
+
+        protected override void OnInserted(UltraExplorerBarGroup group)
+        {
             group.ExplorerBar = m_bar;
             m_bar.Rebuild();
-            return group;
         }
 
         public void Remove(UltraExplorerBarGroup group)
         {
-            if (!m_groups.Remove(group))
+            if (!RemoveItem(group))
                 return;
             if (m_bar.ActiveItem != null && ReferenceEquals(m_bar.ActiveItem.Group, group))
                 m_bar.ActiveItem = null;
@@ -349,13 +297,8 @@ namespace Infragistics.Win.UltraWinExplorerBar
 
         public void Clear()
         {
-            foreach (var group in m_groups.ToList())
+            foreach (var group in this)
                 Remove(group);
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return m_groups.ToList().GetEnumerator();
         }
     }
 

@@ -10,6 +10,8 @@ using System.Windows.Forms;
 
 namespace Infragistics.Win.UltraWinToolbars
 {
+    using Infragistics.Shared;
+
     public enum DockedPosition { Top, Left, Right, Bottom, Floating }
     public enum ToolbarStyle { Default, Office2000, OfficeXP, Office2003, VisualStudio2005, Office2007, WindowsVista }
     public enum RuntimeCustomizationOptions { None = 0, AllowCustomizeDialog = 1, AllowAltClickToolDragging = 2, AllowToolbarsListMenuItem = 4, AllowAddCustomToolbars = 8, All = 15 }
@@ -562,41 +564,19 @@ namespace Infragistics.Win.UltraWinToolbars
         }
     }
 
-    public class ToolbarsCollection : IEnumerable
+    public class ToolbarsCollection : KeyedItemsCollectionBase<UltraToolbar>
     {
-        private readonly List<UltraToolbar> m_toolbars = new List<UltraToolbar>();
         private readonly UltraToolbarsManager m_manager;
 
-        internal ToolbarsCollection(UltraToolbarsManager manager)
+        internal ToolbarsCollection(UltraToolbarsManager manager) : base(t => t.Key, "toolbar")
         {
             m_manager = manager;
         }
 
-        public int Count { get { return m_toolbars.Count; } }
-        public UltraToolbar this[int index] { get { return m_toolbars[index]; } }
-
-        public UltraToolbar this[string key]
-        {
-            get
-            {
-                var toolbar = m_toolbars.FirstOrDefault(t => t.Key == key);
-                if (toolbar == null)
-                    throw new KeyNotFoundException("No toolbar has the key '" + key + "'.");
-                return toolbar;
-            }
-        }
-
-        public bool Exists(string key)
-        {
-            return m_toolbars.Any(t => t.Key == key);
-        }
-
         public int Add(UltraToolbar toolbar)
         {
-            m_toolbars.Add(toolbar);
-            toolbar.ToolbarsManager = m_manager;
-            m_manager.RefreshUi();
-            return m_toolbars.Count - 1;
+            InsertItem(Count, toolbar);
+            return Count - 1;
         }
 
         public void AddRange(UltraToolbar[] toolbars)
@@ -607,13 +587,14 @@ namespace Infragistics.Win.UltraWinToolbars
 
         public void Remove(UltraToolbar toolbar)
         {
-            m_toolbars.Remove(toolbar);
+            RemoveItem(toolbar);
             m_manager.RefreshUi();
         }
 
-        public IEnumerator GetEnumerator()
+        protected override void OnInserted(UltraToolbar toolbar)
         {
-            return m_toolbars.ToList().GetEnumerator();
+            toolbar.ToolbarsManager = m_manager;
+            m_manager.RefreshUi();
         }
     }
 

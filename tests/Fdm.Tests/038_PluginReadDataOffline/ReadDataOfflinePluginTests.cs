@@ -29,16 +29,15 @@ namespace Fdm.Tests.ReadDataOffline
 {
   public class ReadDataOfflinePluginTests
   {
-    // A mass-storage browser that finds every folder browsable and reports the given entries when it browses one.
-    private static IMassStorageBrowser Browser(params IMassStorageEntry[] entries)
+    // A mass-storage browser that finds every folder browsable; found(entries) reports what a browse found, as the
+    // device access service does when its browse has ended.
+    private static IMassStorageBrowser Browser(out Action<IMassStorageEntry[]> found)
     {
       EventHandler<DeviceRecordInfoEventArgs> browsed = null;
-      var browser = new InterfaceFake<IMassStorageBrowser>().On("CanBrowse", args => true)
-        .On("add_DeviceRecordInfoBrowsed", args => browsed += (EventHandler<DeviceRecordInfoEventArgs>)args[0])
-        .On("remove_DeviceRecordInfoBrowsed", args => browsed -= (EventHandler<DeviceRecordInfoEventArgs>)args[0]);
-      IMassStorageBrowser result = browser.Object;
-      browser.On("BeginBrowse", args => { browsed(result, new DeviceRecordInfoEventArgs(entries, null)); return null; });
-      return result;
+      IMassStorageBrowser browser = new InterfaceFake<IMassStorageBrowser>().On("CanBrowse", args => true)
+        .On("add_DeviceRecordInfoBrowsed", args => { browsed += (EventHandler<DeviceRecordInfoEventArgs>)args[0]; return null; }).Object;
+      found = entries => browsed(browser, new DeviceRecordInfoEventArgs(entries, null));
+      return browser;
     }
 
     private static IServiceManager Services(IAccessControlService accessControl, IMassStorageBrowser browser)
@@ -52,9 +51,10 @@ namespace Fdm.Tests.ReadDataOffline
         .Returns("get_DeviceAccessService", new InterfaceFake<IDeviceAccessService>().Returns("get_MassStorageBrowser", browser).Object).Object;
     }
 
+    // A licence that covers every device type, so that the device page disables no row.
     private static IAccessControlService AccessControl()
     {
-      var licensing = new InterfaceFake<ILicensing>().Returns("get_CurrentLicense", LicenseType.Professional).Object;
+      var licensing = new InterfaceFake<ILicensing>().Returns("get_CurrentLicense", LicenseType.FamilyPack).Object;
       return new InterfaceFake<IAccessControlService>().On("IsAllowed", args => true).Returns("get_Licensing", licensing).Object;
     }
 
@@ -77,8 +77,9 @@ namespace Fdm.Tests.ReadDataOffline
         var windowManager = new WindowManager(toolbars, dockManager, new UltraTabbedMdiManager(), new UltraStatusBar(), form);
         windowManager.Initialize();
         var accessControl = AccessControl();
+        Action<IMassStorageEntry[]> found;
         var host = new InterfaceFake<IPluginHost>()
-          .Returns("get_Services", Services(accessControl, Browser())).Returns("get_WindowManager", windowManager)
+          .Returns("get_Services", Services(accessControl, Browser(out found))).Returns("get_WindowManager", windowManager)
           .Returns("get_AccessControlService", accessControl).Object;
 
         new ReadDataOfflinePlugin().Initialize(host);
@@ -105,11 +106,13 @@ namespace Fdm.Tests.ReadDataOffline
     {
       var first = Entry("Boiler", new DateTime(2020, 1, 1), new DateTime(2020, 1, 5));
       var second = Entry("Pump", new DateTime(2019, 12, 30), new DateTime(2020, 1, 3));
-      var engine = new ReadDataWizardEngine(Services(AccessControl(), Browser(first, second)));
+      Action<IMassStorageEntry[]> found;
+      var engine = new ReadDataWizardEngine(Services(AccessControl(), Browser(out found)));
       engine.Initialize(null).Activate(new List<IDefaultButton>(), true);
 
       IWizardPage devicePage = engine.NextPage();
       devicePage.Activate(new List<IDefaultButton>(), true);
+      found(new[] { first, second });
       devicePage.Deactivate();
 
       object state = typeof(ReadDataWizardEngine).GetField("m_readDataState", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(engine);

@@ -151,7 +151,7 @@ namespace Fdm.Tests.VisualizationTests
       {
         var accessControl = VisualizationPluginTests.AccessControl(LicenseType.FamilyPack, permission => true);
         var templates = new TemplateService(database.Service, accessControl);
-        var original = database.Service.StructuralDatabaseLayer.GetVisualizationTemplate(database.SaveTemplate(templates)); // as the editor's first page loads it
+        var original = database.Service.StructuralDatabaseLayer.GetVisualizationTemplate(database.SaveTemplate(templates).VisualizationTemplateRef);
         var configuration = database.Device.Configurations[0];
         var selection = new ConfigurationSelection("Recorder 1", "Recorder", configuration, database.Device, AnalysisType.Instantaneous, database.Service) { IsReport = false };
         selection.SelectedChildren.Add(new ChildSelection(configuration.Channels[0]) { IsInstantaneousSelected = true });
@@ -173,7 +173,7 @@ namespace Fdm.Tests.VisualizationTests
         Assert.Equal(ActivityResultState.Success, result.ResultState);
         var saved = new TemplateService(database.Service, accessControl);
         saved.Refresh();
-        var copy = (IVisualizationTemplate)database.Service.StructuralDatabaseLayer.GetVisualizationTemplate(saved.RootNode.Children.Single(node => node.Name == "Boiler copy"));
+        var copy = (IVisualizationTemplate)database.Service.StructuralDatabaseLayer.GetVisualizationTemplate(saved.RootNode.Children.Single(node => node.Name == "Boiler copy").VisualizationTemplateRef);
         Assert.Equal(configuration.DatabaseId, copy.TemplateData.Single().ConfigurationDatabaseId);
         Assert.Equal("T1", copy.TemplateData.Single().ChannelData.Single().Channel.Tag);
       }

@@ -11,32 +11,25 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.DeviceSettings
     [ToolboxItem(false)]
     internal class ModemPcwSettingsPage : SerialinePcwSettingsPage, ISettingPageOptions
     {
-        private readonly ModemSettingsPanel _modem = new ModemSettingsPanel();
+        private readonly ModemSettingsPanel _modem;
 
         public ModemPcwSettingsPage()
         {
+            _modem = new ModemSettingsPanel(m_Setup, SetupAutomatically, OnlineCommunicationType.PcwModem);
             Controls.Add(_modem);
-            _modem.CallNumberChanged += (sender, e) => IsValidChanged?.Invoke(this, EventArgs.Empty);
-            m_Setup.ValueChanged += (sender, e) => IsValidChanged?.Invoke(this, EventArgs.Empty);
+            _modem.IsValidChanged += (sender, e) => IsValidChanged?.Invoke(this, EventArgs.Empty);
         }
 
         public new event EventHandler<EventArgs> IsValidChanged;
 
-        /// <summary>
-        /// A modem connection set up by hand needs a number to call.
-        /// </summary>
         public new bool IsValid
         {
-            get { return m_Setup.CheckedIndex == SetupAutomatically || _modem.HasCallNumber; }
+            get { return _modem.IsValid; }
         }
 
         public override IOnlineCommunicationSetting Setting
         {
-            get
-            {
-                var setting = base.Setting;
-                return m_Setup.CheckedIndex == SetupAutomatically ? setting : _modem.ToModemSetting(setting, OnlineCommunicationType.PcwModem);
-            }
+            get { return _modem.ToSetting(base.Setting); }
 
             set
             {

@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.Windows.Forms;
+using Infragistics.Win.UltraWinEditors;
 using Jalvirio.Fdm.Common.BusinessEntities;
 using Jalvirio.Fdm.Common.Interfaces.DeviceAccessService;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
@@ -9,7 +10,8 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.DeviceSettings
 {
     /// <summary>
     /// The modem part of the modem connection pages: number to call, dialing prefix, dial mode,
-    /// init command and connect timeout. It turns the serial setting of its page into a modem setting.
+    /// init command and connect timeout. Unless its page's setup is automatic, it turns the serial setting of its page
+    /// into a modem setting and needs a number to call.
     /// </summary>
     internal class ModemSettingsPanel : TableLayoutPanel
     {
@@ -18,9 +20,15 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.DeviceSettings
         private readonly ComboBox _dialMode = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 120 };
         private readonly TextBox _initCommand = new TextBox { Width = 200 };
         private readonly NumericUpDown _connectTimeout = new NumericUpDown { Minimum = 1, Maximum = 600, Value = 60, Width = 80 };
+        private readonly UltraOptionSet _setup;
+        private readonly int _setupAutomatically;
+        private readonly OnlineCommunicationType _modemType;
 
-        public ModemSettingsPanel()
+        public ModemSettingsPanel(UltraOptionSet setup, int setupAutomatically, OnlineCommunicationType modemType)
         {
+            _setup = setup;
+            _setupAutomatically = setupAutomatically;
+            _modemType = modemType;
             Dock = DockStyle.Bottom;
             AutoSize = true;
             ColumnCount = 2;
@@ -36,23 +44,31 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.DeviceSettings
             }
 
             _dialMode.SelectedItem = ModemDialMode.Default;
-            _callNumber.TextChanged += (sender, e) => CallNumberChanged?.Invoke(this, EventArgs.Empty);
+            _callNumber.TextChanged += (sender, e) => IsValidChanged?.Invoke(this, EventArgs.Empty);
+            _setup.ValueChanged += (sender, e) => IsValidChanged?.Invoke(this, EventArgs.Empty);
         }
 
-        public event EventHandler<EventArgs> CallNumberChanged;
+        public event EventHandler<EventArgs> IsValidChanged;
 
-        public bool HasCallNumber
+        /// <summary>
+        /// A modem connection set up by hand needs a number to call.
+        /// </summary>
+        public bool IsValid
         {
-            get { return _callNumber.Text.Trim().Length > 0; }
+            get { return _setup.CheckedIndex == _setupAutomatically || _callNumber.Text.Trim().Length > 0; }
         }
 
         /// <summary>
-        /// The given serial setting of the page as a modem setting of the given type.
+        /// The given serial setting of the page, as a modem setting unless the setup is automatic.
         /// </summary>
-        public IOnlineCommunicationSetting ToModemSetting(IOnlineCommunicationSetting serialSetting, OnlineCommunicationType modemType)
+        public IOnlineCommunicationSetting ToSetting(IOnlineCommunicationSetting serialSetting)
         {
+            if (_setup.CheckedIndex == _setupAutomatically)
+            {
+                return serialSetting;
+            }
             string settings = serialSetting.Settings
-                + ";Type=" + modemType
+                + ";Type=" + _modemType
                 + ";CallNumber=" + Uri.EscapeDataString(_callNumber.Text.Trim())
                 + ";DialPrefix=" + Uri.EscapeDataString(_dialingPrefix.Text.Trim())
                 + ";DialMode=" + _dialMode.SelectedItem

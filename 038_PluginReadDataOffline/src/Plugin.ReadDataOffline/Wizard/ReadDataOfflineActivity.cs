@@ -51,7 +51,7 @@ namespace Jalvirio.Fdm.Application.Plugin.ReadDataOffline.Wizard
 
             ProgressChanged(new ActivityProgressInfo(0, Resources.Str_ReadingDataInfo, Resources.Str_Reading));
 
-            _errorsOccuredDuringImport = RecordStateType.Empty;
+            _errorsOccuredDuringImport = RecordStateType.NoRecordFilesFound;
 
             _deviceAccessService.BeginReadFromMassStorage(_readDataState.SelectedMassStorageEntries,
                 _readDataState.SelectedPeriod, _userGuid);
@@ -75,7 +75,7 @@ namespace Jalvirio.Fdm.Application.Plugin.ReadDataOffline.Wizard
         {
             if (args.UserIdentifier != _userGuid) return;
 
-            if (_errorsOccuredDuringImport == RecordStateType.Empty)
+            if (_errorsOccuredDuringImport == RecordStateType.NoRecordFilesFound)
             {
                 _errorsOccuredDuringImport = args.RecordState;
             }
@@ -123,7 +123,7 @@ namespace Jalvirio.Fdm.Application.Plugin.ReadDataOffline.Wizard
                 #endregion
 
                 #region Empty files
-                case RecordStateType.Empty:
+                case RecordStateType.NoRecordFilesFound:
                     string errorList = ErrorList;
                     string nameList = CreateMassStorageList(_emptyMassStorageFiles);
                     if (string.IsNullOrEmpty(errorList))
@@ -149,7 +149,7 @@ namespace Jalvirio.Fdm.Application.Plugin.ReadDataOffline.Wizard
                 #endregion
 
                 #region Bad Check Sum
-                case RecordStateType.BadCheckSum:
+                case RecordStateType.DataIntegrityIssue:
                     string badCheckSumNameList = CreateMassStorageList(_damagedMassStorageFiles);
                     resultMessage = string.Format(CultureInfo.InvariantCulture,
                         Resources.Str_CompletedBadQuality, badCheckSumNameList);
@@ -287,7 +287,7 @@ namespace Jalvirio.Fdm.Application.Plugin.ReadDataOffline.Wizard
                 int amountOfCreatedDevices = 0;
                 foreach (var device in _deviceInformation)
                 {
-                    if (device.DeviceStatus == CreateDeviceStatus.New
+                    if (device.DeviceStatus == CreateDeviceStatus.NewDeviceCreated
                         && device.DevicePlantNode != null)
                     {
                         if (amountOfCreatedDevices > 0)

@@ -235,7 +235,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization
         return;
       }
       TopologyChangeReason reason = topologyArgs.Reason;
-      if (reason != TopologyChangeReason.TopologyLoading && reason != TopologyChangeReason.TopologyDeleted)
+      if (reason != TopologyChangeReason.Refresh && reason != TopologyChangeReason.NodeRemoved)
       {
         UpdateRecentTemplatesMenu();
       }

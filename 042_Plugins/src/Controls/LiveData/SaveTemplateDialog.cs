@@ -56,8 +56,8 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
             // If you've selected a file (either a file object or a design file), use the parent folder instead.
             if (SelectedTemplateNode != null)
             {
-                if (SelectedTemplateNode.NodeType == TemplateNodeType.TemplateObject ||
-                    templateNode.NodeType == TemplateNodeType.DesignFile)
+                if (SelectedTemplateNode.NodeType == TemplateNodeType.TemplateNode ||
+                    templateNode.NodeType == TemplateNodeType.LiveTemplate)
                 {
                     SelectedTemplateNode = SelectedTemplateNode.Parent;
                 }

@@ -75,7 +75,7 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
                         _wizardState.OptionService.AddToExcelExportFileHistory(fullFilePath);
                         break;
 
-                    case FileFormatType.CsvTechnical:
+                    case FileFormatType.CSV:
                     case FileFormatType.CSVEnergyMonitoring:
                         _wizardState.OptionService.AddToCsvExportFileHistory(fullFilePath);
                         break;
@@ -128,7 +128,7 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
                     ExportToXls();
                     break;
 
-                case FileFormatType.CsvTechnical:
+                case FileFormatType.CSV:
                 case FileFormatType.CSVEnergyMonitoring:
                     ExportToCsv(_wizardState.FileType == FileFormatType.CSVEnergyMonitoring);
                     break;
@@ -207,7 +207,7 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
                         this.ExportToXls();
                         break;
 
-                    case FileFormatType.CsvTechnical:
+                    case FileFormatType.CSV:
                     case FileFormatType.CSVEnergyMonitoring:
                         ExportToCsv(_wizardState.FileType == FileFormatType.CSVEnergyMonitoring);
                         break;

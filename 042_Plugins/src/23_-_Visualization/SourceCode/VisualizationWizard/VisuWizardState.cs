@@ -678,7 +678,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
                 return;
             }
 
-            if (e.Reason == TopologyChangeReason.NameChanged)
+            if (e.Reason == TopologyChangeReason.NodeRenamed)
             {
                 VisualizationTemplate.Name = e.NodeName;
                 UpdateTabHeaderTitle();

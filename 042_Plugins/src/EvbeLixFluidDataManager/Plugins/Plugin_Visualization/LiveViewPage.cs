@@ -152,13 +152,13 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
 
                 switch (m_liveViewTemplate.LiveViewType)
                 {
-                    case LiveViewType.Curve:
+                    case LiveViewType.LineChart:
                         result = Resources.Str_LiveViewTitle_Curves;
                         break;
                     case LiveViewType.Bargraph:
                         result = Resources.Str_LiveViewTitle_Bargraph;
                         break;
-                    case LiveViewType.Digital:
+                    case LiveViewType.DigitalGauge:
                         result = Resources.Str_LiveViewTitle_Digital;
                         break;
                 }
@@ -207,7 +207,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
             _shownErrorMessages.Clear();
 
             IList<ILiveChannelSelection> liveChannels = m_visuWizardState.SelectedLiveChannels;
-            if (m_visuWizardState.LiveViewType == LiveViewType.Curve && m_visuWizardState.SelectedLiveChannels.Count > 40)
+            if (m_visuWizardState.LiveViewType == LiveViewType.LineChart && m_visuWizardState.SelectedLiveChannels.Count > 40)
             {
                 ShowMessagBox(string.Format(Resources.Str_LiveViewMaxChannels, 40, CultureInfo.InvariantCulture),
                     Resources.Str_ChannelSetting, MessageBoxIcon.Information);
@@ -217,7 +217,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
                 }
             }
             else if (m_visuWizardState.LiveViewType == LiveViewType.Bargraph ||
-                     m_visuWizardState.LiveViewType == LiveViewType.Digital)
+                     m_visuWizardState.LiveViewType == LiveViewType.DigitalGauge)
             {
                 if (m_visuWizardState.SelectedLiveChannels.Count > 100)
                 {
@@ -232,10 +232,10 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
 
             switch (m_visuWizardState.LiveViewType)
             {
-                case LiveViewType.Digital:
+                case LiveViewType.DigitalGauge:
                     ShowDigitalGauge();
                     break;
-                case LiveViewType.Curve:
+                case LiveViewType.LineChart:
                     ShowLiveChart();
                     break;
                 case LiveViewType.Bargraph:
@@ -742,14 +742,14 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
             var liveData = new List<ILiveChannelData>(liveDataEventArgs.Data.Next);
             switch (m_visuWizardState.LiveViewType)
             {
-                case LiveViewType.Digital:
+                case LiveViewType.DigitalGauge:
                     m_Graph.UpdateDigitals(m_liveViewTemplate, liveData);
                     break;
                 case LiveViewType.Bargraph:
                     m_Graph.DrawBarChart(m_liveViewTemplate, liveData);
                     break;
 
-                case LiveViewType.Curve:
+                case LiveViewType.LineChart:
                     DrawChartDelegate d = m_Graph.DrawChart;
                     BeginInvoke(d, m_liveViewTemplate, liveData, true);
 
@@ -897,12 +897,12 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
             m_exportToolBarButton.Enabled = false;
             m_printToolBarButton.Enabled = false;
             m_printPreviewToolBarButton.Enabled = false;
-            m_pdfExportToolBarButton.Enabled = (m_visuWizardState.LiveViewType == LiveViewType.Curve);
+            m_pdfExportToolBarButton.Enabled = (m_visuWizardState.LiveViewType == LiveViewType.LineChart);
             m_configurationToolBarButton.Enabled = true;
-            m_clearToolBarButton.Enabled = m_visuWizardState.LiveViewType == LiveViewType.Curve;
-            m_valueCursorToolBarButton.Enabled = m_visuWizardState.LiveViewType == LiveViewType.Curve;
+            m_clearToolBarButton.Enabled = m_visuWizardState.LiveViewType == LiveViewType.LineChart;
+            m_valueCursorToolBarButton.Enabled = m_visuWizardState.LiveViewType == LiveViewType.LineChart;
             m_addCommentToolBarButton.Enabled = false;
-            m_maximizeMinimizeToolBarButton.Enabled = m_visuWizardState.LiveViewType == LiveViewType.Curve;
+            m_maximizeMinimizeToolBarButton.Enabled = m_visuWizardState.LiveViewType == LiveViewType.LineChart;
         }
 
         private void DisableButtons()
@@ -1025,7 +1025,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
         {
             switch (m_liveViewTemplate.LiveViewType)
             {
-                case LiveViewType.Curve:
+                case LiveViewType.LineChart:
                     m_Graph.ApplyDeviceUpdateRateToChart();
                     ApplyChannelsSetUp();
                     m_Graph.ApplyChartSetUp();
@@ -1033,7 +1033,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
                 case LiveViewType.Bargraph:
                     m_Graph.ApplyBarGraphSetUp(m_liveViewTemplate.SelectedLiveChannels);
                     break;
-                case LiveViewType.Digital:
+                case LiveViewType.DigitalGauge:
                     m_Graph.ApplyDigitalSetup(m_liveViewTemplate.SelectedLiveChannels);
                     return;
             }

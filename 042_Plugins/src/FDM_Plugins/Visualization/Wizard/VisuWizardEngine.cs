@@ -411,13 +411,13 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
             {
                 switch(_visuWizardState.LiveViewType)
                 {
-                    case LiveViewType.Text:
+                    case LiveViewType.DigitalGauge:
                         currentOnlineKey = OnlineHelpKey.VisualizationLiveDigitalGauge;
                         break;
-                    case LiveViewType.Alarm:
+                    case LiveViewType.Bargraph:
                         currentOnlineKey = OnlineHelpKey.VisualizationLiveBargraph;
                         break;
-                    case LiveViewType.Chart:
+                    case LiveViewType.LineChart:
                         currentOnlineKey = OnlineHelpKey.VisualizationLiveChart;
                         break;
                 }

@@ -385,13 +385,13 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
             {
                 switch (_visuWizardState.LiveViewType)
                 {
-                    case LiveViewType.Graphic:
+                    case LiveViewType.LineChart:
                         helpKey = OnlineHelpKey.VisualizationLiveChart;
                         break;
-                    case LiveViewType.Numeric:
+                    case LiveViewType.DigitalGauge:
                         helpKey = OnlineHelpKey.VisualizationLiveDigitalGauge;
                         break;
-                    case LiveViewType.Mixed:
+                    case LiveViewType.Bargraph:
                         helpKey = OnlineHelpKey.VisualizationLiveChart;
                         break;
                 }

@@ -189,7 +189,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.ChangeTemplate
 
             if (selectedTemplateNode != null)
             {
-                if (selectedTemplateNode.NodeType == TemplateNodeType.TemplateNode || selectedTemplateNode.NodeType == TemplateNodeType.SystemRoot)
+                if (selectedTemplateNode.NodeType == TemplateNodeType.TemplateNode || selectedTemplateNode.NodeType == TemplateNodeType.LiveTemplate)
                 {
                     _wizardState.VisualizationTemplate = LoadTemplate(selectedTemplateNode);
                     if (_wizardState.VisualizationTemplate != null)

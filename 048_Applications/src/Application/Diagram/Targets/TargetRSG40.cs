@@ -1,8 +1,6 @@
 using System;
-using System.Drawing;
 using System.Runtime.Serialization;
 using Jalvirio.Diagramer.Interfaces;
-using Jalvirio.Diagramer.Resources;
 
 namespace Jalvirio.Diagramer.Application.Diagram.Targets
 {
@@ -10,7 +8,7 @@ namespace Jalvirio.Diagramer.Application.Diagram.Targets
     /// The RSG40 recorder: a 320 x 240 screen with the 16 standard colours, 8 channels a group.
     /// </summary>
     [Serializable]
-    public class TargetRSG40 : TargetBase
+    public class TargetRSG40 : RecorderTargetBase
     {
         private static readonly int[] Palette =
             {
@@ -19,46 +17,23 @@ namespace Jalvirio.Diagramer.Application.Diagram.Targets
             };
 
         public TargetRSG40(int groupNumber)
-            : base(TargetKeys.RSG40, groupNumber, 320, 240, 8, new[] { "Arial" }, Palette)
+            : base(TargetKeys.RSG40, groupNumber, 320, 240, Palette)
         {
-            SetDefaults(TargetKeys.RSG40);
         }
 
         protected TargetRSG40(TargetRSG40 orig)
-            : base(orig)
+            : base(orig, TargetKeys.RSG40)
         {
-            SetDefaults(TargetKeys.RSG40);
         }
 
         public TargetRSG40(SerializationInfo info, StreamingContext context)
-            : base(info, context)
+            : base(info, context, TargetKeys.RSG40)
         {
-            SetDefaults(TargetKeys.RSG40);
-        }
-
-        public override bool HasColorPalette
-        {
-            get { return true; }
         }
 
         public override object Clone()
         {
             return new TargetRSG40(this);
-        }
-
-        /// <summary>The recorder's defaults: black fill, text and frames, Arial, 8bpp indexed image.</summary>
-        private void SetDefaults(TargetKeys key)
-        {
-            if (string.IsNullOrEmpty(XmlTarget))
-                XmlTarget = key.ToString();
-            DefaultFontFamily = "Arial";
-            DefaultFillColor = Color.Black;
-            DefaultBorderColor = Color.Black;
-            DefaultTextColor = Color.Black;
-            DefaultTextBorderColor = Color.Black;
-            DefaultChannelName = Strings.TargetDefaultChannelName;
-            ImageFormat = ImageFormatKeys.EightDppIndexed;
-            SettingsAccess = new TargetBaseSettingsAccess(this);
         }
     }
 }

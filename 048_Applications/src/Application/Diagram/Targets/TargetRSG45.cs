@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Drawing;
 using System.Runtime.Serialization;
 using Jalvirio.Diagramer.Interfaces;
-using Jalvirio.Diagramer.Resources;
 
 namespace Jalvirio.Diagramer.Application.Diagram.Targets
 {
@@ -12,7 +10,7 @@ namespace Jalvirio.Diagramer.Application.Diagram.Targets
     /// 8 channels a group.
     /// </summary>
     [Serializable]
-    public class TargetRSG45 : TargetBase
+    public class TargetRSG45 : RecorderTargetBase
     {
         public TargetRSG45(int groupNumber)
             : this(TargetKeys.RSG45, groupNumber)
@@ -20,46 +18,23 @@ namespace Jalvirio.Diagramer.Application.Diagram.Targets
         }
 
         public TargetRSG45(TargetKeys key, int groupNumber)
-            : base(key, groupNumber, 800, 480, 8, new[] { "Arial" }, ColorCube())
+            : base(key, groupNumber, 800, 480, ColorCube())
         {
-            SetDefaults(key);
         }
 
         protected TargetRSG45(TargetRSG45 orig)
-            : base(orig)
+            : base(orig, orig.Target)
         {
-            SetDefaults(orig.Target);
         }
 
         public TargetRSG45(SerializationInfo info, StreamingContext context)
-            : base(info, context)
+            : base(info, context, TargetKeys.RSG45)
         {
-            SetDefaults(TargetKeys.RSG45);
-        }
-
-        public override bool HasColorPalette
-        {
-            get { return true; }
         }
 
         public override object Clone()
         {
             return new TargetRSG45(this);
-        }
-
-        /// <summary>The recorder's defaults: black fill, text and frames, Arial, 8bpp indexed image.</summary>
-        private void SetDefaults(TargetKeys key)
-        {
-            if (string.IsNullOrEmpty(XmlTarget))
-                XmlTarget = key.ToString();
-            DefaultFontFamily = "Arial";
-            DefaultFillColor = Color.Black;
-            DefaultBorderColor = Color.Black;
-            DefaultTextColor = Color.Black;
-            DefaultTextBorderColor = Color.Black;
-            DefaultChannelName = Strings.TargetDefaultChannelName;
-            ImageFormat = ImageFormatKeys.EightDppIndexed;
-            SettingsAccess = new TargetBaseSettingsAccess(this);
         }
 
         private static int[] ColorCube()

@@ -292,7 +292,7 @@ namespace Jalvirio.Fdm.Plugin.ReadDataOnline.Wizard
             this.m_statusLabel.Text = Common.Resources.DataManagement.Resources.Str_Reading;
             this.m_statusLabel.ForeColor = Color.Black;
             this._isBusy = true;
-            this._errorsOccuredDuringImport = RecordStateType.Normal;
+            this._errorsOccuredDuringImport = RecordStateType.Ok;
 
             var thread = new Thread(this.ReadDataFromDeviceThread)
                              {
@@ -462,7 +462,7 @@ namespace Jalvirio.Fdm.Plugin.ReadDataOnline.Wizard
                     this.UpdateNavigationButtons(false, false, true);
 
                     break;
-                case RecordStateType.Normal:
+                case RecordStateType.Ok:
                     this._progressBarWrapper.Value = this._progressBarWrapper.Maximum;
 
                     // try to delete data on %device
@@ -486,7 +486,7 @@ namespace Jalvirio.Fdm.Plugin.ReadDataOnline.Wizard
                     this.m_statusLabel.ForeColor = Color.Orange;
                     this.UpdateNavigationButtons(false, false, true);
                     break;
-                case RecordStateType.BadTimestampQuality:
+                case RecordStateType.DataIntegrityIssue:
                     if (!this._wizardState.ServiceFunctionActivated)
                     {
                         this.StartDeleteDataFromDevice();
@@ -886,7 +886,7 @@ namespace Jalvirio.Fdm.Plugin.ReadDataOnline.Wizard
             // this leads to behaviour that when one file has timestamp errors, after that
             // reset to normal occurs again
             // only reset to normal is reset from another state allowed
-            if (this._errorsOccuredDuringImport == RecordStateType.Normal)
+            if (this._errorsOccuredDuringImport == RecordStateType.Ok)
             {
                 this._errorsOccuredDuringImport = args.RecordState;
             }
@@ -962,13 +962,13 @@ namespace Jalvirio.Fdm.Plugin.ReadDataOnline.Wizard
             this._progressBarWrapper.MarqueeModeEnabled = false;
             this._progressBarWrapper.Value = this._progressBarWrapper.Minimum;
 
-            if (args.State == DeviceDetectionState.DeviceDetected && args.Settings.Count > 0)
+            if (args.State == DeviceDetectionState.Finished && args.Settings.Count > 0)
             {
                 this._communicationSetting = args.Settings[0];
                 this.m_statusLabel.Text = string.Empty;
                 this.StartReadDataFromDevice();
             }
-            else if (args.State == DeviceDetectionState.NotSupported)
+            else if (args.State == DeviceDetectionState.LicenseViolation)
             {
                 this.m_statusLabel.Text =
                     Common.Resources.DataManagement.Resources.Str_DeviceOnlySupportedInProfessionalVersionMBox;
@@ -1010,7 +1010,7 @@ namespace Jalvirio.Fdm.Plugin.ReadDataOnline.Wizard
                 switch (this._errorsOccuredDuringImport)
                 {
                     case RecordStateType.MissingTimestamps:
-                    case RecordStateType.Normal:
+                    case RecordStateType.Ok:
                         this.m_statusLabel.ForeColor = Color.Green;
                         this.m_statusLabel.Text = string.IsNullOrEmpty(this.ErrorList)
                             ? this.ImportSuccededMessage

@@ -47,13 +47,13 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard.ChartSetUp {
                 return;
             }
             switch (liveViewType.Value) {
-                case LiveViewType.Chart:
+                case LiveViewType.LineChart:
                     SetupLiveViewPage(setUpState, visuWizardState, channelSetUpStates);
                     break;
                 case LiveViewType.Bargraph:
                     SetupBarGraphPage(setUpState, channelSetUpStates);
                     break;
-                case LiveViewType.Digital:
+                case LiveViewType.DigitalGauge:
                     SetupDigitalPage(setUpState, channelSetUpStates);
                     break;
             }
@@ -187,7 +187,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard.ChartSetUp {
             var mainSettings = new LiveChartMainSettingsPage(setUpState) {
                 Dock = DockStyle.Fill
             };
-            var channelSettings = new ChannelsSettingsPage(channelSetUpStates, LiveViewType.Chart) {
+            var channelSettings = new ChannelsSettingsPage(channelSetUpStates, LiveViewType.LineChart) {
                 Dock = DockStyle.Fill
             };
             _currentPages.Add(mainSettings);
@@ -263,7 +263,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard.ChartSetUp {
             var mainSettings = new DigitalSetUpPage(setUpState) {
                 Dock = DockStyle.Fill
             };
-            var channelSettings = new ChannelsSettingsPage(channelSetUpStates, LiveViewType.Digital) {
+            var channelSettings = new ChannelsSettingsPage(channelSetUpStates, LiveViewType.DigitalGauge) {
                 Dock = DockStyle.Fill
             };
             _currentPages.Add(mainSettings);
@@ -350,7 +350,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard.ChartSetUp {
                 return;
             }
             switch (_liveViewType.Value) {
-                case LiveViewType.Chart:
+                case LiveViewType.LineChart:
 
                     OnlineHelp.OpenHelp(this, OnlineHelpKey.VisualizationLiveChartSettings);
                     break;
@@ -358,7 +358,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard.ChartSetUp {
 
                     OnlineHelp.OpenHelp(this, OnlineHelpKey.VisualizationLiveBargraphSettings);
                     break;
-                case LiveViewType.Digital:
+                case LiveViewType.DigitalGauge:
 
                     OnlineHelp.OpenHelp(this, OnlineHelpKey.VisualizationLiveDigitalGaugeSettings);
                     break;

@@ -48,7 +48,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
       }
 
       m_PlantViewSelector.Initialize(
-        new PlantViewSelectorInfo(PlantNodeType.DataLog, DataManagementResources.Str_GroupBoxSelectedDevices));
+        new PlantViewSelectorInfo(PlantNodeType.Configuration, DataManagementResources.Str_GroupBoxSelectedDevices));
     }
 
     /// <summary>
@@ -214,7 +214,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
       {
         _visuWizardState.VisuType = VisuType.SavedData;
 
-        m_PlantViewSelector.Initialize(new PlantViewSelectorInfo(PlantNodeType.DataLog,
+        m_PlantViewSelector.Initialize(new PlantViewSelectorInfo(PlantNodeType.Configuration,
         DataManagementResources.Str_GroupBoxSelectedDevices));
       }
       else

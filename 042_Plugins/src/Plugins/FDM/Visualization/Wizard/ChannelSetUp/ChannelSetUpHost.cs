@@ -98,7 +98,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard.ChannelSetUp
             Control subPageControl;
             switch (liveViewType.Value)
             {
-                case LiveViewType.Chart:
+                case LiveViewType.LineChart:
                     var liveChartChannelSettingsPage = new LiveChartChannelSettingsPage(setUpState)
                     {
                         Dock= DockStyle.Top
@@ -115,7 +115,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard.ChannelSetUp
                     _subPages.Add(subPageControl as ISetUpPageInfo);
                     m_panel.Controls.Add(subPageControl);
                     break;
-                case LiveViewType.Digital:
+                case LiveViewType.DigitalGauge:
                     // Delete the channel formatting page for the BargraPhndigital setup until all the settings of the 
                     // digital are allowed.
 
