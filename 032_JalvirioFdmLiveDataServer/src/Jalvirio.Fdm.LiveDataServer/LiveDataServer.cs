@@ -175,7 +175,7 @@ namespace Jalvirio.Fdm.LiveDataServers
                     receiverList.Add(device, socket);
                 }
 
-                var state = new LiveStateObject { WorkSocket = socket };
+                var state = new LiveStateObject { WorkSocket = socket, Receiver = device };
 
                 socket.BeginReceive(state.Buffer, 0, 32768, 0, ReadCallback, state);
             }
@@ -198,7 +198,8 @@ namespace Jalvirio.Fdm.LiveDataServers
         {
             var state = (LiveStateObject)ar.AsyncState;
             var socket = state.WorkSocket;
-            string device = GetReceiver(socket);
+            // the name the socket was listed under when accepted: Mono reads a gone client's address no more
+            string device = state.Receiver;
             try
             {
                 int bytesRead = socket.EndReceive(ar);
@@ -290,28 +291,6 @@ namespace Jalvirio.Fdm.LiveDataServers
             }
             receiverList.Remove(receiver);
             subscriptionServer.BeginUnSubscribe(receiver);
-        }
-
-        // The name the socket was listed under when it was accepted: Mono reads a gone client's address no more.
-        [System.Runtime.CompilerServices.MethodImpl(
-            System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-        private string GetReceiver(Socket socket)
-        {
-            foreach (var receiver in receiverList)
-            {
-                if (receiver.Value == socket)
-                {
-                    return receiver.Key;
-                }
-            }
-            try
-            {
-                return socket.RemoteEndPoint.ToString();
-            }
-            catch (Exception)
-            {
-                return string.Empty;
-            }
         }
 
         private bool ExistsSocket(string receiver)

@@ -14,6 +14,11 @@ namespace Jalvirio.Fdm.LiveDataInterfaces
 		public Socket WorkSocket { get; set; }
 
 		/// <summary>
+		/// Gets or sets the name the socket is listed under (its address when it was accepted).
+		/// </summary>
+		public string Receiver { get; set; }
+
+		/// <summary>
 		/// Gets or sets the receive buffer (32 kB).
 		/// </summary>
 		public byte[] Buffer { get; set; } = new byte[32768];
