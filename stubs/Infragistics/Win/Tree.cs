@@ -950,7 +950,8 @@ namespace Infragistics.Win.UltraWinTree
             return true;
         }
 
-        /// <summary>The end of an in-place edit: BeforeCellExitEditMode, then the new value and CellValueChanged.</summary>
+        /// <summary>The end of an in-place edit: CellValueChanged with the typed text (the editor's value), then
+        /// BeforeCellExitEditMode; the cell takes the text when the handlers leave ApplyChanges set.</summary>
         protected override void OnAfterLabelEdit(NodeLabelEditEventArgs e)
         {
             base.OnAfterLabelEdit(e);
@@ -959,17 +960,13 @@ namespace Infragistics.Win.UltraWinTree
             LabelEdit = false;
             if (cell == null)
                 return;
+            e.CancelEdit = true;
+            if (e.Label != null)
+                CellValueChanged?.Invoke(this, new CellValueChangedEventArgs(cell, e.Label));
             var exit = new BeforeCellExitEditModeEventArgs(cell, e.Label != null);
             BeforeCellExitEditMode?.Invoke(this, exit);
-            if (exit.Cancel || !exit.ApplyChanges || e.Label == null)
-            {
-                e.CancelEdit = true;
-                AfterCellExitEditMode?.Invoke(this, new CellEventArgs(cell));
-                return;
-            }
-            e.CancelEdit = true;
-            cell.Value = e.Label;
-            CellValueChanged?.Invoke(this, new CellValueChangedEventArgs(cell, e.Label));
+            if (!exit.Cancel && exit.ApplyChanges && e.Label != null)
+                cell.Value = e.Label;
             AfterCellExitEditMode?.Invoke(this, new CellEventArgs(cell));
         }
 
