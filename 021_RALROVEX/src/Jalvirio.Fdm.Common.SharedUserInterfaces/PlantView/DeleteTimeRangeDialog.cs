@@ -44,7 +44,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.PlantView
                     Text = string.Format(CultureInfo.InvariantCulture, Resources.SharedUserInterface.Resources.Str_DeleteDataFromConfiguration, selectedPlantNode.Name);
                     break;
 
-                case Interfaces.Enums.PlantNodeType.OnlineDevice:
+                case Interfaces.Enums.PlantNodeType.Device:
                     Text = string.Format(CultureInfo.InvariantCulture, Resources.SharedUserInterface.Resources.Str_DeleteDataFromDevice, selectedPlantNode.Name);
                     break;
 

@@ -367,10 +367,11 @@ CREATE FUNCTION getConfigurationRange2("configurationId" bigint, INOUT "earliest
 $$ LANGUAGE sql;
 CREATE FUNCTION updateconfigurationrange("configurationId" bigint, INOUT "event_earliestTimestamp" timestamp, INOUT "event_latestTimestamp" timestamp,
   INOUT "data_earliestTimestamp" timestamp, INOUT "data_latestTimestamp" timestamp) AS $$
-  UPDATE "Configuration" c SET "eventStartTime" = e.earliest, "eventStopTime" = e.latest,
+  WITH u AS (UPDATE "Configuration" c SET "eventStartTime" = e.earliest, "eventStopTime" = e.latest,
     "dataStartTime" = least(v.earliest, a.earliest), "dataStopTime" = greatest(v.latest, a.latest)
   FROM fdmEventRange($1) e, fdmValueRange($1) v, fdmAnalysisRange($1) a WHERE c."id" = $1
-  RETURNING coalesce(c."eventStartTime", $2), coalesce(c."eventStopTime", $3), coalesce(c."dataStartTime", $4), coalesce(c."dataStopTime", $5);
+  RETURNING c."eventStartTime" es, c."eventStopTime" ee, c."dataStartTime" ds, c."dataStopTime" de)
+  SELECT coalesce(u.es, $2), coalesce(u.ee, $3), coalesce(u.ds, $4), coalesce(u.de, $5) FROM (SELECT 1) one LEFT JOIN u ON true;
 $$ LANGUAGE sql;
 CREATE FUNCTION isChannelDataAvailable("configurationId" bigint, "earliestTimestamp" timestamp, "latestTimestamp" timestamp) RETURNS boolean AS $$
   SELECT EXISTS (SELECT 1 FROM "AnalogValue" a JOIN "AnalogChannel" c ON c."id" = a."analogChannelRef"
