@@ -9,6 +9,9 @@ using Jalvirio.Fdm.Common.Interfaces.AccessControlService;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
 using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
+using Jalvirio.Fdm.Common.Interfaces.Events;
+using Jalvirio.Fdm.Database.PostgreSqlAdapter;
+using Npgsql;
 using Xunit;
 
 namespace Fdm.Tests.TopologyServiceTests
@@ -33,7 +36,7 @@ namespace Fdm.Tests.TopologyServiceTests
       return table;
     }
 
-    private static Jalvirio.Fdm.Common.TopologyService.TopologyService CreateService(IList<int> userAccessRights, bool mayEdit = true)
+    private static Jalvirio.Fdm.Common.TopologyService.TopologyService CreateService(IList<int> userAccessRights, bool mayEdit = true, IStructuralDatabaseLayer structuralLayer = null)
     {
       long nextId = 100;
       var layer = new InterfaceFake<IStructuralDatabaseLayer>()
@@ -42,7 +45,7 @@ namespace Fdm.Tests.TopologyServiceTests
         .On("GetDevice", args => new DatabaseResult<IDevice>(new Device { DatabaseId = (long)args[0], DeviceType = DeviceType.MemographM }, true));
       var database = new InterfaceFake<IDatabaseService>()
         .Returns("get_IsDatabaseLayerAvailable", true)
-        .Returns("get_StructuralDatabaseLayer", layer.Object);
+        .Returns("get_StructuralDatabaseLayer", structuralLayer ?? layer.Object);
       var licensing = new InterfaceFake<ILicensing>().Returns("get_CurrentLicense", LicenseType.FamilyPack);
       var accessControl = new InterfaceFake<IAccessControlService>()
         .Returns("get_Licensing", licensing.Object)
@@ -138,6 +141,62 @@ namespace Fdm.Tests.TopologyServiceTests
       using (var service = CreateService(null, mayEdit: false))
       {
         Assert.False(service.CanMoveNode(service.RootNode.Children[0].Children[0], service.RootNode.Children[1]));
+      }
+    }
+
+    [Fact]
+    public void ANodeRenamedAndMovedUnderAnotherSiteIsStoredInPostgreSql_AndTheEmptiedSiteIsDeleted()
+    {
+      var setting = new PostgreConnectionSetting(null);
+      var builder = new NpgsqlConnectionStringBuilder(setting.ConnectionString) { Database = "fdm_topology_" + Guid.NewGuid().ToString("N"), Pooling = false };
+      setting.ConnectionString = builder.ConnectionString;
+      var adapter = new PostgreDatabaseAdapter(setting);
+      try
+      {
+        Assert.Equal(RecreateErrorCode.Success, adapter.UpdateDatabaseSchema(false));
+        int hallId, southId, northId;
+        using (var service = CreateService(null, structuralLayer: adapter.StructuralDatabaseLayer))
+        {
+          IPlantNode north = service.CreateNodeAddTo(service.RootNode, PlantNodeType.Site, 0);
+          IPlantNode south = service.CreateNodeAddTo(service.RootNode, PlantNodeType.Site, 0);
+          IPlantNode hall = service.CreateNodeAddTo(north, PlantNodeType.Area, 0);
+          Assert.True(service.RenameNode(hall, "Hall 7"));
+          Assert.True(service.MoveNode(hall, south));
+          hallId = hall.DatabaseId;
+          southId = south.DatabaseId;
+          northId = north.DatabaseId;
+        }
+
+        using (var service = CreateService(null, structuralLayer: adapter.StructuralDatabaseLayer))
+        using (var deleted = new System.Threading.ManualResetEvent(false))
+        {
+          IPlantNode hall = service.RootNode.Children.Single(n => n.DatabaseId == southId).Children.Single();
+          Assert.Equal("Hall 7", hall.Name);
+          Assert.Equal(hallId, hall.DatabaseId);
+
+          // Deleting the emptied site runs on the topology's delete thread, which reports when it is done.
+          PlantNodeDeletedStatus status = PlantNodeDeletedStatus.ErrorOccured;
+          service.NodeDeleted += (sender, e) => { status = e.Status; deleted.Set(); };
+          Assert.True(service.RemoveNode(service.RootNode.Children.Single(n => n.DatabaseId == northId)));
+          Assert.True(deleted.WaitOne(10000));
+          Assert.Equal(PlantNodeDeletedStatus.Successful, status);
+        }
+
+        using (var service = CreateService(null, structuralLayer: adapter.StructuralDatabaseLayer))
+        {
+          Assert.Equal(new[] { southId }, service.RootNode.Children.Select(n => n.DatabaseId));
+        }
+      }
+      finally
+      {
+        using (var connection = new NpgsqlConnection(new NpgsqlConnectionStringBuilder(builder.ConnectionString) { Database = "postgres" }.ConnectionString))
+        {
+          connection.Open();
+          using (var command = new NpgsqlCommand("DROP DATABASE IF EXISTS \"" + builder.Database + "\";", connection))
+          {
+            command.ExecuteNonQuery();
+          }
+        }
       }
     }
   }
