@@ -49,6 +49,30 @@ namespace Fdm.Tests.AuditTrailServiceTests
       Assert.Equal(AuditTrailEventFlags.IsDeviceRelatedEvent, deviceEvent.Flags & AuditTrailEventFlags.IsDeviceRelatedEvent);
     }
 
+    // Each event is filed under the category its text names: the program's own events as well as the spellings of
+    // later code (ImportUsb, the database settings); the category filter lists the categories found and keeps one.
+    [Fact]
+    public void StoredEventsReadBackWithTheirCategoryAndText_AndTheCategoryFilterKeepsOne()
+    {
+      var service = CreateService("alice");
+      service.CreateAuditTrailEvent(AuditTrailEventType.StartApplication);
+      service.CreateAuditTrailEvent(AuditTrailEventType.ArchivingImportCSV, "boiler.csv");
+      service.CreateAuditTrailEvent(AuditTrailEventType.DatabaseSettingChanged);
+      service.CreateAuditTrailEvent(AuditTrailEventType.ImportUsb, "Boiler");
+
+      IAuditTrailEventFilter filter = service.CreateFilter();
+      IList<IAuditTrailEvent> events = service.GetFilteredAuditTrailEvents(filter).AuditTrailEvents;
+      Assert.Equal(new[] { AuditTrailResources.Category_Application, AuditTrailResources.Category_Archiving, AuditTrailResources.Category_Application, AuditTrailResources.Category_ReadoutData },
+                   events.Select(e => e.CategoryText));
+      Assert.Equal(new[] { AuditTrailResources.Event_StartApplication, AuditTrailResources.Event_ArchivingImportCSV, AuditTrailResources.Event_UserAdministrationDatabaseSettingChanged, AuditTrailResources.Event_ReadoutOnlineSdCard },
+                   events.Select(e => e.FullEventText));
+      Assert.Equal(new[] { AuditTrailResources.Str_FilterAllCategories, AuditTrailResources.Category_Application, AuditTrailResources.Category_Archiving, AuditTrailResources.Category_ReadoutData },
+                   filter.FoundCategories);
+
+      filter.CategoryExpression = AuditTrailResources.Category_Archiving;
+      Assert.Equal(new[] { "boiler.csv" }, service.GetFilteredAuditTrailEvents(filter).AuditTrailEvents.Select(e => e.Text));
+    }
+
     private static AuditTrailEvent Event(DateTime time, string user, string text, AuditTrailEventFlags flags = AuditTrailEventFlags.None, long id = 0, AuditTrailEventType type = AuditTrailEventType.TopologyNodeRenamed)
     {
       return new AuditTrailEvent { TimeStamp = time, UserName = user, Text = text, Flags = flags, DeviceOrConfigurationId = id, EventId = (short)type };

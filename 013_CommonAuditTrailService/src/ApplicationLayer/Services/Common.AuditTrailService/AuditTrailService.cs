@@ -220,6 +220,10 @@ namespace Jalvirio.Fdm.Common.AuditTrailService
                 case AuditTrailEventType.LoginSucceed:
                 case AuditTrailEventType.Logout:
                 case AuditTrailEventType.ChangedUserRole:
+                case AuditTrailEventType.LoginSucceedNewPassword:
+                case AuditTrailEventType.LoginSucceedWithMasterPassword:
+                case AuditTrailEventType.LoginFailed:
+                case AuditTrailEventType.AutoLogoffLogout:
                     return AuditTrailCategoryType.ApplicationAccessManagement;
 
                 case AuditTrailEventType.CreatedConfiguration:
@@ -248,6 +252,11 @@ namespace Jalvirio.Fdm.Common.AuditTrailService
                 case AuditTrailEventType.ResolvedDivergingConfigurations:
                 case AuditTrailEventType.BackedUpDatabase:
                 case AuditTrailEventType.RestoredDatabase:
+                case AuditTrailEventType.TopologyImported:
+                case AuditTrailEventType.DatabaseSettingChanged:
+                case AuditTrailEventType.ReadoutSettingChanged:
+                case AuditTrailEventType.PrinterOutputSettingChanged:
+                case AuditTrailEventType.PdfOutputSettingChanged:
                     return AuditTrailCategoryType.ApplicationMaintenance;
 
                 case AuditTrailEventType.CreatedDataObject:
@@ -288,6 +297,17 @@ namespace Jalvirio.Fdm.Common.AuditTrailService
                 case AuditTrailEventType.SetRolesPermissions:
                 case AuditTrailEventType.SetUsersPermissions:
                 case AuditTrailEventType.PermissionChangesWritten:
+                case AuditTrailEventType.UserLocked:
+                case AuditTrailEventType.UserUnlocked:
+                case AuditTrailEventType.UserTopologyAccessRevoked:
+                case AuditTrailEventType.UserTopologyAccessGranted:
+                case AuditTrailEventType.UserAdministrationActivated:
+                case AuditTrailEventType.UserAdministrationDeActivated:
+                case AuditTrailEventType.FdaActivated:
+                case AuditTrailEventType.FdaDeactivated:
+                case AuditTrailEventType.AutoLogoffEnabled:
+                case AuditTrailEventType.AutoLogoffDisabled:
+                case AuditTrailEventType.AutoLogoffSettingChanged:
                     return AuditTrailCategoryType.UserManagement;
 
                 case AuditTrailEventType.WarningMinSpaceOnEngineeringMachine:
@@ -360,6 +380,118 @@ namespace Jalvirio.Fdm.Common.AuditTrailService
                 case AuditTrailEventType.StartedLogging:
                 case AuditTrailEventType.StoppedLogging:
                     return AuditTrailCategoryType.AlarmAndEventManagement;
+
+                case AuditTrailEventType.TopologyNodeMoved:
+                case AuditTrailEventType.TopologyNodeRenamed:
+                case AuditTrailEventType.TopologyNodeRenamedWithNewName:
+                case AuditTrailEventType.TopologyNodeDeleted:
+                case AuditTrailEventType.TopologyNodeDeletedWithReason:
+                case AuditTrailEventType.TopologyNodeRangeDeleted:
+                case AuditTrailEventType.TopologyNodeRangeDeletedWithReason:
+                case AuditTrailEventType.TopologyNodeCreated:
+                case AuditTrailEventType.MergingDevicesMerged:
+                case AuditTrailEventType.MergingConfigurationsMerged:
+                case AuditTrailEventType.DeviceCreated:
+                    return AuditTrailCategoryType.Topology;
+
+                case AuditTrailEventType.ArchivingImportExcel:
+                case AuditTrailEventType.ArchivingImportBinary:
+                case AuditTrailEventType.ArchivingExportBinary:
+                case AuditTrailEventType.ArchivingExportBinaryWithDelete:
+                case AuditTrailEventType.ArchivingImportCSV:
+                case AuditTrailEventType.ArchivingImportRsd:
+                case AuditTrailEventType.ArchivingExportSettings:
+                case AuditTrailEventType.ArchivingImportSettings:
+                case AuditTrailEventType.PrintOutStarted:
+                case AuditTrailEventType.PdfExportStarted:
+                case AuditTrailEventType.ExcelCsvExportStarted:
+                    return AuditTrailCategoryType.Archiving;
+
+                case AuditTrailEventType.TemplateNodeMoved:
+                case AuditTrailEventType.TemplateNodeRenamed:
+                case AuditTrailEventType.TemplateNodeRenamed2:
+                case AuditTrailEventType.TemplateNodeDeleted:
+                case AuditTrailEventType.TemplateNodeCreated:
+                case AuditTrailEventType.TemplateNodeCreatedWithAdditionalInfo:
+                case AuditTrailEventType.TemplateNodeUpdated:
+                case AuditTrailEventType.TemplateNodeUpdatedWithAdditionalInfo:
+                    return AuditTrailCategoryType.Template;
+
+                case AuditTrailEventType.AutomaticBinaryExportStarted:
+                case AuditTrailEventType.AutomaticBinaryExportStopped:
+                case AuditTrailEventType.AutomaticBinaryExportUpdated:
+                case AuditTrailEventType.AutomaticBinaryExportDeleted:
+                case AuditTrailEventType.AutomaticBinaryExportHostChanged:
+                case AuditTrailEventType.AutomaticExcelCsvExportStarted:
+                case AuditTrailEventType.AutomaticExcelCsvExportStopped:
+                case AuditTrailEventType.AutomaticExcelCsvExportUpdated:
+                case AuditTrailEventType.AutomaticExcelCsvExportDeleted:
+                case AuditTrailEventType.AutomaticExcelCsvExportHostChanged:
+                case AuditTrailEventType.AutomaticPrintStarted:
+                case AuditTrailEventType.AutomaticPrintStopped:
+                case AuditTrailEventType.AutomaticPrintUpdated:
+                case AuditTrailEventType.AutomaticPrintDeleted:
+                case AuditTrailEventType.AutomaticPrintHostChanged:
+                case AuditTrailEventType.AutomaticReadOutStarted:
+                case AuditTrailEventType.AutomaticReadOutStopped:
+                case AuditTrailEventType.AutomaticReadOutUpdated:
+                case AuditTrailEventType.AutomaticReadOutDeleted:
+                case AuditTrailEventType.AutomaticReadOutHostChanged:
+                case AuditTrailEventType.AutomaticDeleteValuesStarted:
+                case AuditTrailEventType.AutomaticDeleteValuesStopped:
+                case AuditTrailEventType.AutomaticDeleteValuesUpdated:
+                case AuditTrailEventType.AutomaticDeleteValuesDeleted:
+                case AuditTrailEventType.AutomaticDeleteValuesHostChanged:
+                case AuditTrailEventType.AutomaticTimeSyncStarted:
+                case AuditTrailEventType.AutomaticTimeSyncStopped:
+                case AuditTrailEventType.AutomaticTimeSyncUpdated:
+                case AuditTrailEventType.AutomaticTimeSyncDeleted:
+                case AuditTrailEventType.AutomaticTimeSyncHostChanged:
+                case AuditTrailEventType.AutomaticPdfExportStarted:
+                case AuditTrailEventType.AutomaticPdfExportStopped:
+                case AuditTrailEventType.AutomaticPdfExportUpdated:
+                case AuditTrailEventType.AutomaticPdfExportDeleted:
+                case AuditTrailEventType.AutomaticPdfExportHostChanged:
+                case AuditTrailEventType.AutomaticWebExportStarted:
+                case AuditTrailEventType.AutomaticWebExportStopped:
+                case AuditTrailEventType.AutomaticWebExportUpdated:
+                case AuditTrailEventType.AutomaticWebExportDeleted:
+                case AuditTrailEventType.AutomaticWebExportHostChanged:
+                case AuditTrailEventType.AutomaticCertificationExportStarted:
+                case AuditTrailEventType.AutomaticCertificationExportStopped:
+                case AuditTrailEventType.AutomaticCertificationExportUpdated:
+                case AuditTrailEventType.AutomaticCertificationExportDeleted:
+                case AuditTrailEventType.AutomaticCertificationExportHostChanged:
+                case AuditTrailEventType.AutomaticMultiTemplatePdfExportStarted:
+                case AuditTrailEventType.AutomaticMultiTemplatePdfExportStopped:
+                case AuditTrailEventType.AutomaticMultiTemplatePdfExportUpdated:
+                case AuditTrailEventType.AutomaticMultiTemplatePdfExportDeleted:
+                case AuditTrailEventType.AutomaticMultiTemplatePdfExportHostChanged:
+                case AuditTrailEventType.AutomaticServiceStarted:
+                case AuditTrailEventType.AutomaticServiceStopped:
+                case AuditTrailEventType.AutomaticServiceStartupModified:
+                case AuditTrailEventType.AutomaticTrayIconStarted:
+                case AuditTrailEventType.AutomaticTrayIconStopped:
+                case AuditTrailEventType.AutomaticTrayIconStartupModified:
+                case AuditTrailEventType.AutomaticIdentityChanged:
+                case AuditTrailEventType.AutomaticReadoutJobFails:
+                    return AuditTrailCategoryType.Automatic;
+
+                case AuditTrailEventType.ReadoutMassStorage:
+                case AuditTrailEventType.ReadoutMassStorageError:
+                case AuditTrailEventType.ReadoutOnline:
+                case AuditTrailEventType.ReadoutOnlineSdCard:
+                case AuditTrailEventType.ReadontOnlineViaAutomatic:
+                case AuditTrailEventType.ReadoutOnlineErrorSolved:
+                case AuditTrailEventType.ReadoutOnlineDeviceError:
+                case AuditTrailEventType.ReadoutFirmwareWarningWasShown:
+                case AuditTrailEventType.ReadoutFirmwareWarningDisabled:
+                case AuditTrailEventType.ReadoutCrcError:
+                case AuditTrailEventType.ProtocolUnsupportedWarningWasShown:
+                case AuditTrailEventType.ProtocolUnsupportedWarningDisabled:
+                case AuditTrailEventType.LiveViewStarted:
+                case AuditTrailEventType.LiveViewStopped:
+                    return AuditTrailCategoryType.ReadoutData;
 
                 default:
                     // Add a default category to be able to filter those events

@@ -13,12 +13,12 @@ namespace Jalvirio.Fdm.Common.Interfaces.Enums
         ReadoutData = 8,
         AlarmAndEventManagement = 9,
         ApplicationAccessAndSecurity = 10,
-        ApplicationAccessManagement = 11,
+        ApplicationAccessManagement = Login,
         ApplicationConfigurationManagement = 12,
-        ApplicationMaintenance = 13,
+        ApplicationMaintenance = Application,
         LogicManagement = 14,
         Service = 15,
-        UserAdministration = 16,
-        UserManagement = 17
+        UserAdministration = Administration,
+        UserManagement = Administration
     }
     }
