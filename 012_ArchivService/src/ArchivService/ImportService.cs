@@ -225,8 +225,8 @@ namespace Jalvirio.Fdm.Common.ArchivService
 
             if ((0 == analogMeasurements.Count && 0 == digitalMeasurements.Count) || (0 == channels.Count))
             {
-                _resultInfo = ResultInfo.Failure;
-                SetImportActivityResultState(ActivityResultState.CompletedWithWarnings);
+                _resultInfo = ResultInfo.Res_E_NoDataAvailable;
+                SetImportActivityResultState(ActivityResultState.Warning);
                 _archivService.RaiseProgressEvent(100);
                 return;
             }
@@ -302,7 +302,7 @@ namespace Jalvirio.Fdm.Common.ArchivService
         {
             Logger.Warn(message);
 
-            SetImportActivityResultState(ActivityResultState.CompletedWithWarnings);
+            SetImportActivityResultState(ActivityResultState.Warning);
         }
 
         /// <summary>

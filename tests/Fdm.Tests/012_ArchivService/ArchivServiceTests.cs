@@ -306,15 +306,33 @@ namespace Fdm.Tests.ArchivServiceTests
             }
         }
 
+        // The import wizard's activity runs the archive service's CSV import and shows the importer's own verdict.
         [Fact]
-        public void CsvImport_OfAFileWithoutValues_IsRefused_AndCreatesNoDevice()
+        public void ImportWizard_RefusesACsvFileWithoutValues_WithTheNoDataText_AndCreatesNoDevice()
         {
             using (var target = new ArchiveDatabase())
             {
-                var imported = ImportCsv(target, "dd.MM.yyyy HH:mm;T1", ";C");
+                string file = Path.Combine(Path.GetTempPath(), "fdm_import_" + Guid.NewGuid().ToString("N") + ".csv");
+                File.WriteAllLines(file, new[] { "dd.MM.yyyy HH:mm;T1", ";C" });
+                var accessControl = new AccessControlService(target.Service);
+                var service = CreateService(target.Service, out ITopologyService topology, accessControl: accessControl);
+                var options = new InterfaceFake<Jalvirio.Fdm.Common.Interfaces.OptionService.IOptionService>().Object;
+                var import = typeof(Jalvirio.Fdm.Plugin.Import.ImportPlugin).Assembly;
+                object state = Activator.CreateInstance(import.GetType("Jalvirio.Fdm.Plugin.Import.Wizard.ImportWizardState"),
+                    topology, target.Service, options, service, accessControl, null, null, null);
+                state.GetType().GetProperty("FullFileNames").SetValue(state, new List<string> { file });
+                state.GetType().GetProperty("FileType").SetValue(state, FileFormatType.CSV);
+                var activity = (IActivity)Activator.CreateInstance(import.GetType("Jalvirio.Fdm.Plugin.Import.Wizard.ImportWizardActivity"), state);
+                ActivityResultInfo result = null;
+                activity.Completed += r => result = r;
 
-                Assert.Equal(ActivityResultState.CompletedWithWarnings, imported.ResultState);
-                Assert.Equal(ResultInfo.Failure, imported.ResultInfo);
+                activity.Begin();
+                for (DateTime until = DateTime.Now.AddMinutes(1); result == null && DateTime.Now < until; Thread.Sleep(10))
+                    System.Windows.Forms.Application.DoEvents();
+                File.Delete(file);
+
+                Assert.Equal(Jalvirio.Fdm.Common.Resources.Import.Resources.Str_NoDataImported, result.ResultDescription);
+                Assert.Equal(ActivityResultState.Warning, result.ResultState);
                 Assert.Empty(target.Service.StructuralDatabaseLayer.GetAllDevices().Results);
             }
         }
