@@ -10,7 +10,10 @@ using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
 using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Jalvirio.Fdm.Common.Interfaces.Events;
+using Jalvirio.Fdm.Common.SharedUserInterfaces.PlantView;
 using Jalvirio.Fdm.Database.PostgreSqlAdapter;
+using Infragistics.Win;
+using Infragistics.Win.UltraWinEditors;
 using Npgsql;
 using Xunit;
 
@@ -36,7 +39,7 @@ namespace Fdm.Tests.TopologyServiceTests
       return table;
     }
 
-    private static Jalvirio.Fdm.Common.TopologyService.TopologyService CreateService(IList<int> userAccessRights, bool mayEdit = true, IStructuralDatabaseLayer structuralLayer = null)
+    private static Jalvirio.Fdm.Common.TopologyService.TopologyService CreateService(IList<int> userAccessRights, bool mayEdit = true, IStructuralDatabaseLayer structuralLayer = null, Jalvirio.Fdm.Common.Interfaces.DatabaseService.Automatic.IAutomaticDatabaseLayer automaticLayer = null)
     {
       long nextId = 100;
       var layer = new InterfaceFake<IStructuralDatabaseLayer>()
@@ -45,7 +48,8 @@ namespace Fdm.Tests.TopologyServiceTests
         .On("GetDevice", args => new DatabaseResult<IDevice>(new Device { DatabaseId = (long)args[0], DeviceType = DeviceType.MemographM }, true));
       var database = new InterfaceFake<IDatabaseService>()
         .Returns("get_IsDatabaseLayerAvailable", true)
-        .Returns("get_StructuralDatabaseLayer", structuralLayer ?? layer.Object);
+        .Returns("get_StructuralDatabaseLayer", structuralLayer ?? layer.Object)
+        .Returns("get_AutomaticDatabaseLayer", automaticLayer);
       var licensing = new InterfaceFake<ILicensing>().Returns("get_CurrentLicense", LicenseType.FamilyPack);
       var accessControl = new InterfaceFake<IAccessControlService>()
         .Returns("get_Licensing", licensing.Object)
@@ -185,6 +189,72 @@ namespace Fdm.Tests.TopologyServiceTests
         using (var service = CreateService(null, structuralLayer: adapter.StructuralDatabaseLayer))
         {
           Assert.Equal(new[] { southId }, service.RootNode.Children.Select(n => n.DatabaseId));
+        }
+      }
+      finally
+      {
+        using (var connection = new NpgsqlConnection(new NpgsqlConnectionStringBuilder(builder.ConnectionString) { Database = "postgres" }.ConnectionString))
+        {
+          connection.Open();
+          using (var command = new NpgsqlCommand("DROP DATABASE IF EXISTS \"" + builder.Database + "\";", connection))
+          {
+            command.ExecuteNonQuery();
+          }
+        }
+      }
+    }
+
+    [Fact]
+    public void TheWholeRangeThePlantViewsDeleteDialogHandsOnRemovesTheDeviceNodeFromPostgreSql()
+    {
+      var setting = new PostgreConnectionSetting(null);
+      var builder = new NpgsqlConnectionStringBuilder(setting.ConnectionString) { Database = "fdm_topology_" + Guid.NewGuid().ToString("N"), Pooling = false };
+      setting.ConnectionString = builder.ConnectionString;
+      var adapter = new PostgreDatabaseAdapter(setting);
+      try
+      {
+        Assert.Equal(RecreateErrorCode.Success, adapter.UpdateDatabaseSchema(false));
+        var database = new InterfaceFake<IDatabaseService>()
+          .Returns("get_IsDatabaseLayerAvailable", true)
+          .Returns("get_StructuralDatabaseLayer", adapter.StructuralDatabaseLayer);
+        var deviceInfo = new DeviceInfo
+        {
+          Name = "Boiler", HumanReadableDeviceName = "Boiler", PlantNodeName = "Boiler", DeviceType = DeviceType.MemographM,
+          SerialNumber = "SN-1", VersionNumber = "1.0", OnlineSetting = new OnlineCommunicationSetting(string.Empty),
+          OrderCode = string.Empty, OrderIdent = string.Empty, ProgramInformation = string.Empty, EnpVersion = string.Empty
+        };
+        var configInfo = new ConfigurationInfo { Tag = "cfg", PlantNodeName = "cfg", ConfigNumber = 1 };
+        configInfo.AddChannels(new IChannel[] { new AnalogChannel { ChannelNumber = 1, Tag = "T1", MeasurementUnit = "C", IntegrationDimension = string.Empty } });
+        long deviceId = adapter.StructuralDatabaseLayer.CreateIfNewDevice(new Jalvirio.Fdm.Common.AccessControlService.AccessControlService(database.Object), deviceInfo, configInfo).Device.DatabaseId;
+        long configurationId = adapter.StructuralDatabaseLayer.GetDevice(deviceId).Result.Configurations[0].DatabaseId;
+        adapter.MeasurementDatabaseLayer.StoreIfNewDeviceEvents(configurationId, new List<IDeviceEvent>
+        {
+          new DeviceEvent { TimeStamp = Start, SeqNumber = 1, EventText = "on" },
+          new DeviceEvent { TimeStamp = Start.AddHours(5), SeqNumber = 2, EventText = "off" }
+        });
+
+        using (var service = CreateService(null, structuralLayer: adapter.StructuralDatabaseLayer, automaticLayer: adapter.AutomaticDatabaseLayer))
+        using (var dialog = new DeleteTimeRangeDialog())
+        using (var deleted = new System.Threading.ManualResetEvent(false))
+        {
+          IPlantNode device = service.RootNode.Children.Single();
+          dialog.Initialize(device);
+
+          // Every entry of the period list reads as text; the user picks all the device's data.
+          var ranges = (UltraComboEditor)dialog.Controls.Find("m_Range", true)[0];
+          Assert.DoesNotContain(ranges.Items.Cast<ValueListItem>(), item => string.IsNullOrEmpty(item.DisplayText));
+          ranges.SelectedItem = ranges.Items.Cast<ValueListItem>().Single(item => item.DisplayText == Jalvirio.Fdm.Common.Resources.SharedUserInterface.Resources.Str_RangeAllDataAvailable);
+
+          PlantNodeDeletedStatus status = PlantNodeDeletedStatus.ErrorOccured;
+          service.NodeDeleted += (sender, e) => { status = e.Status; deleted.Set(); };
+          Assert.True(service.RemoveNode(device, dialog.SelectedTimeRange, "no longer used"));
+          Assert.True(deleted.WaitOne(10000));
+          Assert.Equal(PlantNodeDeletedStatus.Successful, status);
+        }
+
+        using (var service = CreateService(null, structuralLayer: adapter.StructuralDatabaseLayer))
+        {
+          Assert.Empty(service.RootNode.Children);
         }
       }
       finally

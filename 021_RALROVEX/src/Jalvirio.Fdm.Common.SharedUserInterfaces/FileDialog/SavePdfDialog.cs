@@ -447,7 +447,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.FileDialog
             m_TimeRangePerPageRadioButton.Checked = true;
             m_GraphicSplitSetting.Enabled = false;
             m_TimeRangePerPage.Items.Clear();
-            foreach (PeriodRange range in Enum.GetValues(typeof(PeriodRange)))
+            foreach (PeriodRange range in System.Linq.Enumerable.Distinct((PeriodRange[])Enum.GetValues(typeof(PeriodRange))))
             {
                 if (range != PeriodRange.Unknown && range != PeriodRange.SinceStart)
                 {
