@@ -113,7 +113,7 @@ namespace Jalvirio.Fdm.Plugin.AutomaticPlugin.Wizard
                     this.WizardState.AuditTrailService,
                     this.WizardState.OptionService,
                     this.WizardState.DeviceAccessService,
-                    DeviceType.DEVICE,
+                    DeviceType.Invalid,
                     false,
                     false,
                     false);
