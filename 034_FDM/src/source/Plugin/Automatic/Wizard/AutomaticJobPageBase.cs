@@ -218,7 +218,7 @@ namespace Jalvirio.Fdm.Plugin.AutomaticPlugin.Wizard
             foreach (var defaultButton in defaultButtons)
             {
                 button = (DefaultButton)defaultButton;
-                if (button.ButtonType == DefaultButtonType.Automatic)
+                if (button.ButtonType == DefaultButtonType.Save)
                 {
                     button.ButtonClick += OnSaveButtonClick;
                     return;
@@ -267,7 +267,7 @@ namespace Jalvirio.Fdm.Plugin.AutomaticPlugin.Wizard
             foreach (var defaultButton in defaultButtons)
             {
                 button = (DefaultButton)defaultButton;
-                if (button.ButtonType == DefaultButtonType.Automatic)
+                if (button.ButtonType == DefaultButtonType.Save)
                 {
                     SaveButton = button;
                     return;
