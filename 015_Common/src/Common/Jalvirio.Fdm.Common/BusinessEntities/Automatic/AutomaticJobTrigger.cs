@@ -226,7 +226,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Automatic {
 			if (other == null) return false;
 			if (EventPeriod != other.EventPeriod) return false;
 			switch (EventPeriod) {
-				case AutomaticTriggerTimeEvents.IntervalJob:
+				case AutomaticTriggerTimeEvents.Minutely:
 					return Interval == other.Interval;
 				case AutomaticTriggerTimeEvents.Hourly:
 					return Interval == other.Interval && Min == other.Min && Sec == other.Sec && Hour == other.Hour;
