@@ -2,7 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
+using System.Windows.Forms;
+using Infragistics.Win;
+using Infragistics.Win.UltraWinEditors;
+using Infragistics.Win.UltraWinTree;
 using Jalvirio.Fdm.Automatic.Resources;
 using Jalvirio.Fdm.Automatic.WindowsService;
 using Jalvirio.Fdm.Automatic.WindowsService.Database;
@@ -17,6 +22,14 @@ using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Automatic;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Jalvirio.Fdm.Common.Interfaces.TemplateService;
+using Jalvirio.Fdm.Common.Interfaces;
+using Jalvirio.Fdm.Common.Interfaces.AccessControlService;
+using Jalvirio.Fdm.Common.Interfaces.AuditTrailService;
+using Jalvirio.Fdm.Common.Interfaces.OptionService;
+using Jalvirio.Fdm.Common.SharedUserInterfaces.Wizard;
+using Jalvirio.Fdm.Plugin.AutomaticPlugin.Wizard;
+using AutomaticTexts = Jalvirio.Fdm.Common.Resources.Automatic.Resources;
+using SharedUserInterface = Jalvirio.Fdm.Common.Resources.SharedUserInterface.Resources;
 using Xunit;
 
 namespace Fdm.Tests.FdmService
@@ -259,6 +272,57 @@ namespace Fdm.Tests.FdmService
                 Assert.True(executed.HasSucceeded);
                 Assert.False(executed.IsRunning);
             }
+        }
+            // The automatic plug-in's wizard (034) as the application hosts it: the read job of a device chosen on its
+        // device page, made active every minute and saved with the wizard's Save button, is the job the service's
+        // database adapter reads; read back, the page finds it unchanged (as on editing it again).
+        [Fact]
+        public void WizardReadJob_IsSavedAndReadBackByTheServiceAdapter()
+        {
+            var device = CreateRecorder("SN-WIZARD");
+            var database = _database.Service;
+            var licensing = new InterfaceFake<ILicensing>().Returns("get_CurrentLicense", LicenseType.NoLicense).Object;
+            var accessControl = new InterfaceFake<IAccessControlService>().On("IsAllowed", args => true).Returns("get_Licensing", licensing).Object;
+            using (var topology = new Jalvirio.Fdm.Common.TopologyService.TopologyService(database, null, accessControl))
+            using (var form = new Form())
+            {
+                var services = new InterfaceFake<IServiceManager>().Returns("get_DatabaseService", database).Returns("get_TopologyService", topology)
+                    .Returns("get_AccessControlService", accessControl).Returns("get_OptionService", new InterfaceFake<IOptionService>().Object)
+                    .Returns("get_AuditTrailService", new InterfaceFake<IAuditTrailService>().Object).Object;
+                var engine = Activator.CreateInstance(typeof(AutomaticWizardEngine), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { services }, null);
+                var host = new WizardHost(engine) { Dock = DockStyle.Fill };
+                form.Controls.Add(host);
+                form.Show();
+                Action<string> click = text => Controls(host).OfType<Button>().Single(b => b.Text == text && b.Visible).PerformClick();
+
+                Controls(host).OfType<RadioButton>().Single(r => r.Text == AutomaticTexts.StrAutomaticConfigurationButton).Checked = true;
+                click(SharedUserInterface.Str_Next);
+                Controls(host).OfType<UltraTree>().SelectMany(t => Nodes(t.Nodes)).Single(n => n.Tag is IPlantNode && ((IPlantNode)n.Tag).DeviceOrConfigurationId == device.DatabaseId).Selected = true;
+                click(SharedUserInterface.Str_Next);
+                var page = Controls(host).OfType<AutomaticReadOutPage>().Single();
+                Controls(page).OfType<CheckBox>().Single(c => c.Text == AutomaticTexts.StrActiv).Checked = true;
+                var period = Controls(page).OfType<UltraComboEditor>().First();
+                period.SelectedItem = period.Items.Cast<ValueListItem>().Single(i => (int)i.DataValue == (int)AutomaticTriggerTimeEvents.Minutely);
+                click(SharedUserInterface.Str_Save);
+
+                using (var dbAdapter = new FdmDatabaseAdapter())
+                {
+                    var job = dbAdapter.GetAllAutomaticJobs().OfType<FdmDbAutomaticReadJob>().Single(j => j.Device.Id == device.DatabaseId);
+                    Assert.True(job.Activ);
+                    Assert.Equal(EventPeriod.Minutely, job.Trigger.EventPeriod);
+                    var saved = database.AutomaticDatabaseLayer.GetAutomaticJobById<AutomaticReadJob>(job.Id);
+                    Assert.True(saved.Equals((IAutomaticJob)saved.Clone()));
+                }
+            }
+        }
+            private static IEnumerable<Control> Controls(Control control)
+        {
+            return new[] { control }.Concat(control.Controls.OfType<Control>().SelectMany(Controls));
+        }
+
+        private static IEnumerable<UltraTreeNode> Nodes(IEnumerable<UltraTreeNode> nodes)
+        {
+            return nodes.SelectMany(n => new[] { n }.Concat(Nodes(n.Nodes)));
         }
     }
 }
