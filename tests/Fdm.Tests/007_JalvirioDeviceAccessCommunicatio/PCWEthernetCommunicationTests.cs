@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -9,6 +10,7 @@ using Jalvirio.DeviceAccess.Common;
 using Jalvirio.DeviceAccess.Communication;
 using Jalvirio.DeviceAccess.Communication.PCW;
 using Jalvirio.DeviceAccess.Communication.PCW.Shared;
+using PcwRecorder;
 using Xunit;
 
 namespace Fdm.Tests.DeviceAccessCommunication
@@ -19,49 +21,28 @@ namespace Fdm.Tests.DeviceAccessCommunication
     {
         private const byte SOH = 0x01, STX = 0x02, ETX = 0x03;
 
-        // A PCW frame as a recorder with address 01 sends it: SOH '0' '1' STX data ETX BCC.
-        private static byte[] Frame(string text, byte bccMask = 0, char address = '1')
+        // A PCW frame from address 01 with its BCC spoilt: SOH '0' '1' STX data ETX BCC^0x5A.
+        private static byte[] DamagedFrame(string text)
         {
             var data = Encoding.ASCII.GetBytes(text);
-            byte bcc = ETX;
+            byte bcc = ETX ^ 0x5A;
             foreach (var b in data) bcc ^= b;
-            return new byte[] { SOH, (byte)'0', (byte)address, STX }.Concat(data).Concat(new[] { ETX, (byte)(bcc ^ bccMask) }).ToArray();
+            return new byte[] { SOH, (byte)'0', (byte)'1', STX }.Concat(data).Concat(new[] { ETX, bcc }).ToArray();
         }
 
-        // The recorder on 127.0.0.1: reads one request, answers it and returns what it read.
-        private static Task<byte[]> Recorder(TcpListener listener, byte[] answer)
+        // Asks the recorder stand-in, an Ecograph at the given address, through a channel for address 1;
+        // the requests the recorder received are added to the list.
+        private static T AskRecorder<T>(Func<IDeviceCommunication, T> ask, List<string> requests, byte address = 1)
         {
-            return Task.Run(() =>
+            using (var recorder = new Recorder(RecorderSettings.Parse(new[]
             {
-                using (var client = listener.AcceptTcpClient())
-                {
-                    var stream = client.GetStream();
-                    var buffer = new byte[256];
-                    int count = stream.Read(buffer, 0, buffer.Length);
-                    stream.Write(answer, 0, answer.Length);
-                    try
-                    {
-                        stream.ReadByte(); // until the channel closes (it resets the connection)
-                    }
-                    catch (IOException)
-                    {
-                    }
-                    return buffer.Take(count).ToArray();
-                }
-            });
-        }
-
-        private static T AskRecorder<T>(byte[] answer, Func<IDeviceCommunication, T> ask, out byte[] request)
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            try
+                "program=ELU00001", "version=01.02.03", "serial=CPU47110", "tag=Boiler 1", "address=" + address, "channel=Temp;%;0;100;1;42.5"
+            }), 0))
             {
-                var recorder = Recorder(listener, answer);
-                int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+                recorder.Start();
                 try
                 {
-                    using (var communication = new PCWEthernetCommunication("127.0.0.1", port, 1, 3000, 3000, false, 1))
+                    using (var communication = new PCWEthernetCommunication("127.0.0.1", recorder.Port, 1, 3000, 3000, false, 1))
                     {
                         Assert.True(communication.Connect());
                         return ask(communication);
@@ -69,9 +50,57 @@ namespace Fdm.Tests.DeviceAccessCommunication
                 }
                 finally
                 {
-                    Assert.True(recorder.Wait(5000));
-                    request = recorder.Result;
+                    requests.AddRange(recorder.Requests);
                 }
+            }
+        }
+
+        [Fact]
+        public void ReadSendsFramedCommandAndReturnsUnwrappedAnswer()
+        {
+            var requests = new List<string>();
+
+            string answer = AskRecorder(c => c.Read("V7049"), requests);
+
+            Assert.Equal(new[] { "V7049" }, requests); // the recorder took one whole frame with its BCC right
+            Assert.Equal("0ELU00001V01.02.03CPU47110" + "0000000000000000", answer);
+        }
+
+        [Fact]
+        public void AnswerWithWrongChecksumOrFromAnotherAddressIsRefused()
+        {
+            var error = Assert.Throws<DeviceCommunicationException>(() => AskRecorder(c => c.Read("V7049"), new List<string>(), address: 2));
+            Assert.Equal(DeviceAccessCodes.DeviceReturnedAnUnknownAddress, error.ErrorCode);
+
+            // An answer damaged on the line (no recorder sends one): its BCC doesn't match.
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            try
+            {
+                var line = Task.Run(() =>
+                {
+                    using (var client = listener.AcceptTcpClient())
+                    {
+                        var stream = client.GetStream();
+                        stream.Read(new byte[256], 0, 256);
+                        var damaged = DamagedFrame("0MEMOGRAPH M 1.4");
+                        stream.Write(damaged, 0, damaged.Length);
+                        try
+                        {
+                            stream.ReadByte(); // until the channel closes (it resets the connection)
+                        }
+                        catch (IOException)
+                        {
+                        }
+                    }
+                });
+                using (var communication = new PCWEthernetCommunication("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port, 1, 3000, 3000, false, 1))
+                {
+                    Assert.True(communication.Connect());
+                    error = Assert.Throws<DeviceCommunicationException>(() => communication.Read("V7049"));
+                }
+                Assert.Equal(DeviceAccessCodes.ReceiveDataChecksumWrong, error.ErrorCode);
+                Assert.True(line.Wait(5000));
             }
             finally
             {
@@ -80,32 +109,19 @@ namespace Fdm.Tests.DeviceAccessCommunication
         }
 
         [Fact]
-        public void ReadSendsFramedCommandAndReturnsUnwrappedAnswer()
-        {
-            string answer = AskRecorder(Frame("0MEMOGRAPH M 1.4"), c => c.Read("V7049"), out byte[] request);
-
-            Assert.Equal(Frame("V7049"), request);
-            Assert.Equal("0MEMOGRAPH M 1.4", answer);
-        }
-
-        [Fact]
-        public void AnswerWithWrongChecksumOrFromAnotherAddressIsRefused()
-        {
-            byte[] request = null;
-            var error = Assert.Throws<DeviceCommunicationException>(() => AskRecorder(Frame("0MEMOGRAPH M 1.4", 0x5A), c => c.Read("V7049"), out request));
-            Assert.Equal(DeviceAccessCodes.ReceiveDataChecksumWrong, error.ErrorCode);
-
-            error = Assert.Throws<DeviceCommunicationException>(() => AskRecorder(Frame("0MEMOGRAPH M 1.4", 0, '2'), c => c.Read("V7049"), out request));
-            Assert.Equal(DeviceAccessCodes.DeviceReturnedAnUnknownAddress, error.ErrorCode);
-        }
-
-        [Fact]
         public void UnpackedBytesGoOutUnframedAndTheAnswerIsUnwrapped()
         {
-            byte[] answer = AskRecorder(Frame("0DATA"), c => c.WriteUnpackedBytesReadProtocol(new byte[] { 0x06 }, 1), out byte[] request);
+            var requests = new List<string>();
 
-            Assert.Equal(new byte[] { 0x06 }, request);
-            Assert.Equal(Encoding.ASCII.GetBytes("0DATA"), answer);
+            byte[] next = AskRecorder(c =>
+            {
+                c.Read("DK0"); // the configuration's first block
+                return c.WriteUnpackedBytesReadProtocol(new byte[] { 0x06 }, 1);
+            }, requests);
+
+            // The bare ACK is no request to the recorder: it sends the configuration's next (last) block.
+            Assert.Equal(new[] { "DK0" }, requests);
+            Assert.Equal("F1", Encoding.ASCII.GetString(next, 0, 2));
         }
 
         [Fact]

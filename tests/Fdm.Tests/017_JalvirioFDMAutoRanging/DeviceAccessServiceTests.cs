@@ -1,13 +1,5 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
-using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
 using System.Threading;
-using System.Threading.Tasks;
-using Jalvirio.DeviceAccess.Communication.PCW.Shared;
 using Jalvirio.Fdm.Common.AccessControlService;
 using Jalvirio.Fdm.Common.BusinessEntities;
 using Jalvirio.Fdm.Common.Interfaces.AccessControlService;
@@ -16,56 +8,21 @@ using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
 using Jalvirio.Fdm.Common.Interfaces.DeviceAccessService;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Jalvirio.Fdm.Common.Interfaces.Events;
+using PcwRecorder;
 using Xunit;
 
 namespace Fdm.Tests.DeviceAccessServiceTests
 {
-  // The service reads an Ecograph online over PCW/TCP: the test plays the recorder on 127.0.0.1.
+  // The service reads an Ecograph online over PCW/TCP from the recorder stand-in (stubs/PcwRecorder) on 127.0.0.1.
   [Collection("PCW protocol adapter")]
   public class DeviceAccessServiceTests
   {
-    private const byte SOH = 0x01, ETX = 0x03;
-    private static readonly Dictionary<string, string> EcographAnswers = new Dictionary<string, string>
+    // An Ecograph at the device address the setting asks for (an Ethernet setting made without one asks for 0).
+    private static Recorder StartRecorder(byte address)
     {
-      { "V7049", "0ELU00001V01.02.03CPU47110" + "0000000000000001" },
-      { "R10000", "0Boiler 1" }
-    };
-
-    private static Task Recorder(TcpListener listener, List<string> requests)
-    {
-      return Task.Run(() =>
-      {
-        using (var client = listener.AcceptTcpClient())
-        {
-          var stream = client.GetStream();
-          try
-          {
-            int b;
-            while ((b = stream.ReadByte()) >= 0)
-            {
-              if (b != SOH)
-                continue;
-              var frame = new List<byte>();
-              while ((b = stream.ReadByte()) >= 0 && b != ETX)
-                frame.Add((byte)b);
-              stream.ReadByte(); // BCC
-              var request = Encoding.ASCII.GetString(frame.Skip(3).ToArray());
-              lock (requests)
-                requests.Add(request);
-              var answer = EcographAnswers.FirstOrDefault(a => request.StartsWith(a.Key)).Value;
-              if (answer != null)
-              {
-                var wrapped = PCWProtocolAdapter.Instance.Wrap(Encoding.ASCII.GetBytes(answer));
-                stream.Write(wrapped, 0, wrapped.Length);
-              }
-            }
-          }
-          catch (IOException)
-          {
-            // the client closed the connection
-          }
-        }
-      });
+      var recorder = new Recorder(RecorderSettings.Parse(new[] { "program=ELU00001", "version=01.02.03", "serial=CPU47110", "tag=Boiler 1", "address=" + address }), 0);
+      recorder.Start();
+      return recorder;
     }
 
     private static Jalvirio.Fdm.Common.DeviceAccessService.DeviceAccessService CreateService()
@@ -79,45 +36,30 @@ namespace Fdm.Tests.DeviceAccessServiceTests
     [Fact]
     public void DeviceInformationIsReadOnlineOverTcp()
     {
-      var requests = new List<string>();
-      var listener = new TcpListener(IPAddress.Loopback, 0);
-      listener.Start();
-      try
+      using (var recorder = StartRecorder(0))
       {
-        var recorder = Recorder(listener, requests);
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
         var service = CreateService();
         DeviceInformationEventArgs read = null;
         var done = new ManualResetEvent(false);
         service.DeviceInformationRead += (sender, e) => { read = e; done.Set(); };
 
         var user = Guid.NewGuid();
-        service.BeginReadDeviceInformation(new OnlineCommunicationSetting(port, "127.0.0.1", DeviceCommunicationType.Ecograph, null, 0), user);
+        service.BeginReadDeviceInformation(new OnlineCommunicationSetting(recorder.Port, "127.0.0.1", DeviceCommunicationType.Ecograph, null, 0), user);
 
         Assert.True(done.WaitOne(20000));
         Assert.Equal(ReadDeviceInfoStatus.DeviceInformationRead, read.Status);
         Assert.Equal(user, read.UserIdentifier);
         Assert.Equal("Boiler 1", read.Tag);
         Assert.Equal(DeviceType.Ecograph, read.DeviceType);
-        recorder.Wait(5000);
+        Assert.Contains(recorder.Requests, r => r.StartsWith("V7049"));
       }
-      finally
-      {
-        listener.Stop();
-      }
-      Assert.Contains(requests, r => r.StartsWith("V7049"));
     }
 
     [Fact]
     public void DetectedDeviceIsRefusedWithoutALicence()
     {
-      var requests = new List<string>();
-      var listener = new TcpListener(IPAddress.Loopback, 0);
-      listener.Start();
-      try
+      using (var recorder = StartRecorder(1))
       {
-        var recorder = Recorder(listener, requests);
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
         IDeviceDetection detection = CreateService().DeviceDetection;
         SerialDeviceAutoDetectionEventArgs finished = null;
         var done = new ManualResetEvent(false);
@@ -126,20 +68,15 @@ namespace Fdm.Tests.DeviceAccessServiceTests
           .Returns("get_CommunicationType", OnlineCommunicationType.EthernetDescription)
           .Returns("get_DeviceAddress", (byte)1)
           .Returns("get_EthernetServerAddress", "127.0.0.1")
-          .Returns("get_EthernetPort", (int?)port);
+          .Returns("get_EthernetPort", (int?)recorder.Port);
 
         Assert.True(detection.BeginDeviceAutoDetection(setting.Object));
 
         Assert.True(done.WaitOne(20000));
         Assert.Equal(DeviceDetectionState.NotAuthorized, finished.State);
         Assert.Empty(finished.Settings);
-        recorder.Wait(5000);
+        Assert.Contains(recorder.Requests, r => r.StartsWith("V7049"));
       }
-      finally
-      {
-        listener.Stop();
-      }
-      Assert.Contains(requests, r => r.StartsWith("V7049"));
     }
   }
 }

@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
-using System.Text;
 using System.Threading;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder;
+using PcwRecorder;
 using Xunit;
 
 namespace Fdm.Tests.DeviceAccessConnection
@@ -20,28 +20,14 @@ namespace Fdm.Tests.DeviceAccessConnection
             return port;
         }
 
-        // What a recorder does: connects, sends its trigger and reads the answer until the listener closes.
+        // The recorder stand-in sends the message as a recorder does at a batch's end and returns the answer.
         private static string Trigger(int port, string message)
         {
             for (int attempt = 0; ; attempt++)
             {
                 try
                 {
-                    using (var client = new TcpClient())
-                    {
-                        client.Connect(IPAddress.Loopback, port);
-                        var stream = client.GetStream();
-                        var data = Encoding.ASCII.GetBytes(message);
-                        stream.Write(data, 0, data.Length);
-                        var answer = new StringBuilder();
-                        var buffer = new byte[64];
-                        int count;
-                        while ((count = stream.Read(buffer, 0, buffer.Length)) > 0)
-                        {
-                            answer.Append(Encoding.ASCII.GetString(buffer, 0, count));
-                        }
-                        return answer.ToString();
-                    }
+                    return BatchEnd.Send("127.0.0.1", port, message);
                 }
                 catch (SocketException) when (attempt < 20)
                 {
@@ -61,7 +47,7 @@ namespace Fdm.Tests.DeviceAccessConnection
                 Assert.True(listener.Start((sender, e) => { lock (received) received.Add(e); reported.Set(); }));
                 Assert.True(listener.Add(new List<string> { "RSG45-0815" }));
 
-                Assert.Equal("OK", Trigger(port, "READOUT;RSG45-0815;Batch 7"));
+                Assert.Equal("OK", Trigger(port, BatchEnd.Message("RSG45-0815", "Batch 7")));
                 Assert.True(reported.WaitOne(10000));
                 lock (received)
                 {
@@ -71,13 +57,13 @@ namespace Fdm.Tests.DeviceAccessConnection
                 }
 
                 // A device nobody registered, and messages that are no read-out trigger, raise no read-out.
-                Assert.Equal("UNKNOWN", Trigger(port, "READOUT;OTHER-1;Batch 7"));
+                Assert.Equal("UNKNOWN", Trigger(port, BatchEnd.Message("OTHER-1", "Batch 7")));
                 Assert.Equal("ERROR", Trigger(port, "READOUT;RSG45-0815"));
                 Assert.Equal("ERROR", Trigger(port, "STATUS;RSG45-0815;Batch 7"));
 
                 // Once removed, the device is unknown.
                 listener.Remove(new List<string> { "RSG45-0815" });
-                Assert.Equal("UNKNOWN", Trigger(port, "READOUT;RSG45-0815;Batch 8"));
+                Assert.Equal("UNKNOWN", Trigger(port, BatchEnd.Message("RSG45-0815", "Batch 8")));
                 lock (received)
                 {
                     Assert.Single(received);

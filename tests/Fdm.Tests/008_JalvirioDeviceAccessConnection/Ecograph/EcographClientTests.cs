@@ -2,28 +2,25 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
-using System.Threading.Tasks;
 using Jalvirio.DeviceAccess.Communication.PCW;
-using Jalvirio.DeviceAccess.Communication.PCW.Shared;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecograph;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecograph.Channels;
 using Jalvirio.DeviceAccess.Connection.Shared;
 using Jalvirio.DeviceAccess.Connection.Shared.EventArguments;
 using Jalvirio.DeviceAccess.Connection.Shared.MassStorage;
+using PcwRecorder;
 using static Jalvirio.DeviceAccess.Connection.Shared.DeviceRecordData;
 using Xunit;
 
 namespace Fdm.Tests.DeviceAccessConnection
 {
-    // An Ecograph read online over PCW/TCP: the test plays the recorder on 127.0.0.1.
+    // An Ecograph read online over PCW/TCP from the recorder stand-in (stubs/PcwRecorder), and its storage files.
     [Collection("PCW protocol adapter")]
     public class EcographClientTests
     {
-        private const byte SOH = 0x01, STX = 0x02, ETX = 0x03, EOT = 0x04;
+        private const byte SOH = 0x01, ETX = 0x03;
         private static readonly DateTime Epoch = new DateTime(1984, 1, 1);
         private static readonly DateTime Begin = new DateTime(2026, 3, 1, 8, 0, 0);
 
@@ -77,81 +74,17 @@ namespace Fdm.Tests.DeviceAccessConnection
             return Join(body, new[] { bcc }, U16(34), new[] { ETX });
         }
 
-        // The recorder: answers each framed request (V, tag, DB, DI, DK, DA); the DC bytes (EOT, '$') get no answer.
-        private static Task Recorder(TcpListener listener, byte[] configuration, byte[] data, List<string> requests)
-        {
-            var adapter = PCWProtocolAdapter.Instance;
-            var answers = new Dictionary<string, byte[]>
-            {
-                { "V", Encoding.ASCII.GetBytes("0ELU00001V01.02.03CPU47110" + "0000000000000001") },
-                { "R", Encoding.ASCII.GetBytes("0Boiler 1") },
-                { "DB", Encoding.ASCII.GetBytes("00") },
-                { "DI", Encoding.ASCII.GetBytes("1") },
-                { "DK", Join(Encoding.ASCII.GetBytes("F0"), configuration) },
-                { "DA", Join(Encoding.ASCII.GetBytes("F0"), data) }
-            };
-            return Task.Run(() =>
-            {
-                using (var client = listener.AcceptTcpClient())
-                {
-                    var stream = client.GetStream();
-                    int b;
-                    while ((b = ReadByte(stream)) >= 0)
-                    {
-                        if (b == EOT)
-                        {
-                            stream.ReadByte();
-                            continue;
-                        }
-                        if (b != SOH)
-                        {
-                            continue;
-                        }
-                        var frame = new List<byte> { SOH };
-                        while ((b = stream.ReadByte()) >= 0 && b != ETX)
-                        {
-                            frame.Add((byte)b);
-                        }
-                        stream.ReadByte(); // BCC
-                        var request = Encoding.ASCII.GetString(frame.Skip(4).ToArray());
-                        lock (requests)
-                        {
-                            requests.Add(request);
-                        }
-                        var answer = answers.FirstOrDefault(a => request.StartsWith(a.Key)).Value;
-                        if (answer != null)
-                        {
-                            var wrapped = adapter.Wrap(answer);
-                            stream.Write(wrapped, 0, wrapped.Length);
-                        }
-                    }
-                }
-            });
-        }
-
-        private static int ReadByte(Stream stream)
-        {
-            try
-            {
-                return stream.ReadByte();
-            }
-            catch (IOException)
-            {
-                return -1; // the client reset the connection
-            }
-        }
-
         [Fact]
         public void ConfigurationAndRecordDataAreReadFromTheRecorder()
         {
-            var requests = new List<string>();
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            try
+            using (var recorder = new Recorder(RecorderSettings.Parse(new[]
             {
-                var recorder = Recorder(listener, Configuration(), DataBlock(425, -100), requests);
-                int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-                using (var communication = new PCWEthernetCommunication("127.0.0.1", port, 1, 3000, 3000, false, 1))
+                "program=ELU00001", "version=01.02.03", "serial=CPU47110", "tag=Boiler 1",
+                "start=2026-03-01 08:00:00", "interval=60", "channel=Temp;%;0;100;1;42.5,-10"
+            }), 0))
+            {
+                recorder.Start();
+                using (var communication = new PCWEthernetCommunication("127.0.0.1", recorder.Port, 1, 3000, 3000, false, 1))
                 {
                     Assert.True(communication.Connect());
                     var client = new EcographClient(communication);
@@ -178,14 +111,9 @@ namespace Fdm.Tests.DeviceAccessConnection
                     Assert.Equal(new[] { 42.5f, -10f }, values.Select(v => v.Value));
                     Assert.Equal(new[] { Begin, Begin.AddMinutes(1) }, values.Select(v => v.TimeStamp));
                 }
-                recorder.Wait(5000);
+                Assert.Contains(recorder.Requests, r => r.StartsWith("DK"));
+                Assert.Contains(recorder.Requests, r => r.StartsWith("DA"));
             }
-            finally
-            {
-                listener.Stop();
-            }
-            Assert.Contains(requests, r => r.StartsWith("DK"));
-            Assert.Contains(requests, r => r.StartsWith("DA"));
         }
     
         private static List<float> Values(MassStorageDeviceRecordData data) =>
