@@ -8,7 +8,7 @@
 //               BCC is the XOR of the data as sent and ETX. Every request is answered in the recorder's own address.
 //   EOT '$'     ends a transfer (no answer); ACK asks for a transfer's next block, NAK for the last one again.
 //   V...        identity; TAG, R1000..., RU_NAME... the tag; DB the configuration's number (0, its only one);
-//               DI whether values are stored ("1"/"0");
+//               DI whether values are stored ("1"/"0"); DD deletes them (no answer).
 //   DK / DA     the configuration / record data, in blocks of 256 bytes: 'D' (more follows) or 'F' (last), the
 //               block number (0-9, counting on) and the bytes, laid out as the Ecograph's storage interpreter reads them.
 //   KEEPALIVE and requests it doesn't know get no answer.
@@ -348,13 +348,25 @@ namespace PcwRecorder
             {
                 return Latin1.GetBytes(settings.Channels.Any(c => c.Values.Count > 0) ? "1" : "0");
             }
+            if (request.StartsWith("DD", StringComparison.Ordinal))
+            {
+                lock (settings)
+                {
+                    settings.Channels.ForEach(c => c.Values.Clear()); // the values read out are deleted; DD has no answer
+                }
+                Log.WriteLine("   values deleted");
+                return null;
+            }
             if (request.StartsWith("DK", StringComparison.Ordinal))
             {
                 return transfer.Begin(Configuration());
             }
             if (request.StartsWith("DA", StringComparison.Ordinal))
             {
-                return transfer.Begin(Data());
+                lock (settings)
+                {
+                    return transfer.Begin(Data());
+                }
             }
             return null;
         }
