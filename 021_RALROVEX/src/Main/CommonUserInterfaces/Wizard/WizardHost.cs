@@ -244,6 +244,14 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Wizard
             buttonSave.Visible = false;
             this.m_FlowLayoutPanel.Controls.Add(buttonSave);
 
+            // Hidden as Save is; a page that takes it gives it its text, image and click (039's memory card button).
+            var options = new DefaultButton(DefaultButtonType.Options, string.Empty) { Visible = false };
+            var buttonOptions = new WizardDefaultButton(options, null, null);
+            this._disposables.Add(buttonOptions);
+            buttonOptions.TabIndex = 2;
+            buttonOptions.Visible = false;
+            this.m_FlowLayoutPanel.Controls.Add(buttonOptions);
+
             var buttonBack = new DefaultButton(DefaultButtonType.Back, SharedUserInterface.Str_Back);
             buttonBack.ButtonClick += this.OnBackButtonClick;
             this._defaultButtonCollection.Add(buttonBack);
@@ -253,6 +261,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Wizard
             this.m_FlowLayoutPanel.Controls.Add(buttonBack1);
 
             this._defaultButtonCollection.Add(save);
+            this._defaultButtonCollection.Add(options);
 
             #endregion
         }
