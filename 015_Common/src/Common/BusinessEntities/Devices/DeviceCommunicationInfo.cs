@@ -120,6 +120,32 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Devices
                 case DeviceCommunicationType.NetworkServer:
                     supportedCommunicationTypes.Add(OnlineCommunicationType.None);
                     break;
+                // This product's devices, by the communications their clients (008) take; Unknown is the type
+                // that the automatic device detection finds.
+                case DeviceCommunicationType.Unknown:
+                    supportedCommunicationTypes.AddRange(new[] { OnlineCommunicationType.None, OnlineCommunicationType.Ethernet, OnlineCommunicationType.SeriallineAuto, OnlineCommunicationType.UsbComplete });
+                    break;
+                case DeviceCommunicationType.MemographM:
+                case DeviceCommunicationType.EcographT:
+                    supportedCommunicationTypes.AddRange(new[] { OnlineCommunicationType.None, OnlineCommunicationType.Ethernet, OnlineCommunicationType.Serialline, OnlineCommunicationType.UsbComplete, OnlineCommunicationType.Modem });
+                    break;
+                case DeviceCommunicationType.Ecograph:
+                case DeviceCommunicationType.EcographA:
+                case DeviceCommunicationType.EcographC:
+                case DeviceCommunicationType.Memograph:
+                case DeviceCommunicationType.MemographS:
+                    supportedCommunicationTypes.AddRange(new[] { OnlineCommunicationType.None, OnlineCommunicationType.Ethernet, OnlineCommunicationType.Serialline, OnlineCommunicationType.Modem });
+                    break;
+                case DeviceCommunicationType.EcographTRsg35:
+                case DeviceCommunicationType.MemographMRsg45:
+                    supportedCommunicationTypes.AddRange(new[] { OnlineCommunicationType.None, OnlineCommunicationType.CdiEthernet, OnlineCommunicationType.SeriallineCdi, OnlineCommunicationType.CdiUsb, OnlineCommunicationType.CdiModem });
+                    break;
+                case DeviceCommunicationType.LiquilineCm44:
+                case DeviceCommunicationType.Liquistation:
+                case DeviceCommunicationType.Liquiport:
+                case DeviceCommunicationType.LiquilineSystemCa80:
+                    supportedCommunicationTypes.AddRange(new[] { OnlineCommunicationType.None, OnlineCommunicationType.CdiEthernet, OnlineCommunicationType.SeriallineCdi });
+                    break;
                 default:
                     supportedCommunicationTypes.Add(OnlineCommunicationType.None);
                     break;
