@@ -32,9 +32,9 @@ namespace Jalvirio.Fdm.Common.BusinessEntities
         {
         }
 
-        /// <summary>Ethernet connection of a device that answers with data blocks and an OPC port.</summary>
+        /// <summary>Ethernet connection of a CDI device that answers with data blocks and an OPC port (021's CDI Ethernet page, 017's detection).</summary>
         public OnlineCommunicationSetting(int ethernetPort, string ethernetServerAddress, DeviceCommunicationType deviceCommunicationType, string dataBlock, int opcPort)
-            : this(OnlineCommunicationType.Ethernet, deviceCommunicationType)
+            : this(OnlineCommunicationType.CdiEthernet, deviceCommunicationType)
         {
             EthernetPort = ethernetPort;
             EthernetServerAddress = ethernetServerAddress;
@@ -42,9 +42,9 @@ namespace Jalvirio.Fdm.Common.BusinessEntities
             OpcPort = (UInt16)opcPort;
         }
 
-        /// <summary>Ethernet connection of an addressed (CDI) device.</summary>
+        /// <summary>Ethernet connection of an addressed (PCW) device (021's Ethernet page, 017's detection).</summary>
         public OnlineCommunicationSetting(byte deviceAddress, int ethernetPort, string ethernetServerAddress, DeviceCommunicationType deviceCommunicationType, int clientIdentifier)
-            : this(OnlineCommunicationType.CdiEthernet, deviceCommunicationType)
+            : this(OnlineCommunicationType.Ethernet, deviceCommunicationType)
         {
             DeviceAddress = deviceAddress;
             EthernetPort = ethernetPort;
