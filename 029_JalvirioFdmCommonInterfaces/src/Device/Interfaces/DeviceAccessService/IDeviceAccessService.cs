@@ -38,8 +38,8 @@ namespace Jalvirio.Fdm.Common.Interfaces.DeviceAccessService
         Liquistation,
         Liquiport,
         LiquilineSystemCa80,
-        ACRONET,
-        Adccp,
+        ACRONET = None, // 021's automatic Ethernet page: no type yet, 017's detection finds it
+        Adccp = 20,
         AdccpSet,
         AnyCdiDevice,
         BlueTooth,
