@@ -150,10 +150,11 @@ public enum DeviceDataDeletedErrorCode
 		Canceled = 4,
 
 		Error = 5,
-		DeviceInformationError = 6,
-		DeviceInformationRead = 7,
-		DeviceNotResponding = 8,
-		NotSupported = 9
+		// the statuses 017's service raises, named as the first commit's that their readers (039, 046) check
+		DeviceInformationError = Error,
+		DeviceInformationRead = Ok,
+		DeviceNotResponding = NoDeviceFound,
+		NotSupported = Error
 	}
 	
 	
