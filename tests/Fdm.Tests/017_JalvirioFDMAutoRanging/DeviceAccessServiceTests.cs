@@ -17,10 +17,9 @@ namespace Fdm.Tests.DeviceAccessServiceTests
   [Collection("PCW protocol adapter")]
   public class DeviceAccessServiceTests
   {
-    // An Ecograph at the device address the setting asks for (an Ethernet setting made without one asks for 0).
-    private static Recorder StartRecorder(byte address)
+    private static Recorder StartRecorder()
     {
-      var recorder = new Recorder(RecorderSettings.Parse(new[] { "program=ELU00001", "version=01.02.03", "serial=CPU47110", "tag=Boiler 1", "address=" + address }), 0);
+      var recorder = new Recorder(RecorderSettings.Parse(new[] { "program=ELU00001", "version=01.02.03", "serial=CPU47110", "tag=Boiler 1" }), 0);
       recorder.Start();
       return recorder;
     }
@@ -36,7 +35,7 @@ namespace Fdm.Tests.DeviceAccessServiceTests
     [Fact]
     public void DeviceInformationIsReadOnlineOverTcp()
     {
-      using (var recorder = StartRecorder(0))
+      using (var recorder = StartRecorder())
       {
         var service = CreateService();
         DeviceInformationEventArgs read = null;
@@ -44,7 +43,7 @@ namespace Fdm.Tests.DeviceAccessServiceTests
         service.DeviceInformationRead += (sender, e) => { read = e; done.Set(); };
 
         var user = Guid.NewGuid();
-        service.BeginReadDeviceInformation(new OnlineCommunicationSetting(recorder.Port, "127.0.0.1", DeviceCommunicationType.Ecograph, null, 0), user);
+        service.BeginReadDeviceInformation(new OnlineCommunicationSetting(1, recorder.Port, "127.0.0.1", DeviceCommunicationType.Ecograph, 1), user);
 
         Assert.True(done.WaitOne(20000));
         Assert.Equal(ReadDeviceInfoStatus.DeviceInformationRead, read.Status);
@@ -58,7 +57,7 @@ namespace Fdm.Tests.DeviceAccessServiceTests
     [Fact]
     public void DetectedDeviceIsRefusedWithoutALicence()
     {
-      using (var recorder = StartRecorder(1))
+      using (var recorder = StartRecorder())
       {
         IDeviceDetection detection = CreateService().DeviceDetection;
         SerialDeviceAutoDetectionEventArgs finished = null;
