@@ -293,6 +293,14 @@ namespace Infragistics.Win.Misc
             MouseClickClient?.Invoke(this, e);
         }
 
+        /// <summary>The client area takes the panel's size at once, not at the next layout, so that the children
+        /// anchored in it keep their distances to its edges.</summary>
+        protected override void OnSizeChanged(EventArgs e)
+        {
+            m_clientArea.Size = DisplayRectangle.Size;
+            base.OnSizeChanged(e);
+        }
+
         protected override void OnCreateControl()
         {
             base.OnCreateControl();
