@@ -20,6 +20,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
         private static readonly Regex DataSourcePattern = new Regex(@"^(?<host>[^:/]*):(?<port>\d*)/(?<sid>.*)$");
         private readonly IReportingConnectionTester _reportingConnectionTester;
         private OracleConfigurationUserControl _control;
+        private IReportingSetting _reportingSetting = new Common.BusinessEntities.ReportingSetting();
 
         public OracleConnectionSetting(IReportingConnectionTester reportingConnectionTester)
         {
@@ -72,7 +73,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
 
         public IReportingSetting ReportingSetting
         {
-            get { return _control != null && _control.IsReportingEnabled ? _control.ReportingSetting : null; }
+            get { return _control != null && _control.IsReportingEnabled ? _control.ReportingSetting : _reportingSetting; }
         }
 
         public CheckConnectionBehavior CheckConnectionBehavior { get; set; }
@@ -87,7 +88,8 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
             return new OracleConnectionSetting(_reportingConnectionTester)
             {
                 ConnectionString = ConnectionString,
-                CheckConnectionBehavior = CheckConnectionBehavior
+                CheckConnectionBehavior = CheckConnectionBehavior,
+                _reportingSetting = (IReportingSetting)_reportingSetting.Clone()
             };
         }
 
@@ -117,6 +119,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                 _control.TestDatabaseButtonPressed += OnTestDatabaseButtonPressed;
             }
             _control.ConnectionString = ConnectionString;
+            _control.ReportingSetting = _reportingSetting;
             return _control;
         }
 
@@ -129,6 +132,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
             if (acceptConnectionSettings)
             {
                 ConnectionString = _control.ConnectionString;
+                _reportingSetting = ReportingSetting;
             }
             _control.Dispose();
             _control = null;

@@ -4,19 +4,21 @@ using System.Windows.Forms;
 using Jalvirio.Fdm.Common.Interfaces.DashboardAccessService;
 using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
+using Jalvirio.Fdm.Database.PostgreSqlAdapter.Properties;
 using Npgsql;
 using Branding = EH.Fdm.Common.Branding.Properties.Resources;
 
 namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
 {
     /// <summary>
-    /// The connection settings of a PostgreSQL FDM database, with the control that edits them.
+    /// The connection settings of a PostgreSQL FDM database and of its reporting server, with the control that edits them.
     /// Defaults: the branding's PostgreSQL server, port, database, user and password.
     /// </summary>
     public class PostgreConnectionSetting : IDatabaseConnectionSetting, IDisposable
     {
         private readonly IReportingConnectionTester _reportingConnectionTester;
         private PostgreConfigurationControl _control;
+        private IReportingSetting _reportingSetting = new Common.BusinessEntities.ReportingSetting();
 
         public PostgreConnectionSetting(IReportingConnectionTester reportingConnectionTester)
         {
@@ -50,7 +52,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
 
         public IReportingSetting ReportingSetting
         {
-            get { return null; }
+            get { return _control != null && _control.IsReportingEnabled ? _control.ReportingSetting : _reportingSetting; }
         }
 
         public CheckConnectionBehavior CheckConnectionBehavior { get; set; }
@@ -65,7 +67,8 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
             return new PostgreConnectionSetting(_reportingConnectionTester)
             {
                 ConnectionString = ConnectionString,
-                CheckConnectionBehavior = CheckConnectionBehavior
+                CheckConnectionBehavior = CheckConnectionBehavior,
+                _reportingSetting = (IReportingSetting)_reportingSetting.Clone()
             };
         }
 
@@ -91,9 +94,10 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
             CheckConnectionBehavior = behavior;
             if (_control == null)
             {
-                _control = new PostgreConfigurationControl();
+                _control = new PostgreConfigurationControl(displayOptions);
             }
             _control.Show(new NpgsqlConnectionStringBuilder(ConnectionString));
+            _control.ReportingSetting = _reportingSetting;
             return _control;
         }
 
@@ -106,6 +110,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
             if (acceptConnectionSettings)
             {
                 ConnectionString = _control.Read(new NpgsqlConnectionStringBuilder(ConnectionString)).ConnectionString;
+                _reportingSetting = ReportingSetting;
             }
             _control.Dispose();
             _control = null;
@@ -116,6 +121,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
             if (_control != null)
             {
                 _control.Show(new NpgsqlConnectionStringBuilder(ConnectionString));
+                _control.ReportingSetting = _reportingSetting;
             }
         }
 
@@ -158,14 +164,80 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
             }
         }
 
+        /// <summary>
+        /// Tries the reporting server, then looks in the database server for the read-only reporting user:
+        /// missing or outside the reporting group is NoUser, a superuser has too many rights.
+        /// </summary>
         public ReportingSettingsErrorCode CheckReportingSettings()
         {
-            return ReportingSettingsErrorCode.NoServerAvailable;
+            IReportingSetting reporting = ReportingSetting;
+            ReportingSettingsErrorCode code = _reportingConnectionTester.CheckConnection(reporting) == ReportServerConnectionState.Connected
+                ? ReportingSettingsErrorCode.ServerReachable : ReportingSettingsErrorCode.NoServerAvailable;
+            try
+            {
+                using (var connection = new NpgsqlConnection(ConnectionString))
+                {
+                    connection.Open();
+                    object isSuperuser = ExecuteScalar(connection, PGResources.SqlCheckThatUserExists, reporting.ReadonlyUserName);
+                    if (isSuperuser == null || ExecuteScalar(connection, PGResources.SqlCheckThatUserIsMemberOfReportingGroup, reporting.ReadonlyUserName) == null)
+                    {
+                        code |= ReportingSettingsErrorCode.NoUser;
+                    }
+                    if (true.Equals(isSuperuser))
+                    {
+                        code |= ReportingSettingsErrorCode.UserHasTooManyRights;
+                    }
+                }
+            }
+            catch (PostgresException ex) when (ex.SqlState == "28P01")
+            {
+                code |= ReportingSettingsErrorCode.WrongPasswordForAdministrator;
+            }
+            catch (Exception ex) when (ex is NpgsqlException || ex is System.Net.Sockets.SocketException || ex is TimeoutException)
+            {
+                code |= ReportingSettingsErrorCode.DatabaseServerNotAvailable | ReportingSettingsErrorCode.ServerAccessibleButDatabaseNotAccessible;
+            }
+            return code;
         }
 
+        /// <summary>
+        /// Creates the read-only reporting user if it is missing and makes it a plain member of the reporting group,
+        /// which may read the FDM tables.
+        /// </summary>
         public bool SaveReportingSettings()
         {
-            return false;
+            IReportingSetting reporting = ReportingSetting;
+            string user = (reporting.ReadonlyUserName ?? string.Empty).Replace("\"", "\"\"");
+            try
+            {
+                using (var connection = new NpgsqlConnection(ConnectionString))
+                using (var command = connection.CreateCommand())
+                {
+                    connection.Open();
+                    if (ExecuteScalar(connection, PGResources.SqlCheckThatUserExists, reporting.ReadonlyUserName) == null)
+                    {
+                        command.CommandText = PGResources.SqlCreateReadonlyUser.Replace("@userName", user)
+                            .Replace("@password", (reporting.ReadonlyUserPassword ?? string.Empty).Replace("'", "''"));
+                        command.ExecuteNonQuery();
+                    }
+                    command.CommandText = PGResources.SqlAddUserToReportingGroup.Replace("@userName", user);
+                    command.ExecuteNonQuery();
+                }
+                return true;
+            }
+            catch (Exception ex) when (ex is NpgsqlException || ex is System.Net.Sockets.SocketException || ex is TimeoutException)
+            {
+                return false;
+            }
+        }
+
+        private static object ExecuteScalar(NpgsqlConnection connection, string sql, string userName)
+        {
+            using (var command = new NpgsqlCommand(sql, connection))
+            {
+                command.Parameters.AddWithValue("@userName", userName ?? string.Empty);
+                return command.ExecuteScalar();
+            }
         }
 
         public void Dispose()
@@ -175,7 +247,8 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
     }
 
     /// <summary>
-    /// Edits the server, port, database, user and password of a PostgreSQL connection.
+    /// Edits the server, port, database, user and password of a PostgreSQL connection and, where reporting is
+    /// enabled, the reporting server with its read-only user.
     /// </summary>
     internal class PostgreConfigurationControl : UserControl
     {
@@ -184,8 +257,12 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
         private readonly TextBox _database = new TextBox { Name = "database" };
         private readonly TextBox _user = new TextBox { Name = "user" };
         private readonly TextBox _password = new TextBox { Name = "password", UseSystemPasswordChar = true };
+        private readonly TextBox _reportingServer = new TextBox { Name = "reportingServer" };
+        private readonly NumericUpDown _reportingPort = new NumericUpDown { Name = "reportingPort", Maximum = 65535 };
+        private readonly TextBox _readonlyUser = new TextBox { Name = "readonlyUser" };
+        private readonly TextBox _readonlyPassword = new TextBox { Name = "readonlyPassword", UseSystemPasswordChar = true };
 
-        public PostgreConfigurationControl()
+        public PostgreConfigurationControl(DisplayOptions displayOptions)
         {
             var layout = new TableLayoutPanel { ColumnCount = 2, Dock = DockStyle.Top, AutoSize = true };
             AddRow(layout, "Server", _server);
@@ -193,7 +270,38 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
             AddRow(layout, "Database", _database);
             AddRow(layout, "User", _user);
             AddRow(layout, "Password", _password);
+            IsReportingEnabled = (displayOptions & DisplayOptions.enableReporting) == DisplayOptions.enableReporting;
+            if (IsReportingEnabled)
+            {
+                AddRow(layout, "Reporting server", _reportingServer);
+                AddRow(layout, "Reporting port", _reportingPort);
+                AddRow(layout, "Read-only user", _readonlyUser);
+                AddRow(layout, "Read-only password", _readonlyPassword);
+            }
             Controls.Add(layout);
+        }
+
+        internal bool IsReportingEnabled { get; private set; }
+
+        internal IReportingSetting ReportingSetting
+        {
+            get
+            {
+                return new Common.BusinessEntities.ReportingSetting
+                {
+                    Server = _reportingServer.Text.Trim(),
+                    Port = (ushort)_reportingPort.Value,
+                    ReadonlyUserName = _readonlyUser.Text.Trim(),
+                    ReadonlyUserPassword = _readonlyPassword.Text
+                };
+            }
+            set
+            {
+                _reportingServer.Text = value.Server;
+                _reportingPort.Value = value.Port;
+                _readonlyUser.Text = value.ReadonlyUserName;
+                _readonlyPassword.Text = value.ReadonlyUserPassword;
+            }
         }
 
         internal void Show(NpgsqlConnectionStringBuilder builder)

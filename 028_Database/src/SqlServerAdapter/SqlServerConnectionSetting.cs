@@ -10,12 +10,13 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
 {
     /// <summary>
     /// The connection settings of a SQL Server FDM database: server, database, user and password
-    /// (integrated security when no user is given). Default: database "FDM" on the local server.
+    /// (integrated security when no user is given), and of its reporting server. Default: database "FDM" on the local server.
     /// </summary>
     public class SqlServerConnectionSetting : IDatabaseConnectionSetting, IDisposable
     {
         private readonly IReportingConnectionTester _reportingConnectionTester;
         private SqlServerConfigurationControl _control;
+        private IReportingSetting _reportingSetting = new Common.BusinessEntities.ReportingSetting();
 
         public SqlServerConnectionSetting(IReportingConnectionTester reportingConnectionTester)
         {
@@ -42,7 +43,7 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
 
         public IReportingSetting ReportingSetting
         {
-            get { return null; }
+            get { return _control != null && _control.IsReportingEnabled ? _control.ReportingSetting : _reportingSetting; }
         }
 
         public CheckConnectionBehavior CheckConnectionBehavior { get; set; }
@@ -57,7 +58,8 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
             return new SqlServerConnectionSetting(_reportingConnectionTester)
             {
                 ConnectionString = ConnectionString,
-                CheckConnectionBehavior = CheckConnectionBehavior
+                CheckConnectionBehavior = CheckConnectionBehavior,
+                _reportingSetting = (IReportingSetting)_reportingSetting.Clone()
             };
         }
 
@@ -83,9 +85,10 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
             CheckConnectionBehavior = behavior;
             if (_control == null)
             {
-                _control = new SqlServerConfigurationControl();
+                _control = new SqlServerConfigurationControl(displayOptions);
             }
             _control.Show(new SqlConnectionStringBuilder(ConnectionString));
+            _control.ReportingSetting = _reportingSetting;
             return _control;
         }
 
@@ -98,6 +101,7 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
             if (acceptConnectionSettings)
             {
                 ConnectionString = _control.Read(new SqlConnectionStringBuilder(ConnectionString)).ConnectionString;
+                _reportingSetting = ReportingSetting;
             }
             _control.Dispose();
             _control = null;
@@ -108,6 +112,7 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
             if (_control != null)
             {
                 _control.Show(new SqlConnectionStringBuilder(ConnectionString));
+                _control.ReportingSetting = _reportingSetting;
             }
         }
 
@@ -142,9 +147,32 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
             }
         }
 
+        /// <summary>
+        /// Tries the reporting server, then the FDM database with the read-only reporting user.
+        /// </summary>
         public ReportingSettingsErrorCode CheckReportingSettings()
         {
-            return ReportingSettingsErrorCode.NoServerAvailable;
+            IReportingSetting reporting = ReportingSetting;
+            ReportingSettingsErrorCode code = _reportingConnectionTester.CheckConnection(reporting) == ReportServerConnectionState.Connected
+                ? ReportingSettingsErrorCode.ServerReachable : ReportingSettingsErrorCode.NoServerAvailable;
+            var builder = new SqlConnectionStringBuilder(ConnectionString)
+            {
+                IntegratedSecurity = false,
+                UserID = reporting.ReadonlyUserName ?? string.Empty,
+                Password = reporting.ReadonlyUserPassword ?? string.Empty
+            };
+            try
+            {
+                using (var connection = new SqlConnection(builder.ConnectionString))
+                {
+                    connection.Open();
+                }
+            }
+            catch (SqlException)
+            {
+                code |= ReportingSettingsErrorCode.ServerAccessibleButDatabaseNotAccessible;
+            }
+            return code;
         }
 
         public bool SaveReportingSettings()
@@ -159,7 +187,8 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
     }
 
     /// <summary>
-    /// Edits the server, database, user and password of a SQL Server connection.
+    /// Edits the server, database, user and password of a SQL Server connection and, where reporting is enabled,
+    /// the reporting server with its read-only user.
     /// </summary>
     internal class SqlServerConfigurationControl : UserControl
     {
@@ -167,15 +196,50 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
         private readonly TextBox _database = new TextBox { Name = "database" };
         private readonly TextBox _user = new TextBox { Name = "user" };
         private readonly TextBox _password = new TextBox { Name = "password", UseSystemPasswordChar = true };
+        private readonly TextBox _reportingServer = new TextBox { Name = "reportingServer" };
+        private readonly NumericUpDown _reportingPort = new NumericUpDown { Name = "reportingPort", Maximum = 65535 };
+        private readonly TextBox _readonlyUser = new TextBox { Name = "readonlyUser" };
+        private readonly TextBox _readonlyPassword = new TextBox { Name = "readonlyPassword", UseSystemPasswordChar = true };
 
-        public SqlServerConfigurationControl()
+        public SqlServerConfigurationControl(DisplayOptions displayOptions)
         {
             var layout = new TableLayoutPanel { ColumnCount = 2, Dock = DockStyle.Fill, AutoSize = true };
             AddRow(layout, "Server", _server);
             AddRow(layout, "Database", _database);
             AddRow(layout, "User", _user);
             AddRow(layout, "Password", _password);
+            IsReportingEnabled = (displayOptions & DisplayOptions.enableReporting) == DisplayOptions.enableReporting;
+            if (IsReportingEnabled)
+            {
+                AddRow(layout, "Reporting server", _reportingServer);
+                AddRow(layout, "Reporting port", _reportingPort);
+                AddRow(layout, "Read-only user", _readonlyUser);
+                AddRow(layout, "Read-only password", _readonlyPassword);
+            }
             Controls.Add(layout);
+        }
+
+        internal bool IsReportingEnabled { get; private set; }
+
+        internal IReportingSetting ReportingSetting
+        {
+            get
+            {
+                return new Common.BusinessEntities.ReportingSetting
+                {
+                    Server = _reportingServer.Text.Trim(),
+                    Port = (ushort)_reportingPort.Value,
+                    ReadonlyUserName = _readonlyUser.Text.Trim(),
+                    ReadonlyUserPassword = _readonlyPassword.Text
+                };
+            }
+            set
+            {
+                _reportingServer.Text = value.Server;
+                _reportingPort.Value = value.Port;
+                _readonlyUser.Text = value.ReadonlyUserName;
+                _readonlyPassword.Text = value.ReadonlyUserPassword;
+            }
         }
 
         internal void Show(SqlConnectionStringBuilder builder)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Jalvirio.Fdm.Common.AccessControlService;
 using Jalvirio.Fdm.Common.BusinessEntities;
 using Jalvirio.Fdm.Common.BusinessEntities.Automatic;
@@ -52,6 +53,26 @@ namespace Fdm.Tests.PostgreSqlAdapter
                     return command.ExecuteScalar();
                 }
             }
+        }
+
+        [Fact]
+        public void ConnectionSetting_KeepsTheReportingSettingOfItsControl_AndChecksTheReportingServerAndUser()
+        {
+            var tester = new InterfaceFake<IReportingConnectionTester>();
+            var setting = new PostgreConnectionSetting(tester.Object);
+            setting.ConnectionString = new NpgsqlConnectionStringBuilder(_setting.ConnectionString) { Database = "postgres" }.ConnectionString;
+            var control = setting.OpenConfigurationControl(CheckConnectionBehavior.DefaultBehavior, DisplayOptions.ShowMultipleDatabaseOptions);
+            control.Controls.Find("readonlyUser", true).Single().Text = "postgres";
+            setting.CloseConfigurationControl(true);
+            Assert.Equal("postgres", ((IDatabaseConnectionSetting)setting.Clone()).ReportingSetting.ReadonlyUserName);
+
+            // a superuser is no read-only reporting user
+            tester.Returns("CheckConnection", ReportServerConnectionState.Connected);
+            Assert.Equal(ReportingSettingsErrorCode.ServerReachable | ReportingSettingsErrorCode.NoUser | ReportingSettingsErrorCode.UserHasTooManyRights,
+                setting.CheckReportingSettings());
+
+            var unconfigured = new PostgreConnectionSetting(new InterfaceFake<IReportingConnectionTester>().Object) { ConnectionString = setting.ConnectionString };
+            Assert.Equal(ReportingSettingsErrorCode.NoServerAvailable | ReportingSettingsErrorCode.NoUser, unconfigured.CheckReportingSettings());
         }
 
         [Fact]

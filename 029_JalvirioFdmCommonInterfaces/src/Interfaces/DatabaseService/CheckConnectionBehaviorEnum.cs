@@ -76,7 +76,7 @@ namespace Jalvirio.Fdm.Common.Interfaces.DatabaseService
 		All = ReportingSection,
 		ShowMultipleDatabaseOptions = 2,
 		SinglePage = 4,
-		enableReporting = 8
+		enableReporting = ShowMultipleDatabaseOptions
 	}
 
 	/// <summary>
