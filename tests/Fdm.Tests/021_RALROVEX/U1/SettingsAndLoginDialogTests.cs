@@ -1,10 +1,18 @@
+using System;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using Infragistics.Win.Misc;
+using Infragistics.Win.UltraWinEditors;
 using Infragistics.Win.UltraWinExplorerBar;
+using Jalvirio.Fdm.Common.BusinessEntities.Helper;
 using Jalvirio.Fdm.Common.Interfaces;
 using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
+using Jalvirio.Fdm.Common.Interfaces.Enums;
+using Jalvirio.Fdm.Common.SharedUserInterfaces;
 using Jalvirio.Fdm.Common.SharedUserInterfaces.ProgramSettings;
 using Jalvirio.Fdm.Common.SharedUserInterfaces.UserManagement;
+using Npgsql;
 using Xunit;
 
 namespace Fdm.Tests.SharedUserInterfaces
@@ -62,6 +70,59 @@ namespace Fdm.Tests.SharedUserInterfaces
         Assert.Same(dialog, printer.FindForm());
         Assert.Null(language.Parent);
         dialog.Close();
+      }
+    }
+
+    [Fact]
+    public void OkSavesTheChangeOfOnePageAndLeavesWhatTheOtherPagesOnlyShowed()
+    {
+      string settingsFile = Path.Combine(PathUtilities.GetSavePath(EH.Fdm.Common.Branding.Properties.Resources.SettingsPath),
+        EH.Fdm.Common.Branding.Properties.Resources.SettingsFileName);
+      byte[] backup = File.Exists(settingsFile) ? File.ReadAllBytes(settingsFile) : null;
+      try
+      {
+        File.Delete(settingsFile);
+        var optionService = new Jalvirio.Fdm.Common.OptionService.OptionService();
+        optionService.Save();
+        string saved = File.ReadAllText(settingsFile);
+        // a database that is never created: the page reads and writes nothing of the shared one
+        var databaseService = new Jalvirio.Fdm.Common.DatabaseService.DatabaseService((IDatabaseConnectionSetting)null);
+        var setting = databaseService.GetConnectionSetting(DatabaseAdapterType.PostgreSql);
+        setting.ConnectionString = new NpgsqlConnectionStringBuilder(setting.ConnectionString) { Database = "fdm_test_" + Guid.NewGuid().ToString("N") }.ConnectionString;
+        databaseService.ChangeConnectionSettings(setting);
+        var accessControlService = new Jalvirio.Fdm.Common.AccessControlService.AccessControlService(databaseService);
+        var services = new InterfaceFake<IServiceManager>()
+          .Returns("get_DatabaseService", databaseService).Returns("get_AccessControlService", accessControlService);
+        var general = new GeneralSettingsPage(optionService);
+
+        using (var dialog = new ProgramSettingsDialog())
+        {
+          dialog.AddPage(general, null);
+          dialog.AddPage(new DatabaseSettingsPage(services.Object, new InterfaceFake<IWindowManager>().Object), null);
+          dialog.AddPage(new ExportSettingsPage(optionService, accessControlService), null);
+          dialog.Show();
+          Application.DoEvents();
+          var items = Find<UltraExplorerBar>(dialog).Groups[0].Items.Cast<UltraExplorerBarItem>().ToList();
+
+          // the database page, once shown, lets the user go on to the export page and back
+          Find<UltraExplorerBar>(dialog).ActiveItem = items[1];
+          Find<UltraExplorerBar>(dialog).ActiveItem = items[2];
+          Find<UltraExplorerBar>(dialog).ActiveItem = items[0];
+          Application.DoEvents();
+          Assert.Same(dialog, general.FindForm());
+
+          Find<UltraOptionSet>(general).CheckedIndex = 1;
+          var ok = dialog.Controls.Find("m_OKBtn", true).OfType<UltraButton>().Single();
+          Assert.True(ok.Visible && dialog.ClientRectangle.Contains(dialog.RectangleToClient(ok.RectangleToScreen(ok.ClientRectangle))));
+          ok.PerformClick();
+        }
+
+        Assert.False(new Jalvirio.Fdm.Common.OptionService.OptionService().StandardReadout);
+        Assert.Equal(saved.Replace("<StandardReadout>true</StandardReadout>", "<StandardReadout>false</StandardReadout>"), File.ReadAllText(settingsFile));
+      }
+      finally
+      {
+        if (backup != null) File.WriteAllBytes(settingsFile, backup); else File.Delete(settingsFile);
       }
     }
 

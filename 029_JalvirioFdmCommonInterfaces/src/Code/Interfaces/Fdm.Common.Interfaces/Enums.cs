@@ -2588,6 +2588,7 @@ namespace Jalvirio.Fdm.Common.Interfaces.Enums
 		/// A placeholder for no values.
 		/// </summary>
 		None = 0,
+		Invariant = FullTimeFormatWithHourSymbol,
 
 		/// <summary>
 		/// Show hours minutes and seconds with an hour:minuts:second notation.
@@ -2613,20 +2614,19 @@ namespace Jalvirio.Fdm.Common.Interfaces.Enums
 		/// Show full seconds without any minutes or hours.
 		/// </summary>
 		Seconds = 5,
-		DecimalDays = 6,
-		DecimalHours = 7,
-		DecimalSeconds = 8,
+		DecimalDays = DaysOnly,
+		DecimalHours = HoursOnly,
+		DecimalSeconds = Seconds,
 		HHmmss = 9,
 		HourMinuteSecondTM = 10,
-		HoursAndMinutesAndSeconds = 11,
-		HoursAndMinutesAndSecondsColonSeparated = 12,
+		HoursAndMinutesAndSeconds = FullTimeFormatWithHourSymbol,
+		HoursAndMinutesAndSecondsColonSeparated = FullTimeFormat,
 		HoursMinutes = 13,
 		HoursMinutesLeadingZeros = 14,
-		Invariant = 15,
 		Long = 16,
 		TIME_STAMP = 17,
-		ThousandTimeHoursSemiColons = 18,
-		ThousandTimeHoursStandard = 19,
+		ThousandTimeHoursSemiColons = FullTimeFormat,
+		ThousandTimeHoursStandard = FullTimeFormatWithHourSymbol,
 		TimeDateHoursMinutesSeconds = 20
 	}
 	

@@ -22,16 +22,17 @@ namespace Jalvirio.Fdm.Common.Interfaces.OptionService
 	/// </summary>
 	public enum TemplateUpdateBehavior
 	{
+		NoUpdate = CreateNewTemplate,
+
 		/// <summary>
 		/// See #18680.
 		/// </summary>
-		CreateNewTemplate,
+		CreateNewTemplate = 0,
 
 		/// <summary>
 		/// See #18680.
 		/// </summary>
 		UpdateTemplate,
-		NoUpdate,
-		RedirectToNewTemplate
+		RedirectToNewTemplate = CreateNewTemplate
 	}
 }
