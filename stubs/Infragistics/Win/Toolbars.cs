@@ -494,8 +494,15 @@ namespace Infragistics.Win.UltraWinToolbars
             }
         }
 
+        /// <summary>Docks the toolbar at the given place; a position its settings don't allow leaves it where it is.</summary>
         public void Reposition(DockedPosition dockedPosition, int dockedColumn, int dockedRow)
         {
+            DefaultableBoolean allowed = dockedPosition == DockedPosition.Top ? Settings.AllowDockTop
+                : dockedPosition == DockedPosition.Bottom ? Settings.AllowDockBottom
+                : dockedPosition == DockedPosition.Left ? Settings.AllowDockLeft
+                : dockedPosition == DockedPosition.Right ? Settings.AllowDockRight : Settings.AllowFloating;
+            if (allowed == DefaultableBoolean.False)
+                return;
             DockedColumn = dockedColumn;
             DockedRow = dockedRow;
             DockedPosition = dockedPosition;

@@ -49,6 +49,8 @@ namespace Fdm.Tests.FdmApplication
 
         viewMenu.DropDownItems.OfType<ToolStripMenuItem>().Single(item => item.Text == "Task pane").PerformClick();
         Assert.True(windowManager.TaskPaneVisible);
+        // shown again where the designer docked it, which is the only place its settings allow
+        Assert.Equal(DockStyle.Left, Descendants(mainWindow).Single(control => control.Name == "TaskPane").Parent.Dock);
       }
     }
 
