@@ -700,7 +700,8 @@ namespace Infragistics.Win.UltraWinToolbars
             ToolbarModified?.Invoke(this, new ToolbarModifiedEventArgs(toolbar, changeType));
         }
 
-        /// <summary>Builds the menu bar, toolbars and task panes anew from the tools.</summary>
+        /// <summary>Builds the menu bar, toolbars and task panes anew from the tools; not on a form that is closed
+        /// and disposed (a click on Exit leaves its refresh pending).</summary>
         internal void RefreshUi()
         {
             if (m_clicking > 0)
@@ -708,7 +709,7 @@ namespace Infragistics.Win.UltraWinToolbars
                 m_refreshPending = true;
                 return;
             }
-            if (m_initializing || m_dockWithinContainer == null)
+            if (m_initializing || m_dockWithinContainer == null || m_dockWithinContainer.IsDisposed || m_dockWithinContainer.Disposing)
                 return;
             var container = m_dockWithinContainer;
             if (container.InvokeRequired)
