@@ -105,9 +105,11 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                    !string.Equals(mine.UserID, other.UserID, StringComparison.OrdinalIgnoreCase);
         }
 
+        /// <summary>Compares the connection string with the values of the open configuration control, if any.</summary>
         public bool IsConnectionStringEqual(string otherConnectionString)
         {
-            return string.Equals(ConnectionString, otherConnectionString, StringComparison.Ordinal);
+            string current = _control != null ? _control.ConnectionString : ConnectionString;
+            return string.Equals(current, otherConnectionString, StringComparison.Ordinal);
         }
 
         public UserControl OpenConfigurationControl(CheckConnectionBehavior behavior, DisplayOptions displayOptions)

@@ -84,9 +84,11 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                    !string.Equals(mine.Database, other.Database, StringComparison.Ordinal);
         }
 
+        /// <summary>Compares the connection string with the values of the open configuration control, if any.</summary>
         public bool IsConnectionStringEqual(string otherConnectionString)
         {
-            return string.Equals(ConnectionString, otherConnectionString, StringComparison.Ordinal);
+            string current = _control != null ? _control.Read(new NpgsqlConnectionStringBuilder(ConnectionString)).ConnectionString : ConnectionString;
+            return string.Equals(current, otherConnectionString, StringComparison.Ordinal);
         }
 
         public UserControl OpenConfigurationControl(CheckConnectionBehavior behavior, DisplayOptions displayOptions)

@@ -63,6 +63,11 @@ namespace Fdm.Tests.PostgreSqlAdapter
             setting.ConnectionString = new NpgsqlConnectionStringBuilder(_setting.ConnectionString) { Database = "postgres" }.ConnectionString;
             var control = setting.OpenConfigurationControl(CheckConnectionBehavior.DefaultBehavior, DisplayOptions.ShowMultipleDatabaseOptions);
             control.Controls.Find("readonlyUser", true).Single().Text = "postgres";
+            // the settings page asks before it leaves a connection the user has edited
+            Assert.True(setting.IsConnectionStringEqual(setting.ConnectionString));
+            control.Controls.Find("server", true).Single().Text = "localhost";
+            Assert.False(setting.IsConnectionStringEqual(setting.ConnectionString));
+            control.Controls.Find("server", true).Single().Text = "127.0.0.1";
             setting.CloseConfigurationControl(true);
             Assert.Equal("postgres", ((IDatabaseConnectionSetting)setting.Clone()).ReportingSetting.ReadonlyUserName);
 
