@@ -494,8 +494,15 @@ namespace Infragistics.Win.UltraWinToolbars
             }
         }
 
+        /// <summary>Docks the toolbar at the given place; a position its settings don't allow leaves it where it is.</summary>
         public void Reposition(DockedPosition dockedPosition, int dockedColumn, int dockedRow)
         {
+            DefaultableBoolean allowed = dockedPosition == DockedPosition.Top ? Settings.AllowDockTop
+                : dockedPosition == DockedPosition.Bottom ? Settings.AllowDockBottom
+                : dockedPosition == DockedPosition.Left ? Settings.AllowDockLeft
+                : dockedPosition == DockedPosition.Right ? Settings.AllowDockRight : Settings.AllowFloating;
+            if (allowed == DefaultableBoolean.False)
+                return;
             DockedColumn = dockedColumn;
             DockedRow = dockedRow;
             DockedPosition = dockedPosition;
@@ -693,7 +700,8 @@ namespace Infragistics.Win.UltraWinToolbars
             ToolbarModified?.Invoke(this, new ToolbarModifiedEventArgs(toolbar, changeType));
         }
 
-        /// <summary>Builds the menu bar, toolbars and task panes anew from the tools.</summary>
+        /// <summary>Builds the menu bar, toolbars and task panes anew from the tools; not on a form that is closed
+        /// and disposed (a click on Exit leaves its refresh pending).</summary>
         internal void RefreshUi()
         {
             if (m_clicking > 0)
@@ -701,7 +709,7 @@ namespace Infragistics.Win.UltraWinToolbars
                 m_refreshPending = true;
                 return;
             }
-            if (m_initializing || m_dockWithinContainer == null)
+            if (m_initializing || m_dockWithinContainer == null || m_dockWithinContainer.IsDisposed || m_dockWithinContainer.Disposing)
                 return;
             var container = m_dockWithinContainer;
             if (container.InvokeRequired)

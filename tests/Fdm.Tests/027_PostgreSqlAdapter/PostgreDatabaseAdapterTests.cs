@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Jalvirio.Fdm.Common.AccessControlService;
 using Jalvirio.Fdm.Common.BusinessEntities;
 using Jalvirio.Fdm.Common.BusinessEntities.Automatic;
@@ -52,6 +53,31 @@ namespace Fdm.Tests.PostgreSqlAdapter
                     return command.ExecuteScalar();
                 }
             }
+        }
+
+        [Fact]
+        public void ConnectionSetting_KeepsTheReportingSettingOfItsControl_AndChecksTheReportingServerAndUser()
+        {
+            var tester = new InterfaceFake<IReportingConnectionTester>();
+            var setting = new PostgreConnectionSetting(tester.Object);
+            setting.ConnectionString = new NpgsqlConnectionStringBuilder(_setting.ConnectionString) { Database = "postgres" }.ConnectionString;
+            var control = setting.OpenConfigurationControl(CheckConnectionBehavior.DefaultBehavior, DisplayOptions.ShowMultipleDatabaseOptions);
+            control.Controls.Find("readonlyUser", true).Single().Text = "postgres";
+            // the settings page asks before it leaves a connection the user has edited
+            Assert.True(setting.IsConnectionStringEqual(setting.ConnectionString));
+            control.Controls.Find("server", true).Single().Text = "localhost";
+            Assert.False(setting.IsConnectionStringEqual(setting.ConnectionString));
+            control.Controls.Find("server", true).Single().Text = "127.0.0.1";
+            setting.CloseConfigurationControl(true);
+            Assert.Equal("postgres", ((IDatabaseConnectionSetting)setting.Clone()).ReportingSetting.ReadonlyUserName);
+
+            // a superuser is no read-only reporting user
+            tester.Returns("CheckConnection", ReportServerConnectionState.Connected);
+            Assert.Equal(ReportingSettingsErrorCode.ServerReachable | ReportingSettingsErrorCode.NoUser | ReportingSettingsErrorCode.UserHasTooManyRights,
+                setting.CheckReportingSettings());
+
+            var unconfigured = new PostgreConnectionSetting(new InterfaceFake<IReportingConnectionTester>().Object) { ConnectionString = setting.ConnectionString };
+            Assert.Equal(ReportingSettingsErrorCode.NoServerAvailable | ReportingSettingsErrorCode.NoUser, unconfigured.CheckReportingSettings());
         }
 
         [Fact]
