@@ -6,14 +6,14 @@ namespace Jalvirio.Fdm.Common.Interfaces
     FullAccess,
     Restricted,
     AttributeNotSelectable = None,
-    Denied = 4,
+    Denied = None,
     ForAllDevices = 5,
     ForNoDevices = 6,
-    LimitedAccess = 7,
-    Measurements = 8,
+    LimitedAccess = None,
+    Measurements = None,
     NoAccess = None,
-    ProfessionalVersion = 10,
-    ReadOnly = 11,
+    ProfessionalVersion = None,
+    ReadOnly = None,
     UnrestrictedAccess = FullAccess
   }
 }
