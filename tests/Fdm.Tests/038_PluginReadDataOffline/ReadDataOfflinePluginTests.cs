@@ -51,10 +51,10 @@ namespace Fdm.Tests.ReadDataOffline
         .Returns("get_DeviceAccessService", new InterfaceFake<IDeviceAccessService>().Returns("get_MassStorageBrowser", browser).Object).Object;
     }
 
-    // A licence that covers every device type, so that the device page disables no row.
-    private static IAccessControlService AccessControl()
+    // By default a licence that covers every device type, so that the device page disables no row.
+    private static IAccessControlService AccessControl(LicenseType license = LicenseType.FamilyPack)
     {
-      var licensing = new InterfaceFake<ILicensing>().Returns("get_CurrentLicense", LicenseType.FamilyPack).Object;
+      var licensing = new InterfaceFake<ILicensing>().Returns("get_CurrentLicense", license).Object;
       return new InterfaceFake<IAccessControlService>().On("IsAllowed", args => true).Returns("get_Licensing", licensing).Object;
     }
 
@@ -121,6 +121,37 @@ namespace Fdm.Tests.ReadDataOffline
       Assert.Equal(new[] { first, second }, (IEnumerable<IMassStorageEntry>)entries);
       Assert.Equal(new DateTime(2019, 12, 30), period.StartTime);
       Assert.Equal(new DateTime(2020, 1, 5), period.StopTime);
+    }
+
+    // Without a licence the device page greys each record's row and unticks it again after ticking every row found
+    // (the grid initializes a row again when a value of it changes): nothing is handed to the reader, Next stays off.
+    [Fact]
+    public void WithoutALicenceNoRecordCanBeChosen()
+    {
+      Action<IMassStorageEntry[]> found;
+      var engine = new ReadDataWizardEngine(Services(AccessControl(LicenseType.NoLicense), Browser(out found)));
+      engine.Initialize(null).Activate(new List<IDefaultButton>(), true);
+      IWizardPage devicePage = engine.NextPage();
+      using (var form = new Form())
+      {
+        form.Controls.Add(devicePage.Page);
+        form.Show();
+        devicePage.Activate(new List<IDefaultButton>(), true);
+        bool allowNext = true;
+        devicePage.PageStateChanged += (sender, e) => allowNext = e.AllowNext;
+
+        // the message that the records need the professional version is answered as a user would
+        var timer = new Timer { Interval = 300 };
+        timer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f != form).ToList().ForEach(f => f.Close());
+        timer.Start();
+        found(new[] { Entry("Tank", new DateTime(2026, 3, 1), new DateTime(2026, 3, 2)) });
+        timer.Stop();
+        devicePage.Deactivate();
+
+        object state = typeof(ReadDataWizardEngine).GetField("m_readDataState", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(engine);
+        Assert.Empty((IEnumerable<IMassStorageEntry>)state.GetType().GetProperty("SelectedMassStorageEntries").GetValue(state));
+        Assert.False(allowNext);
+      }
     }
 
     private static System.Collections.Generic.IEnumerable<Control> AllControls(Control control)
