@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using Jalvirio.Fdm.Common.AccessControlService;
@@ -11,6 +12,8 @@ using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
 using Jalvirio.Fdm.Common.Interfaces.DeviceAccessService;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Jalvirio.Fdm.Common.Interfaces.Events;
+using Jalvirio.Fdm.Common.Interfaces.TemplateService;
+using Jalvirio.Fdm.Common.Interfaces.Wizard;
 using Jalvirio.Shared.CRC;
 using Xunit;
 
@@ -76,10 +79,10 @@ namespace Fdm.Tests.DeviceAccessServiceTests
       w.Write((byte)0);
     }
 
-    // Rec_Data/M0000001.Dat: the configuration (device "Tank", serial Q1234567, one analog channel) and one value.
-    private void WriteRecordFile()
+    // Rec_Data/M0000001.Dat: the configuration (device "Tank", one analog channel) and a value a minute.
+    private static void WriteRecordFile(string root, string serialNumber = "Q1234567", int values = 1)
     {
-      string dir = Path.Combine(_root, "Rec_Data");
+      string dir = Path.Combine(root, "Rec_Data");
       Directory.CreateDirectory(dir);
       using (var w = new BinaryWriter(File.Create(Path.Combine(dir, "M0000001.Dat"))))
       {
@@ -93,7 +96,7 @@ namespace Fdm.Tests.DeviceAccessServiceTests
           {
             b.Write((byte)6);
             Text(b, "RSG45");
-            Text(b, "Q1234567");
+            Text(b, serialNumber);
             Text(b, "V2.01.00");
             Text(b, "01.00");
             Text(b, "RSG45");
@@ -127,21 +130,24 @@ namespace Fdm.Tests.DeviceAccessServiceTests
           });
           Block(c, 0xFF, b => { });
         });
-        Frame(w, 0x41, v =>
+        for (int i = 0; i < values; i++)
         {
-          v.Write(7u);
-          v.Write(0u);
-          v.Write(0u);
-          Time(v, First);
-          v.Write((byte)0);
-          v.Write(0x10000000u);
-          v.Write((ushort)0);
-          v.Write(3.25f);
-        });
+          Frame(w, 0x41, v =>
+          {
+            v.Write(7u);
+            v.Write(0u);
+            v.Write(0u);
+            Time(v, First.AddMinutes(i));
+            v.Write((byte)0);
+            v.Write(0x10000000u);
+            v.Write((ushort)0);
+            v.Write(3.25f + i);
+          });
+        }
       }
     }
 
-    private IMassStorageEntry Browse(IList<IDevice> storedDevices)
+    private static IMassStorageEntry Browse(string root, IList<IDevice> storedDevices)
     {
       var layer = new InterfaceFake<IStructuralDatabaseLayer>()
         .Returns("GetDevices", new DatabaseResultList<IDevice>(storedDevices, true));
@@ -150,14 +156,16 @@ namespace Fdm.Tests.DeviceAccessServiceTests
         .Returns("get_StructuralDatabaseLayer", layer.Object);
       var accessControl = new InterfaceFake<IAccessControlService>()
         .Returns("get_Licensing", LicensingFactory.CreateSimpleLicensing(null));
-      IMassStorageBrowser browser = new Jalvirio.Fdm.Common.DeviceAccessService.DeviceAccessService(
-        database.Object, accessControl.Object, null).MassStorageBrowser;
+      return Browse(new Jalvirio.Fdm.Common.DeviceAccessService.DeviceAccessService(database.Object, accessControl.Object, null).MassStorageBrowser, root);
+    }
 
+    private static IMassStorageEntry Browse(IMassStorageBrowser browser, string root)
+    {
       DeviceRecordInfoEventArgs browsed = null;
       var done = new ManualResetEvent(false);
       browser.DeviceRecordInfoBrowsed += (sender, e) => { browsed = e; done.Set(); };
-      Assert.True(browser.CanBrowse(_root));
-      browser.BeginBrowse(_root);
+      Assert.True(browser.CanBrowse(root));
+      browser.BeginBrowse(root);
       Assert.True(done.WaitOne(20000));
       return Assert.Single(browsed.DeviceRecords);
     }
@@ -165,16 +173,52 @@ namespace Fdm.Tests.DeviceAccessServiceTests
     [Fact]
     public void RecordOnTheCardIsOfferedAsNewOrAsDuplicateOfAStoredDevice()
     {
-      WriteRecordFile();
+      WriteRecordFile(_root);
 
-      IMassStorageEntry entry = Browse(new List<IDevice>());
+      IMassStorageEntry entry = Browse(_root, new List<IDevice>());
       Assert.Equal(MassStorageStatus.NewDevice, entry.Status);
       Assert.Equal(DeviceType.MemographMRsg45, entry.DeviceType);
       Assert.Equal("Q1234567", entry.SerialNumber);
       Assert.Equal(First, entry.StartTime);
 
       IDevice stored = new InterfaceFake<IDevice>().Returns("get_DatabaseId", 3L).Object;
-      Assert.Equal(MassStorageStatus.ExistingDevice, Browse(new List<IDevice> { stored }).Status);
+      Assert.Equal(MassStorageStatus.ExistingDevice, Browse(_root, new List<IDevice> { stored }).Status);
+    }
+
+    // Behind the licence check (a licence for every device type) the offline read-out stores the record of each card,
+    // its device, channel and values, and ends as completed.
+    [Fact]
+    public void RecordsOfTwoCardsAreReadIntoTheDatabaseAndTheReadOutCompletes()
+    {
+      using (var database = new TestDatabase())
+      {
+        var service = new Jalvirio.Fdm.Common.DeviceAccessService.DeviceAccessService(
+          database.Service, new LicensedAccessControl(database.Service, LicenseType.FamilyPack), null);
+        var entries = new List<IMassStorageEntry>();
+        foreach (string serialNumber in new[] { "Q0000001", "Q0000002" })
+        {
+          string card = Path.Combine(_root, serialNumber);
+          WriteRecordFile(card, serialNumber, 2);
+          entries.Add(Browse(service.MassStorageBrowser, card));
+        }
+
+        Assembly plugin = typeof(Jalvirio.Fdm.Application.Plugin.ReadDataOffline.ReadDataOfflinePlugin).Assembly;
+        object state = Activator.CreateInstance(plugin.GetType("Jalvirio.Fdm.Application.Plugin.ReadDataOffline.Wizard.ReadDataWizardState"), true);
+        state.GetType().GetMethod("SetSelectedMassStorageEntries").Invoke(state, new object[] { entries });
+        state.GetType().GetProperty("SelectedPeriod").SetValue(state, new Period(entries[0].StartTime, entries[0].StopTime)); // the records' whole period, as the device page hands it on
+        var activity = (IActivity)Activator.CreateInstance(plugin.GetType("Jalvirio.Fdm.Application.Plugin.ReadDataOffline.Wizard.ReadDataOfflineActivity"),
+          state, service, new InterfaceFake<Jalvirio.Fdm.Common.Interfaces.ITopologyService>().Object, new InterfaceFake<ITemplateService>().Object);
+        ActivityResultInfo end = null;
+        var done = new ManualResetEvent(false);
+        activity.Completed += info => { end = info; done.Set(); };
+        activity.Begin();
+
+        Assert.True(done.WaitOne(60000));
+        Assert.Equal(ActivityResultState.Success, end.ResultState);
+        Assert.Equal(2L, database.Scalar("SELECT count(*) FROM \"Device\" WHERE \"serialNumber\" IN ('Q0000001', 'Q0000002');"));
+        Assert.Equal(2L, database.Scalar("SELECT count(*) FROM \"AnalogChannel\" WHERE \"tag\" = 'Level';"));
+        Assert.Equal(4L, database.Scalar("SELECT sum(\"valueCount\") FROM \"AnalogValue\";"));
+      }
     }
   }
 }

@@ -2298,12 +2298,12 @@ namespace Jalvirio.Fdm.Common.Interfaces.Enums
 		FdmUpdateNecessaryError = 18,
 		MissingTimestamps = 19,
 		NewRecord = 20,
-		NoErrors = 21,
+		NoErrors = Ok,
 		NoRecordFilesFound = 22,
 		Normal = 23,
 		ReadingDataFailed = 24,
 		RecoverableError = 25,
-		UnrecoverableError = 26,
+		UnrecoverableError = DatabaseError,
 		Updated = 27,
 		Warnings = 28
 	}
