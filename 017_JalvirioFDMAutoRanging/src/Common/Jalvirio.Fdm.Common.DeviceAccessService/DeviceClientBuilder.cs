@@ -134,7 +134,8 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
         {
             try
             {
-                return (IDeviceClient)Activator.CreateInstance(deviceClientType, serialNumber);
+                // the serial number's constructor also when the record names none (a client has one for a channel too)
+                return (IDeviceClient)deviceClientType.GetConstructor(new[] { typeof(string) }).Invoke(new object[] { serialNumber });
             }
             catch (ArgumentException)
             {

@@ -4,7 +4,14 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Channels;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Migration;
+using Jalvirio.Fdm.Common.AccessControlService;
+using Jalvirio.Fdm.Common.DeviceAccessService;
+using Jalvirio.Fdm.Common.Interfaces.AccessControlService;
+using Jalvirio.Fdm.Common.Interfaces.DeviceAccessService;
+using Jalvirio.Fdm.Common.Interfaces.Enums;
+using Jalvirio.Fdm.Common.Interfaces.Events;
 using Jalvirio.Shared.CRC;
 using Xunit;
 
@@ -75,23 +82,51 @@ namespace Fdm.Tests.DeviceAccessConnection
         }
 
         /// <summary>
-        /// ReadWin's export settings (ExpSettings.tmp) as the importer reads them: the unit settings (name at 4, type at 90;
-        /// 2650 bytes), then the flags of the optional records (display, value and group settings present, none stored)
-        /// and the number of data files.
+        /// ReadWin's export settings (ExpSettings.tmp) as the importer reads them: the unit settings (name at 4, type at 90,
+        /// CPU number at 253, device-init string at 312; 2650 bytes), the flags and numbers of the optional records and the
+        /// number of data files, then the records: the display settings of analog channel 1 "Level" (recorded instant
+        /// values) and its group settings (group 1, instant values).
         /// </summary>
         private static byte[] ExportSettings(string unitName, byte unitType, int dataFileCount)
         {
+            var stream = new MemoryStream();
+            var writer = new BinaryWriter(stream);
             var settings = new byte[2722];
-            settings[4] = (byte)unitName.Length;
-            Encoding.ASCII.GetBytes(unitName).CopyTo(settings, 5);
+            ShortString(settings, 4, unitName);
             settings[90] = unitType;
-            foreach (var offset in new[] { 2654, 2658, 2662 })
+            ShortString(settings, 253, "Q1234567");
+            ShortString(settings, 312, "GMA00001V2.01.00 Q1234567");
+            foreach (var offset in new[] { 2654, 2658, 2662, 2674, 2682 })
             {
                 BitConverter.GetBytes(1).CopyTo(settings, offset);
             }
 
             BitConverter.GetBytes(dataFileCount).CopyTo(settings, 2694);
-            return settings;
+            writer.Write(settings);
+
+            var display = new byte[3 + 1899 + 1200 + 12];
+            BitConverter.GetBytes((short)1).CopyTo(display, 1);
+            ShortString(display, 5, "Level");
+            ShortString(display, 127, "m");
+            BitConverter.GetBytes(10.0).CopyTo(display, 162);
+            BitConverter.GetBytes(1).CopyTo(display, 272);
+            BitConverter.GetBytes(1).CopyTo(display, 296);
+            writer.Write(display);
+
+            writer.Write((short)1);
+            writer.Write((short)0);
+            writer.Write((short)1);
+            writer.Write((short)1);
+            writer.Write(1);
+            writer.Write(new byte[61 + 61 + 4 + 4]);
+            return stream.ToArray();
+        }
+
+        /// <summary>A Delphi short string (length byte, then the characters) at the offset.</summary>
+        private static void ShortString(byte[] record, int offset, string text)
+        {
+            record[offset] = (byte)text.Length;
+            Encoding.ASCII.GetBytes(text).CopyTo(record, offset + 1);
         }
 
         /// <summary>An entry of ExpDataIdx.tmp: store type (0 = analog), channel, report type, flags, count, file name.</summary>
@@ -129,14 +164,14 @@ namespace Fdm.Tests.DeviceAccessConnection
         }
 
         /// <summary>Writes a .rsd archive: the 53 byte header with the cabinet's CRC-32 (bytes reversed), then the cabinet.</summary>
-        private string WriteArchive(byte[] cabinet, Func<uint, uint> storedCrc)
+        private string WriteArchive(byte[] cabinet, Func<uint, uint> storedCrc, string name = "Line4.rsd")
         {
             var cabFile = Path.Combine(_dir, "ExpData.cab");
             File.WriteAllBytes(cabFile, cabinet);
             var crc = storedCrc(new CRC32().ComputeFileHash(cabFile));
             File.Delete(cabFile);
 
-            var path = Path.Combine(_dir, "Line4.rsd");
+            var path = Path.Combine(_dir, name);
             using (var writer = new BinaryWriter(File.Create(path)))
             {
                 writer.Write(new DateTime(2026, 1, 2).ToOADate());
@@ -206,7 +241,76 @@ namespace Fdm.Tests.DeviceAccessConnection
             var result = Import(_dir);
 
             Assert.Equal(ImportKeys.Ok, result.Key);
-            Assert.Equal("Line 4", Assert.Single(result.Data.Result.DataBlock).DeviceConfiguration.Name);
+            var block = Assert.Single(result.Data.Result.DataBlock);
+            Assert.Equal("Line 4", block.DeviceConfiguration.Name);
+            Assert.Equal("Level", Assert.Single(block.DeviceConfiguration.Channels).Name);
+            Assert.Equal(1.5f, ((RecorderAnalogValue)Assert.Single(block.Values)).Value);
+        }
+
+        /// <summary>A Memograph's archive holding three hourly values of channel 1.</summary>
+        private byte[] MemographArchive(string unitName)
+        {
+            var start = new DateTime(2026, 1, 2, 3, 0, 0);
+            return Cabinet(
+                Entry("ExpSettings.tmp", ExportSettings(unitName, 0, 1)),
+                Entry("ExpDataIdx.tmp", DataIndexEntry("ANLGI_0_001.dat")),
+                Entry("ANLGI_0_001.dat", Enumerable.Range(0, 3).SelectMany(h => AnalogRecord(start.AddHours(h), 1.5 + h)).ToArray()));
+        }
+
+        /// <summary>Imports the archive through the device-access service, as the import wizard does, until it reports the end.</summary>
+        private static DeviceDataReadStateEventArgs Import(IDeviceAccessService service, string archive)
+        {
+            var user = Guid.NewGuid();
+            DeviceDataReadStateEventArgs end = null;
+            var done = new ManualResetEvent(false);
+            EventHandler<DeviceDataReadStateEventArgs> onRead = (s, e) => { if (e.UserIdentifier == user && e.ImportCompleted) { end = e; done.Set(); } };
+            service.DataBlockRead += onRead;
+            try
+            {
+                service.BeginImportFromReadWin(archive, user);
+                Assert.True(done.WaitOne(TimeSpan.FromSeconds(60)));
+            }
+            finally
+            {
+                service.DataBlockRead -= onRead;
+            }
+
+            return end;
+        }
+
+        // Behind the licence check (a licence for every device type) the device-access service stores each archive's
+        // device, channel and values in the database and reports the import as completed.
+        [Fact]
+        public void ArchivesAreImportedIntoTheDatabaseBehindTheLicenceCheck()
+        {
+            using (var database = new TestDatabase())
+            {
+                var service = new DeviceAccessService(database.Service, new LicensedAccessControl(database.Service, LicenseType.FamilyPack), null);
+                foreach (var unit in new[] { "VerD Alpha", "VerD Beta" })
+                {
+                    Assert.Equal(RecordStateType.Ok, Import(service, WriteArchive(MemographArchive(unit), ReverseBytes, unit + ".rsd")).RecordState);
+                }
+
+                Assert.Equal(2L, database.Scalar("SELECT count(*) FROM \"Device\" WHERE \"name\" LIKE 'VerD %';"));
+                Assert.Equal(2L, database.Scalar("SELECT count(*) FROM \"AnalogChannel\" WHERE \"tag\" = 'Level';"));
+                Assert.Equal(6L, database.Scalar("SELECT sum(\"valueCount\") FROM \"AnalogValue\";"));
+            }
+        }
+
+        // Without a licence (the program's own access control, which finds none) the archive is refused with the
+        // licence message and nothing is stored.
+        [Fact]
+        public void WithoutALicenceAnArchiveIsRefusedAndNothingStored()
+        {
+            using (var database = new TestDatabase())
+            {
+                var service = new DeviceAccessService(database.Service, new AccessControlService(database.Service), null);
+                var end = Import(service, WriteArchive(MemographArchive("VerD Alpha"), ReverseBytes));
+
+                Assert.Equal(RecordStateType.ReadingDataFailed, end.RecordState);
+                Assert.Contains(Jalvirio.Fdm.Common.Resources.Import.Resources.Str_ImportLicenseError, end.Errors.Cast<string>());
+                Assert.Equal(0L, database.Scalar("SELECT count(*) FROM \"Device\";"));
+            }
         }
 
         [Fact]
