@@ -9,10 +9,10 @@ namespace Jalvirio.Fdm.Common.Interfaces
     Denied = None,
     ForAllDevices = 5,
     ForNoDevices = 6,
-    LimitedAccess = None,
+    LimitedAccess = Restricted,
     Measurements = None,
     NoAccess = None,
-    ProfessionalVersion = None,
+    ProfessionalVersion = Restricted,
     ReadOnly = None,
     UnrestrictedAccess = FullAccess
   }
