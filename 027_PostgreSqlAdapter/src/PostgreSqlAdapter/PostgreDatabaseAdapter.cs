@@ -437,6 +437,8 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
 
                         if (version == 47)
                         {
+                            // step 43 again: a database written before the schema held the template root gains it
+                            UpdateDatabase(connection, command, "Jalvirio.Fdm.Database.PostgreSqlAdapter.Properties.UpdateDatabase43_PostgreSql.sql");
                             return RecreateErrorCode.Success;
                         }
 

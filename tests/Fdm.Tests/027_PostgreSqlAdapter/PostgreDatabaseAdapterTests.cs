@@ -63,9 +63,15 @@ namespace Fdm.Tests.PostgreSqlAdapter
             Assert.Equal(47, Convert.ToInt32(Scalar("SELECT \"version\" FROM \"FdmSchema\";")));
             var dbid = (string)Scalar("SELECT \"dbid\" FROM \"FdmSchema\";");
             Assert.False(string.IsNullOrEmpty(dbid));
+            const string templateRoots = "SELECT COUNT(*) FROM \"TemplateNodes\" WHERE \"parentRef\" IS NULL AND \"nodeType\" = 1;";
+            Assert.Equal(1, Convert.ToInt32(Scalar(templateRoots)));
+            Scalar("DELETE FROM \"TemplateNodes\";");
 
             Assert.Equal(RecreateErrorCode.Success, new PostgreDatabaseAdapter(_setting).UpdateDatabaseSchema(false));
             Assert.Equal(dbid, (string)Scalar("SELECT \"dbid\" FROM \"FdmSchema\";"));
+            Assert.Equal(1, Convert.ToInt32(Scalar(templateRoots)));
+            new PostgreDatabaseAdapter(_setting).UpdateDatabaseSchema(false);
+            Assert.Equal(1, Convert.ToInt32(Scalar(templateRoots)));
         }
 
         [Fact]

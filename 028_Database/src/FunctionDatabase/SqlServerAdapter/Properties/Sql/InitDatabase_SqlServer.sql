@@ -149,4 +149,5 @@ CREATE INDEX "DigitalValue_channel_time" ON "DigitalValue" ("digitalChannelRef",
 CREATE INDEX "Analysis_configuration_time" ON "Analysis" ("configurationRef", "stopTime");
 INSERT INTO "UserAdminSettings" ("enabled", "fdaEnabled", "maxRetries", "expiration", "maxDifferentPasswords", "minimumLength", "requiresNumbers", "requiresSpecialCharacters", "requiresUpperLowerCase", "authMode", "crc") VALUES (0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0);
 INSERT INTO "PlantNode" ("parentRef", "name", "plantNodeType", "deviceOrConfigurationRef") VALUES (NULL, 'Root', 0, 0);
+INSERT INTO "TemplateNodes" ("parentRef", "name", "nodeType") VALUES (NULL, 'Root', 1);
 INSERT INTO "FdmSchema" ("version") VALUES (44);

@@ -605,4 +605,5 @@ CREATE TABLE "AutomaticWebExportJob" ("id" bigserial PRIMARY KEY, "name" text, "
 CREATE TABLE "AutomaticMultiTemplates" ("id" bigserial PRIMARY KEY, "jobid" bigint NOT NULL, "position" integer NOT NULL, "template" bigint NOT NULL);
 
 INSERT INTO "PlantNode" ("parentRef", "name", "plantNodeType", "deviceOrConfigurationRef") VALUES (NULL, 'Root', 0, 0);
+INSERT INTO "TemplateNodes" ("parentRef", "name", "nodeType") VALUES (NULL, 'Root', 1);
 INSERT INTO "FdmSchema" ("version") VALUES (47);

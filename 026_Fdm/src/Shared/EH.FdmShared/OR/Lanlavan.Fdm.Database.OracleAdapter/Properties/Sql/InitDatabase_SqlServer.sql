@@ -384,6 +384,7 @@ EXECUTE IMMEDIATE 'CREATE INDEX DigitalValue_channel_time ON "DigitalValue" (dig
 EXECUTE IMMEDIATE 'CREATE INDEX Analysis_configuration_time ON "Analysis" (configurationRef, stopTime)';
 INSERT INTO "UserAdminSettings" VALUES (1, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0);
 INSERT INTO "PlantNode" (parentRef, name, plantNodeType, deviceOrConfigurationRef) VALUES (NULL, 'Root', 0, 0);
+INSERT INTO "TemplateNodes" (parentRef, name, nodeType) VALUES (NULL, 'Root', 1);
 INSERT INTO "FdmSchema" (version) VALUES (50);
 -- Procedures
 EXECUTE IMMEDIATE 'CREATE OR REPLACE PROCEDURE selectAnalogValue (analogChannelRefParam IN NUMBER, startTimeParam IN TIMESTAMP, stopTimeParam IN TIMESTAMP, outCursor OUT SYS_REFCURSOR) AS BEGIN OPEN outCursor FOR SELECT startTime, startTimeOffset, stopTime, stopTimeOffset, valueCount, value, crc FROM "AnalogValue" WHERE analogChannelRef = analogChannelRefParam AND stopTime >= startTimeParam AND startTime <= stopTimeParam ORDER BY startTime; END;';
