@@ -77,6 +77,32 @@ namespace Fdm.Tests.SharedUserInterfaces
       }
     }
 
+    [Fact]
+    public void SelectorForConfigurationsShowsThemUnderTheirDevices()
+    {
+      var layer = new InterfaceFake<IStructuralDatabaseLayer>()
+        .On("get_RawPlantView", args => RawPlantView())
+        .On("GetDevice", args => new DatabaseResult<IDevice>(GetDevice((long)args[0]), true));
+      var database = new InterfaceFake<IDatabaseService>()
+        .Returns("get_IsDatabaseLayerAvailable", true)
+        .Returns("get_StructuralDatabaseLayer", layer.Object);
+      var licensing = new InterfaceFake<ILicensing>().Returns("get_CurrentLicense", LicenseType.FamilyPack);
+      var accessControl = new InterfaceFake<IAccessControlService>().Returns("get_Licensing", licensing.Object);
+
+      using (var form = new Form())
+      using (var topology = new Jalvirio.Fdm.Common.TopologyService.TopologyService(database.Object, null, accessControl.Object))
+      {
+        // The binary export's and the visualization's device pages pick configurations.
+        var selector = new PlantViewSelector();
+        form.Controls.Add(selector);
+        selector.Initialize(new PlantViewSelectorInfo(PlantNodeType.Configuration, "Selected"));
+        selector.Init(topology, database.Object, accessControl.Object, null, null, null);
+        var tree = AllControls(selector).OfType<UltraTree>().Single();
+        UltraTreeNode boiler = tree.Nodes.Single().Nodes.Single().Nodes.Single(n => ((IPlantNode)n.Tag).Name == "Boiler");
+        Assert.Equal(new[] { "Setup 1", "Setup 2" }, boiler.Nodes.Select(n => ((IPlantNode)n.Tag).Name));
+      }
+    }
+
     private static System.Collections.Generic.IEnumerable<Control> AllControls(Control control)
     {
       return new[] { control }.Concat(control.Controls.OfType<Control>().SelectMany(AllControls));

@@ -109,7 +109,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.PlantView
             }
 
             this.m_PlantView.SupportLiveView = this.m_selectionInfo.SupportLiveView;
-            if (this.m_selectionInfo.SelectedNodeType == PlantNodeType.Log)
+            if (this.m_selectionInfo.SelectedNodeType == PlantNodeType.Configuration)
             {
                 this.m_PlantView.Init(this.m_databaseService, this.m_topologyService, accessControlService, auditTrailService, this.m_optionService, this.m_deviceAccessService, DeviceType.Invalid, false, true, this.m_selectionInfo.ShowConfigurationAsChild);
             }
@@ -216,7 +216,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.PlantView
             for (int i = 0; i < this.m_selectedNodesBindingList.Count; i++)
             {
                 var node = (SelectedNodeBinding)this.m_selectedNodesBindingList[i];
-                if (e.Node.PlantNodeType == PlantNodeType.Log && node.Configuration != null && node.Configuration.DatabaseId == e.Node.DeviceOrConfigurationId)
+                if (e.Node.PlantNodeType == PlantNodeType.Configuration && node.Configuration != null && node.Configuration.DatabaseId == e.Node.DeviceOrConfigurationId)
                 {
                     this.m_selectedNodesBindingList.RemoveAt(i);
                     this.AddSelectedNodes(e.Node);
