@@ -206,7 +206,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                         sqlCommand.Parameters.Add(new NpgsqlParameter("@stopTime", NpgsqlDbType.Timestamp));
                         sqlCommand.Parameters[3].Value = period.StopTime;
                         sqlCommand.Parameters.Add(new NpgsqlParameter("@kind", NpgsqlDbType.Smallint));
-                        sqlCommand.Parameters[4].Value = analysisType;
+                        sqlCommand.Parameters[4].Value = (short)analysisType;
 
                         // execute the command 
                         Object obj = sqlCommand.ExecuteScalar();
@@ -264,7 +264,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                         sqlCommand.Parameters.Add(new NpgsqlParameter("stopTime", NpgsqlDbType.Timestamp));
                         sqlCommand.Parameters[3].Value = maximumPeriod.StopTime;
                         sqlCommand.Parameters.Add(new NpgsqlParameter("analysisType", NpgsqlDbType.Smallint));
-                        sqlCommand.Parameters[4].Value = analysisType;
+                        sqlCommand.Parameters[4].Value = (short)analysisType;
 
                         sqlCommand.Parameters.Add(new NpgsqlParameter("minTimestamp", NpgsqlDbType.Timestamp));
                         sqlCommand.Parameters[5].Direction = ParameterDirection.Output;
@@ -396,7 +396,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                                 sqlCommand.Parameters.Add(new NpgsqlParameter("stopTime", NpgsqlDbType.Timestamp));
                                 sqlCommand.Parameters[3].Value = maximumPeriod.StopTime;
                                 sqlCommand.Parameters.Add(new NpgsqlParameter("analysisType", NpgsqlDbType.Smallint));
-                                sqlCommand.Parameters[4].Value = analysisType;
+                                sqlCommand.Parameters[4].Value = (short)analysisType;
 
                                 // create dataset which is filled with values later...
                                 using (var ds = new DataSet())
@@ -506,7 +506,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                                 sqlCommand.Parameters.Add(new NpgsqlParameter("stopTime", NpgsqlDbType.Timestamp));
                                 sqlCommand.Parameters[3].Value = maximumPeriod.StopTime;
                                 sqlCommand.Parameters.Add(new NpgsqlParameter("analysisType", NpgsqlDbType.Smallint));
-                                sqlCommand.Parameters[4].Value = analysisType;
+                                sqlCommand.Parameters[4].Value = (short)analysisType;
 
                                 // create dataset which is filled with values later...
                                 using (var ds = new DataSet())

@@ -289,7 +289,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
 				command.Parameters.Add(new NpgsqlParameter("stopTime", NpgsqlDbType.Timestamp));
 				command.Parameters[3].Value = maximumPeriod.StopTime;
 				command.Parameters.Add(new NpgsqlParameter("analysisType", NpgsqlDbType.Integer));
-				command.Parameters[4].Value = analysisType;
+				command.Parameters[4].Value = (int)analysisType;
 				command.Parameters.Add(new NpgsqlParameter("minTimestamp", NpgsqlDbType.Timestamp));
 				command.Parameters[5].Direction = ParameterDirection.Output;
 				command.Parameters.Add(new NpgsqlParameter("maxTimestamp", NpgsqlDbType.Timestamp));
