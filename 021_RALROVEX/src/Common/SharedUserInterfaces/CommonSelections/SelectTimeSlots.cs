@@ -248,7 +248,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.CommonSelections
             try
             {
                 var tester = new AvailableDataTester(m_databaseService, m_configurations, m_reportType);
-                if (m_reportType == AnalysisType.Measurement)
+                if (m_reportType == AnalysisType.Instantaneous)
                 {
                     period = tester.LongestMeasurementPeriod;
                 }

@@ -43,7 +43,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.CommonSelections
             {
                 return false;
             }
-            if (_reportType == AnalysisType.Measurement)
+            if (_reportType == AnalysisType.Instantaneous)
             {
                 return IsMeasurementDataAvailable(period);
             }
