@@ -642,7 +642,7 @@ namespace Jalvirio.Fdm.Common.ArchivService
                        {
                            Name = name + " " + internalNameExtension,
                            PlantNodeName = name,
-                           DeviceType = DeviceType.AWR2000W,
+                           DeviceType = DeviceType.Imported,
                            Subtype = 0,
                            DataIntegrity = DataIntegrityType.Infrastructure,
                            SerialNumber = string.Empty,
@@ -1036,7 +1036,7 @@ namespace Jalvirio.Fdm.Common.ArchivService
             else
             {
                 //precision = 0 => show all precision up to 32bit
-                channel = new AnalogChannel(channelNumber, channelName, unit, defaultPrecision, AnalogChannelValueType.Default, false, DataIntegrityType.Infrastructure, string.Empty);
+                channel = new AnalogChannel(channelNumber, channelName, unit, defaultPrecision, AnalogChannelValueType.Instantaneous, false, DataIntegrityType.Infrastructure, string.Empty);
             }
 
             return channel;

@@ -292,7 +292,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities
         /// <c>true</c> if this instance represents an instantaneous value; otherwise, <c>false</c>.
         /// </returns>
         public Boolean IsInstantaneous =>
-            (this.AnalogValueType == AnalogChannelValueType.ANA_INST) ||
+            (this.AnalogValueType == AnalogChannelValueType.Instantaneous) ||
             (this.AnalogValueType == AnalogChannelValueType.LOGARITHMIC_INSTANTANEUS) ||
             (this.AnalogValueType == AnalogChannelValueType.INST_VALUE) ||
             (this.AnalogValueType == AnalogChannelValueType.ANA_HART1);
@@ -303,7 +303,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities
         /// <value><c>true</c> if this instance represents a minimum value; otherwise, <c>false</c>.</value>
         /// <returns><c>true</c> if this instance represents a minimum value; otherwise, <c>false</c>.</returns>
         public Boolean IsMin =>
-            (this.AnalogValueType == AnalogChannelValueType.ANA_MIN) ||
+            (this.AnalogValueType == AnalogChannelValueType.Min) ||
             (this.AnalogValueType == AnalogChannelValueType.LOGARITHMIC_MINIMUM) ||
             (this.AnalogValueType == AnalogChannelValueType.MIN_AVG_MAX_MIN) ||
             (this.AnalogValueType == AnalogChannelValueType.MIN_AVG_MAX_AVG);
@@ -314,7 +314,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities
         /// <value><c>true</c> if this instance represents a maximum value; otherwise, <c>false</c>.</value>
         /// <returns><c>true</c> if this instance represents a maximum value; otherwise, <c>false</c>.</returns>
         public Boolean IsMax =>
-            (this.AnalogValueType == AnalogChannelValueType.ANA_MAX) ||
+            (this.AnalogValueType == AnalogChannelValueType.Max) ||
             (this.AnalogValueType == AnalogChannelValueType.OPERATING_VALUE) ||
             (this.AnalogValueType == AnalogChannelValueType.MAX_AVG_MAX_MAX) ||
             (this.AnalogValueType == AnalogChannelValueType.MAX_AVG_MAX_AVG);
@@ -324,7 +324,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities
         /// </summary>
         /// <value><c>true</c> if this instance represents a average value; otherwise, <c>false</c>.</value>
         /// <returns><c>true</c> if this instance represents a average value; otherwise, <c>false</c>.</returns>
-        public Boolean IsAverage => (this.AnalogValueType == AnalogChannelValueType.ANA_AVERAGE) ||
+        public Boolean IsAverage => (this.AnalogValueType == AnalogChannelValueType.Average) ||
                                     (this.AnalogValueType == AnalogChannelValueType.AVG_AVG);
         
         /// <summary>
@@ -333,7 +333,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities
         /// <value><c>true</c> if this instance represents a counter value; otherwise, <c>false</c>.</value>
         /// <returns><c>true</c> if this instance represents a counter value; otherwise, <c>false</c>.</returns>
         public Boolean IsCounter =>
-            (this.AnalogValueType == AnalogChannelValueType.ANA_COUNTER) ||
+            (this.AnalogValueType == AnalogChannelValueType.Counter) ||
             (this.AnalogValueType == AnalogChannelValueType.COUNTER_FORWARD) ||
             (this.AnalogValueType == AnalogChannelValueType.COUNTER_REVERSE) ||
             (this.AnalogValueType == AnalogChannelValueType.COUNTER_NET);
@@ -531,33 +531,33 @@ namespace Jalvirio.Fdm.Common.BusinessEntities
         private static bool IsMergeable(AnalogChannelValueType sourceType, AnalogChannelValueType destinationType)
         {
             IList<AnalogChannelValueType> standardTypes = new List<AnalogChannelValueType>
-                                                              {AnalogChannelValueType.ANA_INST,
-                                                                  AnalogChannelValueType.ANA_MIN,
-                                                                  AnalogChannelValueType.ANA_MAX,
-                                                                  AnalogChannelValueType.ANA_AVERAGE,
+                                                              {AnalogChannelValueType.Instantaneous,
+                                                                  AnalogChannelValueType.Min,
+                                                                  AnalogChannelValueType.Max,
+                                                                  AnalogChannelValueType.Average,
                                                                   AnalogChannelValueType.LOGARITHMIC_INSTANTANEUS,
                                                                   AnalogChannelValueType.INST_VALUE,
                                                                   AnalogChannelValueType.OPERATING_VALUE,
                                                                   AnalogChannelValueType.LOGARITHMIC_MINIMUM,
                                                                   AnalogChannelValueType.AVG_AVG};
             IList<AnalogChannelValueType> counterTypes = new List<AnalogChannelValueType>
-                                                             {AnalogChannelValueType.ANA_COUNTER,
+                                                             {AnalogChannelValueType.Counter,
                                                                  AnalogChannelValueType.COUNTER_FORWARD,
                                                                  AnalogChannelValueType.COUNTER_REVERSE,
                                                                  AnalogChannelValueType.COUNTER_NET};
             switch (sourceType)
             {
-                case AnalogChannelValueType.ANA_INST:
-                case AnalogChannelValueType.ANA_MIN:
-                case AnalogChannelValueType.ANA_MAX:
-                case AnalogChannelValueType.ANA_AVERAGE:
+                case AnalogChannelValueType.Instantaneous:
+                case AnalogChannelValueType.Min:
+                case AnalogChannelValueType.Max:
+                case AnalogChannelValueType.Average:
                 case AnalogChannelValueType.LOGARITHMIC_INSTANTANEUS:
                 case AnalogChannelValueType.INST_VALUE:
                 case AnalogChannelValueType.OPERATING_VALUE:
                 case AnalogChannelValueType.LOGARITHMIC_MINIMUM:
                 case AnalogChannelValueType.AVG_AVG:
                     return standardTypes.Contains(destinationType);
-                case AnalogChannelValueType.ANA_COUNTER:
+                case AnalogChannelValueType.Counter:
                 case AnalogChannelValueType.COUNTER_FORWARD:
                 case AnalogChannelValueType.COUNTER_REVERSE:
                 case AnalogChannelValueType.COUNTER_NET:
