@@ -342,6 +342,13 @@ $$ LANGUAGE sql;
 CREATE FUNCTION getChannelDataRange("configurationId" bigint, INOUT "earliestTimestamp" timestamp, INOUT "latestTimestamp" timestamp) AS $$
   SELECT coalesce(r.earliest, $2), coalesce(r.latest, $3) FROM fdmValueRange($1) r;
 $$ LANGUAGE sql;
+-- whether a channel has stored values (IsDataAvailable of a channel)
+CREATE FUNCTION checkAnalogChannelData("databaseIdRef" bigint) RETURNS boolean AS $$
+  SELECT EXISTS (SELECT 1 FROM "AnalogValue" v WHERE v."analogChannelRef" = $1);
+$$ LANGUAGE sql;
+CREATE FUNCTION checkDigitalChannelData("databaseIdRef" bigint) RETURNS boolean AS $$
+  SELECT EXISTS (SELECT 1 FROM "DigitalValue" v WHERE v."digitalChannelRef" = $1);
+$$ LANGUAGE sql;
 CREATE FUNCTION getconfigurationdatarange("configurationId" bigint, INOUT "earliestTimestamp" timestamp, INOUT "latestTimestamp" timestamp) AS $$
   SELECT coalesce(r.earliest, $2), coalesce(r.latest, $3) FROM fdmValueRange($1) r;
 $$ LANGUAGE sql;
