@@ -167,7 +167,7 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
                 if (_wizardState.FileType == FileFormatType.Binary)
                 {
                     _wizardState.FileMaxSize = (MaxFileSizeTypes)m_MaxFileSize.SelectedItem.DataValue;
-                    _wizardState.FileExportMode = FileExportMode.SingleFile;
+                    _wizardState.FileExportMode = FileExportMode.CreateNew;
                     _wizardState.DeleteDataAfterExport = m_DeleteFiles.Checked;
                     _wizardState.IsExportRepeated = m_Repeat.Checked;
 

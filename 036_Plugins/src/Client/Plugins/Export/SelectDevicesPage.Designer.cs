@@ -7,6 +7,7 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
    using System.Windows.Forms;
 
    using Jalvirio.Fdm.Common.BusinessEntities.Templates;
+   using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
    using Jalvirio.Fdm.Common.Interfaces.Enums;
    using Jalvirio.Fdm.Common.Interfaces.Wizard;
    using Jalvirio.Fdm.Common.SharedUserInterfaces.CommonSelections;
@@ -187,15 +188,16 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
 
             this._wizardState.SelectedConfigurations.Clear();
             foreach (SelectedNodeBinding selectedNodeBinding in this.m_PlantViewSelector.SelectedNodes)
+            foreach (IConfiguration configuration in selectedNodeBinding.Device.Configurations)
             {
-               ConfigurationSelection configurationSelection = configurationSelections.Find(s => s.Configuration.DatabaseId == selectedNodeBinding.Configuration.DatabaseId);
+               ConfigurationSelection configurationSelection = configurationSelections.Find(s => s.Configuration.DatabaseId == configuration.DatabaseId);
                if (configurationSelection == null)
                {
                   // Add a new selection with no child.
                   configurationSelection = new ConfigurationSelection(
                      selectedNodeBinding.Name,
                      selectedNodeBinding.DeviceType,
-                     selectedNodeBinding.Configuration,
+                     configuration,
                      selectedNodeBinding.Device,
                      AnalysisType.TimeHistory,
                      this._wizardState.DatabaseService);

@@ -510,7 +510,7 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
         /// </summary>
         private IVisualizationTemplate GetVisualizationTemplate()
         {
-            if (_wizardState.TemplateAction == TemplateAction.Use)
+            if (_wizardState.TemplateAction == TemplateAction.None)
             {
                 return CreateNewVisualizationTemplate();
             }
