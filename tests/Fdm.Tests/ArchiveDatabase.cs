@@ -1,6 +1,5 @@
 using System;
 using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
-using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Jalvirio.Fdm.Database.PostgreSqlAdapter;
 using Npgsql;
 
@@ -21,7 +20,6 @@ namespace Fdm.Tests.ArchivServiceTests
             _setting.ConnectionString = new NpgsqlConnectionStringBuilder(_setting.ConnectionString) { Database = _name, Pooling = false }.ConnectionString;
             var adapter = new PostgreDatabaseAdapter(_setting);
             adapter.UpdateDatabaseSchema(false);
-            Scalar("INSERT INTO \"TemplateNodes\" (\"name\", \"nodeType\") VALUES ('All', " + (int)TemplateNodeType.ALL + ");"); // the template tree's root, as the program's database set-up writes it
             Service = new InterfaceFake<IDatabaseService>()
                 .Returns("get_IsDatabaseLayerAvailable", true)
                 .Returns("get_StructuralDatabaseLayer", adapter.StructuralDatabaseLayer)
