@@ -380,7 +380,7 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
 					//Measurement and Report Data
 					if (isValuesSelected)
 					{
-						if (SelectedReportType == AnalysisType.Unassigned)
+						if (SelectedReportType == AnalysisType.Instantaneous)
 						{
 							//Measurement
 							bool isMeasurementDataAvailable = IsMeasurementDataAvailable(period);

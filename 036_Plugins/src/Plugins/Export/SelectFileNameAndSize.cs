@@ -89,8 +89,8 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
                         case FileFormatType.Excel2003:
                             PopulateSourcePath(_wizardState.OptionService.ExportExcelFileHistory);
                             break;
-                        case FileFormatType.GenericCsv:
-                        case FileFormatType.SurferCsv:
+                        case FileFormatType.CSV:
+                        case FileFormatType.CSVEnergyMonitoring:
                             PopulateSourcePath(_wizardState.OptionService.ExportCsvFileHistory);
                             break;
                         case FileFormatType.VibrometerMat:
@@ -240,9 +240,9 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
                 case FileFormatType.Excel2003:
                     m_SaveFileDialog.Filter = GetFileFilter(Export.Str_ExcelFiles, FileFormatType.Excel2003);
                     break;
-                case FileFormatType.GenericCsv:
-                case FileFormatType.SurferCsv:
-                    m_SaveFileDialog.Filter = GetFileFilter(Export.Str_CSVFiles, FileFormatType.GenericCsv);
+                case FileFormatType.CSV:
+                case FileFormatType.CSVEnergyMonitoring:
+                    m_SaveFileDialog.Filter = GetFileFilter(Export.Str_CSVFiles, FileFormatType.CSV);
                     break;
                 case FileFormatType.VibrometerMat:
                     break;
@@ -339,13 +339,13 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
             switch (_wizardState.FileType)
             {
                 case FileFormatType.Excel2003:
-                case FileFormatType.GenericCsv:
+                case FileFormatType.CSV:
                     m_data.Items.Add(ExportValues, Export.Str_Values);
                     m_data.Items.Add(ExportEvents, Export.Str_Events);
                     m_data.Items.Add(ExportValuesAndEvents, Export.Str_ValuesAndEvents);
                     m_data.SelectedIndex = 2;
                     break;
-                case FileFormatType.SurferCsv:
+                case FileFormatType.CSVEnergyMonitoring:
                     m_data.Items.Add(ExportValues, Export.Str_Values);
                     m_data.SelectedIndex = 0;
                     break;
@@ -413,7 +413,7 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
             }
 
             // Automatic Settings Checkbox Initialization
-            if (_wizardState.FileType == FileFormatType.Excel2003 || _wizardState.FileType == FileFormatType.GenericCsv || _wizardState.FileType == FileFormatType.SurferCsv)
+            if (_wizardState.FileType == FileFormatType.Excel2003 || _wizardState.FileType == FileFormatType.CSV || _wizardState.FileType == FileFormatType.CSVEnergyMonitoring)
             {
                 if (_wizardState.TemplateAction == TemplateAction.None)
                 {
