@@ -53,7 +53,8 @@ namespace Fdm.Tests.Export
       var settings = new Jalvirio.Fdm.Common.ArchivService.Settings.SettingsArchiveService(_database.Service, options, templates, _topology, auditTrail, accessControl);
       // The wizard's own option service only records the file history, which stays out of the machine's settings file.
       var history = new InterfaceFake<Jalvirio.Fdm.Common.Interfaces.OptionService.IOptionService>()
-        .Returns("get_ExportBinaryFileHistory", new System.Collections.Specialized.StringCollection()).Object;
+        .Returns("get_ExportBinaryFileHistory", new System.Collections.Specialized.StringCollection())
+        .Returns("get_ExportCsvFileHistory", new System.Collections.Specialized.StringCollection()).Object;
       _state = new ExportWizardState(_topology, null, _database.Service, history, _archive, templates, auditTrail, accessControl, settings);
     }
 
@@ -118,13 +119,22 @@ namespace Fdm.Tests.Export
       ((Button)selector.GetType().GetField("m_AddButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(selector)).PerformClick();
     }
 
+    /// <summary>Shows the file name page for the state's format with the file name typed in.</summary>
+    private SelectFileNameAndSizePage ActivateFilePage(Form form, string fileName)
+    {
+      var filePage = new SelectFileNameAndSizePage(_state);
+      form.Controls.Add(filePage);
+      filePage.Activate(null, true);
+      ((Control)typeof(SelectFileNameAndSizePage).GetField("m_FileName", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(filePage)).Text = Path.Combine(_folder, fileName);
+      return filePage;
+    }
+
     /// <summary>Runs the exporting page's activity (data or settings) and returns its result.</summary>
     private ActivityResultInfo Export(FileFormatType format, string fileName)
     {
       _state.FileType = format;
       _state.FilePath = _folder;
       _state.FileName = fileName;
-      _state.IsValuesExported = true;
       IActivity activity;
       if (format == FileFormatType.Settings)
       {
@@ -189,6 +199,14 @@ namespace Fdm.Tests.Export
         timePage.Activate(new List<IDefaultButton>(), true);
         Assert.True(timePage.IsValid);
         Assert.Equal(Start, _state.TimeSlots.Single().StartTime);
+
+        // The file page offers values, events or both for CSV; it finds values in the period.
+        _state.FileType = FileFormatType.CSV;
+        var filePage = ActivateFilePage(form, "boiler.csv");
+        Control data = (Control)typeof(SelectFileNameAndSizePage).GetField("m_data", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(filePage);
+        data.GetType().GetProperty("SelectedIndex").SetValue(data, 0);
+        Assert.True(filePage.IsValid);
+        Assert.True(_state.IsValuesExported);
       }
 
       Assert.Equal(ActivityResultState.Success, Export(FileFormatType.CSV, "boiler.csv").ResultState);
@@ -226,12 +244,7 @@ namespace Fdm.Tests.Export
         Assert.True(timePage.IsValid);
 
         _state.FileType = FileFormatType.Binary;
-        var filePage = new SelectFileNameAndSizePage(_state);
-        form.Controls.Add(filePage);
-        filePage.Activate(null, true);
-        var fileName = (Control)typeof(SelectFileNameAndSizePage).GetField("m_FileName", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(filePage);
-        fileName.Text = Path.Combine(_folder, "boiler.fdm");
-        Assert.True(filePage.IsValid);
+        Assert.True(ActivateFilePage(form, "boiler.fdm").IsValid);
         Assert.Equal(FileExportMode.CreateNew, _state.FileExportMode);
       }
 
