@@ -35,6 +35,8 @@ namespace Fdm.Tests.Export
     public ExportWizardDatabaseTests()
     {
       Directory.CreateDirectory(_folder);
+      // The archive service posts its events to the context it is created on: the thread pool's, not a form's.
+      SynchronizationContext.SetSynchronizationContext(null);
       var accessControl = new AccessControlService(_database.Service);
       var auditTrail = new Jalvirio.Fdm.Common.AuditTrailService.AuditTrailService(_database.Service, accessControl);
       var options = new Jalvirio.Fdm.Common.OptionService.OptionService();
@@ -74,15 +76,9 @@ namespace Fdm.Tests.Export
       _archive.ActionComplete -= complete;
     }
 
-    /// <summary>Waits for the job, handing on the events it posts to the forms' synchronization context.</summary>
     private static void Wait(WaitHandle done, string job)
     {
-      DateTime end = DateTime.Now.AddMinutes(1);
-      while (!done.WaitOne(50))
-      {
-        Application.DoEvents();
-        Assert.True(DateTime.Now < end, job + " did not end");
-      }
+      Assert.True(done.WaitOne(60000), job + " did not end");
     }
 
     private static IEnumerable<Control> AllControls(Control control)
@@ -254,6 +250,7 @@ namespace Fdm.Tests.Export
         var accessControl = new LicensedAccessControl(target.Service);
         var auditTrail = new Jalvirio.Fdm.Common.AuditTrailService.AuditTrailService(target.Service, accessControl);
         var topology = new Jalvirio.Fdm.Common.TopologyService.TopologyService(target.Service, auditTrail, accessControl);
+        SynchronizationContext.SetSynchronizationContext(null);
         var archive = new Jalvirio.Fdm.Common.ArchivService.ArchivService(new Jalvirio.Fdm.Common.OptionService.OptionService(), target.Service, topology, auditTrail, accessControl);
         var done = new ManualResetEvent(false);
         ArchivingCompleteEventArgs imported = null;
