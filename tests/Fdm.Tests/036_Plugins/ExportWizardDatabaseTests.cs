@@ -7,7 +7,6 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Infragistics.Win.UltraWinTree;
-using Jalvirio.Fdm.Common.AccessControlService;
 using Jalvirio.Fdm.Common.Interfaces;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
@@ -37,7 +36,8 @@ namespace Fdm.Tests.Export
       Directory.CreateDirectory(_folder);
       // The archive service posts its events to the context it is created on: the thread pool's, not a form's.
       SynchronizationContext.SetSynchronizationContext(null);
-      var accessControl = new AccessControlService(_database.Service);
+      // Behind the licence check: without a licence the device selector refuses every device (no access).
+      var accessControl = new LicensedAccessControl(_database.Service, Jalvirio.Fdm.Common.Interfaces.AccessControlService.LicenseType.FamilyPack);
       var auditTrail = new Jalvirio.Fdm.Common.AuditTrailService.AuditTrailService(_database.Service, accessControl);
       var options = new Jalvirio.Fdm.Common.OptionService.OptionService();
       _topology = new Jalvirio.Fdm.Common.TopologyService.TopologyService(_database.Service, auditTrail, accessControl);
@@ -84,17 +84,6 @@ namespace Fdm.Tests.Export
     private static IEnumerable<Control> AllControls(Control control)
     {
       return new[] { control }.Concat(control.Controls.OfType<Control>().SelectMany(AllControls));
-    }
-
-    /// <summary>The access-control service with a licence granted by the test (the licence check itself stays as written).</summary>
-    private sealed class LicensedAccessControl : AccessControlService
-    {
-      public LicensedAccessControl(Jalvirio.Fdm.Common.Interfaces.DatabaseService.IDatabaseService database) : base(database) { }
-
-      public override Jalvirio.Fdm.Common.Interfaces.AccessControlService.ILicensing Licensing
-      {
-        get { return new InterfaceFake<Jalvirio.Fdm.Common.Interfaces.AccessControlService.ILicensing>().Returns("get_CurrentLicense", Jalvirio.Fdm.Common.Interfaces.AccessControlService.LicenseType.FamilyPack).Object; }
-      }
     }
 
     private static IEnumerable<UltraTreeNode> AllNodes(IEnumerable<UltraTreeNode> nodes)
@@ -247,7 +236,7 @@ namespace Fdm.Tests.Export
       Assert.Equal(ActivityResultState.Success, Export(FileFormatType.Binary, "boiler.fdm").ResultState);
       using (var target = new ArchiveDatabase())
       {
-        var accessControl = new LicensedAccessControl(target.Service);
+        var accessControl = new LicensedAccessControl(target.Service, Jalvirio.Fdm.Common.Interfaces.AccessControlService.LicenseType.FamilyPack);
         var auditTrail = new Jalvirio.Fdm.Common.AuditTrailService.AuditTrailService(target.Service, accessControl);
         var topology = new Jalvirio.Fdm.Common.TopologyService.TopologyService(target.Service, auditTrail, accessControl);
         SynchronizationContext.SetSynchronizationContext(null);
