@@ -21,22 +21,75 @@ namespace Infragistics.Win.UltraWinExplorerBar
 
     public class ItemAppearances
     {
-        public Appearance Appearance { get; set; } = new Appearance();
+        private readonly Action m_changed;
+        private Appearance m_appearance;
+
+        public ItemAppearances() : this(null) { }
+
+        /// <summary>An item's appearances: <paramref name="changed"/> runs when its appearance's alpha level changes.</summary>
+        internal ItemAppearances(Action changed)
+        {
+            m_changed = changed;
+            Appearance = new Appearance();
+        }
+
+        public Appearance Appearance
+        {
+            get { return m_appearance; }
+            set
+            {
+                if (m_appearance != null)
+                    m_appearance.AlphaLevelChanged -= OnAlphaLevelChanged;
+                m_appearance = value ?? new Appearance();
+                m_appearance.AlphaLevelChanged += OnAlphaLevelChanged;
+                m_changed?.Invoke();
+            }
+        }
+
         public Appearance HotTrackAppearance { get; set; } = new Appearance();
         public Appearance CheckedAppearance { get; set; } = new Appearance();
         public Appearance ActiveAppearance { get; set; } = new Appearance();
+
+        private void OnAlphaLevelChanged(object sender, EventArgs e)
+        {
+            m_changed?.Invoke();
+        }
     }
 
     public class ItemSettings
     {
+        private readonly Action m_changed;
+        private DefaultableBoolean m_enabled;
+
+        public ItemSettings() : this(null) { }
+
+        /// <summary>An item's settings: <paramref name="changed"/> runs when what its button shows changes.</summary>
+        internal ItemSettings(Action changed)
+        {
+            m_changed = changed;
+            AppearancesSmall = new ItemAppearances(changed);
+            AppearancesLarge = new ItemAppearances(changed);
+        }
+
         public ItemStyle Style { get; set; }
         public DefaultableBoolean AllowEdit { get; set; }
         public ItemDragStyle AllowDragCopy { get; set; }
         public ItemDragStyle AllowDragMove { get; set; }
-        public DefaultableBoolean Enabled { get; set; }
         public DefaultableBoolean ShowToolTips { get; set; }
-        public ItemAppearances AppearancesSmall { get; } = new ItemAppearances();
-        public ItemAppearances AppearancesLarge { get; } = new ItemAppearances();
+        public ItemAppearances AppearancesSmall { get; private set; }
+        public ItemAppearances AppearancesLarge { get; private set; }
+
+        public DefaultableBoolean Enabled
+        {
+            get { return m_enabled; }
+            set
+            {
+                if (m_enabled == value)
+                    return;
+                m_enabled = value;
+                m_changed?.Invoke();
+            }
+        }
         public Appearance HotTrackAppearance { get; set; } = new Appearance();
     }
 
@@ -60,13 +113,17 @@ namespace Infragistics.Win.UltraWinExplorerBar
         private bool m_visible = true;
         private bool m_checked;
 
-        public UltraExplorerBarItem() { }
-        public UltraExplorerBarItem(string key) { Key = key; }
+        public UltraExplorerBarItem()
+        {
+            Settings = new ItemSettings(() => ExplorerBar?.Rebuild());
+        }
+
+        public UltraExplorerBarItem(string key) : this() { Key = key; }
 
         public string Key { get; set; }
         public object Tag { get; set; }
         public string ToolTipText { get; set; }
-        public ItemSettings Settings { get; } = new ItemSettings();
+        public ItemSettings Settings { get; private set; }
         public UltraExplorerBarGroup Group { get; internal set; }
         public UltraExplorerBar ExplorerBar { get { return Group == null ? null : Group.ExplorerBar; } }
         public int Index { get { return Group == null ? -1 : Group.Items.IndexOf(this); } }
@@ -104,9 +161,11 @@ namespace Infragistics.Win.UltraWinExplorerBar
             Group?.Items.Remove(this);
         }
 
+        /// <summary>Whether the item takes clicks: not where it is disabled, nor where it is drawn faded (021's task-pane
+        /// commands fade a disabled command's item); a WinForms button can't be drawn half transparent, so both are greyed.</summary>
         internal bool IsEnabled
         {
-            get { return Settings.Enabled != DefaultableBoolean.False; }
+            get { return Settings.Enabled != DefaultableBoolean.False && Settings.AppearancesSmall.Appearance.AlphaLevel == 0; }
         }
     }
 
