@@ -465,6 +465,14 @@ CREATE FUNCTION selectMinMaxCountDigitalChannelReportByAnalysisType("configurati
   "stopTime" timestamp, "analysisType" integer, OUT "minTimestamp" timestamp, OUT "maxTimestamp" timestamp, OUT "totalSum" bigint) AS $$
   SELECT * FROM fdmMinMaxCount(3, $2, $1, $3, $4, $5);
 $$ LANGUAGE sql;
+CREATE FUNCTION selectMinMaxAnalogChannelReportByAnalysisType("configurationRef" bigint, "analogChannelRef" bigint, "startTime" timestamp,
+  "stopTime" timestamp, "analysisType" integer, OUT "minTimestamp" timestamp, OUT "maxTimestamp" timestamp) AS $$
+  SELECT m."minTimestamp", m."maxTimestamp" FROM fdmMinMaxCount(2, $2, $1, $3, $4, $5) m;
+$$ LANGUAGE sql;
+CREATE FUNCTION selectMinMaxDigitalChannelReportByAnalysisType("configurationRef" bigint, "digitalChannelRef" bigint, "startTime" timestamp,
+  "stopTime" timestamp, "analysisType" integer, OUT "minTimestamp" timestamp, OUT "maxTimestamp" timestamp) AS $$
+  SELECT m."minTimestamp", m."maxTimestamp" FROM fdmMinMaxCount(3, $2, $1, $3, $4, $5) m;
+$$ LANGUAGE sql;
 
 -- devices and configurations: update, delete, merge
 CREATE FUNCTION updateDevice("idParam" bigint, "nameParam" varchar, "versionNumberParam" varchar, "onlineSettingParam" varchar,
