@@ -153,7 +153,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
 
             foreach (UltraGridRow row in m_measurmentGrid.Selected.Rows)
             {
-                if (_visuWizardState.SelectedReportType == AnalysisType.None)
+                if (_visuWizardState.SelectedReportType == AnalysisType.Instantaneous)
                 {
                     DateTime timestamp =
                         _dataManager2.TimestampOfRowIndex(row.Index);
