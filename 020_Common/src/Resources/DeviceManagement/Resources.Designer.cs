@@ -113,6 +113,72 @@ namespace Jalvirio.Fdm.Common.Resources.DeviceManagement {
             }
         }
         
+        public static string Str_DeviceEventTypeName_Alarm {
+            get {
+                return ResourceManager.GetString("Str_DeviceEventTypeName_Alarm", resourceCulture);
+            }
+        }
+        
+        public static string Str_DeviceEventTypeName_Failure {
+            get {
+                return ResourceManager.GetString("Str_DeviceEventTypeName_Failure", resourceCulture);
+            }
+        }
+        
+        public static string Str_DeviceEventTypeName_MaintenanceRequest {
+            get {
+                return ResourceManager.GetString("Str_DeviceEventTypeName_MaintenanceRequest", resourceCulture);
+            }
+        }
+        
+        public static string Str_DeviceEventTypeName_OperationStatusChange {
+            get {
+                return ResourceManager.GetString("Str_DeviceEventTypeName_OperationStatusChange", resourceCulture);
+            }
+        }
+        
+        public static string Str_DeviceEventTypeName_ParameterChange {
+            get {
+                return ResourceManager.GetString("Str_DeviceEventTypeName_ParameterChange", resourceCulture);
+            }
+        }
+        
+        public static string Str_DeviceEventTypeName_ApplicationSettingsChange {
+            get {
+                return ResourceManager.GetString("Str_DeviceEventTypeName_ApplicationSettingsChange", resourceCulture);
+            }
+        }
+        
+        public static string Str_DeviceEventTypeName_ApplicationException {
+            get {
+                return ResourceManager.GetString("Str_DeviceEventTypeName_ApplicationException", resourceCulture);
+            }
+        }
+        
+        public static string Str_DeviceEventTypeName_ono_RPT {
+            get {
+                return ResourceManager.GetString("Str_DeviceEventTypeName_ono_RPT", resourceCulture);
+            }
+        }
+        
+        public static string Str_DeviceEventTypeName_Warning {
+            get {
+                return ResourceManager.GetString("Str_DeviceEventTypeName_Warning", resourceCulture);
+            }
+        }
+        
+        public static string Str_DeviceEventTypeName_ono_AMX3_weighing_process {
+            get {
+                return ResourceManager.GetString("Str_DeviceEventTypeName_ono_AMX3_weighing_process", resourceCulture);
+            }
+        }
+        
+        public static string Str_DeviceEventTypeName_Communication {
+            get {
+                return ResourceManager.GetString("Str_DeviceEventTypeName_Communication", resourceCulture);
+            }
+        }
+        
         public static string Str_DeviceEventTypeName_OffLimit {
             get {
                 return ResourceManager.GetString("Str_DeviceEventTypeName_OffLimit", resourceCulture);

@@ -188,6 +188,29 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Helper
         case DeviceEventCategoryType.ProgramStop:
         case DeviceEventCategoryType.SubProgramStop:
           return DeviceManagementResources.Str_DeviceEventTypeName_ProgramLogbook;
+        // the categories the visualization's event filter lists
+        case DeviceEventCategoryType.Alarm:
+          return DeviceManagementResources.Str_DeviceEventTypeName_Alarm;
+        case DeviceEventCategoryType.Failure:
+          return DeviceManagementResources.Str_DeviceEventTypeName_Failure;
+        case DeviceEventCategoryType.MaintenanceRequest:
+          return DeviceManagementResources.Str_DeviceEventTypeName_MaintenanceRequest;
+        case DeviceEventCategoryType.OperationStatusChange:
+          return DeviceManagementResources.Str_DeviceEventTypeName_OperationStatusChange;
+        case DeviceEventCategoryType.ParameterChange:
+          return DeviceManagementResources.Str_DeviceEventTypeName_ParameterChange;
+        case DeviceEventCategoryType.ApplicationSettingsChange:
+          return DeviceManagementResources.Str_DeviceEventTypeName_ApplicationSettingsChange;
+        case DeviceEventCategoryType.ApplicationException:
+          return DeviceManagementResources.Str_DeviceEventTypeName_ApplicationException;
+        case DeviceEventCategoryType.ono_RPT:
+          return DeviceManagementResources.Str_DeviceEventTypeName_ono_RPT;
+        case DeviceEventCategoryType.Warning:
+          return DeviceManagementResources.Str_DeviceEventTypeName_Warning;
+        case DeviceEventCategoryType.ono_AMX3_weighing_process:
+          return DeviceManagementResources.Str_DeviceEventTypeName_ono_AMX3_weighing_process;
+        case DeviceEventCategoryType.Communication:
+          return DeviceManagementResources.Str_DeviceEventTypeName_Communication;
         default:
           return string.Empty;
       }
