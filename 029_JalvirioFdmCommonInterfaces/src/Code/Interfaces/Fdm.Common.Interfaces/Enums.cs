@@ -710,7 +710,7 @@ namespace Jalvirio.Fdm.Common.Interfaces.Enums
 		/// The digital channel value is a report and not a measurement.
 		/// </summary>
 		DigitalReports = 4,
-		Analog = 5,
+		Analog = AnalogMeasurements,
 		AnalogChannel = 6,
 		AnalogLinear = 7,
 		Average = 8,
@@ -718,7 +718,7 @@ namespace Jalvirio.Fdm.Common.Interfaces.Enums
 		BitValue = 10,
 		BooleanNumericDataType = 11,
 		Counter = 12,
-		Digital = 13,
+		Digital = DigitalMeasurements,
 		DigitalChannel = 14,
 		DigitalMeasurementChannel = 15,
 		DigitalStepLinear = 16,
@@ -2423,7 +2423,7 @@ namespace Jalvirio.Fdm.Common.Interfaces.Enums
 		Preparation = 75,
 		RefAdj = 76,
 		UnderflowSetValue = 77,
-		Unknown = 78,
+		Unknown = Ok,
 		UnknownStateValue = 79,
 		Valid = 80,
 		WrnDefectWhileAnalogMathCalculating = 81
