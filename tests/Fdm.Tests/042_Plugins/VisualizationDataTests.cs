@@ -19,6 +19,10 @@ using Jalvirio.Fdm.Database.PostgreSqlAdapter;
 using Jalvirio.Fdm.Plugin.Visualization;
 using Jalvirio.Fdm.Plugin.Visualization.Wizard;
 using Npgsql;
+using System.Windows.Forms;
+using Dundas.Charting.WinControl;
+using Infragistics.Win.UltraWinGrid;
+using Jalvirio.Fdm.Common.BusinessEntities.Helper;
 using Xunit;
 
 namespace Fdm.Tests.VisualizationTests
@@ -51,18 +55,12 @@ namespace Fdm.Tests.VisualizationTests
           OrderCode = string.Empty, OrderIdent = string.Empty, ProgramInformation = string.Empty, EnpVersion = string.Empty
         };
         var configInfo = new ConfigurationInfo { Tag = "cfg", PlantNodeName = "cfg", ConfigNumber = 1 };
-        configInfo.AddChannels(new IChannel[] { new AnalogChannel { ChannelNumber = 1, Tag = "T1", MeasurementUnit = "C", IntegrationDimension = string.Empty, Precision = 1 } });
+        configInfo.AddChannels(new IChannel[] { new AnalogChannel { ChannelNumber = 1, Tag = "T1", MeasurementUnit = "C", IntegrationDimension = string.Empty, Precision = 1, AnalogValueType = AnalogChannelValueType.Instantaneous } });
         var created = Service.StructuralDatabaseLayer.CreateIfNewDevice(new AccessControlService(Service), deviceInfo, configInfo);
         Service.MeasurementDatabaseLayer.StoreIfNewAnalogMeasurements(
           Enumerable.Range(0, 10).Select(i => (IAnalogMeasurement)new AnalogMeasurement { Timestamp = Start.AddMinutes(i), Value = i * 1.5f }).ToList(),
           (IAnalogChannel)created.Device.Configurations[0].Channels[0]);
         Device = Service.StructuralDatabaseLayer.GetDevice(created.Device.DatabaseId).Result;
-        using (var connection = new NpgsqlConnection(_connectionString))
-        {
-          connection.Open();
-          // the template tree's root, as the program's database set-up writes it
-          new NpgsqlCommand("INSERT INTO \"TemplateNodes\" (\"name\", \"nodeType\") VALUES ('All', " + (int)TemplateNodeType.ALL + ");", connection).ExecuteNonQuery();
-        }
       }
 
       /// <summary>Saves a measured-values template of the recorder's channel as the template tree's first node.</summary>
@@ -92,15 +90,18 @@ namespace Fdm.Tests.VisualizationTests
       }
     }
 
-    // The measured values of the chosen channel over the chosen time slot are loaded from the database into the
-    // measurement table the chart and the value table show.
+    // A new visualization of a recorder's channel: the values of the chosen time slot are loaded from the database,
+    // and the show page draws them in the chart and lists them in the value table.
     [Fact]
-    public void LoadingTheChosenChannelOfARecorderBringsItsValuesOfTheTimeSlot()
+    public void ANewVisualizationShowsTheValuesOfTheChosenTimeSlotInTheChartAndTheTable()
     {
       using (var database = new RecorderDatabase())
+      using (var form = new Form())
       {
         var services = VisualizationPluginTests.Services(VisualizationPluginTests.AccessControl(LicenseType.Professional, permission => true), database.Service);
-        var state = new VisuWizardState(services, null);
+        var wizard = new VisuWizardEngine(services, null);
+        wizard.Initialize(null);
+        var state = wizard.VisuWizardState;
         var configuration = database.Device.Configurations[0];
         // as the device page creates it and the channel page marks it: measured values, no report
         var selection = new ConfigurationSelection("Recorder 1", "Recorder", configuration, database.Device, AnalysisType.None, database.Service) { IsReport = false };
@@ -108,19 +109,30 @@ namespace Fdm.Tests.VisualizationTests
         state.SelectedConfigurations.Add(selection);
         state.TimeSlots.Add(new Period(Start.AddMinutes(2), Start.AddMinutes(6)));
         state.SelectedReportType = AnalysisType.Instantaneous;
+        wizard.NextPage();
+        wizard.NextPage();
         state.InitializeDataManager();
         Assert.True(state.IsLoadingNecessary);
+        Assert.IsType<LoadingDataPage>(wizard.NextPage());
 
         var activity = new LoadingDataActivity(state);
         ActivityResultInfo result = null;
         var done = new ManualResetEvent(false);
         activity.Completed += info => { result = info; done.Set(); };
         activity.Begin();
-
         Assert.True(done.WaitOne(60000), "loading did not end");
         Assert.Equal(ActivityResultState.Success, result.ResultState);
-        Assert.IsType<MeasurementDataManager3>(state.DataManager2);
-        Assert.Equal(5, state.DataManager2.RowCount);
+
+        var page = (ShowGraphPage)wizard.NextPage();
+        page.Dock = DockStyle.Fill;
+        form.Controls.Add(page);
+        form.Show();
+        page.Activate(new List<IDefaultButton>(), true);
+        var expected = new[] { 3f, 4.5f, 6f, 7.5f, 9f };
+        var chart = VisualizationPluginTests.AllControls(page).OfType<Chart>().Single();
+        Assert.Equal(expected, chart.Series.Cast<Series>().SelectMany(series => series.Points.Cast<DataPoint>()).Where(point => point.Color != System.Drawing.Color.Transparent).Select(point => (float)point.YValues[0]));
+        var table = VisualizationPluginTests.AllControls(page).OfType<UltraGrid>().First(grid => grid.Rows.Count == expected.Length);
+        Assert.Equal(expected.Select(value => MeasurementFormatter.ConvertFloat(value, 1)), table.Rows.Cast<UltraGridRow>().Select(row => row.Cells[1].Text));
       }
     }
     // A saved template opens with its device, configuration and channel, behind the licence: a licence that doesn't

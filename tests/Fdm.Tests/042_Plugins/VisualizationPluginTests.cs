@@ -105,7 +105,7 @@ namespace Fdm.Tests.VisualizationTests
       live.Dispose();
     }
 
-    private static IEnumerable<Control> AllControls(Control control)
+    internal static IEnumerable<Control> AllControls(Control control)
     {
       return new[] { control }.Concat(control.Controls.OfType<Control>().SelectMany(AllControls));
     }
