@@ -208,13 +208,18 @@ namespace Jalvirio.Fdm.Common.PrintService
                     context.BatchStoppedBy = generator.BatchStoppedBy;
                     var header = new DataDocumentHeader(template, generator.BatchTables, timeslots, template.CustomFont, _topologyService);
 
-                    if (settings.PrintValues)
+                    // as 021's SavePdfDialog offers them: a batch template has values where it is one of measured
+                    // values, and reports; a report template reports only; any other template values only
+                    bool valuesOffered = template.ContainsBatchSetting ? template.TemplateType == Interfaces.Enums.AnalysisType.RawData : !template.IsReportTemplate;
+                    bool reportsOffered = template.ContainsBatchSetting || template.IsReportTemplate;
+
+                    if (settings.PrintValues && valuesOffered)
                     {
                         generator.CreateValuesTable();
                         hasContent |= AddTable(report, generator.ValueTable, header, context, settings.TableLandScape);
                     }
 
-                    if (settings.PrintReports)
+                    if (settings.PrintReports && reportsOffered)
                     {
                         if (settings.ReportLayout == ReportLayout.Sections)
                         {

@@ -67,7 +67,7 @@ namespace Fdm.Tests.PrintServiceTests
             _database.MeasurementDatabaseLayer.StoreIfNewAnalogMeasurements(
                 Enumerable.Range(0, valueCount).Select(i => (IAnalogMeasurement)new AnalogMeasurement { Timestamp = Start.AddMinutes(i), Value = i * 1.5f }).ToList(), channel);
 
-            var template = new VisualizationTemplate(AnalysisType.Instantaneous) { Name = "Boiler", CustomFont = new System.Drawing.Font("Arial", 8), PdfSetting = new PrinterSettings { PrintValues = true, PrintEvents = false, PrintReports = false } };
+            var template = new VisualizationTemplate(AnalysisType.Instantaneous) { Name = "Boiler", CustomFont = new System.Drawing.Font("Arial", 8), PdfSetting = new PrinterSettings { PrintValues = true, PrintEvents = false, PrintReports = true } };
             template.AddTemplateData(new List<ITemplateData> { new TemplateData(device.DatabaseId, configuration.DatabaseId, AnalysisType.Instantaneous, new List<ITemplateChannelData> { new TemplateChannelData(channel) }) });
             return template;
         }
