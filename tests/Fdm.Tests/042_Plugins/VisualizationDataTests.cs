@@ -133,6 +133,8 @@ namespace Fdm.Tests.VisualizationTests
         Assert.Equal(expected, chart.Series.Cast<Series>().SelectMany(series => series.Points.Cast<DataPoint>()).Where(point => point.Color != System.Drawing.Color.Transparent).Select(point => (float)point.YValues[0]));
         var table = VisualizationPluginTests.AllControls(page).OfType<UltraGrid>().First(grid => grid.Rows.Count == expected.Length);
         Assert.Equal(expected.Select(value => MeasurementFormatter.ConvertFloat(value, 1)), table.Rows.Cast<UltraGridRow>().Select(row => row.Cells[1].Text));
+        // values whose checksums hold are not marked as manipulated (what print and PDF would write in their place)
+        Assert.False(state.DataManager2.GetCellValue(1, 0).IsInvalidChecksum);
       }
     }
     // A saved template opens with its device, configuration and channel, behind the licence: a licence that doesn't

@@ -2739,7 +2739,7 @@ namespace Jalvirio.Fdm.Common.Interfaces.Enums
 		NoErrors = Ok,
 		None = 16,
 		Normal = Ok,
-		Safe = Ok,
+		Safe = InvalidChecksum,
 		Unknown = 19,
 		Valid = Ok,
 		ValidityFailed = InvalidChecksum,
