@@ -43,21 +43,21 @@ namespace Fdm.Tests.SharedUserInterfaces
         var tree = view.Controls.OfType<UltraTree>().Single();
 
         view.Initialize(TemplateViewOperationModes.Default, service, database.Object, null);
-        tree.Nodes.First().Nodes.First().Selected = true;
+        tree.Nodes.Single().Nodes.First().Nodes.First().Selected = true;
         Assert.Equal("Daily", view.SelectedTemplateNode.Name);
         Assert.False(view.IsCutButtonEnabled || view.IsDeleteButtonEnabled || view.IsRenameButtonEnabled);
 
         view.Initialize(TemplateViewOperationModes.EditVisualizationTemplate | TemplateViewOperationModes.ShowToolbar, service, database.Object, null);
-        tree.Nodes.First().Nodes.First().Selected = true;
-        Assert.Equal("Plant A\\Daily", view.SelectedTemplateNodeFullPath);
+        tree.Nodes.Single().Nodes.First().Nodes.First().Selected = true;
+        Assert.Equal("All\\Plant A\\Daily", view.SelectedTemplateNodeFullPath);
         view.CutClick();
-        tree.Nodes.First().Nodes.Single(n => n.Text == "Sub").Selected = true;
+        tree.Nodes.Single().Nodes.First().Nodes.Single(n => n.Text == "Sub").Selected = true;
         Assert.True(view.IsPasteButtonEnabled);
 
         view.PasteClick();
 
         Assert.Equal("Daily", Assert.Single(moved).Name);
-        Assert.Equal("Plant A\\Sub\\Daily", view.SelectedTemplateNodeFullPath);
+        Assert.Equal("All\\Plant A\\Sub\\Daily", view.SelectedTemplateNodeFullPath);
         Assert.False(view.IsPasteButtonEnabled);
         view.Terminate();
       }

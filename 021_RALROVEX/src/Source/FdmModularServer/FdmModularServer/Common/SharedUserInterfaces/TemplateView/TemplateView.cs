@@ -235,11 +235,11 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.TemplateView
                 return;
             }
 
+            // the root is the top folder, so that a first template can be saved into it
             UltraTreeNode toSelect = null;
-            foreach (var child in _templateService.RootNode.Children)
-            {
-                _tree.Nodes.Add(CreateNode(child, selected, ref toSelect));
-            }
+            var root = CreateNode(_templateService.RootNode, selected, ref toSelect);
+            _tree.Nodes.Add(root);
+            root.Expanded = true;
 
             if (toSelect != null)
             {
