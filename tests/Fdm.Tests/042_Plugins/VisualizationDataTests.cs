@@ -135,6 +135,8 @@ namespace Fdm.Tests.VisualizationTests
         Assert.Equal(expected.Select(value => MeasurementFormatter.ConvertFloat(value, 1)), table.Rows.Cast<UltraGridRow>().Select(row => row.Cells[1].Text));
         // values whose checksums hold are not marked as manipulated (what print and PDF would write in their place)
         Assert.False(state.DataManager2.GetCellValue(1, 0).IsInvalidChecksum);
+        // closing the window takes the page out of it (Mono lays the chart legend out again on hiding it)
+        form.Controls.Remove(page);
       }
     }
     // A saved template opens with its device, configuration and channel, behind the licence: a licence that doesn't
