@@ -115,13 +115,7 @@ namespace Fdm.Tests.VisualizationTests
         Assert.True(state.IsLoadingNecessary);
         Assert.IsType<LoadingDataPage>(wizard.NextPage());
 
-        var activity = new LoadingDataActivity(state);
-        ActivityResultInfo result = null;
-        var done = new ManualResetEvent(false);
-        activity.Completed += info => { result = info; done.Set(); };
-        activity.Begin();
-        Assert.True(done.WaitOne(60000), "loading did not end");
-        Assert.Equal(ActivityResultState.Success, result.ResultState);
+        Assert.Equal(ActivityResultState.Success, Load(state).ResultState);
 
         var page = (ShowGraphPage)wizard.NextPage();
         page.Dock = DockStyle.Fill;
@@ -139,6 +133,39 @@ namespace Fdm.Tests.VisualizationTests
         form.Controls.Remove(page);
       }
     }
+    // A time slot without values loads nothing, and the loading page says so.
+    [Fact]
+    public void ATimeSlotWithoutValuesSaysThatThereIsNoData()
+    {
+      using (var database = new RecorderDatabase())
+      {
+        var state = new VisuWizardState(VisualizationPluginTests.Services(VisualizationPluginTests.AccessControl(LicenseType.Professional, permission => true), database.Service), null);
+        var configuration = database.Device.Configurations[0];
+        var selection = new ConfigurationSelection("Recorder 1", "Recorder", configuration, database.Device, AnalysisType.None, database.Service) { IsReport = false };
+        selection.SelectedChildren.Add(new ChildSelection(configuration.Channels[0]) { IsInstantaneousSelected = true });
+        state.SelectedConfigurations.Add(selection);
+        state.TimeSlots.Add(new Period(Start.AddHours(1), Start.AddHours(2)));
+        state.SelectedReportType = AnalysisType.Instantaneous;
+        state.InitializeDataManager();
+
+        var result = Load(state);
+        Assert.Equal(ActivityResultState.Error, result.ResultState);
+        Assert.Equal(Jalvirio.Fdm.Common.Resources.Visualization.Resources.Str_NoDataAvailableMbox, result.ResultDescription);
+      }
+    }
+
+    /// <summary>Runs the wizard's loading step, as its loading page does.</summary>
+    private static ActivityResultInfo Load(VisuWizardState state)
+    {
+      var activity = new LoadingDataActivity(state);
+      ActivityResultInfo result = null;
+      var done = new ManualResetEvent(false);
+      activity.Completed += info => { result = info; done.Set(); };
+      activity.Begin();
+      Assert.True(done.WaitOne(60000), "loading did not end");
+      return result;
+    }
+
     // A saved template opens with its device, configuration and channel, behind the licence: a licence that doesn't
     // grant the device refuses it.
     [Fact]
