@@ -3,7 +3,6 @@ using Jalvirio.Fdm.Common.AccessControlService;
 using Jalvirio.Fdm.Common.DatabaseService;
 using Jalvirio.Fdm.Common.Interfaces.AccessControlService;
 using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
-using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Jalvirio.Fdm.Database.PostgreSqlAdapter;
 using Npgsql;
 
@@ -22,7 +21,6 @@ namespace Fdm.Tests
     {
       _setting.ConnectionString = new NpgsqlConnectionStringBuilder(_setting.ConnectionString) { Database = _name, Pooling = false }.ConnectionString;
       new PostgreDatabaseAdapter(_setting).UpdateDatabaseSchema(false);
-      Scalar("INSERT INTO \"TemplateNodes\" (\"name\", \"nodeType\") VALUES ('All', " + (int)TemplateNodeType.ALL + ");"); // the template tree's root, as the program's database set-up writes it
       Service = new DatabaseService(_setting);
     }
 

@@ -57,7 +57,7 @@ namespace Fdm.Tests.ArchivServiceTests
         private static ArchivingCompleteEventArgs Export(string extension, DateTime begin, Jalvirio.Fdm.Common.OptionService.OptionService options = null)
         {
             string file = Path.Combine(Path.GetTempPath(), "fdm_export_" + Guid.NewGuid().ToString("N") + extension);
-            using (var source = new ArchiveDatabase())
+            using (var source = new TestDatabase())
             {
                 var template = CreateTemplate(CreateRecorder(source.Service));
                 var settings = new ExportSettings { ExportData = true };
@@ -71,13 +71,13 @@ namespace Fdm.Tests.ArchivServiceTests
             }
         }
 
-        private static ArchivingCompleteEventArgs ImportCsv(ArchiveDatabase target, params string[] lines)
+        private static ArchivingCompleteEventArgs ImportCsv(TestDatabase target, params string[] lines)
         {
             return Import(target, ".csv", file => { if (lines.Length > 0) File.WriteAllLines(file, lines); });
         }
 
         /// <summary>Writes the file to import (CSV, or Excel by its extension) and imports it under the plant view's root.</summary>
-        private static ArchivingCompleteEventArgs Import(ArchiveDatabase target, string extension, Action<string> write)
+        private static ArchivingCompleteEventArgs Import(TestDatabase target, string extension, Action<string> write)
         {
             string file = Path.Combine(Path.GetTempPath(), "fdm_import_" + Guid.NewGuid().ToString("N") + extension);
             write(file);
@@ -137,8 +137,8 @@ namespace Fdm.Tests.ArchivServiceTests
             Directory.CreateDirectory(dir);
             try
             {
-                using (var source = new ArchiveDatabase())
-                using (var target = new ArchiveDatabase())
+                using (var source = new TestDatabase())
+                using (var target = new TestDatabase())
                 {
                     var device = CreateRecorder(source.Service);
                     var exported = Run(CreateService(source.Service), s => s.ExportToBinary(new List<IDevice> { device }, "archive", dir, Start, Start.AddHours(1), MaxFileSizeTypes.Unlimited, FileExportMode.CreateNew));
@@ -231,7 +231,7 @@ namespace Fdm.Tests.ArchivServiceTests
             ArchivingCompleteEventArgs appended = null;
             try
             {
-                using (var source = new ArchiveDatabase())
+                using (var source = new TestDatabase())
                 {
                     var template = CreateTemplate(CreateRecorder(source.Service));
                     Run(CreateService(source.Service), s => s.ExportToCsv(template, file, Start, Start.AddMinutes(4.5), settings));
@@ -261,7 +261,7 @@ namespace Fdm.Tests.ArchivServiceTests
         [Fact]
         public void CsvImport_CreatesTheDeviceItsChannelsAndValues()
         {
-            using (var target = new ArchiveDatabase())
+            using (var target = new TestDatabase())
             {
                 var imported = ImportCsv(target, "dd.MM.yyyy HH:mm;T1;Pump", ";C;", "01.01.2024 00:00;1.5;on", "01.01.2024 00:01;3;off");
 
@@ -281,7 +281,7 @@ namespace Fdm.Tests.ArchivServiceTests
         [Fact]
         public void ExcelImport_CreatesTheDeviceAndValues()
         {
-            using (var target = new ArchiveDatabase())
+            using (var target = new TestDatabase())
             {
                 var imported = Import(target, ".xlsx", file =>
                 {
@@ -310,7 +310,7 @@ namespace Fdm.Tests.ArchivServiceTests
         [Fact]
         public void ImportWizard_RefusesACsvFileWithoutValues_WithTheNoDataText_AndCreatesNoDevice()
         {
-            using (var target = new ArchiveDatabase())
+            using (var target = new TestDatabase())
             {
                 string file = Path.Combine(Path.GetTempPath(), "fdm_import_" + Guid.NewGuid().ToString("N") + ".csv");
                 File.WriteAllLines(file, new[] { "dd.MM.yyyy HH:mm;T1", ";C" });
@@ -340,7 +340,7 @@ namespace Fdm.Tests.ArchivServiceTests
         [Fact]
         public void CsvImport_OfAMissingFile_Fails()
         {
-            using (var target = new ArchiveDatabase())
+            using (var target = new TestDatabase())
             {
                 Assert.Null(ImportCsv(target));
             }

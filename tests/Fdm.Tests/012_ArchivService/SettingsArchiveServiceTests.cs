@@ -53,8 +53,8 @@ namespace Fdm.Tests.ArchivServiceTests
             string file = Path.Combine(Path.GetTempPath(), "fdm_settings_" + System.Guid.NewGuid().ToString("N") + ".zip");
             try
             {
-                using (var source = new ArchiveDatabase())
-                using (var target = new ArchiveDatabase())
+                using (var source = new TestDatabase())
+                using (var target = new TestDatabase())
                 {
                     new AccessControlService(source.Service).CreateUser(new User { UserId = "alice", RealName = "Alice", Password = "Secret#123", AccessRole = UserRoleType.Administrator });
                     Assert.Contains(source.Service.StructuralDatabaseLayer.GetAllUsers(), u => u.UserId == "alice");

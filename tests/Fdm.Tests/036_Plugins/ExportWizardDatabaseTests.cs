@@ -14,7 +14,6 @@ using Jalvirio.Fdm.Common.Interfaces.Events;
 using Jalvirio.Fdm.Common.Interfaces.Wizard;
 using Jalvirio.Fdm.Common.SharedUserInterfaces.CommonSelections;
 using Jalvirio.Fdm.Plugin.Export.Wizard;
-using Fdm.Tests.ArchivServiceTests;
 using Xunit;
 
 namespace Fdm.Tests.Export
@@ -25,7 +24,7 @@ namespace Fdm.Tests.Export
   public sealed class ExportWizardDatabaseTests : IDisposable
   {
     private static readonly DateTime Start = new DateTime(2024, 5, 1, 8, 0, 0);
-    private readonly ArchiveDatabase _database = new ArchiveDatabase();
+    private readonly TestDatabase _database = new TestDatabase();
     private readonly string _folder = Path.Combine(Path.GetTempPath(), "fdm_wizard_" + Guid.NewGuid().ToString("N"));
     private readonly ITopologyService _topology;
     private readonly Jalvirio.Fdm.Common.ArchivService.ArchivService _archive;
@@ -234,7 +233,7 @@ namespace Fdm.Tests.Export
       }
 
       Assert.Equal(ActivityResultState.Success, Export(FileFormatType.Binary, "boiler.fdm").ResultState);
-      using (var target = new ArchiveDatabase())
+      using (var target = new TestDatabase())
       {
         var accessControl = new LicensedAccessControl(target.Service, Jalvirio.Fdm.Common.Interfaces.AccessControlService.LicenseType.FamilyPack);
         var auditTrail = new Jalvirio.Fdm.Common.AuditTrailService.AuditTrailService(target.Service, accessControl);

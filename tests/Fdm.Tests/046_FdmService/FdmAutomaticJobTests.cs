@@ -218,7 +218,7 @@ namespace Fdm.Tests.FdmService
                 var template = new VisualizationTemplate(AnalysisType.Instantaneous) { Name = "Boiler" };
                 template.AddTemplateData(new List<ITemplateData> { new TemplateData(device.DatabaseId, configuration.DatabaseId, AnalysisType.Instantaneous, new List<ITemplateChannelData> { new TemplateChannelData(configuration.Channels[0]) }) });
                 var layer = _database.Service.StructuralDatabaseLayer;
-                layer.CreateTemplateNode(layer.GetNodeByNameAndType("All", TemplateNodeType.ALL), "Boiler", template);
+                layer.CreateTemplateNode(layer.GetNodeByNameAndType("Root", TemplateNodeType.ALL), "Boiler", template);
                 using (var dbAdapter = new FdmDatabaseAdapter())
                 {
                     var settings = StoreJob<FdmDbAutomaticExcelExportJob>(new AutomaticExcelExportJob(template)

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using Jalvirio.Fdm.Common.BusinessEntities.Helper;
 using Jalvirio.Fdm.Common.DatabaseService;
-using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Jalvirio.Fdm.Database.PostgreSqlAdapter;
 using Npgsql;
 using Xunit;
@@ -27,7 +26,6 @@ namespace Fdm.Tests.FdmService
             _setting = new PostgreConnectionSetting(null);
             _setting.ConnectionString = new NpgsqlConnectionStringBuilder(_setting.ConnectionString) { Database = _name, Pooling = false }.ConnectionString;
             new PostgreDatabaseAdapter(_setting).UpdateDatabaseSchema(false);
-            Scalar("INSERT INTO \"TemplateNodes\" (\"name\", \"nodeType\") VALUES ('All', " + (int)TemplateNodeType.ALL + ");");
             string folder = PathUtilities.GetSavePath(EH.Fdm.Common.Branding.Properties.Resources.DbConfigPath);
             foreach (var name in new[] { EH.Fdm.Common.Branding.Properties.Resources.DbConfigName, "WindowsServiceLog.txt", "AutomaticJobModelSettings.xml" })
             {
