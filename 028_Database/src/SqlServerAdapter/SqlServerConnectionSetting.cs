@@ -192,16 +192,12 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
     /// Edits the server, database, user and password of a SQL Server connection and, where reporting is enabled,
     /// the reporting server with its read-only user.
     /// </summary>
-    internal class SqlServerConfigurationControl : UserControl
+    internal class SqlServerConfigurationControl : GenericAdapter.ConnectionConfigurationControl
     {
         private readonly TextBox _server = new TextBox { Name = "server" };
         private readonly TextBox _database = new TextBox { Name = "database" };
         private readonly TextBox _user = new TextBox { Name = "user" };
         private readonly TextBox _password = new TextBox { Name = "password", UseSystemPasswordChar = true };
-        private readonly TextBox _reportingServer = new TextBox { Name = "reportingServer" };
-        private readonly NumericUpDown _reportingPort = new NumericUpDown { Name = "reportingPort", Maximum = 65535 };
-        private readonly TextBox _readonlyUser = new TextBox { Name = "readonlyUser" };
-        private readonly TextBox _readonlyPassword = new TextBox { Name = "readonlyPassword", UseSystemPasswordChar = true };
 
         public SqlServerConfigurationControl(DisplayOptions displayOptions)
         {
@@ -210,38 +206,8 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
             AddRow(layout, "Database", _database);
             AddRow(layout, "User", _user);
             AddRow(layout, "Password", _password);
-            IsReportingEnabled = (displayOptions & DisplayOptions.enableReporting) == DisplayOptions.enableReporting;
-            if (IsReportingEnabled)
-            {
-                AddRow(layout, "Reporting server", _reportingServer);
-                AddRow(layout, "Reporting port", _reportingPort);
-                AddRow(layout, "Read-only user", _readonlyUser);
-                AddRow(layout, "Read-only password", _readonlyPassword);
-            }
+            AddReportingRows(layout, displayOptions);
             Controls.Add(layout);
-        }
-
-        internal bool IsReportingEnabled { get; private set; }
-
-        internal IReportingSetting ReportingSetting
-        {
-            get
-            {
-                return new Common.BusinessEntities.ReportingSetting
-                {
-                    Server = _reportingServer.Text.Trim(),
-                    Port = (ushort)_reportingPort.Value,
-                    ReadonlyUserName = _readonlyUser.Text.Trim(),
-                    ReadonlyUserPassword = _readonlyPassword.Text
-                };
-            }
-            set
-            {
-                _reportingServer.Text = value.Server;
-                _reportingPort.Value = value.Port;
-                _readonlyUser.Text = value.ReadonlyUserName;
-                _readonlyPassword.Text = value.ReadonlyUserPassword;
-            }
         }
 
         internal void Show(SqlConnectionStringBuilder builder)
@@ -260,13 +226,6 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
             builder.Password = _password.Text;
             builder.IntegratedSecurity = string.IsNullOrEmpty(_user.Text);
             return builder;
-        }
-
-        private static void AddRow(TableLayoutPanel layout, string label, Control control)
-        {
-            layout.Controls.Add(new Label { Text = label, AutoSize = true, Anchor = AnchorStyles.Left });
-            control.Dock = DockStyle.Fill;
-            layout.Controls.Add(control);
         }
     }
 }
