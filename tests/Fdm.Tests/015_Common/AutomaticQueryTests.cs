@@ -1,6 +1,7 @@
 using System.Data;
 using System.Reflection;
 using Jalvirio.Fdm.Common.BusinessEntities.Automatic;
+using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Automatic;
 using Xunit;
 
 namespace Fdm.Tests.BusinessEntities
@@ -25,6 +26,20 @@ namespace Fdm.Tests.BusinessEntities
       var field = typeof(AutomaticHostState).GetProperty("Id").GetCustomAttribute<AutomaticFieldAttribute>();
       Assert.Equal(DbType.Int64, field.DbType);
       Assert.True(field.IsAuto);
+    }
+
+    // The automatic wizard asks whether a loaded job was changed (IsDirty) by comparing it with its copy.
+    [Fact]
+    public void QuarterlyYearlyAndExternJobsEqualTheirCopyUntilTheirTimeChanges()
+    {
+      foreach (var period in new[] { AutomaticTriggerTimeEvents.Quarterly, AutomaticTriggerTimeEvents.Yearly, AutomaticTriggerTimeEvents.Extern })
+      {
+        var job = new AutomaticReadJob { Trigger = new AutomaticJobTrigger { EventPeriod = period, Month = 4, Day = 3, Hour = 6 } };
+        var copy = (AutomaticReadJob)job.Clone();
+        Assert.True(job.Equals(copy), period.ToString());
+        copy.Trigger.Hour = 7;
+        Assert.Equal(period == AutomaticTriggerTimeEvents.Extern, job.Equals(copy));
+      }
     }
   }
 }

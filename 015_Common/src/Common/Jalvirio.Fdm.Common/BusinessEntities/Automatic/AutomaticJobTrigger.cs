@@ -234,8 +234,12 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Automatic {
 					return Min == other.Min && Sec == other.Sec && Hour == other.Hour;
 				case AutomaticTriggerTimeEvents.Weekly:
 				case AutomaticTriggerTimeEvents.Monthly:
+				case AutomaticTriggerTimeEvents.Quarterly:
 				case AutomaticTriggerTimeEvents.FixedTimeJob:
 					return Min == other.Min && Sec == other.Sec && Hour == other.Hour && Day == other.Day;
+				case AutomaticTriggerTimeEvents.Yearly:
+					return Month == other.Month && Min == other.Min && Sec == other.Sec && Hour == other.Hour;
+				case AutomaticTriggerTimeEvents.Extern:
 				case AutomaticTriggerTimeEvents.AfterScanJob:
 					return EventPeriod == other.EventPeriod;
 			}
