@@ -10,6 +10,7 @@ using Jalvirio.Fdm.Common.BusinessEntities.Templates;
 using Jalvirio.Fdm.Common.Interfaces;
 using Jalvirio.Fdm.Common.Interfaces.AccessControlService;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
+using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Automatic;
 using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
 using Jalvirio.Fdm.Common.Interfaces.DatabaseService.Automatic;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
@@ -33,6 +34,20 @@ namespace Fdm.Tests.SharedUserInterfaces
       Assert.True(helper.IsAccessLicensed(typeof(AutomaticReadJob), DeviceType.Unknown, LicenseType.Advanced));
       Assert.False(helper.IsAccessLicensed(typeof(AutomaticReadJob), DeviceType.Jalvirio_UHW, LicenseType.OEMAdvanced));
       Assert.False(helper.IsAccessLicensed((Type)null, DeviceType.Unknown, LicenseType.Professional));
+    }
+
+    // A job triggered by the device (batch end) is stored with the period the service schedules on its read-out port.
+    [Fact]
+    public void TriggerEditorKeepsTheDeviceTriggeredPeriodAsTheServiceReadsIt()
+    {
+      using (var control = new AutomaticTriggerControl { IsExternTriggerAllowed = true })
+      {
+        AutomaticTriggerSettings changed = null;
+        control.OnValueChanged += s => changed = s;
+        control.UpdateUISettings(new AutomaticTriggerSettings { CanExtern = true, IsActiv = true, EventKey = AutomaticTriggerTimeEvents.Extern });
+
+        Assert.Equal(AutomaticTriggerTimeEvents.Extern, changed.EventKey);
+      }
     }
 
     [Fact]

@@ -192,7 +192,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
 
                 case (AutomaticTriggerTimeEvents.Daily):
                     
-                case (AutomaticTriggerTimeEvents.Every_Device_Communication):
+                case (AutomaticTriggerTimeEvents.Extern):
                     return;
 
                 case (AutomaticTriggerTimeEvents.Weekly):
@@ -292,7 +292,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
             {
                 if (eventPeriodEditor.Items.Count <= 7)
                 {
-                    eventPeriodEditor.Items.Add(new ValueListItem((int)AutomaticTriggerTimeEvents.Every_Device_Communication, Resources.StrDevice));
+                    eventPeriodEditor.Items.Add(new ValueListItem((int)AutomaticTriggerTimeEvents.Extern, Resources.StrDevice));
                 }
             }
             else
@@ -376,7 +376,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
                     EnableExternalTriggeredUI(CanExtern, CanAdditionalExtern);
                     break;
 
-                case(AutomaticTriggerTimeEvents.Every_Device_Communication):
+                case(AutomaticTriggerTimeEvents.Extern):
                     EnableExternalTriggeredUI(true, false);
                     break;
 
@@ -422,7 +422,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
                         break;
 
                     case(AutomaticTriggerTimeEvents.Minutely):
-                    case (AutomaticTriggerTimeEvents.Every_Device_Communication):
+                    case (AutomaticTriggerTimeEvents.Extern):
                         time = (DateTime?) startTimeEditor.Value;
                         day = startDayEditor.SelectedIndex < 0 ? (short) 0 : (short)startDayEditor.SelectedIndex;
                         month = 0;
@@ -723,7 +723,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
                 startTimeEditor2.Enabled = true;
                 startDayTimeEditor.Enabled = true;
             }
-            else if (eventPeriodConverted == AutomaticTriggerTimeEvents.Every_Device_Communication)
+            else if (eventPeriodConverted == AutomaticTriggerTimeEvents.Extern)
             {
                 InitRepeatAllEditor(eventPeriodConverted);
                 IsStartTimeEditor2Visible = false;
@@ -747,7 +747,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
 
             var isDisabled = eventPeriodEditor.SelectedItem != null &&
                              (AutomaticTriggerTimeEvents)Convert.ToInt16(eventPeriodEditor.SelectedItem.DataValue) ==
-                             AutomaticTriggerTimeEvents.Every_Device_Communication;
+                             AutomaticTriggerTimeEvents.Extern;
             repeatAllEditor.Enabled = activCheckEditor.Checked && isModifyAccessAllowed && !isDisabled;
             startTimeEditor2.Enabled = startTimeEditor.Enabled = activCheckEditor.Checked && isModifyAccessAllowed && !isDisabled;
             startDayEditor.Enabled = activCheckEditor.Checked && isModifyAccessAllowed && !isDisabled;
