@@ -643,7 +643,7 @@ namespace RenbeTra.SmartFieldPackEditor
     {
       if (this.Visible)
       {
-        if (_beginUpdateCounter == 0)
+        if (_beginUpdateCounter == 0 && IsHandleCreated)
     			Win32Calls.SendMessage(Handle, Win32Calls.WM_SETREDRAW, IntPtr.Zero, IntPtr.Zero);
     
         _beginUpdateCounter++;
@@ -660,7 +660,8 @@ namespace RenbeTra.SmartFieldPackEditor
 
           if (_beginUpdateCounter == 0)
           {
-            Win32Calls.SendMessage(Handle, Win32Calls.WM_SETREDRAW, (IntPtr) 1, IntPtr.Zero);
+            if (IsHandleCreated)
+              Win32Calls.SendMessage(Handle, Win32Calls.WM_SETREDRAW, (IntPtr) 1, IntPtr.Zero);
             Invalidate();
           }
         }
@@ -702,7 +703,10 @@ namespace RenbeTra.SmartFieldPackEditor
 
     public void RecalcLayout()
     {
-			using (Graphics graphics = this.CreateGraphics())
+			// Until the editor has its window it is measured on the screen (here, in EndInit, and no window is made to
+			// suspend redrawing or to redraw the frame): under Mono a window made before the editor stands on a shown form
+			// stays outside it when its panel is hidden, so the panel never shows when made visible again.
+			using (Graphics graphics = this.IsHandleCreated ? this.CreateGraphics() : Graphics.FromHwnd(IntPtr.Zero))
 			{
 				this.RepositionFields(graphics);
 			}
@@ -2027,7 +2031,7 @@ namespace RenbeTra.SmartFieldPackEditor
 
     public virtual void EndInit()
     {
-      using (Graphics g = this.CreateGraphics())
+      using (Graphics g = this.IsHandleCreated ? this.CreateGraphics() : Graphics.FromHwnd(IntPtr.Zero))
       {
         this.RepositionFields(g);
       }
@@ -2101,8 +2105,9 @@ namespace RenbeTra.SmartFieldPackEditor
       else
         this.Size = new Size(this.Width, this._clientSizeBeforeDrawingMAnagerChanged.Height + borderSize.Height);
       
-      Win32Calls.SetWindowPos(Handle, IntPtr.Zero, 0, 0, 0, 0, 
-        55);
+      if (IsHandleCreated)
+        Win32Calls.SetWindowPos(Handle, IntPtr.Zero, 0, 0, 0, 0, 
+          55);
     }
 
     private void _drawManager_NonClientAreaMustBeResized(object sender, EventArgs e)
