@@ -1,6 +1,7 @@
 using System.Data;
 using System.Reflection;
 using Jalvirio.Fdm.Common.BusinessEntities.Automatic;
+using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Automatic;
 using Xunit;
 
 namespace Fdm.Tests.BusinessEntities
@@ -25,6 +26,20 @@ namespace Fdm.Tests.BusinessEntities
       var field = typeof(AutomaticHostState).GetProperty("Id").GetCustomAttribute<AutomaticFieldAttribute>();
       Assert.Equal(DbType.Int64, field.DbType);
       Assert.True(field.IsAuto);
+    }
+
+    // The trigger control offers quarterly and yearly schedules: a job saved with one is compared by its day (and month)
+    // and time when the wizard opens it again, instead of failing.
+    [Fact]
+    public void QuarterlyAndYearlyTriggersCompareByTheirDayMonthAndTime()
+    {
+      var quarterly = new AutomaticJobTrigger { EventPeriod = AutomaticTriggerTimeEvents.Quarterly, Day = 26, Hour = 8 };
+      Assert.True(quarterly.Equals((IAutomaticJobTrigger)quarterly.Clone()));
+      Assert.False(quarterly.Equals(new AutomaticJobTrigger { EventPeriod = AutomaticTriggerTimeEvents.Quarterly, Day = 7, Hour = 8 }));
+
+      var yearly = new AutomaticJobTrigger { EventPeriod = AutomaticTriggerTimeEvents.Yearly, Month = 3, Day = 1, Hour = 8 };
+      Assert.True(yearly.Equals((IAutomaticJobTrigger)yearly.Clone()));
+      Assert.False(yearly.Equals(new AutomaticJobTrigger { EventPeriod = AutomaticTriggerTimeEvents.Yearly, Month = 4, Day = 1, Hour = 8 }));
     }
   }
 }

@@ -234,8 +234,11 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Automatic {
 					return Min == other.Min && Sec == other.Sec && Hour == other.Hour;
 				case AutomaticTriggerTimeEvents.Weekly:
 				case AutomaticTriggerTimeEvents.Monthly:
+				case AutomaticTriggerTimeEvents.Quarterly:
 				case AutomaticTriggerTimeEvents.FixedTimeJob:
 					return Min == other.Min && Sec == other.Sec && Hour == other.Hour && Day == other.Day;
+				case AutomaticTriggerTimeEvents.Yearly:
+					return Min == other.Min && Sec == other.Sec && Hour == other.Hour && Day == other.Day && Month == other.Month;
 				case AutomaticTriggerTimeEvents.AfterScanJob:
 					return EventPeriod == other.EventPeriod;
 			}
