@@ -158,7 +158,10 @@ namespace Infragistics.Win.UltraWinEditors
             {
                 for (int i = 0; i < m_items.Count; i++)
                 {
-                    if (Equals(m_items[i].DataValue, value))
+                    // a number of another type (a short day for int items) finds the item of the same number
+                    object dataValue = m_items[i].DataValue;
+                    if (Equals(dataValue, value) || (IsNumber(dataValue) && IsNumber(value)
+                        && Convert.ToDouble(dataValue, CultureInfo.InvariantCulture) == Convert.ToDouble(value, CultureInfo.InvariantCulture)))
                     {
                         SelectedIndex = i;
                         return;
@@ -168,6 +171,12 @@ namespace Infragistics.Win.UltraWinEditors
                 if (m_dropDownStyle != DropDownStyle.DropDownList)
                     Text = value == null ? string.Empty : Convert.ToString(value, CultureInfo.CurrentCulture);
             }
+        }
+
+        private static bool IsNumber(object value)
+        {
+            return value is sbyte || value is byte || value is short || value is ushort || value is int || value is uint
+                || value is long || value is ulong || value is float || value is double || value is decimal;
         }
 
         public Appearance Appearance
