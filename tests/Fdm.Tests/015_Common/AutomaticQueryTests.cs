@@ -30,14 +30,14 @@ namespace Fdm.Tests.BusinessEntities
 
     // The automatic wizard asks whether a loaded job was changed (IsDirty) by comparing it with its copy.
     [Fact]
-    public void QuarterlyYearlyAndExternJobsEqualTheirCopyUntilTheirTimeChanges()
+    public void QuarterlyYearlyAndExternJobsEqualTheirCopyUntilTheirDayChanges()
     {
       foreach (var period in new[] { AutomaticTriggerTimeEvents.Quarterly, AutomaticTriggerTimeEvents.Yearly, AutomaticTriggerTimeEvents.Extern })
       {
         var job = new AutomaticReadJob { Trigger = new AutomaticJobTrigger { EventPeriod = period, Month = 4, Day = 3, Hour = 6 } };
         var copy = (AutomaticReadJob)job.Clone();
         Assert.True(job.Equals(copy), period.ToString());
-        copy.Trigger.Hour = 7;
+        copy.Trigger.Day = 4;
         Assert.Equal(period == AutomaticTriggerTimeEvents.Extern, job.Equals(copy));
       }
     }

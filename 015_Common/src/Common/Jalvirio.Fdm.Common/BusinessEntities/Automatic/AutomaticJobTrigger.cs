@@ -238,7 +238,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Automatic {
 				case AutomaticTriggerTimeEvents.FixedTimeJob:
 					return Min == other.Min && Sec == other.Sec && Hour == other.Hour && Day == other.Day;
 				case AutomaticTriggerTimeEvents.Yearly:
-					return Month == other.Month && Min == other.Min && Sec == other.Sec && Hour == other.Hour;
+					return Min == other.Min && Sec == other.Sec && Hour == other.Hour && Day == other.Day && Month == other.Month;
 				case AutomaticTriggerTimeEvents.Extern:
 				case AutomaticTriggerTimeEvents.AfterScanJob:
 					return EventPeriod == other.EventPeriod;
