@@ -194,6 +194,7 @@ namespace Fdm.Tests.FdmService
                     }
                     Assert.Contains(LogEntries.NoLicenseAvailableErrorRemedy, added);
                     Assert.Contains(", " + LogEntries.Id + " " + job.Id + ",", added);
+                    Assert.DoesNotContain("{0}", added); // the fire time stands in its text
                     Assert.Equal(Enumerable.Range(0, 10).Select(i => (float)i), Values(device));
                     Thread.Sleep(500);
                     Assert.False(smtp.Pending(), "an alarm mail was sent without licence");

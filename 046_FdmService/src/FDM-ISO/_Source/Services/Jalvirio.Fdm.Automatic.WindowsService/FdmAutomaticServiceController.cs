@@ -709,7 +709,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService
             logMessage.Append(System.DateTime.Now.ToFullString());
             logMessage.AppendFormat(CultureInfo.InvariantCulture, " {0}", logEntry.Message);
             if (logEntry.Id >= 0L) logMessage.AppendFormat(CultureInfo.InvariantCulture, ", {0} {1}", LogEntries.Id, logEntry.Id);
-            if (logEntry.FireTime.HasValue) logMessage.AppendFormat(CultureInfo.InvariantCulture, ", {0} {1}", LogEntries.FireTime, logEntry.FireTime.Value.ToFullString());
+            if (logEntry.FireTime.HasValue) logMessage.AppendFormat(CultureInfo.InvariantCulture, ", " + LogEntries.FireTime, logEntry.FireTime.Value.ToFullString());
             if (!string.IsNullOrEmpty(logEntry.Remedy))
             {
                 logMessage.AppendLine();
