@@ -701,12 +701,17 @@ namespace RenbeTra.SmartFieldPackEditor
     }
 
 
+    // Until the editor has its window it is measured on the screen (here, in RecalcLayout and EndInit, and no window is
+    // made to suspend redrawing or to redraw the frame): under Mono a window made before the editor stands on a shown
+    // form stays outside it when its panel is hidden, so the panel never shows when made visible again.
+    private Graphics CreateLayoutGraphics()
+    {
+      return this.IsHandleCreated ? this.CreateGraphics() : Graphics.FromHwnd(IntPtr.Zero);
+    }
+
     public void RecalcLayout()
     {
-			// Until the editor has its window it is measured on the screen (here, in EndInit, and no window is made to
-			// suspend redrawing or to redraw the frame): under Mono a window made before the editor stands on a shown form
-			// stays outside it when its panel is hidden, so the panel never shows when made visible again.
-			using (Graphics graphics = this.IsHandleCreated ? this.CreateGraphics() : Graphics.FromHwnd(IntPtr.Zero))
+			using (Graphics graphics = this.CreateLayoutGraphics())
 			{
 				this.RepositionFields(graphics);
 			}
@@ -2031,7 +2036,7 @@ namespace RenbeTra.SmartFieldPackEditor
 
     public virtual void EndInit()
     {
-      using (Graphics g = this.IsHandleCreated ? this.CreateGraphics() : Graphics.FromHwnd(IntPtr.Zero))
+      using (Graphics g = this.CreateLayoutGraphics())
       {
         this.RepositionFields(g);
       }
