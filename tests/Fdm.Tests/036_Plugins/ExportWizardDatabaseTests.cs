@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Infragistics.Win.UltraWinTree;
+using Jalvirio.Fdm.Common.BusinessEntities.Helper;
 using Jalvirio.Fdm.Common.Interfaces;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
@@ -261,9 +262,10 @@ namespace Fdm.Tests.Export
       Assert.Equal(ActivityResultState.Success, Export(FileFormatType.Settings, "settings.zip").ResultState);
       using (var zip = System.IO.Compression.ZipFile.OpenRead(Path.Combine(_folder, "settings.zip")))
       {
-        // The CodeMeter settings file is saved only where CodeMeter has written one (none here).
-        Assert.Equal(new[] { "Users.settings", "UserAdministration.settings", "Templates.zip.settings", "Devices.zip.settings", "AutomaticJobs.zip.settings", "Database.settings", "FdmSettings.xml.settings", "DbConfig.xml.settings" },
-          zip.Entries.Select(e => e.FullName));
+        // The CodeMeter settings file is saved only where CodeMeter has written one (none here), the database
+        // connection file only where the program's database set-up has saved one (not on a fresh machine).
+        var expected = new[] { "Users.settings", "UserAdministration.settings", "Templates.zip.settings", "Devices.zip.settings", "AutomaticJobs.zip.settings", "Database.settings", "FdmSettings.xml.settings", "DbConfig.xml.settings" };
+        Assert.Equal(File.Exists(Path.Combine(PathUtilities.GetSavePath(EH.Fdm.Common.Branding.Properties.Resources.DbConfigPath), EH.Fdm.Common.Branding.Properties.Resources.DbConfigName)) ? expected : expected.Take(7), zip.Entries.Select(e => e.FullName));
       }
     }
   }

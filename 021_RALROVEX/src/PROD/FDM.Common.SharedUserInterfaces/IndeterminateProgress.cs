@@ -49,7 +49,8 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Progress
                     Name = "ExecuteIndeterminateAction"
                 };
 
-                executeThread.Start();
+                // started once the dialog stands, so that the action's end always finds a window to close
+                progressDialog.Shown += (sender, e) => executeThread.Start();
 
                 progressDialog.StartPosition = parent == null ? FormStartPosition.CenterScreen : FormStartPosition.CenterParent;
                 progressDialog.ShowDialog(parent);
