@@ -265,7 +265,7 @@ namespace Fdm.Tests.Export
         // The CodeMeter settings file is saved only where CodeMeter has written one (none here), the database
         // connection file only where the program's database set-up has saved one (not on a fresh machine).
         var expected = new[] { "Users.settings", "UserAdministration.settings", "Templates.zip.settings", "Devices.zip.settings", "AutomaticJobs.zip.settings", "Database.settings", "FdmSettings.xml.settings", "DbConfig.xml.settings" };
-        Assert.Equal(File.Exists(Path.Combine(PathUtilities.GetSavePath(EH.Fdm.Common.Branding.Properties.Resources.DbConfigPath), EH.Fdm.Common.Branding.Properties.Resources.DbConfigName)) ? expected : expected.Take(7), zip.Entries.Select(e => e.FullName));
+        Assert.Equal(File.Exists(PathUtilities.GetLoadFile(EH.Fdm.Common.Branding.Properties.Resources.DbConfigPath, EH.Fdm.Common.Branding.Properties.Resources.DbConfigName)) ? expected : expected.Take(7), zip.Entries.Select(e => e.FullName));
       }
     }
   }
