@@ -8,11 +8,11 @@ namespace Jalvirio.Fdm.Common.Interfaces.ArchivService
     AutomaticJobs = 3,
     Devices = 4,
     SettingsFile = 5,
-    Codemeter = 6,
-    Fdm = 7,
-    Schedules = 8,
-    Undefined = 9,
-    Users = 10,
-    VisualizationTemplates = 11
+    Codemeter = SettingsFile,
+    Fdm = SettingsFile,
+    Schedules = AutomaticJobs,
+    Undefined = None,
+    Users = UserAdministration,
+    VisualizationTemplates = Templates
   }
 }

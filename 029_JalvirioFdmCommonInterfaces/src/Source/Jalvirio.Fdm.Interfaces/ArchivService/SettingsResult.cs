@@ -7,14 +7,14 @@ namespace Jalvirio.Fdm.Common.Interfaces.ArchivService
     FatalError,
     ErrorInSingleFile,
     Cancel,
-    Error,
-    Exists,
-    Failed,
-    FileNotShipped,
-    Information,
-    SettingsExportedButNotImported,
-    UserAction,
-    Warning,
-    Warning_DeviceRemoved
+    Error = ErrorInSingleFile,
+    Exists = WarningExistingItemIgnored,
+    Failed = ErrorInSingleFile,
+    FileNotShipped = WarningExistingItemIgnored,
+    Information = Success,
+    SettingsExportedButNotImported = WarningExistingItemIgnored,
+    UserAction = WarningExistingItemIgnored,
+    Warning = WarningExistingItemIgnored,
+    Warning_DeviceRemoved = WarningExistingItemIgnored
   }
 }
