@@ -326,7 +326,7 @@ namespace Jalvirio.Fdm.Plugin.Import.Wizard
                 }
 
                 _importingSettingsPage.FillResultTree(info);
-                _importingSettingsPage.m_InfoLabel.Text = Resources.ImportSettings_RestartRequired;
+                _importingSettingsPage.m_InfoLabel.Text = string.Format(Resources.ImportSettings_RestartRequired, EH.Fdm.Common.Branding.Properties.Resources.ApplicationName);
                 _importingSettingsPage._importInProgress = false;
                 _importingSettingsPage._cancelButton.Text = SharedUserInterface.Str_Close;
                 _importingSettingsPage.FirePageStateChanged(false, false, true);
