@@ -29,7 +29,7 @@ namespace Fdm.Tests.ArchivServiceTests
             public void OnProgress(byte progress, string informationText) { }
         }
 
-        private static SettingsArchiveService CreateService(IDatabaseService database)
+        internal static SettingsArchiveService CreateService(IDatabaseService database)
         {
             var accessControl = new AccessControlService(database);
             var auditTrail = new Jalvirio.Fdm.Common.AuditTrailService.AuditTrailService(database, accessControl);
@@ -39,7 +39,7 @@ namespace Fdm.Tests.ArchivServiceTests
             return new SettingsArchiveService(database, new Jalvirio.Fdm.Common.OptionService.OptionService(), templates, topology, auditTrail, accessControl);
         }
 
-        private static IList<SettingsProgressResult> Run(System.Action<ISettingsProgress> action)
+        internal static IList<SettingsProgressResult> Run(System.Action<ISettingsProgress> action)
         {
             var progress = new Progress();
             action(progress);
