@@ -111,7 +111,7 @@ namespace Jalvirio.Fdm.Plugin.ReadDataOnline.Wizard
 				this._wizardState.AuditTrailService,
 				this._wizardState.OptionService,
 				this._wizardState.DeviceAccessService,
-				DeviceType.NoType,
+				DeviceType.Invalid,
 				false,
 				false,
 				false);
@@ -264,10 +264,10 @@ namespace Jalvirio.Fdm.Plugin.ReadDataOnline.Wizard
 			{
 				IPlantNode node = this._wizardState.SelectedNode;
 				PlantNodeType nodeType = node.PlantNodeType;
-				this._wizardState.IsDeviceSelected = nodeType == PlantNodeType.DeviceNode;
+				this._wizardState.IsDeviceSelected = nodeType == PlantNodeType.Device;
 				if (this._wizardHost != null)
 				{
-					if (nodeType == PlantNodeType.DeviceNode)
+					if (nodeType == PlantNodeType.Device)
 					{
 						this._wizardHost.SetDefaultButtonText(DeviceSelectionPage.DefaultbuttonNext, SharedUserInterface.Str_DeviceMemory);
 						this._wizardHost.SetToolBarButtonTooltipText(DeviceSelectionPage.ToolbarNext, SharedUserInterface.Str_DeviceMemory);
@@ -353,7 +353,7 @@ namespace Jalvirio.Fdm.Plugin.ReadDataOnline.Wizard
 				return null;
 			}
 
-			if (devicePlantNode.PlantNodeType != PlantNodeType.DeviceNode)
+			if (devicePlantNode.PlantNodeType != PlantNodeType.Device)
 			{
 				return null;
 			}
