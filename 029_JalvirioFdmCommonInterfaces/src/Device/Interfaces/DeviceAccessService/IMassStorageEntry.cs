@@ -9,17 +9,18 @@ namespace Jalvirio.Fdm.Common.Interfaces.DeviceAccessService
     {
         AssignDataToExistingDevice,
         CreateNewDeviceWithSameSerialNumber,
-        AddNewNode,
-        AlwaysCreate,
-        Create,
-        CreateDevice,
-        CreateNewDevice,
-        DoNotSpecified,
-        NoAction,
-        NotSet,
-        ReUseExisting,
-        SignalToUserIfDeviceAlreadyExists,
-        UpdateExisting
+        // By what each caller means: 039's device page sets AlwaysCreate also with the id of the device the user picked,
+        // 038 sets ReUseExisting for the first record of a new device and Create for the next ones, which go into it.
+        AddNewNode = CreateNewDeviceWithSameSerialNumber,
+        AlwaysCreate = AssignDataToExistingDevice,
+        Create = AssignDataToExistingDevice,
+        CreateDevice = CreateNewDeviceWithSameSerialNumber,
+        CreateNewDevice = CreateNewDeviceWithSameSerialNumber,
+        DoNotSpecified = AssignDataToExistingDevice,
+        NotSet = AssignDataToExistingDevice,
+        ReUseExisting = CreateNewDeviceWithSameSerialNumber,
+        SignalToUserIfDeviceAlreadyExists = AssignDataToExistingDevice,
+        UpdateExisting = AssignDataToExistingDevice
     }
 
     public enum MassStorageStatus
