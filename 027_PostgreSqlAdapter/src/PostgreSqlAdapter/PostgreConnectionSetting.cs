@@ -18,7 +18,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
     {
         private readonly IReportingConnectionTester _reportingConnectionTester;
         private PostgreConfigurationControl _control;
-        private IReportingSetting _reportingSetting = new Common.BusinessEntities.ReportingSetting();
+        private IReportingSetting _reportingSetting = Common.BusinessEntities.ReportingSetting.Create();
 
         public PostgreConnectionSetting(IReportingConnectionTester reportingConnectionTester)
         {

@@ -16,7 +16,7 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
     {
         private readonly IReportingConnectionTester _reportingConnectionTester;
         private SqlServerConfigurationControl _control;
-        private IReportingSetting _reportingSetting = new Common.BusinessEntities.ReportingSetting();
+        private IReportingSetting _reportingSetting = Common.BusinessEntities.ReportingSetting.Create();
 
         public SqlServerConnectionSetting(IReportingConnectionTester reportingConnectionTester)
         {
