@@ -219,7 +219,7 @@ namespace EO.WebBrowser.WinForm
         {
             base.OnPaint(e);
             var text = webView == null ? string.Empty : webView.Url;
-            TextRenderer.DrawText(e.Graphics, text, Font, ClientRectangle, ForeColor, TextFormatFlags.WordBreak);
+            TextRenderer.DrawText(e.Graphics, text, Font, ClientRectangle, ForeColor, TextFormatFlags.WordBreak | TextFormatFlags.NoPrefix);
         }
     }
 }
