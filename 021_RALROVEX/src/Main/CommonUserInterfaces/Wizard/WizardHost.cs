@@ -252,6 +252,14 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Wizard
             buttonOptions.Visible = false;
             this.m_FlowLayoutPanel.Controls.Add(buttonOptions);
 
+            // Hidden as Options is; a page that takes it gives it its text and click (042's template create-new button).
+            var custom1 = new DefaultButton(DefaultButtonType.Custom1, string.Empty) { Visible = false };
+            var buttonCustom1 = new WizardDefaultButton(custom1, null, null);
+            this._disposables.Add(buttonCustom1);
+            buttonCustom1.TabIndex = 2;
+            buttonCustom1.Visible = false;
+            this.m_FlowLayoutPanel.Controls.Add(buttonCustom1);
+
             var buttonBack = new DefaultButton(DefaultButtonType.Back, SharedUserInterface.Str_Back);
             buttonBack.ButtonClick += this.OnBackButtonClick;
             this._defaultButtonCollection.Add(buttonBack);
@@ -262,6 +270,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Wizard
 
             this._defaultButtonCollection.Add(save);
             this._defaultButtonCollection.Add(options);
+            this._defaultButtonCollection.Add(custom1);
 
             #endregion
         }
