@@ -56,7 +56,7 @@ namespace Fdm.Tests.WebAccessServiceTests
     private static WebAccessFdmDataRequest CreateRequest()
     {
       var channel = new AnalogChannel(1, "Temperature", "degC", 1, AnalogChannelValueType.ANA_INST, false, DataIntegrityType.OriginalData, string.Empty);
-      var request = new WebAccessFdmDataRequest(new Device { DatabaseId = 4, SerialNumber = "SN-1" }, "Boiler", new Configuration { DatabaseId = 9 });
+      var request = new WebAccessFdmDataRequest(new Device { DatabaseId = 4, SerialNumber = "SN-1", DeviceType = DeviceType.Ecograph }, "Boiler", new Configuration { DatabaseId = 9 });
       request.Values.Add(channel, new List<IMeasurement> { new AnalogMeasurement { Timestamp = new DateTime(2024, 3, 1, 12, 0, 0), Value = 21.5f } });
       request.Reports.Add(new AnalogChannelReport { Channel = channel, StartTime = new DateTime(2024, 3, 1), AnalysisKind = AnalysisType.Daily, Min = 18, Max = 25, Average = 21 });
       return request;
@@ -82,6 +82,7 @@ namespace Fdm.Tests.WebAccessServiceTests
         Assert.Equal("M1", response.MessageId);
         string upload = requests[1];
         Assert.Contains("<SerialNumber>SN-1</SerialNumber>", upload);
+        Assert.Contains("<DeviceType>Ecograph</DeviceType>", upload); // not an added name joined to it
         Assert.Contains("<Tag>Temperature</Tag>", upload);
         Assert.Contains("<Type>Instantaneous</Type>", upload);
         Assert.Contains("<Type>Max</Type>", upload);

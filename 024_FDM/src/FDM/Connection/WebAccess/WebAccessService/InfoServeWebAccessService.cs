@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Net;
+using System.Reflection;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
@@ -176,10 +177,17 @@ namespace Jalvirio.Fdm.Common.WebAccessService
             {
                 DeviceName = request.DeviceName,
                 SerialNumber = request.Device.SerialNumber,
-                DeviceType = request.Device.DeviceType.ToString(),
+                DeviceType = DeviceTypeName(request.Device.DeviceType),
                 ConfigurationId = request.Configuration.DatabaseId,
                 Channel = channels.Select(c => new ChannelDataType { Number = c.Key.ChannelNumber, Tag = c.Key.Tag, Unit = c.Key.MeasurementUnit, Value = c.Value.ToArray() }).ToArray()
             };
+        }
+
+        /// <summary>The device type's first declared name: an added name joined to it has its value, and ToString may give either.</summary>
+        private static string DeviceTypeName(Enum deviceType)
+        {
+            FieldInfo declared = deviceType.GetType().GetFields(BindingFlags.Public | BindingFlags.Static).FirstOrDefault(field => Equals(field.GetValue(null), deviceType));
+            return declared != null ? declared.Name : deviceType.ToString();
         }
 
         private static List<ValueDataType> GetValues(Dictionary<IChannel, List<ValueDataType>> channels, IChannel channel)
