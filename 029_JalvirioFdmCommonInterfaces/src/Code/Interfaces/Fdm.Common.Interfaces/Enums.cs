@@ -2412,7 +2412,7 @@ namespace Jalvirio.Fdm.Common.Interfaces.Enums
 		IsExternalDigital = 64,
 		IsFaultyExternalAnalog = 65,
 		IsFurnace = 66,
-		IsNormal = 67,
+		IsNormal = Ok,
 		IsOnline = 68,
 		IsValidExternalAnalog = 69,
 		IsWarning = 70,

@@ -183,8 +183,8 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
             IsExternalDigital,
             IsFaultyExternalAnalog,
             IsFurnace,
-            IsNormal,
-            IsValidExternalAnalog,
+            IsNormal = Ok,
+            IsValidExternalAnalog = 24,
             IsWarning
         }
 
