@@ -8,10 +8,10 @@ namespace Jalvirio.Fdm.Common.Interfaces.Wizard
 		Help,
 		Save,
 		Automatic,
-		CreateNew,
 		Custom1,
+		CreateNew = Custom1,
 		Options,
-		SaveAs,
-		Update
+		SaveAs = Custom1,
+		Update = Next
 	}
 }
