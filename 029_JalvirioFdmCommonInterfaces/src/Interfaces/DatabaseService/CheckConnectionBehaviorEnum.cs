@@ -144,18 +144,19 @@ namespace Jalvirio.Fdm.Common.Interfaces.DatabaseService
 	    /// Error no rights to create new device.
 	    /// </summary>
 	    ErrorNoRightsToCreateNewDevice,
-	    Created,
-	    DeviceAndConfigurationCreated,
 	    Failed,
-	    New,
-	    NewDeviceInfoUsed,
-	    NoDeviceFound,
 	    NoParentCreated,
 	    NotSupported,
 	    NotSupportedFirmwareVersion,
-	    SUCCESS,
-	    Saved,
-	    Success,
-	    Updated
+	    // By what each caller means: the adapters' new device (028 Created, 026 NewDeviceInfoUsed, 027 Saved) and existing
+	    // device (028 Updated); 017 keeps the read-out's information (with the new plant node) when no device was found.
+	    Created = NewDeviceCreated,
+	    DeviceAndConfigurationCreated = NewDeviceCreated,
+	    NewDeviceInfoUsed = NewDeviceCreated,
+	    NoDeviceFound = NewDeviceCreated,
+	    SUCCESS = NewDeviceCreated,
+	    Saved = NewDeviceCreated,
+	    Success = NewDeviceCreated,
+	    Updated = ExistingDeviceUsed
 	}
 }
