@@ -24,6 +24,7 @@ using Jalvirio.Fdm.Plugin.ReadDataOnline;
 using Npgsql;
 using PcwRecorder;
 using Xunit;
+using DataManagementResources = Jalvirio.Fdm.Common.Resources.DataManagement.Resources;
 using SharedUserInterface = Jalvirio.Fdm.Common.Resources.SharedUserInterface.Resources;
 
 namespace Fdm.Tests.ReadDataOnline
@@ -114,7 +115,7 @@ namespace Fdm.Tests.ReadDataOnline
       return host;
     }
 
-    // Reads a new recorder over Ethernet, found by the automatic detection, to the end.
+    // Reads a new recorder over Ethernet, found by the automatic detection, to the end, which names the new device.
     private static void ReadNewRecorder(WizardHost host, Recorder recorder)
     {
       Next(host); // a new device
@@ -128,6 +129,7 @@ namespace Fdm.Tests.ReadDataOnline
       Assert.Equal("Ecograph", Find(host, "m_labelDeviceType").Text);
       Next(host);
       WaitForTheEnd(host);
+      Assert.Equal(string.Format(DataManagementResources.Str_CompletedSuccessNewDeviceCreated, "Boiler 27"), Find(host, "m_statusLabel").Text);
     }
 
     private static void WaitForTheEnd(WizardHost host)
@@ -182,7 +184,8 @@ namespace Fdm.Tests.ReadDataOnline
     }
 
     // The same recorder read again, its device picked under "Select device" (which shows every device): the values
-    // it recorded since go into that device, and no second device or plant node with its serial number is made.
+    // it recorded since go into that device, and no second device or plant node with its serial number is made; the
+    // audit trail has the device's creation once.
     [Fact]
     public void AKnownRecorderPickedUnderSelectDeviceIsReadIntoItsDevice()
     {
@@ -206,6 +209,8 @@ namespace Fdm.Tests.ReadDataOnline
           Next(host);
           WaitForTheEnd(host);
 
+          Assert.Equal(DataManagementResources.Str_CompletedSuccessExistingDevice, Find(host, "m_statusLabel").Text);
+          Assert.Equal(new[] { deviceId }, Ids(setting, "SELECT \"deviceOrConfigurationRef\" FROM \"FdmEvent\" WHERE \"eventId\" = " + (int)AuditTrailEventType.DeviceCreated));
           Assert.Equal(new[] { deviceId }, Ids(setting));
           Assert.Equal(new[] { deviceId }, Ids(setting, "SELECT \"deviceOrConfigurationRef\" FROM \"PlantNode\" WHERE \"plantNodeType\" = 4"));
           Assert.Equal(new[] { new[] { 20.5f, 21f, 22f }, new[] { 120f, 130f, 140f } }, Values(database, deviceId));
