@@ -5,6 +5,7 @@ using Jalvirio.Fdm.Common.AccessControlService;
 using Jalvirio.Fdm.Common.BusinessEntities;
 using Jalvirio.Fdm.Common.BusinessEntities.Automatic;
 using Jalvirio.Fdm.Common.BusinessEntities.Reports;
+using Jalvirio.Fdm.Common.Interfaces.AccessControlService;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Reports;
@@ -91,6 +92,10 @@ namespace Fdm.Tests.PostgreSqlAdapter
             Assert.False(string.IsNullOrEmpty(dbid));
             const string templateRoots = "SELECT COUNT(*) FROM \"TemplateNodes\" WHERE \"parentRef\" IS NULL AND \"nodeType\" = 1;";
             Assert.Equal(1, Convert.ToInt32(Scalar(templateRoots)));
+            // user management starts off, in the FDM authorization its settings page offers and saves
+            var userAdminSettings = adapter.StructuralDatabaseLayer.UserAdminSettings;
+            Assert.False(userAdminSettings.Enabled);
+            Assert.Equal(UserAuthenticationMode.Fdm, userAdminSettings.AuthenticationMode);
             Scalar("DELETE FROM \"TemplateNodes\";");
 
             Assert.Equal(RecreateErrorCode.Success, new PostgreDatabaseAdapter(_setting).UpdateDatabaseSchema(false));

@@ -147,7 +147,7 @@ CREATE TABLE "TemplateConfiguration" ("id" bigint IDENTITY(1,1) PRIMARY KEY, "vi
 CREATE INDEX "AnalogValue_channel_time" ON "AnalogValue" ("analogChannelRef", "startTime");
 CREATE INDEX "DigitalValue_channel_time" ON "DigitalValue" ("digitalChannelRef", "startTime");
 CREATE INDEX "Analysis_configuration_time" ON "Analysis" ("configurationRef", "stopTime");
-INSERT INTO "UserAdminSettings" ("enabled", "fdaEnabled", "maxRetries", "expiration", "maxDifferentPasswords", "minimumLength", "requiresNumbers", "requiresSpecialCharacters", "requiresUpperLowerCase", "authMode", "crc") VALUES (0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0);
+INSERT INTO "UserAdminSettings" ("enabled", "fdaEnabled", "maxRetries", "expiration", "maxDifferentPasswords", "minimumLength", "requiresNumbers", "requiresSpecialCharacters", "requiresUpperLowerCase", "authMode", "crc") VALUES (0, 0, 0, 0, 0, 0, 0, 0, 0, 1, 0);
 INSERT INTO "PlantNode" ("parentRef", "name", "plantNodeType", "deviceOrConfigurationRef") VALUES (NULL, 'Root', 0, 0);
 INSERT INTO "TemplateNodes" ("parentRef", "name", "nodeType") VALUES (NULL, 'Root', 1);
 INSERT INTO "FdmSchema" ("version") VALUES (44);

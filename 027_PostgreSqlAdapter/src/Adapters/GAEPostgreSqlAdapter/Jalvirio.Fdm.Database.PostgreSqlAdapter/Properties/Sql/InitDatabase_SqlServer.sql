@@ -176,7 +176,7 @@ CREATE TABLE "UserAdminSettings" ("id" integer PRIMARY KEY, "enabled" smallint N
   "maxRetries" smallint NOT NULL, "expiration" smallint NOT NULL, "maxDifferentPasswords" smallint NOT NULL,
   "minimumLength" smallint NOT NULL, "requiresNumbers" smallint NOT NULL, "requiresSpecialCharacters" smallint NOT NULL,
   "requiresUpperLowerCase" smallint NOT NULL, "authMode" smallint NOT NULL, "crc" integer NOT NULL);
-INSERT INTO "UserAdminSettings" VALUES (1, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0);
+INSERT INTO "UserAdminSettings" VALUES (1, 0, 0, 0, 0, 0, 0, 0, 0, 0, 1, 0);
 CREATE TABLE "FdmEvent" ("id" bigserial PRIMARY KEY, "timestamp" timestamp NOT NULL, "eventCategory" smallint NOT NULL,
   "eventId" smallint NOT NULL, "eventText" text NOT NULL, "userId" text NOT NULL, "userName" text NOT NULL,
   "eventFlags" smallint NOT NULL, "deviceOrConfigurationRef" bigint, "crc" integer NOT NULL);

@@ -382,7 +382,7 @@ EXECUTE IMMEDIATE 'CREATE OR REPLACE TRIGGER "TemplateConfiguration_id" BEFORE I
 EXECUTE IMMEDIATE 'CREATE INDEX AnalogValue_channel_time ON "AnalogValue" (analogChannelRef, startTime)';
 EXECUTE IMMEDIATE 'CREATE INDEX DigitalValue_channel_time ON "DigitalValue" (digitalChannelRef, startTime)';
 EXECUTE IMMEDIATE 'CREATE INDEX Analysis_configuration_time ON "Analysis" (configurationRef, stopTime)';
-INSERT INTO "UserAdminSettings" VALUES (1, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0);
+INSERT INTO "UserAdminSettings" VALUES (1, 0, 0, 0, 0, 0, 0, 0, 0, 0, 1, 0);
 INSERT INTO "PlantNode" (parentRef, name, plantNodeType, deviceOrConfigurationRef) VALUES (NULL, 'Root', 0, 0);
 INSERT INTO "TemplateNodes" (parentRef, name, nodeType) VALUES (NULL, 'Root', 1);
 INSERT INTO "FdmSchema" (version) VALUES (50);
