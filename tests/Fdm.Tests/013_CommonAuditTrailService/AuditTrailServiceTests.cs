@@ -50,8 +50,8 @@ namespace Fdm.Tests.AuditTrailServiceTests
     }
 
     // Each event is filed under the category its text names: the program's own events as well as the spellings of
-    // later code (ImportUsb, the database settings, the options' user management switch); the category filter lists the
-    // categories found and keeps one.
+    // later code (ImportUsb, the database settings, the options' user management switch, the CSV import's new device); the
+    // category filter lists the categories found and keeps one.
     [Fact]
     public void StoredEventsReadBackWithTheirCategoryAndText_AndTheCategoryFilterKeepsOne()
     {
@@ -62,16 +62,18 @@ namespace Fdm.Tests.AuditTrailServiceTests
       service.CreateAuditTrailEvent(AuditTrailEventType.ImportUsb, "Boiler");
       service.CreateAuditTrailEvent(AuditTrailEventType.UserManagementActivated);
       service.CreateAuditTrailEvent(AuditTrailEventType.UserManagementDeactivated);
+      service.CreateAuditTrailEventForDevice(AuditTrailEventType.AddDevice, "Boiler", 7);
 
       IAuditTrailEventFilter filter = service.CreateFilter();
       IList<IAuditTrailEvent> events = service.GetFilteredAuditTrailEvents(filter).AuditTrailEvents;
       Assert.Equal(new[] { AuditTrailResources.Category_Application, AuditTrailResources.Category_Archiving, AuditTrailResources.Category_Application, AuditTrailResources.Category_ReadoutData,
-                           AuditTrailResources.Category_UserAdministration, AuditTrailResources.Category_UserAdministration },
+                           AuditTrailResources.Category_UserAdministration, AuditTrailResources.Category_UserAdministration, AuditTrailResources.Category_Topology },
                    events.Select(e => e.CategoryText));
       Assert.Equal(new[] { AuditTrailResources.Event_StartApplication, AuditTrailResources.Event_ArchivingImportCSV, AuditTrailResources.Event_UserAdministrationDatabaseSettingChanged, AuditTrailResources.Event_ReadoutOnlineSdCard,
-                           AuditTrailResources.Event_UserAdministrationActivated, AuditTrailResources.Event_UserAdministrationDeActivated },
+                           AuditTrailResources.Event_UserAdministrationActivated, AuditTrailResources.Event_UserAdministrationDeActivated, AuditTrailResources.Event_DeviceCreated },
                    events.Select(e => e.FullEventText));
-      Assert.Equal(new[] { AuditTrailResources.Str_FilterAllCategories, AuditTrailResources.Category_Application, AuditTrailResources.Category_Archiving, AuditTrailResources.Category_ReadoutData, AuditTrailResources.Category_UserAdministration },
+      Assert.Equal(new[] { AuditTrailResources.Str_FilterAllCategories, AuditTrailResources.Category_Application, AuditTrailResources.Category_Archiving, AuditTrailResources.Category_ReadoutData, AuditTrailResources.Category_UserAdministration,
+                           AuditTrailResources.Category_Topology },
                    filter.FoundCategories);
 
       filter.CategoryExpression = AuditTrailResources.Category_Archiving;

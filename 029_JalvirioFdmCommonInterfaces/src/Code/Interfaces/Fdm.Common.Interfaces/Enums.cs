@@ -486,7 +486,7 @@ namespace Jalvirio.Fdm.Common.Interfaces.Enums
 		AcknowledgedAlarm = 203,
 		AcknowledgedAllAlarms = 204,
 		AcknowledgedEvent = 205,
-		AddDevice = 206,
+		AddDevice = DeviceCreated,
 		AddedAlarmRecipient = 207,
 		AddedAlarmRedirectionFunction = 208,
 		AddedMonitoringParameter = 209,
