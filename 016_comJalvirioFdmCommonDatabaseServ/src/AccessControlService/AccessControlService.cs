@@ -166,6 +166,8 @@ namespace Jalvirio.Fdm.Common.AccessControlService
 
         public bool IsAllowed(PermissionType permissionType)
         {
+            if (permissionType == PermissionType.PermBpiReporting && !Licensing.IsReportingAllowed)
+                return false;
             if (!IsUserAdministrationEnabled)
                 return true;
 

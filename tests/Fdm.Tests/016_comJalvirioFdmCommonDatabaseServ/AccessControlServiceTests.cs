@@ -99,6 +99,8 @@ namespace Fdm.Tests.DatabaseServiceTests
 
       _settings.Enabled = false;
       Assert.True(service.IsAllowed(PermissionType.UserAdministrationAddUser));
+      // Reporting stays with its licence, whatever the user administration says.
+      Assert.False(service.IsAllowed(PermissionType.PermBpiReporting));
       Assert.Null(service.GetUserAccessRights());
     }
 
