@@ -441,7 +441,7 @@ namespace Jalvirio.Fdm.Plugin.Reporting
             //add new one
             for (int i = 0; i < dashboardList.Count; i++)
             {
-                this.AddNewDashboardTaskPaneItem(dashboardList[i], i, null);
+                this.AddNewDashboardTaskPaneItem(dashboardList[i], -1, null);
             }
             return true;
         }

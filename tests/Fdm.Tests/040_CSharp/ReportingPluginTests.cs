@@ -44,7 +44,7 @@ namespace Fdm.Tests.Reporting
         var dashboards = new InterfaceFake<IDashboardAccessService>()
           .Returns("IsReportingAvailable", true).Returns("CanConnect", canConnect)
           .Returns("get_ServerAddress", "localhost")
-          .Returns("GetDashboardList", new List<IDashboard> { Dashboard("b", "Energy", null), Dashboard("a", "Private", "someone") }).Object;
+          .Returns("GetDashboardList", new List<IDashboard> { Dashboard("b", "Energy", null), Dashboard("a", "Private", "someone"), Dashboard("c", "Alpha private", "someone") }).Object;
         var services = new InterfaceFake<IServiceManager>().Returns("get_DashboardService", dashboards)
           .Returns("get_OptionService", new InterfaceFake<IOptionService>().Returns("get_Culture", CultureInfo.InvariantCulture).Object).Object;
         var accessControl = new InterfaceFake<IAccessControlService>()
@@ -64,7 +64,8 @@ namespace Fdm.Tests.Reporting
     {
       IList<UltraExplorerBarItem> items = ReportingItems(true);
 
-      // Without user administration a private dashboard is not shown, nor the assignment of dashboards.
+      // Without user administration a private dashboard is not shown, nor the assignment of dashboards; a hidden one
+      // sorting first leaves no gap before the shown ones.
       Assert.Equal(new[] { "b", Prefix + "NewDashboardCommand", Prefix + "ReportProjectCommand" }, items.Select(i => i.Key));
       Assert.Equal("OpenDashboardCommand", items[0].Tag.GetType().Name);
     }
