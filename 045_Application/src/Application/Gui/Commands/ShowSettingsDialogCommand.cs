@@ -32,14 +32,21 @@ namespace Jalvirio.Fdm.Application.Gui.Commands
         dialog.AddPage(new PrinterSettingsPage(services.OptionService, m_accessControlService), Resources.settings);
         dialog.AddPage(new ExportSettingsPage(services.OptionService, m_accessControlService), Resources.settings);
         // these pages keep their settings in the database
+        UserAdminSettingsPage userAdminSettingsPage = null;
         if (services.DatabaseService.IsDatabaseLayerAvailable)
         {
-          dialog.AddPage(new UserAdminSettingsPage(m_accessControlService, services.AutoLogoffService,
-            services.WindowManager, services.AuditTrailService, services.DatabaseService), Resources.settings);
+          userAdminSettingsPage = new UserAdminSettingsPage(m_accessControlService, services.AutoLogoffService,
+            services.WindowManager, services.AuditTrailService, services.DatabaseService);
+          dialog.AddPage(userAdminSettingsPage, Resources.settings);
           dialog.AddPage(new AutomaticSettingsPage(services), Resources.settings);
           dialog.AddPage(new VisualizationSettingsPage(m_accessControlService, services.DatabaseService), Resources.settings);
         }
         dialog.ShowDialog(m_owner);
+        // switching user management on or off needs a restart, as the user administration's own settings button does
+        if (userAdminSettingsPage != null && userAdminSettingsPage.RestartRequired)
+        {
+          services.WindowManager.TryCloseMainWindow();
+        }
       }
     }
   }
