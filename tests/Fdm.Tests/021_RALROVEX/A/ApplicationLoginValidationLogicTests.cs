@@ -30,6 +30,7 @@ namespace Fdm.Tests.SharedUserInterfaces
       }
     }
 
+    // the login of FDM's start and "Log in as another user" (045 ShowLoginDialogCommand) and of the tray icon (047)
     [Fact]
     public void TheTrayIconLoginLogsInAndAuditsTheRightPassword_AndRefusesAWrongOne()
     {

@@ -1,5 +1,6 @@
 using System.Windows.Forms;
 using Jalvirio.Fdm.Application.Gui.Tools;
+using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Jalvirio.Fdm.Common.SharedUserInterfaces.Commands;
 using Jalvirio.Fdm.Common.SharedUserInterfaces.UserManagement;
 
@@ -21,10 +22,19 @@ namespace Jalvirio.Fdm.Application.Gui.Commands
 
     public override void Execute()
     {
-      var accessControlService = ServiceManager.Instance.AccessControlService;
-      using (var dialog = new LoginDialog(new LoginValidationLogic(accessControlService), accessControlService))
+      var services = ServiceManager.Instance;
+      // the dialog closes, and the main window is closed here: Mono doesn't close a window disabled by a modal dialog
+      var logic = new ApplicationLoginValidationLogic(services.AccessControlService, services.AuditTrailService, true);
+      using (var dialog = new LoginDialog(logic, services.AccessControlService))
       {
-        dialog.ShowDialog(m_owner);
+        while (dialog.ShowDialog(m_owner) != DialogResult.OK && services.AccessControlService.UserRole == UserRoleType.NoRole)
+        {
+          m_owner.Close();
+          if (m_owner.IsDisposed)
+          {
+            return;
+          }
+        }
       }
     }
   }
