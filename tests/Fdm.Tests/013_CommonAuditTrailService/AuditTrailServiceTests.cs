@@ -69,8 +69,8 @@ namespace Fdm.Tests.AuditTrailServiceTests
       Assert.Equal(new[] { AuditTrailResources.Category_Application, AuditTrailResources.Category_Archiving, AuditTrailResources.Category_Application, AuditTrailResources.Category_ReadoutData,
                            AuditTrailResources.Category_UserAdministration, AuditTrailResources.Category_UserAdministration, AuditTrailResources.Category_Topology },
                    events.Select(e => e.CategoryText));
-      Assert.Equal(new[] { AuditTrailResources.Event_StartApplication, AuditTrailResources.Event_ArchivingImportCSV, AuditTrailResources.Event_UserAdministrationDatabaseSettingChanged, AuditTrailResources.Event_ReadoutOnlineSdCard,
-                           AuditTrailResources.Event_UserAdministrationActivated, AuditTrailResources.Event_UserAdministrationDeActivated, AuditTrailResources.Event_DeviceCreated },
+      Assert.Equal(new[] { AuditTrailResources.Event_StartApplication, "Archiving import CSV: boiler.csv", AuditTrailResources.Event_UserAdministrationDatabaseSettingChanged, "Readout online sd card: Boiler",
+                           AuditTrailResources.Event_UserAdministrationActivated, AuditTrailResources.Event_UserAdministrationDeActivated, "Device created: Boiler" },
                    events.Select(e => e.FullEventText));
       Assert.Equal(new[] { AuditTrailResources.Str_FilterAllCategories, AuditTrailResources.Category_Application, AuditTrailResources.Category_Archiving, AuditTrailResources.Category_ReadoutData, AuditTrailResources.Category_UserAdministration,
                            AuditTrailResources.Category_Topology },
