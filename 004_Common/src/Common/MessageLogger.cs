@@ -108,13 +108,18 @@ namespace Jalvirio.Diagramer.Common
 
         public void Error(Exception ex, params object[] args)
 		{
-			Error(ex, ex.Message, args);
+			Error(ex, EscapeBraces(ex.Message), args);
 		}
 
 		public void Error(Exception ex, string message, params object[] args)
 		{
             LogMessage(string.Format(Strings.LogErrorText,
-                    message, ex.Message, ex.StackTrace), LogLevels.Error, args);
+                    message, EscapeBraces(ex.Message), EscapeBraces(ex.StackTrace)), LogLevels.Error, args);
+		}
+
+		private static string EscapeBraces(string text)
+		{
+			return text == null ? null : text.Replace("{", "{{").Replace("}", "}}");
 		}
 
 		#endregion Error
