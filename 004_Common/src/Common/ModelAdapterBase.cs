@@ -87,9 +87,14 @@ namespace Jalvirio.Diagramer.Common
             }
             lastFileChangeTime = currentLastWriteTime;
 
-            if (OnModelSettingsChanged != null)
+            EventHandler<ModelChangedEvtArgs> handler = OnModelSettingsChanged;
+            if (handler != null)
             {
-                OnModelSettingsChanged.BeginInvoke(sender, new ModelChangedEvtArgs(), null, null);
+                ModelChangedEvtArgs args = new ModelChangedEvtArgs();
+                foreach (EventHandler<ModelChangedEvtArgs> subscriber in handler.GetInvocationList())
+                {
+                    subscriber.BeginInvoke(sender, args, null, null);
+                }
             }
         }
         #endregion Methods
