@@ -53,7 +53,7 @@ namespace Jalvirio.Diagramer.Common
                     }
                     return ofd.FileName;
                 }
-                return string.Empty;
+                return value;
             }
         }
     }

@@ -54,7 +54,7 @@ namespace Jalvirio.Diagramer.Application.Diagram
                     return dialog.FileName;
                 }
 
-                return string.Empty;
+                return value;
             }
         }
     }
