@@ -18,17 +18,20 @@ namespace Jalvirio.Diagramer.Common
                 if (String.IsNullOrEmpty(path) || toSave == null)
                     return false;
 
-                //Delete the file.
-                if (File.Exists(path))
-                    File.Delete(path);
-
+                string tempPath = path + ".tmp";
                 XmlSerializer serializer = new XmlSerializer(toSave.GetType());
-                using (XmlWriter writer = XmlWriter.Create(path))
+                using (XmlWriter writer = XmlWriter.Create(tempPath))
                 {
                     serializer.Serialize(writer, toSave);
                     writer.Close();
-                    return true;
                 }
+
+                //Replace the file.
+                if (File.Exists(path))
+                    File.Replace(tempPath, path, null);
+                else
+                    File.Move(tempPath, path);
+                return true;
             }
             catch (Exception ex)
             {
