@@ -70,8 +70,8 @@ namespace AutoRanging.Converters
 
         private Double AmpereHours
         {
-            get { return AmpereSeconds*3600; }
-            set { AmpereSeconds = value/3600; }
+            get { return AmpereSeconds/3600; }
+            set { AmpereSeconds = value*3600; }
         }
 
         #region IUnitIdConverter Members
