@@ -23,7 +23,7 @@ namespace AutoRanging.Converters
             if (!IsConvertible(originalUnitValue.UnitId))
                 throw new ArgumentException("The unit of the original value is invalid for this converter.", "originalUnitValue");
 
-            if (!IsConvertible(targetUnitId))
+            if (targetUnitId != UnitId.Autorange && !IsConvertible(targetUnitId))
                 throw new ArgumentException("The target unit is invalid for this converter.", "targetUnitId");
 
             return HandleConversion(originalUnitValue.Value, originalUnitValue.UnitId, targetUnitId);
