@@ -52,7 +52,7 @@ namespace AutoRanging
         /// <returns>Formatted string.</returns>
         public string Format(string format, object arg, IFormatProvider formatProvider)
         {
-            if (format.StartsWith("SD", StringComparison.Ordinal))
+            if (format != null && format.StartsWith("SD", StringComparison.Ordinal))
             {
                 byte number;
 
@@ -70,7 +70,7 @@ namespace AutoRanging
 
                 if (arg is double)
                 {
-                    return SignificantFigures.Format((double)arg, number);
+                    return SignificantFigures.Format((double)arg, number, _cultureInfo);
                 }
 
                 var result = string.Format(
@@ -197,10 +197,10 @@ namespace AutoRanging
             private bool _useScientificNotation;
             private readonly char _commaSeparator;
 
-            private SignificantFigures(double number)
+            private SignificantFigures(double number, CultureInfo cultureInfo)
             {
-                _commaSeparator = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator[0];
-                _original = Convert.ToString(number, CultureInfo.CurrentCulture);
+                _commaSeparator = cultureInfo.NumberFormat.NumberDecimalSeparator[0];
+                _original = Convert.ToString(number, cultureInfo);
                 try
                 {
                     Parse(_original);
@@ -548,9 +548,9 @@ namespace AutoRanging
                 _digits.Length = significantFigures;
             }
 
-            public static string Format(double number, int significantFigures)
+            public static string Format(double number, int significantFigures, CultureInfo cultureInfo)
             {
-                var sf = new SignificantFigures(number);
+                var sf = new SignificantFigures(number, cultureInfo);
                 sf.SetNumberSignificantFigures(significantFigures);
                 return sf.ToString();
             }
