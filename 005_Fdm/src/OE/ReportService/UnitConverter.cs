@@ -199,7 +199,9 @@ namespace AutoRanging
                 if (convertedAmountString == "0")
                     return convertedAmountString;
 
-                userFormatedAmount = convertedAmountString.TrimEnd(new[] { '0' });
+                userFormatedAmount = convertedAmountString.Contains(MeasurementCulture.NumberFormat.NumberDecimalSeparator)
+                    ? convertedAmountString.TrimEnd(new[] { '0' })
+                    : convertedAmountString;
                 if (userFormatedAmount.EndsWith(MeasurementCulture.NumberFormat.NumberDecimalSeparator, StringComparison.OrdinalIgnoreCase))
                 {
                     userFormatedAmount = userFormatedAmount.Replace(MeasurementCulture.NumberFormat.NumberDecimalSeparator, string.Empty);
@@ -319,10 +321,10 @@ namespace AutoRanging
             int remainingPrecision = precision;
             var ignoreNull = false;
 
-            if (value > 1)
+            if (Math.Abs(value) >= 1 || value == 0)
             {
                 ignoreNull = true;
-                remainingPrecision = precision - (dezimalSeperatorIndex-1);
+                remainingPrecision = precision - (dezimalSeperatorIndex - 1 - (value < 0 ? MeasurementCulture.NumberFormat.NegativeSign.Length : 0));
             }
                 
             for (int i = dezimalSeperatorIndex; i < strVal.Length && remainingPrecision >= 0 ; i++)
