@@ -269,7 +269,7 @@ namespace Jalvirio.DeviceAccess.Communication.CDI
             var cgd =
                 (CDI_GetDLLVersion) Marshal.GetDelegateForFunctionPointer(ppaddr, typeof (CDI_GetDLLVersion));
 
-            string versInfo = String.Empty;
+            StringBuilder versInfo = new StringBuilder(256);
             uint rtn = cgd(versInfo);
 
             if (rtn != 0)
@@ -395,7 +395,7 @@ namespace Jalvirio.DeviceAccess.Communication.CDI
                                              byte ucCIDResponse, byte ucSTA);
 
 
-        private delegate uint CDI_GetDLLVersion(string pszDLLVersion);
+        private delegate uint CDI_GetDLLVersion(StringBuilder pszDLLVersion);
 
         private delegate uint CDI_ReadParameter(
             int ulDeviceHandle,
