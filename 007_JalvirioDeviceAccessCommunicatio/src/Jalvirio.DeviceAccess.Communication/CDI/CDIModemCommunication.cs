@@ -175,7 +175,7 @@ namespace Jalvirio.DeviceAccess.Communication.CDI
             {
                 try
                 {
-                    if (IsInitialized)
+                    if (!IsInitialized)
                     {
                         return null;
                     }
