@@ -81,7 +81,7 @@ namespace Jalvirio.DeviceAccess.Communication.CDI
             {
                 try
                 {
-                    if (IsInitialized)
+                    if (!IsInitialized)
                     {
                         return null;
                     }
