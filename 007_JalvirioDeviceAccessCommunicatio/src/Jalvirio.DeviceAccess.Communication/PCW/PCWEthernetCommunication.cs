@@ -101,7 +101,7 @@ namespace Jalvirio.DeviceAccess.Communication.PCW
             clientSocket.SocketType = sType;
             clientSocket.ProtocolType = pType;
             clientSocket.Port = port;
-            clientSocket.ServerAddress = Regex.Replace(serverAdress, "0*([0-9]+)", "${1}");
+            clientSocket.ServerAddress = Regex.IsMatch(serverAdress, @"^[0-9]+(\.[0-9]+){3}$") ? Regex.Replace(serverAdress, "0*([0-9]+)", "${1}") : serverAdress;
             clientSocket.Name = "PCW Ethernet Communication";
             clientSocket.IsPingRequestAllowed = usePingRequest;
             clientSocket.ReceiveTimeOut = receiveTimeout;

@@ -116,7 +116,7 @@ namespace Jalvirio.DeviceAccess.Transport.Ethernet
                 {
                     return;
                 }
-                serverAddress = new Regex(@"0*([0-9]+)").Replace(value, "${1}");
+                serverAddress = Regex.IsMatch(value, @"^[0-9]+(\.[0-9]+){3}$") ? new Regex(@"0*([0-9]+)").Replace(value, "${1}") : value;
             }
         }
         

@@ -29,7 +29,7 @@ namespace Jalvirio.Fdm.LiveDataInterfaces
 			this.Address = address ?? string.Empty;
 
 			// removes leading zeros at tcp/ip address
-			this.Address = Regex.Replace(this.Address, @"0*([0-9]+)", "${1}");
+			this.Address = Regex.IsMatch(this.Address, @"^[0-9]+(\.[0-9]+){3}$") ? Regex.Replace(this.Address, @"0*([0-9]+)", "${1}") : this.Address;
 
 			this.Port = port;
 			this.DeviceAddress = deviceAddress;
@@ -54,7 +54,7 @@ namespace Jalvirio.Fdm.LiveDataInterfaces
 			Address = Address ?? string.Empty;
 
 			// removes leading zeros at tcp/ip address
-			Address = Regex.Replace(Address, @"0*([0-9]+)", "${1}");
+			Address = Regex.IsMatch(Address, @"^[0-9]+(\.[0-9]+){3}$") ? Regex.Replace(Address, @"0*([0-9]+)", "${1}") : Address;
 
 			Port = BitConverter.ToUInt16(data, idx += len);
 			idx += 2;

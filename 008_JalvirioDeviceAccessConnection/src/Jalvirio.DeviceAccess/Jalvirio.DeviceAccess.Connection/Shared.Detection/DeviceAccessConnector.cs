@@ -113,7 +113,7 @@ namespace Jalvirio.DeviceAccess.Connection.Shared.Detection
             try
             {
                 this.isAborted = false;
-                ipAddress = Regex.Replace(ipAddress, @"0*([0-9]+)", "$1");
+                ipAddress = Regex.IsMatch(ipAddress, @"^[0-9]+(\.[0-9]+){3}$") ? Regex.Replace(ipAddress, @"0*([0-9]+)", "$1") : ipAddress;
                 if (this.Ping(ipAddress, 3) == false) { return false; }
 
                 if (IsPcwEthernetDevice(ipAddress, port, deviceAddress, out client, out info) == true) { return true; }
