@@ -13,7 +13,7 @@ namespace Jalvirio.DeviceAccess.Communication.ESS
         protected const uint DefaultTimeOut = 5000;
         protected const Int32 DefaultRetries = 5;
         protected const bool DefaultLogEnabled = false;
-        protected static UInt32 Channel = 0;
+        protected UInt32 Channel = 0;
 
         [DllImport("kernel32.dll")]
         protected static extern IntPtr LoadLibrary(string dllFilePath);
@@ -141,7 +141,7 @@ namespace Jalvirio.DeviceAccess.Communication.ESS
                 throw new DeviceCommunicationException(string.Format(Strings.ESSParameterReadFailed, info.BlockIndex + " | " + info.ParameterIndex + " | " + info.ArrayIndex + " | " + info.Instance));
             }
 
-            essFetchConfirmation(service, ESSCommunicationBase.Channel, ref issGetConf, ref qualityOfService);
+            essFetchConfirmation(service, Channel, ref issGetConf, ref qualityOfService);
             if(issGetConf.Error != 0)
             {
                 Logger.Error(string.Format(Strings.ESSParameterReadFailed, info.BlockIndex + " | " + info.ParameterIndex + " | " + info.ArrayIndex + " | " + info.Instance));
@@ -189,7 +189,7 @@ namespace Jalvirio.DeviceAccess.Communication.ESS
                 throw new DeviceCommunicationException(string.Format(Strings.ESSParameterWriteFailed, info.BlockIndex + " | " + info.ParameterIndex + " | " + info.ArrayIndex + " | " + info.Instance));
             }
 
-            essFetchConfirmation(service, ESSCommunicationBase.Channel, ref issGetConf, ref qualityOfService);
+            essFetchConfirmation(service, Channel, ref issGetConf, ref qualityOfService);
             if(issGetConf.Error != 0)
             {
                 Logger.Error(string.Format(Strings.ESSParameterWriteFailed, info.BlockIndex + " | " + info.ParameterIndex + " | " + info.ArrayIndex + " | " + info.Instance));
