@@ -24,6 +24,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
         private OrderCodeCmdValue(OrderCodeCmdValue orig)
             : base(orig)
         {
+            this.OrderCode = orig.OrderCode;
         }
         #endregion
 

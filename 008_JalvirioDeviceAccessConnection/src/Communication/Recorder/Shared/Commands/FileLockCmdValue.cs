@@ -24,6 +24,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
         private FileLockCmdValue(FileLockCmdValue orig)
             : base(orig)
         {
+            this.IsSDCardAvailableAndReady = orig.IsSDCardAvailableAndReady;
         }
         #endregion
 
