@@ -25,6 +25,11 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
         private FileNameCmdValue(FileNameCmdValue orig)
             : base(orig)
         {
+            this.FileInfo = orig.FileInfo;
+            this.IsSDCardAvaiable = orig.IsSDCardAvaiable;
+            this.IsSDCardNotLooked = orig.IsSDCardNotLooked;
+            this.IsParamWrong = orig.IsParamWrong;
+            this.ExistMore = orig.ExistMore;
         }
         #endregion
 
