@@ -23,6 +23,10 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
         private FileCloseCmdValue(FileCloseCmdValue orig)
             : base(orig)
         {
+            this.IsSDCardAvaiable = orig.IsSDCardAvaiable;
+            this.IsSDCardNotLooked = orig.IsSDCardNotLooked;
+            this.IsParameterCountValid = orig.IsParameterCountValid;
+            this.IsFileReadable = orig.IsFileReadable;
         }
         #endregion
 

@@ -23,6 +23,10 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
         private FileOpenCmdValue(FileOpenCmdValue orig)
             : base(orig)
         {
+            this.IsSDCardAvaiable = orig.IsSDCardAvaiable;
+            this.IsSDCardNotLooked = orig.IsSDCardNotLooked;
+            this.IsInvalidFileName = orig.IsInvalidFileName;
+            this.IsFileMissing = orig.IsFileMissing;
         }
         #endregion
 
