@@ -22,6 +22,13 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
         private FileReadCmdValue(FileReadCmdValue orig)
             : base(orig)
         {
+            this.ExistMore = orig.ExistMore;
+            this.BlockNr = orig.BlockNr;
+            this.Data = orig.Data == null ? null : (byte[])orig.Data.Clone();
+            this.IsSDCardNotLooked = orig.IsSDCardNotLooked;
+            this.IsWrongParamCount = orig.IsWrongParamCount;
+            this.IsSDCardAvailable = orig.IsSDCardAvailable;
+            this.PCIdAlreadyInUse = orig.PCIdAlreadyInUse;
         }
         #endregion  
 
