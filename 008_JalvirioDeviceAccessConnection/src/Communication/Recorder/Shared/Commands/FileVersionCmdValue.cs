@@ -22,6 +22,8 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
         private FileVersionCmdValue(FileVersionCmdValue orig)
             : base(orig)
         {
+            this.Version = orig.Version;
+            this.IsSDCardAvailableAndReady = orig.IsSDCardAvailableAndReady;
         }
         #endregion
 
