@@ -494,7 +494,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
             // get only the data set id
             byte dataSetId = (byte)(controlByte & 0x7);
             byte chNr = (byte)(controlByte & 0x38); // 56 = 00111000            
-            MemographAnalogChannel channel = deviceConfig.Channels.GetByTypeAndNr(typeof(MemographAnalogChannel), chNr) as MemographAnalogChannel;
+            MemographAnalogChannel channel = deviceConfig.Channels.GetByTypeAndNr(typeof(MemographAnalogChannel), (byte)(chNr >> 3)) as MemographAnalogChannel;
             if (channel == null)
             {
                 Logger.Error("MemographStorageInterpreter.GetAnalogSingleValues can't find the channel.");

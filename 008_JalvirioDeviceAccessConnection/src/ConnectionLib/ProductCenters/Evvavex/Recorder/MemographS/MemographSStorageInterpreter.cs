@@ -1044,7 +1044,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
             var config = (MemographSConfiguration)deviceConfig;
             var channels = new List<IDeviceValue>();
             var groupNr = (byte)(controlByte & 7);
-            var channelNr = (byte)(controlByte & 56);
+            var channelNr = (byte)((controlByte & 56) >> 3);
 
             MemographSAnalogChannel achannel = deviceConfig.Channels.GetByTypeAndNr(typeof(MemographSAnalogChannel), channelNr) as MemographSAnalogChannel;
             if (achannel == null)
