@@ -52,6 +52,7 @@ namespace Jalvirio.DeviceAccess.Connection.Shared.EventArguments
 			}
 			catch (SerializationException)
 			{
+				throw;
 			}
 		}
 
@@ -128,6 +129,8 @@ namespace Jalvirio.DeviceAccess.Connection.Shared.EventArguments
             }
             catch (SerializationException)
             {
+                File.Delete(fileName);
+                throw;
             }
 		}
 	}
