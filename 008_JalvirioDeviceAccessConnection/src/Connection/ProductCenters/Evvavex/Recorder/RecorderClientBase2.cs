@@ -57,7 +57,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder
         try
         {
           Dictionary<string, DeviceClientException> files = SplitMassStorageFiles(recordFiles, out splittedFilePath);
-          base.DoParseMassStorageRecordData(recordBegin, recordBegin, files, lastDataBlockKey, userEventId, false);
+          base.DoParseMassStorageRecordData(recordBegin, recordEnd, files, lastDataBlockKey, userEventId, false);
         }
         finally
         {
