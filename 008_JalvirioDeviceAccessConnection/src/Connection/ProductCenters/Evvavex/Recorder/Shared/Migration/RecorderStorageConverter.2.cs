@@ -404,7 +404,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                 }
                 else if (this.IsAnalogMathChannel((short)channelNumber))
                 {
-                    channelNumber -= 40;
+                    channelNumber -= !this.IsMemoM ? 6 : 40;
                     return (ushort) (!this.IsMemoM ? channelNumber + 6 + 3 : channelNumber + 40 + 14);
                 }
                 else if (this.IsAnalogChannel((short)channelNumber))
