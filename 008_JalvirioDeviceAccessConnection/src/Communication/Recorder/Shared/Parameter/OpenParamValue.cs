@@ -30,6 +30,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
         private OpenParamValue(OpenParamValue orig)
             : base(orig)
         {
+            this.SessionId = orig.SessionId;
         }
         #endregion
 

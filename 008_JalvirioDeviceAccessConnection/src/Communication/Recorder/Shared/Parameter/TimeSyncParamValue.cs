@@ -22,6 +22,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
         private TimeSyncParamValue(TimeSyncParamValue orig)
             : base(orig)
         {
+            this.Time = orig.Time;
         }
         #endregion
 

@@ -16,6 +16,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
     private DateTimeParamValue(DateTimeParamValue orig)
       : base(orig)
     {
+      DateTime = orig.DateTime;
     }
 
     #endregion Construction
