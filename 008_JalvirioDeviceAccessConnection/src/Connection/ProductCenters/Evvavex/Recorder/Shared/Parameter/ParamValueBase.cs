@@ -32,7 +32,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
     {
       if (Result != null && typeof(T) == typeof(String))
       {
-        return (T)(Object)Result;
+        return (T)(Object)System.Text.Encoding.UTF8.GetString(Result);
       }
 
       return default(T);
@@ -42,7 +42,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
     {
       if (Result != null && typeof(T) == typeof(String))
       {
-        return (T)(Object)Result;
+        return (T)(Object)System.Text.Encoding.UTF8.GetString(Result);
       }
 
       return default(T);
