@@ -15,6 +15,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
     private TimeFmtParamValue(TimeFmtParamValue orig)
       : base(orig)
     {
+      Format = orig.Format;
     }
 
     #endregion Construction
