@@ -56,6 +56,9 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
     private UTCTimeZoneParamValue(UTCTimeZoneParamValue orig)
       : base(orig)
     {
+      Key = orig.Key;
+      Hour = orig.Hour;
+      Minutes = orig.Minutes;
     }
 
     private void Initialize()
@@ -240,7 +243,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
 
     public int TotalInMinutes
     {
-      get { return Hour * 60 + Minutes; }
+      get { return Hour < 0 ? Hour * 60 - Minutes : Hour * 60 + Minutes; }
     }
 
     public override object Clone()
