@@ -103,11 +103,11 @@ namespace Jalvirio.DeviceAccess.Connection.Shared.Parameter
       var data = BitConverter.ToString(value, 0, 1).Replace("-", "");
       if (typeof (T) == typeof (Byte))  { return (T)Convert.ChangeType(Convert.ToInt64(data, 16), typeof(T)); }
       if (typeof (T) == typeof (SByte))  { return (T)Convert.ChangeType(Convert.ToInt64(data, 16), typeof(T)); }
-      if (typeof (T) == typeof (Int16))  { return (T)Convert.ChangeType(Convert.ToInt64(data, 16), typeof(T)); }
-      if (typeof (T) == typeof (UInt32))  { return (T)Convert.ChangeType(Convert.ToInt64(data, 16), typeof(T)); }
-      if (typeof (T) == typeof (Int32))  { return (T)Convert.ChangeType(Convert.ToInt64(data, 16), typeof(T)); }
-      if (typeof (T) == typeof (UInt64))  { return (T)Convert.ChangeType(Convert.ToInt64(data, 16), typeof(T)); }
-      if (typeof (T) == typeof (Int64))  { return (T)(Object)Convert.ToInt64(data, 16); }
+      if (typeof (T) == typeof (Int16))  { return (T)(Object)BitConverter.ToInt16(value, 0); }
+      if (typeof (T) == typeof (UInt32))  { return (T)(Object)BitConverter.ToUInt32(value, 0); }
+      if (typeof (T) == typeof (Int32))  { return (T)(Object)BitConverter.ToInt32(value, 0); }
+      if (typeof (T) == typeof (UInt64))  { return (T)(Object)BitConverter.ToUInt64(value, 0); }
+      if (typeof (T) == typeof (Int64))  { return (T)(Object)BitConverter.ToInt64(value, 0); }
       if (typeof (T) == typeof (Boolean))  { return (T)Convert.ChangeType(Convert.ToInt64(data, 16), typeof(T)); }
 
       throw new NotSupportedException("DeviceParameterBase.Value<T> Unknown DataType");
