@@ -949,6 +949,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                         MemographSMathChannel mchannel = (MemographSMathChannel)channel;
                         if (mchannel.Mode != RecorderMathChannel.MathChannelMode.Off)
                         {
+                            byte[] values = new byte[2];
                             MemographSAnalogValue analogValue = new MemographSAnalogValue
                             {
                                 GroupId = groupConfig.Number,
@@ -956,18 +957,21 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                                 TimeStamp = dataBlock.Begin.Add(dataBlock.DiffTime),
                                 ChannelNr = channel.Number,
                                 IsHour25 = dataBlock.IsStandardTime == false,
-                                Value = ScaleValue(2, br.ReadByte(), br.ReadByte(), mchannel.LowerScale, mchannel.Diff, mchannel.Resolution, config.BeginRangeNorm),
+                                Value = ScaleValue(2, values[0] = br.ReadByte(), values[1] = br.ReadByte(), mchannel.LowerScale, mchannel.Diff, mchannel.Resolution, config.BeginRangeNorm),
                             };
                             dataBlock.LengthData -= 2;
+                            byte[] values2 = null;
                             if (mchannel.Mode == RecorderMathChannel.MathChannelMode.Envelope)
                             {
-                                float value2 = ScaleValue(2, br.ReadByte(), br.ReadByte(), mchannel.LowerScale, mchannel.Diff, mchannel.Resolution, config.BeginRangeNorm);
+                                values2 = new byte[] { br.ReadByte(), br.ReadByte() };
+                                float value2 = ScaleValue(2, values2[0], values2[1], mchannel.LowerScale, mchannel.Diff, mchannel.Resolution, config.BeginRangeNorm);
                                 analogValue.MinValue = analogValue.Value;
                                 analogValue.Value = 0f;
                                 analogValue.MaxValue = value2;
                                 dataBlock.LengthData -= 2;
                             }
 
+                            analogValue.State = this.GetValueState(mchannel.Mode, values, values2, config);
                             this.ResetInvalidAnalogValues(analogValue, br);
                             channels.Add(analogValue);
                         }
@@ -1063,7 +1067,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                     TimeStamp = dataBlock.Begin.Add(dataBlock.DiffTime),
                     ChannelNr = achannel.Number,
                     IsHour25 = dataBlock.IsStandardTime == false,
-                    Value = ScaleValue(2, br.ReadByte(), br.ReadByte(), achannel.LowerScale, achannel.Diff, achannel.Resolution, config.BeginRangeNorm),
+                    Value = ScaleValue(2, values[0] = br.ReadByte(), values[1] = br.ReadByte(), achannel.LowerScale, achannel.Diff, achannel.Resolution, config.BeginRangeNorm),
                     State = this.GetValueState(achannel.ChannelMode, values, null, config),
                 };
                 br.ReadUInt16(); // checksum 2-Byte
