@@ -7,6 +7,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Blocks
   /// <summary>
   /// Channel definition typically used with Analysators
   /// </summary>
+  [Serializable]
   internal class AnalysatorDataChannelConfigurationBlock : IAnalysatorDataChannelConfigurationBlock
   {
     private const byte FdmVersionNumber = 0x00;
