@@ -72,6 +72,13 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Blocks
     {
       var fdmVersionNumber = info.GetByte("FdmVersionNumber");
       Description = info.GetString("Description");
+      foreach (SerializationEntry entry in info)
+      {
+        if (entry.Name == "TextualInformation")
+        {
+          IsTextInfo = true;
+        }
+      }
       if (IsTextInfo)
       {
         TextualInformation = info.GetString("TextualInformation");
