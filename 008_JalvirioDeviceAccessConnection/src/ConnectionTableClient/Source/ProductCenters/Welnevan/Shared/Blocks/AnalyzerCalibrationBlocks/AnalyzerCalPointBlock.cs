@@ -100,6 +100,8 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Blocks
         throw new ArgumentNullException("info");
       }
 
+      info.AddValue("FdmVersionNumber", FdmVersionNumber);
+
       info.AddValue("MeasurementValue", MeasurementValue);
       info.AddValue("MeasurementValueUnit", MeasurementValueUnit);
       info.AddValue("MeasurementValueGuiUnit", MeasurementValueGuiUnit);
