@@ -179,12 +179,12 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                     anaReport.MaxTimestamp = analogReport.Data.MaxDateTime;
                     anaReport.Average = (float)analogReport.Data.AvValue;
                     anaReport.Type = this.GetReportType(analogReport.FileName, config);
-                    if (this.IsRecordTimeValid(anaReport.Begin))
+                    if (this.IsRecordTimeValid(anaReport.MinTimestamp))
                     {
                         anaReport.ValueType = anaReport.ValueType | RecorderDataBlockBase.ValueTypeKeys.MinValue;
                     }
 
-                    if (this.IsRecordTimeValid(anaReport.End))
+                    if (this.IsRecordTimeValid(anaReport.MaxTimestamp))
                     {
                         anaReport.ValueType = anaReport.ValueType | RecorderDataBlockBase.ValueTypeKeys.MaxValue;
                     }
