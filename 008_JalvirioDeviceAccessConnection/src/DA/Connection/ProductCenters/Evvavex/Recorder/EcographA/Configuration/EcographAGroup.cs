@@ -38,6 +38,11 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
                 this.D_Channel_Nrs.AddRange(orig.D_Channel_Nrs);
             }
 
+            if (orig.D_OriginalChannel_Nrs != null)
+            {
+                this.D_OriginalChannel_Nrs = new List<UInt16>(orig.D_OriginalChannel_Nrs);
+            }
+
             this.Typ = orig.Typ;
             this.EnvelopeCurve = orig.EnvelopeCurve;
             
