@@ -56,7 +56,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
                 }
             }
 
-            IsValid = !(string.IsNullOrEmpty(Programm) ||
+            IsValid = IsValid && !(string.IsNullOrEmpty(Programm) ||
                         string.IsNullOrEmpty(Version) ||
                         string.IsNullOrEmpty(CpuNr));
         }

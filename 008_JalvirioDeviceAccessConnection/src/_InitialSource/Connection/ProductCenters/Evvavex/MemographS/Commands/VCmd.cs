@@ -65,7 +65,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                 }
             }
 
-            IsValid = !(string.IsNullOrEmpty(Programm) || (string.IsNullOrEmpty(Version) || (string.IsNullOrEmpty(CpuNr))));
+            IsValid = IsValid && !(string.IsNullOrEmpty(Programm) || (string.IsNullOrEmpty(Version) || (string.IsNullOrEmpty(CpuNr))));
         }
 
         public override object Clone()

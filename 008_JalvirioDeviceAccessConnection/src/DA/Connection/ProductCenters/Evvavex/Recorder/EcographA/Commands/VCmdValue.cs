@@ -72,7 +72,8 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
 				}
 			}
 
-            this.IsValid = !String.IsNullOrEmpty(this.Programm)
+            this.IsValid = this.IsValid
+                            && !String.IsNullOrEmpty(this.Programm)
                             && !String.IsNullOrEmpty(this.Version)
                             && !String.IsNullOrEmpty(this.CpuNr);
 		}

@@ -179,7 +179,8 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
 				}
 			}
 
-            this.IsValid = !String.IsNullOrEmpty(this.Programm)
+            this.IsValid = this.IsValid
+                            && !String.IsNullOrEmpty(this.Programm)
                             && !String.IsNullOrEmpty(this.Version)
                             && !String.IsNullOrEmpty(this.CpuNr);
 		}

@@ -56,7 +56,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
             }
          }
 
-         IsValid = !(String.IsNullOrEmpty(Programm) || String.IsNullOrEmpty(Version) || String.IsNullOrEmpty(CpuNr));
+         IsValid = IsValid && !(String.IsNullOrEmpty(Programm) || String.IsNullOrEmpty(Version) || String.IsNullOrEmpty(CpuNr));
       }
 
       #region Overrides

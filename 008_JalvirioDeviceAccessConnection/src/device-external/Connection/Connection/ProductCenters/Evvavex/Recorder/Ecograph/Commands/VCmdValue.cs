@@ -48,7 +48,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
 							break;
 					}
 			}
-			IsValid = !string.IsNullOrEmpty(Programm) && !string.IsNullOrEmpty(Version) && !string.IsNullOrEmpty(CpuNr);
+			IsValid = IsValid && !string.IsNullOrEmpty(Programm) && !string.IsNullOrEmpty(Version) && !string.IsNullOrEmpty(CpuNr);
 		}
         #endregion
 
