@@ -732,7 +732,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder
             //magic to calc  the groupflaglen
             var groupFlagLength = 0;
             var maxChannelCount = basicSettings.MaxChannelCount;
-            while (maxChannelCount % 32 != 0 && maxChannelCount >= 0)
+            while (maxChannelCount > 0)
             {
                 maxChannelCount -= 32;
                 groupFlagLength += 4;
@@ -882,7 +882,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder
             groupFlagLen = 0;
             int channelCount = ((RecorderBasicConfiguration)config).MaxChannelCount;
 
-            while (channelCount % 32 != 0 && channelCount >= 0)
+            while (channelCount > 0)
             {
                 channelCount -= 32;
                 groupFlagLen += 4; // a group can have up to 32 bits
