@@ -470,6 +470,8 @@ namespace Jalvirio.DeviceAccess.Connection.Shared
                     if (!fileNameToError.ContainsKey(fileName))
                         fileNameToError.Add(fileName, null);
                 }
+                abortReadOut = false;
+
                 OnExecuteReadRecordDataDelegate del = new OnExecuteReadRecordDataDelegate(DoParseMassStorageRecordData);
                 del.BeginInvoke(recordBegin, recordEnd, fileNameToError, string.Empty, userEventId, false,
                     new AsyncCallback(ReadRecordDataCallbackMethod), del);
