@@ -52,6 +52,12 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
             {
                 ApplicationSettings = orig.ApplicationSettings.Clone() as MemographM_RSG45ApplicationSettings;
             }
+
+            Messages = new List<MemographM_RSG45Message>();
+            if (orig.Messages != null)
+            {
+                orig.Messages.ForEach(message => { Messages.Add(message.Clone() as MemographM_RSG45Message); });
+            }
         }
 
         #endregion  // Constructor
