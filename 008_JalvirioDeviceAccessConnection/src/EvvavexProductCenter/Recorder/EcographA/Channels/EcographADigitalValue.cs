@@ -15,6 +15,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
         }
 
         private EcographADigitalValue(EcographADigitalValue orig)
+            : base(orig)
         {
             IsHighSpeed = orig.IsHighSpeed;
         }
