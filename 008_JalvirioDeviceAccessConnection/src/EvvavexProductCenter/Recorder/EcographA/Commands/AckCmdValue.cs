@@ -30,6 +30,9 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
         private AckCmdValue(AckCmdValue orig)
             : base(orig)
         {
+            Number = orig.Number;
+            Data = orig.Data == null ? null : (byte[])orig.Data.Clone();
+            ExistMore = orig.ExistMore;
         }
 
         /// <summary>
