@@ -19,6 +19,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
 
 		private DateFmtParamValue(DateFmtParamValue orig) : base(orig)
 		{
+			Format = orig.Format;
 		}
 
 		/// <summary>
