@@ -57,6 +57,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
 
         private ETResultParamValue(ETResultParamValue orig) : base(orig)
         {
+            StringValue = orig.StringValue;
         }
 
         /// <summary>
