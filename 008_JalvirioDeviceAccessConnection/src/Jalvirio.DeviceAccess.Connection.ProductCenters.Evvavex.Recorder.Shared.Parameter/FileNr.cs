@@ -70,6 +70,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
 
         private FileNrParamValue(FileNrParamValue orig) : base(orig)
         {
+            Number = orig.Number;
         }
 
         /// <summary>
