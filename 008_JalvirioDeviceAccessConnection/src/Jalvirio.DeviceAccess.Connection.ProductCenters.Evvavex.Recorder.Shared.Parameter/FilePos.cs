@@ -70,6 +70,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
 
         private FilePosParamValue(FilePosParamValue orig) : base(orig)
         {
+            Position = orig.Position;
         }
 
         /// <summary>
