@@ -66,6 +66,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
 
         private OldFileParamValue(OldFileParamValue orig) : base(orig)
         {
+            Number = orig.Number;
         }
 
         /// <summary>
