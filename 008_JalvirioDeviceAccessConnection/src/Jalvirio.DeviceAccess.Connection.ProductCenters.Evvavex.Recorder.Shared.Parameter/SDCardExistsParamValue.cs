@@ -29,6 +29,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
 
         private SDCardExistsParamValue(SDCardExistsParamValue orig) : base(orig)
 		{
+			IsAvailable = orig.IsAvailable;
 		}
 
 		/// <summary>
