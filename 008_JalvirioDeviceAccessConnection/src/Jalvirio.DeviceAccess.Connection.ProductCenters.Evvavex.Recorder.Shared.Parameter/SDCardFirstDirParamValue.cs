@@ -32,6 +32,8 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
 
         private SDCardFirstDirParamValue(SDCardFirstDirParamValue orig) : base(orig)
 		{
+			DirName = orig.DirName;
+			AreDataAvailable = orig.AreDataAvailable;
 		}
 
 		/// <summary>

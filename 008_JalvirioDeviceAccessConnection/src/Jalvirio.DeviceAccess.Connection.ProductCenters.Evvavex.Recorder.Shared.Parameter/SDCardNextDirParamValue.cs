@@ -30,6 +30,8 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
 
 		private SDCardNextDirParamValue(SDCardNextDirParamValue orig) : base(orig)
 		{
+			ExistsMore = orig.ExistsMore;
+			DirName = orig.DirName;
 		}
 
 		/// <summary>
