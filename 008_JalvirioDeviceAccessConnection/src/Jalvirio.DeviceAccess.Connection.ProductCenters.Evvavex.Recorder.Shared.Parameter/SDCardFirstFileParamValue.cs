@@ -33,6 +33,11 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
 
         private SDCardFirstFileParamValue(SDCardFirstFileParamValue orig) : base(orig)
 		{
+			ExistFiles = orig.ExistFiles;
+			FileName = orig.FileName;
+			FileSize = orig.FileSize;
+			FileTime = orig.FileTime;
+			FileId = orig.FileId;
 		}
 
 		/// <summary>

@@ -30,6 +30,11 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
 
 		private SDCardNextFileParamValue(SDCardNextFileParamValue orig) : base(orig)
 		{
+			ExistsMore = orig.ExistsMore;
+			FileName = orig.FileName;
+			FileSize = orig.FileSize;
+			FileTime = orig.FileTime;
+			FileId = orig.FileId;
 		}
 
 		/// <summary>
