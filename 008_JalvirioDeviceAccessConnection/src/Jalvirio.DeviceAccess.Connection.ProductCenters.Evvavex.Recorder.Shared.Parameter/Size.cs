@@ -70,6 +70,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
 
         private SizeParamValue(SizeParamValue orig) : base(orig)
         {
+            Size = orig.Size;
         }
 
         /// <summary>
