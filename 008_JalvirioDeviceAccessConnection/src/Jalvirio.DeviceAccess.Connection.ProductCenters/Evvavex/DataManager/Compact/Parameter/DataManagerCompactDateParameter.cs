@@ -74,9 +74,9 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Co
 			get
 			{
 				if(!base.IsValid || value.Length < 6) return false;
-				if(BitConverter.ToUInt16(value, 0) < MinDateTime.Year) return false;
-				if (BitConverter.ToUInt16(value, 2) < MinDateTime.Month) return false;
-				return BitConverter.ToUInt16(value, 4) >= MinDateTime.Day;
+				if(BitConverter.ToUInt16(value, 0) < MinDateTime.Year || BitConverter.ToUInt16(value, 0) > DateTime.MaxValue.Year) return false;
+				if (BitConverter.ToUInt16(value, 2) < MinDateTime.Month || BitConverter.ToUInt16(value, 2) > 12) return false;
+				return BitConverter.ToUInt16(value, 4) >= MinDateTime.Day && BitConverter.ToUInt16(value, 4) <= DateTime.DaysInMonth(BitConverter.ToUInt16(value, 0), BitConverter.ToUInt16(value, 2));
 			}
 		}
 		/// <summary>
