@@ -2,6 +2,7 @@ using Jalvirio.DeviceAccess.Communication.CDI;
 using Jalvirio.DeviceAccess.Communication.CDI.Shared;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Parameter
@@ -66,7 +67,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                     Logger.Error("TimeSyncParam Error. Time to small. ");
                     return null;
                 }
-                var myBytes = new List<Byte>(Encoding.ASCII.GetBytes(Time.ToString(TimeFormat)));
+                var myBytes = new List<Byte>(Encoding.ASCII.GetBytes(Time.ToString(TimeFormat, CultureInfo.InvariantCulture)));
                 return myBytes.ToArray();
             }
         } 

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text;
 
 namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Parameter
@@ -40,7 +41,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                     return;
                 }
                 String str = Encoding.ASCII.GetString(Result);
-                Time = DateTime.ParseExact(str, TimeSyncParam.TimeFormat, null);
+                Time = DateTime.ParseExact(str, TimeSyncParam.TimeFormat, CultureInfo.InvariantCulture);
                 IsValid = true;
             }
             catch (Exception ex)

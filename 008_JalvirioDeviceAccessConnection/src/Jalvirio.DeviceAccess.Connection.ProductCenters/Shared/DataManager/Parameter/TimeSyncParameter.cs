@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Jalvirio.DeviceAccess.Communication;
 using Jalvirio.DeviceAccess.Communication.CDI;
 using Jalvirio.DeviceAccess.Communication.CDI.Shared;
@@ -125,7 +126,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Sh
 				{
 					if (value.Length > 0)
 					{
-						var time = DateTime.ParseExact(Encoding.ASCII.GetString(value), TimeFormat, null);
+						var time = DateTime.ParseExact(Encoding.ASCII.GetString(value), TimeFormat, CultureInfo.InvariantCulture);
 						return (T)((object)time);
 					}
 				}
@@ -148,7 +149,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Sh
 			{
 				var b = new List<byte>();
 				var date = (DateTime)Convert.ChangeType(val, typeof(DateTime));
-				var dateString = date.ToString(TimeFormat);
+				var dateString = date.ToString(TimeFormat, CultureInfo.InvariantCulture);
 				b.AddRange(Encoding.ASCII.GetBytes(dateString));
 				value = b.ToArray();
 				return;
