@@ -134,7 +134,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Sh
 				State = (DataManagerAnalysisState)sr.ReadInt32();
 				Limit = (DataManagerAnalysisLimit)sr.ReadInt32();
 				// Given in 100ns intervals.
-				Period = new TimeSpan((long)(sr.ReadDouble()*(long)10000000));
+				Period = new TimeSpan((long)sr.ReadDouble());
 				Interval = (DataManagerAnalysisIntervals)sr.ReadInt32();
 				Count = sr.ReadUInt32();
 			}
