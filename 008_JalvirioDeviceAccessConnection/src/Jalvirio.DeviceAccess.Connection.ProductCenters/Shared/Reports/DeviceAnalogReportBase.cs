@@ -110,6 +110,7 @@ namespace Jalvirio.DeviceAccess.Connection.Shared.Reports
 		{
 			try
 			{
+				base.Serialize(sw);
 				sw.Write(Min);
 				sw.Write(MinTimestamp);
 				sw.Write(MinTimeUTCOffset.Ticks);
@@ -133,6 +134,7 @@ namespace Jalvirio.DeviceAccess.Connection.Shared.Reports
 		{
 			try
 			{
+				base.Deserialize(sr);
 				Min = sr.ReadSingle();
 				MinTimestamp = sr.ReadDateTime();
 				MinTimeUTCOffset = new TimeSpan(sr.ReadInt64());
