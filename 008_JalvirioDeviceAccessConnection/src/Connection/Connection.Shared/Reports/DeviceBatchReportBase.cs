@@ -44,6 +44,7 @@ namespace Jalvirio.DeviceAccess.Connection.Shared.Reports
         {
             try
             {
+                base.Serialize(sw);
                 sw.Write(Description);
                 sw.Write(Name);
                 sw.Write(Number);
@@ -58,6 +59,7 @@ namespace Jalvirio.DeviceAccess.Connection.Shared.Reports
         {
             try
             {
+                base.Deserialize(sr);
                 Description = sr.ReadString();
                 Name = sr.ReadString();
                 Number = sr.ReadString();

@@ -37,6 +37,7 @@ namespace Jalvirio.DeviceAccess.Connection.Shared.Reports
         {
             try
             {
+                base.Serialize(sw);
                 sw.Write(Counter);
             }
             catch (System.Runtime.Serialization.SerializationException)
@@ -48,6 +49,7 @@ namespace Jalvirio.DeviceAccess.Connection.Shared.Reports
         {
             try
             {
+                base.Deserialize(sr);
                 Counter = sr.ReadDouble();
             }
             catch (System.Runtime.Serialization.SerializationException)

@@ -45,6 +45,7 @@ namespace Jalvirio.DeviceAccess.Connection.Shared.Reports
 		/// <exception cref="System.Runtime.Serialization.SerializationException"></exception>
 		public override void Serialize(SerializationWriter sw)
 		{
+			base.Serialize(sw);
 			try
 			{
 				sw.Write(ChannelNumber);
@@ -61,6 +62,7 @@ namespace Jalvirio.DeviceAccess.Connection.Shared.Reports
 		/// <exception cref="System.Runtime.Serialization.SerializationException"></exception>
 		public override void Deserialize(SerializationReader sr)
 		{
+			base.Deserialize(sr);
 			try
 			{
 				ChannelNumber = sr.ReadUInt16();
