@@ -1014,7 +1014,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
                             EcographCDigitalValue v = new EcographCDigitalValue()
                             {
                                 GroupId = currentGroup.Number,
-                                IsHighSpeed = false,
+                                IsHighSpeed = true,
                                 TimeStamp = dataBlock.Begin.Add(new TimeSpan((long)((10000.0 * (((float)j) * cfg.HighSpeedTime.TotalMilliseconds))))),
                                 ChannelNr = channel.Number,
                                 IsHour25 = !dataBlock.IsStandardTime,
