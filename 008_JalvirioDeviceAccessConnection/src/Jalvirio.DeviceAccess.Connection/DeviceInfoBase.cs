@@ -136,7 +136,7 @@ namespace Jalvirio.DeviceAccess.Connection.Shared
                 sw.Write(Name);
                 sw.Write(Serial);
                 sw.Write(Version);
-                sw.Write(this.DeviceClient != null ? this.DeviceClient.Name : "null");
+                sw.Write(this.DeviceClient != null ? this.DeviceClient.AssemblyQualifiedName : "null");
                 sw.Write((int)DeviceType);
                 sw.Write((int)DeviceSubType);
                 sw.Write((int)DeviceFamily);
