@@ -29,6 +29,9 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
     /// <param name="orig">The orig<see cref="AckCmdValue"/></param>
     private AckCmdValue(AckCmdValue orig) : base(orig)
     {
+      Number = orig.Number;
+      Data = orig.Data == null ? null : (byte[])orig.Data.Clone();
+      ExistMore = orig.ExistMore;
     }
     #endregion
     #region Implementation
