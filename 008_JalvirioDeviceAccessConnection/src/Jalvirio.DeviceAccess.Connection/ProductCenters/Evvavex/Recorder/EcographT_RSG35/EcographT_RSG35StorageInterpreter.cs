@@ -378,18 +378,30 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
                     continue;
                 }
 
-                short channelIndex = recorderGroup.InternChannelNumbers[++count];
+                short channelIndex = short.MaxValue;
+                if (this.ExistsGroupValue(recorderGroup, ++count))
+                {
+                    channelIndex = recorderGroup.InternChannelNumbers[count];
+                }
+
                 IDeviceChannel groupChannel = basicSettings.Channels.GetByNr(channelIndex);
+                ushort channelNr = groupChannel != null ? groupChannel.Number : (ushort)channelIndex;
+                var values = new List<IDeviceValue>();
 
                 switch (channelType)
                 {
                     case 0x01:
-                        highSpeedValues.AddRange(GetAnalogHighspeedValues(br, dataSetCount, recordTime, utcOffset, c_stDateTime.Is25Hour, recorderGroup.Number, groupChannel.Number));
+                        values = GetAnalogHighspeedValues(br, dataSetCount, recordTime, utcOffset, c_stDateTime.Is25Hour, recorderGroup.Number, channelNr);
                         break;
 
                     case 0x03:
-                        highSpeedValues.AddRange(GetDigitalHighspeedValues(br, dataSetCount, recordTime, utcOffset, c_stDateTime.Is25Hour, recorderGroup.Number, groupChannel.Number));
+                        values = GetDigitalHighspeedValues(br, dataSetCount, recordTime, utcOffset, c_stDateTime.Is25Hour, recorderGroup.Number, channelNr);
                         break;
+                }
+
+                if (groupChannel != null)
+                {
+                    highSpeedValues.AddRange(values);
                 }
 
                 hsDataCtrl = hsDataCtrl << 4;
@@ -1436,7 +1448,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
                 var group = new EcographT_RSG35Group
                 {
                     Number = br.ReadUInt16(),
-                    Name = ReadWideString(br, config.LenChName * 2),
+                    Name = ReadWideString(br, config.LenGroup * 2),
                     ChannelNumbers = new List<Int16>(),
                     InternChannelNumbers = new List<short>(),
                     Batches = new List<UInt16>()

@@ -1467,7 +1467,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                 MemographM_RSG45Group group = new MemographM_RSG45Group
                                           {
                                               Number = br.ReadUInt16(),
-                                              Name = ReadWideString(br, config.LenChName*2),
+                                              Name = ReadWideString(br, config.LenGroup*2),
                                               ChannelNumbers = new List<Int16>(),
                                               InternChannelNumbers = new List<Int16>(),
                                               Batches = new List<UInt16>()
