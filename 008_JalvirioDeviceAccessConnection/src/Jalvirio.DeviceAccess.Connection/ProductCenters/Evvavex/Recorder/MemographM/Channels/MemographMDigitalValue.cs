@@ -22,6 +22,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
     #region ConstructPrivate
 
     private MemographMDigitalValue(MemographMDigitalValue orig)
+      : base(orig)
     {
       IsHighSpeed = orig.IsHighSpeed;
     }
