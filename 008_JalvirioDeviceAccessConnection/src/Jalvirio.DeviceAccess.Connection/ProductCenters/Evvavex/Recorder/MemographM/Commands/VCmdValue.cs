@@ -35,7 +35,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
       {
         Int32 resultOption = 0;
 
-        if (!Int32.TryParse(options[i].ToString(), out resultOption) || resultOption < 0)
+        if (!Int32.TryParse(options[i].ToString(), out resultOption) || resultOption <= 0)
           continue;
 
         switch (i)
