@@ -885,7 +885,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder
                         br.BaseStream.Position = position;
                         if (this.IsCheckSumDataPositionValid(position, posData) && this.IsCheckSumValid(br, position, posData, bcc))
                         {
-                            br.Seek(7, SeekOrigin.Begin);
+                            br.Seek(11, SeekOrigin.Begin);
                             fileNumber = br.ReadUInt32();
                         }
                     }
@@ -1564,7 +1564,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder
             {
                 int dateTimeLength = timeLen == 0x00 ? 4 : 8;
                 DateTime dtBegin = timeLen == 0 ? new DateTime(1984, 1, 1) : new DateTime(1899, 12, 30);
-                return dtBegin.AddSeconds(dateTimeLength == 4 ? br.ReadUInt32() : br.ReadUInt64());
+                return dateTimeLength == 4 ? dtBegin.AddSeconds(br.ReadUInt32()) : dtBegin.AddDays(br.ReadDouble());
             }
             catch (Exception ex)
             {
