@@ -7,7 +7,7 @@ namespace Jalvirio.DeviceAccess.Connection.Shared.Channels
 	{
 		protected DeviceMathChannelBase() { }
 
-		protected DeviceMathChannelBase(DeviceMathChannelBase orig)
+		protected DeviceMathChannelBase(DeviceMathChannelBase orig) : base(orig)
 		{
 		}
 

@@ -55,6 +55,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
             IntegrationDimension = orig.IntegrationDimension;
             OnText = orig.OnText;
             OffText = orig.OffText;
+            CommaDigits = orig.CommaDigits;
 
         }
 
