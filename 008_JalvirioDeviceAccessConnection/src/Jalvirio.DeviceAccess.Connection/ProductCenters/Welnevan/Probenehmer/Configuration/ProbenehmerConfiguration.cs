@@ -23,6 +23,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Probenehmer.C
             : base(orig)
         {
             LogbookType = orig.LogbookType;
+            HumanReadableName = orig.HumanReadableName;
         }
 
         /// <summary>
