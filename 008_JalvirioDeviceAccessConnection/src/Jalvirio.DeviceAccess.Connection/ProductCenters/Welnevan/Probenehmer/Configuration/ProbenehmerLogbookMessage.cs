@@ -25,6 +25,14 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Probenehmer.C
             : base(orig)
         {
             BaseBlock = orig.BaseBlock;
+            CalibrationReferences = orig.CalibrationReferences == null ? null : new List<ICalReferenceBlock>(orig.CalibrationReferences);
+            CalibrationEvents = orig.CalibrationEvents == null ? null : new List<ICalResultBlock>(orig.CalibrationEvents);
+            DataSetBlocks = orig.DataSetBlocks == null ? null : new List<ICalDataSetBlock>(orig.DataSetBlocks);
+            StandardAdditionBlocks = orig.StandardAdditionBlocks == null ? null : new List<ICalStandardAdditionBlock>(orig.StandardAdditionBlocks);
+            CalibrationSampleBlock = orig.CalibrationSampleBlock == null ? null : new List<ICalSampleBlock>(orig.CalibrationSampleBlock);
+            ResultBlocks = orig.ResultBlocks == null ? null : new List<IAnalyzerCalResultBlock>(orig.ResultBlocks);
+            AdditionalBlocks = orig.AdditionalBlocks == null ? null : new List<IAnalyzerCalAdditionalInfoBlock>(orig.AdditionalBlocks);
+            PointBlocks = orig.PointBlocks == null ? null : new List<IAnalyzerCalPointBlock>(orig.PointBlocks);
         }
 
 
