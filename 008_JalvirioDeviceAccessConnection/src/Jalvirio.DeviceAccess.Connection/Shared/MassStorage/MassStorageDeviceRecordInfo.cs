@@ -34,6 +34,7 @@ namespace Jalvirio.DeviceAccess.Connection.Shared.MassStorage
 			}
 			Quality = orig.Quality;
 			DeviceClient = orig.DeviceClient;
+			DeviceConfiguration = orig.DeviceConfiguration;
 			ErrorText = orig.ErrorText;
 		}
 
