@@ -60,6 +60,7 @@ namespace Jalvirio.DeviceAccess.Connection.Shared.Reports
 		{
             try
             {
+                base.Serialize(sw);
                 sw.Write(Min);
                 sw.Write(Max);
                 sw.Write(Average);
@@ -73,6 +74,7 @@ namespace Jalvirio.DeviceAccess.Connection.Shared.Reports
 		{
             try
             {
+                base.Deserialize(sr);
                 Min = sr.ReadSingle();
                 Max = sr.ReadSingle();
                 Average = sr.ReadSingle();
