@@ -29,6 +29,8 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Parame
         private DeviceTimeParamValue(DeviceTimeParamValue orig)
             : base(orig)
         {
+            this.DeviceTime = orig.DeviceTime;
+            this.DSTActive = orig.DSTActive;
         }
 
         #endregion Private Constructors
