@@ -26,6 +26,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Parame
         private GetProgressParamValue(GetProgressParamValue orig)
             : base(orig)
         {
+            progress = orig.progress;
         }
 
         #endregion Private Constructors
