@@ -26,6 +26,8 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Parame
         private LbIdSeqNrParamValue(LbIdSeqNrParamValue orig)
             : base(orig)
         {
+            lbId = orig.lbId;
+            seqNr = orig.seqNr;
         }
 
         #endregion Private Constructors
