@@ -54,7 +54,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Parame
         {
             if (Result != null && typeof(T) == typeof(String))
             {
-                return (T)(object)(Result);
+                return (T)(object)(new string(Result.Select(b => (char)b).ToArray()));
             }
 
             return default(T);
@@ -70,7 +70,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Parame
         {
             if (Result != null && typeof(T) == typeof(String))
             {
-                return (T)(object)(Result);
+                return (T)(object)(new string(Result.Select(b => (char)b).ToArray()));
             }
 
             return default(T);
