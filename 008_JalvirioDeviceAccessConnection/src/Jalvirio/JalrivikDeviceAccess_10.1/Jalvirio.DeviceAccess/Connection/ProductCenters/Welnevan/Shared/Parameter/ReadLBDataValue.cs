@@ -26,6 +26,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Parame
         private ReadLBDataValue(ReadLBDataValue orig)
             : base(orig)
         {
+            this.data = orig.data;
         }
 
         #endregion Private Constructors
