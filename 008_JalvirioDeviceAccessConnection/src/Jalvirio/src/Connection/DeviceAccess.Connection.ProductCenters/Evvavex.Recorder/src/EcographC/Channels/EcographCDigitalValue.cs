@@ -12,6 +12,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
         }
         
         private EcographCDigitalValue(EcographCDigitalValue orig)
+            : base(orig)
         {
             IsHighSpeed = orig.IsHighSpeed;
         }
