@@ -17,6 +17,9 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
         private AckCmdValue(AckCmdValue orig)
             : base(orig)
         {
+            Number = orig.Number;
+            Data = orig.Data;
+            ExistMore = orig.ExistMore;
         }
         #endregion
 
