@@ -19,6 +19,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
 		/// <summary>Initializes a new instance of the <see cref="MemographDigitalValue"/> class.</summary>	
 		/// <param name="orig">The orig.</param>
 		private MemographDigitalValue(MemographDigitalValue orig)
+			: base(orig)
 		{
 			IsHighSpeed = orig.IsHighSpeed;
 		}
