@@ -20,7 +20,8 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
         /// value object to copy.</para>
         /// </summary>
         /// <param name="orig">Original value object to copy.</param>
-        private MemographSDigitalValue(MemographSDigitalValue orig) {
+        private MemographSDigitalValue(MemographSDigitalValue orig)
+            : base(orig) {
             this.IsHighSpeed = orig.IsHighSpeed;
         }
         #endregion
