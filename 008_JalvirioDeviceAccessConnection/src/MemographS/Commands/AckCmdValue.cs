@@ -26,6 +26,9 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
         /// <param name="orig">Original channel object to copy.</param>
         private AckCmdValue(AckCmdValue orig)
             : base(orig) {
+            this.Number = orig.Number;
+            this.Data = (orig.Data == null) ? null : (byte[])orig.Data.Clone();
+            this.ExistMore = orig.ExistMore;
         }
 
         /// <summary>
