@@ -110,6 +110,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
         {
             ChannelNr = orig.ChannelNr;
             Command = orig.Command;
+            Comma = orig.Comma;
             Description = orig.Description;
             Dimension = orig.Dimension;
             Help = orig.Help;
