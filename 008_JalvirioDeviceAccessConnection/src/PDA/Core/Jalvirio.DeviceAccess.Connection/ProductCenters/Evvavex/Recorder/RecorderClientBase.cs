@@ -1003,7 +1003,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder
             foreach ( KeyValuePair<string, DeviceClientException> sourceFile in sourceFiles )
             {
                 var file = new FileInfo( sourceFile.Key );
-                if ( file.Length > maxFileSize )
+                if ( file.Exists && file.Length > maxFileSize )
                 {
                     var quality = MassStorageQuality.Ok;
                     var files = MassStorageInterpreter.SplitMassStorage( sourceFile.Key, maxFileSize, ref quality );
@@ -1023,7 +1023,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder
                 }
                 else
                 {
-                    destinationFiles.Add( sourceFile.Key, null );
+                    destinationFiles.Add( sourceFile.Key, sourceFile.Value );
                 }
             }
 
