@@ -40,9 +40,9 @@ namespace Jalvirio.DeviceAccess.Connection.Shared.Detection
         private delegate SerialDeviceDetectionArgs OnExecuteBrowseDelegate(DeviceClientBase.DeviceTypeKeys deviceType);
 
         private static SerialDeviceBrowser instance;
-        private bool abortDeviceDetection;
+        private volatile bool abortDeviceDetection;
         private bool isDisposed;
-        private readonly EventWaitHandle waitForSingleAccess = new EventWaitHandle(true, EventResetMode.ManualReset);
+        private readonly EventWaitHandle waitForSingleAccess = new EventWaitHandle(true, EventResetMode.AutoReset);
         private readonly List<SerialBasicSettings> comPortSettingList = new List<SerialBasicSettings>();
         private readonly List<IDeviceClient> deviceClients = new List<IDeviceClient>();
 
@@ -126,6 +126,11 @@ namespace Jalvirio.DeviceAccess.Connection.Shared.Detection
             {
                 foreach (SerialBasicSettings serialSettings in comPortSettingList)
                 {
+                    if (abortDeviceDetection)
+                    {
+                        throw new CancelException();
+                    }
+
                     var serialPort = new SerialPort(comPort, (int) serialSettings.BaudRate, serialSettings.Parity,
                                                     (int) serialSettings.DataBits, serialSettings.StopBits)
                                          {ReadTimeout = serialSettings.ReadTimeout};
@@ -215,10 +220,18 @@ namespace Jalvirio.DeviceAccess.Connection.Shared.Detection
                                        Address = devAdr
                                    };
                     }
+                    catch (CancelException)
+                    {
+                        throw;
+                    }
                     catch (Exception)
                     {
                     }
                 }
+            }
+            catch (CancelException)
+            {
+                throw;
             }
             catch (Exception)
             {
@@ -369,16 +382,15 @@ namespace Jalvirio.DeviceAccess.Connection.Shared.Detection
 
         public SerialDeviceDetectionArgs Browse(DeviceClientBase.DeviceTypeKeys deviceType)
         {
-            abortDeviceDetection = false;
             if (!waitForSingleAccess.WaitOne(TimeSpan.FromSeconds(5), false))
             {
                 throw logger.Fatal(
                     new ArgumentException("SerialDeviceBrowser.Browse another thread already access's the device!"));
             }
 
+            abortDeviceDetection = false;
             var deviceBrowseDelegate = new OnExecuteBrowseDelegate(DoWork);
-            IAsyncResult result = deviceBrowseDelegate.BeginInvoke(deviceType, SerialComPortBrowserCallbackMethod,
-                                                                   deviceBrowseDelegate);
+            IAsyncResult result = deviceBrowseDelegate.BeginInvoke(deviceType, null, null);
             return deviceBrowseDelegate.EndInvoke(result);
         }
 
@@ -406,6 +418,7 @@ namespace Jalvirio.DeviceAccess.Connection.Shared.Detection
             {
                 throw logger.Fatal(new ArgumentException("SerialDeviceBrowser.BeginBrowse another thread already access's the device!"));
             }
+            waitForSingleAccess.Set();
             return true;
         }
 
