@@ -55,6 +55,7 @@ namespace Jalvirio.DeviceAccess.Connection.Shared
                 orig.DataBlock.ForEach(dataSet => DataBlock.Add(((ICloneable) dataSet).Clone() as IDeviceDataBlock));
             }
             LastDataBlockKey = orig.LastDataBlockKey;
+            ClientId = orig.ClientId;
         }
 
         #endregion
