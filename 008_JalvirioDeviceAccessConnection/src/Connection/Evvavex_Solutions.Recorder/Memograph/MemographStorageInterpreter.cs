@@ -803,7 +803,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
             int len = ch.Resolution > 255 ? 2 : 1;
             byte[] buffert = new byte[2];
 
-            MemographAnalogReport newReport = new MemographAnalogReport() { Min = this.ScaleValue(len, br.ReadByte(), br.ReadByte(), ch.LowerScale, ch.Diff, ch.Resolution), MinTimestamp = this.GetRecordTime(br), Max = this.ScaleValue(len, br.ReadByte(), br.ReadByte(), ch.LowerScale, ch.Diff, ch.Resolution), MaxTimestamp = this.GetRecordTime(br), ValueType = RecorderDataBlockBase.ValueTypeKeys.AverageValue, Average = this.ScaleValue(len, buffert[0] = br.ReadByte(), buffert[1] = br.ReadByte(), ch.LowerScale, ch.Diff, ch.Resolution), Period = period, ChannelNumber = channel.Number, Type = type, Begin = start, End = stop, IsHour25 = isHour25 };
+            MemographAnalogReport newReport = new MemographAnalogReport() { Min = this.ScaleValue(len, br.ReadByte(), len > 1 ? br.ReadByte() : (byte)0, ch.LowerScale, ch.Diff, ch.Resolution), MinTimestamp = this.GetRecordTime(br), Max = this.ScaleValue(len, br.ReadByte(), len > 1 ? br.ReadByte() : (byte)0, ch.LowerScale, ch.Diff, ch.Resolution), MaxTimestamp = this.GetRecordTime(br), ValueType = RecorderDataBlockBase.ValueTypeKeys.AverageValue, Average = this.ScaleValue(len, buffert[0] = br.ReadByte(), buffert[1] = len > 1 ? br.ReadByte() : (byte)0, ch.LowerScale, ch.Diff, ch.Resolution), Period = period, ChannelNumber = channel.Number, Type = type, Begin = start, End = stop, IsHour25 = isHour25 };
             MemographAnalogReport report = newReport;
 
             // A counter channel has no statistic values
@@ -845,7 +845,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
             MemographMathChannel ch = (MemographMathChannel)channel;
             int len = ch.Resolution > 255 ? 2 : 1;
 
-            MemographAnalogReport report = new MemographAnalogReport() { Min = this.ScaleValue(len, br.ReadByte(), br.ReadByte(), ch.LowerScale, ch.Diff, ch.Resolution), MinTimestamp = this.GetRecordTime(br), Max = this.ScaleValue(len, br.ReadByte(), br.ReadByte(), ch.LowerScale, ch.Diff, ch.Resolution), MaxTimestamp = this.GetRecordTime(br), ValueType = RecorderDataBlockBase.ValueTypeKeys.AverageValue, Average = this.ScaleValue(len, br.ReadByte(), br.ReadByte(), ch.LowerScale, ch.Diff, ch.Resolution), Period = period, ChannelNumber = channel.Number, Type = type, Begin = start, End = stop, IsHour25 = isHour25 };
+            MemographAnalogReport report = new MemographAnalogReport() { Min = this.ScaleValue(len, br.ReadByte(), len > 1 ? br.ReadByte() : (byte)0, ch.LowerScale, ch.Diff, ch.Resolution), MinTimestamp = this.GetRecordTime(br), Max = this.ScaleValue(len, br.ReadByte(), len > 1 ? br.ReadByte() : (byte)0, ch.LowerScale, ch.Diff, ch.Resolution), MaxTimestamp = this.GetRecordTime(br), ValueType = RecorderDataBlockBase.ValueTypeKeys.AverageValue, Average = this.ScaleValue(len, br.ReadByte(), len > 1 ? br.ReadByte() : (byte)0, ch.LowerScale, ch.Diff, ch.Resolution), Period = period, ChannelNumber = channel.Number, Type = type, Begin = start, End = stop, IsHour25 = isHour25 };
 
             // A counter channel has no statistic values
             if (ch.Mode == RecorderMathChannel.MathChannelMode.DigitalCounter)

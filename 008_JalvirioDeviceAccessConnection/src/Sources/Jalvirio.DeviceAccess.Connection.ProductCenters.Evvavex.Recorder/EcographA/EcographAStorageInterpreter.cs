@@ -1336,12 +1336,12 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
 
             EcographAAnalogReport report = new EcographAAnalogReport()
             {
-                Min = this.ScaleValue(len, br.ReadByte(), br.ReadByte(), analogChannel.LowerScale, analogChannel.Diff, analogChannel.Resolution, conf.BeginRangeNorm),
+                Min = this.ScaleValue(len, br.ReadByte(), len > 1 ? br.ReadByte() : (Byte)0, analogChannel.LowerScale, analogChannel.Diff, analogChannel.Resolution, conf.BeginRangeNorm),
                 MinTimestamp = this.GetRecordTime(br),
-                Max = this.ScaleValue(len, br.ReadByte(), br.ReadByte(), analogChannel.LowerScale, analogChannel.Diff, analogChannel.Resolution, conf.BeginRangeNorm),
+                Max = this.ScaleValue(len, br.ReadByte(), len > 1 ? br.ReadByte() : (Byte)0, analogChannel.LowerScale, analogChannel.Diff, analogChannel.Resolution, conf.BeginRangeNorm),
                 MaxTimestamp = this.GetRecordTime(br),
                 ValueType = RecorderDataBlockBase.ValueTypeKeys.AverageValue,
-                Average = this.ScaleValue(len, dummy[0] = br.ReadByte(), dummy[1] = br.ReadByte(), analogChannel.LowerScale, analogChannel.Diff, analogChannel.Resolution, conf.BeginRangeNorm),
+                Average = this.ScaleValue(len, dummy[0] = br.ReadByte(), dummy[1] = len > 1 ? br.ReadByte() : (Byte)0, analogChannel.LowerScale, analogChannel.Diff, analogChannel.Resolution, conf.BeginRangeNorm),
                 Period = period,
                 ChannelNumber = channel.Number,
                 Type = type,

@@ -1159,7 +1159,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
 
 			// Bit 0.0 - 0.2
 			var groupId = (byte)(controlByte & 0x7);
-			var channelId = (byte)(controlByte & 0x38);
+			var channelId = (byte)((controlByte & 0x38) >> 3);
 
 			var channel =
 				deviceConfig.Channels.GetByTypeAndNr(typeof(EcographAnalogChannel), channelId) as
@@ -1484,7 +1484,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
 					             ScaleValue(
 						             len,
 						             br.ReadByte(),
-						             br.ReadByte(),
+						             len > 1 ? br.ReadByte() : (byte)0,
 						             _Channel.LowerScale,
 						             _Channel.Diff,
 						             _Channel.Resolution,
@@ -1494,7 +1494,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
 					             ScaleValue(
 						             len,
 						             br.ReadByte(),
-						             br.ReadByte(),
+						             len > 1 ? br.ReadByte() : (byte)0,
 						             _Channel.LowerScale,
 						             _Channel.Diff,
 						             _Channel.Resolution,
@@ -1505,7 +1505,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
 					             ScaleValue(
 						             len,
 						             value[0] = br.ReadByte(),
-						             value[1] = br.ReadByte(),
+						             value[1] = len > 1 ? br.ReadByte() : (byte)0,
 						             _Channel.LowerScale,
 						             _Channel.Diff,
 						             _Channel.Resolution,
@@ -1831,7 +1831,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
 						return RecorderDataBlockBase.ValueStateKeys.BrokenWire;
 					}
 
-					if (maxValue1 == c.OverRangeId)
+					if (maxValue1 == (short)c.OverRangeId)
 					{
 						return RecorderDataBlockBase.ValueStateKeys.UpperRange;
 					}
@@ -1848,7 +1848,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
 						return RecorderDataBlockBase.ValueStateKeys.BrokenWire;
 					}
 
-					if (maxValue1 == c.OverRangeId || minValue1 == c.OverRangeId)
+					if (maxValue1 == (short)c.OverRangeId || minValue1 == (short)c.OverRangeId)
 					{
 						return RecorderDataBlockBase.ValueStateKeys.UpperRange;
 					}
