@@ -20,6 +20,11 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
             StartUserName = orig.StartUserName;
             StopUserId = orig.StopUserId;
             StopUserName = orig.StopUserName;
+            IsLimitFailure = orig.IsLimitFailure;
+            IsPowerFailure = orig.IsPowerFailure;
+            IsDeviceError = orig.IsDeviceError;
+            IsInputSignalInvalid = orig.IsInputSignalInvalid;
+            Status = orig.Status;
         }
 
         #endregion
