@@ -95,7 +95,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Sh
             for (int i = 0; i < messages.Count; i++)
             {
                 if ((oldestMessage == null && messages[i].End.CompareTo(time) > 0) ||
-                    (oldestMessage != null && messages[i].End.CompareTo(oldestMessage.Begin) > 0))
+                    (oldestMessage != null && messages[i].End.CompareTo(oldestMessage.End) > 0))
                     oldestMessage = messages[i];
             }
             return oldestMessage;
