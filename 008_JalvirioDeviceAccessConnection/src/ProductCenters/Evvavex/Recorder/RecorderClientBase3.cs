@@ -383,19 +383,13 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder
                 {
                     CloseSession(sessionId);
                 }
-                OnDeviceFileInfosReceived.BeginInvoke(this,
-                                   new RecorderFileInfosEventArgs(dirFiles, (uint)userEventId),
-                                   DeviceFileInfoReceivedCallbackMethod,
-                                   OnDeviceFileInfosReceived);
+                BeginRaiseDeviceFileInfosReceived(new RecorderFileInfosEventArgs(dirFiles, (uint)userEventId));
             }
             catch (DeviceClientException ex)
             {
                 Logger.Error("RecorderClientBase3.ReadInternalFileInfo. DeviceClientException: ",
                              DeviceAccessCodes.DeviceAccessError, ex);
-                OnDeviceFileInfosReceived.BeginInvoke(this,
-                                   new RecorderFileInfosEventArgs(ex, (uint)userEventId),
-                                   DeviceFileInfoReceivedCallbackMethod,
-                                   OnDeviceFileInfosReceived);
+                BeginRaiseDeviceFileInfosReceived(new RecorderFileInfosEventArgs(ex, (uint)userEventId));
             }
             catch (DeviceCommunicationException ex)
             {
@@ -403,28 +397,19 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder
                              DeviceAccessCodes.DeviceAccessError, ex);
                 if (ex.DeviceError == (ushort)DeviceCommunication.ErrorCodes.SDCardNotAvailable)
                 {
-                    OnDeviceFileInfosReceived.BeginInvoke(this,
-                                   new RecorderFileInfosEventArgs(new DeviceClientException(DeviceAccessCodes.MassStorageCardNotAvailable, DeviceAccessCatgories.Remote), (uint)userEventId),
-                                   DeviceFileInfoReceivedCallbackMethod,
-                                   OnDeviceFileInfosReceived);
+                    BeginRaiseDeviceFileInfosReceived(new RecorderFileInfosEventArgs(new DeviceClientException(DeviceAccessCodes.MassStorageCardNotAvailable, DeviceAccessCatgories.Remote), (uint)userEventId));
                 }
                 else
                 {
-                    OnDeviceFileInfosReceived.BeginInvoke(this,
-                                   new RecorderFileInfosEventArgs(new DeviceClientException(ex), (uint)userEventId),
-                                   DeviceFileInfoReceivedCallbackMethod,
-                                   OnDeviceFileInfosReceived);
+                    BeginRaiseDeviceFileInfosReceived(new RecorderFileInfosEventArgs(new DeviceClientException(ex), (uint)userEventId));
                 }
             }
             catch (Exception ex)
             {
                 Logger.Error("RecorderClientBase3.ReadInternalFileInfo. Exception: ", DeviceAccessCodes.DeviceAccessError,
                              ex);
-                OnDeviceFileInfosReceived.BeginInvoke(this,
-                                   new RecorderFileInfosEventArgs(new DeviceClientException(DeviceAccessCodes.MassStorageCardNotAvailable, DeviceAccessCatgories.Local, ex.Message),
-                                                       (uint)userEventId),
-                                   DeviceFileInfoReceivedCallbackMethod,
-                                   OnDeviceFileInfosReceived);
+                BeginRaiseDeviceFileInfosReceived(new RecorderFileInfosEventArgs(new DeviceClientException(DeviceAccessCodes.MassStorageCardNotAvailable, DeviceAccessCatgories.Local, ex.Message),
+                                                       (uint)userEventId));
             }
         }
 
@@ -485,6 +470,15 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder
             }
             catch (Exception)
             {
+            }
+        }
+
+        private void BeginRaiseDeviceFileInfosReceived(RecorderFileInfosEventArgs args)
+        {
+            EventHandler<RecorderFileInfosEventArgs> handlers = OnDeviceFileInfosReceived;
+            foreach (EventHandler<RecorderFileInfosEventArgs> handler in handlers.GetInvocationList())
+            {
+                handler.BeginInvoke(this, args, DeviceFileInfoReceivedCallbackMethod, handler);
             }
         }
 

@@ -177,6 +177,14 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder
             }
         }
 
+        private void BeginRaiseDeviceFileInfosReceived( RecorderFileInfosEventArgs args )
+        {
+            foreach ( EventHandler<RecorderFileInfosEventArgs> handler in deviceFileInfosReceived.GetInvocationList() )
+            {
+                handler.BeginInvoke( this, args, DeviceFileInfosReceivedCallbackMethod, handler );
+            }
+        }
+
         #endregion
 
 
@@ -287,38 +295,30 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder
                     }
                 }
 
-                deviceFileInfosReceived.BeginInvoke( this, new RecorderFileInfosEventArgs( folderInfos, (uint)userEventId ), DeviceFileInfosReceivedCallbackMethod, deviceFileInfosReceived );
+                BeginRaiseDeviceFileInfosReceived( new RecorderFileInfosEventArgs( folderInfos, (uint)userEventId ) );
             }
 
             catch ( DeviceClientException dcex )
             {
                 Logger.Error( "RecorderClientBase.ReadInternalFileInfo. DeviceClientException: ", DeviceAccessCodes.GeneralCommunicationError, dcex );
 
-                deviceFileInfosReceived.BeginInvoke( this,
-                                                     new RecorderFileInfosEventArgs( dcex, (uint)userEventId ),
-                                                     DeviceFileInfosReceivedCallbackMethod, 
-                                                     deviceFileInfosReceived );
+                BeginRaiseDeviceFileInfosReceived( new RecorderFileInfosEventArgs( dcex, (uint)userEventId ) );
             }
 
             catch ( DeviceCommunicationException dcex )
             {
                 Logger.Error( "RecorderClientBase.ReadInternalFileInfo. DeviceCommunicationException: ", DeviceAccessCodes.GeneralCommunicationError, dcex );
 
-                deviceFileInfosReceived.BeginInvoke( this, 
-                                                     new RecorderFileInfosEventArgs( new DeviceClientException( dcex ), (uint)userEventId), 
-                                                     DeviceFileInfosReceivedCallbackMethod, 
-                                                     deviceFileInfosReceived );
+                BeginRaiseDeviceFileInfosReceived( new RecorderFileInfosEventArgs( new DeviceClientException( dcex ), (uint)userEventId) );
             }
 
             catch ( Exception ex )
             {
                 Logger.Error("RecorderClientBase.ReadInternalFileInfo. Exception: ", DeviceAccessCodes.GeneralCommunicationError, ex );
 
-                deviceFileInfosReceived.BeginInvoke( this, 
-                                                     new RecorderFileInfosEventArgs( new DeviceClientException( DeviceAccessCodes.MassStorageBusyError , 
+                BeginRaiseDeviceFileInfosReceived( new RecorderFileInfosEventArgs( new DeviceClientException( DeviceAccessCodes.MassStorageBusyError , 
                                                                                                                                                                                DeviceAccessCatgories.MassStorage , 
-                                                                                                                                                                               ex.Message), (uint)userEventId), 
-                                                     DeviceFileInfosReceivedCallbackMethod, deviceFileInfosReceived );
+                                                                                                                                                                               ex.Message), (uint)userEventId) );
 
             }
         }
