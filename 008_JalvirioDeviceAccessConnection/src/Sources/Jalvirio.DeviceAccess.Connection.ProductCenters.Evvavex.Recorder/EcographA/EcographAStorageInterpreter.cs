@@ -1087,7 +1087,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
             List<IDeviceValue> values = new List<IDeviceValue>();
 
             Byte groupId = (Byte)(controlByte & 0x07);
-            Byte singleByteId = (Byte)(controlByte & 0x38);
+            Byte singleByteId = (Byte)((controlByte & 0x38) >> 3);
 
             EcographAAnalogChannel channel = deviceConfig.Channels.GetByTypeAndNr(typeof(EcographAAnalogChannel), singleByteId) as EcographAAnalogChannel;
 
@@ -1611,7 +1611,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
                         {
                             return RecorderDataBlockBase.ValueStateKeys.BrokenWire;
                         }
-                        else if (maxV == c.OverRangeId)
+                        else if (maxV == (Int16)c.OverRangeId)
                         {
                             return RecorderDataBlockBase.ValueStateKeys.UpperRange;
                         }
@@ -1630,7 +1630,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
                         {
                             return RecorderDataBlockBase.ValueStateKeys.BrokenWire;
                         }
-                        else if (maxV == c.OverRangeId || minV == c.OverRangeId)
+                        else if (maxV == (Int16)c.OverRangeId || minV == (Int16)c.OverRangeId)
                         {
                             return RecorderDataBlockBase.ValueStateKeys.UpperRange;
                         }
