@@ -45,6 +45,8 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
             OverRangeId = orig.OverRangeId;
             UnderInvalidId = orig.UnderInvalidId;
             OverInvalidId = orig.OverInvalidId;
+            IsValueEncryptionActiv = orig.IsValueEncryptionActiv;
+            IsConfigEncryptionActiv = orig.IsConfigEncryptionActiv;
 
             if ((orig.Dummy != null) && (orig.Dummy.Length > 0))
             {
