@@ -29,6 +29,8 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
             D_Channel_Nrs = new List<ushort>();
             if (orig.D_Channel_Nrs!=null)
                 D_Channel_Nrs.AddRange(orig.D_Channel_Nrs);
+            if (orig.D_OriginalChannel_Nrs != null)
+                D_OriginalChannel_Nrs = new List<ushort>(orig.D_OriginalChannel_Nrs);
             Typ = orig.Typ;
             EnvelopeCurve = orig.EnvelopeCurve;
 
