@@ -21,6 +21,9 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
         NackCmdValue(NackCmdValue orig)
             : base(orig)
         {
+            Number = orig.Number;
+            Data = orig.Data;
+            ExistMore = orig.ExistMore;
         }
         #endregion
 

@@ -57,6 +57,9 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
 		/// <param name="orig">The original.</param>
 		private NackCmdValue(NackCmdValue orig)
 			: base(orig) {
+			Number = orig.Number;
+			Data = orig.Data;
+			ExistMore = orig.ExistMore;
 		}
 		
 		/// <summary>
