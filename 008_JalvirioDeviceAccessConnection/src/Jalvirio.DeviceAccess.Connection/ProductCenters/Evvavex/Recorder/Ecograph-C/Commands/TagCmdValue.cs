@@ -20,6 +20,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
         private TagCmdValue(TagCmdValue orig)
             : base(orig)
         {
+            Tag = orig.Tag;
         }
 
         public string Tag { get; private set; }

@@ -19,6 +19,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
 		TagCmdValue(TagCmdValue orig)
 			: base(orig)
 		{
+			Tag = orig.Tag;
 		}
 		#endregion
 

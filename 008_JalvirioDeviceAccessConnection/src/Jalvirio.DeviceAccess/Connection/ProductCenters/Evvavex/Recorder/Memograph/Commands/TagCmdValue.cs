@@ -14,6 +14,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
 
       private TagCmdValue(TagCmdValue orig) : base(orig)
       {
+         Tag = orig.Tag;
       }
 
       private void Initialize()

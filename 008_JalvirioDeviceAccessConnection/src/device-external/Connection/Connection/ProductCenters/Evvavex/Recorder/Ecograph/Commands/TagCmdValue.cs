@@ -56,6 +56,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
 		/// <param name="orig">Object to clone.</param>
 		private TagCmdValue(TagCmdValue orig)
 			: base(orig) {
+			Tag = orig.Tag;
 		}
 				
 		///<summary>
