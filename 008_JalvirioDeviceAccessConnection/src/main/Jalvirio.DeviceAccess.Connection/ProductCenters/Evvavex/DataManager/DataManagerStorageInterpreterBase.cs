@@ -510,7 +510,8 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager
                     if (currentFilePtr == null)
                         throw new NullReferenceException("DataManagerStorageInterpreterBase.SplitMassStorage Fikle Stream is null!");
                     br.BaseStream.Position = posDataBlockStart;
-                    currentFilePtr.Write(br.ReadBytes(length), 0, length);
+                    var blockBytes = br.ReadBytes(length);
+                    currentFilePtr.Write(blockBytes, 0, blockBytes.Length);
                     currentFilePtr.Flush();
                 }
             }
