@@ -53,6 +53,11 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
 				orig.Groups.ForEach(delegate(EcographT_RSG35Group group) { this.Groups.Add(group.Clone() as EcographT_RSG35Group) ; } );
 			}
 
+			if (orig.Messages != null)
+			{
+				this.Messages = new List <EcographT_RSG35Message> (orig.Messages);
+			}
+
 			if (orig.Analysis != null)
 			{
 				this.Analysis = orig.Analysis.Clone () as EcographT_RSG35Analysis;
