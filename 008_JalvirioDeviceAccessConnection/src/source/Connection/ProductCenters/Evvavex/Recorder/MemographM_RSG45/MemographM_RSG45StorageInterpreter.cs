@@ -318,18 +318,24 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                 if (0 != channelType)
                 {
                     // Get channel number from channel group
-                    Int16 channelNr = group.InternChannelNumbers[++channelNrIndex];
+                    Int16 channelNr = 0x7FFF;
+                    if (ExistsGroupValue(group, ++channelNrIndex))
+                        channelNr = group.InternChannelNumbers[channelNrIndex];
                     IDeviceChannel channel = deviceConfig.Channels.GetByNr(channelNr);
+                    UInt16 number = channel != null ? channel.Number : (UInt16) channelNr;
+                    List<IDeviceValue> values = null;
 
                     switch (channelType)
                     {
                         case 0x01:
-                            retVal.AddRange(GetAnalogHighspeedValues(br, countValues, timeStamp, timestampOffset, timestamp.Is25Hour, group.Number, channel.Number));
+                            values = GetAnalogHighspeedValues(br, countValues, timeStamp, timestampOffset, timestamp.Is25Hour, group.Number, number);
                             break;
                         case 0x03:
-                            retVal.AddRange(GetDigitalHighspeedValues(br, countValues, timeStamp, timestampOffset, timestamp.Is25Hour, group.Number, channel.Number));
+                            values = GetDigitalHighspeedValues(br, countValues, timeStamp, timestampOffset, timestamp.Is25Hour, group.Number, number);
                             break;
                     }
+                    if (values != null && channel != null)
+                        retVal.AddRange(values);
                 }
                 channelTypes <<= 4;
             }
@@ -414,18 +420,19 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                     }
 
                     IDeviceChannel channel = deviceConfig.Channels.GetByNr(channelNr);
+                    UInt16 number = channel != null ? channel.Number : (UInt16) channelNr;
                     IDeviceValue result = null;
 
                     switch (channelType)
                     {
                         case 0x01:
-                            result = GetAnalogValue(br, channel.Number, resultTime, offset, timestamp.Is25Hour, group, false);
+                            result = GetAnalogValue(br, number, resultTime, offset, timestamp.Is25Hour, group, false);
                             break;
                         case 0x02:
-                            result = GetAnalogValue(br, channel.Number, resultTime, offset, timestamp.Is25Hour, group, true);
+                            result = GetAnalogValue(br, number, resultTime, offset, timestamp.Is25Hour, group, true);
                             break;
                         case 0x03:
-                            result = GetDigitalValue(br, channel.Number, resultTime, offset, timestamp.Is25Hour, group);
+                            result = GetDigitalValue(br, number, resultTime, offset, timestamp.Is25Hour, group);
                             break;
                     }
 
@@ -540,7 +547,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                 return null;
             
             MemographM_RSG45Configuration conf = (MemographM_RSG45Configuration) deviceConfig;
-            ushort maxChannelCount = conf.ExternalWater != null ? conf.ExternalWater.MaxChannelCount : (ushort)0;
+            ushort maxChannelCount = conf.ExternalWater != null ? conf.ExternalWater.MaxHighestLowestValueChannelCount : (ushort)0;
             
             int count = br.ReadByte();
             List<IDeviceReport> retVal = new List<IDeviceReport>(count);
