@@ -373,7 +373,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Co
                 if (pair.Key == bufferKey)
                 {
                     if(pair.Value >= blockNumber)
-                        break;   
+                        return numberBufferKey;   
 
                     // remove the old value and set the new one               
                     sb = new StringBuilder(RemoveBlockNumber(bufferKey, numberBufferKey));
@@ -507,7 +507,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Co
                         throw new DeviceClientException(DeviceAccessCodes.GenericError, DeviceAccessCatgories.CantCommunicate, "DataManagerCompactClient.ReadOutAndSaveResult Error. Find Command.");
                     }
 
-                    resultList.Add(pair.Key, cmdF.HasMore ? pair.Value : -1);
+                    resultList.Add(pair.Key, cmdF.HasMore ? (pair.Value - 1) : -1);
 
                     if (!cmdF.HasMore)
                     {
