@@ -70,13 +70,13 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Reader
 
             if (!byteReader.ContainsByteCount(bytesUntilDeviceTag))
                 return null;
-            result.DeviceTag = dataReader.ReadAsciiString();
+            result.DeviceTag = dataReader.ReadAsciiStringSafe();
             if (result.DeviceTag == null)
                 return null;
 
             if (!byteReader.ContainsByteCount(bytesUntilDeviceTag))
                 return null;
-            result.DeviceName = dataReader.ReadAsciiString();
+            result.DeviceName = dataReader.ReadAsciiStringSafe();
             if (result.DeviceName == null)
                 return null;
 
@@ -136,6 +136,8 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Reader
 
             // Read header
             var start = ReadStartBlock(dataReader);
+            if (start == null)
+                return null;
             switch (start.LogbookType)
             {
                 case LogbookType.HardwareLogbook:
