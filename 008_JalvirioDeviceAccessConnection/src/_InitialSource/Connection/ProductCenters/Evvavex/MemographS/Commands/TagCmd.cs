@@ -34,6 +34,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
         private TagCmdValue(TagCmdValue orig)
             : base(orig)
         {
+            Tag = orig.Tag;
         }
 
         #region private methods

@@ -25,7 +25,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
         }
 
         private TagCmdValue(TagCmdValue orig)
-            : base(orig) { }
+            : base(orig) { Tag = orig.Tag; }
 
         private void Initialize()
         {
