@@ -27,7 +27,13 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
         }
 
         private BatchConfigCmdValue(BatchConfigCmdValue orig)
-            : base(orig) { }
+            : base(orig)
+        {
+            Controlled = orig.Controlled;
+            AutoNo = orig.AutoNo;
+            Required = orig.Required;
+            Name = orig.Name;
+        }
         
         private void Initialize()
         {
