@@ -36,7 +36,12 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
         }
 
         private AckCmdValue(AckCmdValue orig)
-            : base(orig) { }
+            : base(orig)
+        {
+            Number = orig.Number;
+            Data = orig.Data == null ? null : (Byte[])orig.Data.Clone();
+            ExistMore = orig.ExistMore;
+        }
 
         private void Initialize(ReadOutCmdKeys readOutKey)
         {
