@@ -51,6 +51,9 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
         private NackCmdValue(NackCmdValue orig)
             : base(orig)
         {
+            Number = orig.Number;
+            Data = orig.Data;
+            ExistMore = orig.ExistMore;
         }
 
         #region private methods

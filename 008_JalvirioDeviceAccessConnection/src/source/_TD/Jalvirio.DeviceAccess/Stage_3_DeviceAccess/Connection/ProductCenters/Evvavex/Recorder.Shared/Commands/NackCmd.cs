@@ -36,7 +36,12 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
         }
 
         private NackCmdValue(NackCmdValue orig)
-            : base(orig) { }
+            : base(orig)
+        {
+            Number = orig.Number;
+            Data = orig.Data;
+            ExistMore = orig.ExistMore;
+        }
 
         private void Initialize(ReadOutCmdKeys readOutKey)
         {
