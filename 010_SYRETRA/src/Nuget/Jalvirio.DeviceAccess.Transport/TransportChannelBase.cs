@@ -200,7 +200,7 @@ namespace Jalvirio.DeviceAccess.Transport
                     Thread.Sleep(100);
                     lock (this)
                     {
-                        WaitTime = WaitTime.Subtract(new TimeSpan(0, 0, 1));
+                        WaitTime = WaitTime.Subtract(TimeSpan.FromMilliseconds(100));
                         if (WaitTime.CompareTo(new TimeSpan(0, 0, 0)) <= 0)
                         {
                             return false;
