@@ -42,6 +42,8 @@ namespace Jalvirio.DeviceAccess.Transport.Ethernet
             public List<byte> Data { get; private set; }
             // Connection is valid.
             public bool IsValid { get; set; }
+            // Receive operation ended before the data was complete.
+            public bool HasFailed { get; set; }
 
             public void ResetBuffer()
             {
@@ -176,6 +178,7 @@ namespace Jalvirio.DeviceAccess.Transport.Ethernet
         {
             lock (Mutex)
             {
+                StateObject stateObject = null;
                 try
                 {
                     if ((ar == null) || (ar.AsyncState == null))
@@ -187,7 +190,7 @@ namespace Jalvirio.DeviceAccess.Transport.Ethernet
                     receiveDoneEvent.Reset();
 
                     // We must find the right StateObject for this receive operation.
-                    StateObject stateObject = FindFirstValidStateObject(so);
+                    stateObject = FindFirstValidStateObject(so);
                    
                     // Read data from async read operation.
                     Socket s = so.Socket;
@@ -195,6 +198,7 @@ namespace Jalvirio.DeviceAccess.Transport.Ethernet
                     int size = s.EndReceive(ar, out socketError);
                     if (size <= 0)
                     {
+                        stateObject.HasFailed = true;
                         receiveDoneEvent.Set();
                         return;
                     }
@@ -220,6 +224,10 @@ namespace Jalvirio.DeviceAccess.Transport.Ethernet
                 }
                 catch (Exception e)
                 {
+                    if (stateObject != null)
+                    {
+                        stateObject.HasFailed = true;
+                    }
                     receiveDoneEvent.Set();
                     LastError = e.Message;
                     Logger.Error("Ethernetchannel.OnReceivedData", DeviceAccessCodes.DevEvent_Channel_Receive_GenErr,  e);
@@ -390,24 +398,40 @@ namespace Jalvirio.DeviceAccess.Transport.Ethernet
                 StateObject stateObject = new StateObject(ReadBufferSize) { Socket = clientSocket};
                 try
                 {
+                lock (Mutex)
+                {
                 AddStateObject(stateObject);    
                 //  New async read.
                 clientSocket.BeginReceive(stateObject.Buffer, 0, stateObject.Buffer.Length, SocketFlags.None, OnReceivedData, stateObject);
+                }
                 if (!receiveDoneEvent.WaitOne(ReceiveTimeOut, false))
                 {
                     // Canceling pending async read.
-                    stateObject.IsValid = false;
+                    lock (Mutex)
+                    {
+                        stateObject.IsValid = false;
+                    }
+                    return false;
+                }
+                lock (Mutex)
+                {
+                if (stateObject.HasFailed)
+                {
                     return false;
                 }
                 receivedData = new byte[stateObject.Data.Count];
                 Array.Copy(stateObject.Data.ToArray(), 0, receivedData, 0, stateObject.Data.Count);
+                }
                 return true;
                 }
                 finally
                 {
+                    lock (Mutex)
+                    {
                     if (stateObject.IsValid)
                     {
                         RemoveStateObject(stateObject);
+                    }
                     }
                 }
             }
@@ -606,11 +630,17 @@ namespace Jalvirio.DeviceAccess.Transport.Ethernet
             catch (TransportException)
             {
                 // passing through.
-                throw;
+                if (disposing)
+                {
+                    throw;
+                }
             }
             catch (Exception e)
             {
-                throw new TransportException(DeviceAccessCodes.DevEvent_Channel_Disconnect_GenErr, DeviceAccessCatgories.Channel, e.Message);
+                if (disposing)
+                {
+                    throw new TransportException(DeviceAccessCodes.DevEvent_Channel_Disconnect_GenErr, DeviceAccessCatgories.Channel, e.Message);
+                }
             }
             finally
             {
