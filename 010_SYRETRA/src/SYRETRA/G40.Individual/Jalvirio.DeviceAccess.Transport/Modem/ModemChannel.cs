@@ -421,8 +421,17 @@ namespace Jalvirio.DeviceAccess.Transport.Modem
                     return false;
                 }
 
-                InitializeModem();
-                InitializeConnection();
+                try
+                {
+                    InitializeModem();
+                    InitializeConnection();
+                }
+                catch
+                {
+                    CloseSerialPort();
+                    throw;
+                }
+
                 return base.Connect();
             }
             catch (UnauthorizedAccessException exception)
@@ -583,6 +592,12 @@ namespace Jalvirio.DeviceAccess.Transport.Modem
             }
 
             isDisposed = true;
+            if (!disposing)
+            {
+                base.Dispose(false);
+                return;
+            }
+
             try
             {
                 Thread.Sleep(1200);
