@@ -78,6 +78,7 @@ namespace Jalvirio.DeviceAccess.Transport.Serial
 				if (startPos >= 0 && endPos > 0)
 				{
 					buffer.RemoveRange(startPos, endPos - startPos + 1);
+					this.sendDataBuffer = null;
 				}
 			}
 			catch (Exception)
@@ -399,15 +400,15 @@ namespace Jalvirio.DeviceAccess.Transport.Serial
 			}
 			catch (TransportException)
 			{
-				throw;
+				if (disposing) throw;
 			}
 			catch (Exception ex)
 			{
 				Logger.Error("SerialChannel Dispose Error!", DeviceAccessCodes.SerialChannelCloseFailed, ex);
-				throw new TransportException(DeviceAccessCodes.SerialChannelCloseFailed, DeviceAccessCatgories.Transport, ex.Message);
+				if (disposing) throw new TransportException(DeviceAccessCodes.SerialChannelCloseFailed, DeviceAccessCatgories.Transport, ex.Message);
 			}
 
-			base.Dispose(true);
+			base.Dispose(disposing);
 		}
 	}
 }
