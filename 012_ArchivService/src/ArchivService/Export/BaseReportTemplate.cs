@@ -153,7 +153,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Export
 
       if (dataObject is DateTime)
       {
-        dataObjectString += ((DateTime) dataObject).ToShortTimeString();
+        dataObjectString = ((DateTime) dataObject).ToShortDateString() + " " + ((DateTime) dataObject).ToShortTimeString();
       }
 
       var dateTimeColumn = dataObject as DateTimeColumn;
