@@ -226,6 +226,14 @@ namespace Jalvirio.Fdm.Common.ArchivService.Export
                     return;
                 }
 
+                if (ErrorWhileExport != null)
+                {
+                    _logger.Error(ErrorWhileExport);
+                    if (!(ErrorWhileExport is DataManipulationException))
+                        RaiseActionFailedEvent();
+                    return;
+                }
+
                 try
                 {
                     if (dataList.Count > 0)
@@ -340,6 +348,14 @@ namespace Jalvirio.Fdm.Common.ArchivService.Export
                 if (Cancel)
                 {
                     RaiseActionCanceled(new Period(begin, end));
+                    return;
+                }
+
+                if (ErrorWhileExport != null)
+                {
+                    _logger.Error(ErrorWhileExport);
+                    if (!(ErrorWhileExport is DataManipulationException))
+                        RaiseActionFailedEvent();
                     return;
                 }
 
@@ -618,7 +634,6 @@ namespace Jalvirio.Fdm.Common.ArchivService.Export
                         else
                         {
                             _logger.Error(resultTable.ErrorWhileExport);
-                            RaiseActionFailedEvent();
                             ErrorWhileExport = resultTable.ErrorWhileExport;
                         }
                     }
