@@ -90,11 +90,13 @@ namespace Jalvirio.Fdm.Common.ArchivService.BinaryFile
 
             if (m_databaseService == null)
             {
+                writer.Write(0);
                 return;
             }
             IMeasurementDatabaseLayer measurementDatabaseLayer = m_databaseService.MeasurementDatabaseLayer;
             if (measurementDatabaseLayer == null)
             {
+                writer.Write(0);
                 return;
             }
             DatabaseResultList<IBatch> batchResult = measurementDatabaseLayer.GetBatches(m_batchSetting.DatabaseId);
