@@ -166,6 +166,14 @@ namespace Jalvirio.Fdm.Common.ArchivService.BinaryFile
                             (double)ProgressBarMaxValue / validDevices.Count);
                         if (!succeeded)
                         {
+                            if (m_canceled)
+                            {
+                                m_archivService.RaiseActionCompleteEvent(ActivityResultState.Success, ResultInfo.Canceled, new Period(beginTimestamp, endTimestamp));
+                            }
+                            else
+                            {
+                                m_archivService.RaiseActionCompleteEvent(ActivityResultState.Error, new Period(beginTimestamp, endTimestamp));
+                            }
                             break;
                         }
                         if (m_canceled)
