@@ -176,7 +176,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Settings.Files
                 }
             }
 
-            if (type.Assembly == System.Reflection.Assembly.GetExecutingAssembly() || type.Assembly.GetName().Name.StartsWith("Jalvirio.", StringComparison.Ordinal))
+            if (type.Assembly == System.Reflection.Assembly.GetExecutingAssembly() || type.Assembly.GetName().Name.StartsWith("Jalvirio.", StringComparison.Ordinal) || type.Assembly == typeof(AutoRanging.UnitId).Assembly)
             {
                 return true;
             }

@@ -225,8 +225,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Settings.Files
         {
             foreach (var info in accessRights)
             {
-                var plantNode = GetPlantNode(info);
-                if (plantNode != null)
+                foreach (var plantNode in GetPlantNodes(info))
                 {
                     if (plantNode.PlantNodeType == PlantNodeType.Device)
                     {
@@ -242,22 +241,30 @@ namespace Jalvirio.Fdm.Common.ArchivService.Settings.Files
                     }
 
                     _databaseService.StructuralDatabaseLayer.AssignUserToTopology(user, plantNode.DatabaseId);
+                    break;
                 }
             }
         }
 
-        private IPlantNode GetPlantNode(PlantNodeInfo info)
+        private IEnumerable<IPlantNode> GetPlantNodes(PlantNodeInfo info)
         {
             var plantNode = _topologyService.RootNode;
             foreach (var path in info.Path)
             {
                 plantNode = plantNode.Children.FirstOrDefault(c => string.Equals(c.Name, path, StringComparison.OrdinalIgnoreCase) && IsStructuralNode(c));
                 if (plantNode == null)
-                    return null;
+                    return new IPlantNode[0];
             }
-            if (plantNode != null && plantNode.PlantNodeType == info.NodeType && string.Equals(plantNode.Name, info.Name, StringComparison.OrdinalIgnoreCase)) 
-                return plantNode;
-            return null;
+            return FindPlantNodes(plantNode, info);
+        }
+
+        private static IEnumerable<IPlantNode> FindPlantNodes(IPlantNode parent, PlantNodeInfo info)
+        {
+            if (parent.PlantNodeType == info.NodeType && string.Equals(parent.Name, info.Name, StringComparison.OrdinalIgnoreCase))
+                yield return parent;
+            foreach (var child in parent.Children)
+                foreach (var node in FindPlantNodes(child, info))
+                    yield return node;
         }
 
         private bool IsStructuralNode(IPlantNode node)
@@ -276,7 +283,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Settings.Files
         {
             if (x == null || y == null)
                 return false;
-            return string.Equals(x.SerialNumber, y.SerialNumber) && x.DeviceType == y.DeviceType && x.Subtype == y.Subtype;
+            return string.Equals(x.SerialNumber, y.SerialNumber) && x.DeviceType == y.DeviceType && x.Subtype == y.Subtype && string.Equals(x.Name, y.Name);
         }
     }
 }
