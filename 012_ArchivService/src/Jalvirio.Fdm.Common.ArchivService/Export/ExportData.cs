@@ -423,6 +423,13 @@ namespace Jalvirio.Fdm.Common.ArchivService.Export
 
             foreach (var existingFile in existingFiles)
             {
+                string existingName = Path.GetFileNameWithoutExtension(existingFile.Name);
+                int existingIndex;
+                if (existingName.Length <= nameWithoutExtension.Length + 1
+                    || !Int32.TryParse(existingName.Substring(nameWithoutExtension.Length + 1), NumberStyles.None, CultureInfo.InvariantCulture, out existingIndex))
+                {
+                    continue;
+                }
                 if ((existingFile.Attributes & FileAttributes.ReadOnly) == FileAttributes.ReadOnly)
                 {
                     existingFile.Attributes = existingFile.Attributes & ~FileAttributes.ReadOnly;
