@@ -360,6 +360,33 @@ namespace Jalvirio.Fdm.Common.ArchivService.BinaryFile.ImporterDamagedFile
                 StoreDeviceEventsInDatabase(m_configuration, deviceEvents);                
             }
 
+            while (true)
+            {
+                int size = reader.ReadInt32();
+                if (size == -1)
+                {
+                    break;
+                }
+                IList<ILogbook> logbooks = new List<ILogbook>();
+                for (int idx = 0; idx < size; idx++)
+                {
+                    ILogbook logbook = CreateNewLogbookFromType((LogbookType)reader.ReadUInt16());
+                    logbook.ReadBinaryData(reader);
+                    logbooks.Add(logbook);
+                }
+                StoreLogbooksInDatabase(m_configuration, logbooks);
+            }
+
+            int alarmReportCount = reader.ReadInt32();
+            IList<IAlarmReport> alarmReports = new List<IAlarmReport>();
+            for (int idx = 0; idx < alarmReportCount; idx++)
+            {
+                var alarmReport = new AlarmReport();
+                alarmReport.ReadBinaryData(reader);
+                alarmReports.Add(alarmReport);
+            }
+            StoreAlarmReportsInDatabase(m_configuration, alarmReports);
+
             currentProgress = progressLength;
             m_archivService.RaiseProgressEvent((int)currentProgress);
         }
