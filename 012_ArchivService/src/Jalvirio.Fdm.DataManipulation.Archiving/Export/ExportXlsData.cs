@@ -310,7 +310,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Export
             var workbook = new Workbook(WorkbookFormat.Excel97To2003);
             var worksheet = workbook.Worksheets.Add("Sheet 1");
 
-            for (var rowIndex = 0; rowIndex < newHeaderLines.Count; rowIndex++)
+            for (var rowIndex = 0; newHeaderLines != null && rowIndex < newHeaderLines.Count; rowIndex++)
             {
                 var newLines = newHeaderLines[rowIndex];
                 if (headerRows.Count <= rowIndex)
