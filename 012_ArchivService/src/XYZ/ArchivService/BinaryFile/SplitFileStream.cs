@@ -520,9 +520,9 @@ namespace Jalvirio.Fdm.Common.ArchivService.BinaryFile
             }
             else if (m_fileAccess == FileAccess.Write)
             {
-                if (m_fileMode == FileMode.Create)
+                if (m_fileMode == FileMode.Create || m_fileMode == FileMode.Append)
                 {
-                    m_fileStream = new FileStream(fileName, m_fileMode, FileAccess.Write);
+                    m_fileStream = new FileStream(fileName, FileMode.Create, FileAccess.Write);
                     m_fileStream.Write(m_magicNumber, 0, m_magicNumber.Length);
                     m_fileStream.Write(new byte[MD5_HASH_SIZE], 0, MD5_HASH_SIZE);
                 }
