@@ -72,14 +72,14 @@ namespace Jalvirio.Fdm.Common.ArchivService.BinaryFile
         /// not evaluated and so it can be ommitted in this state</param>
         public ZipStream(string zipFileName, ZipStreamMode mode, ZipStreamVolumeSize volumeSize)
         {
-            if (Mode == ZipStreamMode.ReadOnly)
+            if (mode == ZipStreamMode.ReadOnly)
             {
                 if (File.Exists(zipFileName) == false)
                 {
                     throw new ArgumentException(Resources.ArchiveService.Resources.Str_ZipStream_ReadOnlyModeFileMustExist, @"zipFileName");
                 }
             }
-            if (Mode == ZipStreamMode.WriteOnly)
+            if (mode == ZipStreamMode.WriteOnly)
             {
                 if (Directory.Exists(Path.GetDirectoryName(zipFileName)) == false)
                 {
