@@ -137,7 +137,7 @@ namespace Jalvirio.Fdm.Common.AuditTrailService
                 // The AccessControlService generates empty instances only in the case where user
                 // administration has been disabled by the customer. By convention we assume
                 // that empty user and password mean: anonymous.
-                if (_accessControlService.IsUserAdministrationEnabled)
+                if (false == _accessControlService.IsUserAdministrationEnabled || string.IsNullOrEmpty(newEvent.UserName))
                 {
                     // Valid empty username and password combination in FDM means
                     // that the user is running anonymously with restricted privileges.
