@@ -74,6 +74,8 @@ namespace Jalvirio.Fdm.Common.BpiDashboardAccessService
             ServerConnection.datasource = DataSource;
             ServerConnection.dbname = DatabaseName;
             ServerConnection.options = Options;
+            ServerConnection.project = Project;
+            ServerConnection.profile = Profile;
             if (!String.IsNullOrEmpty(ServerConnection.filename) && ServerConnection.filename.StartsWith(@"\")) // sanity
             {
                 ServerConnection.filename = ServerConnection.filename.Replace('\\', '/');
