@@ -327,7 +327,7 @@ namespace Jalvirio.Fdm.Common.BpiDashboardAccessService
                 var i = 0;
                 foreach (var pair in values)
                     if (pair.Value != null)
-                        urlBuilder.Append(String.Format("{0}={1}", pair.Key, pair.Value))
+                        urlBuilder.Append(String.Format("{0}={1}", pair.Key, Uri.EscapeDataString(pair.Value)))
                             .Append((++i < values.Count) ? "&" : "");
             }
 
