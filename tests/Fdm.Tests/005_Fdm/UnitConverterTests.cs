@@ -30,6 +30,12 @@ namespace Fdm.Tests.UnitConversion
     }
 
     [Fact]
+    public void OneAmpereHourIs3600AmpereSeconds()
+    {
+      Assert.Equal(3600, UnitConverter.Convert(new UnitValuePair(UnitId.AmpereHours, 1f), UnitId.AmpereSeconds).Value, 6);
+    }
+
+    [Fact]
     public void ConvertMeasurementWithAutorangePicksPrefix()
     {
       Assert.Equal("1.50 A", UnitConverter.ConvertMeasurement(UnitId.MilliAmpere, 1500f, UnitId.Autorange, 2));
@@ -49,6 +55,15 @@ namespace Fdm.Tests.UnitConversion
       Assert.Equal(0, UnitConverter.GetPrecision(1234.567, FormatId.Float3Significant));
       Assert.Equal("0.00123", UnitConverter.FormatValue(0.0012345, FormatId.Float3Significant));
       Assert.Equal(5, UnitConverter.GetPrecision(0.0012345, FormatId.Float3Significant));
+    }
+
+    [Fact]
+    public void PrecisionOfOneAndOfNegativeValuesCountsTheirIntegerDigits()
+    {
+      Assert.Equal("1.00", UnitConverter.FormatValue(1, FormatId.Float3Significant));
+      Assert.Equal(2, UnitConverter.GetPrecision(1, FormatId.Float3Significant));
+      Assert.Equal("-12.5", UnitConverter.FormatValue(-12.5, FormatId.Float3Significant));
+      Assert.Equal(1, UnitConverter.GetPrecision(-12.5, FormatId.Float3Significant));
     }
 
     [Fact]

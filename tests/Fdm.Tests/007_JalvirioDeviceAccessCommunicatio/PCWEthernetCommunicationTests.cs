@@ -67,6 +67,17 @@ namespace Fdm.Tests.DeviceAccessCommunication
         }
 
         [Fact]
+        public void HostNameKeepsItsZerosAndAnAddressLosesItsLeadingOnes()
+        {
+            using (var byName = new PCWEthernetCommunication("recorder01", 8000, 1, 3000, 3000, false, 1))
+            using (var byAddress = new PCWEthernetCommunication("127.000.000.001", 8000, 1, 3000, 3000, false, 1))
+            {
+                Assert.Equal("recorder01", byName.IPAddress);
+                Assert.Equal("127.0.0.1", byAddress.IPAddress);
+            }
+        }
+
+        [Fact]
         public void AnswerWithWrongChecksumOrFromAnotherAddressIsRefused()
         {
             var error = Assert.Throws<DeviceCommunicationException>(() => AskRecorder(c => c.Read("V7049"), new List<string>(), address: 2));

@@ -23,16 +23,16 @@ namespace Fdm.Tests.ArchivServiceTests
         private static readonly DateTime Start = new DateTime(2024, 1, 1);
 
         /// <summary>A recorder with one analog channel and ten values a minute apart from Start.</summary>
-        private static IDevice CreateRecorder(IDatabaseService database)
+        internal static IDevice CreateRecorder(IDatabaseService database, string serialNumber = "SN-1", string channelTag = "T1", string name = "Recorder")
         {
             var deviceInfo = new DeviceInfo
             {
-                Name = "Recorder", HumanReadableDeviceName = "Recorder 1", PlantNodeName = "Recorder 1", DeviceType = DeviceType.MemographM,
-                SerialNumber = "SN-1", VersionNumber = "1.0", OnlineSetting = new OnlineCommunicationSetting(string.Empty),
+                Name = name, HumanReadableDeviceName = "Recorder 1", PlantNodeName = "Recorder 1", DeviceType = DeviceType.MemographM,
+                SerialNumber = serialNumber, VersionNumber = "1.0", OnlineSetting = new OnlineCommunicationSetting(string.Empty),
                 OrderCode = string.Empty, OrderIdent = string.Empty, ProgramInformation = string.Empty, EnpVersion = string.Empty
             };
             var configInfo = new ConfigurationInfo { Tag = "cfg", PlantNodeName = "cfg", ConfigNumber = 1 };
-            configInfo.AddChannels(new IChannel[] { new AnalogChannel { ChannelNumber = 1, Tag = "T1", MeasurementUnit = "C", IntegrationDimension = string.Empty, Precision = 1 } });
+            configInfo.AddChannels(new IChannel[] { new AnalogChannel { ChannelNumber = 1, Tag = channelTag, MeasurementUnit = "C", IntegrationDimension = string.Empty, Precision = 1 } });
             var created = database.StructuralDatabaseLayer.CreateIfNewDevice(new AccessControlService(database), deviceInfo, configInfo);
             var channel = (IAnalogChannel)created.Device.Configurations[0].Channels[0];
             database.MeasurementDatabaseLayer.StoreIfNewAnalogMeasurements(
@@ -245,6 +245,30 @@ namespace Fdm.Tests.ArchivServiceTests
             finally
             {
                 appended?.FileNames.ToList().ForEach(File.Delete);
+            }
+        }
+
+        [Fact]
+        public void CsvExportOverwritingItsFile_KeepsTheTimestampedExportOfTheSameName()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "fdm_export_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            string file = Path.Combine(dir, "boiler.csv");
+            try
+            {
+                using (var source = new TestDatabase())
+                {
+                    var template = CreateTemplate(CreateRecorder(source.Service));
+                    var stamped = Run(CreateService(source.Service), s => s.ExportToCsv(template, file, Start, Start.AddHours(1), new ExportSettings { ExportData = true, AppendTimeStamp = true }));
+                    for (int i = 0; i < 2; i++)
+                        Run(CreateService(source.Service), s => s.ExportToCsv(template, file, Start, Start.AddHours(1), new ExportSettings { ExportData = true }));
+
+                    Assert.True(File.Exists(stamped.FileNames.Single()));
+                }
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
             }
         }
 

@@ -74,5 +74,40 @@ namespace Fdm.Tests.ArchivServiceTests
                 File.Delete(file);
             }
         }
+
+        [Fact]
+        public void RestoredUser_KeepsTheAccessRightToItsDevice()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "fdm_settings_" + System.Guid.NewGuid().ToString("N") + ".zip");
+            try
+            {
+                using (var source = new TestDatabase())
+                using (var target = new TestDatabase())
+                {
+                    // Devices without a serial number (as imported ones), and first another device with nodes of the same names.
+                    var sourceDevice = ArchivServiceTests.CreateRecorder(source.Service, string.Empty);
+                    ArchivServiceTests.CreateRecorder(target.Service, string.Empty, "T2", "Other recorder");
+                    var targetDevice = ArchivServiceTests.CreateRecorder(target.Service, string.Empty);
+                    var userAdministration = new UserAdminSettings { Enabled = true };
+                    source.Service.StructuralDatabaseLayer.UpdateUserAdminSettings(userAdministration);
+                    target.Service.StructuralDatabaseLayer.UpdateUserAdminSettings(userAdministration);
+                    new AccessControlService(source.Service).CreateUser(new User { UserId = "bob", RealName = "Bob", Password = "Secret#123", AccessRole = UserRoleType.Operator });
+                    var sourceNode = source.Service.StructuralDatabaseLayer.GetDeviceNodeWithChildren(sourceDevice);
+                    foreach (var node in new[] { sourceNode, sourceNode.Children[0] })
+                        source.Service.StructuralDatabaseLayer.AssignUserToTopology(source.Service.StructuralDatabaseLayer.GetUserByUserId("bob"), (int)node.DatabaseId);
+
+                    Run(p => CreateService(source.Service).ExportSettings(new ExportSettingsOptions(file), p, new CancellationTokenSource().Token));
+                    Run(p => CreateService(target.Service).ImportSettings(new ImportSettingsOptions(new List<string> { file }), p, new CancellationTokenSource().Token));
+
+                    var bob = target.Service.StructuralDatabaseLayer.GetUserByUserId("bob");
+                    var targetNode = target.Service.StructuralDatabaseLayer.GetDeviceNodeWithChildren(targetDevice);
+                    Assert.Equal(new[] { (int)targetNode.DatabaseId, (int)targetNode.Children[0].DatabaseId }, new AccessControlService(target.Service).GetUserAccessRights(bob).OrderBy(id => id));
+                }
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
     }
 }

@@ -7,6 +7,9 @@ using System.Threading;
 using Jalvirio.DeviceAccess.Communication.PCW;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecograph;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecograph.Channels;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographA;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographA.Channels;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecograph.Reports;
 using Jalvirio.DeviceAccess.Connection.Shared;
 using Jalvirio.DeviceAccess.Connection.Shared.EventArguments;
 using Jalvirio.DeviceAccess.Connection.Shared.MassStorage;
@@ -42,14 +45,14 @@ namespace Fdm.Tests.DeviceAccessConnection
 
         // Ecograph configuration: one analog channel (0..100 %, 1 decimal), one unused digital channel,
         // one group recording the analog channel as average, one system message.
-        internal static byte[] Configuration()
+        internal static byte[] Configuration(int resolution = 1000)
         {
             var general = Join(Text("ELU00001", 8), Text("V1.02.03", 10), Text("12345678", 8), Text("Boiler 1", 20),
                 U16(1), U16(1), U16(0), U16(1), U16(0), U16(0),      // analog, digital, limits, system, limit, state messages
                 U16(0), U16(1000), U16(0x8001), U16(0x7FFE),         // range norm begin/end, under/over range limit
                 U16(0x8002), U16(0x7FFF), U16(0x8003), new byte[12]); // under/over range id, invalid id, dummy
             var analog = Join(U16(1), Text("Temp", 10), Text("%", 6), U16(1), U16(1), U16(0), Text("KKS", 14),
-                U32(0), U32(1000), U32(0), U32(1000), U32(0), U16(1000), U16(0), Text("", 6), new byte[12]);
+                U32(0), U32(1000), U32(0), U32(1000), U32(0), U16(resolution), U16(0), Text("", 6), new byte[12]);
             var digital = Join(U16(0), Text("", 10), Text("", 14), U16(0), U16(0), Text("", 6), U16(0), U16(0),
                 Text("", 6), Text("", 6), U16(0), U16(0), U16(0), new byte[12]);
             var noChannel = U16(0xFFFF);
@@ -66,12 +69,19 @@ namespace Fdm.Tests.DeviceAccessConnection
         internal static byte[] DataBlock(short first, short second, int minutes = 0)
         {
             Func<byte, short, byte[]> set = (delta, raw) => new byte[] { 6, delta, 0x40 | 1, (byte)(raw >> 8), (byte)raw, 6 };
+            return Block(minutes, set(0, first), set(60, second));
+        }
+
+        // One data block of the data sets given (each: length, time delta, control byte, data, length).
+        private static byte[] Block(int minutes, params byte[][] sets)
+        {
             var begin = (long)(Begin.AddMinutes(minutes) - Epoch).TotalSeconds;
-            var body = Join(new byte[] { SOH }, U16(0), U16(34), new byte[] { 0 }, U32(begin), set(0, first), set(60, second),
+            var length = U16(22 + sets.Sum(s => s.Length));
+            var body = Join(new byte[] { SOH }, U16(0), length, new byte[] { 0 }, U32(begin), Join(sets),
                 U32(0), U32(begin + 60));
             byte bcc = 0;
             foreach (var b in body) bcc ^= b;
-            return Join(body, new[] { bcc }, U16(34), new[] { ETX });
+            return Join(body, new[] { bcc }, length, new[] { ETX });
         }
 
         [Fact]
@@ -165,6 +175,60 @@ namespace Fdm.Tests.DeviceAccessConnection
 
                 Assert.Equal(MassStorageQuality.MassStorageDamaged, new EcographStorageInterpreter().ParseRecordData(file, data));
                 Assert.Equal(new[] { 1f, 2f }, Values(data));
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
+        // An Ecograph A stores a lone value as "analog single": control byte 10 CCC GGG (channel 1, group 1).
+        [Fact]
+        public void SingleValueOfAnEcographAIsReadForItsChannel()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "fdm-ecograph-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                var configuration = Configuration();
+                configuration[7] = (byte)'A';
+                var begin = U32((long)(Begin - Epoch).TotalSeconds);
+                var body = Join(new byte[] { SOH }, U16(0), U16(30), new byte[] { 0 }, begin, new byte[] { 8, 0, 0x80 | 1 << 3 | 1, 0, 25, 0, 0, 8 }, U32(0), begin);
+                byte bcc = 0;
+                foreach (var b in body) bcc ^= b;
+                var file = WriteFile(dir, "ecograph-a.dat", configuration, Join(body, new[] { bcc }, U16(30), new[] { ETX }));
+                var data = new MassStorageDeviceRecordData();
+
+                Assert.Equal(MassStorageQuality.Ok, new EcographAStorageInterpreter().ParseRecordData(file, data));
+                var value = Assert.IsType<EcographAAnalogValue>(Assert.Single(data.DataBlock.SelectMany(d => d.Values)));
+                Assert.Equal((ushort)1, value.ChannelNr);
+                Assert.Equal(2.5f, value.Value);
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
+        public void SingleValueAndOneByteReportAreReadForTheirChannel()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "fdm-ecograph-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                var time = U32((long)(Begin - Epoch).TotalSeconds);
+                // Analog single of channel 1, group 1 (control 0x80 | 1 << 3 | 1): the value and two dummy bytes.
+                var single = new byte[] { 8, 0, 0x80 | 1 << 3 | 1, 0, 42, 0, 0, 8 };
+                // Intermediate report (control 0x08): begin, end, period, then min, max and average of the channel,
+                // one byte each as its resolution is below 256, the first two with their time.
+                var report = Join(new byte[] { 27, 0, 0x08 }, time, time, U32(60), new byte[] { 10 }, time, new byte[] { 90 }, time,
+                    new byte[] { 50, 27 });
+                var file = WriteFile(dir, "ecograph.dat", Configuration(100), Block(0, single, report));
+                var data = new MassStorageDeviceRecordData();
+
+                Assert.Equal(MassStorageQuality.Ok, new EcographStorageInterpreter().ParseRecordData(file, data));
+                Assert.Equal(new[] { 42f }, Values(data));
+                var analysis = Assert.IsType<EcographAnalogReport>(Assert.Single(data.DataBlock.SelectMany(d => d.Reports)));
+                Assert.Equal(new[] { 10f, 90f, 50f }, new[] { analysis.Min, analysis.Max, analysis.Average });
             }
             finally
             {

@@ -48,16 +48,19 @@ namespace Fdm.Tests.DeviceAccessConnection
             s.WriteByte(length);
         }
 
-        private static string WriteRecordFile()
+        private static string WriteRecordFile(int maxAnalogChannels = 1)
         {
             var blocks = new MemoryStream();
             blocks.WriteByte(0x10); U16(blocks, 0); // basic
             Chars(blocks, "GMA00001", 8, false); Chars(blocks, "02.01.00", 15, false); Chars(blocks, "Q1234567", 13, false); Chars(blocks, "Tank", 62, true);
-            foreach (var max in new[] { 1, 0, 0, 0, 1, 1, 1 }) U16(blocks, max); // analog, digital, math, relais, messages, groups, channels per group
+            foreach (var max in new[] { maxAnalogChannels, 0, 0, 0, 1, 1, 1 }) U16(blocks, max); // analog, digital, math, relais, messages, groups, channels per group
             blocks.Write(new byte[] { 0, 7, 0, 3, 7, 0, 0, 0, 0 }, 0, 9); // name lengths, time length 0: seconds since 1984
-            blocks.WriteByte(0x11); U16(blocks, 0); // analog channel 0, voltage, current value
-            U16(blocks, 0); blocks.WriteByte(2); blocks.WriteByte(1); Chars(blocks, "Level", 16, true); Chars(blocks, "m", 8, true);
-            U16(blocks, 2); F32(blocks, 0); F32(blocks, 10); blocks.WriteByte(0); Chars(blocks, "", 8, true); U16(blocks, 0);
+            for (int channel = 0; channel < maxAnalogChannels; channel++) // analog channel 0, voltage, current value; the others off
+            {
+                blocks.WriteByte(0x11); U16(blocks, 0);
+                U16(blocks, channel); blocks.WriteByte((byte)(channel == 0 ? 2 : 0)); blocks.WriteByte(1); Chars(blocks, "Level", 16, true); Chars(blocks, "m", 8, true);
+                U16(blocks, 2); F32(blocks, 0); F32(blocks, 10); blocks.WriteByte(0); Chars(blocks, "", 8, true); U16(blocks, 0);
+            }
             blocks.WriteByte(0x14); U16(blocks, 0); // group 1 holds channel 0
             U16(blocks, 1); Chars(blocks, "Group 1", 16, true); U16(blocks, 0); U16(blocks, 0);
             blocks.WriteByte(0x15); U16(blocks, 10); U16(blocks, 1); Chars(blocks, "Alarm", 10, true); // message 1
@@ -118,6 +121,28 @@ namespace Fdm.Tests.DeviceAccessConnection
                 IDeviceConfiguration fileConfig;
                 new MemographMStorageInterpreter().ParseConfiguration(file, out fileConfig);
                 Assert.IsType<MemographMAnalogChannel>(Assert.IsType<MemographMConfiguration>(fileConfig).Channels.Single());
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void GroupFlagsOfARecorderWith32ChannelsAreRead()
+        {
+            string file = WriteRecordFile(32);
+            try
+            {
+                IDeviceClient client = new MemographMClient("Q1234567");
+                DeviceRecordDataEventArgs read = null;
+                var done = new ManualResetEvent(false);
+                client.OnRecordDataChanged += (sender, args) => { read = args; done.Set(); };
+                client.BeginReadRecordData(new List<string> { file }, 1);
+                Assert.True(done.WaitOne(TimeSpan.FromSeconds(20)));
+
+                var values = read.Result.DataBlock.SelectMany(b => b.Values).Cast<MemographMAnalogValue>();
+                Assert.Equal(new[] { 3.25f, 4.5f }, values.Select(v => v.Value));
             }
             finally
             {

@@ -4,9 +4,11 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographT_RSG35;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM_RSG45;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM_RSG45.Channels;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM_RSG45.Configuration;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Channels;
 using Jalvirio.DeviceAccess.Connection.Shared;
 using Jalvirio.DeviceAccess.Connection.Shared.EventArguments;
 using Jalvirio.DeviceAccess.Connection.Shared.MassStorage;
@@ -79,7 +81,7 @@ namespace Fdm.Tests.DeviceAccessConnection
             w.Write((byte)0);
         }
 
-        private static void Values(BinaryWriter file, DateTime time, float level)
+        private static void Values(BinaryWriter file, DateTime time, params float[] levels)
         {
             Frame(file, 0x41, w => // analog/digital values of group 1
             {
@@ -88,14 +90,17 @@ namespace Fdm.Tests.DeviceAccessConnection
                 w.Write(0u);
                 Time(w, time);
                 w.Write((byte)0);
-                w.Write(0x10000000u); // one analog channel
-                w.Write((ushort)0);
-                w.Write(level);
+                w.Write(levels.Select((level, i) => 0x10000000u >> (4 * i)).Aggregate((a, b) => a | b)); // one analog channel each
+                foreach (float level in levels)
+                {
+                    w.Write((ushort)0);
+                    w.Write(level);
+                }
             });
         }
 
         // A Memograph M RSG45 record file: one analog channel "Level" in group 1 and two stored values.
-        private string WriteRecordFile(ushort moduleId = 47)
+        private string WriteRecordFile(ushort moduleId = 47, byte groupNameChars = 8)
         {
             string dir = Path.Combine(root, "Rec_Data");
             Directory.CreateDirectory(dir);
@@ -122,7 +127,7 @@ namespace Fdm.Tests.DeviceAccessConnection
                         Wide(b, "TK01", 4);
                         b.Write((ushort)17);
                         b.Write(moduleId);
-                        b.Write(new byte[] { 1, 0, 0, 0, 1, 1, 0, 8, 8, 4, 8, 4, 0, 0, 0, 0 });
+                        b.Write(new byte[] { 1, 0, 0, 0, 1, 1, 0, 8, 8, 4, groupNameChars, 4, 0, 0, 0, 0 });
                     });
                     Block(c, 0x11, b =>
                     {
@@ -139,7 +144,7 @@ namespace Fdm.Tests.DeviceAccessConnection
                     Block(c, 0x14, b =>
                     {
                         b.Write((ushort)1);
-                        Wide(b, "Group 1", 8);
+                        Wide(b, "Group 1", groupNameChars);
                         b.Write((short)1);
                         b.Write((byte)0);
                         b.Write((short)1);
@@ -186,9 +191,21 @@ namespace Fdm.Tests.DeviceAccessConnection
             Assert.All(values, v => Assert.Equal((ushort)0, v.ChannelNr));
         }
 
-        private static DeviceRecordDataEventArgs Parse(string file)
+        // A read-out that broke off resumes at the file number in the record file's configuration header (not its id).
+        [Fact]
+        public void FileNumberIsTakenFromTheConfigurationHeader()
         {
-            IDeviceClient client = new MemographM_RSG45Client("Q1234567");
+            Assert.Equal(1u, new MemographM_RSG45StorageInterpreter().GetFileNumber(WriteRecordFile()));
+        }
+
+        private static DeviceRecordDataEventArgs Parse(string file, IDeviceClient client = null, bool cancelledBefore = false)
+        {
+            client = client ?? new MemographM_RSG45Client("Q1234567");
+            if (cancelledBefore)
+            {
+                client.CancelReadRecordData();
+            }
+
             DeviceRecordDataEventArgs data = null;
             var done = new ManualResetEvent(false);
             client.OnRecordDataChanged += (sender, args) => { data = args; done.Set(); };
@@ -210,6 +227,45 @@ namespace Fdm.Tests.DeviceAccessConnection
             Assert.True(data.IsErrorOccurred);
             var values = data.Result.DataBlock.SelectMany(b => b.Values).Cast<MemographM_RSG45AnalogValue>();
             Assert.Equal(new[] { 3.25f }, values.Select(v => v.Value));
+        }
+
+        // A data set with a value for a channel that the group no longer holds (an unknown channel left out):
+        // that value is skipped and the block stays good.
+        [Fact]
+        public void ValueBeyondTheChannelsOfTheGroupIsSkipped()
+        {
+            string file = WriteRecordFile();
+            using (var w = new BinaryWriter(File.Open(file, FileMode.Append)))
+            {
+                Values(w, Second.AddMinutes(1), 7f, 8f);
+            }
+
+            DeviceRecordDataEventArgs data = Parse(file);
+
+            Assert.False(data.IsErrorOccurred);
+            var values = data.Result.DataBlock.SelectMany(b => b.Values).Cast<MemographM_RSG45AnalogValue>();
+            Assert.Equal(new[] { 3.25f, 4.5f, 7f }, values.Select(v => v.Value));
+        }
+
+        [Fact]
+        public void ReadAfterACancelledReadIsNotCancelled()
+        {
+            DeviceRecordDataEventArgs data = Parse(WriteRecordFile(), cancelledBefore: true);
+
+            Assert.False(data.IsCanceled);
+            Assert.False(data.IsErrorOccurred);
+        }
+
+        // The Ecograph T RSG35 writes its record files as the Memograph M RSG45 does.
+        [Fact]
+        public void GroupNameIsReadWithTheGroupNameLengthOfTheConfiguration()
+        {
+            string file = WriteRecordFile(groupNameChars: 12);
+            foreach (IDeviceClient client in new IDeviceClient[] { new MemographM_RSG45Client("Q1234567"), new EcographT_RSG35Client("Q1234567") })
+            {
+                var values = Parse(file, client).Result.DataBlock.SelectMany(b => b.Values).Cast<RecorderAnalogValue>();
+                Assert.Equal(new[] { 3.25f, 4.5f }, values.Select(v => v.Value));
+            }
         }
 
         [Fact]
