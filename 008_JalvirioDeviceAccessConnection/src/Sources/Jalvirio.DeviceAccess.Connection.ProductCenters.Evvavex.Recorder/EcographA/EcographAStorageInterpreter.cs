@@ -1087,7 +1087,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
             List<IDeviceValue> values = new List<IDeviceValue>();
 
             Byte groupId = (Byte)(controlByte & 0x07);
-            Byte singleByteId = (Byte)(controlByte & 0x38);
+            Byte singleByteId = (Byte)((controlByte & 0x38) >> 3);
 
             EcographAAnalogChannel channel = deviceConfig.Channels.GetByTypeAndNr(typeof(EcographAAnalogChannel), singleByteId) as EcographAAnalogChannel;
 
@@ -1336,12 +1336,12 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
 
             EcographAAnalogReport report = new EcographAAnalogReport()
             {
-                Min = this.ScaleValue(len, br.ReadByte(), br.ReadByte(), analogChannel.LowerScale, analogChannel.Diff, analogChannel.Resolution, conf.BeginRangeNorm),
+                Min = this.ScaleValue(len, br.ReadByte(), len > 1 ? br.ReadByte() : (Byte)0, analogChannel.LowerScale, analogChannel.Diff, analogChannel.Resolution, conf.BeginRangeNorm),
                 MinTimestamp = this.GetRecordTime(br),
-                Max = this.ScaleValue(len, br.ReadByte(), br.ReadByte(), analogChannel.LowerScale, analogChannel.Diff, analogChannel.Resolution, conf.BeginRangeNorm),
+                Max = this.ScaleValue(len, br.ReadByte(), len > 1 ? br.ReadByte() : (Byte)0, analogChannel.LowerScale, analogChannel.Diff, analogChannel.Resolution, conf.BeginRangeNorm),
                 MaxTimestamp = this.GetRecordTime(br),
                 ValueType = RecorderDataBlockBase.ValueTypeKeys.AverageValue,
-                Average = this.ScaleValue(len, dummy[0] = br.ReadByte(), dummy[1] = br.ReadByte(), analogChannel.LowerScale, analogChannel.Diff, analogChannel.Resolution, conf.BeginRangeNorm),
+                Average = this.ScaleValue(len, dummy[0] = br.ReadByte(), dummy[1] = len > 1 ? br.ReadByte() : (Byte)0, analogChannel.LowerScale, analogChannel.Diff, analogChannel.Resolution, conf.BeginRangeNorm),
                 Period = period,
                 ChannelNumber = channel.Number,
                 Type = type,
@@ -1611,7 +1611,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
                         {
                             return RecorderDataBlockBase.ValueStateKeys.BrokenWire;
                         }
-                        else if (maxV == c.OverRangeId)
+                        else if (maxV == (Int16)c.OverRangeId)
                         {
                             return RecorderDataBlockBase.ValueStateKeys.UpperRange;
                         }
@@ -1630,7 +1630,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
                         {
                             return RecorderDataBlockBase.ValueStateKeys.BrokenWire;
                         }
-                        else if (maxV == c.OverRangeId || minV == c.OverRangeId)
+                        else if (maxV == (Int16)c.OverRangeId || minV == (Int16)c.OverRangeId)
                         {
                             return RecorderDataBlockBase.ValueStateKeys.UpperRange;
                         }
