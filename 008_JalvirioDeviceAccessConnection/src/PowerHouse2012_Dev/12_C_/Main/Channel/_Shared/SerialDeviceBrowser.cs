@@ -340,18 +340,6 @@ namespace Jalvirio.DeviceAccess.Connection.Shared.Detection
             }
         }
 
-        private void SerialComPortBrowserCallbackMethod(IAsyncResult ar)
-        {
-            try
-            {
-                var dlg = (OnExecuteBrowseDelegate) ar.AsyncState;
-                dlg.EndInvoke(ar);
-            }
-            catch (Exception)
-            {
-            }
-        }
-
         public void Dispose()
         {
             Dispose(true);
