@@ -191,11 +191,7 @@ namespace Fdm.Tests.DeviceAccessConnection
             {
                 var configuration = Configuration();
                 configuration[7] = (byte)'A';
-                var begin = U32((long)(Begin - Epoch).TotalSeconds);
-                var body = Join(new byte[] { SOH }, U16(0), U16(30), new byte[] { 0 }, begin, new byte[] { 8, 0, 0x80 | 1 << 3 | 1, 0, 25, 0, 0, 8 }, U32(0), begin);
-                byte bcc = 0;
-                foreach (var b in body) bcc ^= b;
-                var file = WriteFile(dir, "ecograph-a.dat", configuration, Join(body, new[] { bcc }, U16(30), new[] { ETX }));
+                var file = WriteFile(dir, "ecograph-a.dat", configuration, Block(0, new byte[] { 8, 0, 0x80 | 1 << 3 | 1, 0, 25, 0, 0, 8 }));
                 var data = new MassStorageDeviceRecordData();
 
                 Assert.Equal(MassStorageQuality.Ok, new EcographAStorageInterpreter().ParseRecordData(file, data));

@@ -91,18 +91,24 @@ namespace Fdm.Tests.DeviceAccessConnection
             return path;
         }
 
+        private static DeviceRecordDataEventArgs Read(string file)
+        {
+            IDeviceClient client = new MemographMClient("Q1234567");
+            DeviceRecordDataEventArgs read = null;
+            var done = new ManualResetEvent(false);
+            client.OnRecordDataChanged += (sender, args) => { read = args; done.Set(); };
+            client.BeginReadRecordData(new List<string> { file }, 1);
+            Assert.True(done.WaitOne(TimeSpan.FromSeconds(20)));
+            return read;
+        }
+
         [Fact]
         public void RecordFileIsReadIntoMemographMConfigurationValuesReportsAndMessages()
         {
             string file = WriteRecordFile();
             try
             {
-                IDeviceClient client = new MemographMClient("Q1234567");
-                DeviceRecordDataEventArgs read = null;
-                var done = new ManualResetEvent(false);
-                client.OnRecordDataChanged += (sender, args) => { read = args; done.Set(); };
-                client.BeginReadRecordData(new List<string> { file }, 1);
-                Assert.True(done.WaitOne(TimeSpan.FromSeconds(20)));
+                DeviceRecordDataEventArgs read = Read(file);
 
                 Assert.False(read.IsErrorOccurred);
                 var block = Assert.IsType<MemographMDataBlock>(Assert.Single(read.Result.DataBlock));
@@ -134,12 +140,7 @@ namespace Fdm.Tests.DeviceAccessConnection
             string file = WriteRecordFile(32);
             try
             {
-                IDeviceClient client = new MemographMClient("Q1234567");
-                DeviceRecordDataEventArgs read = null;
-                var done = new ManualResetEvent(false);
-                client.OnRecordDataChanged += (sender, args) => { read = args; done.Set(); };
-                client.BeginReadRecordData(new List<string> { file }, 1);
-                Assert.True(done.WaitOne(TimeSpan.FromSeconds(20)));
+                DeviceRecordDataEventArgs read = Read(file);
 
                 var values = read.Result.DataBlock.SelectMany(b => b.Values).Cast<MemographMAnalogValue>();
                 Assert.Equal(new[] { 3.25f, 4.5f }, values.Select(v => v.Value));
