@@ -70,6 +70,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Automatic
 
         public AutomaticDeviceDataHistory(AutomaticDeviceDataHistory orig)
         {
+            this.Id = orig.Id;
             this.FirstAnalogMeasurementId = orig.FirstAnalogMeasurementId;
             this.LastAnalogMeasurementId = orig.LastAnalogMeasurementId;
             this.LastDigitalMeasurementId = orig.LastDigitalMeasurementId;
@@ -109,7 +110,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Automatic
                         case "configurationid": if (((object[])objs[1])[i] is decimal) { this.ConfigurationId = Convert.ToInt64((decimal)((object[])objs[1])[i]); } else { this.ConfigurationId = (long)((object[])objs[1])[i]; } break;
                         case "firetime": if (((object[])objs[1])[i] is decimal) { this.FireTime = Convert.ToInt64((decimal)((object[])objs[1])[i]); } else { this.FireTime = (long)((object[])objs[1])[i]; } break;
                         case "errorcode": if (((object[])objs[1])[i] is decimal) { this.ErrorCode = Convert.ToInt64((decimal)((object[])objs[1])[i]); } else { this.ErrorCode = (long)((object[])objs[1])[i]; } break;
-                        case "hascurrentids": if (((object[])objs[1])[i] is bool) { this.HasCurrentIds = (bool)((object[])objs[1])[i]; } else { this.HasCurrentIds = ((short)((object[])objs[1])[i]) > default(int); } break;
+                        case "hascurrentids": if (((object[])objs[1])[i] is bool) { this.HasCurrentIds = (bool)((object[])objs[1])[i]; } else { this.HasCurrentIds = Convert.ToInt64(((object[])objs[1])[i]) > default(int); } break;
                     }
                 }
             }
