@@ -432,8 +432,8 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Templates
                 _templateData.Add((ITemplateData)item.Clone());
             }
             _templateType = visualizationTemplate.TemplateType;
-            _chartSetUpState = (IChartSetUpState)visualizationTemplate.ChartSetUp.Clone();
-            _zoomPosition = (IVisualizationZoomPosition)visualizationTemplate.ZoomPosition.Clone();
+            _chartSetUpState = visualizationTemplate.ChartSetUp != null ? (IChartSetUpState)visualizationTemplate.ChartSetUp.Clone() : null;
+            _zoomPosition = visualizationTemplate.ZoomPosition != null ? (IVisualizationZoomPosition)visualizationTemplate.ZoomPosition.Clone() : null;
 
             if (visualizationTemplate.PrinterSetting != null)
             {
