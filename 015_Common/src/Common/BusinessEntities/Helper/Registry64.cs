@@ -52,26 +52,18 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Helper
 
                 if (type == 4U)
                 {
-                    var tempValues = Encoding.ASCII.GetBytes(outputSb.ToString());
                     var byteArray = new byte[4];
-
-                    for (var i = 0; i < tempValues.Length; i++)
-                    {
-                        byteArray[i] = tempValues[i];
-                    }
+                    uint dataSize = 4;
+                    NativeMethods.RegQueryValueEx(hKey, inPropertyName, 0, ref type, byteArray, ref dataSize);
 
                     return BitConverter.ToUInt32(byteArray, 0).ToString(CultureInfo.InvariantCulture);
                 }
                 
                 if (type == 11)
                 {
-                    var tempValues = Encoding.ASCII.GetBytes(outputSb.ToString());
                     var byteArray = new byte[8];
-
-                    for (var i = 0; i < tempValues.Length; i++)
-                    {
-                        byteArray[i] = tempValues[i];
-                    }
+                    uint dataSize = 8;
+                    NativeMethods.RegQueryValueEx(hKey, inPropertyName, 0, ref type, byteArray, ref dataSize);
 
                     return BitConverter.ToUInt64(byteArray, 0).ToString(CultureInfo.InvariantCulture);
                 }
@@ -114,7 +106,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Helper
                     return false;
                 }
 
-                int size = ((value.Length + 1) * Marshal.SystemDefaultCharSize);
+                int size = Encoding.Default.GetByteCount(value) + 1;
                 iResult = NativeMethods.RegSetValueEx(hKey, inPropertyName, 0, RegistryValueKind.String, value, size);
                 return (iResult == 0);
             }
@@ -228,6 +220,15 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Helper
                 int lpReserved,
                 ref uint lpType,
                 StringBuilder lpData,
+                ref uint lpcbData);
+
+            [DllImport("advapi32.dll")]
+            public static extern int RegQueryValueEx(
+                UIntPtr hKey,
+                string lpValueName,
+                int lpReserved,
+                ref uint lpType,
+                byte[] lpData,
                 ref uint lpcbData);
 
 
