@@ -146,16 +146,27 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Linq
         public static IEnumerable<T> Distinct<T>(this IEnumerable<T> input, IEqualityComparer<T> comparer)
         {
             var resultDictionary = new Dictionary<T, bool>(comparer);
+            var resultList = new List<T>();
+            bool hasNull = false;
 
             foreach (T element in input)
             {
-                if (!resultDictionary.ContainsKey(element))
+                if (element == null)
+                {
+                    if (!hasNull)
+                    {
+                        hasNull = true;
+                        resultList.Add(element);
+                    }
+                }
+                else if (!resultDictionary.ContainsKey(element))
                 {
                     resultDictionary.Add(element, false);
+                    resultList.Add(element);
                 }
             }
 
-            return resultDictionary.Keys;
+            return resultList;
         }
 
         /// <summary>
@@ -270,6 +281,8 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Linq
             SelectFunc<TKey, TSource> select, IEqualityComparer<TKey> comparer)
         {
             var result = new Dictionary<TKey, IGrouping<TKey, TSource>>(comparer);
+            var groups = new List<IGrouping<TKey, TSource>>();
+            IGrouping<TKey, TSource> nullGroup = null;
 
             foreach (TSource element in input)
             {
@@ -277,7 +290,19 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Linq
 
                 IGrouping<TKey, TSource> group;
 
-                if (result.TryGetValue(key, out group))
+                if (key == null)
+                {
+                    if (nullGroup == null)
+                    {
+                        var newNullGroup = new Grouping<TKey, TSource>();
+                        newNullGroup.Key = key;
+                        nullGroup = newNullGroup;
+                        groups.Add(nullGroup);
+                    }
+
+                    ((Grouping<TKey, TSource>)nullGroup).Add(element);
+                }
+                else if (result.TryGetValue(key, out group))
                 {
                     ((Grouping<TKey, TSource>)group).Add(element);
                 }
@@ -288,10 +313,11 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Linq
                     newGroup.Add(element);
 
                     result.Add(key, newGroup);
+                    groups.Add(newGroup);
                 }
             }
 
-            return result.Values;
+            return groups;
         }
 
         /// <summary>
