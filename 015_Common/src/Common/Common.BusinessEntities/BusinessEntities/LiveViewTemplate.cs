@@ -124,6 +124,10 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Templates
                  CustomFont = (Font)template.CustomFont.Clone();
              }
              PrintQualityAssuranceFields = template.PrintQualityAssuranceFields;
+             if (template.ChartSetUp != null)
+             {
+                 ChartSetUp = (IChartSetUpState)template.ChartSetUp.Clone();
+             }
              m_TemplateData = (ILiveTemplateData)((ICloneable)template.TemplateData).Clone();
          }
         #endregion
