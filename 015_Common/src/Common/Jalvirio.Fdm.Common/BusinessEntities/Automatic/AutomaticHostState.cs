@@ -58,7 +58,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Automatic {
 		AutomaticQueryAttribute.QueryKeys.Select)]
 	[AutomaticQuery("Insert", "BEGIN INSERT INTO \"AutomaticHostState\" (id, name, readValuesJobActiv, binaryExportJobActiv, excelExportJobActiv, pdfExportJobActiv, printTemplateJobActiv, "+
 					"timeSynchronizeJobActiv, deleteValuesJobActiv, isServiceActiv, isWebExportActiv, isCertExportActiv, isMultiTemplatePdfExportActiv) VALUES (automatichoststate_seq.NEXTVAL, :name, :readValuesJobActiv, :binaryExportJobActiv, :excelExportJobActiv, :pdfExportJobActiv, :printTemplateJobActiv, :timeSynchronizeJobActiv, :deleteValuesJobActiv, :isServiceActiv, :isWebExportActiv, :isCertExportActiv, :isMultiTemplatePdfExportActiv); SELECT automatichoststate_seq.CURRVAL INTO :1 FROM DUAL; END;",
-		"name;readValuesJobActiv;printTemplateJobActiv;excelExportJobActiv;pdfExportJobActiv;binaryExportJobActiv;timeSynchronizeJobActiv;deleteValuesJobActiv;isServiceActiv;isWebExportActiv;isCertExportActiv;isMultiTemplatePdfExportActiv;id",
+		"name;readValuesJobActiv;binaryExportJobActiv;excelExportJobActiv;pdfExportJobActiv;printTemplateJobActiv;timeSynchronizeJobActiv;deleteValuesJobActiv;isServiceActiv;isWebExportActiv;isCertExportActiv;isMultiTemplatePdfExportActiv;id",
 		AutomaticQueryAttribute.DatabaseKeys.Oracle,
 		AutomaticQueryAttribute.QueryKeys.Insert)]
 	public sealed class AutomaticHostState : IAutomaticHostState
@@ -259,6 +259,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Automatic {
 			if (PrintTemplateJobActiv != other.PrintTemplateJobActiv) return false;
 			if (ReadValuesJobActiv != other.ReadValuesJobActiv) return false;
 			if (TimeSynchronizeJobActiv != other.TimeSynchronizeJobActiv) return false;
+			if (IsMultiTemplatePdfExportActiv != other.IsMultiTemplatePdfExportActiv) return false;
 
 			if (Name == null) return other.Name == null;
 			return Name.Equals(other.Name);
