@@ -94,29 +94,29 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Automatic {
 					switch (((string[]) objs[0])[i].ToLower()) {
 						case "triggerid":
 							if (((object[]) objs[1])[i] is decimal) Id = Convert.ToInt64((decimal) ((object[]) objs[1])[i]);
-							else Id = (long) ((object[]) objs[1])[i];
+							else Id = Convert.ToInt64(((object[]) objs[1])[i]);
 							break;
 						case "eventperiod":
 							EventPeriod =
 								(AutomaticTriggerTimeEvents)Enum.Parse(typeof (AutomaticTriggerTimeEvents), ((object[]) objs[1])[i].ToString());
 							break;
 						case "interval":
-							Interval = (short) ((object[]) objs[1])[i];
+							Interval = Convert.ToInt16(((object[]) objs[1])[i]);
 							break;
 						case "month":
-							Month = (short) ((object[]) objs[1])[i];
+							Month = Convert.ToInt16(((object[]) objs[1])[i]);
 							break;
 						case "day":
-							Day = (short) ((object[]) objs[1])[i];
+							Day = Convert.ToInt16(((object[]) objs[1])[i]);
 							break;
 						case "hour":
-							Hour = (short) ((object[]) objs[1])[i];
+							Hour = Convert.ToInt16(((object[]) objs[1])[i]);
 							break;
 						case "min":
-							Min = (short) ((object[]) objs[1])[i];
+							Min = Convert.ToInt16(((object[]) objs[1])[i]);
 							break;
 						case "sec":
-							Sec = (short) ((object[]) objs[1])[i];
+							Sec = Convert.ToInt16(((object[]) objs[1])[i]);
 							break;
 					}
 				}
