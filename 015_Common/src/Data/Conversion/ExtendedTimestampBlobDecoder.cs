@@ -21,6 +21,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.DataConversion
 			m_blobs.Add(blob);
 			m_isAnalog = isAnalog;
 			m_isDecodingFinished = false;
+			ContainsManipulatedData = false;
 			m_timestamps.Clear();
 		}
 
@@ -29,6 +30,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.DataConversion
 			m_blobs = blobs;
 			m_isAnalog = isAnalog;
 			m_isDecodingFinished = false;
+			ContainsManipulatedData = false;
 			m_timestamps.Clear();
 		}
 

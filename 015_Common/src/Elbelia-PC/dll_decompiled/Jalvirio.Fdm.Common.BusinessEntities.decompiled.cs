@@ -479,6 +479,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.DataConversion
 			m_timeSpan = timeSpan;
 			m_isAnalog = isAnalog;
 			m_isDecodingFinished = false;
+			ContainsManipulatedData = false;
 			m_analogMeasurements.Clear();
 			m_digitalMeasurements.Clear();
 		}
@@ -489,6 +490,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.DataConversion
 			m_timeSpan = timeSpan;
 			m_isAnalog = isAnalog;
 			m_isDecodingFinished = false;
+			ContainsManipulatedData = false;
 			m_analogMeasurements.Clear();
 			m_digitalMeasurements.Clear();
 		}
