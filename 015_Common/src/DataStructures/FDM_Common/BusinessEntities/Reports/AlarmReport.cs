@@ -144,7 +144,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Reports
              (StartTime == other.StartTime) && 
              (StopTime == other.StopTime) && 
              (AnalysisKind == other.AnalysisKind) &&
-             Limit.Equals(other.Limit) && 
+             (Limit == null ? other.Limit == null : Limit.Equals(other.Limit)) && 
              FailureCount == other.FailureCount && 
              FailureDuration == other.FailureDuration &&
              (TimePeriod == other.TimePeriod) &&
