@@ -209,7 +209,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities
 			bool hit = false;
 			int highestNameCount = -1;
 			string escapedString = Regex.Escape(rawName);
-			string escapedBase = Regex.Replace(escapedString, @"(.*)( \(([0-9]*)\)){1}$", "$1");
+			string escapedBase = Regex.Escape(Regex.Replace(rawName, @"(.*)( \(([0-9]*)\)){1}$", "$1"));
 			string searchTerm = escapedBase + @"( \(([0-9]*)\)){0,1}$";
 			foreach (IPlantNode node in parent.Children)
 			{
