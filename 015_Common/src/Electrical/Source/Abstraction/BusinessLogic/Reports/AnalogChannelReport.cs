@@ -286,7 +286,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Reports
 			info.AddValue("MaxTimestampOffset", MaxTimestampOffset.Ticks);
 
 			// Added in version 2
-			((AnalogChannelReportBatch)BatchInformation).GetObjectData(info, context);
+			((AnalogChannelReportBatch)(BatchInformation ?? new AnalogChannelReportBatch())).GetObjectData(info, context);
 		}
 		#endregion
 
