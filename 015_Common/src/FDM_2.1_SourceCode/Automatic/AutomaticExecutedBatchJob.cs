@@ -187,8 +187,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Automatic
                 return false;
             }
 
-            return base.Equals(other)
-                && this.BatchId.Equals(other.BatchId)
+            return this.BatchId.Equals(other.BatchId)
                 && this.BatchSettingsId.Equals(other.BatchSettingsId)
                 && this.JobId.Equals(other.JobId);
         }
