@@ -359,7 +359,16 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Helper
             string timePart = string.IsNullOrEmpty(TimeFormatString)
                                   ? string.Format(CultureInfo.InvariantCulture, "{0:00}{1:00}{2:00}", timestamp.Hour, timestamp.Minute, timestamp.Second)
                                   : DateTimeToLongTimeString(timestamp);                     
-            return string.Format(CultureInfo.InvariantCulture, "{0}-{1}", datePart, timePart);
+            return string.Format(CultureInfo.InvariantCulture, "{0}-{1}", ToFileNameSafe(datePart), ToFileNameSafe(timePart));
+        }
+
+        private static string ToFileNameSafe(string value)
+        {
+            foreach (char invalidChar in Path.GetInvalidFileNameChars())
+            {
+                value = value.Replace(invalidChar, '_');
+            }
+            return value;
         }
 
         #region Format String Helpers
