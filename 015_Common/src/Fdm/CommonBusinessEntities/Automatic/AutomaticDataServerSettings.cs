@@ -43,8 +43,10 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Automatic
 
         public AutomaticDataServerSettings(AutomaticDataServerSettings orig)
         {
+            Id = orig.Id;
             Port = orig.Port;
             HostName = orig.HostName;
+            Activ = orig.Activ;
         }
 
         public AutomaticDataServerSettings(params object[] objs)
