@@ -180,7 +180,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities
                    Flags == other.Flags &&
                    UserId == other.UserId &&
                    UserName == other.UserName &&
-                   AdditionalEventInfo.Equals(other.AdditionalEventInfo) &&
+                   (AdditionalEventInfo == null ? other.AdditionalEventInfo == null : AdditionalEventInfo.Equals(other.AdditionalEventInfo)) &&
                    IsUserAdministrationEnabled == other.IsUserAdministrationEnabled &&
                    (AdditionalCalibrationInfo == null ? other.AdditionalCalibrationInfo == null : AdditionalCalibrationInfo.Equals(other.AdditionalCalibrationInfo));
       if (!result)
