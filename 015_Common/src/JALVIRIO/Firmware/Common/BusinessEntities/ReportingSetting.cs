@@ -89,10 +89,10 @@ namespace Jalvirio.Fdm.Common.BusinessEntities
     {
       unchecked
       {
-        int result = (Server != null ? Server.GetHashCode() : 0);
+        int result = (Server ?? string.Empty).GetHashCode();
         result = (result * 397) ^ Port.GetHashCode();
-        result = (result * 397) ^ (ReadonlyUserName != null ? ReadonlyUserName.GetHashCode() : 0);
-        result = (result * 397) ^ (ReadonlyUserPassword != null ? ReadonlyUserPassword.GetHashCode() : 0);
+        result = (result * 397) ^ (ReadonlyUserName ?? string.Empty).GetHashCode();
+        result = (result * 397) ^ (ReadonlyUserPassword ?? string.Empty).GetHashCode();
         return result;
       }
     }
