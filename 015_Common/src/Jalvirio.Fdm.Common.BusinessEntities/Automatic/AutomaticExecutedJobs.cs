@@ -38,12 +38,12 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Automatic
     [AutomaticQuery(Name = "DeleteByJob",
         DatabaseKey = AutomaticQueryAttribute.DatabaseKeys.Oracle,
         QueryKey = AutomaticQueryAttribute.QueryKeys.Delete,
-        Query = @"DELETE FROM ""AutomaticExecutedJobs"" WHERE ""AutomaticExecutedJobs"".jobid=:jobid AND ""AutomaticExecutedJobs"".jobtype=:jobtype;",
+        Query = @"DELETE FROM ""AutomaticExecutedJobs"" WHERE ""AutomaticExecutedJobs"".jobid=:jobid AND ""AutomaticExecutedJobs"".jobtype=:jobtype",
         Params = @"jobid;jobtype")]
     [AutomaticQuery(Name = "Delete",
         DatabaseKey = AutomaticQueryAttribute.DatabaseKeys.Oracle,
         QueryKey = AutomaticQueryAttribute.QueryKeys.Delete,
-        Query = @"DELETE FROM ""AutomaticExecutedJobs"" WHERE ""AutomaticExecutedJobs"".id=:id;",
+        Query = @"DELETE FROM ""AutomaticExecutedJobs"" WHERE ""AutomaticExecutedJobs"".id=:id",
         Params = "id")]
     [AutomaticQuery(Name = "Insert",
         DatabaseKey = AutomaticQueryAttribute.DatabaseKeys.PostgreSql,
