@@ -33,8 +33,8 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Helper
     private const int PbnStateQualityUncertain = 2;
     private const int PbnStateQualityUndefined = 3;
     private const int PbnStateHoldBit = 8;
-    private const int PbnStateSimulationBit = 22;
-    private const int PbnStateOffsetBit = 50;
+    private const int PbnStateSimulationBit = 16;
+    private const int PbnStateOffsetBit = 32;
 
     public static string GetDeviceTypeName(DeviceType deviceType)
     {
