@@ -79,6 +79,9 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Templates
                 ShowBottomButtons = info.GetBoolean("ShowBottomButtons");
             }
 
+            DisplayArea = int.MinValue;
+            GridLineCount = 10;
+            DigitalFontSize = 24;
             if (version > 1)
             {
                 DeviceUpdateRate = (DeviceUpdateRateType)info.GetValue("DeviceUpdateRate", typeof(DeviceUpdateRateType));
