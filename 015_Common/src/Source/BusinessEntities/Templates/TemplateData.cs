@@ -141,7 +141,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Templates
         {
             get
             {
-                return (Flags & TemplateDataFlags.ReadOnly) == TemplateDataFlags.ReadOnly;
+                return (Flags & TemplateDataFlags.ReadOnly) != TemplateDataFlags.ReadOnly;
             }
         }
 
