@@ -467,12 +467,13 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Tables
                 var channel = channelInfo.Channel;
                 var config = channelInfo.Configuration;
 
-                hashCode = channel.ChannelNumber.GetHashCode();
-                hashCode = (hashCode * 397) ^ channel.IsAnalog.GetHashCode();
-                hashCode = (hashCode * 397) ^ channel.IsVisible.GetHashCode();
-                hashCode = (hashCode * 397) ^ channel.MeasurementUnit.GetHashCode();
-                hashCode = (hashCode * 397) ^ channel.Tag.GetHashCode();
-                hashCode = (hashCode * 397) ^ config.DatabaseId.GetHashCode();
+                var channelHash = channel.ChannelNumber.GetHashCode();
+                channelHash = (channelHash * 397) ^ channel.IsAnalog.GetHashCode();
+                channelHash = (channelHash * 397) ^ channel.IsVisible.GetHashCode();
+                channelHash = (channelHash * 397) ^ channel.MeasurementUnit.GetHashCode();
+                channelHash = (channelHash * 397) ^ channel.Tag.GetHashCode();
+                channelHash = (channelHash * 397) ^ config.DatabaseId.GetHashCode();
+                hashCode ^= channelHash;
             }
 
             return hashCode;
