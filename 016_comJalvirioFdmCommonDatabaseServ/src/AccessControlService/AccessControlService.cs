@@ -80,6 +80,7 @@ namespace Jalvirio.Fdm.Common.AccessControlService
         private ILdapManagement _ldap;
         private IUser _currentUser;
         private IUserAdminSettings _userAdminSettings;
+        private bool _userAdminSettingsReadFailed;
 
         public AccessControlService(IDatabaseService databaseService)
         {
@@ -151,7 +152,7 @@ namespace Jalvirio.Fdm.Common.AccessControlService
             get
             {
                 IUserAdminSettings settings = UserAdministrationSettings;
-                return settings != null && settings.Enabled;
+                return settings != null ? settings.Enabled : _userAdminSettingsReadFailed;
             }
         }
 
@@ -473,6 +474,7 @@ namespace Jalvirio.Fdm.Common.AccessControlService
             {
                 try
                 {
+                    _userAdminSettingsReadFailed = false;
                     if (_userAdminSettings == null && _databaseService.IsDatabaseLayerAvailable)
                         _userAdminSettings = _databaseService.StructuralDatabaseLayer.UserAdminSettings;
                     return _userAdminSettings;
@@ -480,6 +482,7 @@ namespace Jalvirio.Fdm.Common.AccessControlService
                 catch (DatabaseException e)
                 {
                     logger.Error(e, "AccessControlService.UserAdministrationSettings");
+                    _userAdminSettingsReadFailed = true;
                     return null;
                 }
             }
