@@ -306,6 +306,11 @@ namespace Jalvirio.Fdm.Common.DatabaseService
         /// </summary>
         public bool SaveCurrentConnectionSettings()
         {
+            if (_currentConnectionSetting == null)
+            {
+                return false;
+            }
+
             if (ConnectionSettingSaving != null)
             {
                 var args = new CancelableEventArgs();
