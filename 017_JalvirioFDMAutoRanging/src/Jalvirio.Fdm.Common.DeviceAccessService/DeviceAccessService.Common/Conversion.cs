@@ -1504,7 +1504,10 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
                 }
             }
 
-            if (LOWEST_POSSIBLEMAJOR_VERSION_NUMBER <= majorVersionNumber && LITTLE_RANGE_MINOR_VERSION_NUMBER <= minorVersionNumber && HIGH_RANGE_BUG_FIX_VERSION_NUMBER <= bugFixVersionNumber)
+            if (LOWEST_POSSIBLEMAJOR_VERSION_NUMBER < majorVersionNumber
+                || (LOWEST_POSSIBLEMAJOR_VERSION_NUMBER == majorVersionNumber
+                    && (LITTLE_RANGE_MINOR_VERSION_NUMBER < minorVersionNumber
+                        || (LITTLE_RANGE_MINOR_VERSION_NUMBER == minorVersionNumber && HIGH_RANGE_BUG_FIX_VERSION_NUMBER <= bugFixVersionNumber))))
             {
                 result = STATISTIC_ONLY_RIGHTS_ARE_SET_TRUE;
             }
