@@ -618,7 +618,7 @@ namespace Jalvirio.Fdm.Common.OptionService
                 if (File.Exists(settingsPath))
                 {
                     var xmlSer = new XmlSerializer(typeof(DefaultSettings));
-                    using (var fs = new FileStream(settingsPath, FileMode.Open))
+                    using (var fs = new FileStream(settingsPath, FileMode.Open, FileAccess.Read))
                     {
                         _defaultSettings = (DefaultSettings)xmlSer.Deserialize(fs);
                     }
