@@ -157,7 +157,7 @@ namespace Jalvirio.Fdm.Common.PrintService.ProgramLogbook
                 }
 
                 // set the stop block, and only if there was a start block before
-                if (programBlock is IProgStopBlock && programStartBlock != null)
+                if (programBlock is IProgStopBlock && programBlock.BlockType != ProgramBlockType.SubProgramStop && programStartBlock != null)
                 {
                     periods.Add(new Period(programStartBlock.TimeStamp, programBlock.TimeStamp));
                     programStartBlock = null; // clear it
