@@ -335,7 +335,7 @@ namespace Jalvirio.Fdm.Common.PrintService
 			bool createAlarmReport = DeviceInformation.SupportsAlarmReport(configuration, templateData.AnalysisType);
 			if (createAlarmReport)
 			{
-				IEnumerable<IAlarmReport> alarmReports = GetAlarmReports(configuration, timeSlot, _visualizationTemplate.TemplateType);
+				IEnumerable<IAlarmReport> alarmReports = GetAlarmReports(configuration, timeSlot, templateData.AnalysisType);
 				CreateAlarmReportSections(configuration, alarmReports);
 			}
 
