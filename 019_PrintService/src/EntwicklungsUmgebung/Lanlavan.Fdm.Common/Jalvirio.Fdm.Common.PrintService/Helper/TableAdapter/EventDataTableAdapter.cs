@@ -233,6 +233,16 @@ namespace Jalvirio.Fdm.Common.PrintService.TableAdapter
 			}
 			
 			{
+				if (ColumnCount > 4)
+				{
+					int textColumn = usernameVisible ? 3 : 2;
+					List<ColumnInfo> dynamicColumnInfo = new List<ColumnInfo>();
+					for (int i = 0; i < ColumnCount; i++)
+					{
+						dynamicColumnInfo.Add(new ColumnInfo(i, new RelativeWidth(i == textColumn ? 100 - 11 * (ColumnCount - 1) : 11)));
+					}
+					return new List<ColumnsPerPage> { new ColumnsPerPage(dynamicColumnInfo) };
+				}
 				List<ColumnInfo> columnInfo = new List<ColumnInfo>
 				{
 					new ColumnInfo(0, new RelativeWidth(21)),
