@@ -412,7 +412,7 @@ namespace Jalvirio.Fdm.Common.PrintService.Calibration
             }
             else
             {
-                return String.Format("{0}.pdf", selfCalibrationEvent.CalibrationInfo.CertificateNumber);
+                return String.Format("{0}.pdf", CreateValidFileName(selfCalibrationEvent.CalibrationInfo.CertificateNumber, '_'));
             }
         }
 

@@ -119,7 +119,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard.Calibration
 
     private static string GetFileName(SelfCalibrationEvent selfCalibrationEvent)
     {
-      return selfCalibrationEvent.CalibrationInfo.CertificateNumber + ".pdf";
+      return string.Join("_", selfCalibrationEvent.CalibrationInfo.CertificateNumber.Split(Path.GetInvalidFileNameChars())) + ".pdf";
     }
 
     private bool ShowWarningForExistingFiles(IWin32Window parent, string directoryName, IList<SelfCalibrationEvent> events)
