@@ -28,7 +28,7 @@ namespace Jalvirio.Fdm.Common.PrintService
                 else
                 {
                     numberOfRows++;
-                    i = spaceIndex + 1;
+                    i = spaceIndex;
                 }
             }
 
