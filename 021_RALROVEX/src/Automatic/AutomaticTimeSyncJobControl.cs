@@ -79,7 +79,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
                                       ? GetTriggerSettingsByTimeSlot (false, UserPeriod)
                                       : new AutomaticTriggerSettings
                                             {
-                                                EventKey = Job.Trigger.EventPeriod,
+                                                EventKey = Job.Trigger != null ? Job.Trigger.EventPeriod : DefaultEventPeriod,
                                                 RepeatAll = Job.Trigger != null ? Job.Trigger.Interval : 1,
                                                 StartDay = Job.Trigger != null ? Job.Trigger.Day : (short) 0,
                                                 StartMonth = Job.Trigger != null ? Job.Trigger.Month : (short) 0,
