@@ -47,7 +47,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
         {
             AutomaticTriggerSettings triggerSettings = new AutomaticTriggerSettings
             {
-                EventKey = this.Job.Trigger.EventPeriod,
+                EventKey = (this.Job.Trigger ?? new AutomaticJobTrigger()).EventPeriod,
                 RepeatAll = Job.Trigger != null ? (int?)Job.Trigger.Interval : 1,
                 StartDay = Job.Trigger != null ? (short?)Job.Trigger.Day : 0,
                 StartMonth = Job.Trigger != null ? (short?)Job.Trigger.Month : 0,
