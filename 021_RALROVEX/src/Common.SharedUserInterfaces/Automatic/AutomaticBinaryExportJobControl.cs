@@ -80,7 +80,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
         {
             AutomaticTriggerSettings settings = Job.Id < 0 ? GetTriggerSettingsByTimeSlot(false, UserPeriod) : new AutomaticTriggerSettings
                                                                                                                {
-                                                                                                                   EventKey = Job.Trigger.EventPeriod,
+                                                                                                                   EventKey = Job.Trigger != null ? Job.Trigger.EventPeriod : default(AutomaticTriggerTimeEvents),
                                                                                                                    RepeatAll = Job.Trigger != null ? (int?)Job.Trigger.Interval : 1,
                                                                                                                    StartDay = Job.Trigger != null ? Job.Trigger.Day : (short?)0,
                                                                                                                    StartMonth = Job.Trigger != null ? Job.Trigger.Month : (short?)0,
