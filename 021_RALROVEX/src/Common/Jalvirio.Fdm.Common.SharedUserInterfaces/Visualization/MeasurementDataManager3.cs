@@ -284,6 +284,9 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                 }
                 foreach (IDigitalMeasurement digitalMeasurement in digitalMeasurements) {
                     ChannelInfo channelInfo = _channelInfoByTimeStamps.GetChannelInfo(combinedChannelInfo, digitalMeasurement.Timestamp);
+                    if (channelInfo == null) {
+                        continue;
+                    }
                     string displayValue = MeasurementFormatter.GetDigitalChannelValue((IDigitalChannel)channelInfo.Channel, digitalMeasurement.Value);
                     values.Add(new ValueEntry(digitalMeasurement, 0) { ToolTip = displayValue });
                 }
@@ -649,7 +652,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                 return visualizationTimespan != null ? visualizationTimespan.StartTime : _selectedTimeSlots[0].StartTime;
             }
 
-            var validRowIndex = _cache.RowCount;
+            var validRowIndex = _cache.RowCount - 1;
             if (rowIndex > validRowIndex)
                 rowIndex = validRowIndex;
             IExtendedDateTime[] timestamps = _cache.GetTimestampsForRow(rowIndex);
