@@ -121,7 +121,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
             var settings = Job.Id >= 0
                                ? new AutomaticTriggerSettings
                                      {
-                                         EventKey = Job.Trigger.EventPeriod,
+                                         EventKey = Job.Trigger != null ? Job.Trigger.EventPeriod : new AutomaticJobTrigger().EventPeriod,
                                          RepeatAll = Job.Trigger != null ? Job.Trigger.Interval : 1,
                                          StartDay = Job.Trigger != null ? Job.Trigger.Day : (short)0,
                                          StartMonth = Job.Trigger != null ? Job.Trigger.Month : (short)0,
