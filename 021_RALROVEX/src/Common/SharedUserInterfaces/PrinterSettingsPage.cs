@@ -201,16 +201,20 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.ProgramSettings
             this._optionService.PrintCustomLogo = this._printLogoRadioButtons.CheckedIndex == 0;
 
             System.Drawing.FontStyle FontStyle = System.Drawing.FontStyle.Regular;
-            System.Drawing.FontFamily FontFamily = (System.Drawing.FontFamily)this._fontList.SelectedItem.DataValue;
-            foreach (System.Drawing.FontStyle FS in Enum.GetValues(typeof(System.Drawing.FontStyle)))
+            var fontListSelectedItem = this._fontList.SelectedItem;
+            if (fontListSelectedItem != null)
             {
-                if (FontFamily.IsStyleAvailable(FS))
+                System.Drawing.FontFamily FontFamily = (System.Drawing.FontFamily)fontListSelectedItem.DataValue;
+                foreach (System.Drawing.FontStyle FS in Enum.GetValues(typeof(System.Drawing.FontStyle)))
                 {
-                    FontStyle = FS;
-                    break;
+                    if (FontFamily.IsStyleAvailable(FS))
+                    {
+                        FontStyle = FS;
+                        break;
+                    }
                 }
+                this._optionService.CustomFont = new System.Drawing.Font(FontFamily, 10, FontStyle);
             }
-            this._optionService.CustomFont = new System.Drawing.Font((System.Drawing.FontFamily)this._fontList.SelectedItem.DataValue, 10, FontStyle);
             this._optionService.PrintQualityAssuranceFields = this._enableQualityFieldsCheckbox.Checked;
 
             var pdfPaperFormatListSelectedItem = _pdfPaperFormatList.SelectedItem;
