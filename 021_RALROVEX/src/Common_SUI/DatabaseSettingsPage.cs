@@ -235,7 +235,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.ProgramSettings
         /// <param name="e"></param>
         private void OnDatabaseSelectionChanged(object sender, System.EventArgs e)
         {
-            IDatabaseAdapterInfo a = (IDatabaseAdapterInfo)m_AdapterListBox.SelectedItem.DataValue;
+            IDatabaseAdapterInfo a = m_AdapterListBox.SelectedItem != null ? (IDatabaseAdapterInfo)m_AdapterListBox.SelectedItem.DataValue : null;
             if (a == null)
             {
                 return;
