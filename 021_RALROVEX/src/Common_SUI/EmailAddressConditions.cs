@@ -45,7 +45,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Conditions
 
         public object Clone()
         {
-            return new EmailAddressesCondition(10);
+            return new EmailAddressesCondition(_maxAllowedAddresses);
         }
 
         public bool Matches(object value, IConditionContextProvider contextProvider)
