@@ -47,7 +47,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
         {
             AutomaticTriggerSettings settings = new AutomaticTriggerSettings
                 {
-                    EventKey = this.Job.Trigger.EventPeriod,
+                    EventKey = this.Job.Trigger != null ? this.Job.Trigger.EventPeriod : new AutomaticJobTrigger().EventPeriod,
                     RepeatAll = this.Job.Trigger != null ? this.Job.Trigger.Interval : 1,
                     StartDay = this.Job.Trigger != null ? this.Job.Trigger.Day : (short)0,
                     StartMonth = this.Job.Trigger != null ? this.Job.Trigger.Month : (short)0,
