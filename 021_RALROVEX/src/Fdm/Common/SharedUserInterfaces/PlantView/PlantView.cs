@@ -603,12 +603,12 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.PlantView
                     if (device.DeviceType != m_deviceType)
                         return;
                 }
-                else if (DisableFilter != null && DisableFilter.Count > 0 && DisableFilter.Contains(device.DeviceType)
-                    || !AreOfflineDevicesEnabled && device.CommunicationSetting != null && device.CommunicationSetting.CommunicationType == OnlineCommunicationType.Offline)
+                else if (device != null && (DisableFilter != null && DisableFilter.Count > 0 && DisableFilter.Contains(device.DeviceType)
+                    || !AreOfflineDevicesEnabled && device.CommunicationSetting != null && device.CommunicationSetting.CommunicationType == OnlineCommunicationType.Offline))
                 {
                     enabled = false;
                 }
-                else if (SupportLiveView && !device.SupportLiveView())
+                else if (SupportLiveView && device != null && !device.SupportLiveView())
                 {
                     enabled = false;
                 }
@@ -627,7 +627,8 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.PlantView
                     return;
                 }
 
-                AddConfigurationTreeNode(plantNode.Children[0], plantNode.Name, plantNode, siblings, enabled);
+                if (count == 1)
+                    AddConfigurationTreeNode(plantNode.Children[0], plantNode.Name, plantNode, siblings, enabled);
                 return;
             }
 
@@ -716,7 +717,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.PlantView
             if (device != null)
             {
                 string serialNumber = device.SerialNumber;
-                string onlineSetting = device.CommunicationSetting.HumanReadableSettings;
+                string onlineSetting = device.CommunicationSetting != null ? device.CommunicationSetting.HumanReadableSettings : null;
                 string name = deviceNode.Name;
 
                 if (CustomExportSettings != null && CustomExportSettings.ExistSetting(device))
@@ -1412,7 +1413,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.PlantView
 
         private void OnFinishEditMode(object sender, KeyEventArgs e)
         {
-            if (e.KeyValue == Keys.Enter.GetHashCode())
+            if (e.KeyValue == Keys.Enter.GetHashCode() && m_TreeView.SelectedNodes != null && m_TreeView.SelectedNodes.Count > 0)
             {
                 UltraTreeNode focusedNode = GetOnlySelectedNode();
                 focusedNode.Cells[0].EndEdit(false);
