@@ -38,6 +38,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.CommonSelections
             }
 
             var selections = new Collection<ConfigurationSelection>();
+            DataIntegrity = VisualizationDataIntegrityType.Valid;
 
             // Iterate through all templates created in the template tool
             foreach (ITemplateData templateData in template.TemplateData)
@@ -171,7 +172,10 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.CommonSelections
                     isChecksumValid = false;
                 }
 
-                DataIntegrity = isChecksumValid ? VisualizationDataIntegrityType.Valid : VisualizationDataIntegrityType.BatchIntegrityCheckFailed;
+                if (!isChecksumValid)
+                {
+                    DataIntegrity = VisualizationDataIntegrityType.BatchIntegrityCheckFailed;
+                }
 
                 selections.Add(configurationSelection);
             }
