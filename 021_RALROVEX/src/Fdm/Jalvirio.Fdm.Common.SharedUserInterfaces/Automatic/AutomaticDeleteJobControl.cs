@@ -124,7 +124,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
                 ? this.GetTriggerSettingsByTimeSlot(this.Job.Activ, this.UserPeriod)
                 : new AutomaticTriggerSettings
                       {
-                          EventKey = this.Job.Trigger.EventPeriod,
+                          EventKey = this.Job.Trigger != null ? this.Job.Trigger.EventPeriod : new AutomaticJobTrigger().EventPeriod,
                           RepeatAll = this.Job.Trigger != null ? (int)this.Job.Trigger.Interval : 1,
                           StartDay = this.Job.Trigger != null ? this.Job.Trigger.Day : (short)0,
                           StartMonth = this.Job.Trigger != null ? this.Job.Trigger.Month : (short)0,
@@ -190,8 +190,8 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
 
             this.SetTimeSpanTypeInEditor(this.Job.TimeSpanType);
             this.timeSlotEditor.Value = TimeSpan.Parse(this.Job.TimeSlot);
-            this.timeSlotEditor.Enabled = this.timeSlotLabel.Enabled = this.IsTimeSpanActiv && this.IsCustomTimeSpanSelected;
-            this._timeSpanTypeEditor.Enabled = this.IsTimeSpanActiv;
+            this.timeSlotEditor.Enabled = this.timeSlotLabel.Enabled = this.isModifyAccessAllowed && this.IsTimeSpanActiv && this.IsCustomTimeSpanSelected;
+            this._timeSpanTypeEditor.Enabled = this.isModifyAccessAllowed && this.IsTimeSpanActiv;
         }
 
         [MethodImpl(MethodImplOptions.Synchronized)]
@@ -306,8 +306,8 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
             this.isModifyAccessAllowed = isAllowed;
             this.triggerControl.SetModifyAccess(isAllowed);
 
-            this.timeSlotEditor.Enabled = this.isModifyAccessAllowed && this.timeSlotEditor.Enabled;
-            this._timeSpanTypeEditor.Enabled = this.isModifyAccessAllowed && this._timeSpanTypeEditor.Enabled;
+            this.timeSlotEditor.Enabled = this.isModifyAccessAllowed && this.IsTimeSpanActiv && this.IsCustomTimeSpanSelected;
+            this._timeSpanTypeEditor.Enabled = this.isModifyAccessAllowed && this.IsTimeSpanActiv;
         }
 
         public void SetStartStopAccess(bool isAllowed)
@@ -368,17 +368,17 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
                 this.Job.Trigger.Sec = (short)time.Seconds;
             }
 
-            this.timeSlotEditor.Enabled = this.timeSlotLabel.Enabled = this.IsTimeSpanActiv && this.IsCustomTimeSpanSelected;
-            this._timeSpanTypeEditor.Enabled = this.IsTimeSpanActiv;
+            this.timeSlotEditor.Enabled = this.timeSlotLabel.Enabled = this.isModifyAccessAllowed && this.IsTimeSpanActiv && this.IsCustomTimeSpanSelected;
+            this._timeSpanTypeEditor.Enabled = this.isModifyAccessAllowed && this.IsTimeSpanActiv;
             this.FireSettingsChanged();
         }
 
         private void TimeSpanTypeEditorOnValueChanged(object sender, System.EventArgs e)
         {
-            if (this.Job == null) return;
+            if (this.Job == null || this._timeSpanTypeEditor.SelectedItem == null) return;
             this.Job.TimeSpanType = (TimeSpanType)this._timeSpanTypeEditor.SelectedItem.DataValue;
-            this.timeSlotEditor.Enabled = this.timeSlotLabel.Enabled = this.IsTimeSpanActiv && this.IsCustomTimeSpanSelected;
-            this._timeSpanTypeEditor.Enabled = this.IsTimeSpanActiv;
+            this.timeSlotEditor.Enabled = this.timeSlotLabel.Enabled = this.isModifyAccessAllowed && this.IsTimeSpanActiv && this.IsCustomTimeSpanSelected;
+            this._timeSpanTypeEditor.Enabled = this.isModifyAccessAllowed && this.IsTimeSpanActiv;
             this.FireSettingsChanged();
         }
         #endregion
