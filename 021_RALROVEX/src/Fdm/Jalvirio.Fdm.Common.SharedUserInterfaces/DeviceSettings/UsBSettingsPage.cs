@@ -67,10 +67,10 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.DeviceSettings
         {
             get
             {
-                var clientId = int.Parse(m_clientIdentifier.SelectedItem.ToString(), CultureInfo.InvariantCulture);
-                if (!m_enableReadoutPC.Checked)
+                var clientId = 1;
+                if (m_enableReadoutPC.Checked)
                 {
-                    clientId = 1;
+                    clientId = int.Parse(m_clientIdentifier.SelectedItem.ToString(), CultureInfo.InvariantCulture);
                 }
                 return new OnlineCommunicationSetting(byte.Parse(m_DeviceAddress.Text, _cultureInfo),
                                                       _deviceType, 
