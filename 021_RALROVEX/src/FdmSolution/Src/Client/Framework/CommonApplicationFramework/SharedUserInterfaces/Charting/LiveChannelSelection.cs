@@ -57,7 +57,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
         public LiveChannelSelection(ILiveChannelSelection channel)
         {
             LiveChannel = ((ICloneable)channel.LiveChannel).Clone() as ILiveChannel;
-            ChannelSetUp = channel.ChannelSetUp;
+            ChannelSetUp = channel.ChannelSetUp != null ? (IChannelSetUpState)channel.ChannelSetUp.Clone() : null;
         }
 
         /// <summary>
