@@ -264,8 +264,11 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.DeviceSettings
 
                 if (_interfaceToDeviceType)
                 {
-                    ComboHelper.SelectComboBoxItem(m_SettingsType, settingPageKey.ToString("G"));
-                    return;
+                    ComboHelper.SelectComboBoxItem(m_SettingsType,
+                        GetCommunicationTypeForSettingsPageKey(settingPageKey).ToString("G"));
+                    UpdateDeviceTypeList();
+                    ComboHelper.SelectComboBoxItem(m_deviceTypeUltraComboEditor,
+                        value.DeviceCommunicationType.ToString("G"));
                 }
                 else
                 {
