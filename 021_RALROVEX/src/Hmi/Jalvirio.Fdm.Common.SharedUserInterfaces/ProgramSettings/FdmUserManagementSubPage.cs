@@ -500,7 +500,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.ProgramSettings
       // 
       this.m_expiration.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
             | System.Windows.Forms.AnchorStyles.Right)));
-      this.m_expiration.DropDownStyle = Infragistics.Win.DropDownStyle.DropDown;
+      this.m_expiration.DropDownStyle = Infragistics.Win.DropDownStyle.DropDownList;
       this.m_expiration.Location = new System.Drawing.Point(56, 0);
       this.m_expiration.Margin = new System.Windows.Forms.Padding(0);
       this.m_expiration.Name = "m_expiration";
@@ -535,7 +535,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.ProgramSettings
       // 
       this.m_maxRetries.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
             | System.Windows.Forms.AnchorStyles.Right)));
-      this.m_maxRetries.DropDownStyle = Infragistics.Win.DropDownStyle.DropDown;
+      this.m_maxRetries.DropDownStyle = Infragistics.Win.DropDownStyle.DropDownList;
       this.m_maxRetries.Location = new System.Drawing.Point(283, 0);
       this.m_maxRetries.Margin = new System.Windows.Forms.Padding(0);
       this.m_maxRetries.Name = "m_maxRetries";
