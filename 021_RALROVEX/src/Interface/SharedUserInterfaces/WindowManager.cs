@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using Jalvirio.Fdm.Common.Interfaces;
 using Jalvirio.Fdm.Common.Interfaces.Events;
@@ -491,7 +492,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces
                 return;
             }
 
-            foreach (DockableControlPane cpane in m_dockManager.ControlPanes)
+            foreach (DockableControlPane cpane in m_dockManager.ControlPanes.Cast<DockableControlPane>().ToList())
             {
                 var uuidWindow = cpane.Control as IClosingWindow;
                 if (uuidWindow != null && uuid.Equals(uuidWindow.UUID))
