@@ -132,7 +132,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
                                                     ? GetTriggerSettingsByTimeSlot(false)
                                                     : new AutomaticTriggerSettings
                                                         {
-                                                            EventKey = Job.Trigger.EventPeriod,
+                                                            EventKey = Job.Trigger != null ? Job.Trigger.EventPeriod : new AutomaticJobTrigger().EventPeriod,
                                                             RepeatAll = Job.Trigger != null ? (int?)Job.Trigger.Interval : 1,
                                                             StartDay = Job.Trigger != null ? (short?)Job.Trigger.Day : 0,
                                                             StartMonth = Job.Trigger != null ? (short?)Job.Trigger.Month : 0,
@@ -366,7 +366,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
 
             InitTemplateCloneSettings();
 
-            IsValid = Job.Activ || (!string.IsNullOrEmpty(Job.LayoutSettings) && Job.Activ);
+            IsValid = !Job.Activ || !string.IsNullOrEmpty(Job.LayoutSettings);
 
             layoutSettingsBox.Visible = (string.IsNullOrEmpty(Job.LayoutSettings) && Job.Activ);
 
