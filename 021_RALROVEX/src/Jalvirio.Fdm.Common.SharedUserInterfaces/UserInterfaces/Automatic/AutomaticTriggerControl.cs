@@ -539,9 +539,9 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
 
             eventPeriodEditor.Enabled = isModifyAccessAllowed && eventPeriodEditor.Enabled;
             repeatAllEditor.Enabled = isModifyAccessAllowed && repeatAllEditor.Enabled;
-            startTimeEditor2.Enabled = startTimeEditor.Enabled = isModifyAccessAllowed && startTimeEditor.Enabled;
-            startDayEditor.Enabled = isModifyAccessAllowed && startDayEditor.Enabled;
-            startDayTimeEditor.Enabled = isModifyAccessAllowed && startDayTimeEditor.Enabled;
+            startTimeEditor2.Enabled = startTimeEditor.Enabled = isModifyAccessAllowed && activCheckEditor.Checked;
+            startDayEditor.Enabled = isModifyAccessAllowed && activCheckEditor.Checked;
+            startDayTimeEditor.Enabled = isModifyAccessAllowed && activCheckEditor.Checked;
             batchCheckEditor.Enabled = isModifyAccessAllowed && batchCheckEditor.Enabled;
         }
 
@@ -704,7 +704,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
                 IsStartTimeEditor2Visible = true;
                 IsStartTimePanelVisible = true;
                 IsStartDayPanelVisible = false;
-                startTimeEditor.Enabled = true;
+                startTimeEditor.Enabled = activCheckEditor.Checked && isModifyAccessAllowed;
             }
             else if (
                 eventPeriodConverted == AutomaticTriggerTimeEvents.Weekly ||
@@ -719,9 +719,9 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
                 IsRepeatAllPanelVisible = false;
                 IsStartTimePanelVisible = false;
                 IsStartDayPanelVisible = true;
-                startDayEditor.Enabled = true;
-                startTimeEditor2.Enabled = true;
-                startDayTimeEditor.Enabled = true;
+                startDayEditor.Enabled = activCheckEditor.Checked && isModifyAccessAllowed;
+                startTimeEditor2.Enabled = activCheckEditor.Checked && isModifyAccessAllowed;
+                startDayTimeEditor.Enabled = activCheckEditor.Checked && isModifyAccessAllowed;
             }
             else if (eventPeriodConverted == AutomaticTriggerTimeEvents.Extern)
             {
