@@ -1491,7 +1491,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                             {
                                 if (result.BatchInformation.BatchName.Contains(batchName))
                                 {
-                                    return i;
+                                    return this._tableCacheStartRow + i;
                                 }
                             }
                         }
@@ -1526,7 +1526,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                                 uint tempBatchNumber = result.BatchInformation.BatchNumber;
                                 if (string.Compare(tempBatchNumber.ToString(CultureInfo.InvariantCulture), batchNumber, StringComparison.OrdinalIgnoreCase) == 0)
                                 {
-                                    return i;
+                                    return this._tableCacheStartRow + i;
                                 }
                             }
                         }
@@ -1550,7 +1550,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                             {
                                 if (result.BatchInformation.BatchNumber.ToString(CultureInfo.InvariantCulture).Contains(batchNumber))
                                 {
-                                    return i;
+                                    return this._tableCacheStartRow + i;
                                 }
                             }
                         }
@@ -1934,6 +1934,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                                 this.DataIntegrity = VisualizationDataIntegrityType.InvalidChecksum;
                             }
 
+                            DateTime nextStartTime = databaseResult.Results.Count > 0 ? databaseResult.Results[databaseResult.Results.Count - 1].StopTime : currentPeriod.StopTime;
                             if (UtcConverter.DeviceSupportsUtc(device.DeviceType))
                             {
                                 var utcConverter = new UtcConverter(device);
@@ -1965,7 +1966,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                             }
                             else
                             {
-                                currentPeriod = new Period(databaseResult.Results[databaseResult.Results.Count - 1].StopTime, currentPeriod.StopTime);
+                                currentPeriod = new Period(nextStartTime, currentPeriod.StopTime);
                             }
                         }
                     }
@@ -2099,6 +2100,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                                 this.DataIntegrity = VisualizationDataIntegrityType.InvalidChecksum;
                             }
 
+                            DateTime nextStartTime = databaseResult.Results.Count > 0 ? databaseResult.Results[databaseResult.Results.Count - 1].StopTime : currentPeriod.StopTime;
                             if (UtcConverter.DeviceSupportsUtc(device.DeviceType))
                             {
                                 var utcConverter = new UtcConverter(device);
@@ -2120,7 +2122,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                             }
                             else
                             {
-                                currentPeriod = new Period(databaseResult.Results[databaseResult.Results.Count - 1].StopTime, currentPeriod.StopTime);
+                                currentPeriod = new Period(nextStartTime, currentPeriod.StopTime);
                             }
                         }
                     }
