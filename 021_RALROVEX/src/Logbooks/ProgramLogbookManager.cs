@@ -58,6 +58,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
 
             ProgramLogbookBinding programLogbookBinding;
             IProgramBlock programBlock = null;
+            Dictionary<long, IProgramBlock> programBlocks = new Dictionary<long, IProgramBlock>();
             BindingList<ProgramLogbookBinding> bindingLogbooks = new BindingList<ProgramLogbookBinding>();
 
 			SortedList<ProgramLogbookWithDevicName, ProgramLogbookWithDevicName> programLogbooks = new SortedList<ProgramLogbookWithDevicName, ProgramLogbookWithDevicName>(new ProgramLogbookComparer());
@@ -123,8 +124,10 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                 {
                     if (programLogbook.ProgramLogbook.ProgramBlock is IProgBasicConfigurationBlock || programLogbook.ProgramLogbook.ProgramBlock is IProgStandardConfigurationBlock)
                     {
-                        programBlock = programLogbook.ProgramLogbook.ProgramBlock;
+                        programBlocks[programLogbook.Configuration.DatabaseId] = programLogbook.ProgramLogbook.ProgramBlock;
                     }
+
+                    programBlocks.TryGetValue(programLogbook.Configuration.DatabaseId, out programBlock);
 
                     //// When a program stops before it is executed through the end, a program stop block exists to deal with this.
                     var programStopBlock = programLogbook.ProgramLogbook.ProgramBlock as IProgStopBlock;
@@ -150,7 +153,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                         }
 
                         bindingLogbooks.Add(programLogbookBinding);
-                        programBlock = null;
+                        programBlocks.Remove(programLogbook.Configuration.DatabaseId);
                     }
                 }
 			}
