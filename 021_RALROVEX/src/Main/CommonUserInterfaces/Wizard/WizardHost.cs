@@ -90,7 +90,6 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Wizard
 
             this._currentPage = this._wizardEngine.Initialize(this);
             this.Size = this._wizardEngine.MaxPageSize;
-            this._currentPage.PageStateChanged += this.HandleStateChanged;
 
             this.CreateDefaultButtons();
             this.AddButtonsToToolbar();
@@ -102,6 +101,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Wizard
             {
                 this.m_MainPanel.Controls.Add(this._currentPage.Page);
                 this._currentPage.Page.Dock = DockStyle.Fill;
+                this._currentPage.PageStateChanged += this.HandleStateChanged;
                 this._currentPage.Activate(this._defaultButtonCollection, true);
 
                 this._headerPanel.TitleText = this._currentPage.HeaderString;
@@ -354,6 +354,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Wizard
 
             this.UpdateDefaultButtons();
             this.m_MainPanel.Controls.Add(this._currentPage.Page);
+            this._currentPage.Page.Dock = DockStyle.Fill;
             this._currentPage.Activate(this._defaultButtonCollection, forward);
 
             this._headerPanel.TitleText = this._currentPage.HeaderString;
