@@ -30,10 +30,18 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Progress
             using (var progressDialog = new IndeterminateProgressDialog())
             {
                 progressDialog.Text = _text;
+                System.Exception error = null;
 
                 var executeThread = new Thread(() =>
                     {
-                        action();
+                        try
+                        {
+                            action();
+                        }
+                        catch (System.Exception ex)
+                        {
+                            error = ex;
+                        }
                         // check this in case progressDialog isn't visible because .ShowDialog() wasn't being called
                         if (progressDialog.IsHandleCreated && !progressDialog.IsDisposed)
                         {
@@ -54,6 +62,10 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Progress
 
                 progressDialog.StartPosition = parent == null ? FormStartPosition.CenterScreen : FormStartPosition.CenterParent;
                 progressDialog.ShowDialog(parent);
+                if (error != null)
+                {
+                    throw error;
+                }
             }
         }
 
