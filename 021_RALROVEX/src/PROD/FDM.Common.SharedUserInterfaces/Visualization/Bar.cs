@@ -49,6 +49,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
             Width = 120;
             Height = 200;
             ChannelType = ChannelTypes.Analog;
+            Description = string.Empty;
 
         }
 
