@@ -553,7 +553,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                     }
                     else
                     {
-                        selectedSeries.Type = SeriesChartType.StepLine;
+                        selectedSeries.Type = SeriesChartType.FastLine;
                     }
 
                     break;
