@@ -112,11 +112,14 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.UserManagement
 
                 string foundUserId = string.IsNullOrEmpty(loginData.UserId) ? "-" : loginData.UserId;
 
-                _auditTrailService.CreateAuditTrailEvent(AuditTrailEventType.LoginFailed, foundUserId.Trim());
                 if (LoginState == LoginStateType.InvalidPassword
                     || LoginState == LoginStateType.ExceededNumberOfLoginAttempts)
                 {
                     _auditTrailService.CreateAuditTrailEvent(AuditTrailEventType.LoginFailed, loginData.UserId);
+                }
+                else
+                {
+                    _auditTrailService.CreateAuditTrailEvent(AuditTrailEventType.LoginFailed, foundUserId.Trim());
                 }
 
                 result = LoginValidationLogicResult.NotAllowedClearPassword;
