@@ -63,7 +63,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.ProgramSettings
         /// </summary>
         public Control Initialize() // IGUISettingsService
         {
-            _comboExportSettings.Clear();
+            _comboExportSettings.Items.Clear();
             _subPages.Clear();
             AddPage(SettingsSubPage.Csv, new CsvSettingsSubPage(_optionService));
             AddPage(SettingsSubPage.Excel, new ExcelSettingsSubPage(_optionService));
