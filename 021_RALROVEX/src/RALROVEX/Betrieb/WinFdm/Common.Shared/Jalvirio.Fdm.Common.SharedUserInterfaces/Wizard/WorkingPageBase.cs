@@ -76,6 +76,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Wizard
 			{
 				_activity.ProgressChanged -= HandleProgressChanged;
 				_activity.Completed -= HandleCompleted;
+				_activity.ConfirmationAlert -= HandleConfirmationAlert;
 			}
 		}
 
