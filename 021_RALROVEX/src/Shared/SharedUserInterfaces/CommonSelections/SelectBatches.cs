@@ -520,7 +520,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.CommonSelections
 
             foreach (UltraGridRow item in m_FilteredBatchesList.SelectedRows)
             {
-                if (!m_selectedBatches.Contains((BatchBinding) item.ListObject))
+                if (m_selectedBatches.Count < MAX_NUMBER_OF_ALLOWED_BATCHES && !m_selectedBatches.Contains((BatchBinding) item.ListObject))
                 {
                     m_selectedBatches.Add((BatchBinding)item.ListObject);
                 }
