@@ -181,6 +181,13 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.PlantView
         /// <param name="e">The <see cref="EventArgs"/> instance containing the event data.</param>
         private void OnTopologyServiceTopologyChanged(object sender, EventArgs e)
         {
+            if (this.InvokeRequired)
+            {
+                this.Invoke(
+                    new MethodInvoker(() => this.OnTopologyServiceTopologyChanged(sender, e)));
+                return;
+            }
+
             var savedNodes = new List<IPlantNode>();
             foreach (SelectedNodeBinding node in this.m_selectedNodesBindingList)
             {

@@ -172,6 +172,14 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.PlantView
 
         private void OnTopologyServiceTopologyChanged(object sender, EventArgs e)
         {
+            // make sure we are called on the correct thread,
+            // since we are using controls here
+            if (InvokeRequired)
+            {
+                Invoke(new EventHandler(OnTopologyServiceTopologyChanged), sender, e);
+                return;
+            }
+
             RebuildTree();
             LoadUserTopology();
         }

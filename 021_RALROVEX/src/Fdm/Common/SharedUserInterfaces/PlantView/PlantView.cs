@@ -809,6 +809,12 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.PlantView
         /// <param name="e">Event arguments</param>
         private void OnTopologyServiceTopologyChanged(object sender, EventArgs e)
         {
+            if(InvokeRequired)
+            {
+                Invoke(new MethodInvoker(() => OnTopologyServiceTopologyChanged(sender, e)));
+                return;
+            }
+
             if (!m_disableTreeUpdate)
                 RebuildTree();
         }
