@@ -78,7 +78,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
                                       };
 
             TimeSpan tss = timeSlot != null ? timeSlot.Duration : new TimeSpan(0, 0, 0, 0);
-            tss = tss.Days > 31 ? new TimeSpan(30, tss.Hours, tss.Minutes, tss.Seconds) : tss;
+            tss = tss.Days > 31 && tss.CompareTo(new TimeSpan(91, 6, 0, 0)) < 0 ? new TimeSpan(30, tss.Hours, tss.Minutes, tss.Seconds) : tss;
 
             if (tss.Equals(new TimeSpan(0, 0, 0, 0)))
             {
@@ -88,13 +88,13 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
             {
                 //-> Less than 1 Hour
                 triggerSettings.EventKey = AutomaticTriggerTimeEvents.Minutely;
-                triggerSettings.RepeatAll = tss.Minutes;
+                triggerSettings.RepeatAll = (int)Math.Ceiling(tss.TotalMinutes);
             }
             else if (tss.CompareTo(new TimeSpan(0, 24, 0, 0)) <= 0)
             {
                 //-> Less than 24 hours
                 triggerSettings.EventKey = AutomaticTriggerTimeEvents.Hourly;
-                triggerSettings.RepeatAll = tss.Hours;
+                triggerSettings.RepeatAll = (int)tss.TotalHours;
             }
             else if (tss.CompareTo(new TimeSpan(1, 0, 0, 0)) <= 0)
             {
@@ -112,7 +112,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
                 triggerSettings.RepeatAll = 1;
                 triggerSettings.StartDay = 0;
             }
-            else if (tss.CompareTo(new TimeSpan(91, 6, 0, 0)) >= 0)
+            else if (tss.CompareTo(new TimeSpan(91, 6, 0, 0)) >= 0 && tss.CompareTo(new TimeSpan(365, 0, 0, 0)) < 0)
             {
                 //-> 3 Months
                 triggerSettings.StartTime = new DateTime(2009, 1, 1, tss.Hours, tss.Minutes, tss.Seconds);
