@@ -56,7 +56,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces
             // Without it, the previous text of the tooltip is shown when the mouse hovers over a diffrent
             // control and the requested tooltip takes longer to show up than the system does to show an empty tooltip.
             var ptrToolInfo = Marshal.AllocHGlobal(_toolInfo.cbSize);
-            Marshal.StructureToPtr(_toolInfo, ptrToolInfo, true);
+            Marshal.StructureToPtr(_toolInfo, ptrToolInfo, false);
             NativeMethods.SendMessageHelper(Handle, NativeMethods.TTM_TRACKACTIVATE, 0, ptrToolInfo);
             Marshal.FreeHGlobal(ptrToolInfo);
 
@@ -139,7 +139,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces
             TooltipIcon icon,
             int delay)
         {
-            if (delay < 0)
+            if (delay < 1)
                 throw new ArgumentOutOfRangeException("delay");
 
             var clientRect = GetScreenRect(_control.Handle);
