@@ -132,9 +132,21 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.SupportFile
             List<ISupportFileProvider> result = new List<ISupportFileProvider>();
             foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
             {
-                foreach (Type type in assembly.GetTypes())
+                Type[] types;
+                try
                 {
-                    if (typeof(ISupportFileProvider).IsAssignableFrom(type)
+                    types = assembly.GetTypes();
+                }
+                catch (ReflectionTypeLoadException ex)
+                {
+                    _logger.Error(ex);
+                    types = ex.Types;
+                }
+
+                foreach (Type type in types)
+                {
+                    if (type != null
+                        && typeof(ISupportFileProvider).IsAssignableFrom(type)
                         && !type.IsInterface
                         && !type.IsAbstract)
                     {
