@@ -24,10 +24,13 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.SupportFile
             using (WriteSupportFileProgressDialog dialog = new WriteSupportFileProgressDialog())
             {
                 WriteSupportFileProgressDialog progressDialog = dialog;
-                ThreadPool.QueueUserWorkItem(delegate
+                dialog.Shown += delegate
                 {
-                    CreateSupportFile(progressDialog);
-                });
+                    ThreadPool.QueueUserWorkItem(delegate
+                    {
+                        CreateSupportFile(progressDialog);
+                    });
+                };
                 dialog.ShowDialog(_parentWindow);
             }
         }
