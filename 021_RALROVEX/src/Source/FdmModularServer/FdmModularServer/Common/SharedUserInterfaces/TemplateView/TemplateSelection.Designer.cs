@@ -44,6 +44,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.TemplateView
 			Infragistics.Win.Appearance appearance23 = new Infragistics.Win.Appearance();
 			Infragistics.Win.Appearance appearance2 = new Infragistics.Win.Appearance();
 			Infragistics.Win.UltraWinDataSource.UltraDataColumn ultraDataColumn1 = new Infragistics.Win.UltraWinDataSource.UltraDataColumn("Template");
+			components = new System.ComponentModel.Container();
 			_splitContainer = new System.Windows.Forms.SplitContainer();
 			_templatesGroupBox = new System.Windows.Forms.GroupBox();
 			_selectionGroupBox = new System.Windows.Forms.GroupBox();
