@@ -304,6 +304,8 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.TemplateView
 				{
 					var newIndex = elementUnderMouse.Index;
 					MoveRow(oldIndex, newIndex);
+					UpdateButtons();
+					OnSelectedTemplatesChanged();
 				}
 				else
 				{
@@ -312,6 +314,8 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.TemplateView
 					{
 						var newIndex = _selectedTemplatesGrid.Rows.Count - 1;
 						MoveRow(oldIndex, newIndex);
+						UpdateButtons();
+						OnSelectedTemplatesChanged();
 					}
 				}
 			}
