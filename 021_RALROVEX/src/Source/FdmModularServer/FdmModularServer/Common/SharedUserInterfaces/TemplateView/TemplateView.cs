@@ -249,7 +249,8 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.TemplateView
 
         private static UltraTreeNode CreateNode(ITemplateNode templateNode, ITemplateNode selected, ref UltraTreeNode toSelect)
         {
-            var node = new UltraTreeNode(templateNode.DatabaseId.ToString(CultureInfo.InvariantCulture), templateNode.Name) { Tag = templateNode };
+            var key = string.Format(CultureInfo.InvariantCulture, "{0}:{1}", templateNode.NodeType, templateNode.DatabaseId);
+            var node = new UltraTreeNode(key, templateNode.Name) { Tag = templateNode };
             foreach (var child in templateNode.Children)
             {
                 node.Nodes.Add(CreateNode(child, selected, ref toSelect));
