@@ -103,6 +103,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
         private void filePathEditor_ValueChanged(object sender, EventArgs e)
         {
             if (string.IsNullOrEmpty(filePathEditor.Text) 
+                || filePathEditor.Text.IndexOfAny(Path.GetInvalidPathChars()) >= 0
                 || !Directory.Exists(Path.GetDirectoryName(filePathEditor.Text))
                 || string.IsNullOrEmpty(Path.GetExtension(filePathEditor.Text))
                 || !Path.GetExtension(filePathEditor.Text).Equals(".fdm"))
@@ -140,7 +141,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
             if (fileDialog.ShowDialog() == DialogResult.OK)
             {
                 filePathEditor.Items.Add(fileDialog.FileName);
-                filePathEditor.SelectedIndex = 0;
+                filePathEditor.SelectedIndex = filePathEditor.Items.Count - 1;
             }
         }
 
