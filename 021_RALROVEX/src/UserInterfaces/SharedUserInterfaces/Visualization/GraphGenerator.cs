@@ -2255,7 +2255,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
 
                 _visibleTimeRanges.Add(groupVisiblePeriod);
 
-                var completePeriod = new Period(_mainAreaPeriod.StartTime + shift, _mainAreaPeriod.StopTime + shift);
+                var completePeriod = new Period(_mainAreaPeriod.StartTime - shift, _mainAreaPeriod.StopTime - shift);
 
                 for (var j = 0; j < group.ChannelList.Count; j++)
                 {
@@ -2735,7 +2735,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                     var end = area.Period.StopTime;
                     var targetTimeStamp = eventBinding.TimeStamp.TimeStamp + area.Shift;
 
-                    if ((targetTimeStamp < start) || (end < targetTimeStamp))
+                    if ((eventBinding.TimeStamp.TimeStamp < start) || (end < eventBinding.TimeStamp.TimeStamp))
                     {
                         continue;
                     }
