@@ -131,7 +131,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
         /// <returns>The tooltip text</returns>
         public static string GetTooltipText(ITopologyService topologyService, ILiveChannel liveChannel, ILiveChannelData liveChannelData, bool showDeviceName)
         {
-            var deviceName = topologyService.GetDeviceName(liveChannel.Device);
+            var deviceName = topologyService?.GetDeviceName(liveChannel.Device);
             var stringBuilder = new StringBuilder();
             
             if (showDeviceName)
