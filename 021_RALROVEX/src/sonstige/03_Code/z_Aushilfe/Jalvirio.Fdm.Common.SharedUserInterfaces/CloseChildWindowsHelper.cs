@@ -61,7 +61,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces
                 IntPtr lParam // second message parameter
                 );
 
-            [DllImport("user32.dll", SetLastError = true)]
+            [DllImport("user32.dll", SetLastError = true, CharSet = CharSet.Auto)]
             public static extern IntPtr FindWindowEx(
                 IntPtr hwndParent, 
                 IntPtr hwndChildAfter,
