@@ -166,19 +166,16 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.CommonSelections
 
                             foreach (ChildSelection child in config.SelectedChildren)
                             {
-                                if (dataAvailableForChildren == false)
+                                if (child.DeviceType == DisplayDeviceTypes.AnalogChannel || 
+                                    child.DeviceType == DisplayDeviceTypes.DigitalChannel)
                                 {
-                                    if (child.DeviceType == DisplayDeviceTypes.AnalogChannel || 
-                                        child.DeviceType == DisplayDeviceTypes.DigitalChannel)
+                                    IMeasurementRangeInfo info = layer.GetAvailableReportsRange(
+                                        config.Configuration.DatabaseId, child.Channel, allDataPeriod, _reportType);
+                                    if (info != null && info.DatabaseContainsMeasurements)
                                     {
-                                        IMeasurementRangeInfo info = layer.GetAvailableReportsRange(
-                                            config.Configuration.DatabaseId, child.Channel, allDataPeriod, _reportType);
-                                        if (info != null && info.DatabaseContainsMeasurements)
-                                        {
-                                            dataAvailableForChildren = true;
-                                            IPeriod availableTimeFrame = ApplyUtcSetting(info.MeasurementRange, device);
-                                            UpdateLongestRange(ref longestRange, availableTimeFrame);
-                                        }
+                                        dataAvailableForChildren = true;
+                                        IPeriod availableTimeFrame = ApplyUtcSetting(info.MeasurementRange, device);
+                                        UpdateLongestRange(ref longestRange, availableTimeFrame);
                                     }
                                 }
                             }
