@@ -288,6 +288,7 @@ namespace Jalvirio.Fdm.Common.TemplateService
         {
             bool success = false;
             string backupNodeName = null;
+            bool nodeRowUpdated = false;
             try
             {
                 if (!this.databaseService.IsDatabaseLayerAvailable)
@@ -305,12 +306,20 @@ namespace Jalvirio.Fdm.Common.TemplateService
 
                 node.Name = newNodeName;
                 this.databaseService.StructuralDatabaseLayer.UpdateTemplateNodeNameAndParent(node);
+                nodeRowUpdated = true;
 
                 // Update visualization template database entry, if necessary.
                 if (node.NodeType == TemplateNodeType.TemplateNode
                     || node.NodeType == TemplateNodeType.AUTOGENARETED_FOLDER)
                 {
                     ITemplate curTemplate = this.databaseService.StructuralDatabaseLayer.GetVisualizationTemplate(node);
+                    if (curTemplate == null)
+                    {
+                        node.Name = backupNodeName;
+                        this.RevertNodeRow(node);
+                        return false;
+                    }
+
                     curTemplate.Name = newNodeName;
                     this.databaseService.StructuralDatabaseLayer.UpdateVisualizationTemplate(curTemplate);
                 }
@@ -323,12 +332,32 @@ namespace Jalvirio.Fdm.Common.TemplateService
                 if (!string.IsNullOrEmpty(backupNodeName))
                 {
                     node.Name = backupNodeName;
+                    if (nodeRowUpdated)
+                    {
+                        this.RevertNodeRow(node);
+                    }
                 }
 
                 this.logger.Fatal(e);
             }
 
             return success;
+        }
+
+        /// <summary>
+        /// Writes the current name and parent of the node back to the database.
+        /// </summary>
+        /// <param name="node">The node to write back.</param>
+        private void RevertNodeRow(ITemplateNode node)
+        {
+            try
+            {
+                this.databaseService.StructuralDatabaseLayer.UpdateTemplateNodeNameAndParent(node);
+            }
+            catch (DatabaseException revertException)
+            {
+                this.logger.Fatal(revertException);
+            }
         }
 
         /// <summary>
@@ -751,6 +780,7 @@ namespace Jalvirio.Fdm.Common.TemplateService
             catch (DatabaseException e)
             {
                 this.logger.Fatal(e);
+                throw;
             }
         }
 
