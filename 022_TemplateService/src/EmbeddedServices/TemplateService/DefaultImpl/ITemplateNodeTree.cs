@@ -89,7 +89,7 @@ namespace Jalvirio.Fdm.Common.TemplateService {
                 return ChangePermission.ExistsWithSameName;
             }
 
-            if (CanDoIt(nd)) {
+            if (CanDoIt(movingNode) && CanDoIt(parentNode)) {
 
                 return ChangePermission.Permitted;
 
