@@ -209,6 +209,11 @@ namespace Jalvirio.Fdm.Common.TopologyService
 			IList<int> tmpPlantNodesWithAccessRights = new List<int>();
 			IPlantNode rootNode = GetPlantView(rawPlantView);
 
+			if (rootNode == null)
+			{
+				return null;
+			}
+
 			RecursiveChildren(rootNode, userAccessRights, tmpPlantNodesWithAccessRights);
 			HideNodesWithOutAccessRights(rootNode, tmpPlantNodesWithAccessRights);
 			return rootNode;
