@@ -1174,7 +1174,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                         limit.DatabaseId = Convert.ToInt64(dataRow["id"], System.Globalization.CultureInfo.InvariantCulture);
                         limit.Number = Convert.ToUInt16(dataRow["limitNumber"], System.Globalization.CultureInfo.InvariantCulture);
                         limit.Mode = Convert.ToByte(dataRow["limitMode"], System.Globalization.CultureInfo.InvariantCulture);
-                        limit.Description = (string)dataRow["limitName"];
+                        limit.Description = dataRow.IsNull("limitName") ? string.Empty : (string)dataRow["limitName"];
                         limit.DataIntegrity = (global::Jalvirio.Fdm.Common.Interfaces.Enums.DataIntegrityType)Enum.ToObject(typeof(global::Jalvirio.Fdm.Common.Interfaces.Enums.DataIntegrityType), Convert.ToByte(dataRow["dataIntegrity"], System.Globalization.CultureInfo.InvariantCulture));
 
                         int dbChecksum = Convert.ToInt32(dataRow["crc"], System.Globalization.CultureInfo.InvariantCulture);
