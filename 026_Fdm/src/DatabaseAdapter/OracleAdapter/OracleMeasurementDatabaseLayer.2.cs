@@ -174,6 +174,7 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
                             try
                             {
                                 command.CommandText = ORResources.Sql_LockExternalWaterReportsTable;
+                                command.ExecuteNonQuery();
 
                                 command.CommandText = ORResources.Sql_SelectExistingExternalWaterReports;
                                 command.Parameters.Add(":channelRef", externalWaterReport.Channel.DatabaseId);
