@@ -4,6 +4,7 @@ using System.Data;
 using System.Data.Common;
 using System.Globalization;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using Jalvirio.Fdm.Common.BusinessEntities.DataConversion;
 using Jalvirio.Fdm.Common.BusinessEntities.Database;
@@ -114,7 +115,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
 											var infos = new SortedList<short, IAnalyzerCalAdditionalInfoBlock>();
 											var results = new SortedList<short, IAnalyzerCalPointBlock>();
 											
-											var binaryFormatter = new BinaryFormatter();
+											var binaryFormatter = new BinaryFormatter { Binder = new CalibrationDataBinder() };
 											foreach (DataRow resultDataRow in tempresultdataset.Tables[0].Rows)
 											{
 												switch ((short)resultDataRow["resultType"])
@@ -239,7 +240,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
 											var standardAdditions = new SortedList<short, ICalStandardAdditionBlock>();
 											var samples = new SortedList<short, ICalSampleBlock>();
 											
-											var binaryFormatter = new BinaryFormatter();
+											var binaryFormatter = new BinaryFormatter { Binder = new CalibrationDataBinder() };
 											foreach (DataRow resultDataRow in tempresultdataset.Tables[0].Rows)
 											{
 												switch ((short)resultDataRow["resultType"])
@@ -310,6 +311,38 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
 		public DatabaseIdInfo StoreIfNewDeviceEvents(long configurationId, IList<IDeviceEvent> deviceEvents)
 		{
 			return PostgreMeasurementDatabaseLayerHelper.StoreIfNewDeviceEvents(_factory, configurationId, deviceEvents);
+		}
+
+		private sealed class CalibrationDataBinder : SerializationBinder
+		{
+			public override Type BindToType(string assemblyName, string typeName)
+			{
+				Type type = Type.GetType(typeName + ", " + assemblyName, false);
+				if (type == null || !IsAllowed(type))
+				{
+					throw new SerializationException(typeName);
+				}
+				return type;
+			}
+
+			private static bool IsAllowed(Type type)
+			{
+				if (type.IsArray) return IsAllowed(type.GetElementType());
+				if (type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal) || type == typeof(DateTime) || type == typeof(TimeSpan) || type == typeof(Guid)) return true;
+				if (!type.IsGenericType) return IsJalvirio(type);
+				Type definition = type.GetGenericTypeDefinition();
+				if (!IsJalvirio(definition) && definition != typeof(Nullable<>) && definition.Namespace != "System.Collections.Generic") return false;
+				foreach (Type argument in type.GetGenericArguments())
+				{
+					if (!IsAllowed(argument)) return false;
+				}
+				return true;
+			}
+
+			private static bool IsJalvirio(Type type)
+			{
+				return type.Namespace != null && type.Namespace.StartsWith("Jalvirio.", StringComparison.Ordinal);
+			}
 		}
 	}
 }
