@@ -122,10 +122,10 @@ internal partial class PostgreStructuralDatabaseLayer : IStructuralDatabaseLayer
                     command.Parameters[1].Value = name;
 
                     command.Parameters.Add(new NpgsqlParameter("templateNodeType", NpgsqlTypes.NpgsqlDbType.Smallint));
-                    command.Parameters[2].Value = TemplateNodeType.FolderNode;
+                    command.Parameters[2].Value = (byte)TemplateNodeType.FolderNode;
 
                     command.Parameters.Add(new NpgsqlParameter("visualizationTemplateId", NpgsqlTypes.NpgsqlDbType.Bigint));
-                    command.Parameters[3].Value = null;
+                    command.Parameters[3].Value = DBNull.Value;
 
                     var newId = Convert.ToInt64(command.ExecuteScalar(), CultureInfo.InvariantCulture);
 
