@@ -144,7 +144,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                                     }
                                 }
                             }
-                            catch (NpgsqlException)
+                            catch (PostgresException postgresException) when (postgresException.SqlState == "42P01")
                             {
                                 // Swallowed in order to prevent program crashes
                             }
