@@ -635,7 +635,7 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
 
             foreach (string jobItem in jobIds)
             {
-                string[] tokenList = jobItem.Split(new[] { ",:" }, StringSplitOptions.RemoveEmptyEntries);
+                string[] tokenList = jobItem.Split(new[] { ",:" }, StringSplitOptions.None);
 
                 var printerName = tokenList[0];
                 var jobId = int.Parse(tokenList[1]);
