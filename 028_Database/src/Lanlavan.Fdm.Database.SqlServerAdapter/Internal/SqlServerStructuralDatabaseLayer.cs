@@ -3542,7 +3542,7 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
             var deviceToInsert = new Jalvirio.Fdm.Common.BusinessEntities.Device
                            {
                                Name = deviceInfo.Name,
-                               HumanReadableDeviceName = deviceInfo.Name,
+                               HumanReadableDeviceName = deviceInfo.HumanReadableDeviceName,
                                DeviceType = deviceInfo.DeviceType,
                                Subtype = deviceInfo.Subtype,
                                SerialNumber = deviceInfo.SerialNumber,
