@@ -134,9 +134,9 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
                     returnVal.Add(report);
             }
             long lastId = reportStopId;
-            if (returnVal.Count > 0)
+            if (rawResults.Results.Count > 0)
             {
-                long id = ReadAnalysisRef(configDatabaseId, returnVal[returnVal.Count - 1]);
+                long id = ReadAnalysisRef(configDatabaseId, rawResults.Results[rawResults.Results.Count - 1]);
                 if (lastId < id)
                     lastId = id;
             }

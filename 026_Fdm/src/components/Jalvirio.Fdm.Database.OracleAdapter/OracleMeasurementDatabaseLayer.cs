@@ -225,9 +225,9 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
             }
 
             long resultStopReportId = reportStopId;
-            if (returnList.Count > 0)
+            if (alarms.Results.Count > 0)
             {
-                long lastDatabaseId = ReadAnalysisRef(configDatabaseId, returnList[returnList.Count - 1]);
+                long lastDatabaseId = ReadAnalysisRef(configDatabaseId, alarms.Results[alarms.Results.Count - 1]);
                 if (resultStopReportId < lastDatabaseId)
                 {
                     resultStopReportId = lastDatabaseId;

@@ -33,9 +33,9 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
         }
       }
       var idRangeToSearch = reportStopId;
-      if (combinedReports.Count > 0)
+      if (alarmResult.Results.Count > 0)
       {
-        var updatedTime = ReadAnalysisRef(configDatabaseId, combinedReports[combinedReports.Count - 1]);
+        var updatedTime = ReadAnalysisRef(configDatabaseId, alarmResult.Results[alarmResult.Results.Count - 1]);
         if (idRangeToSearch < updatedTime)
         {
           idRangeToSearch = updatedTime;
