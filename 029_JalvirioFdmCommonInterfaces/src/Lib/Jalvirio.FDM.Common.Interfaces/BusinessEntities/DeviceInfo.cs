@@ -102,7 +102,7 @@ namespace Jalvirio.Fdm.Common.Interfaces.BusinessEntities
                 SerialNumber == other.SerialNumber && 
                 VersionNumber == other.VersionNumber &&
                 DataIntegrity == other.DataIntegrity &&
-                OnlineSetting.Equals(other.OnlineSetting) &&
+                object.Equals(OnlineSetting, other.OnlineSetting) &&
                 OrderCode == other.OrderCode &&
                 OrderIdent == other.OrderIdent &&
                 ProgramInformation == other.ProgramInformation &&
