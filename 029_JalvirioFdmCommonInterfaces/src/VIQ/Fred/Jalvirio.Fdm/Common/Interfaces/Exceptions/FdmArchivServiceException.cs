@@ -42,7 +42,7 @@ namespace Jalvirio.Fdm.Common.Interfaces.Exceptions
         protected FdmArchivServiceException(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
-            m_errorType = ArchivServiceErrorType.UndefinedError;
+            m_errorType = (ArchivServiceErrorType)info.GetValue("m_errorType", typeof(ArchivServiceErrorType));
         }
 
         #endregion
