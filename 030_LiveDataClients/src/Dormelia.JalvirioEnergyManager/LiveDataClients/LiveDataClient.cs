@@ -27,6 +27,7 @@ namespace Jalvirio.Fdm.LiveDataClients
         private readonly Jalvirio.Shared.Logging.EventLogger logger = EventLogger.Instance;
 
         private Socket clientSocket; // clients socket that connects to the remote end
+        private Socket receivingSocket; // socket that currently has a receive loop running
         private bool isDisposed;
 
         #endregion
@@ -472,11 +473,26 @@ namespace Jalvirio.Fdm.LiveDataClients
                     return;
                 }
 
+                lock (this)
+                {
+                    if (receivingSocket == clientSocket)
+                    {
+                        return;
+                    }
+
+                    receivingSocket = clientSocket;
+                }
+
                 clientSocket.BeginReceive(so.Buffer, 0, so.Buffer.Length, SocketFlags.None, OnReceivedData,
                                           so);
             }
             catch (Exception ex)
             {
+                lock (this)
+                {
+                    receivingSocket = null;
+                }
+
                 logger.Error(string.Format("LiveDataClient BeginReceiveServerResponse. " + "Message: {0}", ex.Message));
             }
         }
@@ -560,9 +576,15 @@ namespace Jalvirio.Fdm.LiveDataClients
                     clientSocket.BeginReceive(so.Buffer, 0, so.Buffer.Length, SocketFlags.None, OnReceivedData,
                                               so);
                 }
+                else
+                {
+                    FireOnLiveServerConnectionChangedEvent(new LiveConnectionData(false, ConnectInfoKeys.NoInfo), ServerAddress);
+                    workSocket.Close();
+                }
             }
             catch (Exception ex)
             {
+                receivingSocket = null;
                 logger.Error(string.Format("LiveDataClient OnReceivedData. " + "Message: {0}", ex.Message));
             }
         }
@@ -660,15 +682,22 @@ namespace Jalvirio.Fdm.LiveDataClients
                 return;
             }
 
-            OnLiveDeviceDataUpdateEvent.BeginInvoke(this, new LiveDataEventArgs(channelData, sender), DeviceDataUpdateCallbackMethod, OnLiveDeviceDataUpdateEvent);
+            LiveDataEventArgs args = new LiveDataEventArgs(channelData, sender);
+            foreach (EventHandler<LiveDataEventArgs> handler in OnLiveDeviceDataUpdateEvent.GetInvocationList())
+            {
+                handler.BeginInvoke(this, args, DeviceDataUpdateCallbackMethod, handler);
+            }
         }
 
         private void FireOnLiveServerConnectionChangedEvent(LiveConnectionData data, string sender)
         {
             if (OnLiveServerConnectionChangedEvent != null)
             {
-                OnLiveServerConnectionChangedEvent.BeginInvoke(this, new LiveConnectEventArgs(data, sender),
-                                                               ServerConnectionChangedCallbackMethod, OnLiveServerConnectionChangedEvent);
+                LiveConnectEventArgs args = new LiveConnectEventArgs(data, sender);
+                foreach (EventHandler<LiveConnectEventArgs> handler in OnLiveServerConnectionChangedEvent.GetInvocationList())
+                {
+                    handler.BeginInvoke(this, args, ServerConnectionChangedCallbackMethod, handler);
+                }
             }
         }
 
@@ -676,8 +705,11 @@ namespace Jalvirio.Fdm.LiveDataClients
         {
             if (OnLiveDeviceConnectionChangedEvent != null)
             {
-                OnLiveDeviceConnectionChangedEvent.BeginInvoke(this, new LiveDeviceConnectionEventArgs(data, sender),
-                                                               DeviceConnectionChangedCallbackMethod, OnLiveDeviceConnectionChangedEvent);
+                LiveDeviceConnectionEventArgs args = new LiveDeviceConnectionEventArgs(data, sender);
+                foreach (EventHandler<LiveDeviceConnectionEventArgs> handler in OnLiveDeviceConnectionChangedEvent.GetInvocationList())
+                {
+                    handler.BeginInvoke(this, args, DeviceConnectionChangedCallbackMethod, handler);
+                }
             }
         }
 
@@ -743,6 +775,16 @@ namespace Jalvirio.Fdm.LiveDataClients
 
                 isDisposed = true;
                 LiveEventHelper.RemoveAllEventHandlers(this);
+                if (clientSocket != null)
+                {
+                    if (clientSocket.Connected)
+                    {
+                        clientSocket.Shutdown(SocketShutdown.Both);
+                    }
+
+                    clientSocket.Close();
+                }
+
                 GC.Collect();
                 GC.WaitForPendingFinalizers();
             }
