@@ -152,13 +152,13 @@ namespace Jalvirio.Fdm.LiveDataInterfaces
 				return -1;
 			}
 
-			if (this.ComPort != (other as LiveSerialComSettings).ComPort
-				|| this.Baudrate != (other as LiveSerialComSettings).Baudrate)
+			int result = this.ComPort.CompareTo((other as LiveSerialComSettings).ComPort);
+			if (result != 0)
 			{
-				return -1;
+				return result;
 			}
 
-			return 0;
+			return this.Baudrate.CompareTo((other as LiveSerialComSettings).Baudrate);
 		}
 
 		#endregion

@@ -170,13 +170,13 @@ namespace Jalvirio.Fdm.LiveDataInterfaces
 				return -1;
 			}
 
-			if (this.Address != ((LiveTcpComSettings)other).Address
-				|| this.Port != ((LiveTcpComSettings)other).Port)
+			int result = string.CompareOrdinal(this.Address, ((LiveTcpComSettings)other).Address);
+			if (result != 0)
 			{
-				return -1;
+				return result;
 			}
 
-			return 0;
+			return this.Port.CompareTo(((LiveTcpComSettings)other).Port);
 		}
 
 		#endregion

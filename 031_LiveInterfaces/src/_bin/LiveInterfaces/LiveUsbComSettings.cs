@@ -176,11 +176,11 @@ namespace Jalvirio.Fdm.LiveDataInterfaces
 			if (!(other is LiveUsbComSettings))
 				return -1;
 
-			if ((this.DeviceTag != ((LiveUsbComSettings)other).DeviceTag)
-				|| (this.DeviceSerialNumber != ((LiveUsbComSettings)other).DeviceSerialNumber))
-				return -1;
+			int result = string.CompareOrdinal(this.DeviceTag, ((LiveUsbComSettings)other).DeviceTag);
+			if (result != 0)
+				return result;
 
-			return 0;
+			return string.CompareOrdinal(this.DeviceSerialNumber, ((LiveUsbComSettings)other).DeviceSerialNumber);
 		}
 
 		#endregion
