@@ -811,7 +811,7 @@ namespace Jalvirio.Fdm.LiveDataServers
 
         #region Private Members
 
-        private readonly String DeviceLock = "DeviceLock";
+        private readonly String DeviceLock = new String("DeviceLock".ToCharArray());
 
         protected EventLogger logger = EventLogger.Instance;
 
