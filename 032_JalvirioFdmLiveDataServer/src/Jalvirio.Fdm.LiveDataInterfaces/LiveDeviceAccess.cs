@@ -400,6 +400,8 @@ namespace Jalvirio.Fdm.LiveDataServers
                 if (isDisposed) return;
                 isDisposed = true;
 
+                abortUpdateThread = true;
+
                 // Remove all event handlers!
                 LiveEventHelper.RemoveAllEventHandlers(this);
 
