@@ -156,7 +156,7 @@ namespace Jalvirio.Fdm.LiveDataServers
                     if (device != null)
                     {
                         ILiveChannelList removeableChannels = GetRemoveableChannels(channels);
-                        if (removeableChannels.Count >= channels.Count)
+                        if (removeableChannels.Count >= device.Channels.Count)
                         {
                             subscriptions.Remove(device);
                         }
@@ -280,7 +280,7 @@ namespace Jalvirio.Fdm.LiveDataServers
             if (this.channelDataUpdated != null)
             {
                 LiveDataEventArgs eventArgs = new LiveDataEventArgs(newValues, receiver);
-                this.channelDataUpdated.BeginInvoke(this, new LiveDataEventArgs(newValues, receiver), new AsyncCallback(this.OnUpdateSendCallback), eventArgs);
+                this.channelDataUpdated.BeginInvoke(this, eventArgs, new AsyncCallback(this.OnUpdateSendCallback), eventArgs);
             }
         }
 
