@@ -282,6 +282,7 @@ namespace Jalvirio.Fdm.Plugin.AutomaticPlugin
             }
 
             RemoveTaskpaneEntries();
+            m_host.WindowManager.OpenDataManagementRequest -= OnOpenDataManagementRequest;
             bool isAdmin =
                 m_accessControlService.IsAllowed(PermissionType.GenerateSchedules);
             if (isAdmin)
