@@ -81,7 +81,6 @@ namespace Jalvirio.Fdm.Plugin.AutomaticPlugin.InterProcess
                     ChannelServices.RegisterChannel(ipcClientChannel, false);
                 }
 
-                IsRunning = true;
                 messageHandler = new MessageHandler();
                 messageHandler.OnMessageReceived += OnInternMessageReceived;
 
@@ -90,6 +89,7 @@ namespace Jalvirio.Fdm.Plugin.AutomaticPlugin.InterProcess
 
                 interProcessService.UnRegister(ClientKey);
                 interProcessService.Register(ClientKey, ClientName, messageHandler);
+                IsRunning = true;
 
                 return IsRunning;
             }
@@ -221,8 +221,11 @@ namespace Jalvirio.Fdm.Plugin.AutomaticPlugin.InterProcess
                 return;
             }
             InterProcessEventArgs args = new InterProcessEventArgs(message);
-            onMessageReceived.BeginInvoke(this, args,
-                       OnMessageFiredCallback, onMessageReceived);
+            foreach (EventHandler<InterProcessEventArgs> handler in onMessageReceived.GetInvocationList())
+            {
+                handler.BeginInvoke(this, args,
+                           OnMessageFiredCallback, handler);
+            }
         }
 
         // ends the asynchronous invocation of the event handlers
