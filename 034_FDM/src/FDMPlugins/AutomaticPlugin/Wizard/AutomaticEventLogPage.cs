@@ -122,7 +122,16 @@ namespace Jalvirio.Fdm.Plugin.AutomaticPlugin.Wizard
                                                                eventLogTextBox.Update();
                                                                if (File.Exists(LogFilePath))
                                                                {
-                                                                   string[] lines = File.ReadAllLines(LogFilePath);
+                                                                   string[] lines;
+                                                                   try
+                                                                   {
+                                                                       lines = File.ReadAllLines(LogFilePath);
+                                                                   }
+                                                                   catch (Exception ex)
+                                                                   {
+                                                                       logger.Error("AutomaticEventLogPage.LoadEventLog Error. Message: {0}", ex.Message);
+                                                                       return;
+                                                                   }
                                                                    if (lines == null || lines.Length <= 0)
                                                                    {
                                                                        eventLogTextBox.Text = Resources.StrAutomaticEventLogEmptyMessage;
