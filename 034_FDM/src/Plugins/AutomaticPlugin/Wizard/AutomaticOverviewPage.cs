@@ -1351,7 +1351,7 @@ namespace Jalvirio.Fdm.Plugin.AutomaticPlugin.Wizard
 
             if (e.KeyCode == Keys.Return)
             {
-                AutomaticJobViewEntry entry = ((BindingList<AutomaticJobViewEntry>) eventViewGrid.DataSource)[cell.Row.Index];
+                AutomaticJobViewEntry entry = (AutomaticJobViewEntry) cell.Row.ListObject;
                 string oldValue = (string) ((string) cell.Value).Clone();
                 string newValue = (string) cell.EditorResolved.CurrentEditText.Clone();
                 if (DialogResult.Yes == MessageBox.Show(this,
