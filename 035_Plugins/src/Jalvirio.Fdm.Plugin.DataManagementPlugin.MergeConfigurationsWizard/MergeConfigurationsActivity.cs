@@ -420,7 +420,10 @@ namespace Jalvirio.Fdm.Plugin.DataManagementPlugin.MergeConfigurationsWizard
             if (disposing)
             {
                 // Clean up managed resources here
-                _syncContext.Dispose();
+                if (_syncContext != null)
+                {
+                    _syncContext.Dispose();
+                }
             }
         }
 
