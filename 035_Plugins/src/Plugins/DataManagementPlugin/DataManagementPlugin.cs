@@ -148,6 +148,7 @@ namespace Jalvirio.Fdm.Plugin.DataManagementPlugin
 
 			// remove all entries since they're required no more
 			RemoveTaskpaneEntries();
+			m_host.WindowManager.OpenDataManagementRequest -= OnOpenDataManagementRequest;
 
 			// add pane view if user has sufficient permissions
 			bool allowed = m_accessControlService.IsAllowed(PermissionType.DataManagementView);
