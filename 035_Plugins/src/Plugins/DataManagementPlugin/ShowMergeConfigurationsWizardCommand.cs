@@ -113,7 +113,7 @@ namespace Jalvirio.Fdm.Plugin.DataManagementPlugin
 		/// </param>
 		protected virtual void Dispose(bool disposing)
 		{
-			if (disposing && !m_wizardHost.IsDisposed)
+			if (disposing && m_wizardHost != null && !m_wizardHost.IsDisposed)
 			{
 				m_wizardHost.Dispose();
 			}
