@@ -144,7 +144,7 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
                {
                   // One for all
                   result = true;
-                  break;
+                  continue;
                }
                else
                {
