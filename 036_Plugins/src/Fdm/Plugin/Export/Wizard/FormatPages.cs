@@ -255,7 +255,7 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
 
             // _fileType
             this._fileType.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
-            this._fileType.DropDownStyle = DropDownStyle.DropDown;
+            this._fileType.DropDownStyle = DropDownStyle.DropDownList;
             this._fileType.Location = new Point(73, 19);
             this._fileType.Name = "_fileType";
             this._fileType.Size = new Size(502, 21);
