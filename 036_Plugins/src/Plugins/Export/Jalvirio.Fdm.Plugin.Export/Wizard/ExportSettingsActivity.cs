@@ -162,7 +162,7 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
                     stringBuilder.AppendLine(i.InfoText);
                 }
 
-                if (info.All(e => e.Result == SettingsResult.FileNotShipped))
+                if (info.All(e => e.Result == SettingsResult.Success || e.Result == SettingsResult.FileNotShipped))
                 {
                     _activity.OnCompleted(new ActivityResultInfo(stringBuilder.ToString(), ActivityResultState.SuccessfullPartial));
                     return;
