@@ -552,7 +552,7 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
             // 
             // m_MaxFileSize
             // 
-            this.m_MaxFileSize.DropDownStyle = Infragistics.Win.DropDownStyle.DropDown;
+            this.m_MaxFileSize.DropDownStyle = Infragistics.Win.DropDownStyle.DropDownList;
             this.m_MaxFileSize.Location = new System.Drawing.Point(103, 3);
             this.m_MaxFileSize.Name = "m_MaxFileSize";
             this.m_MaxFileSize.Size = new System.Drawing.Size(150, 21);
@@ -571,7 +571,7 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
             // 
             // m_data
             // 
-            this.m_data.DropDownStyle = Infragistics.Win.DropDownStyle.DropDown;
+            this.m_data.DropDownStyle = Infragistics.Win.DropDownStyle.DropDownList;
             this.m_data.Location = new System.Drawing.Point(301, 3);
             this.m_data.Name = "m_data";
             this.m_data.Size = new System.Drawing.Size(150, 21);
