@@ -70,6 +70,7 @@ namespace Jalvirio.Fdm.Plugin.Import.Wizard
                 FirePageStateChanged(false, false, true);
                 HostNameSelectionEnabled = false;
                 ImportInProgress = true;
+                _hostNameList.Items.Clear();
                 _readHostNameProgress = new ReadHostNameProgress(this);
                 _cancellationTokenSource = new CancellationTokenSource();
 
@@ -87,6 +88,10 @@ namespace Jalvirio.Fdm.Plugin.Import.Wizard
                 if (_hostNameList.SelectedItem != null)
                 {
                     _wizardState.HostName = _hostNameList.SelectedItem.DataValue as string;
+                }
+                else
+                {
+                    _wizardState.HostName = _hostNameList.Value as string;
                 }
             }
             else if (!string.IsNullOrEmpty(_hostName))
