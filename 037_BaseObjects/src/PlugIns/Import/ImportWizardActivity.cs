@@ -196,6 +196,10 @@ namespace Jalvirio.Fdm.Plugin.Import.Wizard
         /// <param name="args">EmptyEventArgs. Not used here.</param>
         private void OnFailed(object sender, EventArgs args)
         {
+            m_wizardState.ArchivService.ProgressInfo -= OnProgress;
+            m_wizardState.ArchivService.ActionComplete -= OnComplete;
+            m_wizardState.ArchivService.ActionFailed -= OnFailed;
+
             m_syncContext.Post(ReportFailedCallback, new ActivityResultInfo(ImportResources.Str_CompletedErrors, 
                                                                             ActivityResultState.Error));
         }
