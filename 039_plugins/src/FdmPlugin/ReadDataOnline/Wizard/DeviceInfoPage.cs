@@ -63,6 +63,7 @@ namespace Jalvirio.Fdm.Plugin.ReadDataOnline.Wizard
             m_errorInfoLabel.Text = string.Empty;
             _memoryCardReadoutInProgress = false;
             _deviceAutoDetectionIsActive = false;
+            _deviceIdentificationSuccessfulFinished = false;
             _wizardState.ClearMemoryCardFiles();
             ResetDeviceAssignments();
 
