@@ -79,7 +79,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities
             ClientIdentifier = clientIdentifier;
         }
 
-        private OnlineCommunicationSetting(OnlineCommunicationType communicationType, DeviceCommunicationType deviceCommunicationType)
+        public OnlineCommunicationSetting(OnlineCommunicationType communicationType, DeviceCommunicationType deviceCommunicationType)
             : this()
         {
             CommunicationType = communicationType;

@@ -33,7 +33,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.DeviceSettings
 
         public IOnlineCommunicationSetting Setting
         {
-            get { return new OnlineCommunicationSetting(DeviceType); }
+            get { return new OnlineCommunicationSetting(OnlineCommunicationType.None, DeviceType); }
             set { DeviceType = value != null ? value.DeviceCommunicationType : DeviceCommunicationType.Undefined; }
         }
 

@@ -140,7 +140,7 @@ namespace Jalvirio.Fdm.Plugin.ReadDataOnline.Wizard
 
         private void OnOnlineSettingsIsValidChanged(object sender, EventArgs e)
         {
-            _isValid = m_onlineSettings.IsValid;
+            _isValid = m_onlineSettings.Setting.CommunicationType != OnlineCommunicationType.None && m_onlineSettings.IsValid;
             var handler = PageStateChanged;
             if (handler != null)
             {
