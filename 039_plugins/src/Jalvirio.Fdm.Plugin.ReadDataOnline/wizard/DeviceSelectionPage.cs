@@ -306,7 +306,8 @@ namespace Jalvirio.Fdm.Plugin.ReadDataOnline.Wizard
 			}
 			else if (args.MenuEntry == ReadOutDataEntry.DeviceMemory)
 			{
-				this.OnMemoryCardButtonClick(this, EventArgs.Empty);
+				this._wizardState.DeviceMemorySource = null;
+				this._nextButton.OnButtonClick();
 			}
 		}
 
