@@ -967,6 +967,7 @@ namespace Jalvirio.Fdm.Plugin.ReadDataOnline.Wizard
                 this._communicationSetting = args.Settings[0];
                 this.m_statusLabel.Text = string.Empty;
                 this.StartReadDataFromDevice();
+                return;
             }
             else if (args.State == DeviceDetectionState.LicenseViolation)
             {
