@@ -44,7 +44,7 @@ namespace Jalvirio.Fdm.Plugin.Reporting
                 {
                     try
                     {
-                        reportingWindow.LoadPage(pluginHost.Services.DashboardService.GetNewDashboardLandingUrl("defaultDashboardListener"), null);
+                        reportingWindow.LoadPage(pluginHost.Services.DashboardService.GetDashboardLandingUrl(Dashboard.Name, Dashboard.Id, true, true), null);
                     }
                     catch (BpiDashboardAccessException ex)
                     {
