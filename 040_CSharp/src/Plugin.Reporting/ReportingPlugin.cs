@@ -367,7 +367,7 @@ namespace Jalvirio.Fdm.Plugin.Reporting
         {
             if (this.host.WindowManager.InvokeObject.InvokeRequired)
             {
-                this.host.WindowManager.InvokeObject.Invoke(new MethodInvoker(delegate { OnAccessControlServiceUserChanged(sender, e); }), null);
+                this.host.WindowManager.InvokeObject.BeginInvoke(new MethodInvoker(delegate { OnAccessControlServiceUserChanged(sender, e); }), null);
                 return;
             }
             RemoveTaskpaneEntries();
