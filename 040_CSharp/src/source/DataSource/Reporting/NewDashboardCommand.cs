@@ -177,7 +177,10 @@ namespace Jalvirio.Fdm.Plugin.Reporting
             }
 
             reportingWindow.OnReportingCallback -= OnReportingCallback;
-            dockWindow.DockPaneClosed -= HandleRequestClose;
+            if (dockWindow != null)
+            {
+                dockWindow.DockPaneClosed -= HandleRequestClose;
+            }
 
             ReportingWindow undockedWindow = reportingWindow;
             reportingWindow = null;
