@@ -50,6 +50,7 @@ namespace Jalvirio.Fdm.Plugin.UserAdministration
             foreach (DataGridViewColumn column in _grid.Columns)
             {
                 column.ReadOnly = column.Index != RoleColumn;
+                column.SortMode = DataGridViewColumnSortMode.NotSortable;
             }
 
             _grid.SelectionChanged += OnGridSelectionChanged;
