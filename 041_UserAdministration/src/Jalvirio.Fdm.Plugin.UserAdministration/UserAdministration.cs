@@ -335,7 +335,10 @@ namespace Jalvirio.Fdm.Plugin.UserAdministration
                     }
             }
 
-            _model.Synchronize(ldapResult.Users);
+            if (ldapResult.Result == LdapResultType.Success)
+            {
+                _model.Synchronize(ldapResult.Users);
+            }
 
             InitAllUsers();
             UpdateUserGrid();
