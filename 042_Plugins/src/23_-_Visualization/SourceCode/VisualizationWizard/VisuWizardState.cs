@@ -738,7 +738,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
                 {
                     var result = structuralDatabaseLayer.GetDevice(devData.DeviceDatabaseId);
                     device = result.Result;
-                    dataIntegrityOk = result.IsChecksumValid;
+                    dataIntegrityOk = dataIntegrityOk && result.IsChecksumValid;
                 }
                 catch (Common.Interfaces.Exceptions.DatabaseException e)
                 {
