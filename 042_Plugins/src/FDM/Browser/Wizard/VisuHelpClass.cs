@@ -31,7 +31,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
                 case Common.Interfaces.Enums.OnlineCommunicationType.Ethernet:
                     if (communication.EthernetPort.HasValue)
                         liveDevice.Communication = new LiveTcpComSettings(communication.EthernetServerAddress,
-                                                                          8000,
+                                                                          (ushort)communication.EthernetPort.Value,
                                                                           communication.DeviceAddress);
                     break;
                 case Common.Interfaces.Enums.OnlineCommunicationType.Opc:
