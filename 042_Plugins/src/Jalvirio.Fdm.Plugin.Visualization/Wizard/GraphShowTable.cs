@@ -85,7 +85,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
             }
             else
             {
-                if (index != -2) // -2 := no requested file open, everything ok.
+                if (index >= 0) // -2 := no requested file open, everything ok.
                 {
                     // if grid has vertical scroll bar
                     if (HasVerticalScrollBar())
