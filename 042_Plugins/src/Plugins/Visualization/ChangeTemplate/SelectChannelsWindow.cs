@@ -206,7 +206,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.ChangeTemplate
                 if (configSelection.IsConfigurationSelected != null && configSelection.IsConfigurationSelected.Value)
                 {
                     atLeaseOneSelected = true;
-                    break;
+                    continue;
                 }
 
                 foreach (var childSelection in configSelection.SelectedChildren)
