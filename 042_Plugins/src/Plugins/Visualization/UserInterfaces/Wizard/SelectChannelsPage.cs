@@ -125,7 +125,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
             if (deviceSel.IsConfigurationSelected.Value)
             {
               result = true;
-              break;
+              continue;
             }            
           }
           // the channels...
