@@ -266,9 +266,16 @@ namespace Jalvirio.Fdm.Plugin.Visualization.ChangeTemplate
 
             if ( _currentPage.GetType() == typeof ( WorkingPageWindow ))
             {
-               _currentPage = _wizardState.IsBunkeringConditionFulfilled 
-                              ? _pages[typeof (ChangeBunkeringProfilePage).FullName] 
-                              : _pages[typeof (SelectChannelsWindow).FullName];
+               if (_wizardState.VisualizationTemplate is IVisualizationTemplate)
+               {
+                  _currentPage = _wizardState.IsBunkeringConditionFulfilled 
+                                 ? _pages[typeof (ChangeBunkeringProfilePage).FullName] 
+                                 : _pages[typeof (SelectChannelsWindow).FullName];
+               }
+               else
+               {
+                  _currentPage = _pages[typeof(SelectLiveChannelsWindow).FullName];
+               }
                return _currentPage;
             }
          }
