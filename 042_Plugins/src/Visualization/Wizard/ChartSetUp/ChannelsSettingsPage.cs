@@ -99,7 +99,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard.ChartSetUp
                 _channelSetup.SaveSetUp();
             }
 
-            if (m_channelsCombobox.SelectedItem.DataValue != null)
+            if (m_channelsCombobox.SelectedItem != null && m_channelsCombobox.SelectedItem.DataValue != null)
             {
                 _currentChannelSetUpState = (IChannelSetUpState)m_channelsCombobox.SelectedItem.DataValue;
                 _channelSetup = new ChannelSetUpHost(_currentChannelSetUpState, _liveViewType);
