@@ -169,6 +169,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
 
     private void OpenConnectionToDevices()
     {
+      _liveDevicesNotOpenedYet.Clear();
       _liveDevicesNotOpenedYet.AddRange(_liveViewTemplate.SelectedLiveDevices);
       _visuWizardState.BeginSubscribeToLiveChannels();
     }
