@@ -109,6 +109,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
 
             ExportInProgress = true;
             _isFirstTimePeriod = true;
+            _overrideFileState = OverrideFileState.Unknown;
 
             var fileName = exportSaveFileDialog.FileName;
             var exportDataType = exportSaveFileDialog.ExportDataType;
