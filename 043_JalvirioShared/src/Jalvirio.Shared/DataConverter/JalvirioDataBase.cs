@@ -83,7 +83,7 @@ namespace Jalvirio.Shared.DataConverter
 
         public virtual bool IsValid
         {
-            get { return IsByteBuffer ? (ByteBuffer != null && ByteBuffer.Length == Size) : string.IsNullOrEmpty(StringValue); }
+            get { return IsByteBuffer ? (ByteBuffer != null && ByteBuffer.Length == Size) : !string.IsNullOrEmpty(StringValue); }
         }
 
         public string Format { get; private set; }
