@@ -51,6 +51,7 @@ namespace Jalvirio.Shared.DataConverter
         public override void Parse(byte[] value, bool isBigEndian)
         {
             base.Parse(value, isBigEndian);
+            buffer.Clear();
             if (!IsValid)
                 return;
 
@@ -83,7 +84,7 @@ namespace Jalvirio.Shared.DataConverter
 
         public override string DefaultFormat
         {
-            get { return "{0}|{1}|{2}|{3}"; }
+            get { return "{0}|"; }
         }
 
         protected override string ToDecString(string format)
@@ -117,11 +118,11 @@ namespace Jalvirio.Shared.DataConverter
             {
                 if (i < (buffer.Capacity - 1))
                 {
-                    strBuf.Append(string.Format(format, buffer[i].ToString("X02")));
+                    strBuf.Append(string.Format(format, BitConverter.ToInt32(BitConverter.GetBytes(buffer[i]), 0).ToString("X02")));
                 }
                 else
                 {
-                    strBuf.Append(buffer[i].ToString("X02"));
+                    strBuf.Append(BitConverter.ToInt32(BitConverter.GetBytes(buffer[i]), 0).ToString("X02"));
                 }
             }
 

@@ -45,6 +45,7 @@ namespace Jalvirio.Shared.DataConverter
         public override void Parse(byte[] value, bool isBigEndian)
         {
             base.Parse(value, isBigEndian);
+            buffer.Clear();
             if (!IsValid)
                 return;
 
