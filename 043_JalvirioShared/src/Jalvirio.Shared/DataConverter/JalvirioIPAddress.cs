@@ -70,7 +70,7 @@ namespace Jalvirio.Shared.DataConverter
 
         public override string DefaultFormat
         {
-            get { return "{0}.{1}.{2}.{3}"; }
+            get { return "{0}."; }
         }
 
         protected override string ToDecString(string format)
