@@ -49,8 +49,10 @@ namespace Jalvirio.Shared.DataConverter
             if (!IsValid)
                 return;
 
-            value = IsBigEndian ? JalvirioBitConverter.SwitchByteOrder(value) : value;
-            FloatValue = BitConverter.ToSingle(value, 0);
+            byte[] floatBytes = new byte[4];
+            Array.Copy(value, floatBytes, 4);
+            floatBytes = IsBigEndian ? JalvirioBitConverter.SwitchByteOrder(floatBytes) : floatBytes;
+            FloatValue = BitConverter.ToSingle(floatBytes, 0);
             ByteValue = value[4];
         }
 
@@ -74,8 +76,7 @@ namespace Jalvirio.Shared.DataConverter
         protected override string ToDecString(string format)
         {
             StringBuilder strBuf = new StringBuilder();
-            strBuf.Append(string.Format(format, FloatValue));
-            strBuf.Append(ByteValue);
+            strBuf.Append(string.Format(format, FloatValue, ByteValue));
 
             return strBuf.ToString();
         }
@@ -83,8 +84,7 @@ namespace Jalvirio.Shared.DataConverter
         protected override string ToHexString(string format)
         {
             StringBuilder strBuf = new StringBuilder();
-            strBuf.Append(string.Format(format, FloatValue.ToString("X02")));
-            strBuf.Append(ByteValue.ToString("X02"));
+            strBuf.Append(string.Format(format, BitConverter.ToInt32(BitConverter.GetBytes(FloatValue), 0).ToString("X02"), ByteValue.ToString("X02")));
 
             return strBuf.ToString();
         }
