@@ -49,8 +49,11 @@ namespace Jalvirio.Shared.DataConverter
             if (!IsValid)
                 return;
 
-            value = IsBigEndian ? JalvirioBitConverter.SwitchByteOrder(value) : value;
-            DoubleValue = BitConverter.ToDouble(value, 0);
+            byte[] doubleBytes = new byte[8];
+            Array.Copy(value, 0, doubleBytes, 0, 8);
+            if (IsBigEndian)
+                Array.Reverse(doubleBytes);
+            DoubleValue = BitConverter.ToDouble(doubleBytes, 0);
             ByteValue = value[8];
         }
 
@@ -74,7 +77,7 @@ namespace Jalvirio.Shared.DataConverter
         protected override string ToDecString(string format)
         {
             StringBuilder strBuf = new StringBuilder();
-            strBuf.Append(string.Format(format, DoubleValue));
+            strBuf.Append(string.Format(format, DoubleValue, string.Empty));
             strBuf.Append(ByteValue);
 
             return strBuf.ToString();
@@ -83,7 +86,7 @@ namespace Jalvirio.Shared.DataConverter
         protected override string ToHexString(string format)
         {
             StringBuilder strBuf = new StringBuilder();
-            strBuf.Append(string.Format(format, DoubleValue.ToString("X02")));
+            strBuf.Append(string.Format(format, BitConverter.DoubleToInt64Bits(DoubleValue).ToString("X02"), string.Empty));
             strBuf.Append(ByteValue.ToString("X02"));
 
             return strBuf.ToString();
