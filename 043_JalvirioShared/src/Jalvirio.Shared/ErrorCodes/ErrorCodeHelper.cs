@@ -52,7 +52,10 @@ namespace Jalvirio.Shared.ErrorCodes
 
         public string GetErrorText(long errorCode)
         {
-            return ResXManager == null ? null : ResXManager.GetString(EnumHelper.GetKeyByValue(EnumType, errorCode).ToString());
+            if (ResXManager == null)
+                return null;
+            var key = EnumHelper.GetKeyByValue(EnumType, errorCode);
+            return key == null ? null : ResXManager.GetString(key.ToString());
         }
 
         public string GetErrorTextWithKey(long errorCode)
@@ -64,7 +67,7 @@ namespace Jalvirio.Shared.ErrorCodes
         {
             if (string.IsNullOrEmpty(message) || ResXManager == null)
                 return null;
-            return message + UIKeyText + ResXManager.GetString(EnumHelper.GetKeyByValue(EnumType, errorCode).ToString());
+            return message + UIKeyText + GetErrorText(errorCode);
         }
     }
 }
