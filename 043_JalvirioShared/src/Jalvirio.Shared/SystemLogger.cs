@@ -324,7 +324,7 @@ namespace Jalvirio.Shared.Logging
             }
             // End if
             // Adding to the list
-            loggerList.Add(loggerId, Instance(logName, machine, source));
+            loggerList.Add(loggerId, new SystemLogger(logName, machine, source));
             // Returning the client object			
             return (SystemLogger)(loggerList[loggerId]);
         }
