@@ -19,10 +19,10 @@ namespace Jalvirio.Shared.File
                     return null;
                 }
 
-                DirectoryInfo parent = Directory.GetParent(path);
+                DirectoryInfo parent = new DirectoryInfo(path).Parent;
 
-                string result = parent != null && parent.Parent != null
-                    ? parent.Parent.FullName
+                string result = parent != null
+                    ? parent.FullName
                     : null;
 
                 for (var i = 1; i < level; i++)
@@ -34,8 +34,8 @@ namespace Jalvirio.Shared.File
 
                     parent = Directory.GetParent(result);
 
-                    result = parent != null && parent.Parent != null
-                        ? parent.Parent.FullName
+                    result = parent != null
+                        ? parent.FullName
                         : null;
 
                 }
