@@ -49,7 +49,7 @@ namespace Jalvirio.Shared.User
                             var name = right["PartComponent"].ToString();
                             name = name.Substring(name.IndexOf("=") + 1);
                             name = name.Substring(name.IndexOf("=") + 1).Replace("\"", "");
-                            if (name.IndexOf(userName, 0, StringComparison.OrdinalIgnoreCase) == 0)
+                            if (string.Equals(name, userName, StringComparison.OrdinalIgnoreCase))
                             {
                                 u.Add(@group["SID"].ToString(), @group["Name"].ToString());
                             }
@@ -120,7 +120,7 @@ namespace Jalvirio.Shared.User
                                 var name = right["PartComponent"].ToString();
                                 name = name.Substring(name.IndexOf("=") + 1);
                                 name = name.Substring(name.IndexOf("=") + 1).Replace("\"", "");
-                                if (name.IndexOf(userName, 0, StringComparison.OrdinalIgnoreCase) == 0)
+                                if (string.Equals(name, userName, StringComparison.OrdinalIgnoreCase))
                                 {
                                     u.Add(@group["SID"].ToString(), @group["Name"].ToString());
                                 }
