@@ -10,7 +10,7 @@ namespace Jalvirio.Shared.Wow
             {
                 return Wow.X64;
             }
-            if (8 == IntPtr.Size && !String.IsNullOrEmpty(Environment.GetEnvironmentVariable("PROCESSOR_ARCHITEW6432")))
+            if (4 == IntPtr.Size && !String.IsNullOrEmpty(Environment.GetEnvironmentVariable("PROCESSOR_ARCHITEW6432")))
             {
                 return Wow.X64_OF_X86;
             }
