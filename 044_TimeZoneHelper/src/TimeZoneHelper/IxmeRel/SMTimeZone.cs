@@ -93,7 +93,7 @@ namespace Jalvirio.TimeZoneManager.TimeZoneHelper.IxmeRel
 				start = tmpStart.SetDayOfWeekInMonth(tzi.DaylightDate.wDay, (DayOfWeek)tzi.DaylightDate.wDayOfWeek).SetTimeOfDay(tzi.DaylightDate.wHour, tzi.DaylightDate.wMinute, 0).AddMinutes(tzi.Bias);
 
 				SMDateTime tmpEnd = new SMDateTime(mtzs[0], year, tzi.StandardDate.wMonth, 1);
-				end = tmpEnd.SetDayOfWeekInMonth(tzi.StandardDate.wDay, (DayOfWeek)tzi.StandardDate.wDayOfWeek).SetTimeOfDay(tzi.StandardDate.wHour, tzi.StandardDate.wMinute, 0).AddMinutes(tzi.Bias);
+				end = tmpEnd.SetDayOfWeekInMonth(tzi.StandardDate.wDay, (DayOfWeek)tzi.StandardDate.wDayOfWeek).SetTimeOfDay(tzi.StandardDate.wHour, tzi.StandardDate.wMinute, 0).AddMinutes(tzi.Bias + tzi.DaylightBias);
 
 				delta = new SMTimeSpan(0, 0, -tzi.DaylightBias, 0);
 
