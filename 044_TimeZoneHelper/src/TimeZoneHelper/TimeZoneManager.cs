@@ -116,7 +116,9 @@ namespace Jalvirio.TimeZoneManager.TimeZoneHelper
 			IxmeRel.SMDateTime start, end;
 			if (timeZone.TimeZone.GetDaylightChanges(dt.Year, out start, out end, out delta))
 			{
-				return (start.CompareTo(smDateTime) > 0 && end.CompareTo(smDateTime) < 0);
+				return start.CompareTo(end) <= 0
+					? (start.CompareTo(smDateTime) > 0 || end.CompareTo(smDateTime) < 0)
+					: (start.CompareTo(smDateTime) > 0 && end.CompareTo(smDateTime) < 0);
 			}
             
 			return false;
