@@ -260,7 +260,6 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
       }
     }
 
-    [System.Runtime.CompilerServices.MethodImpl( System.Runtime.CompilerServices.MethodImplOptions.Synchronized )]
     public override bool Execute()
     {
       int count = 0;
