@@ -180,7 +180,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
       {
         return periods;
       }
-      while ( intervalFrom.Add( nextFireDelta ).CompareTo( fireTime ) < 0 )
+      while ( nextFireDelta > TimeSpan.Zero && intervalFrom.Add( nextFireDelta ).CompareTo( fireTime ) < 0 )
       {
         intervalFrom = intervalFrom.Add( nextFireDelta );
         periods.Add( new Period( intervalFrom.Subtract( timeSlot ), intervalFrom ) );
