@@ -15,6 +15,8 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule
   {
     #region C'tor
 
+    private DateTime? nextFireTimeUtc;
+
     public FdmAutomaticCustomTrigger()
     {
       
@@ -26,7 +28,8 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule
 
     public override DateTime? ComputeFirstFireTimeUtc(ICalendar cal)
     {
-      return DateTime.UtcNow;
+      nextFireTimeUtc = DateTime.UtcNow;
+      return nextFireTimeUtc;
     }//ComputeFirstFireTimeUtc
 
     #endregion
@@ -50,7 +53,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule
 
     public override DateTime? GetNextFireTimeUtc()
     {
-      return DateTime.UtcNow;
+      return nextFireTimeUtc;
     }//GetNextFireTimeUtc
 
     public override DateTime? GetPreviousFireTimeUtc()
@@ -65,6 +68,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule
 
     public override void Triggered(ICalendar cal)
     {
+      nextFireTimeUtc = null;
     }//Triggered
 
     public override void UpdateAfterMisfire(ICalendar cal)
