@@ -119,8 +119,9 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
         {
             try
             {
-                IsExportErrorOccurred = e.ResultState != Jalvirio.Fdm.Common.Interfaces.Wizard.ActivityResultState.Success;
-                if (IsExportErrorOccurred)
+                bool isPeriodFailed = e.ResultState != Jalvirio.Fdm.Common.Interfaces.Wizard.ActivityResultState.Success;
+                IsExportErrorOccurred |= isPeriodFailed;
+                if (isPeriodFailed)
                 {
                     switch (e.ResultInfo)
                     {
