@@ -120,6 +120,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Database
                     this.lastDbSettingsUpdate = DateTime.Now;
                     if (!this.monitorThread.IsAlive)
                     {
+                        this.abortMonitorThread = false;
                         this.monitorThread.Start();
                     }
 
@@ -221,7 +222,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Database
         public bool HasDatabaseChanged(string connectionString)
         {
             string current = this.GetDatabaseConnectionString();
-            return current.Equals(connectionString);
+            return !current.Equals(connectionString);
         }
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
@@ -612,7 +613,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Database
                         {
                             batches.Add(batch);
                         }
-                        else if (fromTs.CompareTo(from) >= 0 && toTs.CompareTo(to) <= 0)
+                        else if (fromTs.CompareTo(from) >= 0 && fromTs.CompareTo(to) <= 0)
                         {
                             batches.Add(batch);
                         }
