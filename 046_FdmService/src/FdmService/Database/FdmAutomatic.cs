@@ -88,7 +88,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Database
             return
                 String.Format(
                     "{0}, UserName: {1}, Password: {2}",
-                    base.ToString(), UserName, Password);
+                    base.ToString(), UserName, Password != null ? "***" : null);
         }
 
         #endregion
