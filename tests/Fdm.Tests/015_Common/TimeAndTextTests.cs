@@ -1,8 +1,10 @@
 using System;
 using Jalvirio.Fdm.Common.BusinessEntities;
 using Jalvirio.Fdm.Common.BusinessEntities.DataConversion;
+using Jalvirio.Fdm.Common.BusinessEntities.Helper;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Xunit;
+using SharedUserInterfaceResources = Jalvirio.Fdm.Common.Resources.SharedUserInterface.Resources;
 
 namespace Fdm.Tests.BusinessEntities
 {
@@ -26,6 +28,22 @@ namespace Fdm.Tests.BusinessEntities
       Assert.False(TextFilter.MatchText("boi*r?", "Boiler12"));
       Assert.True(TextFilter.MatchText("a.b", "A.B"));
       Assert.False(TextFilter.MatchText("a.b", "axb"));
+    }
+
+    [Fact]
+    public void ProbenehmerStateNamesTheSimulationAndOffsetBits()
+    {
+      Assert.Contains(SharedUserInterfaceResources.Str_StateSimulated, TranslationHelper.GetProbenehmerState((StateType)16));
+      Assert.Contains(SharedUserInterfaceResources.Str_StateOffsetDefined, TranslationHelper.GetProbenehmerState((StateType)32));
+    }
+
+    [Fact]
+    public void UniqueNameCountsOnFromTheHighestNumberedSibling()
+    {
+      var parent = new PlantNode();
+      parent.AddChild(new PlantNode { Name = "Boiler" });
+      parent.AddChild(new PlantNode { Name = "Boiler (1)" });
+      Assert.Equal("Boiler (2)", PlantNode.CreateUniqueName("Boiler (1)", parent, null));
     }
   }
 }
