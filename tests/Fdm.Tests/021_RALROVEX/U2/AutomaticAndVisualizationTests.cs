@@ -50,6 +50,22 @@ namespace Fdm.Tests.SharedUserInterfaces
       }
     }
 
+    // The wizard pages set the access after loading the job; a job changed by another client is loaded again later.
+    [Fact]
+    public void TriggerEditorLetsOnlyAnAllowedUserEditTheStartOfAnActiveJob()
+    {
+      foreach (var allowed in new[] { true, false })
+      using (var control = new AutomaticTriggerControl())
+      {
+        control.UpdateUISettings(new AutomaticTriggerSettings { IsActiv = true, EventKey = AutomaticTriggerTimeEvents.Daily });
+        control.SetModifyAccess(allowed);
+        Assert.Equal(allowed, control.Controls.Find("startTimeEditor", true)[0].Enabled);
+
+        control.UpdateUISettings(new AutomaticTriggerSettings { IsActiv = true, EventKey = AutomaticTriggerTimeEvents.Weekly });
+        Assert.Equal(allowed, control.Controls.Find("startDayEditor", true)[0].Enabled);
+      }
+    }
+
     [Fact]
     public void ServiceStateControllerReportsUnknownWhileTheDatabaseIsUnavailable()
     {
