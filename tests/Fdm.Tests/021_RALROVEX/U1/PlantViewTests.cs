@@ -18,7 +18,8 @@ namespace Fdm.Tests.SharedUserInterfaces
   {
     private static readonly DateTime Start = new DateTime(2024, 3, 1);
 
-    // Enterprise > Site "North" > Device "Boiler" (10, Memograph M, two configurations) and Device "Pump" (11, Ecograph T, offline, one configuration).
+    // Enterprise > Site "North" > Device "Boiler" (10, Memograph M, two configurations), Device "Pump" (11, Ecograph T, offline, one configuration)
+    // and Device "Tank" (12, Ecograph T, offline, not read yet: no configuration).
     private static DataTable RawPlantView()
     {
       var table = new DataTable();
@@ -33,6 +34,7 @@ namespace Fdm.Tests.SharedUserInterfaces
       table.Rows.Add(5, "Setup 2", (byte)PlantNodeType.Configuration, 3, 21, Start, Start.AddDays(1), Start, Start.AddDays(1));
       table.Rows.Add(6, "Pump", (byte)PlantNodeType.Device, 2, 11, DBNull.Value, DBNull.Value, DBNull.Value, DBNull.Value);
       table.Rows.Add(7, "Setup A", (byte)PlantNodeType.Configuration, 6, 22, Start, Start.AddDays(1), Start, Start.AddDays(1));
+      table.Rows.Add(8, "Tank", (byte)PlantNodeType.Device, 2, 12, DBNull.Value, DBNull.Value, DBNull.Value, DBNull.Value);
       return table;
     }
 
