@@ -173,5 +173,28 @@ namespace Fdm.Tests.SharedUserInterfaces
         Assert.False(control.IsValid);
       }
     }
+
+    // A new job is scheduled by the length of the exported period: a quarter quarterly, a year yearly.
+    [Fact]
+    public void NewPdfJobIsScheduledByTheLengthOfTheExportedPeriod()
+    {
+      var template = new VisualizationTemplate(AnalysisType.RawData) { Id = 5 };
+      var database = new InterfaceFake<IDatabaseService>()
+        .Returns("get_IsDatabaseLayerAvailable", true)
+        .Returns("get_AutomaticDatabaseLayer", new InterfaceFake<IAutomaticDatabaseLayer>().Object)
+        .Returns("get_StructuralDatabaseLayer", new InterfaceFake<IStructuralDatabaseLayer>().Object).Object;
+      var start = new DateTime(2024, 7, 1);
+      var expected = new Dictionary<DateTime, AutomaticTriggerTimeEvents> { { start.AddMonths(3), AutomaticTriggerTimeEvents.Quarterly }, { start.AddYears(1), AutomaticTriggerTimeEvents.Yearly } };
+
+      foreach (var stop in expected.Keys)
+      {
+        using (var control = new AutomaticPdfExportJobControl())
+        {
+          control.Initialize(database, template, null, new List<IPeriod> { new Period(start, stop) }, "report", Path.GetTempPath(),
+            FileFormatType.None, MaxFileSizeTypes.Unlimited, FileExportMode.Override, false, true, false);
+          Assert.Equal(expected[stop], control.Job.Trigger.EventPeriod);
+        }
+      }
+    }
   }
 }
