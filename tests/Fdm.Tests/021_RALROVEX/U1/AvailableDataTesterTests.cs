@@ -27,6 +27,9 @@ namespace Fdm.Tests.SharedUserInterfaces
       var measurements = new InterfaceFake<IMeasurementDatabaseLayer>()
         .On("GetAvailableMeasurementsRange", args => ReferenceEquals(args[0], flow)
           ? new MeasurementRangeInfo(new Period(first.AddDays(1), first.AddDays(3)), true)
+          : new MeasurementRangeInfo(new Period(first.AddDays(2), first.AddDays(5)), true))
+        .On("GetAvailableReportsRange", args => ReferenceEquals(args[1], flow)
+          ? new MeasurementRangeInfo(new Period(first.AddDays(1), first.AddDays(3)), true)
           : new MeasurementRangeInfo(new Period(first.AddDays(2), first.AddDays(5)), true));
       var structure = new InterfaceFake<IStructuralDatabaseLayer>()
         .On("GetConfigurationRange", args => new Period(first, first.AddDays(2)));
@@ -48,6 +51,11 @@ namespace Fdm.Tests.SharedUserInterfaces
       configurations.Add(new ConfigurationSelection("Setup 2", "Boiler", whole, device, AnalysisType.TrendAnalysis, database) { IsConfigurationSelected = true });
       longest = new AvailableDataTester(database, configurations, AnalysisType.Measurement).LongestMeasurementPeriod;
       Assert.Equal(first, longest.StartTime);
+      Assert.Equal(first.AddDays(5), longest.StopTime);
+
+      // The report range spans every selected channel's reports, not only the first channel's.
+      longest = new AvailableDataTester(database, configurations, AnalysisType.Measurement).LongestReportPeriod;
+      Assert.Equal(first.AddDays(1), longest.StartTime);
       Assert.Equal(first.AddDays(5), longest.StopTime);
     }
   }
