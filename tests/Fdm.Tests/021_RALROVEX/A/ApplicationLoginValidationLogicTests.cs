@@ -62,5 +62,29 @@ namespace Fdm.Tests.SharedUserInterfaces
       Assert.Contains(events, e => e.EventId == (short)AuditTrailEventType.LoginFailed && e.Text.Contains("anna"));
       Assert.Contains(events, e => e.EventId == (short)AuditTrailEventType.LoginSucceed && e.UserId == "anna");
     }
+
+    // "Log in as administrator" (045 ShowAdministratorLoginCommand): a wrong password is one failed login in the audit trail
+    [Fact]
+    public void TheAdministratorLoginAuditsOneFailedLoginForAWrongPassword()
+    {
+      _setting.ConnectionString = new NpgsqlConnectionStringBuilder(_setting.ConnectionString) { Database = _name, Pooling = false }.ConnectionString;
+      var adapter = new PostgreDatabaseAdapter(_setting);
+      adapter.UpdateDatabaseSchema(false);
+      var database = new InterfaceFake<IDatabaseService>()
+        .Returns("get_IsDatabaseLayerAvailable", true)
+        .Returns("get_StructuralDatabaseLayer", adapter.StructuralDatabaseLayer).Object;
+      var accessControl = new AccessControlService(database);
+      accessControl.UserAdministrationSettings = new UserAdminSettings { Enabled = true, MaxRetries = MaxRetriesType.Three, Expiration = PasswordExpirationType.Infinite };
+      Assert.True(accessControl.CreateUser(new User { UserId = "boss", RealName = "Boss", Password = "Secret1", AccessRole = UserRoleType.Administrator, Enabled = true }));
+      var auditTrail = new Jalvirio.Fdm.Common.AuditTrailService.AuditTrailService(database, accessControl);
+
+      var timer = new Timer { Interval = 300 };
+      timer.Tick += (s, e) => Application.OpenForms.Cast<Form>().ToList().ForEach(f => f.Close());
+      timer.Start();
+      Assert.Equal(LoginValidationLogicResult.NotAllowedClearPassword, new ConfirmByAdministratorLoginValidationLogic(accessControl, auditTrail).Login(null, new LoginData("boss", "wrong")));
+      timer.Stop();
+
+      Assert.Single(auditTrail.GetFilteredAuditTrailEvents(null).AuditTrailEvents, e => e.EventId == (short)AuditTrailEventType.LoginFailed);
+    }
   }
 }
