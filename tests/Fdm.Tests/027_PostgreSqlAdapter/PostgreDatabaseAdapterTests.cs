@@ -310,5 +310,17 @@ namespace Fdm.Tests.PostgreSqlAdapter
             Assert.Single(read.Result.Configurations);
             Assert.Equal("T1", read.Result.Configurations[0].Channels[0].Tag);
         }
+
+        [Fact]
+        public void StructuralLayer_CreatesATemplateFolder_AndFindsItByName()
+        {
+            var adapter = new PostgreDatabaseAdapter(_setting);
+            adapter.UpdateDatabaseSchema(false);
+
+            var folder = adapter.StructuralDatabaseLayer.CreateTemplateFolderNode(new Jalvirio.Fdm.Common.BusinessEntities.Templates.TemplateNode(), "Plant A");
+            var found = adapter.StructuralDatabaseLayer.GetNodeByNameAndType("Plant A", TemplateNodeType.FolderNode);
+
+            Assert.Equal(folder.DatabaseId, found.DatabaseId);
+        }
     }
 }
