@@ -249,6 +249,47 @@ namespace Fdm.Tests.LiveDataServers
             }
         }
 
+        [Fact]
+        public void UnsubscribingOneChannelKeepsTheOtherChannelOfTheDeviceUpdatingForEveryListener()
+        {
+            using (var recorder = new Recorder())
+            {
+                var server = StartServer(out int port);
+                ILiveDataClient client = new LiveDataClient();
+                var connections = new BlockingCollection<LiveConnectionData>();
+                var values = new BlockingCollection<ILiveChannelData>();
+                var secondListener = new BlockingCollection<ILiveChannelData>();
+                client.OnLiveServerConnectionChangedEvent += (s, e) => connections.Add(e.Data);
+                client.OnLiveDeviceDataUpdateEvent += (s, e) => { foreach (var v in e.Data.Next) values.Add(v); };
+                client.OnLiveDeviceDataUpdateEvent += (s, e) => { foreach (var v in e.Data.Next) secondListener.Add(v); };
+                try
+                {
+                    client.BeginConnect("127.0.0.1", (ushort)port);
+                    Assert.True(Next(connections).IsConnected);
+                    var device = Device(recorder);
+                    var both = new LiveChannelList(new LiveChannel(0, true, device));
+                    both.Add(new LiveChannel(1, true, device));
+                    client.BeginSubscribe(both);
+                    while (Next(values).ChannelNumber != 0)
+                    {
+                    }
+
+                    client.BeginUnSubscribe(new LiveChannelList(new LiveChannel(1, true, device)));
+                    Thread.Sleep(3000);
+                    while (values.TryTake(out _))
+                    {
+                    }
+                    Assert.Equal(0, Next(values, 5000).ChannelNumber);
+                    Assert.Equal(0, Next(secondListener, 5000).ChannelNumber);
+                }
+                finally
+                {
+                    client.Dispose();
+                    server.Close();
+                }
+            }
+        }
+
         // A client that is gone with a reset (its process ended): the server's receive handles it (under Mono the
         // client's address can't be read any more) and the server goes on serving another client.
         [Fact]
