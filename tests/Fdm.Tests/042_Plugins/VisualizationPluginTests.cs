@@ -105,6 +105,20 @@ namespace Fdm.Tests.VisualizationTests
       live.Dispose();
     }
 
+    // The live view reaches a device over Ethernet at the port saved with it.
+    [Fact]
+    public void TheLiveViewReachesAnEthernetDeviceAtItsSavedPort()
+    {
+      var device = new Jalvirio.Fdm.Common.BusinessEntities.Device
+      {
+        DeviceType = DeviceType.MemographM,
+        CommunicationSetting = new Jalvirio.Fdm.Common.BusinessEntities.OnlineCommunicationSetting(1, 8005, "127.0.0.1",
+          Jalvirio.Fdm.Common.Interfaces.DeviceAccessService.DeviceCommunicationType.MemographM, 0)
+      };
+      var tcp = (Jalvirio.Fdm.LiveDataInterfaces.LiveTcpComSettings)VisuHelpClass.CreateLiveDevice(device, null).Communication;
+      Assert.Equal(8005, tcp.Port);
+    }
+
     internal static IEnumerable<Control> AllControls(Control control)
     {
       return new[] { control }.Concat(control.Controls.OfType<Control>().SelectMany(AllControls));
