@@ -50,6 +50,22 @@ namespace Fdm.Tests.SharedUserInterfaces
       }
     }
 
+    // The wizard pages set the access after loading the job; a job changed by another client is loaded again later.
+    [Fact]
+    public void TriggerEditorLetsOnlyAnAllowedUserEditTheStartOfAnActiveJob()
+    {
+      foreach (var allowed in new[] { true, false })
+      using (var control = new AutomaticTriggerControl())
+      {
+        control.UpdateUISettings(new AutomaticTriggerSettings { IsActiv = true, EventKey = AutomaticTriggerTimeEvents.Daily });
+        control.SetModifyAccess(allowed);
+        Assert.Equal(allowed, control.Controls.Find("startTimeEditor", true)[0].Enabled);
+
+        control.UpdateUISettings(new AutomaticTriggerSettings { IsActiv = true, EventKey = AutomaticTriggerTimeEvents.Weekly });
+        Assert.Equal(allowed, control.Controls.Find("startDayEditor", true)[0].Enabled);
+      }
+    }
+
     [Fact]
     public void ServiceStateControllerReportsUnknownWhileTheDatabaseIsUnavailable()
     {
@@ -155,6 +171,29 @@ namespace Fdm.Tests.SharedUserInterfaces
         job.AreValuesExported = false;
         control.Initialize(database, template, null, job);
         Assert.False(control.IsValid);
+      }
+    }
+
+    // A new job is scheduled by the length of the exported period: a quarter quarterly, a year yearly.
+    [Fact]
+    public void NewPdfJobIsScheduledByTheLengthOfTheExportedPeriod()
+    {
+      var template = new VisualizationTemplate(AnalysisType.RawData) { Id = 5 };
+      var database = new InterfaceFake<IDatabaseService>()
+        .Returns("get_IsDatabaseLayerAvailable", true)
+        .Returns("get_AutomaticDatabaseLayer", new InterfaceFake<IAutomaticDatabaseLayer>().Object)
+        .Returns("get_StructuralDatabaseLayer", new InterfaceFake<IStructuralDatabaseLayer>().Object).Object;
+      var start = new DateTime(2024, 7, 1);
+      var expected = new Dictionary<DateTime, AutomaticTriggerTimeEvents> { { start.AddMonths(3), AutomaticTriggerTimeEvents.Quarterly }, { start.AddYears(1), AutomaticTriggerTimeEvents.Yearly } };
+
+      foreach (var stop in expected.Keys)
+      {
+        using (var control = new AutomaticPdfExportJobControl())
+        {
+          control.Initialize(database, template, null, new List<IPeriod> { new Period(start, stop) }, "report", Path.GetTempPath(),
+            FileFormatType.None, MaxFileSizeTypes.Unlimited, FileExportMode.Override, false, true, false);
+          Assert.Equal(expected[stop], control.Job.Trigger.EventPeriod);
+        }
       }
     }
   }
