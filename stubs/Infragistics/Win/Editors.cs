@@ -340,6 +340,7 @@ namespace Infragistics.Win.UltraWinEditors
             set
             {
                 object converted = value == null || value is DBNull ? null : Convert.ChangeType(value, ValueType, CultureInfo.CurrentCulture);
+                bool changed = !Equals(converted, Value);
                 m_setting = true;
                 try
                 {
@@ -351,7 +352,8 @@ namespace Infragistics.Win.UltraWinEditors
                 }
                 if (converted != null)
                     m_lastValidValue = converted;
-                ValueChanged?.Invoke(this, EventArgs.Empty);
+                if (changed)
+                    ValueChanged?.Invoke(this, EventArgs.Empty);
             }
         }
 

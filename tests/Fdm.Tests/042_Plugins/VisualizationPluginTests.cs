@@ -4,9 +4,11 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Infragistics.Win.UltraWinDock;
+using Infragistics.Win.UltraWinEditors;
 using Infragistics.Win.UltraWinStatusBar;
 using Infragistics.Win.UltraWinTabbedMdi;
 using Infragistics.Win.UltraWinToolbars;
+using Jalvirio.Fdm.Common.BusinessEntities.Templates;
 using Jalvirio.Fdm.Common.Interfaces;
 using Jalvirio.Fdm.Common.Interfaces.AccessControlService;
 using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
@@ -18,6 +20,7 @@ using Jalvirio.Fdm.Common.SharedUserInterfaces;
 using Jalvirio.Fdm.Common.SharedUserInterfaces.Wizard;
 using Jalvirio.Fdm.Plugin.Visualization;
 using Jalvirio.Fdm.Plugin.Visualization.Wizard;
+using Jalvirio.Fdm.Plugin.Visualization.Wizard.ChartSetUp;
 using Xunit;
 
 namespace Fdm.Tests.VisualizationTests
@@ -117,6 +120,24 @@ namespace Fdm.Tests.VisualizationTests
       };
       var tcp = (Jalvirio.Fdm.LiveDataInterfaces.LiveTcpComSettings)VisuHelpClass.CreateLiveDevice(device, null).Communication;
       Assert.Equal(8005, tcp.Port);
+    }
+
+    // Chart config, main settings: the page loads the chart's display area, the analog and digital shares follow each
+    // other, and saving keeps the analog share.
+    [Fact]
+    public void TheChartMainSettingsLoadAndSaveTheDisplayArea()
+    {
+      var chart = new ChartSetUpState { DisplayArea = 70 };
+      using (var page = new ChartMainSettingsPage(chart))
+      {
+        page.LoadSetUp();
+        var editors = AllControls(page).OfType<UltraNumericEditor>().ToDictionary(editor => editor.Name);
+        Assert.Equal(30, editors["m_Digital"].Value);
+        editors["m_Analogue"].Value = 40;
+        Assert.Equal(60, editors["m_Digital"].Value);
+        page.SaveSetUp();
+        Assert.Equal(40, chart.DisplayArea);
+      }
     }
 
     internal static IEnumerable<Control> AllControls(Control control)
