@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.IO;
-using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using AutoRanging;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Blocks;
@@ -392,38 +391,6 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
                 {
                     throw new DatabaseException(MSResources.Txt_DatabaseError, exception);
                 }
-            }
-        }
-
-        private sealed class CalibrationDataBinder : SerializationBinder
-        {
-            public override Type BindToType(string assemblyName, string typeName)
-            {
-                Type type = Type.GetType(typeName + ", " + assemblyName, false);
-                if (type == null || !IsAllowed(type))
-                {
-                    throw new SerializationException(typeName);
-                }
-                return type;
-            }
-
-            private static bool IsAllowed(Type type)
-            {
-                if (type.IsArray) return IsAllowed(type.GetElementType());
-                if (type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal) || type == typeof(DateTime) || type == typeof(TimeSpan) || type == typeof(Guid)) return true;
-                if (!type.IsGenericType) return IsJalvirio(type);
-                Type definition = type.GetGenericTypeDefinition();
-                if (!IsJalvirio(definition) && definition != typeof(Nullable<>) && definition.Namespace != "System.Collections.Generic") return false;
-                foreach (Type argument in type.GetGenericArguments())
-                {
-                    if (!IsAllowed(argument)) return false;
-                }
-                return true;
-            }
-
-            private static bool IsJalvirio(Type type)
-            {
-                return type.Namespace != null && type.Namespace.StartsWith("Jalvirio.", StringComparison.Ordinal);
             }
         }
     }
