@@ -682,22 +682,14 @@ namespace Jalvirio.Fdm.LiveDataClients
                 return;
             }
 
-            LiveDataEventArgs args = new LiveDataEventArgs(channelData, sender);
-            foreach (EventHandler<LiveDataEventArgs> handler in OnLiveDeviceDataUpdateEvent.GetInvocationList())
-            {
-                handler.BeginInvoke(this, args, DeviceDataUpdateCallbackMethod, handler);
-            }
+            BeginInvokeEach(OnLiveDeviceDataUpdateEvent, new LiveDataEventArgs(channelData, sender), DeviceDataUpdateCallbackMethod);
         }
 
         private void FireOnLiveServerConnectionChangedEvent(LiveConnectionData data, string sender)
         {
             if (OnLiveServerConnectionChangedEvent != null)
             {
-                LiveConnectEventArgs args = new LiveConnectEventArgs(data, sender);
-                foreach (EventHandler<LiveConnectEventArgs> handler in OnLiveServerConnectionChangedEvent.GetInvocationList())
-                {
-                    handler.BeginInvoke(this, args, ServerConnectionChangedCallbackMethod, handler);
-                }
+                BeginInvokeEach(OnLiveServerConnectionChangedEvent, new LiveConnectEventArgs(data, sender), ServerConnectionChangedCallbackMethod);
             }
         }
 
@@ -705,11 +697,18 @@ namespace Jalvirio.Fdm.LiveDataClients
         {
             if (OnLiveDeviceConnectionChangedEvent != null)
             {
-                LiveDeviceConnectionEventArgs args = new LiveDeviceConnectionEventArgs(data, sender);
-                foreach (EventHandler<LiveDeviceConnectionEventArgs> handler in OnLiveDeviceConnectionChangedEvent.GetInvocationList())
-                {
-                    handler.BeginInvoke(this, args, DeviceConnectionChangedCallbackMethod, handler);
-                }
+                BeginInvokeEach(OnLiveDeviceConnectionChangedEvent, new LiveDeviceConnectionEventArgs(data, sender), DeviceConnectionChangedCallbackMethod);
+            }
+        }
+
+        /// <summary>
+        /// Starts each listener of an event on its own, so that the callback can end it (BeginInvoke takes a single target only).
+        /// </summary>
+        private void BeginInvokeEach<TArgs>(EventHandler<TArgs> handlers, TArgs args, AsyncCallback callback)
+        {
+            foreach (EventHandler<TArgs> handler in handlers.GetInvocationList())
+            {
+                handler.BeginInvoke(this, args, callback, handler);
             }
         }
 
