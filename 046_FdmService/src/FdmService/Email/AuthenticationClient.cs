@@ -271,7 +271,10 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Email
     private List<SmtpFailedRecipientException> SendTo(SmtpAccess smtpAccess, MailMessage mailMessage)
     {
       var failedRecipientExceptions = new List<SmtpFailedRecipientException>();
-      foreach (MailAddress mailAddress in mailMessage.To)
+      var recipients = new List<MailAddress>(mailMessage.To);
+      recipients.AddRange(mailMessage.CC);
+      recipients.AddRange(mailMessage.Bcc);
+      foreach (MailAddress mailAddress in recipients)
       {
         string command = SmtpCommands.Recipient + "<" + mailAddress.Address + ">" + SmtpCommands.CRLF;
         smtpAccess.WriteLine(command, null);
@@ -286,7 +289,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Email
       if (failedRecipientExceptions.Count > 0)
       {
         Exception ex = failedRecipientExceptions.Count == 1 ? failedRecipientExceptions[0] : new SmtpFailedRecipientsException("Cannot deliver emails to all recipients.", failedRecipientExceptions.ToArray());
-        if (failedRecipientExceptions.Count == mailMessage.To.Count)
+        if (failedRecipientExceptions.Count == recipients.Count)
         {
           throw ex;
         }
@@ -319,7 +322,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Email
 
     private void SendMessageBody(SmtpAccess smtpAccess, MailMessage mailMessage)
     {
-      string command = SmtpCommands.Data + SmtpCommands.CRLF;
+      string command = SmtpCommands.Data;
       smtpAccess.WriteLine(command, null);
       LineInfo response = smtpAccess.ReadLine();
       if (response.StatusCode != SmtpStatusCode.StartMailInput)
