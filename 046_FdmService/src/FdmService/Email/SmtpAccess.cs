@@ -130,6 +130,10 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Email
             {
               memoryStream.Write(read, 0, byteCount);
             }
+            else
+            {
+              break;
+            }
           } while (this.IsMoreDataAvailable(memoryStream.ToArray()));
           response = Encoding.ASCII.GetString(memoryStream.ToArray());
         }
