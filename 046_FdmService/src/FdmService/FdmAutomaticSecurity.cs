@@ -65,7 +65,15 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Shared
         private static string Decrypt(string cypherString, bool useHasing)
         {
             byte[] keyArray;
-            byte[] toEncryptArray = Convert.FromBase64String(cypherString);
+            byte[] toEncryptArray;
+            try
+            {
+                toEncryptArray = Convert.FromBase64String(cypherString);
+            }
+            catch (Exception)
+            {
+                return string.Empty;
+            }
 
             if (useHasing)
             {
