@@ -67,7 +67,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService
     private FdmDatabaseAdapter dbAdapter;
     private Thread updateThread;
     private FdmDbAutomaticHostState automaticState;
-    private List<FdmDbAutomaticJobBase> automaticJobs = new List<FdmDbAutomaticJobBase>();
+    private List<FdmDbAutomaticJobBase> automaticJobs;
     private bool abortUpdateThread;
     private bool isDisposed;
 
@@ -156,7 +156,8 @@ namespace Jalvirio.Fdm.Automatic.WindowsService
 
         lock (this)
         {
-          webExportActiv = automaticState != null ? automaticState.IsWebExportActiv : GetAutomaticHostState().IsWebExportActiv;
+          var state = automaticState ?? GetAutomaticHostState();
+          webExportActiv = state != null && state.IsWebExportActiv;
         }
         return webExportActiv;
       }
@@ -173,7 +174,8 @@ namespace Jalvirio.Fdm.Automatic.WindowsService
 
         lock (this)
         {
-          zertificationExportActiv = automaticState != null ? automaticState.IsCertificationExportActiv : GetAutomaticHostState().IsCertificationExportActiv;
+          var state = automaticState ?? GetAutomaticHostState();
+          zertificationExportActiv = state != null && state.IsCertificationExportActiv;
         }
         return zertificationExportActiv;
       }
@@ -190,7 +192,8 @@ namespace Jalvirio.Fdm.Automatic.WindowsService
 
         lock (this)
         {
-          serviceActiv = automaticState != null ? automaticState.IsServiceActiv : GetAutomaticHostState().IsServiceActiv;
+          var state = automaticState ?? GetAutomaticHostState();
+          serviceActiv = state != null && state.IsServiceActiv;
         }
         return serviceActiv;
       }
@@ -207,7 +210,8 @@ namespace Jalvirio.Fdm.Automatic.WindowsService
 
         lock (this)
         {
-          printTemplateActiv = automaticState != null ? automaticState.IsPrintTemplateActiv : GetAutomaticHostState().IsPrintTemplateActiv;
+          var state = automaticState ?? GetAutomaticHostState();
+          printTemplateActiv = state != null && state.IsPrintTemplateActiv;
         }
         return printTemplateActiv;
       }
@@ -224,7 +228,8 @@ namespace Jalvirio.Fdm.Automatic.WindowsService
 
         lock (this)
         {
-          pdfExportActiv = automaticState != null ? automaticState.IsPdfExportActiv : GetAutomaticHostState().IsPdfExportActiv;
+          var state = automaticState ?? GetAutomaticHostState();
+          pdfExportActiv = state != null && state.IsPdfExportActiv;
         }
         return pdfExportActiv;
       }
@@ -241,7 +246,8 @@ namespace Jalvirio.Fdm.Automatic.WindowsService
 
         lock (this)
         {
-          binaryExportActiv = automaticState != null ? automaticState.IsBinaryExportActiv : GetAutomaticHostState().IsBinaryExportActiv;
+          var state = automaticState ?? GetAutomaticHostState();
+          binaryExportActiv = state != null && state.IsBinaryExportActiv;
         }
         return binaryExportActiv;
       }
@@ -258,7 +264,8 @@ namespace Jalvirio.Fdm.Automatic.WindowsService
 
         lock (this)
         {
-          excelExportActiv = automaticState != null ? automaticState.IsExcelExportActiv : GetAutomaticHostState().IsExcelExportActiv;
+          var state = automaticState ?? GetAutomaticHostState();
+          excelExportActiv = state != null && state.IsExcelExportActiv;
         }
         return excelExportActiv;
       }
@@ -275,7 +282,8 @@ namespace Jalvirio.Fdm.Automatic.WindowsService
 
         lock (this)
         {
-          readValuesActiv = automaticState != null ? automaticState.IsReadValuesActiv : GetAutomaticHostState().IsReadValuesActiv;
+          var state = automaticState ?? GetAutomaticHostState();
+          readValuesActiv = state != null && state.IsReadValuesActiv;
         }
         return readValuesActiv;
       }
@@ -292,7 +300,8 @@ namespace Jalvirio.Fdm.Automatic.WindowsService
 
         lock (this)
         {
-          timeSynchronizeActiv = automaticState != null ? automaticState.IsTimeSynchronizeActiv : GetAutomaticHostState().IsTimeSynchronizeActiv;
+          var state = automaticState ?? GetAutomaticHostState();
+          timeSynchronizeActiv = state != null && state.IsTimeSynchronizeActiv;
         }
         return timeSynchronizeActiv;
       }
@@ -309,7 +318,8 @@ namespace Jalvirio.Fdm.Automatic.WindowsService
 
         lock (this)
         {
-          deleteValuesActiv = automaticState != null ? automaticState.IsDeleteValuesActiv : GetAutomaticHostState().IsDeleteValuesActiv;
+          var state = automaticState ?? GetAutomaticHostState();
+          deleteValuesActiv = state != null && state.IsDeleteValuesActiv;
         }
         return deleteValuesActiv;
       }
@@ -700,7 +710,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService
       for (int i = 0; i < dbAutoJobs.Count; i++)
       {
         int idx = i;
-        FdmDbAutomaticJobBase job = cachedJobs.Find(match => match.GetType() == dbAutoJobs[idx].GetType() && match.Id == dbAutoJobs[idx].Id);
+        FdmDbAutomaticJobBase job = cachedJobs != null ? cachedJobs.Find(match => match.GetType() == dbAutoJobs[idx].GetType() && match.Id == dbAutoJobs[idx].Id) : null;
         if (job == null && dbAutoJobs[idx].Activ)
         {
           addedJobs.Add(dbAutoJobs[idx]);
@@ -764,9 +774,13 @@ namespace Jalvirio.Fdm.Automatic.WindowsService
 
     private void FireJobCacheChanged(List<FdmDbAutomaticJobBase> deletedJobs, List<FdmDbAutomaticJobBase> addedJobs, List<FdmDbAutomaticJobBase> updatedJobs)
     {
-      if (this.jobChangedHandler != null)
+      var handlers = this.jobChangedHandler;
+      if (handlers != null)
       {
-        jobChangedHandler.BeginInvoke(deletedJobs, addedJobs, updatedJobs, new AsyncCallback(JobChangedCallbackMethod), jobChangedHandler);
+        foreach (OnAutomaticJobChangedDelegate handler in handlers.GetInvocationList())
+        {
+          handler.BeginInvoke(deletedJobs, addedJobs, updatedJobs, new AsyncCallback(JobChangedCallbackMethod), handler);
+        }
       }
     }
 
