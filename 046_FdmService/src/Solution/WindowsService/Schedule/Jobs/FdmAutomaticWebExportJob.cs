@@ -561,7 +561,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
             String stopTime = (_stopTime.HasValue) ? _stopTime.Value.ToFullString() : String.Empty;
 
             String msg = String.Format(CultureInfo.InvariantCulture, Resources.LogEntries.WebExportUploadError, url, DeviceTemplateName, startTime, stopTime);
-            LogEntry entry = new LogEntry(msg, LogEntryType.Successful, Id, FireTime, Resources.LogEntries.WebExportUploadErrorRemedy);
+            LogEntry entry = new LogEntry(msg, LogEntryType.Error, Id, FireTime, Resources.LogEntries.WebExportUploadErrorRemedy);
             LogEntries.Add(entry);
         }
 
