@@ -76,7 +76,6 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
         {
             if (e.Progress >= 100)
             {
-                IsExportErrorOccurred = false;
                 AbortWaiting = true;
             }
             else
@@ -594,7 +593,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
             }
             if (isBatchTriggered)
             {
-                foreach (var file in Directory.GetFiles(path, GetStaticBatchFileNamePattern(_pdfExportSettings.FileName, batches[0]), SearchOption.TopDirectoryOnly))
+                foreach (var file in Directory.GetFiles(path, fileName, SearchOption.TopDirectoryOnly))
                 {
                     filePath = Path.Combine(path, file);
                     return true;
