@@ -105,7 +105,6 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
         {
             if (e.Progress >= 100)
             {
-                IsExportErrorOccurred = false;
                 AbortWaiting = true;
             }
             else
@@ -847,7 +846,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
 
             if (isBatchTriggered)
             {
-                var fileNames = Directory.GetFiles(path, GetStaticBatchFileNamePattern(pdfExportSettings.FileName, batches[0]), SearchOption.TopDirectoryOnly);
+                var fileNames = Directory.GetFiles(path, fileName, SearchOption.TopDirectoryOnly);
                 foreach (var name in fileNames)
                 {
                     filePath = Path.Combine(path, name);
