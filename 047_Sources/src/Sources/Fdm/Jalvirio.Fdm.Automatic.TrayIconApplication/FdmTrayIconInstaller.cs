@@ -196,7 +196,7 @@ namespace Jalvirio.Fdm.Automatic.TrayIconApplication
 		{
 			get
 			{
-				var path = new System.Text.StringBuilder();
+				var path = new System.Text.StringBuilder(260);
 				IntPtr ptr;
 				if (WowHelper.IsVistaOrHigher)
 				{
