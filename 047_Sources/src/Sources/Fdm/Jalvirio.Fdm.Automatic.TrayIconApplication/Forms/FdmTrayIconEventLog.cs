@@ -131,7 +131,6 @@ namespace Jalvirio.Fdm.Automatic.TrayIconApplication.Forms
 			LoadEventLog(false);
 		}
 
-		[MethodImpl(MethodImplOptions.Synchronized)]
 		private void FdmTrayIconEventLog_FormClosing(object sender, FormClosingEventArgs e)
 		{
 			if (watchFile != null)
