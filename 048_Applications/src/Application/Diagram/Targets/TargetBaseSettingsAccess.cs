@@ -134,7 +134,7 @@ namespace Jalvirio.Diagramer.Application.Diagram.Targets
                     case 4: // channel name shown or not
                         settings.IsChannelNameShown = false;
                         int isChannelNameShown;
-                        if (int.TryParse(value.Substring(0, 1), out isChannelNameShown))
+                        if (value.Length > 0 && int.TryParse(value.Substring(0, 1), out isChannelNameShown))
                             settings.IsChannelNameShown = isChannelNameShown == 1 ? true : false;
                         break;
                     default:
@@ -283,7 +283,7 @@ namespace Jalvirio.Diagramer.Application.Diagram.Targets
                     case 4:
                         isDirty = true;
                         int isChannelNameShown;
-                        if (int.TryParse(propValue.Substring(0, 1), out isChannelNameShown))
+                        if (propValue.Length > 0 && int.TryParse(propValue.Substring(0, 1), out isChannelNameShown))
                             result.IsChannelShownResult = ConvertIsChannelNameShownValueToValidatedString(isChannelNameShown,
                                                                                                           out isDirty);
                         else
