@@ -91,7 +91,11 @@ namespace Jalvirio.Diagramer.Application.Diagram.Tools
                 return base.CreateElement(true);
             }
 
-            var shape = new NRectangleShape
+            var shape = new NRectangleShape(
+                Math.Min(m_StartPoint.X, m_EndPoint.X),
+                Math.Min(m_StartPoint.Y, m_EndPoint.Y),
+                Math.Abs(m_EndPoint.X - m_StartPoint.X),
+                Math.Abs(m_EndPoint.Y - m_StartPoint.Y))
             {
                 Style = new NStyle
                 {
