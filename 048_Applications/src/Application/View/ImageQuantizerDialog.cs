@@ -94,8 +94,9 @@ namespace Jalvirio.Diagramer.Application.View.Targets
             {
                 if (string.IsNullOrEmpty(imagePath) || !File.Exists(imagePath))
                     return null;
-                using (var stream = new MemoryStream(File.ReadAllBytes(imagePath)))
-                    return new Bitmap(stream);
+                // The bitmap reads from this stream for its whole life, so the stream stays open with it.
+                var stream = new MemoryStream(File.ReadAllBytes(imagePath));
+                return new Bitmap(stream);
             }
             catch (Exception)
             {
