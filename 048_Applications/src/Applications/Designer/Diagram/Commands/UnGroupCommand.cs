@@ -25,7 +25,7 @@ namespace Jalvirio.Diagramer.Application.Diagram.Commands
       {
         return (View.Controlling != null
                 && View.Controlling.Target != null
-                && View.Selection.NodesCount > 1
+                && View.Selection.NodesCount > 0
                 && View.Selection.Nodes.ExistsTargetNodes() == false
                 && base.Enabled);
       }
