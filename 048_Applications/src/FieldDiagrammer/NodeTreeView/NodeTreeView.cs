@@ -55,8 +55,8 @@ namespace Jalvirio.Diagramer.Application.View
         {
             if (OnBeforeSelectionChangeEvent != null && IsUpdateEventAllowed)
             {
-                OnBeforeSelectionChangeEvent.BeginInvoke(
-                    this, new BeforeSelectionChangeEventArgs(nextNode), null, null);
+                OnBeforeSelectionChangeEvent(
+                    this, new BeforeSelectionChangeEventArgs(nextNode));
             }
         }
 
@@ -64,7 +64,7 @@ namespace Jalvirio.Diagramer.Application.View
         {
             if (OnNodeDeleteEvent != null)
             {
-                OnNodeDeleteEvent.BeginInvoke(this, new NodeDeleteEventArgs(node), null, null);
+                OnNodeDeleteEvent(this, new NodeDeleteEventArgs(node));
             }
         }
 
