@@ -77,10 +77,11 @@ namespace Jalvirio.Diagramer.Application.Diagram.Targets
             this.number = groupNumber;
 
             this.uuid = System.Guid.NewGuid();
+            this.xmlUuid = this.uuid.ToString();
             this.name = Resources.Strings.ProjectNameDefault;
             this.height = Settings.Default.DiagramDefaultHeight;
             this.width = Settings.Default.DiagramDefaultWidth;
-            this.xmlTarget = String.Empty;
+            this.xmlTarget = key.ToString();
             this.imagePath = String.Empty;
             this.imageWidth = screenWidth;
             this.imageHeight = screenHeight;
@@ -116,6 +117,7 @@ namespace Jalvirio.Diagramer.Application.Diagram.Targets
             this.targetKey = orig.targetKey;
 
             this.uuid = System.Guid.NewGuid();
+            this.xmlUuid = this.uuid.ToString();
             this.name = orig.name;
             this.width = orig.width;
             this.height = orig.height;
@@ -440,7 +442,7 @@ namespace Jalvirio.Diagramer.Application.Diagram.Targets
         {
             get
             {
-                return Settings.Default.DiagramDefaultWidth;
+                return this.width;
             }
             set
             {
@@ -472,7 +474,7 @@ namespace Jalvirio.Diagramer.Application.Diagram.Targets
         {
             get
             {
-                return Settings.Default.DiagramDefaultHeight;
+                return this.height;
             }
             set
             {
