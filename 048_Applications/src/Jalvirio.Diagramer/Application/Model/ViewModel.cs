@@ -242,6 +242,8 @@ namespace Jalvirio.Diagramer.Application.Model
             ExportTargetNodes = orig.ExportTargetNodes;
             ExportGuidelines = orig.ExportGuidelines;
             ExportEmptyBackground = orig.ExportEmptyBackground;
+            SplitterDistance = orig.SplitterDistance;
+            SplitterDistance2 = orig.SplitterDistance2;
 
             OnModelChangeEvent = orig.OnModelChangeEvent;
 
