@@ -1070,12 +1070,15 @@ namespace Jalvirio.Diagramer.Application.View {
             dest.BeginUpdate();
             try
             {
-                int nextNodeNumber = GetNextNodeNumber(src.GetType());
-                if (nextNodeNumber <= 0)
+                if (src.Tag != dest)
                 {
-                    nextNodeNumber = 1;
+                    int nextNodeNumber = GetNextNodeNumber(src.GetType());
+                    if (nextNodeNumber <= 0)
+                    {
+                        nextNodeNumber = 1;
+                    }
+                    dest.Id = nextNodeNumber;
                 }
-                dest.Id = nextNodeNumber;
                 dest.Height = src.Height;
                 dest.Width = src.Width;
                 if (!(src is TargetShape))
