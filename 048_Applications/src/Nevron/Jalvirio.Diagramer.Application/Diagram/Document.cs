@@ -167,8 +167,9 @@ namespace Jalvirio.Diagramer.Application.Diagram
                 return;
             }
 
-            if (OnDocumentPropertyChangeEvent != null) {
-                OnDocumentPropertyChangeEvent.BeginInvoke(null, args, null, null);
+            var handler = OnDocumentPropertyChangeEvent;
+            if (handler != null) {
+                handler(null, args);
             }
         }
         #endregion
