@@ -49,7 +49,10 @@ namespace Jalvirio.Diagramer.Application.View.Targets
             {
                 this.projectNameComboBox.Items.Add(p);
             }
+            String projectName = this.ProjectName;
             this.projectNameComboBox.SelectedIndex = 0;
+            this.projectNameComboBox.Text = projectName;
+            this.ProjectName = this.projectNameComboBox.Text;
 
             //Device Settings
             this.deviceTypComboBox.Items.Add(Res.Strings.ProjectTargetDefaultName);
@@ -130,7 +133,7 @@ namespace Jalvirio.Diagramer.Application.View.Targets
             for (int i = 1; i < (10 + 1); i++) {
                 this.signalGroupComboBox.Items.Add(i);
             }
-            signalGroupComboBox.SelectedIndex = 0;
+            signalGroupComboBox.SelectedIndex = Math.Max(0, signalGroupComboBox.Items.IndexOf(this.SignalGroup));
 
             // final dirty validation
             this.ValidateInput();
@@ -172,7 +175,8 @@ namespace Jalvirio.Diagramer.Application.View.Targets
             }
 
             this.ImageFilePath = filePath;
-            this.ImageLastBrowseDirPath = String.IsNullOrEmpty(filePath) ? String.Empty : Path.GetDirectoryName(filePath);
+            this.ImageLastBrowseDirPath = String.IsNullOrEmpty(filePath) ? String.Empty
+                : (filePath.IndexOfAny(Path.GetInvalidPathChars()) >= 0 ? this.ImageLastBrowseDirPath : Path.GetDirectoryName(filePath));
             this.ValidateInput();
         }
 
