@@ -94,14 +94,16 @@ namespace Jalvirio.Diagramer.Application.Diagram
                     from prop in origProps.OfType<PropertyDescriptor>() 
                     let globalProp = new GlobalizedPropertyDescriptor(prop) 
                     where globalProp.DisplayOrder < int.MaxValue
+                    orderby globalProp.DisplayOrder
                     select globalProp;
 
+                int index = 0;
                 foreach (var pd in globalizedQuery)
                 {
-                    props[pd.DisplayOrder] = pd;
+                    props[index++] = pd;
                 }
 
-                this.globalizedProps = new PropertyDescriptorCollection(props);
+                this.globalizedProps = new PropertyDescriptorCollection(props.Take(index).ToArray());
             }
             return this.globalizedProps;
         }
