@@ -38,14 +38,18 @@ namespace ImageQuantizer
 
         private void FireOnErrorEventOccurred(ErrorKeys key, string text)
         {
-            if (OnErrorEventOccurred != null)
-                OnErrorEventOccurred.BeginInvoke(null, new ErrorOccurredEventArgs(key, text), null, null);
+            var errorHandler = OnErrorEventOccurred;
+            if (errorHandler != null)
+                foreach (EventHandler<ErrorOccurredEventArgs> singleHandler in errorHandler.GetInvocationList())
+                    singleHandler.BeginInvoke(null, new ErrorOccurredEventArgs(key, text), null, null);
         }
 
         private void FireOnImageLoadFinishedEvent(string filePath, Bitmap image)
         {
-            if (OnImageLoadFinishedEvent != null)
-                OnImageLoadFinishedEvent.BeginInvoke(null, new ImageLoadFinishedEvent(filePath, image), null, null);
+            var finishedHandler = OnImageLoadFinishedEvent;
+            if (finishedHandler != null)
+                foreach (EventHandler<ImageLoadFinishedEvent> singleHandler in finishedHandler.GetInvocationList())
+                    singleHandler.BeginInvoke(null, new ImageLoadFinishedEvent(filePath, image), null, null);
         }
 
         private void LoadAndManipulateImage()
@@ -81,7 +85,7 @@ namespace ImageQuantizer
                     }
 
                     using (var originalImage = Image.FromStream(fileStream))
-                    if (UseAutoScaling)
+                    if (UseAutoScaling && MaxWidth > 0 && MaxHeight > 0)
                     {
                         using (var scaledImage = ScaleImage(originalImage, MaxWidth, MaxHeight))
                         {
@@ -201,8 +205,8 @@ namespace ImageQuantizer
             if (source == null)
                 return null;
 
-            var width = source.Width < maxWidth ? source.Width : maxWidth;
-            var height = source.Height < maxHeight ? source.Height : maxHeight;
+            var width = maxWidth < 0 || source.Width < maxWidth ? source.Width : maxWidth;
+            var height = maxHeight < 0 || source.Height < maxHeight ? source.Height : maxHeight;
 
             var originalData = source.LockBits(new Rectangle(0, 0, width, height),
                                         ImageLockMode.ReadOnly,
@@ -218,24 +222,28 @@ namespace ImageQuantizer
                     break;
             }
 
-            var target = new Bitmap(width, height, changedFormat) { Palette = source.Palette };
+            var target = new Bitmap(width, height, changedFormat);
+            if (source.Palette.Entries.Length > 0)
+                target.Palette = source.Palette;
 
             var imageData = target.LockBits(new Rectangle(0, 0, width, height),
                                   ImageLockMode.ReadWrite,
                                   target.PixelFormat);
             var pixelPointer = (byte*)imageData.Scan0.ToPointer();
 
+            var rowBytes = (Math.Min(Image.GetPixelFormatSize(source.PixelFormat), Image.GetPixelFormatSize(changedFormat)) * width + 7) / 8;
+
             for (var h = 0; h < height; h++)
             {
-                for (var i = 0; i < width; i++)
+                for (var i = 0; i < rowBytes; i++)
                 {
                     *pixelPointer = *originalPointer;
                     originalPointer++;
                     pixelPointer++;
                 }
 
-                originalPointer += originalData.Stride - originalData.Width;
-                pixelPointer += imageData.Stride - imageData.Width;
+                originalPointer += originalData.Stride - rowBytes;
+                pixelPointer += imageData.Stride - rowBytes;
             }
 
             source.UnlockBits(originalData);
@@ -252,7 +260,7 @@ namespace ImageQuantizer
                 return false;
 
             var currentColorPalette = image.Palette;
-            if (currentColorPalette.Entries.Length < 2 || currentColorPalette.Entries.Length > 256)
+            if ((image.PixelFormat & PixelFormat.Indexed) != 0 && (currentColorPalette.Entries.Length < 2 || currentColorPalette.Entries.Length > 256))
                 return false;
                 
             return image.PixelFormat == PixelFormat.Format24bppRgb ||
@@ -286,6 +294,7 @@ namespace ImageQuantizer
             switch (algorithmKeys)
             {
                 case ColorReductionAlgorithmKeys.WithoutDithering:
+                    return NoDitheringReduction(bitmap, colorPalette);
                 case ColorReductionAlgorithmKeys.FloydSteinberg:
                     return CopyTo8dppIndexedWithSteinberg(bitmap, colorPalette, algorithmKeys);
                 case ColorReductionAlgorithmKeys.Jarvis:
