@@ -568,12 +568,12 @@ namespace RenbeTra.SmartFieldPackEditor
             // Add a CheckBoxFieldPack to the editor
             fp = new DisablingCheckBoxFieldPack();
             InsertFieldPack(fp, 
-              this.ShowDropDown || this.ShowUpDown ? 1 : 0);
+              this._fieldPacks.IndexOf(this.GetFieldPack(ExtremityButtonPack.FieldPackName)) + 1);
           }
           else if (!value && fp != null) 
           {
             // Remove CheckBoxFieldPack from the editor
-            RemoveFieldPack(this.ShowDropDown || this.ShowUpDown ? 1 : 0);
+            RemoveFieldPack(this._fieldPacks.IndexOf(fp));
           }
 
           _showCheckBox = value;
