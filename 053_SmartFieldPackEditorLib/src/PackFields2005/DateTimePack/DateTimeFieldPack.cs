@@ -328,7 +328,7 @@ namespace RenbeTra.SmartFieldPackEditor.DateTimePack
 					else if ( match.Value.Length > 1 )
 					{
 						if ( match.Value[0] == 'v' || match.Value[0] == 'V' )
-							AddField(new FrameField(match.Value,double.Parse(match.Value.Substring(1))));
+							AddField(new FrameField(match.Value,double.Parse(match.Value.Substring(1),System.Globalization.CultureInfo.InvariantCulture)));
 					}
 				}
 
