@@ -188,7 +188,11 @@ namespace RenbeTra.SmartFieldPackEditor.DateTimePack
             dataGridView.EndEdit();
             int currentRowIndex = dataGridView.CurrentCell.RowIndex;
             int currentColumnIndex = dataGridView.CurrentCell.ColumnIndex;
-            ((BindingSource)dataGridView.DataSource).ResetBindings(false);
+            BindingSource bindingSource = dataGridView.DataSource as BindingSource;
+            if (bindingSource != null)
+            {
+                bindingSource.ResetBindings(false);
+            }
             dataGridView.CurrentCell = dataGridView.Rows[currentRowIndex].Cells[currentColumnIndex];
 
             base.OnCloseUp(eventargs);
