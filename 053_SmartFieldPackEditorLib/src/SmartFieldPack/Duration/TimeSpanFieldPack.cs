@@ -222,7 +222,7 @@ namespace RenbeTra.SmartFieldPackEditor.Duration
                         }  
                         else if (match.Value[0] == 'v' || match.Value[0] == 'V')
                         {
-                            double frames = double.Parse(match.Value.Substring(1));
+                            double frames = double.Parse(match.Value.Substring(1), System.Globalization.CultureInfo.InvariantCulture);
                             _durFrameField = new TimeSpanFrameField(match.Value, frames);
                             AddField(_durFrameField);
                             staticFieldName = StaticFieldNameFrames;
@@ -514,7 +514,10 @@ namespace RenbeTra.SmartFieldPackEditor.Duration
         {
             try
             {
-                TimeSpanFieldPack fp = new TimeSpanFieldPack(CustomFormat, (TimeSpan)MinValue, (TimeSpan)MaxValue);
+                TimeSpanFieldPack fp = new TimeSpanFieldPack(CustomFormat);
+                fp.MinValue = MinValue;
+                fp.MaxValue = MaxValue;
+                fp.RecreateFields();
                 fp.Value = TimeSpan.Zero;
 
                 foreach (Field field in fp)
