@@ -258,7 +258,7 @@ namespace RenbeTra.SmartFieldPackEditor.DateTimePack
 		public override string GetText(object value)
 		{
 			if (CustomFormat == "%y")
-				return string.Format ("{0:##}", (int) value % 10);
+				return string.Format ("{0:0}", (int) value % 100);
 			else if (CustomFormat== "yy")
 				return string.Format ("{0:0#}", (int) value % 100);
 			else if (CustomFormat== "yyy")
