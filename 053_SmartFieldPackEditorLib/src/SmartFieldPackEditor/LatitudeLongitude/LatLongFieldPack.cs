@@ -59,7 +59,7 @@ namespace RenbeTra.SmartFieldPackEditor.LatitudeLongitude
                 BeginValueSet();
 
                 Object convValue = null;
-                if (value != null)
+                if (value != null && value != System.DBNull.Value)
                 {
                     try
                     {
@@ -224,6 +224,18 @@ namespace RenbeTra.SmartFieldPackEditor.LatitudeLongitude
                 int minuteValue = (int)secondsValue;
                 decimal precisionValue = decimal.Round(
                     (secondsValue - minuteValue) * 60M, Precision);
+                if (VisibleFields != LatLongEditor.VisibleFieldsMode.Deg &&
+                    VisibleFields != LatLongEditor.VisibleFieldsMode.DegMin && precisionValue >= 60M)
+                {
+                    precisionValue -= 60M;
+                    minuteValue++;
+                }
+                if (VisibleFields != LatLongEditor.VisibleFieldsMode.Deg && minuteValue >= 60)
+                {
+                    minuteValue -= 60;
+                    secondsValue -= 60M;
+                    degreeValue++;
+                }
                 int intSecondValue = (int)precisionValue;
 
                 foreach (Field fld in this)
