@@ -48,7 +48,7 @@ namespace RenbeTra.SmartFieldPackEditor.Duration
 		{
 			base.InitializeEditingControl(rowIndex, initialFormattedValue, dataGridViewCellStyle);
 			DataGridViewTimeSpanEditor editor = this.DataGridView.EditingControl as DataGridViewTimeSpanEditor;
-			if (this.Value == DBNull.Value)
+			if (this.Value == DBNull.Value || this.Value == null)
 			{
 				editor.Value = null;
 				editor.GetFieldPack(TimeSpanFieldPack.FieldPackName).PreviousValue = TimeSpan.Zero;
