@@ -274,6 +274,44 @@ namespace Fdm.Tests.FdmService
                 Assert.False(executed.IsRunning);
             }
         }
+
+        // Started without its database settings, the service's job model hands on the jobs of its saved settings file
+        // (as it writes it) as added, so that they are scheduled.
+        [Fact]
+        public void JobModel_WithoutDatabase_HandsOnTheSavedJobs()
+        {
+            var device = CreateRecorder("SN-SAVED");
+            string folder = FdmAutomaticServiceController.Instance.LogPath, dbConfig = Path.Combine(folder, EH.Fdm.Common.Branding.Properties.Resources.DbConfigName);
+            using (var dbAdapter = new FdmDatabaseAdapter())
+            using (var writer = System.Xml.XmlWriter.Create(Path.Combine(folder, "AutomaticJobModelSettings.xml")))
+            {
+                var job = StoreJob<FdmDbAutomaticDeleteValuesJob>(new AutomaticDeleteValuesJob(device)
+                {
+                    Name = "delete SN-SAVED", Activ = true, TimeSlot = "1.00:00:00", TimeSpanType = TimeSpanType.Custom,
+                    Trigger = new AutomaticJobTrigger { EventPeriod = AutomaticTriggerTimeEvents.Daily, Hour = 3 }
+                }, dbAdapter);
+                new System.Xml.Serialization.XmlSerializer(typeof(FdmAutomaticModelSettings)).Serialize(writer,
+                    new FdmAutomaticModelSettings { Jobs = { job }, State = dbAdapter.GetAutomaticHostState() });
+            }
+            byte[] settings = File.ReadAllBytes(dbConfig);
+            File.Delete(dbConfig);
+            try
+            {
+                var added = new List<FdmDbAutomaticJobBase>();
+                var changed = new ManualResetEvent(false);
+                using (var dbAdapter = new FdmDatabaseAdapter())
+                using (new FdmAutomaticServiceModel(dbAdapter, (deleted, addedJobs, updated) => { added = addedJobs; changed.Set(); }))
+                {
+                    Assert.True(changed.WaitOne(5000), "the saved jobs were not handed on");
+                    Assert.Equal(new[] { "delete SN-SAVED" }, added.Select(j => j.Name));
+                }
+            }
+            finally
+            {
+                File.WriteAllBytes(dbConfig, settings);
+            }
+        }
+
             // The automatic plug-in's wizard (034) as the application hosts it: the read job of a device chosen on its
         // device page, made active every minute and saved with the wizard's Save button, is the job the service's
         // database adapter reads; read back, the page finds it unchanged (as on editing it again).
