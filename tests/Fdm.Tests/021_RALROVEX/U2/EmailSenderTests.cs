@@ -85,6 +85,17 @@ namespace Fdm.Tests.SharedUserInterfaces
     }
 
     [Fact]
+    public void TheMessageFollowsTheDataCommandWithoutABlankLine()
+    {
+      var server = new SmtpSession();
+
+      new EmailSender(Options(server.Port, EmailAuthentication.Login, "shift@plant.example")).SendEmail("Alarm", "Level high");
+
+      // a blank line would end the headers before the message's own headers come
+      Assert.DoesNotContain("DATA" + Environment.NewLine + Environment.NewLine, server.Transcript);
+    }
+
+    [Fact]
     public void EmailToAServerThatIsNotListeningReportsAnError()
     {
       var listener = new TcpListener(IPAddress.Loopback, 0);
