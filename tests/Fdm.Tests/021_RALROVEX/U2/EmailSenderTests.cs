@@ -96,6 +96,20 @@ namespace Fdm.Tests.SharedUserInterfaces
     }
 
     [Fact]
+    public void EmailToAServerThatClosesTheConnectionReportsAnError()
+    {
+      var listener = new TcpListener(IPAddress.Loopback, 0);
+      listener.Start();
+      new Thread(() => listener.AcceptTcpClient().Close()) { IsBackground = true }.Start();
+
+      var send = System.Threading.Tasks.Task.Run(() => new EmailSender(Options((ushort)((IPEndPoint)listener.LocalEndpoint).Port, EmailAuthentication.Login, "shift@plant.example")).SendEmail("Alarm", "Level high"));
+
+      Assert.True(send.Wait(TimeSpan.FromSeconds(10)), "the sender waits for ever on the closed connection");
+      Assert.Equal(EmailResultErrorState.CannotConnectToServer, send.Result.State);
+      listener.Stop();
+    }
+
+    [Fact]
     public void EmailToAServerThatIsNotListeningReportsAnError()
     {
       var listener = new TcpListener(IPAddress.Loopback, 0);
