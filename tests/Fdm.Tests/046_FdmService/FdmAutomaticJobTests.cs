@@ -46,7 +46,7 @@ namespace Fdm.Tests.FdmService
         }
 
         /// <summary>A recorder with one analog channel and ten values, at 30 s past each minute from Start.</summary>
-        private IDevice CreateRecorder(string serialNumber)
+        private IDevice CreateRecorder(string serialNumber, params IBatchSetting[] batchSettings)
         {
             var database = _database.Service;
             var deviceInfo = new DeviceInfo
@@ -57,6 +57,7 @@ namespace Fdm.Tests.FdmService
             };
             var configInfo = new ConfigurationInfo { Tag = "cfg", PlantNodeName = "cfg", ConfigNumber = 1 };
             configInfo.AddChannels(new IChannel[] { new AnalogChannel { ChannelNumber = 1, Tag = "T1", MeasurementUnit = "C", IntegrationDimension = string.Empty, Precision = 1 } });
+            configInfo.AddBatchSettings(batchSettings);
             var created = database.StructuralDatabaseLayer.CreateIfNewDevice(new AccessControlService(database), deviceInfo, configInfo);
             var channel = (IAnalogChannel)created.Device.Configurations[0].Channels[0];
             database.MeasurementDatabaseLayer.StoreIfNewAnalogMeasurements(
@@ -242,6 +243,81 @@ namespace Fdm.Tests.FdmService
                     var executed = dbAdapter.GetExecutedJob(settings.Id, ExecutedJobTypeKeys.ExcelExport);
                     Assert.Equal(fireTime.Ticks, executed.Last);
                     Assert.True(executed.HasSucceeded);
+                }
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
+        /// <summary>A template of the device's channel and batch settings, stored as the template tool stores it.</summary>
+        private VisualizationTemplate StoreTemplate(IDevice device)
+        {
+            var configuration = device.Configurations[0];
+            var template = new VisualizationTemplate(AnalysisType.Instantaneous) { Name = device.SerialNumber, CustomFont = new System.Drawing.Font("Arial", 8) };
+            template.AddTemplateData(new List<ITemplateData> { new TemplateData(device.DatabaseId, configuration.DatabaseId, AnalysisType.Instantaneous,
+                new List<ITemplateChannelData> { new TemplateChannelData(configuration.Channels[0]) }, configuration.BatchSettings.Select(b => b.DatabaseId).ToList()) });
+            var layer = _database.Service.StructuralDatabaseLayer;
+            layer.CreateTemplateNode(layer.GetNodeByNameAndType("Root", TemplateNodeType.ALL), template.Name, template);
+            return template;
+        }
+
+        /// <summary>A PDF export job of the device's template, or a multi-template one of it, with the values and events tables.</summary>
+        private FdmAutomaticJobBase CreatePdfJob(bool multiTemplate, IDevice device, string dir, Jalvirio.Fdm.Common.BusinessEntities.Automatic.ExportFileHandling handling, int batchNaming,
+            FdmDatabaseAdapter dbAdapter, DateTime fireTime, DateTime nextFireTime, Action<IAutomaticExecutedJobs> setExecuted = null)
+        {
+            var template = StoreTemplate(device);
+            var layout = new MemoryStream();
+            new PrinterSettings { PrintReports = false }.Serialize(new Jalvirio.Shared.Serialization.SerializationWriter(layout, new Version(1, 0)));
+            AutomaticPdfExportJobBase job = multiTemplate ? (AutomaticPdfExportJobBase)new AutomaticMultiTemplatePdfExportJob() : new AutomaticPdfExportJob(template);
+            job.Name = "pdf " + template.Name;
+            job.Activ = true;
+            job.FilePath = dir;
+            job.FileName = "boiler.pdf";
+            job.FileHandling = handling;
+            job.BatchNaming = batchNaming;
+            job.TimeSpan = "00:05:00";
+            job.TimeSpanType = TimeSpanType.Custom;
+            job.LayoutSettings = Convert.ToBase64String(layout.ToArray());
+            job.Trigger = new AutomaticJobTrigger { EventPeriod = AutomaticTriggerTimeEvents.Daily };
+            var settings = multiTemplate ? (FdmDbAutomaticJobBase)StoreJob<FdmDbAutomaticMultiTemplatePdfExportJob>(job, dbAdapter) : StoreJob<FdmDbAutomaticPdfExportJob>(job, dbAdapter);
+            if (multiTemplate) _database.Service.AutomaticDatabaseLayer.InsertOrUpdateMultiTemplate(new AutomaticMultiTemplate { JobId = settings.Id, Template = template });
+            RecordScheduled(dbAdapter, settings, multiTemplate ? ExecutedJobTypes.MultiTemplatePdfExport : ExecutedJobTypes.PdfExport);
+            if (setExecuted != null)
+            {
+                var executed = dbAdapter.GetExecutedJob(settings.Id, multiTemplate ? ExecutedJobTypeKeys.MultiTemplatePdfExport : ExecutedJobTypeKeys.PdfExport);
+                setExecuted(executed);
+                dbAdapter.InsertOrUpdateExecutedJob(executed);
+            }
+            return multiTemplate ? (FdmAutomaticJobBase)new FdmAutomaticMultiTemplatePdfExportJob(settings, dbAdapter, fireTime, fireTime, nextFireTime, null)
+                : new FdmAutomaticPdfExportJob(settings, dbAdapter, fireTime, fireTime, nextFireTime, null);
+        }
+
+        // A missed period without values fails; the current period, exported after it, doesn't clear that failure.
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void PdfExportJob_ReportsAMissedPeriodThatFailedThoughTheCurrentOneIsExported(bool multiTemplate)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "fdm_pdf_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                using (var dbAdapter = new FdmDatabaseAdapter())
+                {
+                    var fireTime = Start.AddMinutes(5).AddSeconds(20);
+                    var job = CreatePdfJob(multiTemplate, CreateRecorder("SN-PDF-" + multiTemplate), dir, Jalvirio.Fdm.Common.BusinessEntities.Automatic.ExportFileHandling.New, 0,
+                        dbAdapter, fireTime, fireTime.AddMinutes(5), executed =>
+                        {
+                            executed.IsFindLastMissedActiv = true;
+                            executed.Last = Start.AddMinutes(-5).AddSeconds(20).Ticks; // missed: the five minutes before Start
+                        });
+
+                    Assert.False(job.Execute());
+
+                    Assert.Equal(LogEntryType.Error, job.LogEntries.Single().EntryType);
+                    Assert.Single(Directory.GetFiles(dir)); // the current period's file
                 }
             }
             finally
