@@ -326,6 +326,38 @@ namespace Fdm.Tests.FdmService
             }
         }
 
+        // Override mode with the batch number in the name: the export of a batch deletes no other batch's file.
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void PdfExportJob_InOverrideModeLeavesTheFileOfAnotherBatch(bool multiTemplate)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "fdm_pdf_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                var device = CreateRecorder("SN-BATCH-" + multiTemplate, new BatchSetting { Number = 1 });
+                var configuration = device.Configurations[0];
+                _database.Service.MeasurementDatabaseLayer.StoreIfNewBatch(configuration.DatabaseId, configuration.BatchSettings[0].DatabaseId,
+                    new Batch { BatchNumber = "B2", StartTime = Start, StopTime = Start.AddMinutes(5) });
+                File.WriteAllText(Path.Combine(dir, "boiler_B1.pdf"), "batch B1");
+                using (var dbAdapter = new FdmDatabaseAdapter())
+                {
+                    var job = CreatePdfJob(multiTemplate, device, dir, Jalvirio.Fdm.Common.BusinessEntities.Automatic.ExportFileHandling.Override,
+                        (int)PdfBatchNamingKeys.AddBatchNumber, dbAdapter, Start.AddMinutes(6), Start.AddDays(1));
+
+                    Assert.True(job.Execute(), string.Join("\n", job.LogEntries.Select(e => e.Message)));
+
+                    Assert.Equal("batch B1", File.ReadAllText(Path.Combine(dir, "boiler_B1.pdf")));
+                    Assert.StartsWith("%PDF", File.ReadAllText(Path.Combine(dir, "boiler_B2.pdf")));
+                }
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
         [Fact]
         public void DeleteValuesJob_DeletesTheValuesOlderThanItsTimeSlotAndKeepsTheRest()
         {
