@@ -358,6 +358,33 @@ namespace Fdm.Tests.FdmService
             }
         }
 
+        // A web export to a server that doesn't answer is logged as an error.
+        [Fact]
+        public void WebExportJob_LogsAnUnreachableServerAsAnError()
+        {
+            var template = StoreTemplate(CreateRecorder("SN-WEB"));
+            var closed = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            closed.Start();
+            int port = ((System.Net.IPEndPoint)closed.LocalEndpoint).Port;
+            closed.Stop();
+            using (var dbAdapter = new FdmDatabaseAdapter())
+            {
+                var settings = StoreJob<FdmDbAutomaticWebExportJob>(new AutomaticWebExportJob(template)
+                {
+                    Name = "web", Activ = true, Url = "http://127.0.0.1:" + port + "/",
+                    Trigger = new AutomaticJobTrigger { EventPeriod = AutomaticTriggerTimeEvents.Daily }
+                }, dbAdapter);
+                RecordScheduled(dbAdapter, settings, ExecutedJobTypes.WebExport);
+                var fireTime = Start.AddMinutes(5);
+                var job = new FdmAutomaticWebExportJob(settings, dbAdapter, fireTime, fireTime, fireTime.AddDays(1), null);
+
+                Assert.True(job.IsExecutable);
+                Assert.False(job.Execute());
+
+                Assert.Equal(LogEntryType.Error, job.LogEntries.Single().EntryType);
+            }
+        }
+
         [Fact]
         public void DeleteValuesJob_DeletesTheValuesOlderThanItsTimeSlotAndKeepsTheRest()
         {
