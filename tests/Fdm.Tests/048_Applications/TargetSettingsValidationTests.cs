@@ -37,5 +37,23 @@ namespace Fdm.Tests.Applications
             Assert.False(results[3].IsActive);
             Assert.Equal("3", fileInfos.Values.Single());
         }
+
+        // A line that ends after the fourth field's ";" leaves the fifth (channel name shown) empty.
+        [Fact]
+        public void AnEmptyFifthFieldIsReportedAndImportedAsHidden()
+        {
+            var path = Path.Combine(Path.GetTempPath(), "PP_GROUP_04.INI");
+            File.WriteAllLines(path, new[] { "1=120;80;1;0;", "2=200;90;1;0;1 //Pump //bar" });
+            bool isDirty;
+            Dictionary<string, string> fileInfos;
+            var access = new TargetBaseSettingsAccess(new TargetRSG45(4));
+
+            var results = access.Validate(path, out isDirty, out fileInfos);
+
+            Assert.True(isDirty);
+            Assert.True(results[0].IsChannelShownDirty);
+            Assert.True(access.Import(path));
+            Assert.Equal(2, access.Nodes.Count);
+        }
     }
 }
