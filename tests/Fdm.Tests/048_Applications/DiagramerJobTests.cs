@@ -14,6 +14,7 @@ namespace Fdm.Tests.Applications
     {
         private const int RSG45 = 2;
         private const int NewDrawing = 0, ExportTargetSettings = 6, ImportTargetSettings = 9, EnableCreateText = 88, TargetNode = 173;
+        private const int SelectAll = 15, EnableCreateRectangle = 78, Group = 135, Ungroup = 136;
 
         /// <summary>New RSG45 drawing, a text node and a channel node placed with their tools, exported with the export command.</summary>
         private static void DrawAndExport(DiagramerSession session)
@@ -62,6 +63,28 @@ namespace Fdm.Tests.Applications
                     var white = palette.FindIndex(c => c.ToArgb() == Color.White.ToArgb());
                     Assert.Contains(PixelIndexes(image, new Rectangle(40, 300, 100, 50)), index => index != white);
                 }
+            });
+        }
+
+        [Fact]
+        public void UngroupSplitsASingleSelectedGroup()
+        {
+            DiagramerSession.Run(RSG45, session =>
+            {
+                session.Execute(EnableCreateRectangle);
+                session.Click(40, 40);
+                session.Execute(EnableCreateRectangle);
+                session.Click(300, 200);
+                session.Execute(SelectAll);
+                session.Execute(Group);
+                Assert.IsType<NGroup>(session.Document.ActiveLayer.Children(null).Single());
+
+                session.Click(60, 50);
+                session.Execute(Ungroup);
+
+                var nodes = session.Document.ActiveLayer.Children(null);
+                Assert.Equal(2, nodes.Count);
+                Assert.DoesNotContain(nodes, node => node is NGroup);
             });
         }
 
