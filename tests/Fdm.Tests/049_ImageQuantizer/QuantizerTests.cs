@@ -81,6 +81,30 @@ namespace Fdm.Tests.ImageQuantizer
         }
 
         [Fact]
+        public void LoadImageWithoutReductionKeepsTheFilesSizeAndPixels()
+        {
+            var path = Path.Combine(Path.GetTempPath(), "quantizer-" + Guid.NewGuid().ToString("N") + ".png");
+            using (var source = Filled(Color.Red, 30, 20))
+            {
+                source.SetPixel(29, 19, Color.Blue);
+                source.Save(path, ImageFormat.Png);
+            }
+            var loader = new TargetImageLoader();
+            Bitmap result = null;
+            var finished = new ManualResetEvent(false);
+            loader.OnImageLoadFinishedEvent += (s, e) => { result = e.Image; finished.Set(); };
+            loader.OnErrorEventOccurred += (s, e) => finished.Set();
+
+            loader.LoadImage(path, true);
+
+            Assert.True(finished.WaitOne(TimeSpan.FromSeconds(30)));
+            Assert.NotNull(result);
+            Assert.Equal(new Size(30, 20), result.Size);
+            Assert.Equal(Color.Red.ToArgb(), result.GetPixel(15, 10).ToArgb());
+            Assert.Equal(Color.Blue.ToArgb(), result.GetPixel(29, 19).ToArgb());
+        }
+
+        [Fact]
         public void ErrorDiffusionSpreadsAMidGrayOverBlackAndWhite()
         {
             using (var gray = Filled(Color.FromArgb(128, 128, 128), 40, 40))
@@ -113,6 +137,17 @@ namespace Fdm.Tests.ImageQuantizer
                 var result = new TargetImageLoader().CopyTo8DppIndexedBitmap(red, palette, ColorReductionAlgorithmKeys.RgbEuclidean);
 
                 Assert.All(Indexes(result), index => Assert.Equal(2, index));
+            }
+        }
+
+        [Fact]
+        public void CopyTo8DppIndexedBitmapWithoutDitheringTakesTheNearestColour()
+        {
+            using (var orange = Filled(Color.FromArgb(250, 120, 10), 8, 8))
+            {
+                var result = new TargetImageLoader().CopyTo8DppIndexedBitmap(orange, new List<Color> { Color.Blue, Color.Red, Color.Yellow }, ColorReductionAlgorithmKeys.WithoutDithering);
+
+                Assert.All(Indexes(result), index => Assert.Equal(1, index));
             }
         }
     }
