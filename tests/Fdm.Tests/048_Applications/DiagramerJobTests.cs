@@ -89,6 +89,24 @@ namespace Fdm.Tests.Applications
         }
 
         [Fact]
+        public void MovingATextNodeKeepsItsNumber()
+        {
+            DiagramerSession.Run(RSG45, session =>
+            {
+                session.Execute(NewDrawing);
+                session.Execute(EnableCreateText);
+                session.Click(40, 300);
+                var shape = session.Document.AllNodes.OfType<NTextShape>().Single();
+
+                shape.Location = new Nevron.GraphicsCore.NPointF(60, 320);
+
+                var node = (INode)shape.Tag;
+                Assert.Equal(60, node.X);
+                Assert.Equal(1, node.Id);
+            });
+        }
+
+        [Fact]
         public void ImportOfTheExportedIniPlacesTheSameChannelNodes()
         {
             DiagramerSession.Run(RSG45, session =>
