@@ -107,6 +107,22 @@ namespace Fdm.Tests.Applications
         }
 
         [Fact]
+        public void NewDrawingOffersTheCurrentProjectNameAndGroup()
+        {
+            DiagramerSession.Run(RSG45, session =>
+            {
+                var document = (Jalvirio.Diagramer.Application.Diagram.Document)session.Document.Tag;
+                document.Name = "Tank";
+                document.GroupNumber = 3;
+
+                session.Execute(NewDrawing);
+
+                Assert.Equal("Tank", session.Controller.Target.Name);
+                Assert.Equal(3, session.Controller.Target.GroupNumber);
+            });
+        }
+
+        [Fact]
         public void ImportOfTheExportedIniPlacesTheSameChannelNodes()
         {
             DiagramerSession.Run(RSG45, session =>
