@@ -87,6 +87,7 @@ namespace Fdm.Tests.SmartFieldPackEditorLib
         [InlineData("D", "de-DE")]
         [InlineData("hh:mm:ss tt", "en-US")]
         [InlineData("o", "")]
+        [InlineData("d.M.y", "")]
         public void DateTimePicker_FieldsShowTheValueAsTheFormatDoes(string format, string culture)
         {
             using (var picker = NewPicker(format))
