@@ -302,5 +302,21 @@ namespace Fdm.Tests.SmartFieldPackEditorLib
                 Assert.Equal(new TimeSpan(1, 23, 0, 0), editor.Value);
             }
         }
+
+        [Fact]
+        public void FieldPackEditor_HiddenCheckBoxLeavesTheButtons()
+        {
+            using (var picker = NewPicker("HH:mm"))
+            {
+                picker.ShowDropDown = false;
+                picker.AddButton("x");
+                picker.ShowCheckBox = true;
+                picker.ShowUpDown = true;
+                picker.ShowCheckBox = false;
+
+                Assert.Null(picker.GetFieldPack(CheckBoxFieldPack.FieldPackName));
+                Assert.NotNull(picker.GetFieldPack(ExtremityButtonPack.FieldPackName));
+            }
+        }
     }
 }
