@@ -318,5 +318,37 @@ namespace Fdm.Tests.SmartFieldPackEditorLib
                 Assert.NotNull(picker.GetFieldPack(ExtremityButtonPack.FieldPackName));
             }
         }
+
+        private class DateCell : DataGridViewCell
+        {
+            public override Type EditType { get { return typeof(DataGridViewDateTimePicker); } }
+            public override Type FormattedValueType { get { return typeof(string); } }
+        }
+
+        [Fact]
+        public void DataGridViewDateTimePicker_CalendarClosesInAGridWithoutBindingSource()
+        {
+            using (var form = new Form())
+            {
+                var grid = new DataGridView { AllowUserToAddRows = false };
+                grid.Columns.Add(new DataGridViewColumn(new DateCell()) { ValueType = typeof(DateTime) });
+                grid.Columns[0].DefaultCellStyle.Format = "yyyy-MM-dd";
+                grid.Rows.Add(new DateTime(2020, 5, 17));
+                form.Controls.Add(grid);
+                form.Show();
+                grid.CurrentCell = grid.Rows[0].Cells[0];
+                grid.BeginEdit(false);
+
+                var picker = (DataGridViewDateTimePicker)grid.EditingControl;
+                DropDownContainer container = null;
+                picker.DropDown += (s, e) => container = e.DropDownContainer;
+                picker.DoDropDown();
+                ((RenbeTra.SmartFieldPackEditor.DateTimePack.MonthCalendar)container.DropDownContent).Value = new DateTime(2020, 6, 2);
+                container.FireMustBeClosedEvent(true);
+
+                Assert.Equal(new DateTime(2020, 6, 2), picker.Value);
+                Assert.Same(grid.Rows[0].Cells[0], grid.CurrentCell);
+            }
+        }
     }
 }
