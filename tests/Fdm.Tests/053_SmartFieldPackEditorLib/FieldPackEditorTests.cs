@@ -350,5 +350,24 @@ namespace Fdm.Tests.SmartFieldPackEditorLib
                 Assert.Same(grid.Rows[0].Cells[0], grid.CurrentCell);
             }
         }
+
+        [Fact]
+        public void TimeSpanEditor_FrameRateIsReadWithItsDecimalPointInACommaCulture()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                using (var editor = NewTimeSpanEditor("s v12.5", TimeSpan.Zero, TimeSpan.FromMinutes(1)))
+                {
+                    editor.Value = TimeSpan.FromSeconds(1.5);
+                    Assert.Equal("01 06", editor.GetFieldPack(TimeSpanFieldPack.FieldPackName).Text);
+                }
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+        }
     }
 }
