@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using RenbeTra.SmartFieldPackEditor;
 using RenbeTra.SmartFieldPackEditor.DateTimePack;
 using RenbeTra.SmartFieldPackEditor.Duration;
+using RenbeTra.SmartFieldPackEditor.LatitudeLongitude;
 using Xunit;
 using DateTimePicker = RenbeTra.SmartFieldPackEditor.DateTimePack.DateTimePicker;
 
@@ -367,6 +368,22 @@ namespace Fdm.Tests.SmartFieldPackEditorLib
             finally
             {
                 CultureInfo.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
+        public void LatitudeFieldPack_RoundedSecondsCarryAndDBNullEmptiesIt()
+        {
+            using (var editor = new LatLongEditor())
+            {
+                var pack = new LatitudeFieldPack(LatLongEditor.VisibleFieldsMode.DegMinSec, 0);
+                editor.AddFieldPack(pack);
+
+                pack.Value = 10.99999m;
+                Assert.Equal("N11° 00' 00\"", pack.Text);
+
+                pack.Value = DBNull.Value;
+                Assert.Null(pack.Value);
             }
         }
     }
