@@ -46,7 +46,7 @@ namespace Fdm.Tests.FdmService
         }
 
         /// <summary>A recorder with one analog channel and ten values, at 30 s past each minute from Start.</summary>
-        private IDevice CreateRecorder(string serialNumber)
+        private IDevice CreateRecorder(string serialNumber, params IBatchSetting[] batchSettings)
         {
             var database = _database.Service;
             var deviceInfo = new DeviceInfo
@@ -57,6 +57,7 @@ namespace Fdm.Tests.FdmService
             };
             var configInfo = new ConfigurationInfo { Tag = "cfg", PlantNodeName = "cfg", ConfigNumber = 1 };
             configInfo.AddChannels(new IChannel[] { new AnalogChannel { ChannelNumber = 1, Tag = "T1", MeasurementUnit = "C", IntegrationDimension = string.Empty, Precision = 1 } });
+            configInfo.AddBatchSettings(batchSettings);
             var created = database.StructuralDatabaseLayer.CreateIfNewDevice(new AccessControlService(database), deviceInfo, configInfo);
             var channel = (IAnalogChannel)created.Device.Configurations[0].Channels[0];
             database.MeasurementDatabaseLayer.StoreIfNewAnalogMeasurements(
@@ -250,6 +251,140 @@ namespace Fdm.Tests.FdmService
             }
         }
 
+        /// <summary>A template of the device's channel and batch settings, stored as the template tool stores it.</summary>
+        private VisualizationTemplate StoreTemplate(IDevice device)
+        {
+            var configuration = device.Configurations[0];
+            var template = new VisualizationTemplate(AnalysisType.Instantaneous) { Name = device.SerialNumber, CustomFont = new System.Drawing.Font("Arial", 8) };
+            template.AddTemplateData(new List<ITemplateData> { new TemplateData(device.DatabaseId, configuration.DatabaseId, AnalysisType.Instantaneous,
+                new List<ITemplateChannelData> { new TemplateChannelData(configuration.Channels[0]) }, configuration.BatchSettings.Select(b => b.DatabaseId).ToList()) });
+            var layer = _database.Service.StructuralDatabaseLayer;
+            layer.CreateTemplateNode(layer.GetNodeByNameAndType("Root", TemplateNodeType.ALL), template.Name, template);
+            return template;
+        }
+
+        /// <summary>A PDF export job of the device's template, or a multi-template one of it, with the values and events tables.</summary>
+        private FdmAutomaticJobBase CreatePdfJob(bool multiTemplate, IDevice device, string dir, Jalvirio.Fdm.Common.BusinessEntities.Automatic.ExportFileHandling handling, int batchNaming,
+            FdmDatabaseAdapter dbAdapter, DateTime fireTime, DateTime nextFireTime, Action<IAutomaticExecutedJobs> setExecuted = null)
+        {
+            var template = StoreTemplate(device);
+            var layout = new MemoryStream();
+            new PrinterSettings { PrintReports = false }.Serialize(new Jalvirio.Shared.Serialization.SerializationWriter(layout, new Version(1, 0)));
+            AutomaticPdfExportJobBase job = multiTemplate ? (AutomaticPdfExportJobBase)new AutomaticMultiTemplatePdfExportJob() : new AutomaticPdfExportJob(template);
+            job.Name = "pdf " + template.Name;
+            job.Activ = true;
+            job.FilePath = dir;
+            job.FileName = "boiler.pdf";
+            job.FileHandling = handling;
+            job.BatchNaming = batchNaming;
+            job.TimeSpan = "00:05:00";
+            job.TimeSpanType = TimeSpanType.Custom;
+            job.LayoutSettings = Convert.ToBase64String(layout.ToArray());
+            job.Trigger = new AutomaticJobTrigger { EventPeriod = AutomaticTriggerTimeEvents.Daily };
+            var settings = multiTemplate ? (FdmDbAutomaticJobBase)StoreJob<FdmDbAutomaticMultiTemplatePdfExportJob>(job, dbAdapter) : StoreJob<FdmDbAutomaticPdfExportJob>(job, dbAdapter);
+            if (multiTemplate) _database.Service.AutomaticDatabaseLayer.InsertOrUpdateMultiTemplate(new AutomaticMultiTemplate { JobId = settings.Id, Template = template });
+            RecordScheduled(dbAdapter, settings, multiTemplate ? ExecutedJobTypes.MultiTemplatePdfExport : ExecutedJobTypes.PdfExport);
+            if (setExecuted != null)
+            {
+                var executed = dbAdapter.GetExecutedJob(settings.Id, multiTemplate ? ExecutedJobTypeKeys.MultiTemplatePdfExport : ExecutedJobTypeKeys.PdfExport);
+                setExecuted(executed);
+                dbAdapter.InsertOrUpdateExecutedJob(executed);
+            }
+            return multiTemplate ? (FdmAutomaticJobBase)new FdmAutomaticMultiTemplatePdfExportJob(settings, dbAdapter, fireTime, fireTime, nextFireTime, null)
+                : new FdmAutomaticPdfExportJob(settings, dbAdapter, fireTime, fireTime, nextFireTime, null);
+        }
+
+        // A missed period without values fails; the current period, exported after it, doesn't clear that failure.
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void PdfExportJob_ReportsAMissedPeriodThatFailedThoughTheCurrentOneIsExported(bool multiTemplate)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "fdm_pdf_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                using (var dbAdapter = new FdmDatabaseAdapter())
+                {
+                    var fireTime = Start.AddMinutes(5).AddSeconds(20);
+                    var job = CreatePdfJob(multiTemplate, CreateRecorder("SN-PDF-" + multiTemplate), dir, Jalvirio.Fdm.Common.BusinessEntities.Automatic.ExportFileHandling.New, 0,
+                        dbAdapter, fireTime, fireTime.AddMinutes(5), executed =>
+                        {
+                            executed.IsFindLastMissedActiv = true;
+                            executed.Last = Start.AddMinutes(-5).AddSeconds(20).Ticks; // missed: the five minutes before Start
+                        });
+
+                    Assert.False(job.Execute());
+
+                    Assert.Equal(LogEntryType.Error, job.LogEntries.Single().EntryType);
+                    Assert.Single(Directory.GetFiles(dir)); // the current period's file
+                }
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
+        // Override mode with the batch number in the name: the export of a batch deletes no other batch's file.
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void PdfExportJob_InOverrideModeLeavesTheFileOfAnotherBatch(bool multiTemplate)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "fdm_pdf_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                var device = CreateRecorder("SN-BATCH-" + multiTemplate, new BatchSetting { Number = 1 });
+                var configuration = device.Configurations[0];
+                _database.Service.MeasurementDatabaseLayer.StoreIfNewBatch(configuration.DatabaseId, configuration.BatchSettings[0].DatabaseId,
+                    new Batch { BatchNumber = "B2", StartTime = Start, StopTime = Start.AddMinutes(5) });
+                File.WriteAllText(Path.Combine(dir, "boiler_B1.pdf"), "batch B1");
+                using (var dbAdapter = new FdmDatabaseAdapter())
+                {
+                    var job = CreatePdfJob(multiTemplate, device, dir, Jalvirio.Fdm.Common.BusinessEntities.Automatic.ExportFileHandling.Override,
+                        (int)PdfBatchNamingKeys.AddBatchNumber, dbAdapter, Start.AddMinutes(6), Start.AddDays(1));
+
+                    Assert.True(job.Execute(), string.Join("\n", job.LogEntries.Select(e => e.Message)));
+
+                    Assert.Equal("batch B1", File.ReadAllText(Path.Combine(dir, "boiler_B1.pdf")));
+                    Assert.StartsWith("%PDF", File.ReadAllText(Path.Combine(dir, "boiler_B2.pdf")));
+                }
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
+        // A web export to a server that doesn't answer is logged as an error.
+        [Fact]
+        public void WebExportJob_LogsAnUnreachableServerAsAnError()
+        {
+            var template = StoreTemplate(CreateRecorder("SN-WEB"));
+            var closed = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            closed.Start();
+            int port = ((System.Net.IPEndPoint)closed.LocalEndpoint).Port;
+            closed.Stop();
+            using (var dbAdapter = new FdmDatabaseAdapter())
+            {
+                var settings = StoreJob<FdmDbAutomaticWebExportJob>(new AutomaticWebExportJob(template)
+                {
+                    Name = "web", Activ = true, Url = "http://127.0.0.1:" + port + "/",
+                    Trigger = new AutomaticJobTrigger { EventPeriod = AutomaticTriggerTimeEvents.Daily }
+                }, dbAdapter);
+                RecordScheduled(dbAdapter, settings, ExecutedJobTypes.WebExport);
+                var fireTime = Start.AddMinutes(5);
+                var job = new FdmAutomaticWebExportJob(settings, dbAdapter, fireTime, fireTime, fireTime.AddDays(1), null);
+
+                Assert.True(job.IsExecutable);
+                Assert.False(job.Execute());
+
+                Assert.Equal(LogEntryType.Error, job.LogEntries.Single().EntryType);
+            }
+        }
+
         [Fact]
         public void DeleteValuesJob_DeletesTheValuesOlderThanItsTimeSlotAndKeepsTheRest()
         {
@@ -274,6 +409,44 @@ namespace Fdm.Tests.FdmService
                 Assert.False(executed.IsRunning);
             }
         }
+
+        // Started without its database settings, the service's job model hands on the jobs of its saved settings file
+        // (as it writes it) as added, so that they are scheduled.
+        [Fact]
+        public void JobModel_WithoutDatabase_HandsOnTheSavedJobs()
+        {
+            var device = CreateRecorder("SN-SAVED");
+            string folder = FdmAutomaticServiceController.Instance.LogPath, dbConfig = Path.Combine(folder, EH.Fdm.Common.Branding.Properties.Resources.DbConfigName);
+            using (var dbAdapter = new FdmDatabaseAdapter())
+            using (var writer = System.Xml.XmlWriter.Create(Path.Combine(folder, "AutomaticJobModelSettings.xml")))
+            {
+                var job = StoreJob<FdmDbAutomaticDeleteValuesJob>(new AutomaticDeleteValuesJob(device)
+                {
+                    Name = "delete SN-SAVED", Activ = true, TimeSlot = "1.00:00:00", TimeSpanType = TimeSpanType.Custom,
+                    Trigger = new AutomaticJobTrigger { EventPeriod = AutomaticTriggerTimeEvents.Daily, Hour = 3 }
+                }, dbAdapter);
+                new System.Xml.Serialization.XmlSerializer(typeof(FdmAutomaticModelSettings)).Serialize(writer,
+                    new FdmAutomaticModelSettings { Jobs = { job }, State = dbAdapter.GetAutomaticHostState() });
+            }
+            byte[] settings = File.ReadAllBytes(dbConfig);
+            File.Delete(dbConfig);
+            try
+            {
+                var added = new List<FdmDbAutomaticJobBase>();
+                var changed = new ManualResetEvent(false);
+                using (var dbAdapter = new FdmDatabaseAdapter())
+                using (new FdmAutomaticServiceModel(dbAdapter, (deleted, addedJobs, updated) => { added = addedJobs; changed.Set(); }))
+                {
+                    Assert.True(changed.WaitOne(5000), "the saved jobs were not handed on");
+                    Assert.Equal(new[] { "delete SN-SAVED" }, added.Select(j => j.Name));
+                }
+            }
+            finally
+            {
+                File.WriteAllBytes(dbConfig, settings);
+            }
+        }
+
             // The automatic plug-in's wizard (034) as the application hosts it: the read job of a device chosen on its
         // device page, made active every minute and saved with the wizard's Save button, is the job the service's
         // database adapter reads; read back, the page finds it unchanged (as on editing it again).

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using RenbeTra.SmartFieldPackEditor;
 using RenbeTra.SmartFieldPackEditor.DateTimePack;
 using RenbeTra.SmartFieldPackEditor.Duration;
+using RenbeTra.SmartFieldPackEditor.LatitudeLongitude;
 using Xunit;
 using DateTimePicker = RenbeTra.SmartFieldPackEditor.DateTimePack.DateTimePicker;
 
@@ -87,6 +88,7 @@ namespace Fdm.Tests.SmartFieldPackEditorLib
         [InlineData("D", "de-DE")]
         [InlineData("hh:mm:ss tt", "en-US")]
         [InlineData("o", "")]
+        [InlineData("d.M.y", "")]
         public void DateTimePicker_FieldsShowTheValueAsTheFormatDoes(string format, string culture)
         {
             using (var picker = NewPicker(format))
@@ -299,6 +301,89 @@ namespace Fdm.Tests.SmartFieldPackEditorLib
                 Assert.Equal(new TimeSpan(2, 0, 0, 0), editor.Value);
                 Key(editor, Keys.Down);
                 Assert.Equal(new TimeSpan(1, 23, 0, 0), editor.Value);
+            }
+        }
+
+        [Fact]
+        public void FieldPackEditor_HiddenCheckBoxLeavesTheButtons()
+        {
+            using (var picker = NewPicker("HH:mm"))
+            {
+                picker.ShowDropDown = false;
+                picker.AddButton("x");
+                picker.ShowCheckBox = true;
+                picker.ShowUpDown = true;
+                picker.ShowCheckBox = false;
+
+                Assert.Null(picker.GetFieldPack(CheckBoxFieldPack.FieldPackName));
+                Assert.NotNull(picker.GetFieldPack(ExtremityButtonPack.FieldPackName));
+            }
+        }
+
+        private class DateCell : DataGridViewCell
+        {
+            public override Type EditType { get { return typeof(DataGridViewDateTimePicker); } }
+            public override Type FormattedValueType { get { return typeof(string); } }
+        }
+
+        [Fact]
+        public void DataGridViewDateTimePicker_CalendarClosesInAGridWithoutBindingSource()
+        {
+            using (var form = new Form())
+            {
+                var grid = new DataGridView { AllowUserToAddRows = false };
+                grid.Columns.Add(new DataGridViewColumn(new DateCell()) { ValueType = typeof(DateTime) });
+                grid.Columns[0].DefaultCellStyle.Format = "yyyy-MM-dd";
+                grid.Rows.Add(new DateTime(2020, 5, 17));
+                form.Controls.Add(grid);
+                form.Show();
+                grid.CurrentCell = grid.Rows[0].Cells[0];
+                grid.BeginEdit(false);
+
+                var picker = (DataGridViewDateTimePicker)grid.EditingControl;
+                DropDownContainer container = null;
+                picker.DropDown += (s, e) => container = e.DropDownContainer;
+                picker.DoDropDown();
+                ((RenbeTra.SmartFieldPackEditor.DateTimePack.MonthCalendar)container.DropDownContent).Value = new DateTime(2020, 6, 2);
+                container.FireMustBeClosedEvent(true);
+
+                Assert.Equal(new DateTime(2020, 6, 2), picker.Value);
+                Assert.Same(grid.Rows[0].Cells[0], grid.CurrentCell);
+            }
+        }
+
+        [Fact]
+        public void TimeSpanEditor_FrameRateIsReadWithItsDecimalPointInACommaCulture()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                using (var editor = NewTimeSpanEditor("s v12.5", TimeSpan.Zero, TimeSpan.FromMinutes(1)))
+                {
+                    editor.Value = TimeSpan.FromSeconds(1.5);
+                    Assert.Equal("01 06", editor.GetFieldPack(TimeSpanFieldPack.FieldPackName).Text);
+                }
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
+        public void LatitudeFieldPack_RoundedSecondsCarryAndDBNullEmptiesIt()
+        {
+            using (var editor = new LatLongEditor())
+            {
+                var pack = new LatitudeFieldPack(LatLongEditor.VisibleFieldsMode.DegMinSec, 0);
+                editor.AddFieldPack(pack);
+
+                pack.Value = 10.99999m;
+                Assert.Equal("N11° 00' 00\"", pack.Text);
+
+                pack.Value = DBNull.Value;
+                Assert.Null(pack.Value);
             }
         }
     }

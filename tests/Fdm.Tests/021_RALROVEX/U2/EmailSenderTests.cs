@@ -85,6 +85,31 @@ namespace Fdm.Tests.SharedUserInterfaces
     }
 
     [Fact]
+    public void TheMessageFollowsTheDataCommandWithoutABlankLine()
+    {
+      var server = new SmtpSession();
+
+      new EmailSender(Options(server.Port, EmailAuthentication.Login, "shift@plant.example")).SendEmail("Alarm", "Level high");
+
+      // a blank line would end the headers before the message's own headers come
+      Assert.DoesNotContain("DATA" + Environment.NewLine + Environment.NewLine, server.Transcript);
+    }
+
+    [Fact]
+    public void EmailToAServerThatClosesTheConnectionReportsAnError()
+    {
+      var listener = new TcpListener(IPAddress.Loopback, 0);
+      listener.Start();
+      new Thread(() => listener.AcceptTcpClient().Close()) { IsBackground = true }.Start();
+
+      var send = System.Threading.Tasks.Task.Run(() => new EmailSender(Options((ushort)((IPEndPoint)listener.LocalEndpoint).Port, EmailAuthentication.Login, "shift@plant.example")).SendEmail("Alarm", "Level high"));
+
+      Assert.True(send.Wait(TimeSpan.FromSeconds(10)), "the sender waits for ever on the closed connection");
+      Assert.Equal(EmailResultErrorState.CannotConnectToServer, send.Result.State);
+      listener.Stop();
+    }
+
+    [Fact]
     public void EmailToAServerThatIsNotListeningReportsAnError()
     {
       var listener = new TcpListener(IPAddress.Loopback, 0);
