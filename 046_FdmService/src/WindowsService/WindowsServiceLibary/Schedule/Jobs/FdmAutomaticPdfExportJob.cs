@@ -295,18 +295,6 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
             return fileName;
         }
 
-        private string GetStaticBatchFileNamePattern(string fileName, IBatch batch)
-        {
-            var fileNameWithoutExtension = Path.GetFileNameWithoutExtension(fileName);
-
-            if (IsSpecialExternName(batch))
-            {
-                return string.Format("{0}*.pdf", fileNameWithoutExtension);
-            }
-
-            return string.Format("{0}*.pdf", fileNameWithoutExtension);
-        }
-
         /// <summary>
         /// Replaces all special characters with an underscore.
         /// </summary>

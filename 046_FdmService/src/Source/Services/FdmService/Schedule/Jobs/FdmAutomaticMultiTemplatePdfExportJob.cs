@@ -183,11 +183,6 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
                     return fileName;
             }
         }
-        private string GetStaticBatchFileNamePattern(string fileName, IBatch batch)
-        {
-            var newFileName = Path.GetFileNameWithoutExtension(fileName);
-            return string.Format("{0}*.pdf", newFileName);
-        }
         private string ReplaceSpecialCharacters(string input)
         {
             if (!string.IsNullOrEmpty(input))
