@@ -81,7 +81,6 @@ namespace Jalvirio.Diagramer.Application.Diagram.Targets
             this.name = Resources.Strings.ProjectNameDefault;
             this.height = Settings.Default.DiagramDefaultHeight;
             this.width = Settings.Default.DiagramDefaultWidth;
-            this.xmlTarget = key.ToString();
             this.imagePath = String.Empty;
             this.imageWidth = screenWidth;
             this.imageHeight = screenHeight;
