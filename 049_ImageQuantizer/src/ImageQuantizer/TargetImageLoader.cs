@@ -38,18 +38,20 @@ namespace ImageQuantizer
 
         private void FireOnErrorEventOccurred(ErrorKeys key, string text)
         {
-            var errorHandler = OnErrorEventOccurred;
-            if (errorHandler != null)
-                foreach (EventHandler<ErrorOccurredEventArgs> singleHandler in errorHandler.GetInvocationList())
-                    singleHandler.BeginInvoke(null, new ErrorOccurredEventArgs(key, text), null, null);
+            BeginInvokeEach(OnErrorEventOccurred, new ErrorOccurredEventArgs(key, text));
         }
 
         private void FireOnImageLoadFinishedEvent(string filePath, Bitmap image)
         {
-            var finishedHandler = OnImageLoadFinishedEvent;
-            if (finishedHandler != null)
-                foreach (EventHandler<ImageLoadFinishedEvent> singleHandler in finishedHandler.GetInvocationList())
-                    singleHandler.BeginInvoke(null, new ImageLoadFinishedEvent(filePath, image), null, null);
+            BeginInvokeEach(OnImageLoadFinishedEvent, new ImageLoadFinishedEvent(filePath, image));
+        }
+
+        // BeginInvoke takes a delegate with one target only, so each handler is started on its own.
+        private static void BeginInvokeEach<T>(EventHandler<T> handlers, T args) where T : EventArgs
+        {
+            if (handlers != null)
+                foreach (EventHandler<T> handler in handlers.GetInvocationList())
+                    handler.BeginInvoke(null, args, null, null);
         }
 
         private void LoadAndManipulateImage()
