@@ -45,7 +45,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
             private string GetVStringInfo(string vs, ReadWinConsts.TVStringID id)
             {
                 if (string.IsNullOrEmpty(vs) || vs.Length < 14)
-                    return (string) null;
+                    return null;
                 ReadWinConsts.TVStringID tvStringId1 = id;
                 switch (tvStringId1)
                 {
@@ -55,7 +55,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                             'B',
                             'C',
                             'U'
-                        }.Exists((Predicate<char>) (c => (int) c == (int) vs[0])))
+                        }.Exists(c => c == vs[0]))
                             return ReadWinConsts.TVStringType.vst_Old.ToString();
                         if (new List<char>()
                         {
@@ -63,9 +63,9 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                             'V',
                             'x',
                             'v'
-                        }.Exists((Predicate<char>) (c => (int) c == (int) vs[8])))
-                            return (int) vs[13] == 46 ? ReadWinConsts.TVStringType.vst_Typ2.ToString() : ReadWinConsts.TVStringType.vst_Typ1.ToString();
-                        return (int) vs[8] == 52 ? ReadWinConsts.TVStringType.vst_Typ4.ToString() : ReadWinConsts.TVStringType.vst_Typ3.ToString();
+                        }.Exists(c => c == vs[8]))
+                            return vs[13] == '.' ? ReadWinConsts.TVStringType.vst_Typ2.ToString() : ReadWinConsts.TVStringType.vst_Typ1.ToString();
+                        return vs[8] == '4' ? ReadWinConsts.TVStringType.vst_Typ4.ToString() : ReadWinConsts.TVStringType.vst_Typ3.ToString();
                     case ReadWinConsts.TVStringID.ID_PROGNAME:
                         return !new List<char>()
                         {
@@ -73,7 +73,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                             'V',
                             'x',
                             'v'
-                        }.Exists((Predicate<char>) (c => (int) c == (int) vs[8])) ? vs.Substring(0, 8).Trim() : vs.Substring(0, 7);
+                        }.Exists(c => c == vs[8]) ? vs.Substring(0, 8).Trim() : vs.Substring(0, 7);
                     case ReadWinConsts.TVStringID.ID_VERSION:
                         return new List<char>()
                         {
@@ -81,7 +81,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                             'V',
                             'x',
                             'v'
-                        }.Exists((Predicate<char>) (c => (int) c == (int) vs[8])) ? ((int) vs[13] == 46 ? vs.Substring(8, 8) : vs.Substring(8, 5)) : ((int) vs[8] == 52 ? vs.Substring(10, 14).Trim() : vs.Substring(10, 12).Trim());
+                        }.Exists(c => c == vs[8]) ? (vs[13] == '.' ? vs.Substring(8, 8) : vs.Substring(8, 5)) : (vs[8] == '4' ? vs.Substring(10, 14).Trim() : vs.Substring(10, 12).Trim());
                     case ReadWinConsts.TVStringID.ID_HWVERSION:
                         if (new List<char>()
                         {
@@ -89,16 +89,16 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                             'V',
                             'x',
                             'v'
-                        }.Exists((Predicate<char>) (c => (int) c == (int) vs[8])))
+                        }.Exists(c => c == vs[8]))
                             return string.Empty;
-                        return (int) vs[8] == 52 ? string.Empty : vs.Substring(23, 12).Trim();
+                        return vs[8] == '4' ? string.Empty : vs.Substring(23, 12).Trim();
                     case ReadWinConsts.TVStringID.ID_CPUNR:
                         if (new List<char>()
                         {
                             'B',
                             'C',
                             'U'
-                        }.Exists((Predicate<char>) (c => (int) c == (int) vs[0])))
+                        }.Exists(c => c == vs[0]))
                             return vs.Substring(15, 8);
                         if (new List<char>()
                         {
@@ -106,16 +106,16 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                             'V',
                             'x',
                             'v'
-                        }.Exists((Predicate<char>) (c => (int) c == (int) vs[8])))
-                            return (int) vs[13] == 46 ? vs.Substring(17, 8) : vs.Substring(15, 8);
-                        return (int) vs[8] == 52 ? vs.Substring(25, 12).Trim() : vs.Substring(36, 12).Trim();
+                        }.Exists(c => c == vs[8]))
+                            return vs[13] == '.' ? vs.Substring(17, 8) : vs.Substring(15, 8);
+                        return vs[8] == '4' ? vs.Substring(25, 12).Trim() : vs.Substring(36, 12).Trim();
                     case ReadWinConsts.TVStringID.ID_OPTIONEN:
                         if (new List<char>()
                         {
                             'B',
                             'C',
                             'U'
-                        }.Exists((Predicate<char>) (c => (int) c == (int) vs[0])))
+                        }.Exists(c => c == vs[0]))
                             return string.Empty;
                         return new List<char>()
                         {
@@ -123,7 +123,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                             'V',
                             'x',
                             'v'
-                        }.Exists((Predicate<char>) (c => (int) c == (int) vs[8])) ? ((int) vs[13] == 46 ? vs.Substring(25, vs.Length - 25) : vs.Substring(23, vs.Length - 23)) : ((int) vs[8] == 52 ? vs.Substring(38, vs.Length - 38) : vs.Substring(49, vs.Length - 49));
+                        }.Exists(c => c == vs[8]) ? (vs[13] == '.' ? vs.Substring(25, vs.Length - 25) : vs.Substring(23, vs.Length - 23)) : (vs[8] == '4' ? vs.Substring(38, vs.Length - 38) : vs.Substring(49, vs.Length - 49));
                     case ReadWinConsts.TVStringID.ID_IOCARDS:
                         return string.Empty;
                     default:
@@ -134,7 +134,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
             private void AddEcoTDeviceData(DeviceRecordDataEventArgs recordData, IDeviceConfiguration configuration, TImpExpInit impExpInit)
             {
                 EcographTDataBlock block1;
-                recordData.Result.DataBlock.Add((IDeviceDataBlock) (block1 = new EcographTDataBlock()));
+                recordData.Result.DataBlock.Add(block1 = new EcographTDataBlock());
                 block1.DeviceConfiguration = configuration ?? this.GetDeviceConfiguration(impExpInit);
                 block1.Values = this.GetAnalogValues<EcographTAnalogValue>(impExpInit, block1.DeviceConfiguration);
                 block1.Values.AddRange(this.GetDigitalValues<EcographTDigitalValue>(impExpInit, block1.DeviceConfiguration));
@@ -143,13 +143,13 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                 block1.Reports.AddRange(this.GetDigitalReports<EcographTDigitalReport>(block1.DeviceConfiguration));
                 block1.Groups = this.GetBlockGroups(block1.DeviceConfiguration);
                 block1.Quality = MassStorageQuality.Ok;
-                this.AddDatablockTimeRange((RecorderDataBlockBase) block1);
+                this.AddDatablockTimeRange(block1);
             }
 
             private void AddEcoDeviceData(DeviceRecordDataEventArgs recordData, IDeviceConfiguration configuration, TImpExpInit impExpInit)
             {
                 EcographDataBlock block1;
-                recordData.Result.DataBlock.Add((IDeviceDataBlock) (block1 = new EcographDataBlock()));
+                recordData.Result.DataBlock.Add(block1 = new EcographDataBlock());
                 block1.DeviceConfiguration = configuration ?? this.GetDeviceConfiguration(impExpInit);
                 block1.Values = this.GetAnalogValues<EcographAnalogValue>(impExpInit, block1.DeviceConfiguration);
                 block1.Values.AddRange(this.GetDigitalValues<EcographDigitalValue>(impExpInit, block1.DeviceConfiguration));
@@ -158,13 +158,13 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                 block1.Reports.AddRange(this.GetDigitalReports<EcographDigitalReport>(block1.DeviceConfiguration));
                 block1.Groups = this.GetBlockGroups(block1.DeviceConfiguration);
                 block1.Quality = MassStorageQuality.Ok;
-                this.AddDatablockTimeRange((RecorderDataBlockBase) block1);
+                this.AddDatablockTimeRange(block1);
             }
 
             private void AddEcoADeviceData(DeviceRecordDataEventArgs recordData, IDeviceConfiguration configuration, TImpExpInit impExpInit)
             {
                 EcographADataBlock block1;
-                recordData.Result.DataBlock.Add((IDeviceDataBlock) (block1 = new EcographADataBlock()));
+                recordData.Result.DataBlock.Add(block1 = new EcographADataBlock());
                 block1.DeviceConfiguration = configuration ?? this.GetDeviceConfiguration(impExpInit);
                 block1.Values = this.GetAnalogValues<EcographAAnalogValue>(impExpInit, block1.DeviceConfiguration);
                 block1.Values.AddRange(this.GetDigitalValues<EcographADigitalValue>(impExpInit, block1.DeviceConfiguration));
@@ -173,13 +173,13 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                 block1.Reports.AddRange(this.GetDigitalReports<EcographADigitalReport>(block1.DeviceConfiguration));
                 block1.Groups = this.GetBlockGroups(block1.DeviceConfiguration);
                 block1.Quality = MassStorageQuality.Ok;
-                this.AddDatablockTimeRange((RecorderDataBlockBase) block1);
+                this.AddDatablockTimeRange(block1);
             }
 
             private void AddEcoCDeviceData(DeviceRecordDataEventArgs recordData, IDeviceConfiguration configuration, TImpExpInit impExpInit)
             {
                 EcographCDataBlock block1;
-                recordData.Result.DataBlock.Add((IDeviceDataBlock) (block1 = new EcographCDataBlock()));
+                recordData.Result.DataBlock.Add(block1 = new EcographCDataBlock());
                 block1.DeviceConfiguration = configuration ?? this.GetDeviceConfiguration(impExpInit);
                 block1.Values = this.GetAnalogValues<EcographCAnalogValue>(impExpInit, block1.DeviceConfiguration);
                 block1.Values.AddRange(this.GetDigitalValues<EcographCDigitalValue>(impExpInit, block1.DeviceConfiguration));
@@ -188,13 +188,13 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                 block1.Reports.AddRange(this.GetDigitalReports<EcographCDigitalReport>(block1.DeviceConfiguration));
                 block1.Groups = this.GetBlockGroups(block1.DeviceConfiguration);
                 block1.Quality = MassStorageQuality.Ok;
-                this.AddDatablockTimeRange((RecorderDataBlockBase) block1);
+                this.AddDatablockTimeRange(block1);
             }
 
             private void AddMemographDeviceData(DeviceRecordDataEventArgs recordData, IDeviceConfiguration configuration, TImpExpInit impExpInit)
             {
                 MemographDataBlock block1;
-                recordData.Result.DataBlock.Add((IDeviceDataBlock) (block1 = new MemographDataBlock()));
+                recordData.Result.DataBlock.Add(block1 = new MemographDataBlock());
                 block1.DeviceConfiguration = configuration ?? this.GetDeviceConfiguration(impExpInit);
                 block1.Values = this.GetAnalogValues<MemographAnalogValue>(impExpInit, block1.DeviceConfiguration);
                 block1.Values.AddRange(this.GetDigitalValues<MemographDigitalValue>(impExpInit, block1.DeviceConfiguration));
@@ -203,13 +203,13 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                 block1.Reports.AddRange(this.GetDigitalReports<MemographDigitalReport>(block1.DeviceConfiguration));
                 block1.Groups = this.GetBlockGroups(block1.DeviceConfiguration);
                 block1.Quality = MassStorageQuality.Ok;
-                this.AddDatablockTimeRange((RecorderDataBlockBase) block1);
+                this.AddDatablockTimeRange(block1);
             }
 
             private void AddMemographSDeviceData(DeviceRecordDataEventArgs recordData, IDeviceConfiguration configuration, TImpExpInit impExpInit)
             {
                 MemographSDataBlock block1;
-                recordData.Result.DataBlock.Add((IDeviceDataBlock) (block1 = new MemographSDataBlock()));
+                recordData.Result.DataBlock.Add(block1 = new MemographSDataBlock());
                 block1.DeviceConfiguration = configuration ?? this.GetDeviceConfiguration(impExpInit);
                 block1.Values = this.GetAnalogValues<MemographSAnalogValue>(impExpInit, block1.DeviceConfiguration);
                 block1.Values.AddRange(this.GetDigitalValues<MemographSDigitalValue>(impExpInit, block1.DeviceConfiguration));
@@ -218,13 +218,13 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                 block1.Reports.AddRange(this.GetDigitalReports<MemographSDigitalReport>(block1.DeviceConfiguration));
                 block1.Groups = this.GetBlockGroups(block1.DeviceConfiguration);
                 block1.Quality = MassStorageQuality.Ok;
-                this.AddDatablockTimeRange((RecorderDataBlockBase) block1);
+                this.AddDatablockTimeRange(block1);
             }
 
             private void AddMemoMDeviceData(DeviceRecordDataEventArgs recordData, IDeviceConfiguration configuration, TImpExpInit impExpInit)
             {
                 MemographMDataBlock block1;
-                recordData.Result.DataBlock.Add((IDeviceDataBlock) (block1 = new MemographMDataBlock()));
+                recordData.Result.DataBlock.Add(block1 = new MemographMDataBlock());
                 block1.DeviceConfiguration = configuration ?? this.GetDeviceConfiguration(impExpInit);
                 block1.Values = this.GetAnalogValues<MemographMAnalogValue>(impExpInit, block1.DeviceConfiguration);
                 block1.Values.AddRange(this.GetDigitalValues<MemographMDigitalValue>(impExpInit, block1.DeviceConfiguration));
@@ -236,13 +236,13 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                 block1.Reports.AddRange(this.GetAlarmReports(block1.DeviceConfiguration));
                 block1.Groups = this.GetBlockGroups(block1.DeviceConfiguration);
                 block1.Quality = MassStorageQuality.Ok;
-                this.AddDatablockTimeRange((RecorderDataBlockBase) block1);
+                this.AddDatablockTimeRange(block1);
             }
 
             private bool[,] CopyArray(bool[,] orig)
             {
                 if (orig == null)
-                    return (bool[,]) null;
+                    return null;
                 bool[,] flagArray = new bool[orig.GetLength(0), orig.GetLength(1)];
                 for (int index1 = 0; index1 <= flagArray.GetUpperBound(0); ++index1)
                 {
@@ -257,33 +257,33 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                 dataBlock.Begin = DateTime.MaxValue;
                 dataBlock.End = DateTime.MinValue;
                 if (dataBlock.Values.Count > 0)
-                    dataBlock.Values.ForEach((Action<IDeviceValue>) (v =>
+                    dataBlock.Values.ForEach(v =>
                     {
                         if (v.TimeStamp.CompareTo(dataBlock.Begin) <= 0)
                             dataBlock.Begin = v.TimeStamp;
                         if (v.TimeStamp.CompareTo(dataBlock.End) < 0)
                             return;
                         dataBlock.End = v.TimeStamp;
-                    }));
+                    });
                 if (dataBlock.Messages.Count > 0)
-                    dataBlock.Messages.ForEach((Action<IDeviceMessage>) (v =>
+                    dataBlock.Messages.ForEach(v =>
                     {
                         if (v.TimeStamp.CompareTo(dataBlock.Begin) <= 0)
                             dataBlock.Begin = v.TimeStamp;
                         if (v.TimeStamp.CompareTo(dataBlock.End) < 0)
                             return;
                         dataBlock.End = v.TimeStamp;
-                    }));
+                    });
                 if (dataBlock.Reports.Count <= 0)
                     return;
-                dataBlock.Reports.ForEach((Action<IDeviceReport>) (v =>
+                dataBlock.Reports.ForEach(v =>
                 {
                     if (v.Begin.CompareTo(dataBlock.Begin) <= 0)
                         dataBlock.Begin = v.Begin;
                     if (v.End.CompareTo(dataBlock.End) < 0)
                         return;
                     dataBlock.End = v.End;
-                }));
+                });
             }
 
             private IDeviceReport GetAnalogIntegratedReport(IDeviceChannel channel, IntegratedRepData data, IDeviceConfiguration config)
@@ -302,7 +302,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                     Counter = data.Data.Value,
                     TotalCounter = this.GetTotalCounter(data.Data.Channel, data.Data.StartDateTime),
                     CounterLimit = this.GetAnalogReportLimit(data.Data.Flags)
-                } : (IDeviceReport) new EcographTAnalogReport()
+                } : new EcographTAnalogReport()
                 {
                     Begin = data.Data.StartDateTime,
                     End = data.Data.DateTime,
@@ -335,7 +335,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                     Counter = data.Data.Value[0],
                     TotalCounter = this.GetTotalCounter(data.Data.Channel, data.Data.StartDateTime),
                     CounterLimit = this.GetAnalogReportLimit(data.Data.Flags)
-                } : (IDeviceReport) new EcographTAnalogReport()
+                } : new EcographTAnalogReport()
                 {
                     Begin = data.Data.StartDateTime,
                     End = data.Data.DateTime,
@@ -364,7 +364,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                     Type = this.GetReportType(data.FileName, config),
                     TotalCounter = this.GetTotalCounter(data.Data.Channel, data.Data.StartDateTime),
                     Counter = data.Data.Value
-                } : (IDeviceReport) new EcographTDigitalReport()
+                } : new EcographTDigitalReport()
                 {
                     Begin = data.Data.StartDateTime,
                     End = data.Data.DateTime,
@@ -389,7 +389,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                     Type = this.GetReportType(data.FileName, config),
                     TotalCounter = data.Data.Value[0],
                     Counter = data.Data.Value[0]
-                } : (IDeviceReport) new EcographTDigitalReport()
+                } : new EcographTDigitalReport()
                 {
                     Begin = data.Data.StartDateTime,
                     End = data.Data.DateTime,
