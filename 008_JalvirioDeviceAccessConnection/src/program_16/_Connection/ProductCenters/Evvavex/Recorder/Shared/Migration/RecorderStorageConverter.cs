@@ -46,8 +46,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
             {
                 if (string.IsNullOrEmpty(vs) || vs.Length < 14)
                     return null;
-                ReadWinConsts.TVStringID tvStringId1 = id;
-                switch (tvStringId1)
+                switch (id)
                 {
                     case ReadWinConsts.TVStringID.ID_VSTRINGTYPE:
                         if (new List<char>()
