@@ -132,123 +132,123 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
 
             private void AddEcoTDeviceData(DeviceRecordDataEventArgs recordData, IDeviceConfiguration configuration, TImpExpInit impExpInit)
             {
-                EcographTDataBlock block1;
-                recordData.Result.DataBlock.Add(block1 = new EcographTDataBlock());
-                block1.DeviceConfiguration = configuration ?? this.GetDeviceConfiguration(impExpInit);
-                block1.Values = this.GetAnalogValues<EcographTAnalogValue>(impExpInit, block1.DeviceConfiguration);
-                block1.Values.AddRange(this.GetDigitalValues<EcographTDigitalValue>(impExpInit, block1.DeviceConfiguration));
-                block1.Messages = this.GetMessages<EcographTTextMessage>(impExpInit);
-                block1.Reports = this.GetAnalogReports<EcographTAnalogReport>(block1.DeviceConfiguration.Channels, block1.DeviceConfiguration);
-                block1.Reports.AddRange(this.GetDigitalReports<EcographTDigitalReport>(block1.DeviceConfiguration));
-                block1.Groups = this.GetBlockGroups(block1.DeviceConfiguration);
-                block1.Quality = MassStorageQuality.Ok;
-                this.AddDatablockTimeRange(block1);
+                EcographTDataBlock dataBlock;
+                recordData.Result.DataBlock.Add(dataBlock = new EcographTDataBlock());
+                dataBlock.DeviceConfiguration = configuration ?? this.GetDeviceConfiguration(impExpInit);
+                dataBlock.Values = this.GetAnalogValues<EcographTAnalogValue>(impExpInit, dataBlock.DeviceConfiguration);
+                dataBlock.Values.AddRange(this.GetDigitalValues<EcographTDigitalValue>(impExpInit, dataBlock.DeviceConfiguration));
+                dataBlock.Messages = this.GetMessages<EcographTTextMessage>(impExpInit);
+                dataBlock.Reports = this.GetAnalogReports<EcographTAnalogReport>(dataBlock.DeviceConfiguration.Channels, dataBlock.DeviceConfiguration);
+                dataBlock.Reports.AddRange(this.GetDigitalReports<EcographTDigitalReport>(dataBlock.DeviceConfiguration));
+                dataBlock.Groups = this.GetBlockGroups(dataBlock.DeviceConfiguration);
+                dataBlock.Quality = MassStorageQuality.Ok;
+                this.AddDatablockTimeRange(dataBlock);
             }
 
             private void AddEcoDeviceData(DeviceRecordDataEventArgs recordData, IDeviceConfiguration configuration, TImpExpInit impExpInit)
             {
-                EcographDataBlock block1;
-                recordData.Result.DataBlock.Add(block1 = new EcographDataBlock());
-                block1.DeviceConfiguration = configuration ?? this.GetDeviceConfiguration(impExpInit);
-                block1.Values = this.GetAnalogValues<EcographAnalogValue>(impExpInit, block1.DeviceConfiguration);
-                block1.Values.AddRange(this.GetDigitalValues<EcographDigitalValue>(impExpInit, block1.DeviceConfiguration));
-                block1.Messages = this.GetMessages<EcographTextMessage>(impExpInit);
-                block1.Reports = this.GetAnalogReports<EcographAnalogReport>(block1.DeviceConfiguration.Channels, block1.DeviceConfiguration);
-                block1.Reports.AddRange(this.GetDigitalReports<EcographDigitalReport>(block1.DeviceConfiguration));
-                block1.Groups = this.GetBlockGroups(block1.DeviceConfiguration);
-                block1.Quality = MassStorageQuality.Ok;
-                this.AddDatablockTimeRange(block1);
+                EcographDataBlock dataBlock;
+                recordData.Result.DataBlock.Add(dataBlock = new EcographDataBlock());
+                dataBlock.DeviceConfiguration = configuration ?? this.GetDeviceConfiguration(impExpInit);
+                dataBlock.Values = this.GetAnalogValues<EcographAnalogValue>(impExpInit, dataBlock.DeviceConfiguration);
+                dataBlock.Values.AddRange(this.GetDigitalValues<EcographDigitalValue>(impExpInit, dataBlock.DeviceConfiguration));
+                dataBlock.Messages = this.GetMessages<EcographTextMessage>(impExpInit);
+                dataBlock.Reports = this.GetAnalogReports<EcographAnalogReport>(dataBlock.DeviceConfiguration.Channels, dataBlock.DeviceConfiguration);
+                dataBlock.Reports.AddRange(this.GetDigitalReports<EcographDigitalReport>(dataBlock.DeviceConfiguration));
+                dataBlock.Groups = this.GetBlockGroups(dataBlock.DeviceConfiguration);
+                dataBlock.Quality = MassStorageQuality.Ok;
+                this.AddDatablockTimeRange(dataBlock);
             }
 
             private void AddEcoADeviceData(DeviceRecordDataEventArgs recordData, IDeviceConfiguration configuration, TImpExpInit impExpInit)
             {
-                EcographADataBlock block1;
-                recordData.Result.DataBlock.Add(block1 = new EcographADataBlock());
-                block1.DeviceConfiguration = configuration ?? this.GetDeviceConfiguration(impExpInit);
-                block1.Values = this.GetAnalogValues<EcographAAnalogValue>(impExpInit, block1.DeviceConfiguration);
-                block1.Values.AddRange(this.GetDigitalValues<EcographADigitalValue>(impExpInit, block1.DeviceConfiguration));
-                block1.Messages = this.GetMessages<EcographATextMessage>(impExpInit);
-                block1.Reports = this.GetAnalogReports<EcographAAnalogReport>(block1.DeviceConfiguration.Channels, block1.DeviceConfiguration);
-                block1.Reports.AddRange(this.GetDigitalReports<EcographADigitalReport>(block1.DeviceConfiguration));
-                block1.Groups = this.GetBlockGroups(block1.DeviceConfiguration);
-                block1.Quality = MassStorageQuality.Ok;
-                this.AddDatablockTimeRange(block1);
+                EcographADataBlock dataBlock;
+                recordData.Result.DataBlock.Add(dataBlock = new EcographADataBlock());
+                dataBlock.DeviceConfiguration = configuration ?? this.GetDeviceConfiguration(impExpInit);
+                dataBlock.Values = this.GetAnalogValues<EcographAAnalogValue>(impExpInit, dataBlock.DeviceConfiguration);
+                dataBlock.Values.AddRange(this.GetDigitalValues<EcographADigitalValue>(impExpInit, dataBlock.DeviceConfiguration));
+                dataBlock.Messages = this.GetMessages<EcographATextMessage>(impExpInit);
+                dataBlock.Reports = this.GetAnalogReports<EcographAAnalogReport>(dataBlock.DeviceConfiguration.Channels, dataBlock.DeviceConfiguration);
+                dataBlock.Reports.AddRange(this.GetDigitalReports<EcographADigitalReport>(dataBlock.DeviceConfiguration));
+                dataBlock.Groups = this.GetBlockGroups(dataBlock.DeviceConfiguration);
+                dataBlock.Quality = MassStorageQuality.Ok;
+                this.AddDatablockTimeRange(dataBlock);
             }
 
             private void AddEcoCDeviceData(DeviceRecordDataEventArgs recordData, IDeviceConfiguration configuration, TImpExpInit impExpInit)
             {
-                EcographCDataBlock block1;
-                recordData.Result.DataBlock.Add(block1 = new EcographCDataBlock());
-                block1.DeviceConfiguration = configuration ?? this.GetDeviceConfiguration(impExpInit);
-                block1.Values = this.GetAnalogValues<EcographCAnalogValue>(impExpInit, block1.DeviceConfiguration);
-                block1.Values.AddRange(this.GetDigitalValues<EcographCDigitalValue>(impExpInit, block1.DeviceConfiguration));
-                block1.Messages = this.GetMessages<EcographCTextMessage>(impExpInit);
-                block1.Reports = this.GetAnalogReports<EcographCAnalogReport>(block1.DeviceConfiguration.Channels, block1.DeviceConfiguration);
-                block1.Reports.AddRange(this.GetDigitalReports<EcographCDigitalReport>(block1.DeviceConfiguration));
-                block1.Groups = this.GetBlockGroups(block1.DeviceConfiguration);
-                block1.Quality = MassStorageQuality.Ok;
-                this.AddDatablockTimeRange(block1);
+                EcographCDataBlock dataBlock;
+                recordData.Result.DataBlock.Add(dataBlock = new EcographCDataBlock());
+                dataBlock.DeviceConfiguration = configuration ?? this.GetDeviceConfiguration(impExpInit);
+                dataBlock.Values = this.GetAnalogValues<EcographCAnalogValue>(impExpInit, dataBlock.DeviceConfiguration);
+                dataBlock.Values.AddRange(this.GetDigitalValues<EcographCDigitalValue>(impExpInit, dataBlock.DeviceConfiguration));
+                dataBlock.Messages = this.GetMessages<EcographCTextMessage>(impExpInit);
+                dataBlock.Reports = this.GetAnalogReports<EcographCAnalogReport>(dataBlock.DeviceConfiguration.Channels, dataBlock.DeviceConfiguration);
+                dataBlock.Reports.AddRange(this.GetDigitalReports<EcographCDigitalReport>(dataBlock.DeviceConfiguration));
+                dataBlock.Groups = this.GetBlockGroups(dataBlock.DeviceConfiguration);
+                dataBlock.Quality = MassStorageQuality.Ok;
+                this.AddDatablockTimeRange(dataBlock);
             }
 
             private void AddMemographDeviceData(DeviceRecordDataEventArgs recordData, IDeviceConfiguration configuration, TImpExpInit impExpInit)
             {
-                MemographDataBlock block1;
-                recordData.Result.DataBlock.Add(block1 = new MemographDataBlock());
-                block1.DeviceConfiguration = configuration ?? this.GetDeviceConfiguration(impExpInit);
-                block1.Values = this.GetAnalogValues<MemographAnalogValue>(impExpInit, block1.DeviceConfiguration);
-                block1.Values.AddRange(this.GetDigitalValues<MemographDigitalValue>(impExpInit, block1.DeviceConfiguration));
-                block1.Messages = this.GetMessages<MemographTextMessage>(impExpInit);
-                block1.Reports = this.GetAnalogReports<MemographAnalogReport>(block1.DeviceConfiguration.Channels, block1.DeviceConfiguration);
-                block1.Reports.AddRange(this.GetDigitalReports<MemographDigitalReport>(block1.DeviceConfiguration));
-                block1.Groups = this.GetBlockGroups(block1.DeviceConfiguration);
-                block1.Quality = MassStorageQuality.Ok;
-                this.AddDatablockTimeRange(block1);
+                MemographDataBlock dataBlock;
+                recordData.Result.DataBlock.Add(dataBlock = new MemographDataBlock());
+                dataBlock.DeviceConfiguration = configuration ?? this.GetDeviceConfiguration(impExpInit);
+                dataBlock.Values = this.GetAnalogValues<MemographAnalogValue>(impExpInit, dataBlock.DeviceConfiguration);
+                dataBlock.Values.AddRange(this.GetDigitalValues<MemographDigitalValue>(impExpInit, dataBlock.DeviceConfiguration));
+                dataBlock.Messages = this.GetMessages<MemographTextMessage>(impExpInit);
+                dataBlock.Reports = this.GetAnalogReports<MemographAnalogReport>(dataBlock.DeviceConfiguration.Channels, dataBlock.DeviceConfiguration);
+                dataBlock.Reports.AddRange(this.GetDigitalReports<MemographDigitalReport>(dataBlock.DeviceConfiguration));
+                dataBlock.Groups = this.GetBlockGroups(dataBlock.DeviceConfiguration);
+                dataBlock.Quality = MassStorageQuality.Ok;
+                this.AddDatablockTimeRange(dataBlock);
             }
 
             private void AddMemographSDeviceData(DeviceRecordDataEventArgs recordData, IDeviceConfiguration configuration, TImpExpInit impExpInit)
             {
-                MemographSDataBlock block1;
-                recordData.Result.DataBlock.Add(block1 = new MemographSDataBlock());
-                block1.DeviceConfiguration = configuration ?? this.GetDeviceConfiguration(impExpInit);
-                block1.Values = this.GetAnalogValues<MemographSAnalogValue>(impExpInit, block1.DeviceConfiguration);
-                block1.Values.AddRange(this.GetDigitalValues<MemographSDigitalValue>(impExpInit, block1.DeviceConfiguration));
-                block1.Messages = this.GetMessages<MemographSTextMessage>(impExpInit);
-                block1.Reports = this.GetAnalogReports<MemographSAnalogReport>(block1.DeviceConfiguration.Channels, block1.DeviceConfiguration);
-                block1.Reports.AddRange(this.GetDigitalReports<MemographSDigitalReport>(block1.DeviceConfiguration));
-                block1.Groups = this.GetBlockGroups(block1.DeviceConfiguration);
-                block1.Quality = MassStorageQuality.Ok;
-                this.AddDatablockTimeRange(block1);
+                MemographSDataBlock dataBlock;
+                recordData.Result.DataBlock.Add(dataBlock = new MemographSDataBlock());
+                dataBlock.DeviceConfiguration = configuration ?? this.GetDeviceConfiguration(impExpInit);
+                dataBlock.Values = this.GetAnalogValues<MemographSAnalogValue>(impExpInit, dataBlock.DeviceConfiguration);
+                dataBlock.Values.AddRange(this.GetDigitalValues<MemographSDigitalValue>(impExpInit, dataBlock.DeviceConfiguration));
+                dataBlock.Messages = this.GetMessages<MemographSTextMessage>(impExpInit);
+                dataBlock.Reports = this.GetAnalogReports<MemographSAnalogReport>(dataBlock.DeviceConfiguration.Channels, dataBlock.DeviceConfiguration);
+                dataBlock.Reports.AddRange(this.GetDigitalReports<MemographSDigitalReport>(dataBlock.DeviceConfiguration));
+                dataBlock.Groups = this.GetBlockGroups(dataBlock.DeviceConfiguration);
+                dataBlock.Quality = MassStorageQuality.Ok;
+                this.AddDatablockTimeRange(dataBlock);
             }
 
             private void AddMemoMDeviceData(DeviceRecordDataEventArgs recordData, IDeviceConfiguration configuration, TImpExpInit impExpInit)
             {
-                MemographMDataBlock block1;
-                recordData.Result.DataBlock.Add(block1 = new MemographMDataBlock());
-                block1.DeviceConfiguration = configuration ?? this.GetDeviceConfiguration(impExpInit);
-                block1.Values = this.GetAnalogValues<MemographMAnalogValue>(impExpInit, block1.DeviceConfiguration);
-                block1.Values.AddRange(this.GetDigitalValues<MemographMDigitalValue>(impExpInit, block1.DeviceConfiguration));
-                block1.Messages = this.GetMessages<MemographMTextMessage>(impExpInit);
-                block1.Reports = this.GetAnalogReports<MemographMAnalogReport>(block1.DeviceConfiguration.Channels, block1.DeviceConfiguration);
-                block1.Reports.AddRange(this.GetDigitalReports<MemographMDigitalReport>(block1.DeviceConfiguration));
-                block1.Reports.AddRange(this.GetExternalAndWasteWaterReport(block1.DeviceConfiguration, impExpInit));
-                block1.Reports.AddRange(this.GetBatchReports(block1.DeviceConfiguration));
-                block1.Reports.AddRange(this.GetAlarmReports(block1.DeviceConfiguration));
-                block1.Groups = this.GetBlockGroups(block1.DeviceConfiguration);
-                block1.Quality = MassStorageQuality.Ok;
-                this.AddDatablockTimeRange(block1);
+                MemographMDataBlock dataBlock;
+                recordData.Result.DataBlock.Add(dataBlock = new MemographMDataBlock());
+                dataBlock.DeviceConfiguration = configuration ?? this.GetDeviceConfiguration(impExpInit);
+                dataBlock.Values = this.GetAnalogValues<MemographMAnalogValue>(impExpInit, dataBlock.DeviceConfiguration);
+                dataBlock.Values.AddRange(this.GetDigitalValues<MemographMDigitalValue>(impExpInit, dataBlock.DeviceConfiguration));
+                dataBlock.Messages = this.GetMessages<MemographMTextMessage>(impExpInit);
+                dataBlock.Reports = this.GetAnalogReports<MemographMAnalogReport>(dataBlock.DeviceConfiguration.Channels, dataBlock.DeviceConfiguration);
+                dataBlock.Reports.AddRange(this.GetDigitalReports<MemographMDigitalReport>(dataBlock.DeviceConfiguration));
+                dataBlock.Reports.AddRange(this.GetExternalAndWasteWaterReport(dataBlock.DeviceConfiguration, impExpInit));
+                dataBlock.Reports.AddRange(this.GetBatchReports(dataBlock.DeviceConfiguration));
+                dataBlock.Reports.AddRange(this.GetAlarmReports(dataBlock.DeviceConfiguration));
+                dataBlock.Groups = this.GetBlockGroups(dataBlock.DeviceConfiguration);
+                dataBlock.Quality = MassStorageQuality.Ok;
+                this.AddDatablockTimeRange(dataBlock);
             }
 
             private bool[,] CopyArray(bool[,] orig)
             {
                 if (orig == null)
                     return null;
-                bool[,] flagArray = new bool[orig.GetLength(0), orig.GetLength(1)];
-                for (int index1 = 0; index1 <= flagArray.GetUpperBound(0); ++index1)
+                bool[,] copy = new bool[orig.GetLength(0), orig.GetLength(1)];
+                for (int i = 0; i <= copy.GetUpperBound(0); ++i)
                 {
-                    for (int index2 = 0; index2 <= flagArray.GetUpperBound(1); ++index2)
-                        flagArray[index1, index2] = orig[index1, index2];
+                    for (int j = 0; j <= copy.GetUpperBound(1); ++j)
+                        copy[i, j] = orig[i, j];
                 }
-                return flagArray;
+                return copy;
             }
 
             private void AddDatablockTimeRange(RecorderDataBlockBase dataBlock)
