@@ -291,7 +291,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                 {
                     Begin = data.Data.StartDateTime,
                     End = data.Data.DateTime,
-                    Period = data.Data.DateTime.Subtract(data.Data.StartDateTime) + (this.IsMemoM ? new TimeSpan(10000000L) : new TimeSpan(0L)),
+                    Period = data.Data.DateTime.Subtract(data.Data.StartDateTime) + (this.IsMemoM ? new TimeSpan(TimeSpan.TicksPerSecond) : TimeSpan.Zero),
                     ChannelNumber = channel.Number,
                     IsHour25 = data.Data.AddHour,
                     ValueLimit = this.GetAnalogReportLimit(data.Data.Flags),
@@ -324,7 +324,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                 {
                     Begin = data.Data.StartDateTime,
                     End = data.Data.DateTime,
-                    Period = data.Data.DateTime.Subtract(data.Data.StartDateTime) + (this.IsMemoM ? new TimeSpan(10000000L) : new TimeSpan(0L)),
+                    Period = data.Data.DateTime.Subtract(data.Data.StartDateTime) + (this.IsMemoM ? new TimeSpan(TimeSpan.TicksPerSecond) : TimeSpan.Zero),
                     ChannelNumber = channel.Number,
                     IsHour25 = data.Data.AddHour,
                     ValueLimit = this.GetAnalogReportLimit(data.Data.Flags),
@@ -357,7 +357,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                 {
                     Begin = data.Data.StartDateTime,
                     End = data.Data.DateTime,
-                    Period = data.Data.DateTime.Subtract(data.Data.StartDateTime) + (this.IsMemoM ? new TimeSpan(10000000L) : new TimeSpan(0L)),
+                    Period = data.Data.DateTime.Subtract(data.Data.StartDateTime) + (this.IsMemoM ? new TimeSpan(TimeSpan.TicksPerSecond) : TimeSpan.Zero),
                     ChannelNumber = channel.Number,
                     IsHour25 = data.Data.AddHour,
                     Type = this.GetReportType(data.FileName, config),
@@ -382,7 +382,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                 {
                     Begin = data.Data.StartDateTime,
                     End = data.Data.DateTime,
-                    Period = data.Data.DateTime.Subtract(data.Data.StartDateTime) + (this.IsMemoM ? new TimeSpan(10000000L) : new TimeSpan(0L)),
+                    Period = data.Data.DateTime.Subtract(data.Data.StartDateTime) + (this.IsMemoM ? new TimeSpan(TimeSpan.TicksPerSecond) : TimeSpan.Zero),
                     ChannelNumber = channel.Number,
                     IsHour25 = data.Data.AddHour,
                     Type = this.GetReportType(data.FileName, config),
