@@ -108,7 +108,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Sh
 				sw.Write((Int32)State);
 				sw.Write((Int32)Limit);
 				// Given in 100ns intervals.
-				sw.Write(Period.TotalSeconds * 10000000);
+				sw.Write(Period.TotalSeconds * TimeSpan.TicksPerSecond);
 				sw.Write((Int32)Interval);
 				sw.Write(Count);
 			}

@@ -773,7 +773,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                 }
 
                 // Set output
-                dataBlock.DiffTime = dataBlock.DiffTime.Add(new TimeSpan(10000000L * timeStamp));
+                dataBlock.DiffTime = dataBlock.DiffTime.Add(new TimeSpan(TimeSpan.TicksPerSecond * timeStamp));
                 int length = dataSetLen - (lenDsl + lenDsl + timeStampLen);
                 dataBlock.LengthData = length;
 
@@ -1105,7 +1105,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
             intervall += 1; // Report 1-5 
             DateTime start = this.GetRecordTime(br);
             DateTime stop = this.GetRecordTime(br);
-            TimeSpan period = new TimeSpan(10000000L * br.ReadUInt32());
+            TimeSpan period = new TimeSpan(TimeSpan.TicksPerSecond * br.ReadUInt32());
             var type = this.GetReportType(intervall);
 
             // MemographSAnalogReport(s) are sent at endtime except batch time intervall! Means we have to read start and enddate!

@@ -617,7 +617,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
                     timeCodeLen = 5;
                 }
 
-                dataBlock.DiffTime = dataBlock.DiffTime.Add(new TimeSpan(10000000 * timeCode));
+                dataBlock.DiffTime = dataBlock.DiffTime.Add(new TimeSpan(TimeSpan.TicksPerSecond * timeCode));
                 dataBlock.LengthData = payloadLen = dataLen - 2 * headerSizeLen - timeCodeLen;
 
                 // Get Data
@@ -742,7 +742,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
             int interval = (int)((controlByte & 0x07) + 1);
             DateTime start = GetRecordTime(br);
             DateTime stop = GetRecordTime(br);
-            TimeSpan period = new TimeSpan(10000000 * br.ReadUInt32());
+            TimeSpan period = new TimeSpan(TimeSpan.TicksPerSecond * br.ReadUInt32());
             DeviceReportBase.ReportTypes reportType = GetReportType(interval);
 
             if (interval >= 1 && interval <= 4)
@@ -895,7 +895,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
 
             DateTime start = GetRecordTime(br);
             DateTime stop = GetRecordTime(br);
-            TimeSpan period = new TimeSpan(10000000 * br.ReadUInt32());
+            TimeSpan period = new TimeSpan(TimeSpan.TicksPerSecond * br.ReadUInt32());
             DeviceReportBase.ReportTypes type = GetReportType(interval);
 
             if (interval >= 1 && interval <= 4)

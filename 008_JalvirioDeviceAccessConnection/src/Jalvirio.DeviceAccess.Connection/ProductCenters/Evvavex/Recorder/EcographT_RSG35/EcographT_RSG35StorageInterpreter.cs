@@ -860,7 +860,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
                 BeginUTCOffset = beginOffset,
                 End = end,
                 EndUTCOffset = endOffset,
-                Period = new TimeSpan(10000000*timeSpan),
+                Period = new TimeSpan(TimeSpan.TicksPerSecond*timeSpan),
                 IsHour25 = isHour25
             };
 
@@ -896,7 +896,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
             EcographT_RSG35AnalogReport analogReport = new EcographT_RSG35AnalogReport()
             {
                 ValueType = RecorderDataBlockBase.ValueTypeKeys.None,
-                Period = new TimeSpan(10000000 * timeSpan),
+                Period = new TimeSpan(TimeSpan.TicksPerSecond * timeSpan),
                 ChannelNumber = channelNr,
                 Type = reportType,
                 Begin = begin,

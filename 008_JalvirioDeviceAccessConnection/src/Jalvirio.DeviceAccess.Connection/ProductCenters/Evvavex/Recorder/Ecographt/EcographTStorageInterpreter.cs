@@ -620,7 +620,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
                        Type = reportType,
                        Begin = begin,
                        End = end,
-                       Period = new TimeSpan(10000000 * timeSpan),
+                       Period = new TimeSpan(TimeSpan.TicksPerSecond * timeSpan),
                        IsHour25 = isHour25
                      };
 
@@ -654,7 +654,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
                        Type = reportType,
                        Begin = begin,
                        End = end,
-                       Period = new TimeSpan(10000000L * timeSpan),
+                       Period = new TimeSpan(TimeSpan.TicksPerSecond * timeSpan),
                        IsHour25 = isHour25
                      };
 

@@ -115,7 +115,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                                         MaxTimeStamp = tSpecialData.Data.Zeit[3],
                                         ChannelNumber = channelNumber,
                                         IsHour25 = tSpecialData.Data.AddHour,
-                                        Period = tSpecialData.Data.DateTime.Subtract(tSpecialData.Data.StartDateTime) + (IsMemoM == true ? new TimeSpan(10000000) : new TimeSpan(0)),
+                                        Period = tSpecialData.Data.DateTime.Subtract(tSpecialData.Data.StartDateTime) + (IsMemoM == true ? new TimeSpan(TimeSpan.TicksPerSecond) : new TimeSpan(0)),
                                         Type = GetReportType(tSpecialData.FileName, config),
                                         State = GetSpecialStateValue(state),
                                     });
@@ -128,7 +128,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                                         End = tSpecialData.Data.DateTime,
                                         ChannelNumber = channelNumber,
                                         Amount = tSpecialData.Data.Value[1],
-                                        Period = tSpecialData.Data.DateTime.Subtract(tSpecialData.Data.StartDateTime) + (IsMemoM == true ? new TimeSpan(10000000) : new TimeSpan(0)),
+                                        Period = tSpecialData.Data.DateTime.Subtract(tSpecialData.Data.StartDateTime) + (IsMemoM == true ? new TimeSpan(TimeSpan.TicksPerSecond) : new TimeSpan(0)),
                                         Type = GetReportType(tSpecialData.FileName, config),
                                         IsHour25 = tSpecialData.Data.AddHour,
                                         State = GetSpecialStateValue(state),
@@ -267,7 +267,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                                 Number = tSpecialData.Data.Txt[0],
                                 Description = tSpecialData.Data.Txt[1],
                                 Name = tSpecialData.Data.Txt[2],
-                                Period = new TimeSpan((long)(10000000.0 * tSpecialData.Data.Value[0])),
+                                Period = new TimeSpan((long)(TimeSpan.TicksPerSecond * tSpecialData.Data.Value[0])),
                             });
                         }
                     }

@@ -34,7 +34,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                     digiReport.Limit = this.GetDigitalReportLimit(digitalReport.Data.Flags);
                     digiReport.Counter = digitalReport.Data.Value;
                     digiReport.Period = digitalReport.Data.DateTime.Subtract(digitalReport.Data.StartDateTime)
-                        + (this.IsMemoM ? new TimeSpan(10000000) : new TimeSpan(0));
+                        + (this.IsMemoM ? new TimeSpan(TimeSpan.TicksPerSecond) : new TimeSpan(0));
                     digiReport.Type = GetReportType(digitalReport.FileName, config);
 
                     RecorderDigitalChannel diChannel = config.Channels.Find(
@@ -165,7 +165,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                     anaReport.Begin = analogReport.Data.StartDateTime;
                     anaReport.End = analogReport.Data.DateTime;
                     anaReport.Period = analogReport.Data.DateTime.Subtract(analogReport.Data.StartDateTime)
-                        + (this.IsMemoM ? new TimeSpan(10000000) : new TimeSpan(0));
+                        + (this.IsMemoM ? new TimeSpan(TimeSpan.TicksPerSecond) : new TimeSpan(0));
                     anaReport.ChannelNumber = this.GetChannelNumber(analogReport.Data.Channel);
                     // Tropographic calendar
                     anaReport.IsHour25 = analogReport.Data.AddHour;
@@ -307,7 +307,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                         report.Begin = integratedReport.Data.StartDateTime;
                         report.End = integratedReport.Data.DateTime;
                         report.Period = integratedReport.Data.DateTime.Subtract(integratedReport.Data.StartDateTime)
-                            + (this.IsMemoM ? new TimeSpan(10000000) : new TimeSpan(0));
+                            + (this.IsMemoM ? new TimeSpan(TimeSpan.TicksPerSecond) : new TimeSpan(0));
                         report.ChannelNumber = this.GetChannelNumber(integratedReport.Data.Channel);
                         // Tropographic calendar
                         report.IsHour25 = integratedReport.Data.AddHour;

@@ -567,7 +567,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                                                                         MaxTimeStamp = GetRecordTime(maxTime = br.ReadStDateTimeUtc()),
                                                                         MaxUTCOffset = GetUTCOffset(maxTime),
                                                                         State = GetStateKeyByFlag(br.ReadUInt16()),
-                                                                        Period = new TimeSpan(10000000*timeSpan),
+                                                                        Period = new TimeSpan(TimeSpan.TicksPerSecond*timeSpan),
                                                                         Type = rType,
                                                                         Begin = begin,
                                                                         BeginUTCOffset = beginOffset,
@@ -624,7 +624,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                                                                           ChannelNumber = br.ReadByte(),
                                                                           Amount = br.ReadDouble(),
                                                                           State = GetStateKeyByFlag(br.ReadUInt16()),
-                                                                          Period = new TimeSpan(10000000*timeSpan),
+                                                                          Period = new TimeSpan(TimeSpan.TicksPerSecond*timeSpan),
                                                                           Type = rType,
                                                                           Begin = begin,
                                                                           BeginUTCOffset = beginOffset,
@@ -667,7 +667,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                                                      BeginUTCOffset = beginOffset,
                                                      End = end,
                                                      EndUTCOffset = endOffset,
-                                                     Period = new TimeSpan(10000000*timeSpan),
+                                                     Period = new TimeSpan(TimeSpan.TicksPerSecond*timeSpan),
                                                      Description = ReadWideString(br, br.ReadByte()*2),
                                                      Name = ReadWideString(br, br.ReadByte()*2),
                                                      Number = ReadWideString(br, br.ReadByte()*2),
@@ -851,7 +851,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                        ChannelNumber = channelNr,
                        LimitFailureCount = br.ReadUInt32(),
                        LimitFailureTimeSpan = br.ReadUInt32(),
-                       Period = new TimeSpan(10000000*timeSpan),
+                       Period = new TimeSpan(TimeSpan.TicksPerSecond*timeSpan),
                        Type = reportType,
                        Begin = begin,
                        BeginUTCOffset = beginOffset,
@@ -879,7 +879,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                                                    BeginUTCOffset = beginOffset,
                                                    End = end,
                                                    EndUTCOffset = endOffset,
-                                                   Period = new TimeSpan(10000000*timeSpan),
+                                                   Period = new TimeSpan(TimeSpan.TicksPerSecond*timeSpan),
                                                    IsHour25 = isHour25
                                                };
 
@@ -911,7 +911,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                     MemographM_RSG45AnalogReport retVal = new MemographM_RSG45AnalogReport
                                               {
                                                   ValueType = RecorderDataBlockBase.ValueTypeKeys.None,
-                                                  Period = new TimeSpan(10000000 * timeSpan),
+                                                  Period = new TimeSpan(TimeSpan.TicksPerSecond * timeSpan),
                                                   ChannelNumber = channelNr,
                                                   Type = reportType,
                                                   Begin = begin,

@@ -823,7 +823,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
 					MSBdd1 = 5;
 				}
 
-				dataBlock.DiffTime = dataBlock.DiffTime.Add(new TimeSpan(10000000 * t));
+				dataBlock.DiffTime = dataBlock.DiffTime.Add(new TimeSpan(TimeSpan.TicksPerSecond * t));
 
 				dataBlock.LengthData = (int)lDsl - 2 * dslOffset - MSBdd1;
 
@@ -1237,7 +1237,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
 
 			var start = GetRecordTime(br);
 			var stop = GetRecordTime(br);
-			var period = new TimeSpan(10000000 * br.ReadUInt32());
+			var period = new TimeSpan(TimeSpan.TicksPerSecond * br.ReadUInt32());
 
 			var reportType = GetReportType(intervall);
 
