@@ -108,7 +108,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
             {
                 // Read out key.
                 ReadOutAndSaveResult<DkCmd>( clientId, dir, fileName + ".set", false, userEventId );
-                // fixed 530/533 issue --> Send DC command after DK command.
+                // Send DC command after DK command.
                 var dcCmdValue = new DcCmd( (PCWCommunicationBase) Communication ).Execute();
                 if ( !dcCmdValue.IsValid )
                 {
