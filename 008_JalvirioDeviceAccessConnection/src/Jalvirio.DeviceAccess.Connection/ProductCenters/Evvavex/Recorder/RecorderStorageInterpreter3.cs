@@ -1608,27 +1608,27 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder
         /// </returns>
         protected long GetRecordTimeSpan(EndianBinaryReader br, ref byte byteCount)
         {
-            byte abyte0 = br.ReadByte();
+            byte firstByte = br.ReadByte();
             byteCount++;
 
             // (1.1) unsigned integer format
-            if (abyte0 < 0x80)
+            if (firstByte < 0x80)
             {
-                return (long)(abyte0 & 0x7F);
+                return (long)(firstByte & 0x7F);
             }
 
             // (1.2) unsigned integer format
-            if (abyte0 < 0xC0)
+            if (firstByte < 0xC0)
             {
                 byteCount++;
-                byte abyte1 = (byte)(abyte0 & 0x3F);
-                return (long)(256 * abyte1 + br.ReadByte());
+                byte highByte = (byte)(firstByte & 0x3F);
+                return (long)(256 * highByte + br.ReadByte());
             }
 
             // (1.3) signed integer format
             byteCount += 4;
-            byte[] abyte2 = br.ReadBytes(4);
-            return 16777216 * abyte2[0] + 65536 * abyte2[1] + 256 * abyte2[2] + abyte2[3];
+            byte[] bytes = br.ReadBytes(4);
+            return 16777216 * bytes[0] + 65536 * bytes[1] + 256 * bytes[2] + bytes[3];
         }
 
         /// <summary>
