@@ -1595,8 +1595,8 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
 
         private RecorderDataBlockBase.ValueStateKeys GetValueState(RecorderDataBlockBase.ValueTypeKeys t, Byte[] maxValue, Byte[] minValue, EcographAConfiguration c)
         {
-            Int32 minV = minValue != null ? (Int32)(Int16)((minValue[0] << 8) | minValue[1]) : 0;
-            Int32 maxV = maxValue != null ? (Int32)(Int16)((maxValue[0] << 8) | maxValue[1]) : 0;
+            Int32 minV = minValue != null ? (Int16)((minValue[0] << 8) | minValue[1]) : 0;
+            Int32 maxV = maxValue != null ? (Int16)((maxValue[0] << 8) | maxValue[1]) : 0;
 
             switch (t)
             {

@@ -390,11 +390,11 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
 
                 for (var i = 0; i < browsedSettings.Count; i++)
                 {
-                    var origRetryCount = ((PCWCommunicationBase)(PCWUSBCommunication)Communication).SendRetryCount;
+                    var origRetryCount = ((PCWUSBCommunication)Communication).SendRetryCount;
 
                     try
                     {
-                        ((PCWCommunicationBase)(PCWUSBCommunication)Communication).SendRetryCount = 1;
+                        ((PCWUSBCommunication)Communication).SendRetryCount = 1;
                         ((PCWUSBCommunication)Communication).Settings = browsedSettings[i];
                         base.OpenConnection();
                         break;
@@ -413,7 +413,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                     }
                     finally
                     {
-                        ((PCWCommunicationBase)(PCWUSBCommunication)Communication).SendRetryCount = origRetryCount;
+                        ((PCWUSBCommunication)Communication).SendRetryCount = origRetryCount;
                     }
                 }
             }
