@@ -45,8 +45,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
         /// <returns></returns>
         public override object Clone()
         {
-            MemographSTextMessage obj = new MemographSTextMessage(this);
-            return obj;
+            return new MemographSTextMessage(this);
         }
 
         /// <summary>

@@ -33,8 +33,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
         /// <summary>Clones this instance.</summary>
         public override object Clone()
         {
-            MemographSAnalogReport obj = new MemographSAnalogReport(this);
-            return obj;
+            return new MemographSAnalogReport(this);
         }
 
         /// <summary>Serializes the specified SerializationWriter.</summary>
