@@ -258,44 +258,44 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                     {
                             //TAnalogData:20+32=52
                         case ReadWinConsts.TStoreDataType.sdtAnalog:
-                            bytesPerDisk = (int) (bytesPerDisk/52L);
-                            bytesPerDisk *= 52L;
+                            bytesPerDisk = (int) (bytesPerDisk/TAnalogData.Size);
+                            bytesPerDisk *= TAnalogData.Size;
                             break;
 
                             //TAnalogRepData:20+58=78
                         case ReadWinConsts.TStoreDataType.sdtAnalogRep:
-                            bytesPerDisk = (int) (bytesPerDisk/78L);
-                            bytesPerDisk *= 78L;
+                            bytesPerDisk = (int) (bytesPerDisk/TAnalogRepData.Size);
+                            bytesPerDisk *= TAnalogRepData.Size;
                             break;
 
                             //TDigitalData:20
                         case ReadWinConsts.TStoreDataType.sdtDigital:
-                            bytesPerDisk = (int) (bytesPerDisk/20L);
-                            bytesPerDisk *= 20L;
+                            bytesPerDisk = (int) (bytesPerDisk/TDigitalData.Size);
+                            bytesPerDisk *= TDigitalData.Size;
                             break;
 
                             //IntegratedRepData:20+16=36
                         case ReadWinConsts.TStoreDataType.sdtAIntegrRep:
-                            bytesPerDisk = (int) (bytesPerDisk/36L);
-                            bytesPerDisk *= 36L;
+                            bytesPerDisk = (int) (bytesPerDisk/IntegratedRepData.Size);
+                            bytesPerDisk *= IntegratedRepData.Size;
                             break;
 
                             //TDigitalRepData:20+16=36
                         case ReadWinConsts.TStoreDataType.sdtDigitalRep:
-                            bytesPerDisk = (int) (bytesPerDisk/36L);
-                            bytesPerDisk *= 36L;
+                            bytesPerDisk = (int) (bytesPerDisk/TDigitalRepData.Size);
+                            bytesPerDisk *= TDigitalRepData.Size;
                             break;
 
                             //TTimeStampRepData: 20+16=36
                         case ReadWinConsts.TStoreDataType.sdtTimeStampRep:
-                            bytesPerDisk = (int) (bytesPerDisk/36L);
-                            bytesPerDisk *= 36L;
+                            bytesPerDisk = (int) (bytesPerDisk/TTimeStampRepData.Size);
+                            bytesPerDisk *= TTimeStampRepData.Size;
                             break;
 
                             //TEventData:20+109=129
                         case ReadWinConsts.TStoreDataType.sdtEvent:
-                            bytesPerDisk = (int) (bytesPerDisk/129L);
-                            bytesPerDisk *= 129L;
+                            bytesPerDisk = (int) (bytesPerDisk/TEventData.Size);
+                            bytesPerDisk *= TEventData.Size;
                             break;
 
                             //TSpecialData:310
@@ -303,8 +303,8 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                         case ReadWinConsts.TStoreDataType.sdtSpecial2:
                         case ReadWinConsts.TStoreDataType.sdtSpecial4:
                         case ReadWinConsts.TStoreDataType.sdtBatch:
-                            bytesPerDisk = (int) (bytesPerDisk/310L);
-                            bytesPerDisk *= 310L;
+                            bytesPerDisk = (int) (bytesPerDisk/TSpecialData.Size);
+                            bytesPerDisk *= TSpecialData.Size;
                             break;
 
                         default:
@@ -360,7 +360,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                         switch (init.DataIdx[fileInfo.Index].ChType)
                         {
                             case ReadWinConsts.TStoreDataType.sdtAIntegrRep:
-                                while (!IsEndPosition(br, 36))
+                                while (!IsEndPosition(br, IntegratedRepData.Size))
                                 {
                                     var analogRepData = new IntegratedRepData(br);
 
@@ -381,7 +381,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
 
                             case ReadWinConsts.TStoreDataType.sdtSpecial1:
                             case ReadWinConsts.TStoreDataType.sdtBatch:
-                                while (!IsEndPosition(br, 310))
+                                while (!IsEndPosition(br, TSpecialData.Size))
                                 {
                                     var specialData = new TSpecialData(br, false);
 
@@ -401,7 +401,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                                 break;
 
                             case ReadWinConsts.TStoreDataType.sdtSpecial2:
-                                while (!IsEndPosition(br, 310))
+                                while (!IsEndPosition(br, TSpecialData.Size))
                                 {
                                     var specialData = new TSpecialData(br, true);
 

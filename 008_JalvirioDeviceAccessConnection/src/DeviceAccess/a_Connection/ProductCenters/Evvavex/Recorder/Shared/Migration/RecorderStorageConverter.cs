@@ -421,7 +421,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                     switch (init.DataIdx[fileInfo.Index].ChType)
                     {
                         case ReadWinConsts.TStoreDataType.sdtAnalog:
-                            while (!IsEndPosition(stream, 52))
+                            while (!IsEndPosition(stream, TAnalogData.Size))
                             {
                                 var data = new TAnalogData(stream);
                                 if (data.IsValid == false && data.IsHackCrcValid == false)
@@ -433,7 +433,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                             }
                             break;
                         case ReadWinConsts.TStoreDataType.sdtAnalogRep:
-                            while (!IsEndPosition(stream, 78))
+                            while (!IsEndPosition(stream, TAnalogRepData.Size))
                             {
                                 var data = new TAnalogRepData(stream);
                                 if (data.IsValid == false && data.IsHackCrcValid == false)
@@ -446,7 +446,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                             }
                             break;
                         case ReadWinConsts.TStoreDataType.sdtDigital:
-                            while (!IsEndPosition(stream, 20))
+                            while (!IsEndPosition(stream, TDigitalData.Size))
                             {
                                 var data = new TDigitalData(stream);
                                 if (data.IsValid == false && data.IsHackCrcValid == false)
@@ -458,7 +458,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                             }
                             break;
                         case ReadWinConsts.TStoreDataType.sdtDigitalRep:
-                            while (!IsEndPosition(stream, 36))
+                            while (!IsEndPosition(stream, TDigitalRepData.Size))
                             {
                                 var data = new TDigitalRepData(stream);
                                 if (data.IsValid == false && data.IsHackCrcValid == false)
@@ -470,7 +470,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                             }
                             break;
                         case ReadWinConsts.TStoreDataType.sdtTimeStampRep:
-                            while (!IsEndPosition(stream, 36))
+                            while (!IsEndPosition(stream, TTimeStampRepData.Size))
                             {
                                 var data = new TTimeStampRepData(stream);
                                 if (data.IsValid == false && data.IsHackCrcValid == false)
@@ -482,7 +482,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                             }
                             break;
                         case ReadWinConsts.TStoreDataType.sdtEvent:
-                            while (!IsEndPosition(stream, 129))
+                            while (!IsEndPosition(stream, TEventData.Size))
                             {
                                 var data = new TEventData(stream);
                                 if (data.IsValid == false && data.IsHackCrcValid == false)
@@ -532,7 +532,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                         {
                             case ReadWinConsts.TStoreDataType.sdtSpecial1:
                             case ReadWinConsts.TStoreDataType.sdtBatch:
-                                while (!IsEndPosition(stream, 310))
+                                while (!IsEndPosition(stream, TSpecialData.Size))
                                 {
                                     var data = new TSpecialData(stream, false);
                                     if (data.IsValid == false && data.IsHackCrcValid == false)
@@ -554,7 +554,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                                 }
                                 break;
                             case ReadWinConsts.TStoreDataType.sdtSpecial2:
-                                while (!IsEndPosition(stream, 310))
+                                while (!IsEndPosition(stream, TSpecialData.Size))
                                 {
                                     var data = new TSpecialData(stream, true);
                                     if (data.IsValid == false && data.IsHackCrcValid == false)
@@ -611,7 +611,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                         switch (importType)
                         {
                             case ReadWinConsts.TStoreDataType.sdtAIntegrRep:
-                                while (!IsEndPosition(stream, 36))
+                                while (!IsEndPosition(stream, IntegratedRepData.Size))
                                 {
                                     var data = new IntegratedRepData(stream);
                                     if (data.IsValid == false && data.IsHackCrcValid == false)
