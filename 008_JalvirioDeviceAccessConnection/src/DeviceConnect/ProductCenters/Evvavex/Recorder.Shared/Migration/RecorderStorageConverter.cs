@@ -248,9 +248,9 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                     return;
 
                 var fileInfo = new FileInfo(path);
-                if (fileInfo.Length >= 5000000L)
+                if (fileInfo.Length >= MaxImportFileSize)
                 {
-                    long diskCount = fileInfo.Length/5000000 + 1;
+                    long diskCount = fileInfo.Length/MaxImportFileSize + 1;
                     long bytesPerDisk = fileInfo.Length/diskCount;
 
                     //Because of the overhang the sector length must be a multiple of the channel length.
@@ -703,7 +703,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                     br.BaseStream.Position = inputStart;
                     while (bytes2Read > 0)
                     {
-                        var buffer = new byte[bytes2Read > (1000*1000*1) ? (1000*1000*1) : bytes2Read];
+                        var buffer = new byte[bytes2Read > MaxStreamReadLength ? MaxStreamReadLength : bytes2Read];
                         int bytesRead = br.Read(buffer, 0, buffer.Length);
                         if (bytesRead <= 0)
                             break;
