@@ -14,7 +14,6 @@ namespace Jalvirio.Fdm.Common.BusinessEntities
   public class DeviceEvent : IDeviceEvent, IBusinessEntity, IEquatable<IDeviceEvent>, IBinaryDataAccess, ISerializable
   {
     /// <summary>
-    /// Issue 179212
     /// Version 2: Store the AdditionalCalibrationInfo
     /// </summary>
     private const byte FDM_VERSION_NUMBER = 2;

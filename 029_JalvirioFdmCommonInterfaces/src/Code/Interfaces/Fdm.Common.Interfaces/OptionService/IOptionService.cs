@@ -186,9 +186,6 @@ namespace Jalvirio.Fdm.Common.Interfaces.OptionService
 		/// <param name="optionFile">settings file</param>
 		bool ValidateFile(Stream optionFile);
 
-		/// <summary>
-		/// See #18680.
-		/// </summary>
 		TemplateUpdateBehavior AutomaticJobTemplateUpdate { get; set; }
 
 		/// <summary>

@@ -17,21 +17,12 @@ namespace Jalvirio.Fdm.Common.Interfaces.OptionService
 	}
 
 
-	/// <summary>
-	/// See #18680.
-	/// </summary>
 	public enum TemplateUpdateBehavior
 	{
 		NoUpdate = CreateNewTemplate,
 
-		/// <summary>
-		/// See #18680.
-		/// </summary>
 		CreateNewTemplate = 0,
 
-		/// <summary>
-		/// See #18680.
-		/// </summary>
 		UpdateTemplate,
 		RedirectToNewTemplate = CreateNewTemplate
 	}
