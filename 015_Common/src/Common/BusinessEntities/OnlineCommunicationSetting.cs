@@ -32,7 +32,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities
         {
         }
 
-        /// <summary>Ethernet connection of a CDI device that answers with data blocks and an OPC port (021's CDI Ethernet page, 017's detection).</summary>
+        /// <summary>Ethernet connection of a CDI device that answers with data blocks and an OPC port (the CDI Ethernet settings page, the device detection).</summary>
         public OnlineCommunicationSetting(int ethernetPort, string ethernetServerAddress, DeviceCommunicationType deviceCommunicationType, string dataBlock, int opcPort)
             : this(OnlineCommunicationType.CdiEthernet, deviceCommunicationType)
         {
@@ -42,7 +42,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities
             OpcPort = (UInt16)opcPort;
         }
 
-        /// <summary>Ethernet connection of an addressed (PCW) device (021's Ethernet page, 017's detection).</summary>
+        /// <summary>Ethernet connection of an addressed (PCW) device (the Ethernet settings pages, the device detection).</summary>
         public OnlineCommunicationSetting(byte deviceAddress, int ethernetPort, string ethernetServerAddress, DeviceCommunicationType deviceCommunicationType, int clientIdentifier)
             : this(OnlineCommunicationType.Ethernet, deviceCommunicationType)
         {

@@ -8,7 +8,6 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Automatic
 {
     /// <summary>
     /// One visualization template of a multi template PDF export job, at its position.
-    /// A business entity of 015 that the first commit lacks; compiled here until 015 holds it.
     /// </summary>
     [AutomaticQuery(Name = "SelectByJob", DatabaseKey = AutomaticQueryAttribute.DatabaseKeys.PostgreSql, QueryKey = AutomaticQueryAttribute.QueryKeys.Select,
         Query = "SELECT m.\"id\" AS \"multitemplateid\", m.\"jobid\", m.\"position\", v.\"id\" AS \"templateid\", v.\"name\" AS \"templatename\" FROM \"AutomaticMultiTemplates\" m INNER JOIN \"VisualizationTemplate\" v ON v.\"id\" = m.\"template\" WHERE m.\"jobid\" = @jobid ORDER BY m.\"position\";",

@@ -148,8 +148,8 @@ namespace Jalvirio.Fdm.Common.Interfaces.DatabaseService
 	    NoParentCreated,
 	    NotSupported,
 	    NotSupportedFirmwareVersion,
-	    // By what each caller means: the adapters' new device (028 Created, 026 NewDeviceInfoUsed, 027 Saved) and existing
-	    // device (028 Updated); 017 keeps the read-out's information (with the new plant node) when no device was found.
+	    // By what each caller means: the adapters' new device (SQL Server Created, Oracle NewDeviceInfoUsed, PostgreSQL Saved) and existing
+	    // device (SQL Server Updated); the device access service keeps the read-out's information (with the new plant node) when no device was found.
 	    Created = NewDeviceCreated,
 	    DeviceAndConfigurationCreated = NewDeviceCreated,
 	    NewDeviceInfoUsed = NewDeviceCreated,

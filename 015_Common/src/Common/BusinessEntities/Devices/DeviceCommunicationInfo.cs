@@ -120,7 +120,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Devices
                 case DeviceCommunicationType.NetworkServer:
                     supportedCommunicationTypes.Add(OnlineCommunicationType.None);
                     break;
-                // This product's devices, by the communications their clients (008) take; Unknown is the type
+                // This product's devices, by the communications their device access clients take; Unknown is the type
                 // that the automatic device detection finds.
                 case DeviceCommunicationType.Unknown:
                     supportedCommunicationTypes.AddRange(new[] { OnlineCommunicationType.None, OnlineCommunicationType.Ethernet, OnlineCommunicationType.SeriallineAuto, OnlineCommunicationType.UsbComplete });

@@ -150,7 +150,7 @@ public enum DeviceDataDeletedErrorCode
 		Canceled = 4,
 
 		Error = 5,
-		// the statuses 017's service raises, named as the first commit's that their readers (039, 046) check
+		// the statuses the device access service raises, as those that their readers (the ReadDataOnline wizard, the automatic service) check
 		DeviceInformationError = Error,
 		DeviceInformationRead = Ok,
 		DeviceNotResponding = NoDeviceFound,

@@ -38,7 +38,7 @@ namespace Jalvirio.Fdm.Common.Interfaces.DeviceAccessService
         Liquistation,
         Liquiport,
         LiquilineSystemCa80,
-        ACRONET = None, // 021's automatic Ethernet page: no type yet, 017's detection finds it
+        ACRONET = None, // the automatic Ethernet settings page: no type yet, the device detection finds it
         Adccp = 20,
         AdccpSet,
         AnyCdiDevice,

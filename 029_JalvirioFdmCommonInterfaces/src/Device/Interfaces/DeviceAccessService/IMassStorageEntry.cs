@@ -9,8 +9,8 @@ namespace Jalvirio.Fdm.Common.Interfaces.DeviceAccessService
     {
         AssignDataToExistingDevice,
         CreateNewDeviceWithSameSerialNumber,
-        // By what each caller means: 039's device page sets AlwaysCreate also with the id of the device the user picked,
-        // 038 sets ReUseExisting for the first record of a new device and Create for the next ones, which go into it.
+        // By what each caller means: the ReadDataOnline device page sets AlwaysCreate also with the id of the device the user picked,
+        // the ReadDataOffline device selector sets ReUseExisting for the first record of a new device and Create for the next ones, which go into it.
         AddNewNode = CreateNewDeviceWithSameSerialNumber,
         AlwaysCreate = AssignDataToExistingDevice,
         Create = AssignDataToExistingDevice,
