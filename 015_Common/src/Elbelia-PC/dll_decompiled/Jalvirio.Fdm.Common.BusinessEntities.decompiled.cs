@@ -532,8 +532,8 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.DataConversion
 				throw new ArgumentException("visiblePixels");
 			}
 			TimeSpan timeSpan = visibleTimespan.StopTime - visibleTimespan.StartTime;
-			double d = timeSpan.TotalMilliseconds / (double)visiblePixels;
-			return new TimeSpan(0, 0, 0, 0, (int)Math.Truncate(d));
+			double milliseconds = timeSpan.TotalMilliseconds / (double)visiblePixels;
+			return new TimeSpan(0, 0, 0, 0, (int)Math.Truncate(milliseconds));
 		}
 
 		private void ConvertToMeasurements()
@@ -551,21 +551,21 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.DataConversion
 			{
 				return;
 			}
-			byte b = values[0];
-			int num = 1;
-			DateTime dateTime = Period.AllDataAvailable.StartTime;
-			while (num < values.Length)
+			byte blobVersion = values[0];
+			int indexInArray = 1;
+			DateTime lastTimestamp = Period.AllDataAvailable.StartTime;
+			while (indexInArray < values.Length)
 			{
 				if (m_isAnalog)
 				{
-					IAnalogMeasurement analogMeasurement = BlobDecoder.DecodeAnalogMeasurement(b, values, num);
-					num += BlobDecoder.ItemLength(isAnalog: true, b);
-					bool flag = num >= values.Length;
+					IAnalogMeasurement analogMeasurement = BlobDecoder.DecodeAnalogMeasurement(blobVersion, values, indexInArray);
+					indexInArray += BlobDecoder.ItemLength(isAnalog: true, blobVersion);
+					bool isLastAnalogItem = indexInArray >= values.Length;
 					if (analogMeasurement == null || analogMeasurement.IsAdditionalHour)
 					{
 						continue;
 					}
-					if (!flag && analogMeasurement.Timestamp < dateTime.Add(m_minimumDistance))
+					if (!isLastAnalogItem && analogMeasurement.Timestamp < lastTimestamp.Add(m_minimumDistance))
 					{
 						IsReducedDataVolume = true;
 						continue;
@@ -581,18 +581,18 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.DataConversion
 							ContainsManipulatedData = true;
 						}
 						m_analogMeasurements.Add(analogMeasurement);
-						dateTime = analogMeasurement.Timestamp;
+						lastTimestamp = analogMeasurement.Timestamp;
 					}
 					continue;
 				}
-				IDigitalMeasurement digitalMeasurement = BlobDecoder.DecodeDigitalMeasurement(b, values, num);
-				num += BlobDecoder.ItemLength(isAnalog: false, b);
-				bool flag2 = num >= values.Length;
+				IDigitalMeasurement digitalMeasurement = BlobDecoder.DecodeDigitalMeasurement(blobVersion, values, indexInArray);
+				indexInArray += BlobDecoder.ItemLength(isAnalog: false, blobVersion);
+				bool isLastDigitalItem = indexInArray >= values.Length;
 				if (digitalMeasurement == null || digitalMeasurement.IsAdditionalHour)
 				{
 					continue;
 				}
-				if (!flag2 && digitalMeasurement.Timestamp < dateTime.Add(m_minimumDistance))
+				if (!isLastDigitalItem && digitalMeasurement.Timestamp < lastTimestamp.Add(m_minimumDistance))
 				{
 					IsReducedDataVolume = true;
 					continue;
@@ -608,7 +608,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.DataConversion
 						ContainsManipulatedData = true;
 					}
 					m_digitalMeasurements.Add(digitalMeasurement);
-					dateTime = digitalMeasurement.Timestamp;
+					lastTimestamp = digitalMeasurement.Timestamp;
 				}
 			}
 		}
