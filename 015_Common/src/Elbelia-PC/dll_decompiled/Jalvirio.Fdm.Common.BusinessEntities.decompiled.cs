@@ -532,7 +532,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.DataConversion
 				throw new ArgumentException("visiblePixels");
 			}
 			TimeSpan timeSpan = visibleTimespan.StopTime - visibleTimespan.StartTime;
-			double milliseconds = timeSpan.TotalMilliseconds / (double)visiblePixels;
+			double milliseconds = timeSpan.TotalMilliseconds / visiblePixels;
 			return new TimeSpan(0, 0, 0, 0, (int)Math.Truncate(milliseconds));
 		}
 
@@ -576,7 +576,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.DataConversion
 					}
 					if (analogMeasurement.Timestamp >= m_timeSpan.StartTime)
 					{
-						if (((IMeasurement)analogMeasurement).MeasurementType.IsChecksumInvalid())
+						if (analogMeasurement.MeasurementType.IsChecksumInvalid())
 						{
 							ContainsManipulatedData = true;
 						}
@@ -603,7 +603,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.DataConversion
 				}
 				if (digitalMeasurement.Timestamp >= m_timeSpan.StartTime)
 				{
-					if (((IMeasurement)digitalMeasurement).MeasurementType.IsChecksumInvalid())
+					if (digitalMeasurement.MeasurementType.IsChecksumInvalid())
 					{
 						ContainsManipulatedData = true;
 					}
@@ -734,8 +734,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Database
 		void IOpenConnectionObserver.ConnectionClosed(bool errorOccurred)
 		{
 			_errorOccurred = errorOccurred;
-			int num = Interlocked.Decrement(ref _openedConnections);
-			if (num == 0)
+			if (Interlocked.Decrement(ref _openedConnections) == 0)
 			{
 				_lastClosedConnection = DateTime.Now;
 			}
