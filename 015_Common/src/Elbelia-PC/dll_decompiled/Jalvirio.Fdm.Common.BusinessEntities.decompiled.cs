@@ -224,7 +224,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities
 			{
 				throw new ArgumentNullException("info");
 			}
-			info.AddValue("FdmVersionNumber", (byte)1);
+			info.AddValue("FdmVersionNumber", FDM_VERSION_NUMBER);
 			info.AddValue("DeviceTag", DeviceTag);
 			info.AddValue("SerialNumber", SerialNumber);
 			info.AddValue("DeviceName", DeviceName);
@@ -381,7 +381,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities
 		{
 			if (writer != null)
 			{
-				writer.Write((byte)1);
+				writer.Write(FDM_VERSION_NUMBER);
 				writer.Write(DeviceTag);
 				writer.Write(SerialNumber);
 				writer.Write(DeviceName);
