@@ -351,21 +351,21 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Probenehmer
 				DaylightSavingTime = reader.ReadBoolean();
 
 				// Anzahl Calibration Block lesen
-				Int32 count1 = reader.ReadInt32();
+				Int32 calibrationBlockLength = reader.ReadInt32();
 
 				// Wert Calibration Block einlesen
-				Byte[] buffer1;
+				Byte[] calibrationBlockData;
 				BinaryFormatter formatter;
-				using (var stream = new MemoryStream(buffer1 = reader.ReadBytes(count1)))
+				using (var stream = new MemoryStream(calibrationBlockData = reader.ReadBytes(calibrationBlockLength)))
 				{
 					formatter = new BinaryFormatter();
 					CalibrationBlock = (ICalBaseBlock) formatter.Deserialize(stream);
 				}
 
 				// Calibration events
-				Int32 count2 = reader.ReadInt32();
-				CalibrationEvents = new List<ICalResultBlock>(count2);
-				for (Int32 i = 0; i < count2; i++)
+				Int32 calibrationEventCount = reader.ReadInt32();
+				CalibrationEvents = new List<ICalResultBlock>(calibrationEventCount);
+				for (Int32 i = 0; i < calibrationEventCount; i++)
 				{
 					// Anzahl Calibration event lesen
 					Int32 count = reader.ReadInt32();
@@ -380,9 +380,9 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Probenehmer
 				}
 
 				// References
-				Int32 count3 = reader.ReadInt32();
-				References = new List<ICalReferenceBlock>(count3);
-				for (Int32 i = 0; i < count3; i++)
+				Int32 referenceCount = reader.ReadInt32();
+				References = new List<ICalReferenceBlock>(referenceCount);
+				for (Int32 i = 0; i < referenceCount; i++)
 				{
 					// Anzahl Reference lesen
 					Int32 count = reader.ReadInt32();
@@ -404,16 +404,16 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Probenehmer
 				if (version > 0)
 				{
 					// Anzahl Calibration Datasets lesen
-					Int32 count4 = reader.ReadInt32();
-					DataSets = new List<ICalDataSetBlock>(count4);
-					for (Int32 i = 0; i < count4; i++)
+					Int32 dataSetCount = reader.ReadInt32();
+					DataSets = new List<ICalDataSetBlock>(dataSetCount);
+					for (Int32 i = 0; i < dataSetCount; i++)
 					{
 						// Anzahl Calibration Datasets lesen
-						Int32 count5 = reader.ReadInt32();
+						Int32 count = reader.ReadInt32();
 
 						// Wert Calibration Datasets einlesen
 						Byte[] buffer;
-						using (var stream = new MemoryStream(buffer = reader.ReadBytes(count5)))
+						using (var stream = new MemoryStream(buffer = reader.ReadBytes(count)))
 						{
 							var entry = (ICalDataSetBlock) formatter.Deserialize(stream);
 							DataSets.Add(entry);
@@ -421,9 +421,9 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Probenehmer
 					}
 
 					// StandardAdditions
-					Int32 count6 = reader.ReadInt32();
-					StandardAdditions = new List<ICalStandardAdditionBlock>(count6);
-					for (Int32 i = 0; i < count6; i++)
+					Int32 standardAdditionCount = reader.ReadInt32();
+					StandardAdditions = new List<ICalStandardAdditionBlock>(standardAdditionCount);
+					for (Int32 i = 0; i < standardAdditionCount; i++)
 					{
 						// Anzahl StandardAdditions lesen
 						Int32 count = reader.ReadInt32();
@@ -438,9 +438,9 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Probenehmer
 					}
 
 					// Sample
-					Int32 count7 = reader.ReadInt32();
-					Samples = new List<ICalSampleBlock>(count7);
-					for (Int32 i = 0; i < count7; i++)
+					Int32 sampleCount = reader.ReadInt32();
+					Samples = new List<ICalSampleBlock>(sampleCount);
+					for (Int32 i = 0; i < sampleCount; i++)
 					{
 						// Anzahl Samples lesen
 						Int32 count = reader.ReadInt32();
