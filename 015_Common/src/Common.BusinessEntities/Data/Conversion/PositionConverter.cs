@@ -50,9 +50,9 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.DataConversion
 				return 0;
 			}
 			double timeSpanInMs = Range.Duration.TotalMilliseconds;
-			double difference3 = (timestamp - Range.StartTime).TotalMilliseconds;
+			double difference = (timestamp - Range.StartTime).TotalMilliseconds;
 
-			double ratio = difference3/timeSpanInMs;
+			double ratio = difference/timeSpanInMs;
 
 			double numberOfvisibleRows = (RowCount - 1)*ratio;
 

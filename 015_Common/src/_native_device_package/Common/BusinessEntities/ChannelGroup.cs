@@ -86,18 +86,18 @@ namespace Jalvirio.Fdm.Common.BusinessEntities
 
             foreach (IChannelNumber ch in ChannelInGroup)
             {
-                bool ff = false;
+                bool found = false;
 
                 foreach (IChannelNumber cn in target.ChannelInGroup)
                 {
                     if (ch.Equals(cn))
                     {
-                        ff = true;
+                        found = true;
                         break;
                     }
                 }
 
-                if (!ff)
+                if (!found)
                 {
                     return false;
                 }
