@@ -9,7 +9,7 @@ namespace Jalvirio.Shared.User
     {
         public static string GetLocalUserRights(string computerName, string userName)
         {
-            var u = new Dictionary<string, string>();
+            var userGroups = new Dictionary<string, string>();
 
             var query = new ObjectQuery("SELECT * FROM Win32_Group WHERE LocalAccount = TRUE");
 
@@ -27,13 +27,13 @@ namespace Jalvirio.Shared.User
 
             var adminSid = new SecurityIdentifier(WellKnownSidType.BuiltinAdministratorsSid, null);
 
-            var poweUsersSid = new SecurityIdentifier(WellKnownSidType.BuiltinPowerUsersSid, null);
+            var powerUsersSid = new SecurityIdentifier(WellKnownSidType.BuiltinPowerUsersSid, null);
 
             var localUserSid = new SecurityIdentifier(WellKnownSidType.BuiltinUsersSid, null);
 
             foreach (var group in searcher.Get())
             {
-                if ((@group["SID"].ToString() == adminSid.Value) | (@group["SID"].ToString() == poweUsersSid.Value) | (@group["SID"].ToString() == localUserSid.Value))
+                if ((@group["SID"].ToString() == adminSid.Value) | (@group["SID"].ToString() == powerUsersSid.Value) | (@group["SID"].ToString() == localUserSid.Value))
                 {
 
                     var relatedGroupQuery =
@@ -51,7 +51,7 @@ namespace Jalvirio.Shared.User
                             name = name.Substring(name.IndexOf("=") + 1).Replace("\"", "");
                             if (string.Equals(name, userName, StringComparison.OrdinalIgnoreCase))
                             {
-                                u.Add(@group["SID"].ToString(), @group["Name"].ToString());
+                                userGroups.Add(@group["SID"].ToString(), @group["Name"].ToString());
                             }
 
                         }
@@ -64,30 +64,30 @@ namespace Jalvirio.Shared.User
                 }
             }
 
-            if (u.ContainsKey(adminSid.Value))
+            if (userGroups.ContainsKey(adminSid.Value))
             {
-                return u[adminSid.Value];
+                return userGroups[adminSid.Value];
             }
 
-            if (u.ContainsKey(poweUsersSid.Value))
+            if (userGroups.ContainsKey(powerUsersSid.Value))
             {
-                return u[poweUsersSid.Value];
+                return userGroups[powerUsersSid.Value];
             }
 
-            if (u.ContainsKey(localUserSid.Value))
+            if (userGroups.ContainsKey(localUserSid.Value))
             {
-                return u[localUserSid.Value];
+                return userGroups[localUserSid.Value];
             }
 
-            var userName1 = localUserSid.Translate(typeof(NTAccount)).Value;
-            return userName1.Substring(userName1.IndexOf("\\") + 1);
+            var usersGroupName = localUserSid.Translate(typeof(NTAccount)).Value;
+            return usersGroupName.Substring(usersGroupName.IndexOf("\\") + 1);
         }
 
         public static bool HasAdminRights(string computerName, string userName)
         {
             try
             {
-                var u = new Dictionary<string, string>();
+                var userGroups = new Dictionary<string, string>();
 
                 var query = new ObjectQuery("SELECT * FROM Win32_Group WHERE LocalAccount = TRUE");
 
@@ -98,13 +98,13 @@ namespace Jalvirio.Shared.User
 
                 var adminSid = new SecurityIdentifier(WellKnownSidType.BuiltinAdministratorsSid, null);
 
-                var poweUsersSid = new SecurityIdentifier(WellKnownSidType.BuiltinPowerUsersSid, null);
+                var powerUsersSid = new SecurityIdentifier(WellKnownSidType.BuiltinPowerUsersSid, null);
 
                 var localUserSid = new SecurityIdentifier(WellKnownSidType.BuiltinUsersSid, null);
 
                 foreach (var group in searcher.Get())
                 {
-                    if ((@group["SID"].ToString() == adminSid.Value) | (@group["SID"].ToString() == poweUsersSid.Value) | (@group["SID"].ToString() == localUserSid.Value))
+                    if ((@group["SID"].ToString() == adminSid.Value) | (@group["SID"].ToString() == powerUsersSid.Value) | (@group["SID"].ToString() == localUserSid.Value))
                     {
 
                         var relatedGroupQuery =
@@ -122,7 +122,7 @@ namespace Jalvirio.Shared.User
                                 name = name.Substring(name.IndexOf("=") + 1).Replace("\"", "");
                                 if (string.Equals(name, userName, StringComparison.OrdinalIgnoreCase))
                                 {
-                                    u.Add(@group["SID"].ToString(), @group["Name"].ToString());
+                                    userGroups.Add(@group["SID"].ToString(), @group["Name"].ToString());
                                 }
 
                             }
@@ -135,7 +135,7 @@ namespace Jalvirio.Shared.User
                     }
                 }
 
-                return u.ContainsKey(adminSid.Value);
+                return userGroups.ContainsKey(adminSid.Value);
             }
             catch (Exception)
             {
