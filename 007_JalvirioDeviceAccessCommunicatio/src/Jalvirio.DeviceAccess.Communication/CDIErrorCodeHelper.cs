@@ -211,7 +211,7 @@ namespace Jalvirio.DeviceAccess.Communication.CDI.Shared
             #region Browse
             if ((cat & CDIErrorCategory.Browse) == CDIErrorCategory.Browse)
             {
-                switch ((CDIErrorCodes)err)
+                switch (err)
                 {
                     case CDIErrorCodes.STOP_ERROR_ENGINE_ALREADY_STOPPED:
                     {

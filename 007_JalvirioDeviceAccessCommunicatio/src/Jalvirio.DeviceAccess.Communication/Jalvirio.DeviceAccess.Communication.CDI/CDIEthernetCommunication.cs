@@ -27,7 +27,7 @@ namespace Jalvirio.DeviceAccess.Communication.CDI
         public const Int32 EthernetDefaultRetryCount = 5;
 
         public CDIEthernetCommunication(String serverAddress, UInt16 port) :
-            this(serverAddress, (UInt16)port, EthernetDefaultTimeout, EthernetDefaultRetryCount )
+            this(serverAddress, port, EthernetDefaultTimeout, EthernetDefaultRetryCount )
         {
 
         }

@@ -111,8 +111,8 @@ namespace Jalvirio.DeviceAccess.Communication.PCW
             clientSocket.ReadCheckBuffer = new System.Collections.Generic.Dictionary<int, byte> 
             {
                 {0, (byte)PCWProtocolAdapter.PCWFlags.SOH},
-                {1, (byte)ProtocolAdapter.LowAddress},
-                {2, (byte)ProtocolAdapter.HighAddress},
+                {1, ProtocolAdapter.LowAddress},
+                {2, ProtocolAdapter.HighAddress},
                 {3, (byte)PCWProtocolAdapter.PCWFlags.STX},
                 {-2, (byte)PCWProtocolAdapter.PCWFlags.ETX},
             };

@@ -74,7 +74,7 @@ namespace Jalvirio.DeviceAccess.Communication.CDI.Detection
                         result.Add(new SerialCOMPortIdentity(ai[i].lSerialPortNumber, ai[i].pszSerialPortDescription));
                         Marshal.DestroyStructure(ports.paCOMPortInformationArray, typeof (COM_PortInformation));
 
-                        ports.paCOMPortInformationArray = (IntPtr) ports.paCOMPortInformationArray +
+                        ports.paCOMPortInformationArray = ports.paCOMPortInformationArray +
                                                           Marshal.SizeOf(ai[i]);
                     }
 
