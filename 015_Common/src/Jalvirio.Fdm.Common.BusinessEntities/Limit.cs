@@ -143,7 +143,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities
         {
             if (writer == null) return;
 
-            writer.Write((byte)FdmVersionNumber);
+            writer.Write(FdmVersionNumber);
             writer.Write((byte)DataIntegrity);
 
             writer.Write(Number);

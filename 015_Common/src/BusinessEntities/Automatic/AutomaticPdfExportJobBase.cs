@@ -226,7 +226,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Automatic
             info.AddValue("IsChartExported", this.IsChartExported);
             info.AddValue("TimeSpan", this.TimeSpan);
             info.AddValue("LayoutSettings", this.LayoutSettings);
-            info.AddValue("FileHandling", (ExportFileHandling)this.FileHandling);
+            info.AddValue("FileHandling", this.FileHandling);
             info.AddValue("FileName", this.FileName);
             info.AddValue("FilePath", this.FilePath);
             info.AddValue("UNCFilePath", this.UNCFilePath);

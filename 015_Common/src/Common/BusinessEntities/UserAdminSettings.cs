@@ -118,7 +118,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities
          if (obj.GetType() != GetType())
             return false;
 
-         return Equals((IUserAdminSettings) (UserAdminSettings) obj);
+         return Equals((UserAdminSettings) obj);
       }
 
       public override int GetHashCode()
