@@ -412,7 +412,7 @@ namespace Jalvirio.Fdm.LiveDataServers
         private LiveMessage HandleUnSubscribeChannelsMessage(LiveMessage clientMessage)
         {
             var channelList = new LiveChannelList(clientMessage.Data);
-            bool res = subscriptionServer.BeginUnSubscribe((ILiveChannelList)channelList, clientMessage.Sender);
+            bool res = subscriptionServer.BeginUnSubscribe(channelList, clientMessage.Sender);
             var data = new List<byte> { Convert.ToByte(res) };
             return new LiveMessage(data, (byte)LiveMessageKeys.ClientConfirmationResponse, clientMessage.Uuid);
         }
