@@ -136,22 +136,22 @@ namespace Jalvirio.Fdm.LiveDataInterfaces
 
 			if (Settings == null)
 			{
-				destination.AddRange(BitConverter.GetBytes(0));
+				destination.AddRange(BitConverter.GetBytes((Int32)LiveComType.None));
 
 				return destination;
 			}
 
 			if (Settings is LiveSerialComSettings)
 			{
-				destination.AddRange(BitConverter.GetBytes((Int32)1));
+				destination.AddRange(BitConverter.GetBytes((Int32)LiveComType.Serial));
 			}
 			if (Settings is LiveTcpComSettings)
 			{
-				destination.AddRange(BitConverter.GetBytes((Int32)2));
+				destination.AddRange(BitConverter.GetBytes((Int32)LiveComType.Tcp));
 			}
 			if (Settings is LiveUsbComSettings)
 			{
-				destination.AddRange(BitConverter.GetBytes((Int32)3));
+				destination.AddRange(BitConverter.GetBytes((Int32)LiveComType.Usb));
 			}
 
 			Settings.ToBytes(destination);
