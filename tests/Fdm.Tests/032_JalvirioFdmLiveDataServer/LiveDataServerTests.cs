@@ -15,7 +15,7 @@ using Xunit;
 
 namespace Fdm.Tests.LiveDataServers
 {
-    // PCWProtocolAdapter is one instance for the process: the recorder here has address 1, as in the 007 tests.
+    // PCWProtocolAdapter is one instance for the process: the recorder here has address 1, as in the PCW communication tests.
     [Collection("PCW protocol adapter")]
     public class LiveDataServerTests
     {
@@ -124,7 +124,7 @@ namespace Fdm.Tests.LiveDataServers
             return item;
         }
 
-        // The server started as 046's LiveDataManager starts it, the client created as 042's VisuWizardState creates it.
+        // The server started as the Automatic service's LiveDataManager starts it, the client created as the Visualization plug-in's VisuWizardState creates it.
         private static LiveDataServer StartServer(out int port)
         {
             port = FreePort();
