@@ -229,7 +229,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
             _chart = new Chart();
             _chart.PostPaint += OnPostPaint;
 
-            // FLDM-2623: overwrite the value of SetUpChartArea
+            // overwrite the value of SetUpChartArea
             _chart.AntiAliasing = AntiAliasing.Graphics;
 
             _chart.SizeChanged += OnSizeChanged;
@@ -474,7 +474,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
 
 
             MainLegend.Enabled = true;
-            // FLDM-2623: Disable images, (re)set maximum of two columns and boost font size
+            // Disable images, (re)set maximum of two columns and boost font size
             foreach (var custom_item in MainLegend.CustomItems)
             {
                 var isVisible = custom_item.Cells[0].Image != _imageUnchecked;
@@ -524,7 +524,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
         {
             const double distance = 15 + 35; // imageWidth + imageDistance
 
-            double charWidth = 1; // don't use 0 for FDM-196
+            double charWidth = 1; // don't use 0
 
             foreach (var li in legend.CustomItems)
             {
@@ -684,7 +684,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                 }
             }
 
-            // FLDM-1842: Stop highlighting any timestamp if no graph is presented.
+            // Stop highlighting any timestamp if no graph is presented.
             if (double.IsNaN(analogArea.AxisX.Maximum) || double.IsNaN(analogArea.AxisX.Minimum))
             {
                 return;
@@ -757,7 +757,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
 
         public void ChangeDiagramType(SeriesChartType chartType)
         {
-            // FLDM-2605: unrelated to selection
+            // unrelated to selection
             foreach (var series in _chart.Series)
             {
                 series.Type = chartType;
@@ -1070,8 +1070,8 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                 var endValue = subAxis.View.GetViewMaximum();
                 if (!double.IsNaN(endValue))
                 {
-                    // FDM-156: produce the same output than the control (int.ToString and double.ToString),
-                    // FDM-372: apply format string if one was configured
+                    // produce the same output than the control (int.ToString and double.ToString),
+                    // apply format string if one was configured
                     var output = endValue.ToString(subAxis.LabelStyle.Format);
 
                     // workaround: https://support.microsoft.com/en-us/kb/947759
@@ -1083,8 +1083,8 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                 var startValue = subAxis.View.GetViewMinimum();
                 if (!double.IsNaN(startValue))
                 {
-                    // FDM-156: produce the same output than the control (int.ToString and double.ToString),
-                    // FDM-372: apply format string if one was configured
+                    // produce the same output than the control (int.ToString and double.ToString),
+                    // apply format string if one was configured
                     var output = startValue.ToString(subAxis.LabelStyle.Format);
 
                     // workaround: https://support.microsoft.com/en-us/kb/947759
@@ -1307,7 +1307,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
 
                 subAxisY.Reverse = axisKey.ScaleInverted;
                 series.XAxisType = axisKey.ScaleInverted ? AxisType.Secondary : AxisType.Primary;
-                subAxisY.Margin = !axisKey.ScaleYAxisToMaxValue; // FDM-1106: Margin exactly the other way round!
+                subAxisY.Margin = !axisKey.ScaleYAxisToMaxValue; // Margin exactly the other way round!
 
                 if (axisKey.ScaleYAxisToMaxValue || axisKey.AutoScale)
                 {
@@ -1355,7 +1355,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                 // Set logarithmic scale for Y-Axis
                 if (axisKey.LogarithmicScale)
                 {
-                    // FLDM-1468: must not be zero or smaller
+                    // must not be zero or smaller
                     if (double.IsNaN(subAxisY.Minimum))
                     {
                         subAxisY.Minimum = 0.1;
@@ -1533,7 +1533,6 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
 
             var timeStamp = DateTime.FromOADate(oaDate);
 
-            // FLDM-361
             var legendIndex = 0;
             for (var groupNo = 0; groupNo < _measurementGroups.Count; groupNo++)
             {
@@ -1592,13 +1591,13 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                 return;
             }
 
-            // FLDM-1413: only for scollbar and zoom configured
+            // only for scollbar and zoom configured
             if (!_chart.ChartAreas[0].AxisX.ScrollBar.IsVisible())
             {
                 return;
             }
 
-            // FLDM-1437: only for scollbar and zoom configured
+            // only for scollbar and zoom configured
             if (e.KeyCode == Keys.Right)
             {
                 _chart.ChartAreas[0].AxisX.View.Scroll(ScrollType.SmallIncrement);
@@ -1757,7 +1756,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
 
         private void OnChartMouseUp(object sender, MouseEventArgs e)
         {
-            // FLDM-1015/FLDM-1337: after moving the view the display has to be reloaded
+            // after moving the view the display has to be reloaded
             if (e.Button == MouseButtons.Left && m_areaWasScrolled) // Left mouse button
             {
                 ReloadDataPoints();
@@ -1924,7 +1923,6 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                     }
                 }
 
-                // FLDM-302
                 var channelDataType = (ChannelDataType)Enum.Parse(typeof(ChannelDataType), otherSeries.GetAttribute("ChannelDataType"));
                 if (channelDataType == ChannelDataType.Digital)
                 {
@@ -1943,7 +1941,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                 }
             }
 
-            // FLDM-1434: Common.WebChart.Calc()
+            // Common.WebChart.Calc()
             var range = initialMaxValue - initialMinValue;
 
             float minDistanceValue;
@@ -2022,7 +2020,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
             _chart.MouseMove += OnMouseMove;
             _chart.Click += OnChartClick;
 
-            // FLDM-1412: Zoom settings in visualization for analog channels does not work anymore
+            // Zoom settings in visualization for analog channels does not work anymore
             _chart.AxisScrollBarClicked += OnChartAxisScrollBarClicked;
 
             _chart.AxisViewChanged += OnChartAxisViewChanged;
@@ -2081,7 +2079,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
             // So that the step axis is completely shown independent of the zoom level.
             // Zoom is not used consequent enough!
 
-            // FLDM-1414: scale the digital channels even if fewer digital channels are shown than exist in the device
+            // scale the digital channels even if fewer digital channels are shown than exist in the device
             maxValueDigitalAxis = Math.Max(DIGITAL_CHANNEL_UPPER_VALUE, maxValueDigitalAxis + 1);
 
             foreach (var iSeries in _chart.Series)
@@ -2178,8 +2176,8 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
 
                 item.Cells[2].Text = strValue;
 
-                // FLDM-1573: Seconds are also set to the value under the value cursor if only the header position was hit
-                // FLDM-2865: if millisecond is "0" don't show them
+                // Seconds are also set to the value under the value cursor if only the header position was hit
+                // if millisecond is "0" don't show them
                 var displayMilliseconds = !(timestamp.Millisecond == 0);
                 item.Cells[3].Text = string.Format(CultureInfo.InvariantCulture, "({0})", DateTimeFormatter.DateTimeFullString(timestamp, displayMilliseconds));
             }
@@ -2245,7 +2243,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                 var group = _measurementGroups[i];
                 var shift = _mainAreaPeriod.StartTime - group.Period.StartTime;
 
-                // FLDM-1578: empty group has to be ignored
+                // empty group has to be ignored
                 if (group.ChannelList.Count == 0)
                 {
                     continue;
@@ -2279,7 +2277,6 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                             analogMeasurementsSequence.Points.Clear();
                             LoadAnalogMeasurementsSequence(analogMeasurementsSequence, shift, combined, areaPeriod, widthInPixel);
 
-                            // FLDM-302
                             AdjustYAxisLabel(analogMeasurementsSequence);
                             break;
                         }
@@ -2343,7 +2340,6 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                             // Note: it is possible that all types are deselected, no min and max, not counter!
                             LoadAnalogChannelReportSequence(minimumSequence, maximumSequence, averageSequence, counterSequence, shift, combined, areaPeriod, widthInPixel);
 
-                            // FLDM-302
                             AdjustYAxisLabel(minimumSequence);
                             AdjustYAxisLabel(maximumSequence);
                             AdjustYAxisLabel(averageSequence);
@@ -2365,7 +2361,6 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
 
                             LoadDigitalChannelReportSequence(counterSequence, shift, combined, areaPeriod, widthInPixel);
 
-                            // FLDM-302
                             AdjustYAxisLabel(counterSequence);
                             break;
                         }
@@ -2377,7 +2372,6 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
             GraphGeneratorHelper.CreateXAxisLabels(_chart, _measurementGroups, _chartState); // Redraw labels
         }
 
-        // FLDM-302
 
         /// <summary>
         /// Adjusts the Y-axis label.
@@ -2424,7 +2418,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
 
             if (Math.Abs(minValue - maxValue) < double.Epsilon)
             {
-                maxValue = minValue + 0.04; // FLDM-1512: don't set only 0.000001 (double.Epsilon)
+                maxValue = minValue + 0.04; // don't set only 0.000001 (double.Epsilon)
             }
 
             foreach (var keyValuePair in _axes)
@@ -2610,7 +2604,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                 return;
             }
 
-            // FLDM-1392: Zoom reset by removing all axes!
+            // Zoom reset by removing all axes!
             var chartArea = _chart.ChartAreas[0];
             chartArea.AxisX.SubAxes.Clear();
 
@@ -2622,7 +2616,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                 return;
             }
 
-            // FLDM-1344: horizontal markers behind the time axis hang or disappear when zooming in very far
+            // horizontal markers behind the time axis hang or disappear when zooming in very far
             chartArea.AxisX2.Minimum = xMin;
             chartArea.AxisX2.Maximum = xMax;
 
@@ -2694,22 +2688,22 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
 
             chartArea.AxisX.View.Zoomable = true;
             chartArea.AxisX2.View.Zoomable = true;
-            chartArea.AxisY.View.Zoomable = zoomInYDirection; // FDM-153: Zoom must be active to show rendered area
+            chartArea.AxisY.View.Zoomable = zoomInYDirection; // Zoom must be active to show rendered area
             chartArea.CursorX.UserSelection = true;
-            chartArea.CursorY.UserSelection = zoomInYDirection; // FDM-153: Zoom must be active to show rendered area
+            chartArea.CursorY.UserSelection = zoomInYDirection; // Zoom must be active to show rendered area
 
             chartArea.AxisX.View.Zoomable = true;
-            chartArea.AxisY.View.Zoomable = zoomInYDirection; // FDM-153: Zoom must be active to show rendered area
+            chartArea.AxisY.View.Zoomable = zoomInYDirection; // Zoom must be active to show rendered area
 
             // Iterate all subaxies
             foreach (SubAxis subAxisY in chartArea.AxisY.SubAxes)
             {
-                subAxisY.View.Zoomable = zoomInYDirection; // FDM-153: Zoom must be active to show rendered area
+                subAxisY.View.Zoomable = zoomInYDirection; // Zoom must be active to show rendered area
             }
 
             foreach (SubAxis subAxisY in chartArea.AxisY2.SubAxes)
             {
-                subAxisY.View.Zoomable = zoomInYDirection; // FDM-153: Zoom must be active to show rendered area
+                subAxisY.View.Zoomable = zoomInYDirection; // Zoom must be active to show rendered area
             }
         }
 
@@ -3185,7 +3179,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
         {
             var plottingAreaRectangle = GraphGeneratorHelper.GetPlottingAreaRectangle(analogArea);
 
-            // FLDM-1542: The height must be calculated if there is no legend
+            // The height must be calculated if there is no legend
             if (float.IsNaN(plottingAreaRectangle.Y) && float.IsNaN(plottingAreaRectangle.Height))
             {
                 var absolutePosition = GraphGeneratorHelper.GetPositionAreaRectangle(graphics, analogArea);
@@ -3230,7 +3224,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                 return;
             }
 
-            // FLDM-1560: The boundaries must be updated, because digital area can change the height
+            // The boundaries must be updated, because digital area can change the height
             var visiblePeriod = GraphGeneratorHelper.GetChartAreaVisiblePeriod(analogArea, _mainAreaPeriod);
             var minimumTimeStamp = visiblePeriod.StartTime;
             var maximumTimeStamp = visiblePeriod.StopTime;
@@ -3271,11 +3265,11 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
 
             graphics.SmoothingMode = SmoothingMode.Default;
 
-            // FLDM-1272: here a cell can be written with an string length of 11 pixel (auto formated)
+            // here a cell can be written with an string length of 11 pixel (auto formated)
             // When the event are so near togeher they overwrite/concatenate the text
             float? lastDrawnPixelPosition = null;
 
-            // FLDM-1514: the vertical start point was calculated wrong when the legend was hidden
+            // the vertical start point was calculated wrong when the legend was hidden
             var visiblePeriod = GraphGeneratorHelper.GetChartAreaVisiblePeriod(analogArea, _mainAreaPeriod);
             var minimumTimeStamp = visiblePeriod.StartTime;
             var maximumTimeStamp = visiblePeriod.StopTime;
@@ -3290,7 +3284,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                     format.Trimming = StringTrimming.EllipsisWord;
                     format.LineAlignment = StringAlignment.Near;
 
-                    var size = new SizeF(plottingAreaRectangle.Height, 11); // 7 => 11 for the FLDM-1272
+                    var size = new SizeF(plottingAreaRectangle.Height, 11); // 7 => 11
 
                     using (var pen = new Pen(Color.Black, 0.1f))
                     {
@@ -3313,12 +3307,12 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                             var pixelPosition = (float)graphics.GetPositionFromAxis(analogArea.Name, AxisName.X, key.ToOADate());
                             pixelPosition = graphics.GetAbsolutePoint(new PointF(pixelPosition, 0)).X;
 
-                            if (pixelPosition < plottingAreaRectangle.X + 11) // 7 to 11 for the FLDM-1272
+                            if (pixelPosition < plottingAreaRectangle.X + 11) // 7 to 11
                             {
                                 continue;
                             }
 
-                            if (lastDrawnPixelPosition != null && pixelPosition <= lastDrawnPixelPosition + 11) // 7 to 11 for the FLDM-1272
+                            if (lastDrawnPixelPosition != null && pixelPosition <= lastDrawnPixelPosition + 11) // 7 to 11
                             {
                                 continue;
                             }
@@ -3372,7 +3366,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
 
             var plottingAreaRectangle = GraphGeneratorHelper.GetPlottingAreaRectangle(chartArea);
 
-            // FLDM-1542: The height must be calculated if there is no legend
+            // The height must be calculated if there is no legend
             if (float.IsNaN(plottingAreaRectangle.Y) && float.IsNaN(plottingAreaRectangle.Height))
             {
                 var area = chartArea.Position;
@@ -3392,7 +3386,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                     format.Trimming = StringTrimming.EllipsisWord;
                     format.LineAlignment = StringAlignment.Near;
 
-                    var size = new SizeF(plottingAreaRectangle.Height, 11); // 7 => 11 for the FLDM-1272
+                    var size = new SizeF(plottingAreaRectangle.Height, 11); // 7 => 11
 
                     using (var pen = new Pen(Color.Black, 0.1f))
                     {
@@ -3415,12 +3409,12 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                             var pixelPosition = (float)graphics.GetPositionFromAxis(chartArea.Name, AxisName.X, key.ToOADate());
                             pixelPosition = graphics.GetAbsolutePoint(new PointF(pixelPosition, 0)).X;
 
-                            if (pixelPosition < plottingAreaRectangle.X + 11) // 7 to 11 for the FLDM-1272
+                            if (pixelPosition < plottingAreaRectangle.X + 11) // 7 to 11
                             {
                                 continue;
                             }
 
-                            if (lastDrawnPixelPosition != null && pixelPosition <= lastDrawnPixelPosition + 11) // 7 to 11 for the FLDM-1272
+                            if (lastDrawnPixelPosition != null && pixelPosition <= lastDrawnPixelPosition + 11) // 7 to 11
                             {
                                 continue;
                             }
@@ -3534,14 +3528,14 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                 setUpState.Scale.FixChannelDataType(dataType);
             }
 
-            // FDM-288: First SequenceName without ColorName, then reuse IfNoColor
+            // First SequenceName without ColorName, then reuse IfNoColor
             if (setUpState.Formatting.Color == Color.Empty)
             {
                 setUpState.Formatting.Color = _predefinedColors.GetNextColor();
             }
 
             var series = GraphGeneratorHelper.CreateSeries(chartType, dataType, precision);
-            series.SetAttribute("SeriesGroup", groupNumber.ToString(CultureInfo.InvariantCulture)); // FLDM-273
+            series.SetAttribute("SeriesGroup", groupNumber.ToString(CultureInfo.InvariantCulture));
             series.Name = string.Format(CultureInfo.InvariantCulture, "{0}_{1}", chartArea.Name, key);
             series.ChartArea = chartArea.Name;
 
@@ -3618,7 +3612,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
         {
             foreach (var availableAxisKey in _axes.Keys)
             {
-                // FLDM-1248: Here show all axis as separated
+                // Here show all axis as separated
                 if (!availableAxisKey.Equals(axisKey))
                 {
                     continue;
@@ -3633,12 +3627,12 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                 axisKey.UniqueKey, measurementUnit, color, channelType, UseLargeLabels);
 
             ChartDashStyle gridLayoutAsStyle = (ChartDashStyle)_chartState.GridLineStyle;
-            if (axisKey.GridLayout == GridLayout.Disabled) // FLDM-1174
+            if (axisKey.GridLayout == GridLayout.Disabled)
             {
                 gridLayoutAsStyle = ChartDashStyle.NotSet;
             }
 
-            if (axisKey.GridLayout == GridLayout.EnabledWithCustomInterval) // FLDM-1181
+            if (axisKey.GridLayout == GridLayout.EnabledWithCustomInterval)
             {
                 subAxis.MajorGrid.Interval = axisKey.CustomGridInterval;
                 subAxis.MinorGrid.Interval = axisKey.CustomGridInterval;
@@ -3650,7 +3644,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                 subAxis.MinorGrid.Interval = double.NaN;
             }
 
-            // FLDM-1553: If no scaling is used the grid style is not applied!
+            // If no scaling is used the grid style is not applied!
             subAxis.MajorGrid.LineColor = Color.Black;
             subAxis.MajorGrid.LineStyle = gridLayoutAsStyle;
             subAxis.MajorGrid.LineWidth = _chartState.GridPenWidth;
@@ -3754,7 +3748,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
 
             var widthInPixel = pixelEnd - pixelStart;
 
-            // FLDM-644: fast fix if the axis are not set yet!
+            // fast fix if the axis are not set yet!
             if (widthInPixel == 0.0f)
             {
                 widthInPixel = (float)Math.Max(_chart.Width - 150, 150);
@@ -3796,7 +3790,6 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                 return;
             }
 
-            // FLDM-1541
             foreach (var series in _chart.Series)
             {
                 var chartType = (ChannelDataType)Enum.Parse(typeof(ChannelDataType), series.GetAttribute("ChannelDataType"));
@@ -3919,10 +3912,10 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
 
                 subAxis.ParentAxis.SubAxes.Remove(subAxis);
                 GraphGeneratorHelper.AddSubAxisYToChart(chartArea, subAxis);
-                return subAxis; // FLDM-2839 / FLDM-2864 / this could let the enabled axis index be 0 but its ok for FLDM-2864 
+                return subAxis; // this could let the enabled axis index be 0 but its ok
             }
 
-            return null; // FLDM-2839
+            return null;
         }
 
         /// <summary>
@@ -4005,7 +3998,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                         _chart.ChartAreas.RemoveAt(0);
                         area.Dispose();
 
-                        // FLDM-2791: don't dispose also AxisX, AxisX2 because the the crahs in ChartArea.Calc()
+                        // don't dispose also AxisX, AxisX2 because the the crahs in ChartArea.Calc()
                     }
 
                     _chart.Dispose();

@@ -22,8 +22,8 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
         /// <param name="value">The value.</param>
         /// <returns>true, if state is on</returns>
         /// <remarks>
-        /// Any value greater than 0 counts as on. This is a workaround for ticket 225-ols-022
-        /// (see ticket "225-ols-22: active relay state is shown differently on different screens").
+        /// Any value greater than 0 counts as on. This is a workaround
+        /// (active relay state is shown differently on different screens).
         /// </remarks>
         public static bool IsDigitalStateOn(double value)
         {
