@@ -244,7 +244,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Wizard
             buttonSave.Visible = false;
             this.m_FlowLayoutPanel.Controls.Add(buttonSave);
 
-            // Hidden as Save is; a page that takes it gives it its text, image and click (039's memory card button).
+            // Hidden as Save is; a page that takes it gives it its text, image and click (the online read-out's memory card button).
             var options = new DefaultButton(DefaultButtonType.Options, string.Empty) { Visible = false };
             var buttonOptions = new WizardDefaultButton(options, null, null);
             this._disposables.Add(buttonOptions);
@@ -252,7 +252,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Wizard
             buttonOptions.Visible = false;
             this.m_FlowLayoutPanel.Controls.Add(buttonOptions);
 
-            // Hidden as Options is; a page that takes it gives it its text and click (042's template create-new button).
+            // Hidden as Options is; a page that takes it gives it its text and click (the visualization's template create-new button).
             var custom1 = new DefaultButton(DefaultButtonType.Custom1, string.Empty) { Visible = false };
             var buttonCustom1 = new WizardDefaultButton(custom1, null, null);
             this._disposables.Add(buttonCustom1);
