@@ -25,9 +25,9 @@ namespace RenbeTra.SmartFieldPackEditor
         {
             if (e.FieldPack == this)
             {
-                bool b = (bool)CheckboxField.Value;
+                bool isChecked = (bool)CheckboxField.Value;
 
-                if (!b)
+                if (!isChecked)
                 {
                     // Enable all other fields
                     foreach (FieldPack fp in OwnerEditor.FieldPackCollection)
@@ -49,14 +49,14 @@ namespace RenbeTra.SmartFieldPackEditor
             CheckboxField cf = sender as CheckboxField;
             if (OwnerEditor.OnCheckboxChanged(cf) == false)
             {
-                bool b= (bool)cf.Value;
+                bool isChecked = (bool)cf.Value;
 
                 foreach (FieldPack fp in OwnerEditor.FieldPackCollection)
                 {
                     if (fp != this)
                     {
-                        fp.Enabled = b;
-                        fp.EmptyFieldPack.Enabled = b;
+                        fp.Enabled = isChecked;
+                        fp.EmptyFieldPack.Enabled = isChecked;
                     }
                 }
             }
