@@ -235,14 +235,14 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.ProgramSettings
         /// <param name="e"></param>
         private void OnDatabaseSelectionChanged(object sender, System.EventArgs e)
         {
-            IDatabaseAdapterInfo a = m_AdapterListBox.SelectedItem != null ? (IDatabaseAdapterInfo)m_AdapterListBox.SelectedItem.DataValue : null;
-            if (a == null)
+            IDatabaseAdapterInfo adapterInfo = m_AdapterListBox.SelectedItem != null ? (IDatabaseAdapterInfo)m_AdapterListBox.SelectedItem.DataValue : null;
+            if (adapterInfo == null)
             {
                 return;
             }
 
             // Create the adapter (with "null" database settings)
-            if (_currentConnectionSetting != null && _currentConnectionSetting.AdapterType == a.AdapterType)
+            if (_currentConnectionSetting != null && _currentConnectionSetting.AdapterType == adapterInfo.AdapterType)
             {
                 return;
             }
@@ -256,13 +256,13 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.ProgramSettings
 
             // And display interface ...
             IDatabaseService dbservice = _serviceManager.DatabaseService;
-            if (dbservice.CurrentConnectionSetting != null && dbservice.CurrentConnectionSetting.AdapterType == a.AdapterType)
+            if (dbservice.CurrentConnectionSetting != null && dbservice.CurrentConnectionSetting.AdapterType == adapterInfo.AdapterType)
             {
                 _currentConnectionSetting = dbservice.CurrentConnectionSetting;
             }
             else
             {
-                _currentConnectionSetting = dbservice.GetConnectionSetting(a.AdapterType);
+                _currentConnectionSetting = dbservice.GetConnectionSetting(adapterInfo.AdapterType);
             }
 
             DisplaySettings();

@@ -766,8 +766,8 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
 
         private IExtendedDateTime GetTimeStamp(int row, int column)
         {
-            int t = _timestampColumnPosition[column];
-            return _cache.GetTimestampsForRow(row)[t];
+            int timestampIndex = _timestampColumnPosition[column];
+            return _cache.GetTimestampsForRow(row)[timestampIndex];
         }
 
         private LoadValuesResult LoadAnalogMeasurementsIntoCache(CombinedChannelInfo combinedChannelInfo, IPeriod period)

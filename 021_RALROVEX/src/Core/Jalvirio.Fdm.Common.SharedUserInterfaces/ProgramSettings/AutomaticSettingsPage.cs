@@ -354,8 +354,8 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.ProgramSettings
         {
             get
             {
-                Process[] p = Process.GetProcessesByName(TrayIconAppName);
-                foreach (Process process in p)
+                Process[] processes = Process.GetProcessesByName(TrayIconAppName);
+                foreach (Process process in processes)
                 {
                     string path = GetExecutablePath(process);
                     if (path.Equals(TrayIconPath, StringComparison.OrdinalIgnoreCase))

@@ -233,10 +233,10 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Help
 
                 if (File.Exists(settingsFile))
                 {
-                    XmlSerializer x = new XmlSerializer(typeof(LanguageSetting));
+                    XmlSerializer serializer = new XmlSerializer(typeof(LanguageSetting));
                     using (var fs = new FileStream(settingsFile, FileMode.Open, FileAccess.Read, FileShare.Read))
                     {
-                        var languageSetting = (LanguageSetting)x.Deserialize(fs);
+                        var languageSetting = (LanguageSetting)serializer.Deserialize(fs);
                         if (languageSetting != null)
                         {
                             if (!string.IsNullOrEmpty(languageSetting.Culture))

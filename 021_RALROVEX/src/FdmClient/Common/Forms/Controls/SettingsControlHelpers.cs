@@ -34,8 +34,8 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.DeviceSettings
         /// <param name="portnames">Array of port names</param>
         private static void SortPortNames(string[] portnames)
         {
-            var p = new PortnameComparer();
-            Array.Sort(portnames, p);
+            var comparer = new PortnameComparer();
+            Array.Sort(portnames, comparer);
         }
 
         /// <summary>
