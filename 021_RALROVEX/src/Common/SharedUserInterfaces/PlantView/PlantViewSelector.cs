@@ -318,9 +318,9 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.PlantView
                     if (e.Location.Y > this.m_SelectedNodes.DisplayLayout.Bands[0].Header.Height)
                     {
                         //// else start drag event 
-                        DragDropEffects dde1 = this.m_SelectedNodes.DoDragDrop(1, DragDropEffects.Move);
+                        DragDropEffects dropEffect = this.m_SelectedNodes.DoDragDrop(1, DragDropEffects.Move);
 
-                        if (dde1 == DragDropEffects.Move)
+                        if (dropEffect == DragDropEffects.Move)
                         {
                             this.RemoveSelectedNodes();
                         }

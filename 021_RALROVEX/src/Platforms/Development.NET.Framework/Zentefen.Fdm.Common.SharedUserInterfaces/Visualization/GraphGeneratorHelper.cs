@@ -403,8 +403,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
         internal static RectangleF GetPositionAreaRectangle(ChartGraphics graphics, ChartArea chartArea)
         {
             var position = chartArea.Position;
-            var position1 = graphics.GetAbsoluteRectangle(new RectangleF(position.X, position.Y, position.Width, position.Height));
-            return position1;
+            return graphics.GetAbsoluteRectangle(new RectangleF(position.X, position.Y, position.Width, position.Height));
         }
 
         /// <summary>
@@ -1208,9 +1207,9 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
         private static float GetYAxisMaxPosition(ChartGraphics graphics, ChartArea chartArea)
         {
             var position = chartArea.Position;
-            var position1 =
+            var absolutePosition =
                 graphics.GetAbsoluteRectangle(new RectangleF(position.X, position.Y, position.Width, position.Height));
-            return position1.Y;
+            return absolutePosition.Y;
         }
     }
 }
