@@ -364,10 +364,10 @@ namespace Jalvirio.Diagramer.Common
 			}
 		}
 
-        private bool IsAllowed(LogLevels tmpLevel)
+        private bool IsAllowed(LogLevels level)
         {
             return (File.Exists(LogFilePath) &&
-                     ((LogLevel == LogLevels.Debug) || (LogLevel >= tmpLevel)));
+                     ((LogLevel == LogLevels.Debug) || (LogLevel >= level)));
         }
         #endregion Protected & Private
 
