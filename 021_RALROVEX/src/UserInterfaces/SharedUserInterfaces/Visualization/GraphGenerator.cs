@@ -112,7 +112,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
         {
             get
             {
-                return _chart.Legends[0].Enabled;
+                return _chart.Legends[(int)LegendTypeEnum.Series].Enabled;
             }
         }
 
@@ -120,12 +120,12 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
         {
             get
             {
-                return _chart.Legends[1].Enabled;
+                return _chart.Legends[(int)LegendTypeEnum.ValueCursor].Enabled;
             }
 
             set
             {
-                _chart.Legends[1].Enabled = value;
+                _chart.Legends[(int)LegendTypeEnum.ValueCursor].Enabled = value;
             }
         }
 
@@ -156,7 +156,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                     return null;
                 }
 
-                return _chart.Legends[0];
+                return _chart.Legends[(int)LegendTypeEnum.Series];
             }
         }
 
@@ -240,14 +240,14 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
             _imageChecked = Path.Combine(baseDir, @"Resources\chk_checked.png");
             _imageUnchecked = Path.Combine(baseDir, @"Resources\chk_unchecked.png");
 
-            _chart.Legends[0].BackColor = Color.Transparent;
-            _chart.Legends[0].Position.Auto = true;
-            _chart.Legends[0].DockInsideChartArea = false;
+            _chart.Legends[(int)LegendTypeEnum.Series].BackColor = Color.Transparent;
+            _chart.Legends[(int)LegendTypeEnum.Series].Position.Auto = true;
+            _chart.Legends[(int)LegendTypeEnum.Series].DockInsideChartArea = false;
 
-            _chart.Legends[1].BackColor = Color.Transparent;
-            _chart.Legends[1].Position.Auto = true;
-            _chart.Legends[1].DockInsideChartArea = false;
-            _chart.Legends[1].TableStyle = LegendTableStyle.Wide;
+            _chart.Legends[(int)LegendTypeEnum.ValueCursor].BackColor = Color.Transparent;
+            _chart.Legends[(int)LegendTypeEnum.ValueCursor].Position.Auto = true;
+            _chart.Legends[(int)LegendTypeEnum.ValueCursor].DockInsideChartArea = false;
+            _chart.Legends[(int)LegendTypeEnum.ValueCursor].TableStyle = LegendTableStyle.Wide;
 
             IsMultiAxisYEnabled = false;
 
@@ -307,8 +307,8 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
             ValueCursorEnabled = false;
 
             _chart.Series.Clear();
-            _chart.Legends[0].CustomItems.Clear();
-            _chart.Legends[1].CustomItems.Clear();
+            _chart.Legends[(int)LegendTypeEnum.Series].CustomItems.Clear();
+            _chart.Legends[(int)LegendTypeEnum.ValueCursor].CustomItems.Clear();
             _chart.ChartAreas.Clear();
 
             m_digitalChannelLowValue = 1;
@@ -435,14 +435,14 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                         DateTimeFormatter.DateTimeToMinuteString(period.StartTime), 
                         DateTimeFormatter.DateTimeToMinuteString(period.StopTime));
 
-                    _chart.Legends[0].CustomItems.Add(GraphGeneratorHelper.CreateSeriesLegendTitle(caption));
+                    _chart.Legends[(int)LegendTypeEnum.Series].CustomItems.Add(GraphGeneratorHelper.CreateSeriesLegendTitle(caption));
                 }
 
                 InsertMeasurementGroupIntoChartArea(group, i);
 
                 if (_measurementGroups.Count > 1)
                 {
-                    _chart.Legends[0].CustomItems.Add(GraphGeneratorHelper.CreateSeriesLegendTitle(string.Empty));
+                    _chart.Legends[(int)LegendTypeEnum.Series].CustomItems.Add(GraphGeneratorHelper.CreateSeriesLegendTitle(string.Empty));
                 }
             }
 
@@ -578,14 +578,14 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
             if (isLegendVisible)
             {
                 // calculate height of value cursor legend
-                var numberOfChannels = _chart.Legends[1].CustomItems.Count;
+                var numberOfChannels = _chart.Legends[(int)LegendTypeEnum.ValueCursor].CustomItems.Count;
                 var neededColumns = (numberOfChannels % ValueCursorNumberOfColumns == 0)
                                         ? numberOfChannels / ValueCursorNumberOfColumns
                                         : (numberOfChannels / ValueCursorNumberOfColumns) + 1;
                 height = ValueCursorLegendItemHeight * neededColumns;
                 height = Math.Max(height, Y_AXIS_ZOOM_PERCENT);
                 height = Math.Min(height, 65);
-                _chart.Legends[1].MaxAutoSize = height;
+                _chart.Legends[(int)LegendTypeEnum.ValueCursor].MaxAutoSize = height;
             }
 
             var analogArea = _chart.ChartAreas[0];
@@ -914,7 +914,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                 return;
             }
 
-            foreach (LegendItem item in _chart.Legends[1].CustomItems)
+            foreach (LegendItem item in _chart.Legends[(int)LegendTypeEnum.ValueCursor].CustomItems)
             {
                 item.Cells[2].Text = string.Empty;
                 item.Cells[3].Text = string.Empty;
@@ -2145,7 +2145,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
 
         private void UpdateValueCursorLegendItem(int position, NearestCellValue legendValue)
         {
-            var item = _chart.Legends[1].CustomItems[position];
+            var item = _chart.Legends[(int)LegendTypeEnum.ValueCursor].CustomItems[position];
 
             if (legendValue == null)
             {
@@ -3590,10 +3590,10 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
             _chart.Series.Add(series);
 
             var seriesLegendItem = CreateSeriesLegendItem(key, sequenceName, series);
-            _chart.Legends[0].CustomItems.Add(seriesLegendItem);
+            _chart.Legends[(int)LegendTypeEnum.Series].CustomItems.Add(seriesLegendItem);
 
             var valueCursorLegendItem = GraphGeneratorHelper.CreateValueCursorLegendItem(key, sequenceName, series);
-            _chart.Legends[1].CustomItems.Add(valueCursorLegendItem);
+            _chart.Legends[(int)LegendTypeEnum.ValueCursor].CustomItems.Add(valueCursorLegendItem);
             
             if (!setUpState.Visible)
             {
