@@ -14,7 +14,7 @@ namespace Fdm.Tests.SmartFieldPackEditorLib
 {
     public class FieldPackEditorTests
     {
-        // As the forms of 021/033/042 set up their pickers.
+        // As the shared, audit trail and visualization forms set up their pickers.
         private static DateTimePicker NewPicker(string format)
         {
             var picker = new DateTimePicker();

@@ -30,7 +30,7 @@ namespace Fdm.Tests.SharedUserInterfaces
       }
     }
 
-    // the login of FDM's start and "Log in as another user" (045 ShowLoginDialogCommand) and of the tray icon (047)
+    // the login of FDM's start and "Log in as another user" (the application's ShowLoginDialogCommand) and of the tray icon
     [Fact]
     public void TheTrayIconLoginLogsInAndAuditsTheRightPassword_AndRefusesAWrongOne()
     {
@@ -63,7 +63,7 @@ namespace Fdm.Tests.SharedUserInterfaces
       Assert.Contains(events, e => e.EventId == (short)AuditTrailEventType.LoginSucceed && e.UserId == "anna");
     }
 
-    // "Log in as administrator" (045 ShowAdministratorLoginCommand): a wrong password is one failed login in the audit trail
+    // "Log in as administrator" (the application's ShowAdministratorLoginCommand): a wrong password is one failed login in the audit trail
     [Fact]
     public void TheAdministratorLoginAuditsOneFailedLoginForAWrongPassword()
     {
