@@ -363,7 +363,7 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
 					break;
 				case TemplateAction.Open:
 					m_wizardState.TemplateNode = templateNode;
-					// Save template name in wizard state for issue #4421 
+					// Save template name in wizard state
 					if (templateNode != null && templateNode.NodeType == TemplateNodeType.TemplateNode)
 					{
 						m_wizardState.TemplateName = templateNode.Name;
