@@ -322,7 +322,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
 
             LiveDeviceFindChannelsProgress currentDevice = _currentDevices.Find(d => d.LiveDevice.DatabaseId == deviceId);
 
-            // Bug 12326: In ALPHA-E sind die Progresswerte beim GetChannels teilweise unzuverlässig.
+            // In ALPHA-E sind die Progresswerte beim GetChannels teilweise unzuverlässig.
             // Wir schieben deshalb den Wert in keinem Fall zurück.
             currentDevice.Progress = Math.Max(currentDevice.Progress, progress);
 

@@ -116,7 +116,6 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
         {
           foreach (Jalvirio.Fdm.Common.SharedUserInterfaces.Batch.BatchBinding batchBinding in m_selectBatches.SelectedBatches)
           {
-            // See FDM-18181
             // In Visualization the deviceSel.ParentDevice is either an DAU or an logger, but never an ChannelTest.
             // This is because, the wizard only allows to select from recorded data, which leads to a selection 
             // of batches of DAUs and loggers.
