@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Jalvirio.Fdm.Common.Interfaces;
@@ -147,12 +146,12 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
                     automaticPage.Dispose();
                 if (automaticExcelPage != null)
                     automaticExcelPage.Dispose();
-                if ((object)exportingPage != null)
-                    ((Component)exportingPage).Dispose();
+                if (exportingPage != null)
+                    exportingPage.Dispose();
                 if (selectSettingsFleNamePage != null)
                     selectSettingsFleNamePage.Dispose();
-                if ((object)exportSettingsPage != null)
-                    ((Component)exportSettingsPage).Dispose();
+                if (exportSettingsPage != null)
+                    exportSettingsPage.Dispose();
                 if (customDeviceExportPage != null)
                     customDeviceExportPage.Dispose();
 
