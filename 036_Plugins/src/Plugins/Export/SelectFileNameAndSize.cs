@@ -443,8 +443,8 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
                 }
                 else
                 {
-                    var binaryJobs2 = automatDbLayer.GetAutomaticJobsByHostAndDevice<AutomaticDeleteValuesJob>(Environment.MachineName, _wizardState.SelectedDevices[0]);
-                    if (binaryJobs2 != null && binaryJobs2.Count > 0 && binaryJobs2[0].Activ)
+                    var deleteValuesJobs = automatDbLayer.GetAutomaticJobsByHostAndDevice<AutomaticDeleteValuesJob>(Environment.MachineName, _wizardState.SelectedDevices[0]);
+                    if (deleteValuesJobs != null && deleteValuesJobs.Count > 0 && deleteValuesJobs[0].Activ)
                     {
                         m_Repeat.Checked = true;
                     }
