@@ -234,7 +234,7 @@ namespace Jalvirio.Fdm.Plugin.DataManagementPlugin.MergeConfigurationsWizard
 
                         warningWindow.Initialize(sourceNodeName, targetNodeName, mergeConfiguration.Warnings);
                         DialogResult dialogResult = DialogResult.Cancel;
-                        _syncContext.Send(param0 => dialogResult = warningWindow.ShowDialog(_parent), null);
+                        _syncContext.Send(state => dialogResult = warningWindow.ShowDialog(_parent), null);
                         mergeConfirmed = (dialogResult == DialogResult.OK);
                     }
 
