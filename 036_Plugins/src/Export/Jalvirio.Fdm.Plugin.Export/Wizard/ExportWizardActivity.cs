@@ -267,8 +267,8 @@ namespace Jalvirio.Fdm.Plugin.Export.Wizard
                     return;
                 }
 
-                var resultInfo2 = new ActivityResultInfo(Resources.Str_CompletedErrors, ActivityResultState.Error);
-                this.ReportCompletedCallback(resultInfo2);
+                var errorResultInfo = new ActivityResultInfo(Resources.Str_CompletedErrors, ActivityResultState.Error);
+                this.ReportCompletedCallback(errorResultInfo);
                 return;
             }
         }

@@ -186,14 +186,14 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
             _archivService.ActionFailed -= OnArchivServiceActionFailed;
             _archivService.OverrideExistingFile -= OnArchivServiceOverrideExistingFile;
 
-            var args1 = new ArchivingCompleteEventArgs(ActivityResultState.Error, null, null);
+            var completeArgs = new ArchivingCompleteEventArgs(ActivityResultState.Error, null, null);
 
             if (ExportInProgress == false)
                 return;
 
             ExportInProgress = false;
             _currentExportJob = null;
-            OnCompleted(args1);
+            OnCompleted(completeArgs);
         }
 
         private void OnArchivServiceActionComplete(object sender, ArchivingCompleteEventArgs args)

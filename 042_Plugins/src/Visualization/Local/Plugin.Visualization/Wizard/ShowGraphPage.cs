@@ -828,11 +828,11 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
                 return;
             }
             
-            IList<IPeriod> timespans1 = new List<IPeriod>();
+            IList<IPeriod> timespans = new List<IPeriod>();
 
             foreach (IPeriod selectedTimeSlot in this._visuWizardState.TimeSlots)
             {
-                timespans1.Add(selectedTimeSlot);
+                timespans.Add(selectedTimeSlot);
             }
 
             foreach (ConfigurationSelection conf in this._visuWizardState.SelectedConfigurations)
@@ -841,13 +841,13 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
                 {
                     var batchBase = batch.Batch;
                     IPeriod period = new Period(batchBase.StartTime, batchBase.StopTime);
-                    timespans1.Add(period);
+                    timespans.Add(period);
                 }
             }
 
             this._exportJob = new Export(this, archivService, this._visuWizardState);
             var template = this.CreateTemplate();
-            this._exportJob.StartExport(template, timespans1);
+            this._exportJob.StartExport(template, timespans);
         }
 
         #endregion
