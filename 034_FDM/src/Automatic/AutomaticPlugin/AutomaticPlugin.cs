@@ -364,8 +364,8 @@ namespace Jalvirio.Fdm.Plugin.AutomaticPlugin
 
         private void OnOpenDataManagementRequest(object sender, EventArgs e)
         {
-            ShowAutomaticCommand c = new ShowAutomaticCommand(m_host, null);
-            c.Execute();
+            ShowAutomaticCommand command = new ShowAutomaticCommand(m_host, null);
+            command.Execute();
         }
 
         #endregion

@@ -1318,8 +1318,8 @@ namespace Jalvirio.Fdm.Plugin.AutomaticPlugin.Wizard
         {
             if (InvokeRequired)
             {
-                MethodInvoker d = delegate { UpdateHostNamesFromCombobox(machineNames); };
-                BeginInvoke(d);
+                MethodInvoker updateHostNames = delegate { UpdateHostNamesFromCombobox(machineNames); };
+                BeginInvoke(updateHostNames);
                 return;
             }
 

@@ -750,11 +750,11 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard
                     break;
 
                 case LiveViewType.LineChart:
-                    DrawChartDelegate d = m_Graph.DrawChart;
-                    BeginInvoke(d, m_liveViewTemplate, liveData, true);
+                    DrawChartDelegate drawChart = m_Graph.DrawChart;
+                    BeginInvoke(drawChart, m_liveViewTemplate, liveData, true);
 
-                    DrawLegendDelegate d2 = m_legendGroup.DrawLiveLegend;
-                    BeginInvoke(d2, m_liveViewTemplate, liveData);
+                    DrawLegendDelegate drawLegend = m_legendGroup.DrawLiveLegend;
+                    BeginInvoke(drawLegend, m_liveViewTemplate, liveData);
                     break;
 
             }
