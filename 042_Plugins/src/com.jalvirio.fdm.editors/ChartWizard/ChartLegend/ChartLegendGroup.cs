@@ -111,9 +111,9 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard.ChartLegend
 
             // Set each group's height
             double extendoneItemCost = Height - MARGIN_HEIGHT - originalHeight;
-            if (extendoneItemCost > 22)
+            if (extendoneItemCost > ChartLegendItem.LEGEND_ITEM_HEIGHT)
             {
-                int extendTimes = (int)Math.Truncate(extendoneItemCost / 22.0);
+                int extendTimes = (int)Math.Truncate(extendoneItemCost / ChartLegendItem.LEGEND_ITEM_HEIGHT);
                 while (extendTimes > 0 && m_panel.Controls.Count > 0)
                 {
                     foreach (ChartLegendItemGroup groupControl in m_panel.Controls)

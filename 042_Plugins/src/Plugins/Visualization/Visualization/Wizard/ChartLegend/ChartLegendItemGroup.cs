@@ -133,9 +133,9 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard.ChartLegend
         {
             _currentPosition = StartPosition;
             // we have a fixed height for chart legend item which is 22.
-            _stopPosition = 22 * (_totalItemCount - _visibleItemCount) + 1;
+            _stopPosition = ChartLegendItem.LEGEND_ITEM_HEIGHT * (_totalItemCount - _visibleItemCount) + StartPosition;
 
-            Height = 22 * _visibleItemCount + m_deviceName.Height;
+            Height = ChartLegendItem.LEGEND_ITEM_HEIGHT * _visibleItemCount + m_deviceName.Height;
             if (_showTimeRange)
             {
                 Height += m_timeRange.Height;
@@ -153,9 +153,9 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard.ChartLegend
         private void OnUpButtonClick(object sender, EventArgs e)
         {
             // we have a fixed height for chart legend item which is 22.
-            if (_currentPosition - 22 >= StartPosition)
+            if (_currentPosition - ChartLegendItem.LEGEND_ITEM_HEIGHT >= StartPosition)
             {
-                _currentPosition -= 22;
+                _currentPosition -= ChartLegendItem.LEGEND_ITEM_HEIGHT;
                 m_panel.VerticalScroll.Value = _currentPosition;
                 if(_currentPosition == StartPosition)
                 {
@@ -163,7 +163,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard.ChartLegend
                 }
             }
             // we have a fixed height for chart legend item which is 22.
-            if (_currentPosition + 22 <= _stopPosition)
+            if (_currentPosition + ChartLegendItem.LEGEND_ITEM_HEIGHT <= _stopPosition)
             {
                 m_down.Enabled = true;
             }
@@ -172,9 +172,9 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard.ChartLegend
         private void OnDownButtonClick(object sender, EventArgs e)
         {
             // we have a fixed height for chart legend item which is 22.
-            if (_currentPosition + 22 <= _stopPosition)
+            if (_currentPosition + ChartLegendItem.LEGEND_ITEM_HEIGHT <= _stopPosition)
             {
-                _currentPosition += 22;
+                _currentPosition += ChartLegendItem.LEGEND_ITEM_HEIGHT;
                 m_panel.VerticalScroll.Value = _currentPosition;
                 if (_currentPosition == _stopPosition)
                 {
@@ -182,7 +182,7 @@ namespace Jalvirio.Fdm.Plugin.Visualization.Wizard.ChartLegend
                 }
             }
             // we have a fixed height for chart legend item which is 22.
-            if (_currentPosition - 22 >= StartPosition)
+            if (_currentPosition - ChartLegendItem.LEGEND_ITEM_HEIGHT >= StartPosition)
             {
                 m_up.Enabled = true;
             }
