@@ -454,7 +454,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Database
                         continue;
                     }
 
-                    var conf = ((List<IConfiguration>)(object)dev.Configurations).Find(c => c.DatabaseId == templData.ConfigurationDatabaseId);
+                    var conf = ((List<IConfiguration>)dev.Configurations).Find(c => c.DatabaseId == templData.ConfigurationDatabaseId);
                     if (conf != null)
                     {
                         configs.Add(new FdmAutomaticConfigurartion()
@@ -941,7 +941,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Database
 						var templates = automaticDbAccess.GetMultiTemplates( j.Id );
 						job.Templates = Enumerable.ToList<IVisualizationTemplate>( Enumerable.Select<IVisualizationTemplate, IAutomaticMultiTemplate>( templates, t =>
 						{
-							return (IVisualizationTemplate)(object)this.dbService.StructuralDatabaseLayer.GetVisualizationTemplate(t.Template.Id);
+							return (IVisualizationTemplate)this.dbService.StructuralDatabaseLayer.GetVisualizationTemplate(t.Template.Id);
 						}));
 						automaticJobs.Add( job );
 					} );
@@ -1550,7 +1550,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Database
                 IMeasurementDatabaseLayer measurementDbAccess = this.dbService.MeasurementDatabaseLayer;
                 DatabaseResultListWithIdInfo<IReportBase> dataRecords = measurementDbAccess.GetReports(configId, typ, channel, startId, maxResults);
                 nextStartId = dataRecords.StopId;
-                return (List<IReportBase>)(object)dataRecords.Results;
+                return (List<IReportBase>)dataRecords.Results;
             }
             catch (Exception ex)
             {
@@ -1572,7 +1572,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Database
                 }
 
                 IMeasurementDatabaseLayer measurementDbAccess = this.dbService.MeasurementDatabaseLayer;
-                return (List<IAnalogMeasurement>)(object)measurementDbAccess.GetAnalogMeasurements(configId, channel, startId, maxResults).Results;
+                return (List<IAnalogMeasurement>)measurementDbAccess.GetAnalogMeasurements(configId, channel, startId, maxResults).Results;
             }
             catch (Exception ex)
             {
@@ -1594,7 +1594,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Database
                 }
 
                 IMeasurementDatabaseLayer measurementDbAccess = this.dbService.MeasurementDatabaseLayer;
-                return (List<IDigitalMeasurement>)(object)measurementDbAccess.GetDigitalMeasurements(configId, channel, startId, maxResults).Results;
+                return (List<IDigitalMeasurement>)measurementDbAccess.GetDigitalMeasurements(configId, channel, startId, maxResults).Results;
             }
             catch (Exception ex)
             {
@@ -1616,7 +1616,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Database
                 }
 
                 IMeasurementDatabaseLayer measurementDbAccess = this.dbService.MeasurementDatabaseLayer;
-                return (List<IDeviceEvent>)(object)measurementDbAccess.GetDeviceEvents(configId, eventId, maxResults).Results;
+                return (List<IDeviceEvent>)measurementDbAccess.GetDeviceEvents(configId, eventId, maxResults).Results;
             }
             catch (Exception ex)
             {
