@@ -176,34 +176,34 @@ namespace Jalvirio.Fdm.Automatic.WindowsService
                 myFireTime = fireTime.HasValue ? fireTime.Value.ToLocalTime() : DateTime.Now;
                 myStartTime = startTime.HasValue ? startTime.Value.ToLocalTime() : DateTime.Now;
                 myNextFireTime = nextFireTime.HasValue ? nextFireTime.Value.ToLocalTime() : DateTime.Now;
-                FdmAutomaticJobBase obj = null;
+                FdmAutomaticJobBase job = null;
                 if (jobSettings is FdmDbAutomaticReadJob)
-                    obj = new FdmAutomaticReadValuesJob(jobSettings, dbAdapter, myStartTime, myFireTime, myNextFireTime, previousFireTime);
+                    job = new FdmAutomaticReadValuesJob(jobSettings, dbAdapter, myStartTime, myFireTime, myNextFireTime, previousFireTime);
                 else if (jobSettings is FdmDbAutomaticPrintJob)
-                    obj = new FdmAutomaticPrintTemplateJob(jobSettings, dbAdapter, myStartTime, myFireTime, myNextFireTime, previousFireTime);
+                    job = new FdmAutomaticPrintTemplateJob(jobSettings, dbAdapter, myStartTime, myFireTime, myNextFireTime, previousFireTime);
                 else if (jobSettings is FdmDbAutomaticExcelExportJob)
-                    obj = new FdmAutomaticExcelExportJob(jobSettings, dbAdapter, myStartTime, myFireTime, myNextFireTime, previousFireTime);
+                    job = new FdmAutomaticExcelExportJob(jobSettings, dbAdapter, myStartTime, myFireTime, myNextFireTime, previousFireTime);
                 else if (jobSettings is FdmDbAutomaticPdfExportJob)
-                    obj = new FdmAutomaticPdfExportJob(jobSettings, dbAdapter, myStartTime, myFireTime, myNextFireTime, previousFireTime);
+                    job = new FdmAutomaticPdfExportJob(jobSettings, dbAdapter, myStartTime, myFireTime, myNextFireTime, previousFireTime);
                 else if (jobSettings is FdmDbAutomaticBinaryExportJob)
-                    obj = new FdmAutomaticBinaryExportJob(jobSettings, dbAdapter, myStartTime, myFireTime, myNextFireTime, previousFireTime);
+                    job = new FdmAutomaticBinaryExportJob(jobSettings, dbAdapter, myStartTime, myFireTime, myNextFireTime, previousFireTime);
                 else if (jobSettings is FdmDbAutomaticMultiTemplatePdfExportJob)
-                    obj = new FdmAutomaticMultiTemplatePdfExportJob(jobSettings, dbAdapter, myStartTime, myFireTime, myNextFireTime, previousFireTime);
+                    job = new FdmAutomaticMultiTemplatePdfExportJob(jobSettings, dbAdapter, myStartTime, myFireTime, myNextFireTime, previousFireTime);
                 else if (jobSettings is FdmDbAutomaticTimeSynchronizeJob)
-                    obj = new FdmAutomaticTimeSynchronizeJob(jobSettings, dbAdapter, myStartTime, myFireTime, myNextFireTime, previousFireTime);
+                    job = new FdmAutomaticTimeSynchronizeJob(jobSettings, dbAdapter, myStartTime, myFireTime, myNextFireTime, previousFireTime);
                 else if (jobSettings is FdmDbAutomaticDeleteValuesJob)
-                    obj = new FdmAutomaticDeleteValuesJob(jobSettings, dbAdapter, myStartTime, myFireTime, myNextFireTime, previousFireTime);
+                    job = new FdmAutomaticDeleteValuesJob(jobSettings, dbAdapter, myStartTime, myFireTime, myNextFireTime, previousFireTime);
                 else if (jobSettings is FdmDbAutomaticWebExportJob)
-                    obj = new FdmAutomaticWebExportJob(jobSettings, dbAdapter, myStartTime, myFireTime, myNextFireTime, previousFireTime);
+                    job = new FdmAutomaticWebExportJob(jobSettings, dbAdapter, myStartTime, myFireTime, myNextFireTime, previousFireTime);
                 else if (jobSettings is FdmDbAutomaticCertificationExportJob)
-                    obj = new FdmAutomaticCertificationExportJob(jobSettings, dbAdapter, myStartTime, myFireTime, myNextFireTime, previousFireTime);
+                    job = new FdmAutomaticCertificationExportJob(jobSettings, dbAdapter, myStartTime, myFireTime, myNextFireTime, previousFireTime);
                 else
                 {
                     logger.Fatal("FdmAutomaticServiceController OnQuartzJobTriggerEventReceived Unknown Job Base.");
                     return;
                 }
-                obj.QueueTimestamp = DateTime.Now;
-                automaticJobs.Add(obj);
+                job.QueueTimestamp = DateTime.Now;
+                automaticJobs.Add(job);
                 if (automaticJobs.Count > 1) automaticJobs.Sort(CompareJobs);
             }
         }
@@ -633,21 +633,21 @@ namespace Jalvirio.Fdm.Automatic.WindowsService
             {
                 case EmailResultErrorState.Successful:
                     {
-                        string r = string.Join(", ", emailOptions.Receivers.ToArray());
-                        string s = string.Format(CultureInfo.InvariantCulture, LogEntries.SendEmailSuccessful, r);
-                        AppendLogEntry(new LogEntry(s, LogEntryType.Successful));
+                        string receivers = string.Join(", ", emailOptions.Receivers.ToArray());
+                        string message = string.Format(CultureInfo.InvariantCulture, LogEntries.SendEmailSuccessful, receivers);
+                        AppendLogEntry(new LogEntry(message, LogEntryType.Successful));
                     }
                     break;
                 case EmailResultErrorState.SmtpFailedRecipientsError:
                     {
-                        string s = string.Format(CultureInfo.InvariantCulture, LogEntries.SendEmailFailedRecipientsError, result.ErrorMessage);
-                        AppendLogEntry(new LogEntry(s, LogEntryType.Error, remedy: LogEntries.SendEmailFailedRecipientsErrorRemedy));
+                        string message = string.Format(CultureInfo.InvariantCulture, LogEntries.SendEmailFailedRecipientsError, result.ErrorMessage);
+                        AppendLogEntry(new LogEntry(message, LogEntryType.Error, remedy: LogEntries.SendEmailFailedRecipientsErrorRemedy));
                     }
                     break;
                 default:
                     {
-                        string s = string.Format(CultureInfo.InvariantCulture, LogEntries.SendEmailError, result.ErrorMessage);
-                        AppendLogEntry(new LogEntry(s, LogEntryType.Error, remedy: LogEntries.SendEmailErrorRemedy));
+                        string message = string.Format(CultureInfo.InvariantCulture, LogEntries.SendEmailError, result.ErrorMessage);
+                        AppendLogEntry(new LogEntry(message, LogEntryType.Error, remedy: LogEntries.SendEmailErrorRemedy));
                     }
                     break;
             }
