@@ -7,7 +7,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule
 {
     public class GlobalJobListener : IJobListener
     {
-        private Thread t;
+        private Thread thread;
         private readonly List<FdmAutomaticQuartzJob> jobs = new List<FdmAutomaticQuartzJob>();
         private readonly EventWaitHandle wait = new EventWaitHandle(false, EventResetMode.AutoReset);
 
@@ -15,9 +15,9 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule
         public GlobalJobListener()
         {
             Abort = false;
-            t = new Thread(DoUpdate);
-            t.IsBackground = true;
-            t.Start();
+            thread = new Thread(DoUpdate);
+            thread.IsBackground = true;
+            thread.Start();
         }
 
         ~GlobalJobListener()

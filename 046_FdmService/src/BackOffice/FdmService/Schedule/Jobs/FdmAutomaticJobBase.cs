@@ -88,8 +88,8 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
             NextFireTime = new DateTime(nextFireTime.Year, nextFireTime.Month, nextFireTime.Day, nextFireTime.Hour, nextFireTime.Minute, nextFireTime.Second);
             if (previousFireTime != null)
             {
-                var t = previousFireTime.Value.ToLocalTime();
-                PreviousFireTime = new DateTime(t.Year, t.Month, t.Day, t.Hour, t.Minute, t.Second);
+                var localTime = previousFireTime.Value.ToLocalTime();
+                PreviousFireTime = new DateTime(localTime.Year, localTime.Month, localTime.Day, localTime.Hour, localTime.Minute, localTime.Second);
             }
 
             MasterJobId = dbSettings.MasterJobId;

@@ -640,8 +640,8 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
             var batches = new List<IBatch>();
             foreach (var template in _templates)
             {
-                var b = DbAdapter.GetAllBatchesFromTemplate(template.Template);
-                batches.AddRange(b);
+                var templateBatches = DbAdapter.GetAllBatchesFromTemplate(template.Template);
+                batches.AddRange(templateBatches);
             }
             return batches;
         }
@@ -650,8 +650,8 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
             var batches = new List<IBatch>();
             foreach (var template in _templates)
             {
-                var b = DbAdapter.GetAllBatchesFromTemplate(template.Template, period);
-                batches.AddRange(b);
+                var templateBatches = DbAdapter.GetAllBatchesFromTemplate(template.Template, period);
+                batches.AddRange(templateBatches);
             }
             return batches;
         }
