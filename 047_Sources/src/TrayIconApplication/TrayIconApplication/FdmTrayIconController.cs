@@ -999,20 +999,20 @@ namespace Jalvirio.Fdm.Automatic.TrayIconApplication
             return false;
         }
  
-        private string GetExecutablePath(Process Process)
+        private string GetExecutablePath(Process process)
         {
             if (Environment.OSVersion.Version.Major >= 6)
             {
-                return GetExecutablePathAboveVista(Process.Id);
+                return GetExecutablePathAboveVista(process.Id);
             }
-            return Process.MainModule.FileName;
+            return process.MainModule.FileName;
         }
 
-        private string GetExecutablePathAboveVista(int ProcessId)
+        private string GetExecutablePathAboveVista(int processId)
         {
             var buffer = new StringBuilder(1024);
             IntPtr hprocess = OpenProcess(ProcessAccessFlags.QueryInformation,
-                false, ProcessId);
+                false, processId);
             if (hprocess != IntPtr.Zero)
             {
                 try

@@ -67,12 +67,12 @@ namespace Jalvirio.Fdm.Automatic.TrayIconApplication.Database
         {
             get
             {
-                bool r;
+                bool isConnected;
                 lock (this)
                 {
                     try
                     {
-                        r = dbService != null && dbService.IsDatabaseLayerAvailable && !HasConnectionChanged;
+                        isConnected = dbService != null && dbService.IsDatabaseLayerAvailable && !HasConnectionChanged;
                     }
                     catch (Exception e)
                     {
@@ -80,7 +80,7 @@ namespace Jalvirio.Fdm.Automatic.TrayIconApplication.Database
                         throw new DatabaseException("FdmDatabaseAdpater TrayIcon IsConnected Database error Error.", e);
                     }
                 }
-                return r;
+                return isConnected;
             }
         }
 
@@ -167,12 +167,12 @@ namespace Jalvirio.Fdm.Automatic.TrayIconApplication.Database
         {
             get
             {
-                bool s;
+                bool isEnabled;
                 lock (this)
                 {
                     try
                     {
-                        s = dbService.StructuralDatabaseLayer.UserAdminSettings.Enabled;
+                        isEnabled = dbService.StructuralDatabaseLayer.UserAdminSettings.Enabled;
                     }
                     catch (Exception e)
                     {
@@ -180,7 +180,7 @@ namespace Jalvirio.Fdm.Automatic.TrayIconApplication.Database
                         throw new DatabaseException("FdmDatabaseAdpater TrayIcon IsUserAdministrationEnabled Error.", e);
                     }
                 }
-                return s;
+                return isEnabled;
             }
         }
         /// <summary>

@@ -10,17 +10,17 @@ namespace Jalvirio.Fdm.Automatic.TrayIconApplication
 			{
 				return null;
 			}
-			System.Collections.IEnumerator strItms = menuItems.GetEnumerator();
-			while (strItms.MoveNext())
+			System.Collections.IEnumerator itemEnumerator = menuItems.GetEnumerator();
+			while (itemEnumerator.MoveNext())
 			{
-				MenuItem itm = (MenuItem)strItms.Current;
+				MenuItem itm = (MenuItem)itemEnumerator.Current;
 				if (itm.Tag != null && tag.Equals(itm.Tag.ToString()))
 				{
 					return itm;
 				}
 				if (itm.MenuItems.Count > 0)
 				{
-					itm = GetByTag(((MenuItem)strItms.Current).MenuItems, tag);
+					itm = GetByTag(((MenuItem)itemEnumerator.Current).MenuItems, tag);
 				}
 				if (itm != null && itm.Tag != null && tag.Equals(itm.Tag.ToString()))
 				{

@@ -91,14 +91,14 @@ namespace Jalvirio.Fdm.Automatic.TrayIconApplication
 
 		private bool AutoStartRegEntryExists()
 		{
-			var strAutoStartRegEntryExists = false;
+			var regEntryExists = false;
 			using (RegistryKey autoRunKey = Registry.LocalMachine.OpenSubKey(AutoRunDir, true))
 			{
 				if (autoRunKey != null && autoRunKey.GetValue(TrayIconShortName) != null)
 				{
-					strAutoStartRegEntryExists = true;
+					regEntryExists = true;
 				}
-				return strAutoStartRegEntryExists;
+				return regEntryExists;
 			}
 		}
 
@@ -150,8 +150,8 @@ namespace Jalvirio.Fdm.Automatic.TrayIconApplication
 		{
 			get
 			{
-				Process[] midProcesses = Process.GetProcessesByName(TrayIconName);
-				return midProcesses.Length > 0;
+				Process[] trayIconProcesses = Process.GetProcessesByName(TrayIconName);
+				return trayIconProcesses.Length > 0;
 			}
 		}
 
@@ -211,8 +211,8 @@ namespace Jalvirio.Fdm.Automatic.TrayIconApplication
 				{
 					SHGetSpecialFolderPath(IntPtr.Zero, path, CSIDL_COMMON_PROGRAMS, false);
 				}
-				var linkPath1 = System.IO.Path.Combine(path.ToString(), ApplicationLinkPath);
-				return System.IO.Path.Combine(linkPath1, EH.Fdm.Common.Branding.Properties.Resources.TrayIconName + ".lnk");
+				var applicationLinkFolder = System.IO.Path.Combine(path.ToString(), ApplicationLinkPath);
+				return System.IO.Path.Combine(applicationLinkFolder, EH.Fdm.Common.Branding.Properties.Resources.TrayIconName + ".lnk");
 			}
 		}
 
