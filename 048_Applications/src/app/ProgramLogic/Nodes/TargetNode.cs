@@ -623,14 +623,14 @@ namespace Jalvirio.Diagramer.Application.Nodes
                 }
             }
 
-            int num = 0;
+            int channelNumber = 0;
 
-            if (!int.TryParse(str, out num))
+            if (!int.TryParse(str, out channelNumber))
             {
-                num = 0;
+                channelNumber = 0;
             }
 
-            return num;
+            return channelNumber;
         }
 
         public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)

@@ -11,18 +11,18 @@ namespace Jalvirio.Diagramer.Application.Diagram.Commands
   public class ImageNodeCommand : NDiagramCheckButtonCommand
   {
     private readonly NCustomImageList imageList;
-    private MainForm ff;
+    private MainForm mainForm;
 
     public static readonly string CommandName = typeof(ImageNodeCommand).Name;
 
     public const int CommandId = 174;
 
-    public ImageNodeCommand(MainForm f)
+    public ImageNodeCommand(MainForm mainForm)
       : base(5, CommandId, "Ida", "Ida")
     {
       imageList = new NCustomImageList(Brandix.device2, new NSize(16, 16));
 
-      ff = f;
+      this.mainForm = mainForm;
     }
 
     public override Boolean Checked
