@@ -52,8 +52,8 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Database
             {
                 if (Templates != null && Templates.Count > 0)
                 {
-                    var util = from t in Templates select t.Name;
-                    String filelist = String.Join(", ", util.ToArray());
+                    var templateNames = from t in Templates select t.Name;
+                    String filelist = String.Join(", ", templateNames.ToArray());
                     if (filelist.Length > 2000)
                     {
                         filelist = filelist.Remove(2000);
