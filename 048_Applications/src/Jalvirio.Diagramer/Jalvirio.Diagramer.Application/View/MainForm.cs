@@ -620,8 +620,8 @@ namespace Jalvirio.Diagramer.Application.View {
         private void InitializeViewUI() {
             nDrawingView.Initialze(Controller);
             nDrawingView.Controller.Tools.Add(new TargetNodeTool(this.nDrawingDocument,this.nDrawingView,this.Controller));
-            NTool Test = this.nDrawingView.Controller.Tools.GetToolByName(NDWFR.ToolCreateText);
-            int index = this.nDrawingView.Controller.Tools.IndexOf(Test);
+            NTool createTextTool = this.nDrawingView.Controller.Tools.GetToolByName(NDWFR.ToolCreateText);
+            int index = this.nDrawingView.Controller.Tools.IndexOf(createTextTool);
             this.nDrawingView.Controller.Tools.RemoveAt(index);
             this.nDrawingView.Controller.Tools.Insert(index, new TextNodeTool());
             nDrawingView.MouseDown += this.OnViewMouseDown;
