@@ -91,7 +91,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Email
       {
         _logger.Error(se);
 
-        var state = (EmailResultErrorState)(se.StatusCode == SmtpStatusCode.GeneralFailure ? 1 : 2);
+        var state = se.StatusCode == SmtpStatusCode.GeneralFailure ? EmailResultErrorState.CannotConnectToServer : EmailResultErrorState.SmtpError;
         string errorMessage;
         if (se.StatusCode != SmtpStatusCode.GeneralFailure)
         {
