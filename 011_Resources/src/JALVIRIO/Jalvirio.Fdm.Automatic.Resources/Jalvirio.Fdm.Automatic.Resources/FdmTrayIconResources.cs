@@ -75,17 +75,14 @@ namespace Jalvirio.Fdm.Automatic.Resources
                 if (this.txtResManager == null)
                 {
                     string directoryName = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase);
-                    AssemblyName assemblyName;
-                    AssemblyName assemblyName2 = new AssemblyName();
-                    AssemblyName satelliteName = assemblyName2;
+                    AssemblyName satelliteName = new AssemblyName();
                     object[] codeBaseParts = new object[4];
                     codeBaseParts[0] = new Uri(directoryName).LocalPath;
                     codeBaseParts[1] = "\\";
                     codeBaseParts[2] = this.cultureInfo;
                     codeBaseParts[3] = "\\Jalvirio.Fdm.Automatic.Resources.resources.dll";
                     satelliteName.CodeBase = string.Concat(codeBaseParts);
-                    assemblyName = assemblyName2;
-                    this.txtResManager = new ResourceManager("Jalvirio.Fdm.Automatic.Resources.Text." + this.cultureInfo, Assembly.Load(assemblyName));
+                    this.txtResManager = new ResourceManager("Jalvirio.Fdm.Automatic.Resources.Text." + this.cultureInfo, Assembly.Load(satelliteName));
                 }
                 return this.txtResManager;
             }
