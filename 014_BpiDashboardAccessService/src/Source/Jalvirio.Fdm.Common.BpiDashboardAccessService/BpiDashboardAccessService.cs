@@ -43,7 +43,7 @@ namespace Jalvirio.Fdm.Common.BpiDashboardAccessService
         /// <summary>
         /// state of an asynchronous post request
         /// </summary>
-        private class Test
+        private class PostRequestState
         {
             public HttpWebRequest Request { get; set; }
             public IHttpObjectSerializer Data { get; set; }
@@ -52,13 +52,13 @@ namespace Jalvirio.Fdm.Common.BpiDashboardAccessService
         {
             try
             {
-                Test o = (Test)asynchronousResult.AsyncState;
+                PostRequestState state = (PostRequestState)asynchronousResult.AsyncState;
 
                 // End the operation
-                Stream postStream = o.Request.EndGetRequestStream(asynchronousResult);
+                Stream postStream = state.Request.EndGetRequestStream(asynchronousResult);
 
                 // Convert the data into a byte array.
-                byte[] byteData = o.Data.Serialize(o.Data);
+                byte[] byteData = state.Data.Serialize(state.Data);
 
                 // Write the data
                 postStream.Write(byteData, 0, byteData.Length);
@@ -775,7 +775,7 @@ namespace Jalvirio.Fdm.Common.BpiDashboardAccessService
             try
             {
                 // This call makes automatically the post action of the client
-                request.BeginGetRequestStream(OnRequestCallback, new Test { Request = request, Data = data });
+                request.BeginGetRequestStream(OnRequestCallback, new PostRequestState { Request = request, Data = data });
                 allDone.WaitOne();
             }
             catch (WebException ex)
