@@ -1,7 +1,7 @@
 #pragma warning disable 1591
 
-// The xsd-generated data classes of the BPI server's dashboard and connection lists (the .xsd is not in the
-// first commit): written from what BpiDashboard, BpiConnection and the list serializers read.
+// The xsd-generated data classes of the BPI server's dashboard and connection lists, written from what
+// BpiDashboard, BpiConnection and the list serializers read.
 using System.Xml.Serialization;
 
 [XmlRoot("dashboardList", Namespace="", IsNullable=false)]
