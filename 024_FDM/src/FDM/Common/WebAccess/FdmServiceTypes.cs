@@ -1,5 +1,5 @@
-// The data types and event types of the FDM web service client (FdmServiceServiceService.cs), the half of the
-// wsdl-generated file that the first commit lacks, written from the client's operations and InfoServeWebAccessService.
+// The data types and event types of the FDM web service client (FdmServiceServiceService.cs), the second half
+// of the wsdl-generated file, written from the client's operations and InfoServeWebAccessService.
 namespace Jalvirio.Fdm.Common.WebAccessService {
 
 /// <remarks>The data of one device upload: the device, its configuration and the values per channel.</remarks>
