@@ -62,8 +62,8 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
         }
 
         /// <summary>
-        /// The multi templates of a job. As in the PostgreSQL adapter: the entity class of an automatic multi
-        /// template (015) is not in the first commit, so the generic adapter has nothing to read them into.
+        /// The multi templates of a job. The entity class of an automatic multi template holds queries for
+        /// PostgreSQL only, so the generic adapter has nothing to read them with here.
         /// </summary>
         public override IList<IAutomaticMultiTemplate> GetMultiTemplates(long jobId)
         {
