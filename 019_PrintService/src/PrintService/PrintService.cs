@@ -208,7 +208,7 @@ namespace Jalvirio.Fdm.Common.PrintService
                     context.BatchStoppedBy = generator.BatchStoppedBy;
                     var header = new DataDocumentHeader(template, generator.BatchTables, timeslots, template.CustomFont, _topologyService);
 
-                    // as 021's SavePdfDialog offers them: a batch template has values where it is one of measured
+                    // as the SavePdfDialog offers them: a batch template has values where it is one of measured
                     // values, and reports; a report template reports only; any other template values only
                     bool valuesOffered = template.ContainsBatchSetting ? template.TemplateType == Interfaces.Enums.AnalysisType.RawData : !template.IsReportTemplate;
                     bool reportsOffered = template.ContainsBatchSetting || template.IsReportTemplate;
