@@ -150,7 +150,7 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
 
             switch (_setting.CommunicationType)
             {
-                case OnlineCommunicationType.Ethernet: // 021's automatic Ethernet page
+                case OnlineCommunicationType.Ethernet: // the automatic Ethernet page
                 case OnlineCommunicationType.EthernetDescription:
                 case OnlineCommunicationType.EthernetSerialQuery:
                     DetectEthernetDevice();
