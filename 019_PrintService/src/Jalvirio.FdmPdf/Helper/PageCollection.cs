@@ -71,7 +71,7 @@ namespace Jalvirio.Fdm.Common.PrintService
 
 			if ((_currentPageNumber + 1) < Pages.Count)
 			{
-				//switch portrait/ landscape if new page has other orientation. (See IRID-9229)
+				//switch portrait/ landscape if new page has other orientation.
 				var nextPage = _pages[_currentPageNumber +1];
 				if (nextPage.Width > nextPage.Height)
 				{

@@ -34,7 +34,7 @@ namespace Jalvirio.Fdm.Common.PrintService
 
 				if(report.Preferences != null && report.Preferences.PDF != null && report.Preferences.PDF.Info != null)
 				{
-					//This is a workaround for a bug in Adobe Reader 9 (Bug is described in IRID-6713)
+					//This is a workaround for a bug in Adobe Reader 9
 					report.Preferences.PDF.Info.AuthorType = AuthorType.Unicode;
 					report.Preferences.PDF.Info.ShowCreator = true;
 				}
