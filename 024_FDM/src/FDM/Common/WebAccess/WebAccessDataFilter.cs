@@ -77,7 +77,7 @@ namespace Jalvirio.Fdm.Common.WebAccessService
 
         /// <summary>
         /// werte für aktiverung des counter 
-        /// ER-20100916-005  FDM: Counter sind in den reports (Hourdata) als instant statt average  
+        /// FDM: Counter sind in den reports (Hourdata) als instant statt average  
         /// </summary>
         /// <remarks>
         /// Erstellt: 16.09.2010
