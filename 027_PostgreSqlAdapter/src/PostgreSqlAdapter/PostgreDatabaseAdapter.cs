@@ -73,7 +73,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                     databaseConnection.Open();
                     using (NpgsqlCommand command = databaseConnection.CreateCommand())
                     {
-                        #region #5611: If SoundMeasurementsDB does not exist create SoundMeasurementsDB
+                        #region If SoundMeasurementsDB does not exist create SoundMeasurementsDB
                         command.CommandText = PGResources.Sql_SelectFdmDatabase;
                         command.Parameters.AddWithValue("@datname", database);
 
@@ -279,7 +279,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
 
 						if (version == 21)
 						{
-							// Added TMC features TMC-3602: UST_Cleaning_MainCooling, UST_Cleaning_ExtractionVentilation
+							// Added TMC features: UST_Cleaning_MainCooling, UST_Cleaning_ExtractionVentilation
 							UpdateDatabase(connection, command, "Jalvirio.Fdm.Database.PostgreSqlAdapter.Properties.UpdateDatabase18_PostgreSql.sql");
 							version = 22;
 						}
@@ -724,7 +724,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
 
         /// <summary>
         /// Updates the automatic printer settings.
-        /// #5808: Since the Windows printers are the same after the update, setting can be updated.
+        /// Since the Windows printers are the same after the update, setting can be updated.
         /// Commit is not necessary, because it depends on the last transaction from UpdateDatabase().
         /// </summary>
         /// <param name="command">The command.</param>

@@ -35,7 +35,7 @@ namespace Jalvirio.Fdm.Database.PostgreSqlAdapter
                         command.Parameters.AddWithValue("@configurationRef", configDatabaseId);
                         command.Parameters.AddWithValue("@startTime", report.StartTime);
                         command.Parameters.AddWithValue("@stopTime", report.StopTime);
-                        // 3.3.83: #5277: Analysis query should contain Kind and Flags to find the right analysis
+                        // 3.3.83: Analysis query should contain Kind and Flags to find the right analysis
                         command.Parameters.AddWithValue("@kind", (byte)report.AnalysisKind);
 #pragma warning disable 612
                         command.Parameters.AddWithValue("@flags", DatabaseHelper.ReportFlagsToByte(report.IsAdditionalHour));
