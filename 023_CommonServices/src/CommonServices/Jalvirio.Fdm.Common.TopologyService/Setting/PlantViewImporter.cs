@@ -309,52 +309,52 @@ namespace Jalvirio.Fdm.Common.TopologyService
 			}
 
 			// check that column buildup is like defined above
-			if (titileList[0] != "PlantID")
+			if (titileList[COLUMNNUM_PLANTID] != "PlantID")
 			{
 				return false;
 			}
 
-			if (titileList[1] != "PlantParentID")
+			if (titileList[COLUMNNUM_PLANTPARENTID] != "PlantParentID")
 			{
 				return false;
 			}
 
-			if (titileList[2] != "PlantTag")
+			if (titileList[COLUMNNUM_PLANTNAME] != "PlantTag")
 			{
 				return false;
 			}
 
-			if (titileList[3] != "PlantNodeType")
+			if (titileList[COLUMNNUM_PLANTNODETYPE] != "PlantNodeType")
 			{
 				return false;
 			}
 
-			if (titileList[4] != "Status")
+			if (titileList[COLUMNNUM_STATUS] != "Status")
 			{
 				return false;
 			}
 
-			if (titileList[5] != "Monitored")
+			if (titileList[COLUMNNUM_MONITORED] != "Monitored")
 			{
 				return false;
 			}
 
-			if (titileList[6] != "ID")
+			if (titileList[COLUMNNUM_ID] != "ID")
 			{
 				return false;
 			}
 
-			if (titileList[7] != "ParentID")
+			if (titileList[COLUMNNUM_PARENTID] != "ParentID")
 			{
 				return false;
 			}
 
-			if (titileList[8] != "Tag")
+			if (titileList[COLUMNNUM_NAME] != "Tag")
 			{
 				return false;
 			}
 
-			if (titileList[9] != "Channel")
+			if (titileList[COLUMNNUM_CHANNEL] != "Channel")
 			{
 				return false;
 			}
