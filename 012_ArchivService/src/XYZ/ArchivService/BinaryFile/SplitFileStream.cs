@@ -356,7 +356,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.BinaryFile
             long currentPos = m_fileStream.Position;
             //If only md5 and file version is written to the file, set the position of file pointer 
             //at begining of device number
-            m_fileStream.Seek(m_magicNumber.Length + MD5_HASH_SIZE + 4, SeekOrigin.Begin);
+            m_fileStream.Seek(m_magicNumber.Length + MD5_HASH_SIZE + FILE_VER_SIZE, SeekOrigin.Begin);
             m_fileStream.Write(BitConverter.GetBytes(deviceNumber), 0, DEVICE_NUM_SIZE);
             //Shift it back to current Position
             if (m_fileStream.Position < currentPos)
