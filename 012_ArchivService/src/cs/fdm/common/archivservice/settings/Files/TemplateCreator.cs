@@ -34,8 +34,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Settings.Files
 
 			foreach (string folder in templateSetting.Folders)
 			{
-				string folder1 = folder;
-				templateNode = templateNode.Children.FirstOrDefault(c => c.NodeType == TemplateNodeType.FolderNode && c.Name == folder1);
+				templateNode = templateNode.Children.FirstOrDefault(c => c.NodeType == TemplateNodeType.FolderNode && c.Name == folder);
 
 				if (templateNode == null)
 				{
@@ -257,12 +256,11 @@ namespace Jalvirio.Fdm.Common.ArchivService.Settings.Files
 			ITemplateNode node;
 			foreach (string folder in folders)
 			{
-				string folder1 = folder;
-				node = parent.Children.FirstOrDefault(c => c.NodeType == TemplateNodeType.FolderNode && c.Name == folder1);
+				node = parent.Children.FirstOrDefault(c => c.NodeType == TemplateNodeType.FolderNode && c.Name == folder);
 
 				if (node == null)
 				{
-					parent = _templateService.CreateFolderNode(parent, folder1);
+					parent = _templateService.CreateFolderNode(parent, folder);
 				}
 				else
 				{
