@@ -2194,7 +2194,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Export
 
                         if (Equals(data, Column.ValueMode))
                         {
-                            var dataValue = GetDataObjectString((object)analogReport.ValueMode);
+                            var dataValue = GetDataObjectString(analogReport.ValueMode);
 
                             // If file integrity is compromised we need to update the value of the report
                             if (isChecksumInvalid)
@@ -2242,7 +2242,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Export
 
                             if (Equals(data, Column.ValueMode))
                             {
-                                var dataValue = GetDataObjectString((object)digitalReport.CounterMode);
+                                var dataValue = GetDataObjectString(digitalReport.CounterMode);
 
                                 // If file integrity is compromised we need to update the value of the report
                                 if (isChecksumInvalid)
