@@ -2900,10 +2900,10 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
 
                 if (args.TotalAmount > 0)
                 {
-                    double r = args.AmountReceived;
-                    double d = args.TotalAmount;
+                    double amountReceived = args.AmountReceived;
+                    double totalAmount = args.TotalAmount;
 
-                    args.Progress = r / d;
+                    args.Progress = amountReceived / totalAmount;
                 }
 
                 m_synchronizationContext.Post(param => importProgress(this, args), null);
