@@ -200,17 +200,17 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
 
         private static void InsertAnalyzerCalibrationLogbook(IAnalyzerCalibrationLogbook analyzerCalibrationLogbook, SqlCommand command, long logbookRef, LogbookDatabaseWrapper wrapper)
         {
-            int num = 0;
+            int sequenceNumber = 0;
             foreach (Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Blocks.AnalyzerCalibrationBlocks.IAnalyzerCalResultBlock analyzerCalResultBlock in analyzerCalibrationLogbook.ResultBlocks)
             {
-                num++;
+                sequenceNumber++;
 
                 command.CommandText = "insertCalibrationEvent";
                 command.Parameters.Clear();
                 command.Parameters.Add(new SqlParameter("logbookRef", SqlDbType.BigInt));
                 command.Parameters[0].Value = logbookRef;
                 command.Parameters.Add(new SqlParameter("eventNumber", SqlDbType.SmallInt));
-                command.Parameters[1].Value = num;
+                command.Parameters[1].Value = sequenceNumber;
                 command.Parameters.Add(new SqlParameter("eventDescription", SqlDbType.NVarChar));
                 command.Parameters[2].Value = analyzerCalResultBlock.Description;
                 command.Parameters.Add(new SqlParameter("eventResult", SqlDbType.Float));
@@ -231,10 +231,10 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
                 command.ExecuteNonQuery();
             }
 
-            num = 0;
+            sequenceNumber = 0;
             foreach (Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Blocks.AnalyzerCalibrationBlocks.IAnalyzerCalAdditionalInfoBlock additionalInfoBlock in analyzerCalibrationLogbook.AdditionalBlocks)
             {
-                num++;
+                sequenceNumber++;
 
                 byte[] data;
                 var formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
@@ -250,7 +250,7 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
                 command.Parameters.Add(new SqlParameter("logbookRef", SqlDbType.BigInt));
                 command.Parameters[0].Value = logbookRef;
                 command.Parameters.Add(new SqlParameter("calibrationNumber", SqlDbType.SmallInt));
-                command.Parameters[1].Value = num;
+                command.Parameters[1].Value = sequenceNumber;
                 command.Parameters.Add(new SqlParameter("resultType", SqlDbType.SmallInt));
                 command.Parameters[2].Value = (int)Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Probenehmer.CalibrationResultType.AdditionalInfo;
                 command.Parameters.Add(new SqlParameter("calibrationData", SqlDbType.VarBinary));
@@ -265,10 +265,10 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
                 command.ExecuteNonQuery();
             }
 
-            num = 0;
+            sequenceNumber = 0;
             foreach (Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Blocks.AnalyzerCalibrationBlocks.IAnalyzerCalPointBlock analyzerCalPointBlock in analyzerCalibrationLogbook.PointBlocks)
             {
-                num++;
+                sequenceNumber++;
 
                 byte[] data;
                 var formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
@@ -283,7 +283,7 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
                 command.Parameters.Add(new SqlParameter("logbookRef", SqlDbType.BigInt));
                 command.Parameters[0].Value = logbookRef;
                 command.Parameters.Add(new SqlParameter("calibrationNumber", SqlDbType.SmallInt));
-                command.Parameters[1].Value = num;
+                command.Parameters[1].Value = sequenceNumber;
                 command.Parameters.Add(new SqlParameter("resultType", SqlDbType.SmallInt));
                 command.Parameters[2].Value = (int)Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Probenehmer.CalibrationResultType.PointData;
                 command.Parameters.Add(new SqlParameter("calibrationData", SqlDbType.VarBinary));
