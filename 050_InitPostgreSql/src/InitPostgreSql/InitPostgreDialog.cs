@@ -64,8 +64,8 @@ namespace InitPostgreSql
                 ShowErrorMessageBox(Resources.Str_InitSchemaMbox);
                 return;
             }
-            var p = new PostgreSqlInitializer();
-            var code = p.InitDatabase(_connectionSetting);
+            var initializer = new PostgreSqlInitializer();
+            var code = initializer.InitDatabase(_connectionSetting);
             switch (code)
             {
                 case RecreateErrorCode.Failure:
@@ -80,7 +80,7 @@ namespace InitPostgreSql
                     if (_accessControlService.Licensing.IsReportingAllowed)
                     {
                         updateReportingOK = UpdateReportingSettings();
-                        p.SaveConnectionSetting(_connectionSetting);
+                        initializer.SaveConnectionSetting(_connectionSetting);
                         if (updateReportingOK)
                         {
                             RestartTomcatService();
@@ -92,9 +92,9 @@ namespace InitPostgreSql
                     }
                     else
                     {
-                        p.SaveConnectionSetting(_connectionSetting);
+                        initializer.SaveConnectionSetting(_connectionSetting);
                     }
-                    p.RefreshLicense();
+                    initializer.RefreshLicense();
                     break;
                 }
             }
