@@ -285,8 +285,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.Settings.Files
 				ITemplateChannelData updatedTemplateChannelData = (ITemplateChannelData)((ICloneable)templateChannelData).Clone();
 				if (configuration != null)
 				{
-					ITemplateChannelData cd = templateChannelData;
-					updatedTemplateChannelData.Channel = configuration.Channels.FirstOrDefault(c => c.Equals(cd.Channel));
+					updatedTemplateChannelData.Channel = configuration.Channels.FirstOrDefault(c => c.Equals(templateChannelData.Channel));
 				}
 				else
 				{

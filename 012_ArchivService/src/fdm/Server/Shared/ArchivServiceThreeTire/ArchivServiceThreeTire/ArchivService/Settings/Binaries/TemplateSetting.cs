@@ -152,11 +152,10 @@ namespace Jalvirio.Fdm.Common.ArchivService.Settings.Binaries
                 foreach (var configurationSetting in configurations.Values)
                 {
                     var configuration = configurationSetting.Configuration;
-                    var id = batchSettingId;
-                    var batchSetting = configuration.BatchSettings.FirstOrDefault(b => b.DatabaseId == id);
+                    var batchSetting = configuration.BatchSettings.FirstOrDefault(b => b.DatabaseId == batchSettingId);
                     if (batchSetting != null)
                     {
-                        batchSettings.Add(id, batchSetting);
+                        batchSettings.Add(batchSettingId, batchSetting);
                         break;
                     }
                 }
