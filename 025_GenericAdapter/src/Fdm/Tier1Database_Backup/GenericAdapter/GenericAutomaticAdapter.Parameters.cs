@@ -40,8 +40,8 @@ namespace Jalvirio.Fdm.Database.GenericAdapter
                 object value = field.Value;
                 if (value != null && field.Key.IsRef)
                 {
-                    PropertyInfo id = value.GetType().GetProperty("Id") ?? value.GetType().GetProperty("DatabaseId");
-                    value = id != null ? id.GetValue(value, null) : null;
+                    PropertyInfo idProperty = value.GetType().GetProperty("Id") ?? value.GetType().GetProperty("DatabaseId");
+                    value = idProperty != null ? idProperty.GetValue(value, null) : null;
                 }
                 else if (value is Enum)
                     value = Convert.ChangeType(value, Enum.GetUnderlyingType(value.GetType()));
