@@ -301,7 +301,7 @@ namespace Jalvirio.Fdm.Common.BpiDashboardAccessService
                     if (stream == null)
                         return default(T);
 
-                    return (T)config.Serializer.Deserialize<T>(stream);
+                    return config.Serializer.Deserialize<T>(stream);
                 }
             }
             catch (WebException ex)
