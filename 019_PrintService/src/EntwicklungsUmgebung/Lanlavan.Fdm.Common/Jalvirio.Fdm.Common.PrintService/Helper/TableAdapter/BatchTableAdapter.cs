@@ -32,7 +32,7 @@ namespace Jalvirio.Fdm.Common.PrintService.TableAdapter
 		{
 			BatchBindingDataManager batchBindingDataManager = new BatchBindingDataManager(batchBinding, databaseService);
 			InitializeHeaderRow(batchBindingDataManager.ChannelReportColumnInfos);
-			InitializeChannelRows((Dictionary<long, object[]>)batchBindingDataManager.ChannelReportTable);
+			InitializeChannelRows(batchBindingDataManager.ChannelReportTable);
 		}
 
 		/// <summary>
