@@ -467,7 +467,7 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
                     var row = ds.Tables[0].Rows[0];
                     parentNode.DatabaseId = (int)row["id"];
                     parentNode.Name = (string)row["name"];
-                    parentNode.PlantNodeType = (PlantNodeType)PlantNodeType.Device;
+                    parentNode.PlantNodeType = PlantNodeType.Device;
                     parentNode.DeviceOrConfigurationId = deviceId;
 
                     //Load the children of this plant node

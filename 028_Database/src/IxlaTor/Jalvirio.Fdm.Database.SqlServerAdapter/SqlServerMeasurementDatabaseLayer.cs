@@ -119,7 +119,7 @@ namespace Jalvirio.Fdm.Database.SqlServerAdapter
                       int readChecksum = (int)row["crc"];
                       int checksum = Jalvirio.Fdm.Common.BusinessEntities.DataConversion.Checksum.CalculateChecksum(report);
                       
-                      if (checksum != readChecksum || ((DataIntegrityType)report.DataIntegrity).IsChecksumInvalid())
+                      if (checksum != readChecksum || report.DataIntegrity.IsChecksumInvalid())
                       {
                         report.DataIntegrity |= DataIntegrityType.ChecksumInvalid; // set flag checksum error
                         checksumOk = false;
