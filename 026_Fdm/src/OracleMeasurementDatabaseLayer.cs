@@ -1,256 +1,416 @@
-using Jalvirio.Fdm.Common.BusinessEntities.DataConversion;
-using Jalvirio.Fdm.Common.BusinessEntities.Reports;
-using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
-using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Reports;
-using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
-using Jalvirio.Fdm.Common.Interfaces.Enums;
-using Jalvirio.Fdm.Common.Interfaces.Exceptions;
-using Jalvirio.Fdm.Database.OracleAdapter.Properties;
-
-using Oracle.DataAccess.Client;
-
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
+using Jalvirio.Fdm.Common.BusinessEntities.Database;
+using Jalvirio.Fdm.Common.BusinessEntities.DataConversion;
+using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
+using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
+using Jalvirio.Fdm.Common.Interfaces.Exceptions;
+using Oracle.DataAccess.Client;
 
 namespace Jalvirio.Fdm.Database.OracleAdapter
 {
-  internal partial class OracleMeasurementDatabaseLayer : IMeasurementDatabaseLayer
-  {
     /// <summary>
-    /// Selects the alarm reports of a configuration, either by period (optionally filtered by kind)
-    /// or, when a stop id and a maximum count are given, starting at the given report.
+    /// Provides measurement layer for Oracle database.
     /// </summary>
-    private DatabaseResultList<IAlarmReport> SelectAlarmReports( IConfiguration configuration, IPeriod period, AnalysisType kind, Boolean isKindAvailable, Int64? reportStopId, Int32? maxResults )
+    internal partial class OracleMeasurementDatabaseLayer : IMeasurementDatabaseLayer
     {
-      using ( var databaseConnection = _factory.Create( true ) )
-      {
-        try
+        #region Constants
+
+        private const int CONNECTION_TIMEOUT = 3;
+
+        #endregion
+
+        #region Fields
+
+        private readonly DatabaseConnectionFactory<OracleConnection> _factory;
+
+        #endregion
+
+        #region Constructors
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="OracleMeasurementDatabaseLayer"/> class.
+        /// </summary>
+        /// <param name="connectionSetting">The connection setting.</param>
+        internal OracleMeasurementDatabaseLayer(IDatabaseConnectionSetting connectionSetting)
         {
-          OracleConnection connection = databaseConnection.Open( );
+            _factory = new DatabaseConnectionFactory<OracleConnection>(
+                () => new OracleConnection(connectionSetting.ConnectionString),
+                () => new OracleConnection(new OracleConnectionStringBuilder(connectionSetting.ConnectionString) { ConnectionTimeout = CONNECTION_TIMEOUT }.ConnectionString));
+        }
 
-          using ( OracleTransaction transaction = connection.BeginTransaction( IsolationLevel.ReadCommitted ) )
-          using ( OracleCommand command = connection.CreateCommand( ) )
-          {
-            command.Transaction = transaction;
+        #endregion
 
-            try
+        internal bool IsConnectionOpened { get { return _factory.IsConnectionOpened; } }
+
+        #region IMeasurementDatabaseLayer Members
+
+        /// <summary>
+        /// Stores new analog measurements (measurements tha are not already part of the database) to the database
+        /// as <see cref="IBlob"/> objects.
+        /// </summary>
+        /// <param name="measurements">Analog measurement objects of same type that are to be transformed to blobs.
+        /// Must not be <b>null</b>.</param>
+        /// <param name="channel">Channel the measurements belong to. Must not be <b>null</b>.</param>
+        /// <returns>The database ids of the all data available for given channel. Can be <b>null</b>.</returns>
+        /// <exception cref="ArgumentNullException">Thrown if paramter <paramref name="measurements"/> is <b>null</b> or
+        /// if parameter <paramref name="channel"/> is <b>null</b>.</exception>
+        public DatabaseIdInfo StoreIfNewAnalogMeasurements(IList<IAnalogMeasurement> measurements, IChannel channel)
+        {
+            if (measurements == null)
             {
-              if ( reportStopId.HasValue && maxResults.HasValue )
-              {
-                command.CommandText = ORResources.Sql_SelectAlarmReportsByStopId;
-                command.Parameters.Add( ":configurationRef", configuration.DatabaseId );
-                command.Parameters.Add( ":id", reportStopId.Value );
-                command.Parameters.Add( ":maxResults", maxResults.Value );
-              }
-              else if ( isKindAvailable )
-              {
-                command.CommandText = ORResources.Sql_SelectAlarmReportsWithKind;
-                command.Parameters.Add( ":configurationRef", configuration.DatabaseId );
-                command.Parameters.Add( ":startTime", period.StartTime );
-                command.Parameters.Add( ":stopTime", period.StopTime );
-                command.Parameters.Add( ":kind", ( Int32 )kind );
-              }
-              else
-              {
-                command.CommandText = ORResources.Sql_SelectAlarmReports;
-                command.Parameters.Add( ":configurationRef", configuration.DatabaseId );
-                command.Parameters.Add( ":startTime", period.StartTime );
-                command.Parameters.Add( ":stopTime", period.StopTime );
-              }
-
-              using ( var dataSet = new DataSet( ) )
-              {
-                dataSet.Locale = CultureInfo.InvariantCulture;
-
-                using ( var adapter = new OracleDataAdapter( command ) )
-                {
-                  adapter.Fill( dataSet );
-                }
-
-                transaction.Commit( );
-
-                if ( dataSet.Tables.Count > 0 && dataSet.Tables[0].Rows.Count > 0 )
-                {
-                  var reports = new List<IAlarmReport>( );
-                  var limits = new Dictionary<Int64, ILimit>( configuration.Limits.Count );
-
-                  foreach ( ILimit limit in configuration.Limits )
-                  {
-                    limits.Add( limit.DatabaseId, limit );
-                  }
-
-                  Boolean isValid = true;
-
-                  foreach ( DataRow row in dataSet.Tables[0].Rows )
-                  {
-                    var report = new AlarmReport( );
-                    report.DatabaseId = Convert.ToInt64( row["id"], CultureInfo.InvariantCulture );
-                    report.StartTime = ( DateTime )row["startTime"];
-                    report.StartTimeOffset = new TimeSpan( Convert.ToInt64( row["startTimeOffset"], CultureInfo.InvariantCulture ) );
-                    report.StopTime = ( DateTime )row["stopTime"];
-                    report.StopTimeOffset = new TimeSpan( Convert.ToInt64( row["stopTimeOffset"], CultureInfo.InvariantCulture ) );
-                    report.AnalysisKind = ( AnalysisType )Enum.ToObject( typeof( AnalysisType ), Convert.ToInt32( row["kind"], CultureInfo.InvariantCulture ) );
-                    report.DataIntegrity = ( DataIntegrityType )Enum.ToObject( typeof( DataIntegrityType ), Convert.ToByte( row["dataIntegrity"], CultureInfo.InvariantCulture ) );
-                    report.FailureCount = Convert.ToUInt32( row["limitFailureCount"], CultureInfo.InvariantCulture );
-                    report.FailureDuration = Convert.ToUInt32( row["limitFailureDuration"], CultureInfo.InvariantCulture );
-                    report.TimePeriod = new TimeSpan( Convert.ToInt64( row["duration"], CultureInfo.InvariantCulture ) );
-
-                    Byte flags = Convert.ToByte( row["flags"], CultureInfo.InvariantCulture );
-                    report.IsAdditionalHour = DatabaseHelper.IsAdditionalHour( flags );
-
-                    Int64 limitSettingsRef = Convert.ToInt64( row["limitSettingsRef"], CultureInfo.InvariantCulture );
-
-                    if ( limits.ContainsKey( limitSettingsRef ) )
-                    {
-                      report.Limit = limits[limitSettingsRef];
-                    }
-
-                    Int32 storedChecksum = Convert.ToInt32( row["crc"], CultureInfo.InvariantCulture );
-                    Int32 calculatedChecksum = Checksum.CalculateChecksum( ( IAlarmReport )report );
-
-                    if ( storedChecksum != calculatedChecksum || report.DataIntegrity.IsChecksumInvalid( ) )
-                    {
-                      report.DataIntegrity = report.DataIntegrity | DataIntegrityType.ChecksumInvalid;
-                      isValid = false;
-                    }
-
-                    reports.Add( report );
-                  }
-
-                  return new DatabaseResultList<IAlarmReport>( reports, isValid );
-                }
-              }
+                throw new ArgumentNullException("measurements");
             }
-            catch ( OracleException exception )
+            if (channel == null)
             {
-              transaction.Rollback( );
-              throw new DatabaseException( ORResources.Txt_DatabaseError, exception );
+                throw new ArgumentNullException("channel");
             }
-          }
-        }
-        catch ( OracleException exception )
-        {
-          throw new DatabaseException( ORResources.Txt_DatabaseError, exception );
-        }
-        catch ( InvalidOperationException exception )
-        {
-          throw new DatabaseException( ORResources.Txt_DatabaseError, exception );
-        }
-      }
+            if (measurements.Count == 0)
+            {
+                return null;
+            }
 
-      return new DatabaseResultList<IAlarmReport>( new List<IAlarmReport>( 0 ), true );
+            DateTime storageStartTime = measurements[0].Timestamp;
+            DateTime storageStopTime = measurements[measurements.Count - 1].Timestamp;
+            DateTime allDataAvailableStartTimeLastLock = Period.AllDataAvailable.StopTime;
+            DateTime allDataAvailableStopTimeLastLock = Period.AllDataAvailable.StartTime;
+            using (DatabaseConnection<OracleConnection> connection = _factory.Create(true))
+            {
+                try
+                {
+                    OracleConnection oracleConnection = connection.Open();
+                    using (OracleTransaction transaction = oracleConnection.BeginTransaction(IsolationLevel.ReadCommitted))
+                    {
+                        using (OracleCommand command = oracleConnection.CreateCommand())
+                        {
+                            command.Transaction = transaction;
+                            try
+                            {
+                                command.CommandText = Properties.ORResources.Sql_LockAnalogValueTable;
+                                command.ExecuteNonQuery();
+
+                                command.CommandText = "selectAnalogValue";
+                                command.CommandType = CommandType.StoredProcedure;
+                                command.Parameters.Add(new OracleParameter("analogChannelRefParam", OracleDbType.Int64));
+                                command.Parameters[0].Value = channel.DatabaseId;
+                                command.Parameters.Add(new OracleParameter("startTimeParam", OracleDbType.TimeStamp));
+                                command.Parameters[1].Value = storageStartTime;
+                                command.Parameters.Add(new OracleParameter("stopTimeParam", OracleDbType.TimeStamp));
+                                command.Parameters[2].Value = storageStopTime;
+                                command.Parameters.Add(new OracleParameter("outCursor", OracleDbType.RefCursor));
+                                command.Parameters[3].Direction = ParameterDirection.Output;
+
+                                var dbBlobInformationList = new List<IBlob>();
+
+                                using (DataSet dataSet = new DataSet())
+                                {
+                                    dataSet.Locale = CultureInfo.InvariantCulture;
+                                    using (OracleDataAdapter adapter = new OracleDataAdapter(command))
+                                    {
+                                        adapter.Fill(dataSet);
+                                    }
+
+                                    if (dataSet.Tables.Count > 0)
+                                    {
+                                        foreach (DataRow row in dataSet.Tables[0].Rows)
+                                        {
+                                            DateTime blobStartTime = (DateTime)row["startTime"];
+                                            var blobStartTimeOffset = new TimeSpan(Convert.ToInt64(row["startTimeOffset"],
+                                                                                                   CultureInfo.InvariantCulture));
+                                            DateTime blobStopTime = (DateTime)row["stopTime"];
+                                            var blobStopTimeOffset = new TimeSpan(Convert.ToInt64(row["stopTimeOffset"], CultureInfo.InvariantCulture));
+                                            var blobPeriod = new Period(blobStartTime, blobStartTimeOffset, blobStopTime, blobStopTimeOffset);
+
+                                            int valueCount = Convert.ToInt32(row["valueCount"], CultureInfo.InvariantCulture);
+                                            byte[] value = (byte[])row["value"];
+                                            var dbBlob = new Blob(blobPeriod, value, valueCount);
+                                            dbBlobInformationList.Add(dbBlob);
+                                        }
+                                    }
+                                }
+
+                                var blobEncoder = new BlobEncoder(measurements, dbBlobInformationList);
+
+                                command.CommandText = "insertAnalogValue";
+                                foreach (IBlob dbBlob in blobEncoder.NewBlobs)
+                                {
+                                    command.Parameters.Clear();
+                                    command.Parameters.Add(new OracleParameter("analogChannelRefParam", OracleDbType.Int64));
+                                    command.Parameters[0].Value = channel.DatabaseId;
+                                    command.Parameters.Add(new OracleParameter("startTimeParam", OracleDbType.TimeStamp));
+                                    command.Parameters[1].Value = dbBlob.Period.StartTime;
+                                    command.Parameters.Add(new OracleParameter("startTimeParamOffset", OracleDbType.Int64));
+                                    command.Parameters[2].Value = dbBlob.Period.StartTimeOffset.Ticks;
+                                    command.Parameters.Add(new OracleParameter("stopTimeParam", OracleDbType.TimeStamp));
+                                    command.Parameters[3].Value = dbBlob.Period.StopTime;
+                                    command.Parameters.Add(new OracleParameter("stopTimeParamOffset", OracleDbType.Int64));
+                                    command.Parameters[4].Value = dbBlob.Period.StopTimeOffset.Ticks;
+                                    command.Parameters.Add(new OracleParameter("valueCountParam", OracleDbType.Int32));
+                                    command.Parameters[5].Value = dbBlob.ValueCount;
+                                    command.Parameters.Add(new OracleParameter("valueParam", OracleDbType.Blob, dbBlob.Values.Length));
+                                    command.Parameters[6].Value = dbBlob.Values;
+                                    command.Parameters.Add(new OracleParameter("crcParam", OracleDbType.Int32));
+                                    command.Parameters[7].Value = Checksum.CalculateChecksum(dbBlob);
+
+                                    command.ExecuteNonQuery();
+
+                                    if (allDataAvailableStopTimeLastLock < dbBlob.Period.StopTime)
+                                    {
+                                        allDataAvailableStopTimeLastLock = dbBlob.Period.StopTime;
+                                    }
+
+                                    if (dbBlob.Period.StartTime < allDataAvailableStartTimeLastLock)
+                                    {
+                                        allDataAvailableStartTimeLastLock = dbBlob.Period.StartTime;
+                                    }
+                                }
+
+                                command.CommandText = "updateAnalogValue";
+                                foreach (IBlob dbBlob in blobEncoder.MergedBlobs)
+                                {
+                                    command.Parameters.Clear();
+                                    command.Parameters.Add(new OracleParameter("analogChannelRefParam", OracleDbType.Int64));
+                                    command.Parameters[0].Value = channel.DatabaseId;
+                                    command.Parameters.Add(new OracleParameter("startTimeParam", OracleDbType.TimeStamp));
+                                    command.Parameters[1].Value = dbBlob.Period.StartTime;
+                                    command.Parameters.Add(new OracleParameter("stopTimeParam", OracleDbType.TimeStamp));
+                                    command.Parameters[2].Value = dbBlob.Period.StopTime;
+                                    command.Parameters.Add(new OracleParameter("stopTimeParamOffset", OracleDbType.Int64));
+                                    command.Parameters[3].Value = dbBlob.Period.StopTimeOffset.Ticks;
+                                    command.Parameters.Add(new OracleParameter("valueCountParam", OracleDbType.Int32));
+                                    command.Parameters[4].Value = dbBlob.ValueCount;
+                                    command.Parameters.Add(new OracleParameter("valueParam", OracleDbType.Blob, dbBlob.Values.Length));
+                                    command.Parameters[5].Value = dbBlob.Values;
+                                    command.Parameters.Add(new OracleParameter("crcParam", OracleDbType.Int32));
+                                    command.Parameters[6].Value = Checksum.CalculateChecksum(dbBlob);
+
+                                    command.ExecuteNonQuery();
+
+                                    if (allDataAvailableStopTimeLastLock < dbBlob.Period.StopTime)
+                                    {
+                                        allDataAvailableStopTimeLastLock = dbBlob.Period.StopTime;
+                                    }
+
+                                    if (dbBlob.Period.StartTime < allDataAvailableStartTimeLastLock)
+                                    {
+                                        allDataAvailableStartTimeLastLock = dbBlob.Period.StartTime;
+                                    }
+                                }
+                                
+                                transaction.Commit();
+                            }
+                            catch (OracleException exception)
+                            {
+                                transaction.Rollback();
+
+                                throw new DatabaseException(Properties.ORResources.Txt_DatabaseError, exception);
+                            }
+                        }
+                    }
+                }
+                catch (OracleException exception)
+                {
+                    throw new DatabaseException(Properties.ORResources.Txt_DatabaseError, exception);
+                }
+                catch (InvalidOperationException exception)
+                {
+                    throw new DatabaseException(Properties.ORResources.Txt_DatabaseError, exception);
+                }
+            }
+            
+            if (allDataAvailableStartTimeLastLock != Period.AllDataAvailable.StopTime &&
+                allDataAvailableStopTimeLastLock != Period.AllDataAvailable.StartTime)
+            {
+                return new DatabaseIdInfo(DatabaseHelper.DateTimeToLong(allDataAvailableStartTimeLastLock.AddMilliseconds(-1)), DatabaseHelper.DateTimeToLong(allDataAvailableStopTimeLastLock));
+            }
+
+            return null;
+        }
+
+        /// <summary>
+        /// Stores new digital measurements (measurements tha are not already part of the database) to the database
+        /// as <see cref="IBlob"/> objects.
+        /// </summary>
+        /// <param name="measurements">Digital measurement objects of same type that are to be transformed to blobs.
+        /// Must not be <b>null</b>.</param>
+        /// <param name="channel">Channel the measurements belong to. Must not be <b>null</b>.</param>
+        /// <returns>The database ids of the all data available for given channel. Can be <b>null</b>.</returns>
+        /// <exception cref="ArgumentNullException">Thrown if paramter <paramref name="measurements"/> is <b>null</b> or
+        /// if parameter <paramref name="channel"/> is <b>null</b>.</exception>
+        public DatabaseIdInfo StoreIfNewDigitalMeasurements(IList<IDigitalMeasurement> measurements, IChannel channel)
+        {
+            if (measurements == null)
+            {
+                throw new ArgumentNullException("measurements");
+            }
+            if (channel == null)
+            {
+                throw new ArgumentNullException("channel");
+            }
+            if (measurements.Count == 0)
+            {
+                return null;
+            }
+
+            DateTime storageStartTime = measurements[0].Timestamp;
+            DateTime storageStopTime = measurements[measurements.Count - 1].Timestamp;
+            DateTime allDataAvailableStartTimeLastLock = Period.AllDataAvailable.StopTime;
+            DateTime allDataAvailableStopTimeLastLock = Period.AllDataAvailable.StartTime;
+            using (DatabaseConnection<OracleConnection> connection = _factory.Create(true))
+            {
+                try
+                {
+                    OracleConnection oracleConnection = connection.Open();
+                    using (OracleTransaction transaction = oracleConnection.BeginTransaction(IsolationLevel.ReadCommitted))
+                    {
+                        using (OracleCommand command = oracleConnection.CreateCommand())
+                        {
+                            command.Transaction = transaction;
+                            try
+                            {
+                                command.CommandText = Properties.ORResources.Sql_LockDigitalValueTable;
+                                command.ExecuteNonQuery();
+
+                                command.CommandText = "selectDigitalValue";
+                                command.CommandType = CommandType.StoredProcedure;
+                                command.Parameters.Add(new OracleParameter("digitalChannelRefParam", OracleDbType.Int64));
+                                command.Parameters[0].Value = channel.DatabaseId;
+                                command.Parameters.Add(new OracleParameter("startTimeParam", OracleDbType.TimeStamp));
+                                command.Parameters[1].Value = storageStartTime;
+                                command.Parameters.Add(new OracleParameter("stopTimeParam", OracleDbType.TimeStamp));
+                                command.Parameters[2].Value = storageStopTime;
+                                command.Parameters.Add(new OracleParameter("outCursor", OracleDbType.RefCursor));
+                                command.Parameters[3].Direction = ParameterDirection.Output;
+
+                                var dbBlobInformationList = new List<IBlob>();
+
+                                using (DataSet dataSet = new DataSet())
+                                {
+                                    dataSet.Locale = CultureInfo.InvariantCulture;
+                                    using (OracleDataAdapter adapter = new OracleDataAdapter(command))
+                                    {
+                                        adapter.Fill(dataSet);
+                                    }
+
+                                    if (dataSet.Tables.Count > 0)
+                                    {
+                                        foreach (DataRow row in dataSet.Tables[0].Rows)
+                                        {
+                                            DateTime blobStartTime = (DateTime)row["startTime"];
+                                            var blobStartTimeOffset = new TimeSpan(Convert.ToInt64(row["startTimeOffset"], CultureInfo.InvariantCulture));
+                                            DateTime blobStopTime = (DateTime)row["stopTime"];
+                                            var blobStopTimeOffset = new TimeSpan(Convert.ToInt64(row["stopTimeOffset"], CultureInfo.InvariantCulture));
+                                            var blobPeriod = new Period(blobStartTime, blobStartTimeOffset, blobStopTime, blobStopTimeOffset);
+
+                                            int valueCount = Convert.ToInt32(row["valueCount"], CultureInfo.InvariantCulture);
+                                            byte[] value = (byte[])row["value"];
+                                            var dbBlob = new Blob(blobPeriod, value, valueCount);
+                                            dbBlobInformationList.Add(dbBlob);
+                                        }
+                                    }
+                                }
+
+                                var blobEncoder = new BlobEncoder(measurements, dbBlobInformationList);
+
+                                command.CommandText = "insertDigitalValue";
+                                command.CommandType = CommandType.StoredProcedure;
+                                foreach (IBlob dbBlob in blobEncoder.NewBlobs)
+                                {
+                                    command.Parameters.Clear();
+                                    command.Parameters.Add(new OracleParameter("digitalChannelRefParam", OracleDbType.Int64));
+                                    command.Parameters[0].Value = channel.DatabaseId;
+                                    command.Parameters.Add(new OracleParameter("startTimeParam", OracleDbType.TimeStamp));
+                                    command.Parameters[1].Value = dbBlob.Period.StartTime;
+                                    command.Parameters.Add(new OracleParameter("startTimeParamOffset", OracleDbType.Int64));
+                                    command.Parameters[2].Value = dbBlob.Period.StartTimeOffset.Ticks;
+                                    command.Parameters.Add(new OracleParameter("stopTimeParam", OracleDbType.TimeStamp));
+                                    command.Parameters[3].Value = dbBlob.Period.StopTime;
+                                    command.Parameters.Add(new OracleParameter("stopTimeParamOffset", OracleDbType.Int64));
+                                    command.Parameters[4].Value = dbBlob.Period.StopTimeOffset.Ticks;
+                                    command.Parameters.Add(new OracleParameter("valueCountParam", OracleDbType.Int32));
+                                    command.Parameters[5].Value = dbBlob.ValueCount;
+                                    command.Parameters.Add(new OracleParameter("valueParam", OracleDbType.Blob, dbBlob.Values.Length));
+                                    command.Parameters[6].Value = dbBlob.Values;
+                                    command.Parameters.Add(new OracleParameter("crcParam", OracleDbType.Int32));
+                                    command.Parameters[7].Value = Checksum.CalculateChecksum(dbBlob);
+
+                                    command.ExecuteNonQuery();
+
+                                    if (allDataAvailableStopTimeLastLock < dbBlob.Period.StopTime)
+                                    {
+                                        allDataAvailableStopTimeLastLock = dbBlob.Period.StopTime;
+                                    }
+
+                                    if (dbBlob.Period.StartTime < allDataAvailableStartTimeLastLock)
+                                    {
+                                        allDataAvailableStartTimeLastLock = dbBlob.Period.StartTime;
+                                    }
+                                }
+
+                                command.CommandText = "updateDigitalValue";
+                                foreach (IBlob dbBlob in blobEncoder.MergedBlobs)
+                                {
+                                    command.Parameters.Clear();
+                                    command.Parameters.Add(new OracleParameter("digitalChannelRefParam", OracleDbType.Int64));
+                                    command.Parameters[0].Value = channel.DatabaseId;
+                                    command.Parameters.Add(new OracleParameter("startTimeParam", OracleDbType.TimeStamp));
+                                    command.Parameters[1].Value = dbBlob.Period.StartTime;
+                                    command.Parameters.Add(new OracleParameter("stopTimeParam", OracleDbType.TimeStamp));
+                                    command.Parameters[2].Value = dbBlob.Period.StopTime;
+                                    command.Parameters.Add(new OracleParameter("stopTimeParamOffset", OracleDbType.Int64));
+                                    command.Parameters[3].Value = dbBlob.Period.StopTimeOffset.Ticks;
+                                    command.Parameters.Add(new OracleParameter("valueCountParam", OracleDbType.Int32));
+                                    command.Parameters[4].Value = dbBlob.ValueCount;
+                                    command.Parameters.Add(new OracleParameter("valueParam", OracleDbType.Blob, dbBlob.Values.Length));
+                                    command.Parameters[5].Value = dbBlob.Values;
+                                    command.Parameters.Add(new OracleParameter("crcParam", OracleDbType.Int32));
+                                    command.Parameters[6].Value = Checksum.CalculateChecksum(dbBlob);
+
+                                    command.ExecuteNonQuery();
+
+                                    if (allDataAvailableStopTimeLastLock < dbBlob.Period.StopTime)
+                                    {
+                                        allDataAvailableStopTimeLastLock = dbBlob.Period.StopTime;
+                                    }
+
+                                    if (dbBlob.Period.StartTime < allDataAvailableStartTimeLastLock)
+                                    {
+                                        allDataAvailableStartTimeLastLock = dbBlob.Period.StartTime;
+                                    }
+                                }
+
+                                transaction.Commit();
+                            }
+                            catch (OracleException exception)
+                            {
+                                transaction.Rollback();
+
+                                throw new DatabaseException(Properties.ORResources.Txt_DatabaseError, exception);
+                            }
+                        }
+                    }
+                }
+                catch (OracleException exception)
+                {
+                    throw new DatabaseException(Properties.ORResources.Txt_DatabaseError, exception);
+                }
+                catch (InvalidOperationException exception)
+                {
+                    throw new DatabaseException(Properties.ORResources.Txt_DatabaseError, exception);
+                }
+            }
+
+            if (allDataAvailableStartTimeLastLock != Period.AllDataAvailable.StopTime &&
+                allDataAvailableStopTimeLastLock != Period.AllDataAvailable.StartTime)
+            {
+                return new DatabaseIdInfo(DatabaseHelper.DateTimeToLong(allDataAvailableStartTimeLastLock.AddMilliseconds(-1)), DatabaseHelper.DateTimeToLong(allDataAvailableStopTimeLastLock));
+            }
+
+            return null;
+        }
+
+        #endregion
     }
-
-    /// <summary>
-    /// Returns the id of the matching analysis, locking the analysis table first and inserting a new analysis if none exists.
-    /// </summary>
-    private static Int64 GetAnalysisId( OracleConnection connection, OracleTransaction transaction, Int64 configurationId, DateTime startTime, TimeSpan startTimeOffset, DateTime stopTime, TimeSpan stopTimeOffset, AnalysisType kind, TimeSpan duration, Boolean isAdditionalHour )
-    {
-      using ( OracleCommand command = connection.CreateCommand( ) )
-      {
-        command.Transaction = transaction;
-        command.CommandText = ORResources.Sql_LockAnalysisTable;
-        command.ExecuteNonQuery( );
-
-        command.CommandText = ORResources.Sql_SelectAnalysisId;
-        command.Parameters.Add( ":configurationRef", configurationId );
-        command.Parameters.Add( ":startTime", startTime );
-        command.Parameters.Add( ":stopTime", stopTime );
-        command.Parameters.Add( ":kind", ( Byte )kind );
-        command.Parameters.Add( ":flags", DatabaseHelper.ReportFlagsToByte( isAdditionalHour ) );
-        command.Parameters.Add( ":duration", duration.Ticks );
-
-        using ( var dataSet = new DataSet( ) )
-        {
-          dataSet.Locale = CultureInfo.InvariantCulture;
-
-          using ( var adapter = new OracleDataAdapter( command ) )
-          {
-            adapter.Fill( dataSet );
-          }
-
-          if ( dataSet.Tables.Count > 0 && dataSet.Tables[0].Rows.Count > 0 )
-          {
-            DataRow row = dataSet.Tables[0].Rows[0];
-            return Convert.ToInt64( row["id"], CultureInfo.InvariantCulture );
-          }
-        }
-
-        command.CommandText = ORResources.Sql_InsertAnalysis;
-        command.Parameters.Clear( );
-        command.Parameters.Add( ":configurationRef", configurationId );
-        command.Parameters.Add( ":startTime", startTime );
-        command.Parameters.Add( ":startTimeOffset", startTimeOffset.Ticks );
-        command.Parameters.Add( ":stopTime", stopTime );
-        command.Parameters.Add( ":stopTimeOffset", stopTimeOffset.Ticks );
-        command.Parameters.Add( ":kind", ( Byte )kind );
-        command.Parameters.Add( ":duration", duration.Ticks );
-        command.Parameters.Add( ":flags", DatabaseHelper.ReportFlagsToByte( isAdditionalHour ) );
-
-        using ( var idParameter = new OracleParameter( ) )
-        {
-          idParameter.DbType = DbType.Decimal;
-          idParameter.Direction = ParameterDirection.Output;
-          command.Parameters.Add( idParameter );
-          command.ExecuteNonQuery( );
-
-          return ( Int64 )( Decimal )idParameter.Value;
-        }
-      }
-    }
-
-    /// <summary>
-    /// Returns the id of the matching analysis using the given command, inserting a new analysis if none exists.
-    /// </summary>
-    private static Int64 GetAnalysisId( OracleCommand command, Int64 configurationId, DateTime startTime, TimeSpan startTimeOffset, DateTime stopTime, TimeSpan stopTimeOffset, AnalysisType kind, TimeSpan duration, Boolean isAdditionalHour )
-    {
-      command.CommandText = ORResources.Sql_SelectAnalysisId;
-      command.Parameters.Clear( );
-      command.Parameters.Add( ":configurationRef", configurationId );
-      command.Parameters.Add( ":startTime", startTime );
-      command.Parameters.Add( ":stopTime", stopTime );
-      command.Parameters.Add( ":kind", ( Byte )kind );
-      command.Parameters.Add( ":flags", DatabaseHelper.ReportFlagsToByte( isAdditionalHour ) );
-      command.Parameters.Add( ":duration", duration.Ticks );
-
-      using ( var dataSet = new DataSet( ) )
-      {
-        dataSet.Locale = CultureInfo.InvariantCulture;
-
-        using ( var adapter = new OracleDataAdapter( command ) )
-        {
-          adapter.Fill( dataSet );
-        }
-
-        if ( dataSet.Tables.Count > 0 && dataSet.Tables[0].Rows.Count > 0 )
-        {
-          DataRow row = dataSet.Tables[0].Rows[0];
-          return Convert.ToInt64( row["id"], CultureInfo.InvariantCulture );
-        }
-      }
-
-      command.CommandText = ORResources.Sql_InsertAnalysis;
-      command.Parameters.Clear( );
-      command.Parameters.Add( ":configurationRef", configurationId );
-      command.Parameters.Add( ":startTime", startTime );
-      command.Parameters.Add( ":startTimeOffset", startTimeOffset.Ticks );
-      command.Parameters.Add( ":stopTime", stopTime );
-      command.Parameters.Add( ":stopTimeOffset", stopTimeOffset.Ticks );
-      command.Parameters.Add( ":kind", ( Byte )kind );
-      command.Parameters.Add( ":duration", duration.Ticks );
-      command.Parameters.Add( ":flags", DatabaseHelper.ReportFlagsToByte( isAdditionalHour ) );
-
-      using ( var idParameter = new OracleParameter( ) )
-      {
-        idParameter.DbType = DbType.Decimal;
-        idParameter.Direction = ParameterDirection.Output;
-        command.Parameters.Add( idParameter );
-        command.ExecuteNonQuery( );
-
-        return ( Int64 )( Decimal )idParameter.Value;
-      }
-    }
-  }
 }
