@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM.Configuration;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Channels;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Migration;
 using Jalvirio.Fdm.Common.AccessControlService;
@@ -245,6 +246,28 @@ namespace Fdm.Tests.DeviceAccessConnection
             Assert.Equal("Line 4", block.DeviceConfiguration.Name);
             Assert.Equal("Level", Assert.Single(block.DeviceConfiguration.Channels).Name);
             Assert.Equal(1.5f, ((RecorderAnalogValue)Assert.Single(block.Values)).Value);
+        }
+
+        // A Memograph M whose batch 1 is off and batches 2 and 3 on (two bits a batch from bit 12 of the unit settings'
+        // second spare number, the names in its spare strings) gets batches 2 and 3, each under its own name.
+        [Fact]
+        public void MemographMBatchesAfterAnInactiveOneKeepTheirNumbersAndNames()
+        {
+            var settings = ExportSettings("Line 4", 2, 1);
+            BitConverter.GetBytes((1 << 14) | (1 << 16)).CopyTo(settings, 2434);
+            for (var i = 0; i < 4; i++)
+            {
+                ShortString(settings, 2526 + i * 21, "Batch " + "ABCD"[i]);
+            }
+
+            WriteArchive(Cabinet(
+                Entry("ExpSettings.tmp", settings),
+                Entry("ExpDataIdx.tmp", DataIndexEntry("ANLGI_0_001.dat")),
+                Entry("ANLGI_0_001.dat", AnalogRecord(new DateTime(2026, 1, 2, 3, 0, 0), 1.5))), ReverseBytes);
+
+            var configuration = (MemographMConfiguration)Assert.Single(Import(_dir).Data.Result.DataBlock).DeviceConfiguration;
+            Assert.Equal(new ushort[] { 2, 3 }, configuration.Batches.Select(b => b.Id));
+            Assert.Equal(new[] { "Batch B", "Batch C" }, configuration.Batches.Select(b => b.Description));
         }
 
         /// <summary>A Memograph's archive holding three hourly values of channel 1.</summary>

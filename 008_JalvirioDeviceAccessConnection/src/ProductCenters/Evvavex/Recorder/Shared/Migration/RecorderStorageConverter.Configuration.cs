@@ -321,13 +321,13 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
 				{
 					for (var i = 0; i < availableBatches.Count; i++)
 					{
-						if (!sortedBatches.Exists(b => b.Id == i + 1))
+						if (!sortedBatches.Exists(b => b.Id == availableBatches[i]))
 						{
 							sortedBatches.Add(new MemographMBatch
 							{
 								Id = (ushort)availableBatches[i],
 								Groups = new List<ushort>(),
-								Description = (batchDescriptions.Count > i ? batchDescriptions[i] : "")
+								Description = (batchDescriptions.Count >= availableBatches[i] ? batchDescriptions[availableBatches[i] - 1] : "")
 							});
 						}
 					}
@@ -347,8 +347,8 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
 					if (status != 0)
 					{
 						availableBatches.Add(i);
-						sumOfBatches = sumOfBatches >> 2;
 					}
+					sumOfBatches = sumOfBatches >> 2;
 				}
 				return availableBatches;
 			}
