@@ -280,6 +280,45 @@ namespace Fdm.Tests.DeviceAccessConnection
                 Entry("ANLGI_0_001.dat", Enumerable.Range(0, 3).SelectMany(h => AnalogRecord(start.AddHours(h), 1.5 + h)).ToArray()));
         }
 
+        // Cancelling a folder's import on its first or second progress report (while the first archive is copied, or
+        // before its data files are read) reports the cancel alone and imports no further archive.
+        [Theory]
+        [InlineData(1)]
+        [InlineData(2)]
+        public void CancelledImportReportsTheCancelAloneAndReadsNoFurtherArchive(int cancelAtReport)
+        {
+            foreach (var unit in new[] { "Line 4", "Line 5" })
+            {
+                WriteArchive(MemographArchive(unit), ReverseBytes, unit + ".rsd");
+            }
+
+            var converter = RecorderStorageConverter.Instance;
+            var keys = new List<ImportKeys>();
+            var reports = 0;
+            var done = new ManualResetEvent(false);
+            EventHandler<OnDataImportedEventArgs> onImported = (s, e) => keys.Add(e.Key);
+            EventHandler<OnDataImportProgressEventArgs> onProgress = (s, e) =>
+            {
+                if (e.Path != _dir) { return; }
+                if (++reports == cancelAtReport) { converter.BeginCancelImportFromReadWin(_dir); }
+                if (e.Progress >= 100) { done.Set(); }
+            };
+            converter.OnDataImported += onImported;
+            converter.OnDataImportProgress += onProgress;
+            try
+            {
+                Assert.True(converter.BeginImportFromReadWin(_dir));
+                Assert.True(done.WaitOne(TimeSpan.FromSeconds(60)));
+            }
+            finally
+            {
+                converter.OnDataImported -= onImported;
+                converter.OnDataImportProgress -= onProgress;
+            }
+
+            Assert.Equal(ImportKeys.Canceled, Assert.Single(keys));
+        }
+
         /// <summary>Imports the archive through the device-access service, as the import wizard does, until it reports the end.</summary>
         private static DeviceDataReadStateEventArgs Import(IDeviceAccessService service, string archive)
         {

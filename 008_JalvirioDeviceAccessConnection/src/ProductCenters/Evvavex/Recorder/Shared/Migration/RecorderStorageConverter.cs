@@ -115,7 +115,8 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                         var header = ImportTImpExpHeader(rsdFile, rsdPath, cabFile);
                         if (header == null)
                         {
-                            throw new ImportException(rsdPath, Strings.MigrationPathNotFound, ImportKeys.CabFileNotFound);
+                            // canceled: ImportTImpExpHeader has reported it
+                            return;
                         }
 
                         var crc = new CRC32().ComputeFileHash(cabFile);
@@ -154,7 +155,10 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                         SplitLargeDataFiles(tempCabInfo.FullName, init);
 
                         // import analog and digital values and events
-                        ImportAllDataFiles(tempCabInfo.FullName, rsdPath, init, progress, maxPrgTmpData);
+                        if (!ImportAllDataFiles(tempCabInfo.FullName, rsdPath, init, progress, maxPrgTmpData))
+                        {
+                            return;
+                        }
                         FireDataImportProgress(progress = progress + maxPrgTmpCompose, rsdPath);
                     }
                     catch (ImportException e)
@@ -339,7 +343,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
             return deviceMatrix;
         }
 
-        private void ImportAllDataFiles(string cabPath, string rsdPath, TImpExpInit init, double currProgress, int maxProgress)
+        private bool ImportAllDataFiles(string cabPath, string rsdPath, TImpExpInit init, double currProgress, int maxProgress)
         {
             if (string.IsNullOrEmpty(cabPath))
             {
@@ -384,7 +388,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                     {
                         logger.Info("RecorderStorageConverter.FromReadWin Import aborted.");
                         FireDataImported(new OnDataImportedEventArgs(ImportKeys.Canceled, rsdPath, Strings.Cancel));
-                        break;
+                        return false;
                     }
 
                     var storages = new ReadWinValuesAndEvents(deviceMatrix, movingFilterChannels, rwIntegratedAnalogRepValues, dictIntegratedKey2RepData, rwIntegratedSpecialValues, dictSpecialKey2Data);
@@ -409,6 +413,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                     logger.Error(string.Format("RecorderStorageConverter.ImportAllDataFiles Error. File: {0}, Error: {1}", fileInfos[f].Path, e));
                 }
             }
+            return true;
         }
 
         private ReadWinValuesAndEvents ImportDataFile(ExtentedFileInfo fileInfo, ReadWinValuesAndEvents readWinValues, TImpExpInit init)
