@@ -605,12 +605,12 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.ProgramSettings
                 if (useHasing)
                 {
                     var value = new MD5CryptoServiceProvider();
-                    keyArray = value.ComputeHash(Encoding.UTF8.GetBytes("PLACEHOLDER_ENCRYPTION_KEY"));
+                    keyArray = value.ComputeHash(Encoding.UTF8.GetBytes("ENCRYPTION_KEY_PLACEHOLDER"));
                     value.Clear();
                 }
                 else
                 {
-                    keyArray = Encoding.UTF8.GetBytes("PLACEHOLDER_ENCRYPTION_KEY");
+                    keyArray = Encoding.UTF8.GetBytes("ENCRYPTION_KEY_PLACEHOLDER");
                 }
                 var tdes = new TripleDESCryptoServiceProvider { Key = keyArray, Mode = CipherMode.ECB, Padding = PaddingMode.PKCS7 };
                 ICryptoTransform cTransform = tdes.CreateEncryptor();
@@ -636,12 +636,12 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.ProgramSettings
                 if (useHasing)
                 {
                     var value = new MD5CryptoServiceProvider();
-                    keyArray = value.ComputeHash(Encoding.UTF8.GetBytes("PLACEHOLDER_ENCRYPTION_KEY"));
+                    keyArray = value.ComputeHash(Encoding.UTF8.GetBytes("ENCRYPTION_KEY_PLACEHOLDER"));
                     value.Clear();
                 }
                 else
                 {
-                    keyArray = Encoding.UTF8.GetBytes("PLACEHOLDER_ENCRYPTION_KEY");
+                    keyArray = Encoding.UTF8.GetBytes("ENCRYPTION_KEY_PLACEHOLDER");
                 }
 
                 var tdes = new TripleDESCryptoServiceProvider { Key = keyArray, Mode = CipherMode.ECB, Padding = PaddingMode.PKCS7 };

@@ -9,7 +9,10 @@ using Jalvirio.Fdm.Common.BusinessEntities.Helper;
 using Jalvirio.Fdm.Common.Interfaces;
 using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
+using Jalvirio.Fdm.Common.Interfaces.OptionService;
+using Jalvirio.Fdm.Automatic.WindowsService.Shared;
 using Jalvirio.Fdm.Common.SharedUserInterfaces;
+using Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic;
 using Jalvirio.Fdm.Common.SharedUserInterfaces.ProgramSettings;
 using Jalvirio.Fdm.Common.SharedUserInterfaces.UserManagement;
 using Npgsql;
@@ -123,6 +126,32 @@ namespace Fdm.Tests.SharedUserInterfaces
       finally
       {
         if (backup != null) File.WriteAllBytes(settingsFile, backup); else File.Delete(settingsFile);
+      }
+    }
+
+    // The network password that a job's login dialog stores is shown by the automatic settings page, and what the page
+    // saves is what the service decrypts for its network jobs.
+    [Fact]
+    public void AutomaticSettingsPageKeepsTheNetworkPasswordAsTheServiceReadsIt()
+    {
+      using (var database = new TestDatabase())
+      {
+        var automatic = database.Service.AutomaticDatabaseLayer;
+        var stored = automatic.GetAutomaticSettings();
+        stored.UserName = "svcuser";
+        stored.Password = AutomaticSecurityHelper.Encrypt("Secret1", true);
+        automatic.UpdateAutomaticSettings(stored);
+        var services = new InterfaceFake<IServiceManager>().Returns("get_DatabaseService", database.Service)
+          .Returns("get_AccessControlService", new Jalvirio.Fdm.Common.AccessControlService.AccessControlService(database.Service))
+          .Returns("get_OptionService", new InterfaceFake<IOptionService>().Object);
+        var page = new AutomaticSettingsPage(services.Object);
+        page.Initialize();
+        Assert.Equal("Secret1", page.Controls.Find("m_password", true).Single().Text);
+
+        page.OnOK();
+        page.OnDialogClosed();
+
+        Assert.Equal("Secret1", FdmAutomaticSecurity.DecryptText(automatic.GetAutomaticSettings().Password, true));
       }
     }
 
