@@ -116,6 +116,15 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
       try
       {
         base.Serialize(sw);
+        sw.Write(this.KKS_Description);
+        sw.Write(this.ReferenzTemp);
+        sw.Write(this.LowerScale);
+        sw.Write(this.UpperScale);
+        sw.Write(this.FilterTime);
+        sw.Write(this.Integration);
+        sw.Write(this.Resolution);
+        sw.Write(this.Diff);
+        sw.Write(this.DummyS);
       }
       catch (SerializationException e)
       {
@@ -136,6 +145,15 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
       try
       {
         base.Deserialize(sr);
+        this.KKS_Description = sr.ReadString();
+        this.ReferenzTemp = sr.ReadUInt16();
+        this.LowerScale = sr.ReadSingle();
+        this.UpperScale = sr.ReadSingle();
+        this.FilterTime = sr.ReadUInt32();
+        this.Integration = sr.ReadUInt16();
+        this.Resolution = sr.ReadUInt16();
+        this.Diff = sr.ReadSingle();
+        this.DummyS = sr.ReadByteArray();
       }
       catch (SerializationException e)
       {

@@ -110,6 +110,14 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
       try
       {
         base.Serialize(sw);
+        sw.Write(this.KKS_Description);
+        sw.Write(this.Typ);
+        sw.Write(this.ControlFunction);
+        sw.Write(this.Message_0_1);
+        sw.Write(this.Message_1_0);
+        sw.Write(this.CommitMessage);
+        sw.Write(this.PulseFactor);
+        sw.Write(this.DummyB);
       }
       catch (SerializationException e)
       {
@@ -130,6 +138,14 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
       try
       {
         base.Deserialize(sr);
+        this.KKS_Description = sr.ReadString();
+        this.Typ = sr.ReadUInt16();
+        this.ControlFunction = sr.ReadUInt16();
+        this.Message_0_1 = sr.ReadUInt16();
+        this.Message_1_0 = sr.ReadUInt16();
+        this.CommitMessage = sr.ReadInt16();
+        this.PulseFactor = sr.ReadInt16();
+        this.DummyB = sr.ReadByteArray();
       }
       catch (SerializationException e)
       {

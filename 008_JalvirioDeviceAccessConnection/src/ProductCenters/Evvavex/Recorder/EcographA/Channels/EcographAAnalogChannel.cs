@@ -104,6 +104,15 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
 			try
 			{
 				base.Serialize(sw);
+				sw.Write(KKS_Description);
+				sw.Write(ReferenzTemp);
+				sw.Write(LowerScale);
+				sw.Write(UpperScale);
+				sw.Write(FilterTime);
+				sw.Write(Integration);
+				sw.Write(Resolution);
+				sw.Write(Diff);
+				sw.Write(DummyS);
 			}
 			catch (SerializationException)
 			{
@@ -117,6 +126,15 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
 			try
 			{
 				base.Deserialize(sr);
+				KKS_Description = sr.ReadString();
+				ReferenzTemp = sr.ReadUInt16();
+				LowerScale = sr.ReadSingle();
+				UpperScale = sr.ReadSingle();
+				FilterTime = sr.ReadUInt32();
+				Integration = sr.ReadUInt16();
+				Resolution = sr.ReadUInt16();
+				Diff = sr.ReadSingle();
+				DummyS = sr.ReadByteArray();
  			}
 			catch (SerializationException)
 			{

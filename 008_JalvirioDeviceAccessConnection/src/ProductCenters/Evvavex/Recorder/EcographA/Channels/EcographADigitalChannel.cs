@@ -91,6 +91,14 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
             try
             {
                 base.Serialize(sw);
+                sw.Write(KKS_Description);
+                sw.Write(Typ);
+                sw.Write(ControlFunction);
+                sw.Write(Message_0_1);
+                sw.Write(Message_1_0);
+                sw.Write(CommitMessage);
+                sw.Write(PulseFactor);
+                sw.Write(DummyB);
             }
             catch (SerializationException)
             {
@@ -102,6 +110,14 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
             try
             {
                 base.Deserialize(sr);
+                KKS_Description = sr.ReadString();
+                Typ = sr.ReadUInt16();
+                ControlFunction = sr.ReadUInt16();
+                Message_0_1 = sr.ReadUInt16();
+                Message_1_0 = sr.ReadUInt16();
+                CommitMessage = sr.ReadInt16();
+                PulseFactor = sr.ReadInt16();
+                DummyB = sr.ReadByteArray();
             }
             catch (SerializationException)
             {

@@ -76,6 +76,15 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
             try
             {
                 base.Serialize(sw);
+                sw.Write(ReferenzTemp);
+                sw.Write(KKS_Description);
+                sw.Write(LowerScale);
+                sw.Write(UpperScale);
+                sw.Write(FilterTime);
+                sw.Write(Integration);
+                sw.Write(Resolution);
+                sw.Write(Diff);
+                sw.Write(DummyS);
             }
             catch (SerializationException)
             {
@@ -87,6 +96,15 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
             try
             {
                 base.Deserialize(sr);
+                ReferenzTemp = sr.ReadUInt16();
+                KKS_Description = sr.ReadString();
+                LowerScale = sr.ReadSingle();
+                UpperScale = sr.ReadSingle();
+                FilterTime = sr.ReadUInt32();
+                Integration = sr.ReadUInt16();
+                Resolution = sr.ReadUInt16();
+                Diff = sr.ReadSingle();
+                DummyS = sr.ReadByteArray();
             }
             catch (SerializationException)
             {

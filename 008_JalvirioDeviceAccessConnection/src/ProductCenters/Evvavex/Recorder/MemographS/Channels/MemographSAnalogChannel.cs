@@ -108,6 +108,14 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
         public override void Serialize(SerializationWriter sw) {
             try {
                 base.Serialize(sw);
+                sw.Write(this.ReferenzTemp);
+                sw.Write(this.LowerScale);
+                sw.Write(this.UpperScale);
+                sw.Write(this.FilterTime);
+                sw.Write(this.Integration);
+                sw.Write(this.Resolution);
+                sw.Write(this.Diff);
+                sw.Write(this.DummyS);
             } catch (SerializationException) {
                 /* Ignore exception */
             }
@@ -120,6 +128,14 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
         public override void Deserialize(SerializationReader sr) {
             try {
                 base.Deserialize(sr);
+                this.ReferenzTemp = sr.ReadUInt16();
+                this.LowerScale = sr.ReadSingle();
+                this.UpperScale = sr.ReadSingle();
+                this.FilterTime = sr.ReadUInt32();
+                this.Integration = sr.ReadUInt16();
+                this.Resolution = sr.ReadUInt16();
+                this.Diff = sr.ReadSingle();
+                this.DummyS = sr.ReadByteArray();
             } catch (SerializationException) {
                 /* Ignore exception */
             }

@@ -100,6 +100,13 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
         public override void Serialize(SerializationWriter sw) {
             try {
                 base.Serialize(sw);
+                sw.Write(this.Typ);
+                sw.Write(this.ControlFunction);
+                sw.Write(this.Message_0_1);
+                sw.Write(this.Message_1_0);
+                sw.Write(this.CommitMessage);
+                sw.Write(this.PulseFactor);
+                sw.Write(this.DummyB);
             } catch (SerializationException) {
                 /* Ignore exception */
             }
@@ -112,6 +119,13 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
         public override void Deserialize(SerializationReader sr) {
             try {
                 base.Deserialize(sr);
+                this.Typ = sr.ReadUInt16();
+                this.ControlFunction = sr.ReadUInt16();
+                this.Message_0_1 = sr.ReadUInt16();
+                this.Message_1_0 = sr.ReadUInt16();
+                this.CommitMessage = sr.ReadInt16();
+                this.PulseFactor = sr.ReadInt16();
+                this.DummyB = sr.ReadByteArray();
             } catch (SerializationException) {
                 /* Ignore exception */
             }
