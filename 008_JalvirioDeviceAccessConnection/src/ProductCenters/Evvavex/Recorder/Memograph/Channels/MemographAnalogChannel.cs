@@ -70,6 +70,13 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
             try
             {
                 base.Serialize(sw);
+                sw.Write(ReferenzTemp);
+                sw.Write(LowerScale);
+                sw.Write(UpperScale);
+                sw.Write(FilterTime);
+                sw.Write(Integration);
+                sw.Write(Resolution);
+                sw.Write(Diff);
             }
             catch (SerializationException)
             {
@@ -82,6 +89,13 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
             try
             {
                 base.Deserialize(sr);
+                ReferenzTemp = sr.ReadUInt16();
+                LowerScale = sr.ReadSingle();
+                UpperScale = sr.ReadSingle();
+                FilterTime = sr.ReadUInt32();
+                Integration = sr.ReadUInt16();
+                Resolution = sr.ReadUInt16();
+                Diff = sr.ReadSingle();
             }
             catch (SerializationException)
             {

@@ -71,6 +71,13 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
             try
             {
                 base.Serialize(sw);
+                sw.Write(Typ);
+                sw.Write(ControlFunction);
+                sw.Write(Message_0_1);
+                sw.Write(Message_1_0);
+                sw.Write(CommitMessage);
+                sw.Write(PulseFactor);
+                sw.Write(TotalYearCounter);
             }
             catch (SerializationException)
             {
@@ -83,6 +90,13 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
             try
             {
                 base.Deserialize(sr);
+                Typ = sr.ReadUInt16();
+                ControlFunction = sr.ReadUInt16();
+                Message_0_1 = sr.ReadUInt16();
+                Message_1_0 = sr.ReadUInt16();
+                CommitMessage = sr.ReadInt16();
+                PulseFactor = sr.ReadInt16();
+                TotalYearCounter = sr.ReadDouble();
             }
             catch (SerializationException)
             {

@@ -71,6 +71,13 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
             try
             {
                 base.Serialize(sw);
+                sw.Write(ReferenzTemp);
+                sw.Write(LowerScale);
+                sw.Write(UpperScale);
+                sw.Write(FilterTime);
+                sw.Write(Integration);
+                sw.Write(Resolution);
+                sw.Write(Diff);
             }
             catch (SerializationException)
             {
@@ -83,6 +90,13 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
             try
             {
                 base.Deserialize(sr);
+                ReferenzTemp = sr.ReadUInt16();
+                LowerScale = sr.ReadSingle();
+                UpperScale = sr.ReadSingle();
+                FilterTime = sr.ReadUInt32();
+                Integration = sr.ReadUInt16();
+                Resolution = sr.ReadUInt16();
+                Diff = sr.ReadSingle();
             }
             catch (SerializationException)
             {
