@@ -1,7 +1,14 @@
 using System;
 using System.IO;
 using Jalvirio.DeviceAccess.Common;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecograph.Channels;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographA.Channels;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographT_RSG35.Channels;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memograph.Channels;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM_RSG45.Channels;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Channels;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecograph.Configuration;
+using Jalvirio.DeviceAccess.Connection.Shared.Channels;
 using Jalvirio.DeviceAccess.Connection.Shared.EventArguments;
 using Jalvirio.DeviceAccess.Connection.Shared.MassStorage;
 using Xunit;
@@ -61,6 +68,77 @@ namespace Fdm.Tests.DeviceAccessConnection
                 Assert.Equal(block.Number, copiedBlock.Number);
                 Assert.Equal(new ushort[] { 1, 3 }, copiedBlock.Groups);
                 Assert.Equal("operator", copiedBlock.UserName);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        private static DeviceRecordDataEventArgs ArgsWith(EcographConfiguration configuration, params IDeviceValue[] values)
+        {
+            var block = new EcographDataBlock(1);
+            Set(block, "DeviceConfiguration", configuration);
+            block.Values.AddRange(values);
+            var data = new MassStorageDeviceRecordData(Guid.NewGuid());
+            data.DataBlock.Add(block);
+            var args = new DeviceRecordDataEventArgs(1);
+            Set(args, "Result", data);
+            return args;
+        }
+
+        private static EcographDataBlock FirstBlock(DeviceRecordDataEventArgs args)
+        {
+            return (EcographDataBlock)args.Result.DataBlock[0];
+        }
+
+        [Fact]
+        public void SerializedFileKeepsTheSettingsOfEachChannelType()
+        {
+            var ecographA = new EcographAAnalogChannel();
+            Set(ecographA, "Name", "Boiler");
+            Set(ecographA, "KKS_Description", "10HAD01CT001");
+            Set(ecographA, "LowerScale", -10f);
+            Set(ecographA, "UpperScale", 120f);
+            Set(ecographA, "FilterTime", 30u);
+            Set(ecographA, "Resolution", (ushort)2);
+            var memograph = new MemographAnalogChannel();
+            Set(memograph, "ReferenzTemp", (ushort)25);
+            Set(memograph, "Integration", (ushort)3);
+            Set(memograph, "Diff", 0.5f);
+            var rsg35 = new EcographT_RSG35AnalogChannel();
+            Set(rsg35, "MwTyp", RecorderAnalogChannel.AnalogMwTyp.Counter);
+            var math = new EcographT_RSG35MathChannel();
+            Set(math, "Input", RecorderMathChannel.MathChannelInput.Energy);
+            Set(math, "CommaDigits", (ushort)3);
+            var value = new MemographM_RSG45AnalogValue();
+            Set(value, "IsHighSpeed", true);
+            var configuration = new EcographConfiguration();
+            configuration.Channels.AddRange(new IDeviceChannel[] { ecographA, memograph, rsg35, math });
+
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".gz");
+            try
+            {
+                ArgsWith(configuration, value).Serialize(file);
+                var block = FirstBlock(new DeviceRecordDataEventArgs(file));
+
+                var channels = block.DeviceConfiguration.Channels;
+                var copyA = Assert.IsType<EcographAAnalogChannel>(channels[0]);
+                Assert.Equal("Boiler", copyA.Name);
+                Assert.Equal("10HAD01CT001", copyA.KKS_Description);
+                Assert.Equal(-10f, copyA.LowerScale);
+                Assert.Equal(120f, copyA.UpperScale);
+                Assert.Equal(30u, copyA.FilterTime);
+                Assert.Equal(2, copyA.Resolution);
+                var copyMemograph = Assert.IsType<MemographAnalogChannel>(channels[1]);
+                Assert.Equal(25, copyMemograph.ReferenzTemp);
+                Assert.Equal(3, copyMemograph.Integration);
+                Assert.Equal(0.5f, copyMemograph.Diff);
+                Assert.Equal(RecorderAnalogChannel.AnalogMwTyp.Counter, Assert.IsType<EcographT_RSG35AnalogChannel>(channels[2]).MwTyp);
+                var copyMath = Assert.IsType<EcographT_RSG35MathChannel>(channels[3]);
+                Assert.Equal(RecorderMathChannel.MathChannelInput.Energy, copyMath.Input);
+                Assert.Equal(3, copyMath.CommaDigits);
+                Assert.True(Assert.IsType<MemographM_RSG45AnalogValue>(Assert.Single(block.Values)).IsHighSpeed);
             }
             finally
             {

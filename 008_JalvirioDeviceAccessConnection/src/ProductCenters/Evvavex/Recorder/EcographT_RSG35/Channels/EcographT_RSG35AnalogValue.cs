@@ -78,6 +78,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
 			try
 			{
 				base.Serialize(sw);
+				sw.Write(this.IsHighSpeed);
 			}
 			catch (SerializationException)
 			{
@@ -94,6 +95,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
 			try
 			{
 				base.Deserialize(sr);
+				this.IsHighSpeed = sr.ReadBoolean();
 			}
 			catch (SerializationException)
 			{

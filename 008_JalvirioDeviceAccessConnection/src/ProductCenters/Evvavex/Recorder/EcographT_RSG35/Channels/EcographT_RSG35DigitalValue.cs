@@ -77,6 +77,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
 			try
 			{
 				base.Serialize(sw);
+				sw.Write(this.IsHighSpeed);
 			}
 			catch (SerializationException)
 			{
@@ -93,6 +94,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
 			try
 			{
 				base.Deserialize (sr);
+				this.IsHighSpeed = sr.ReadBoolean();
 			}
 			catch (SerializationException)
 			{

@@ -87,6 +87,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
 			try
 			{
 				base.Serialize(sw);
+				sw.Write((int)this.Input);
 			}
 			catch (SerializationException)
 			{
@@ -103,6 +104,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
 			try
 			{
 				base.Deserialize(sr);
+				this.Input = (MathChannelInput)sr.ReadInt32();
 			}
 			catch (SerializationException)
 			{

@@ -34,6 +34,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
             try
             {
                 base.Serialize(sw);
+                sw.Write((int)MwTyp);
             }
             catch (SerializationException)
             {
@@ -45,6 +46,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
             try
             {
                 base.Deserialize(sr);
+                MwTyp = (AnalogMwTyp)sr.ReadInt32();
             }
             catch(SerializationException)
             {

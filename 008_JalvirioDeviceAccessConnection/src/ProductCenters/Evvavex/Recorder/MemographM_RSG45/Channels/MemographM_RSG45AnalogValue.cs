@@ -37,6 +37,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
             try
             {
                 base.Serialize(sw);
+                sw.Write(IsHighSpeed);
             }
             catch (SerializationException)
             {
@@ -48,6 +49,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
             try
             {
                 base.Deserialize(sr);
+                IsHighSpeed = sr.ReadBoolean();
             }
             catch(SerializationException)
             {

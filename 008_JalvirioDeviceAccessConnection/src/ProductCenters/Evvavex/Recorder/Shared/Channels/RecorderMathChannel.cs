@@ -135,6 +135,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                 sw.Write(IntegrationDimension);
                 sw.Write(OnText);
                 sw.Write(OffText);
+                sw.Write(CommaDigits);
 
             }
             catch (SerializationException)
@@ -155,6 +156,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Share
                 IntegrationDimension = sr.ReadString();
                 OnText = sr.ReadString();
                 OffText = sr.ReadString();
+                CommaDigits = sr.ReadUInt16();
             }
             catch (SerializationException)
             {
