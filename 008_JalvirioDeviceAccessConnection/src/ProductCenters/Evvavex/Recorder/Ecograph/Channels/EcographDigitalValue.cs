@@ -24,7 +24,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
     /// Initializes a new instance of the <see cref="EcographDigitalValue"/> class.
     /// </summary>
     /// <param name="orig">The orig<see cref="EcographDigitalValue"/></param>
-    private EcographDigitalValue(EcographDigitalValue orig) : base ()
+    private EcographDigitalValue(EcographDigitalValue orig) : base(orig)
     {
       this.IsHighSpeed = orig.IsHighSpeed;
     }
