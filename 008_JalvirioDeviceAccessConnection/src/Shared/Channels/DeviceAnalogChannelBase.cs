@@ -15,7 +15,7 @@ namespace Jalvirio.DeviceAccess.Connection.Shared.Channels
         {
         }
 
-        protected DeviceAnalogChannelBase(DeviceAnalogChannelBase orig)
+        protected DeviceAnalogChannelBase(DeviceAnalogChannelBase orig) : base(orig)
         {
             CommaDigits = orig.CommaDigits;
         }

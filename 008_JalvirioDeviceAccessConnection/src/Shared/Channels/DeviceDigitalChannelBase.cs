@@ -7,7 +7,7 @@ namespace Jalvirio.DeviceAccess.Connection.Shared.Channels
 	{
 		protected DeviceDigitalChannelBase() { }
 
-		protected DeviceDigitalChannelBase(DeviceDigitalChannelBase orig)
+		protected DeviceDigitalChannelBase(DeviceDigitalChannelBase orig) : base(orig)
 		{
 		}
 

@@ -147,6 +147,44 @@ namespace Fdm.Tests.DeviceAccessConnection
         }
 
         [Fact]
+        public void CloneKeepsWhatTheChannelAndValueBasesHold()
+        {
+            var analog = new EcographAnalogChannel();
+            Set(analog, "Number", (ushort)4);
+            Set(analog, "Name", "Flow");
+            Set(analog, "Unit", "m3/h");
+            Set(analog, "Activ", true);
+            Set(analog, "CommaDigits", (ushort)2);
+            var digital = new EcographDigitalChannel();
+            Set(digital, "Number", (ushort)7);
+            Set(digital, "Name", "Pump");
+            var value = new EcographDigitalValue();
+            Set(value, "ChannelNr", (ushort)7);
+            Set(value, "TimeStamp", new DateTime(2026, 3, 1, 8, 0, 0));
+            Set(value, "Value", true);
+            Set(value, "GroupId", (ushort)2);
+            var configuration = new EcographConfiguration();
+            configuration.Channels.AddRange(new IDeviceChannel[] { analog, digital });
+
+            var block = FirstBlock((DeviceRecordDataEventArgs)ArgsWith(configuration, value).Clone());
+
+            var copyAnalog = Assert.IsType<EcographAnalogChannel>(block.DeviceConfiguration.Channels[0]);
+            Assert.Equal(4, copyAnalog.Number);
+            Assert.Equal("Flow", copyAnalog.Name);
+            Assert.Equal("m3/h", copyAnalog.Unit);
+            Assert.True(copyAnalog.Activ);
+            Assert.Equal(2, copyAnalog.CommaDigits);
+            var copyDigital = Assert.IsType<EcographDigitalChannel>(block.DeviceConfiguration.Channels[1]);
+            Assert.Equal(7, copyDigital.Number);
+            Assert.Equal("Pump", copyDigital.Name);
+            var copyValue = Assert.IsType<EcographDigitalValue>(Assert.Single(block.Values));
+            Assert.Equal(7, copyValue.ChannelNr);
+            Assert.Equal(new DateTime(2026, 3, 1, 8, 0, 0), copyValue.TimeStamp);
+            Assert.True(copyValue.Value);
+            Assert.Equal(2, copyValue.GroupId);
+        }
+
+        [Fact]
         public void MissingFileIsRefused()
         {
             Assert.Throws<FileNotFoundException>(() => new DeviceRecordDataEventArgs(Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".gz")));
