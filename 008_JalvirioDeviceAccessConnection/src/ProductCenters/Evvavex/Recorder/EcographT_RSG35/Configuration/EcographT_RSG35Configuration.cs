@@ -154,6 +154,8 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
 			{
 				base.Serialize (sw);
 				sw.Write <EcographT_RSG35Group> (Groups);
+				sw.Write <EcographT_RSG35Message> (Messages);
+				sw.WriteObject (Analysis);
 			}
 			catch (SerializationException)
 			{
@@ -171,6 +173,8 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
 			{
 				base.Deserialize (sr);
 				Groups = sr.ReadList <EcographT_RSG35Group> () as List <EcographT_RSG35Group>;
+				Messages = sr.ReadList <EcographT_RSG35Message> () as List <EcographT_RSG35Message>;
+				Analysis = sr.ReadObject (typeof (EcographT_RSG35Analysis)) as EcographT_RSG35Analysis;
 			}
 			catch (SerializationException)
 			{

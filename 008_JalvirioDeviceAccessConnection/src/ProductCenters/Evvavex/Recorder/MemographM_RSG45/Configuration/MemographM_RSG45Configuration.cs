@@ -159,6 +159,12 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                 base.Serialize(sw);
 
                 sw.Write(Groups);
+                sw.Write(Limits);
+                sw.Write(Batches);
+                sw.WriteObject(Analysis);
+                sw.WriteObject(ExternalWater);
+                sw.Write(Messages);
+                sw.WriteObject(ApplicationSettings);
             }
             catch (SerializationException) { }
         }
@@ -170,6 +176,12 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                 base.Deserialize(sr);
 
                 Groups = (sr.ReadList<MemographM_RSG45.Configuration.MemographM_RSG45Group>() as List<MemographM_RSG45.Configuration.MemographM_RSG45Group>);
+                Limits = sr.ReadList<MemographM_RSG45Limit>() as List<MemographM_RSG45Limit>;
+                Batches = sr.ReadList<MemographM_RSG45Batch>() as List<MemographM_RSG45Batch>;
+                Analysis = sr.ReadObject(typeof(MemographM_RSG45Analysis)) as MemographM_RSG45Analysis;
+                ExternalWater = sr.ReadObject(typeof(MemographM_RSG45ExternalWater)) as MemographM_RSG45ExternalWater;
+                Messages = sr.ReadList<MemographM_RSG45Message>() as List<MemographM_RSG45Message>;
+                ApplicationSettings = sr.ReadObject(typeof(MemographM_RSG45ApplicationSettings)) as MemographM_RSG45ApplicationSettings;
             }
             catch (SerializationException) { }
         }
