@@ -112,6 +112,9 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
 			try
 			{
 				base.Serialize (sw);
+				sw.Write (Batches);
+				sw.Write (InternChannelNumbers);
+				sw.Write (BatchKey);
 			}
 			catch (SerializationException)
 			{
@@ -128,6 +131,9 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
 			try
 			{
 				base.Deserialize (sr);
+				Batches = sr.ReadList <ushort> () as List <ushort>;
+				InternChannelNumbers = sr.ReadList <short> () as List <short>;
+				BatchKey = sr.ReadUInt16 ();
 			}
 			catch (SerializationException)
 			{

@@ -50,6 +50,9 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
             try
             {
                 base.Serialize( sw );
+                sw.Write( Batches );
+                sw.Write( InternChannelNumbers );
+                sw.Write( BatchKey );
             }
             catch ( System.Runtime.Serialization.SerializationException )
             {
@@ -61,6 +64,9 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
             try
             {
                 base.Deserialize( sr );
+                Batches = sr.ReadList<ushort>() as List<ushort>;
+                InternChannelNumbers = sr.ReadList<System.Int16>() as List<System.Int16>;
+                BatchKey = sr.ReadUInt16();
             }
             catch ( System.Runtime.Serialization.SerializationException )
             {
