@@ -94,8 +94,10 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                 base.Serialize(sw);
                 sw.Write(MinValue);
                 sw.Write(MinTimeStamp);
+                sw.Write(MinUTCOffset.Ticks);
                 sw.Write(MaxValue);
                 sw.Write(MaxTimeStamp);
+                sw.Write(MaxUTCOffset.Ticks);
                 sw.Write((int)State);
             }
             catch (System.Runtime.Serialization.SerializationException) { }
@@ -112,8 +114,10 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                 base.Deserialize(sr);
                 MinValue = sr.ReadDouble();
                 MinTimeStamp = sr.ReadDateTime();
+                MinUTCOffset = new TimeSpan(sr.ReadInt64());
                 MaxValue = sr.ReadDouble();
                 MaxTimeStamp = sr.ReadDateTime();
+                MaxUTCOffset = new TimeSpan(sr.ReadInt64());
                 State = (RecorderDataBlockBase.ValueStateKeys)sr.ReadInt32();
             }
             catch (System.Runtime.Serialization.SerializationException) { }
