@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using Jalvirio.DeviceAccess.Common;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecograph.Channels;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographA.Channels;
@@ -9,17 +11,45 @@ using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memograph
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Channels;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecograph.Configuration;
 using Jalvirio.DeviceAccess.Connection.Shared.Channels;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographC.Configuration;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographC.Reports;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographT_RSG35.Configuration;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM_RSG45.Configuration;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM_RSG45.Reports;
+using Jalvirio.DeviceAccess.Connection.Shared.Configuration;
 using Jalvirio.DeviceAccess.Connection.Shared.EventArguments;
 using Jalvirio.DeviceAccess.Connection.Shared.MassStorage;
+using Jalvirio.DeviceAccess.Connection.Shared.Reports;
 using Xunit;
 
 namespace Fdm.Tests.DeviceAccessConnection
 {
     public class DeviceRecordDataEventArgsTests
     {
+        private const BindingFlags AnyInstance = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
+
         private static void Set(object target, string property, object value)
         {
-            target.GetType().GetProperty(property).SetValue(target, value);
+            target.GetType().GetProperty(property, AnyInstance).SetValue(target, value);
+        }
+
+        private static object Get(object target, string property)
+        {
+            return target.GetType().GetProperty(property, AnyInstance).GetValue(target);
+        }
+
+        private static DeviceRecordDataEventArgs RoundTrip(DeviceRecordDataEventArgs args)
+        {
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".gz");
+            try
+            {
+                args.Serialize(file);
+                return new DeviceRecordDataEventArgs(file);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
         }
 
         [Fact]
@@ -182,6 +212,91 @@ namespace Fdm.Tests.DeviceAccessConnection
             Assert.Equal(new DateTime(2026, 3, 1, 8, 0, 0), copyValue.TimeStamp);
             Assert.True(copyValue.Value);
             Assert.Equal(2, copyValue.GroupId);
+        }
+
+        // A Memograph M RSG45 block keeps its whole configuration, groups included, and its reports' UTC offsets.
+        [Fact]
+        public void SerializedFileKeepsTheRecorderConfigurationsAndReports()
+        {
+            var group = new MemographM_RSG45Group();
+            group.Batches.Add(2);
+            Set(group, "InternChannelNumbers", new List<short> { 4, 5 });
+            Set(group, "BatchKey", (ushort)9);
+            var limit = new MemographM_RSG45Limit();
+            Set(limit, "Name", "High");
+            var batch = new MemographM_RSG45Batch();
+            Set(batch, "Description", "Batch 2");
+            var analysis = new MemographM_RSG45Analysis();
+            Set(analysis, "Dummy", 11u);
+            var externalWater = new MemographM_RSG45ExternalWater();
+            Set(externalWater, "MaxChannelCount", (ushort)3);
+            var applicationSettings = new MemographM_RSG45ApplicationSettings();
+            Set(applicationSettings, "IsSelfCalibration", true);
+            var config = new MemographM_RSG45Configuration();
+            config.Groups.Add(group);
+            config.Limits.Add(limit);
+            config.Batches.Add(batch);
+            config.Messages.Add(new MemographM_RSG45Message { Text = "Door open" });
+            Set(config, "Analysis", analysis);
+            Set(config, "ExternalWater", externalWater);
+            Set(config, "ApplicationSettings", applicationSettings);
+            var memographBlock = new MemographM_RSG45DataBlock();
+            Set(memographBlock, "DeviceConfiguration", config);
+            memographBlock.Reports.Add(new MemographM_RSG45WasteWaterReport { MinUTCOffset = TimeSpan.FromHours(1), MaxUTCOffset = TimeSpan.FromHours(2) });
+
+            var rsg35Group = new EcographT_RSG35Group();
+            rsg35Group.Batches.Add(3);
+            Set(rsg35Group, "BatchKey", (ushort)6);
+            var rsg35Analysis = new EcographT_RSG35Analysis();
+            Set(rsg35Analysis, "Dummy", 12u);
+            var rsg35Config = new EcographT_RSG35Configuration();
+            rsg35Config.Groups.Add(rsg35Group);
+            rsg35Config.Messages.Add(new EcographT_RSG35Message { Text = "Power on" });
+            Set(rsg35Config, "Analysis", rsg35Analysis);
+            var rsg35Block = new EcographT_RSG35DataBlock();
+            Set(rsg35Block, "DeviceConfiguration", rsg35Config);
+
+            var statistics = new EcographCStatisticsReport();
+            Set(statistics, "LowToHighSwitchingOperationCount", 4);
+            Set(statistics, "TotalCounter", 1234.5);
+            Set(statistics, "ReportType", DeviceReportBase.ReportTypes.Daily);
+            statistics.DailyOperationTimePartition.Add(0.25);
+            var ecographCBlock = new EcographCDataBlock(1);
+            ecographCBlock.Reports.Add(statistics);
+
+            var data = new MassStorageDeviceRecordData(Guid.NewGuid());
+            data.DataBlock.AddRange(new IDeviceDataBlock[] { memographBlock, rsg35Block, ecographCBlock });
+            var args = new DeviceRecordDataEventArgs(1);
+            Set(args, "Result", data);
+
+            var blocks = RoundTrip(args).Result.DataBlock;
+
+            var copy = Assert.IsType<MemographM_RSG45Configuration>(blocks[0].DeviceConfiguration);
+            var copiedGroup = Assert.Single(copy.Groups);
+            Assert.Equal(new ushort[] { 2 }, copiedGroup.Batches);
+            Assert.Equal(new short[] { 4, 5 }, (List<short>)Get(copiedGroup, "InternChannelNumbers"));
+            Assert.Equal((ushort)9, Get(copiedGroup, "BatchKey"));
+            Assert.Equal("High", Assert.Single(copy.Limits).Name);
+            Assert.Equal("Batch 2", Assert.Single(copy.Batches).Description);
+            Assert.Equal("Door open", Assert.Single(copy.Messages).Text);
+            Assert.Equal(11u, copy.Analysis.Dummy);
+            Assert.Equal((ushort)3, copy.ExternalWater.MaxChannelCount);
+            Assert.True(copy.ApplicationSettings.IsSelfCalibration);
+            var wasteWater = Assert.IsType<MemographM_RSG45WasteWaterReport>(Assert.Single(blocks[0].Reports));
+            Assert.Equal(TimeSpan.FromHours(1), wasteWater.MinUTCOffset);
+            Assert.Equal(TimeSpan.FromHours(2), wasteWater.MaxUTCOffset);
+
+            var rsg35Copy = Assert.IsType<EcographT_RSG35Configuration>(blocks[1].DeviceConfiguration);
+            Assert.Equal(new ushort[] { 3 }, Assert.Single(rsg35Copy.Groups).Batches);
+            Assert.Equal((ushort)6, Get(rsg35Copy.Groups[0], "BatchKey"));
+            Assert.Equal("Power on", Assert.Single(rsg35Copy.Messages).Text);
+            Assert.Equal(12u, rsg35Copy.Analysis.Dummy);
+
+            var statisticsCopy = Assert.IsType<EcographCStatisticsReport>(Assert.Single(blocks[2].Reports));
+            Assert.Equal(4, statisticsCopy.LowToHighSwitchingOperationCount);
+            Assert.Equal(1234.5, statisticsCopy.TotalCounter);
+            Assert.Equal(DeviceReportBase.ReportTypes.Daily, statisticsCopy.ReportType);
+            Assert.Equal(new[] { 0.25 }, statisticsCopy.DailyOperationTimePartition);
         }
 
         [Fact]

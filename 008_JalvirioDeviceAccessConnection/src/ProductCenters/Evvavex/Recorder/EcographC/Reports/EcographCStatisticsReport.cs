@@ -191,6 +191,16 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
 			try
 			{
 				base.Serialize (sw);
+				sw.Write (LowToHighSwitchingOperationCount);
+				sw.Write (HighToLowSwitchingOperationCount);
+				sw.Write (Counter);
+				sw.Write (TotalCounter);
+				sw.Write (LimitFailureCount);
+				sw.Write ((int) ReportType);
+				sw.Write (DailyLowToHighOperations);
+				sw.Write (DailyOperationTimePartition);
+				sw.Write (MonthlyOperationTimePartition);
+				sw.Write (YearlyOperationTimePartition);
 			}
 			catch (SerializationException)
 			{
@@ -207,6 +217,16 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
 			try
 			{
 				base.Deserialize (sr);
+				LowToHighSwitchingOperationCount	= sr.ReadInt32 ();
+				HighToLowSwitchingOperationCount	= sr.ReadInt32 ();
+				Counter								= sr.ReadDouble ();
+				TotalCounter						= sr.ReadDouble ();
+				LimitFailureCount					= sr.ReadInt32 ();
+				ReportType							= (DeviceReportBase.ReportTypes) sr.ReadInt32 ();
+				DailyLowToHighOperations			= sr.ReadList <double> ();
+				DailyOperationTimePartition			= sr.ReadList <double> ();
+				MonthlyOperationTimePartition		= sr.ReadList <double> ();
+				YearlyOperationTimePartition		= sr.ReadList <double> ();
 			}
 			catch (SerializationException)
 			{
