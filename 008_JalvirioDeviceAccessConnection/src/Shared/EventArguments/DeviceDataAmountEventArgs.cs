@@ -56,6 +56,7 @@ namespace Jalvirio.DeviceAccess.Connection.Shared.EventArguments
             Amount = orig.Amount;
             TotalAmount = orig.TotalAmount;
             FileName = orig.FileName;
+            IsPercentValue = orig.IsPercentValue;
         }
 
         public long TotalAmount { get; internal set; }
@@ -78,6 +79,8 @@ namespace Jalvirio.DeviceAccess.Connection.Shared.EventArguments
                 base.Serialize(sw);
                 sw.Write(Amount);
                 sw.Write(TotalAmount);
+                sw.Write(IsPercentValue);
+                sw.Write(FileName);
             }
             catch (System.Runtime.Serialization.SerializationException) { }
         }
@@ -89,6 +92,8 @@ namespace Jalvirio.DeviceAccess.Connection.Shared.EventArguments
                 base.Deserialize(sr);
                 Amount = sr.ReadInt32();
                 TotalAmount = sr.ReadInt64();
+                IsPercentValue = sr.ReadBoolean();
+                FileName = sr.ReadString();
             }
             catch (System.Runtime.Serialization.SerializationException) { }
         }

@@ -20,6 +20,7 @@ using Jalvirio.DeviceAccess.Connection.Shared.Configuration;
 using Jalvirio.DeviceAccess.Connection.Shared.EventArguments;
 using Jalvirio.DeviceAccess.Connection.Shared.MassStorage;
 using Jalvirio.DeviceAccess.Connection.Shared.Reports;
+using Jalvirio.Shared.Serialization;
 using Xunit;
 
 namespace Fdm.Tests.DeviceAccessConnection
@@ -297,6 +298,24 @@ namespace Fdm.Tests.DeviceAccessConnection
             Assert.Equal(1234.5, statisticsCopy.TotalCounter);
             Assert.Equal(DeviceReportBase.ReportTypes.Daily, statisticsCopy.ReportType);
             Assert.Equal(new[] { 0.25 }, statisticsCopy.DailyOperationTimePartition);
+        }
+
+        // A progress event of a file read-out in percent keeps its file name and percent flag when copied or serialized.
+        [Fact]
+        public void DataAmountEventKeepsFileNameAndPercentFlag()
+        {
+            var args = new DeviceDataAmountEventArgs("Logbooks", 40, 100, 3);
+            Set(args, "IsPercentValue", true);
+            var stream = new MemoryStream();
+            args.Serialize(new SerializationWriter(stream, new Version(1, 0)));
+            stream.Position = 0;
+            var copy = new DeviceDataAmountEventArgs(0);
+            copy.Deserialize(new SerializationReader(stream));
+
+            Assert.Equal("Logbooks", copy.FileName);
+            Assert.True(copy.IsPercentValue);
+            Assert.Equal(40, copy.Amount);
+            Assert.True(((DeviceDataAmountEventArgs)args.Clone()).IsPercentValue);
         }
 
         [Fact]
