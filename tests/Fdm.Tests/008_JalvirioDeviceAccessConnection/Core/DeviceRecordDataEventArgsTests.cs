@@ -9,13 +9,15 @@ using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographT
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memograph.Channels;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM_RSG45.Channels;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Channels;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Compact.Analysis;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Compact.Configuration;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecograph.Configuration;
-using Jalvirio.DeviceAccess.Connection.Shared.Channels;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographC.Configuration;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographC.Reports;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographT_RSG35.Configuration;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM_RSG45.Configuration;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM_RSG45.Reports;
+using Jalvirio.DeviceAccess.Connection.Shared.Channels;
 using Jalvirio.DeviceAccess.Connection.Shared.Configuration;
 using Jalvirio.DeviceAccess.Connection.Shared.EventArguments;
 using Jalvirio.DeviceAccess.Connection.Shared.MassStorage;
@@ -215,7 +217,7 @@ namespace Fdm.Tests.DeviceAccessConnection
             Assert.Equal(2, copyValue.GroupId);
         }
 
-        // A Memograph M RSG45 block keeps its whole configuration, groups included, and its reports' UTC offsets.
+        // Each recorder's block keeps its whole configuration, groups and analysis included, and its reports' own values.
         [Fact]
         public void SerializedFileKeepsTheRecorderConfigurationsAndReports()
         {
@@ -265,8 +267,16 @@ namespace Fdm.Tests.DeviceAccessConnection
             var ecographCBlock = new EcographCDataBlock(1);
             ecographCBlock.Reports.Add(statistics);
 
+            var dataManagerAnalysis = new DataManagerCompactAnalysis();
+            Set(dataManagerAnalysis, "Number", (byte)2);
+            var dataManagerConfig = new DataManagerCompactConfiguration();
+            Set(dataManagerConfig, "SerialNumber", "DM4711");
+            Set(dataManagerConfig, "Analysis", new List<DataManagerCompactAnalysis> { dataManagerAnalysis });
+            var dataManagerBlock = new DataManagerCompactDataBlock();
+            Set(dataManagerBlock, "DeviceConfiguration", dataManagerConfig);
+
             var data = new MassStorageDeviceRecordData(Guid.NewGuid());
-            data.DataBlock.AddRange(new IDeviceDataBlock[] { memographBlock, rsg35Block, ecographCBlock });
+            data.DataBlock.AddRange(new IDeviceDataBlock[] { memographBlock, rsg35Block, ecographCBlock, dataManagerBlock });
             var args = new DeviceRecordDataEventArgs(1);
             Set(args, "Result", data);
 
@@ -298,6 +308,10 @@ namespace Fdm.Tests.DeviceAccessConnection
             Assert.Equal(1234.5, statisticsCopy.TotalCounter);
             Assert.Equal(DeviceReportBase.ReportTypes.Daily, statisticsCopy.ReportType);
             Assert.Equal(new[] { 0.25 }, statisticsCopy.DailyOperationTimePartition);
+
+            var dataManagerCopy = Assert.IsType<DataManagerCompactConfiguration>(blocks[3].DeviceConfiguration);
+            Assert.Equal((byte)2, Assert.Single(dataManagerCopy.Analysis).Number);
+            Assert.Equal("DM4711", ((DataManagerCompactConfiguration)dataManagerCopy.Clone()).SerialNumber);
         }
 
         // A progress event of a file read-out in percent keeps its file name and percent flag when copied or serialized.

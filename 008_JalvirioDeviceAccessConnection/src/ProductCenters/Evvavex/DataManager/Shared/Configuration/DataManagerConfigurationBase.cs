@@ -20,6 +20,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Sh
         }
 
         protected DataManagerConfigurationBase(DataManagerConfigurationBase orig)
+            : base(orig)
         {
             ProtocolVersion = orig.ProtocolVersion;
             LanguageId = orig.LanguageId;
@@ -64,6 +65,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Sh
                 sw.Write((int) LanguageId);
                 sw.Write(ChannelCount);
                 sw.Write(AnalysisCount);
+                sw.Write(Analysis);
                 sw.Write((int) TimeZone);
                 sw.Write(IsSummerNormalTimeChangeActiv);
             }
@@ -83,6 +85,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.DataManager.Sh
                     sr.ReadInt32().ToString());
                 ChannelCount = sr.ReadByte();
                 AnalysisCount = sr.ReadByte();
+                Analysis = sr.ReadList<DataManagerCompactAnalysis>() as List<DataManagerCompactAnalysis>;
                 TimeZone = (DataManagerTimeZones) sr.ReadInt32();
                 IsSummerNormalTimeChangeActiv = sr.ReadBoolean();
             }
