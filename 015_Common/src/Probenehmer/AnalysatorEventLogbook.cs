@@ -188,7 +188,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Probenehmer
             var blockDataLength = reader.ReadInt32();
             var blockData = reader.ReadBytes(blockDataLength);
 
-            var formatter = new BinaryFormatter();
+            var formatter = new BinaryFormatter { Binder = new LogbookBlockBinder() };
             using (var memoryStream = new MemoryStream(blockData))
             {
                 AnalysatorBlock = (IAnalysatorEventBlock) formatter.Deserialize(memoryStream);

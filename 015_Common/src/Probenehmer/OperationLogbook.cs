@@ -3,7 +3,6 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Probenehmer
     using System;
     using System.Globalization;
     using System.IO;
-    using System.Runtime.Serialization;
     using System.Runtime.Serialization.Formatters.Binary;
 
     using Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Blocks;
@@ -170,63 +169,10 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Probenehmer
             var length = reader.ReadInt32();
             byte[] buffer = reader.ReadBytes(length);
 
-            var formatter = new BinaryFormatter { Binder = new ParamBlockBinder() };
+            var formatter = new BinaryFormatter { Binder = new LogbookBlockBinder() };
             using (var stream = new MemoryStream(buffer))
             {
                 this.ParameterBlock = (IParamBlock)formatter.Deserialize(stream);
-            }
-        }
-
-        /// <summary>
-        /// Restricts the types that may be bound while reading a parameter block.
-        /// </summary>
-        private sealed class ParamBlockBinder : SerializationBinder
-        {
-            public override Type BindToType(string assemblyName, string typeName)
-            {
-                var type = Type.GetType(typeName + ", " + assemblyName);
-                if (type == null || !IsAllowed(type))
-                {
-                    throw new SerializationException("Unexpected type in parameter block data: " + typeName);
-                }
-
-                return type;
-            }
-
-            private static bool IsAllowed(Type type)
-            {
-                while (type.HasElementType)
-                {
-                    type = type.GetElementType();
-                }
-
-                if (type.IsGenericType)
-                {
-                    foreach (var argument in type.GetGenericArguments())
-                    {
-                        if (!IsAllowed(argument))
-                        {
-                            return false;
-                        }
-                    }
-
-                    type = type.GetGenericTypeDefinition();
-                }
-
-                if (type.Assembly == typeof(IParamBlock).Assembly)
-                {
-                    return true;
-                }
-
-                if (type.Assembly != typeof(object).Assembly)
-                {
-                    return false;
-                }
-
-                return type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(DateTime)
-                    || type == typeof(decimal) || type == typeof(TimeSpan) || type == typeof(Guid)
-                    || type == typeof(Nullable<>)
-                    || (type.IsGenericTypeDefinition && type.Namespace == "System.Collections.Generic");
             }
         }
     }
