@@ -202,7 +202,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Probenehmer
             DaylightSavingTime = reader.ReadBoolean( );
 
             // Deserialize the base calibration block and save the deserialized object
-            var formatter = new BinaryFormatter( );
+            var formatter = new BinaryFormatter { Binder = new LogbookBlockBinder( ) };
 
             var blockDataLength = reader.ReadInt32( );
             var blockData = reader.ReadBytes( blockDataLength );
