@@ -358,7 +358,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Probenehmer
 				BinaryFormatter formatter;
 				using (var stream = new MemoryStream(calibrationBlockData = reader.ReadBytes(calibrationBlockLength)))
 				{
-					formatter = new BinaryFormatter();
+					formatter = new BinaryFormatter { Binder = new LogbookBlockBinder() };
 					CalibrationBlock = (ICalBaseBlock) formatter.Deserialize(stream);
 				}
 

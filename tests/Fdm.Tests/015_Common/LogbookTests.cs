@@ -59,11 +59,36 @@ namespace Fdm.Tests.BusinessEntities
 
     [Theory]
     [InlineData(typeof(AnalysatorEventLogbook))]
+    [InlineData(typeof(CalibrationLogbook))]
     [InlineData(typeof(AnalyzerCalibrationLogbook))]
     public void LogbookEntryWhoseBlockHoldsAnotherType_IsRefusedBeforeItIsBuilt(Type logbookType)
     {
       var logbook = (ILogbook)Activator.CreateInstance(logbookType);
       Assert.Throws<SerializationException>(() => logbook.ReadBinaryData(Entry(new Version(1, 0))));
+    }
+
+    [Fact]
+    public void CalibrationLogbooks_ReadBackTheirUnitsAndListedValues_AndRefuseAnotherTypeInALaterBlock()
+    {
+      var dataSet = new CalDataSetBlock { SampleName = "S1", DataSetUnit = UnitId.Ppm };
+      dataSet.DataSetBlockValues.Add(new CalDataSetBlockValue { Value = 1.5f, NominalValue = 2f });
+      var addition = new CalStandardAdditionBlock { Volume = 3f };
+      addition.Values.Add(new CalStandardAdditionBlockValue { Concentration = 5f, ConcentrationUnit = UnitId.Ppm });
+      var calibration = new CalibrationLogbook();
+      calibration.ReadBinaryData(Entry(new CalBaseBlock { SensorSerialNumber = "SEN-1" }, 1, new CalResultBlock { ResultUnit = UnitId.Ppm }, 0, 1, dataSet, 1, addition, 0));
+      Assert.Equal("SEN-1", calibration.CalibrationBlock.SensorSerialNumber);
+      Assert.Equal(UnitId.Ppm, calibration.CalibrationEvents.Single().ResultUnit);
+      Assert.Equal(UnitId.Ppm, calibration.DataSets.Single().DataSetUnit);
+      Assert.Equal(2f, calibration.DataSets.Single().DataSetBlockValues.Single().NominalValue);
+      Assert.Equal(UnitId.Ppm, calibration.StandardAdditions.Single().Values.Single().ConcentrationUnit);
+
+      var analyzer = new AnalyzerCalibrationLogbook();
+      analyzer.ReadBinaryData(Entry(new AnalyzerCalBaseBlock { MainValue = "NO3" }, 1, new AnalyzerCalResultBlock { ResultUnit = UnitId.Ppm }, 0, 1, new AnalyzerCalPointBlock { NominalValue = 1.1f }));
+      Assert.Equal("NO3", analyzer.BaseBlock.MainValue);
+      Assert.Equal(UnitId.Ppm, analyzer.ResultBlocks.Single().ResultUnit);
+      Assert.Equal(1.1f, analyzer.PointBlocks.Single().NominalValue);
+
+      Assert.Throws<SerializationException>(() => new CalibrationLogbook().ReadBinaryData(Entry(new CalBaseBlock(), 0, 0, 1, new Version(1, 0), 0, 0)));
     }
   }
 }
