@@ -59,6 +59,7 @@ namespace Fdm.Tests.BusinessEntities
 
     [Theory]
     [InlineData(typeof(AnalysatorEventLogbook))]
+    [InlineData(typeof(ProgramLogbook))]
     [InlineData(typeof(CalibrationLogbook))]
     [InlineData(typeof(AnalyzerCalibrationLogbook))]
     public void LogbookEntryWhoseBlockHoldsAnotherType_IsRefusedBeforeItIsBuilt(Type logbookType)
