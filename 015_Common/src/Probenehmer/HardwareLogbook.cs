@@ -190,7 +190,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Probenehmer
             var length = reader.ReadInt32();
             byte[] buffer = reader.ReadBytes(length);
 
-            var formatter = new BinaryFormatter();
+            var formatter = new BinaryFormatter { Binder = new LogbookBlockBinder() };
             using (var stream = new MemoryStream(buffer))
             {
                 this.HardwareBlock = (IHwBlock)formatter.Deserialize(stream);

@@ -58,6 +58,7 @@ namespace Fdm.Tests.BusinessEntities
     }
 
     [Theory]
+    [InlineData(typeof(HardwareLogbook))]
     [InlineData(typeof(AnalysatorEventLogbook))]
     [InlineData(typeof(ProgramLogbook))]
     [InlineData(typeof(CalibrationLogbook))]
