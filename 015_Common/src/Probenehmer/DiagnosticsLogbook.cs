@@ -172,7 +172,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Probenehmer
             var length = reader.ReadInt32();
             byte[] buffer = reader.ReadBytes(length);
 
-            var formatter = new BinaryFormatter();
+            var formatter = new BinaryFormatter { Binder = new LogbookBlockBinder() };
             using (var stream = new MemoryStream(buffer))
             {
                 this.DiagnosticsBlock = (IDiagBlock)formatter.Deserialize(stream);

@@ -155,7 +155,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.Probenehmer
       var lenght = reader.ReadInt32();
       var data = reader.ReadBytes(lenght);
 
-      var formatter = new BinaryFormatter();
+      var formatter = new BinaryFormatter { Binder = new LogbookBlockBinder() };
       using (var ms = new MemoryStream(data))
       {
         this.VersionBlock = (IVerBlock)formatter.Deserialize(ms);

@@ -59,6 +59,8 @@ namespace Fdm.Tests.BusinessEntities
 
     [Theory]
     [InlineData(typeof(HardwareLogbook))]
+    [InlineData(typeof(VersionLogbook))]
+    [InlineData(typeof(DiagnosticsLogbook))]
     [InlineData(typeof(AnalysatorEventLogbook))]
     [InlineData(typeof(ProgramLogbook))]
     [InlineData(typeof(CalibrationLogbook))]
