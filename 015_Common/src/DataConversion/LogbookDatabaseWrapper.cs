@@ -230,7 +230,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.DataConversion
 			IProgramBlock programBlock;
 			try
 			{
-				formatter = new BinaryFormatter();
+				formatter = new BinaryFormatter { Binder = new LogbookBlockBinder() };
 				using (var stream = new MemoryStream(logbookData))
 				{
 					switch (logbookType)

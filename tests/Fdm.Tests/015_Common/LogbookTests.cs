@@ -9,6 +9,7 @@ using Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Blocks.Ana
 using Jalvirio.Fdm.Common.BusinessEntities.DataConversion;
 using Jalvirio.Fdm.Common.BusinessEntities.Probenehmer;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities.Probenehmer;
+using Jalvirio.Fdm.Common.Interfaces.Exceptions;
 using Xunit;
 
 namespace Fdm.Tests.BusinessEntities
@@ -30,6 +31,10 @@ namespace Fdm.Tests.BusinessEntities
 
       var read = Assert.IsAssignableFrom<IDiagnosticsLogbook>(LogbookDatabaseWrapper.CreateLogbookFromByteArray(wrapper.LogbookType, wrapper.LogbookData));
       Assert.Equal("Clean sensor", read.DiagnosticsBlock.ShortDescription);
+
+      var foreign = new MemoryStream();
+      new BinaryFormatter().Serialize(foreign, new Version(1, 0));
+      Assert.Throws<DatabaseException>(() => LogbookDatabaseWrapper.CreateLogbookFromByteArray(wrapper.LogbookType, foreign.ToArray()));
     }
 
     /// <summary>The bytes of a logbook entry as WriteBinaryData writes them (format 1): each part a count, or a block serialized behind its length.</summary>
