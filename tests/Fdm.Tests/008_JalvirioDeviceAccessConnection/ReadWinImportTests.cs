@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM.Configuration;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Channels;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Shared.Migration;
 using Jalvirio.Fdm.Common.AccessControlService;
@@ -247,6 +248,28 @@ namespace Fdm.Tests.DeviceAccessConnection
             Assert.Equal(1.5f, ((RecorderAnalogValue)Assert.Single(block.Values)).Value);
         }
 
+        // A Memograph M whose batch 1 is off and batches 2 and 3 on (two bits a batch from bit 12 of the unit settings'
+        // second spare number, the names in its spare strings) gets batches 2 and 3, each under its own name.
+        [Fact]
+        public void MemographMBatchesAfterAnInactiveOneKeepTheirNumbersAndNames()
+        {
+            var settings = ExportSettings("Line 4", 2, 1);
+            BitConverter.GetBytes((1 << 14) | (1 << 16)).CopyTo(settings, 2434);
+            for (var i = 0; i < 4; i++)
+            {
+                ShortString(settings, 2526 + i * 21, "Batch " + "ABCD"[i]);
+            }
+
+            WriteArchive(Cabinet(
+                Entry("ExpSettings.tmp", settings),
+                Entry("ExpDataIdx.tmp", DataIndexEntry("ANLGI_0_001.dat")),
+                Entry("ANLGI_0_001.dat", AnalogRecord(new DateTime(2026, 1, 2, 3, 0, 0), 1.5))), ReverseBytes);
+
+            var configuration = (MemographMConfiguration)Assert.Single(Import(_dir).Data.Result.DataBlock).DeviceConfiguration;
+            Assert.Equal(new ushort[] { 2, 3 }, configuration.Batches.Select(b => b.Id));
+            Assert.Equal(new[] { "Batch B", "Batch C" }, configuration.Batches.Select(b => b.Description));
+        }
+
         /// <summary>A Memograph's archive holding three hourly values of channel 1.</summary>
         private byte[] MemographArchive(string unitName)
         {
@@ -255,6 +278,45 @@ namespace Fdm.Tests.DeviceAccessConnection
                 Entry("ExpSettings.tmp", ExportSettings(unitName, 0, 1)),
                 Entry("ExpDataIdx.tmp", DataIndexEntry("ANLGI_0_001.dat")),
                 Entry("ANLGI_0_001.dat", Enumerable.Range(0, 3).SelectMany(h => AnalogRecord(start.AddHours(h), 1.5 + h)).ToArray()));
+        }
+
+        // Cancelling a folder's import on its first or second progress report (while the first archive is copied, or
+        // before its data files are read) reports the cancel alone and imports no further archive.
+        [Theory]
+        [InlineData(1)]
+        [InlineData(2)]
+        public void CancelledImportReportsTheCancelAloneAndReadsNoFurtherArchive(int cancelAtReport)
+        {
+            foreach (var unit in new[] { "Line 4", "Line 5" })
+            {
+                WriteArchive(MemographArchive(unit), ReverseBytes, unit + ".rsd");
+            }
+
+            var converter = RecorderStorageConverter.Instance;
+            var keys = new List<ImportKeys>();
+            var reports = 0;
+            var done = new ManualResetEvent(false);
+            EventHandler<OnDataImportedEventArgs> onImported = (s, e) => keys.Add(e.Key);
+            EventHandler<OnDataImportProgressEventArgs> onProgress = (s, e) =>
+            {
+                if (e.Path != _dir) { return; }
+                if (++reports == cancelAtReport) { converter.BeginCancelImportFromReadWin(_dir); }
+                if (e.Progress >= 100) { done.Set(); }
+            };
+            converter.OnDataImported += onImported;
+            converter.OnDataImportProgress += onProgress;
+            try
+            {
+                Assert.True(converter.BeginImportFromReadWin(_dir));
+                Assert.True(done.WaitOne(TimeSpan.FromSeconds(60)));
+            }
+            finally
+            {
+                converter.OnDataImported -= onImported;
+                converter.OnDataImportProgress -= onProgress;
+            }
+
+            Assert.Equal(ImportKeys.Canceled, Assert.Single(keys));
         }
 
         /// <summary>Imports the archive through the device-access service, as the import wizard does, until it reports the end.</summary>
