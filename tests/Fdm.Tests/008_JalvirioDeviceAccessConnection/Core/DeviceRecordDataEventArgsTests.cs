@@ -149,34 +149,25 @@ namespace Fdm.Tests.DeviceAccessConnection
             var configuration = new EcographConfiguration();
             configuration.Channels.AddRange(new IDeviceChannel[] { ecographA, memograph, rsg35, math });
 
-            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".gz");
-            try
-            {
-                ArgsWith(configuration, value).Serialize(file);
-                var block = FirstBlock(new DeviceRecordDataEventArgs(file));
+            var block = FirstBlock(RoundTrip(ArgsWith(configuration, value)));
 
-                var channels = block.DeviceConfiguration.Channels;
-                var copyA = Assert.IsType<EcographAAnalogChannel>(channels[0]);
-                Assert.Equal("Boiler", copyA.Name);
-                Assert.Equal("10HAD01CT001", copyA.KKS_Description);
-                Assert.Equal(-10f, copyA.LowerScale);
-                Assert.Equal(120f, copyA.UpperScale);
-                Assert.Equal(30u, copyA.FilterTime);
-                Assert.Equal(2, copyA.Resolution);
-                var copyMemograph = Assert.IsType<MemographAnalogChannel>(channels[1]);
-                Assert.Equal(25, copyMemograph.ReferenzTemp);
-                Assert.Equal(3, copyMemograph.Integration);
-                Assert.Equal(0.5f, copyMemograph.Diff);
-                Assert.Equal(RecorderAnalogChannel.AnalogMwTyp.Counter, Assert.IsType<EcographT_RSG35AnalogChannel>(channels[2]).MwTyp);
-                var copyMath = Assert.IsType<EcographT_RSG35MathChannel>(channels[3]);
-                Assert.Equal(RecorderMathChannel.MathChannelInput.Energy, copyMath.Input);
-                Assert.Equal(3, copyMath.CommaDigits);
-                Assert.True(Assert.IsType<MemographM_RSG45AnalogValue>(Assert.Single(block.Values)).IsHighSpeed);
-            }
-            finally
-            {
-                File.Delete(file);
-            }
+            var channels = block.DeviceConfiguration.Channels;
+            var copyA = Assert.IsType<EcographAAnalogChannel>(channels[0]);
+            Assert.Equal("Boiler", copyA.Name);
+            Assert.Equal("10HAD01CT001", copyA.KKS_Description);
+            Assert.Equal(-10f, copyA.LowerScale);
+            Assert.Equal(120f, copyA.UpperScale);
+            Assert.Equal(30u, copyA.FilterTime);
+            Assert.Equal(2, copyA.Resolution);
+            var copyMemograph = Assert.IsType<MemographAnalogChannel>(channels[1]);
+            Assert.Equal(25, copyMemograph.ReferenzTemp);
+            Assert.Equal(3, copyMemograph.Integration);
+            Assert.Equal(0.5f, copyMemograph.Diff);
+            Assert.Equal(RecorderAnalogChannel.AnalogMwTyp.Counter, Assert.IsType<EcographT_RSG35AnalogChannel>(channels[2]).MwTyp);
+            var copyMath = Assert.IsType<EcographT_RSG35MathChannel>(channels[3]);
+            Assert.Equal(RecorderMathChannel.MathChannelInput.Energy, copyMath.Input);
+            Assert.Equal(3, copyMath.CommaDigits);
+            Assert.True(Assert.IsType<MemographM_RSG45AnalogValue>(Assert.Single(block.Values)).IsHighSpeed);
         }
 
         [Fact]
