@@ -122,6 +122,9 @@ namespace Jalvirio.DeviceAccess.Connection.Shared.MassStorage
                 sw.Write(RecordBegin);
                 sw.Write(RecordEnd);
                 sw.Write(ErrorText);
+                sw.Write(RecordFiles);
+                sw.Write((int)Quality);
+                sw.Write(DeviceClient != null ? DeviceClient.AssemblyQualifiedName : null);
             }
             catch (SerializationException)
             {
@@ -136,6 +139,10 @@ namespace Jalvirio.DeviceAccess.Connection.Shared.MassStorage
                 RecordBegin = sr.ReadDateTime();
                 RecordEnd = sr.ReadDateTime();
                 ErrorText = sr.ReadString();
+                RecordFiles = sr.ReadList<string>();
+                Quality = (DeviceRecordData.MassStorageQuality) sr.ReadInt32();
+                string deviceClient = sr.ReadString();
+                DeviceClient = deviceClient != null ? Type.GetType(deviceClient) : null;
             }
             catch (SerializationException)
             {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using Jalvirio.DeviceAccess.Common;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecograph;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecograph.Channels;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographA.Channels;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographT_RSG35.Channels;
@@ -17,6 +18,7 @@ using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographC
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographT_RSG35.Configuration;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM_RSG45.Configuration;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM_RSG45.Reports;
+using Jalvirio.DeviceAccess.Connection.Shared;
 using Jalvirio.DeviceAccess.Connection.Shared.Channels;
 using Jalvirio.DeviceAccess.Connection.Shared.Configuration;
 using Jalvirio.DeviceAccess.Connection.Shared.EventArguments;
@@ -303,6 +305,28 @@ namespace Fdm.Tests.DeviceAccessConnection
             var dataManagerCopy = Assert.IsType<DataManagerCompactConfiguration>(blocks[3].DeviceConfiguration);
             Assert.Equal((byte)2, Assert.Single(dataManagerCopy.Analysis).Number);
             Assert.Equal("DM4711", ((DataManagerCompactConfiguration)dataManagerCopy.Clone()).SerialNumber);
+        }
+
+        // A browse result keeps each record's files, device client and quality when serialized.
+        [Fact]
+        public void BrowseResultKeepsEachRecordsFilesClientAndQuality()
+        {
+            var info = new MassStorageDeviceRecordInfo();
+            info.RecordFiles.Add("/media/sd/M0000001.dat");
+            Set(info, "DeviceClient", typeof(EcographClient));
+            Set(info, "Quality", DeviceRecordData.MassStorageQuality.MassStorageDamaged);
+            var args = new MassStorageBrowseEventArgs("/media/sd");
+            Set(args, "Result", new List<MassStorageDeviceRecordInfo> { info });
+            var stream = new MemoryStream();
+            args.Serialize(new SerializationWriter(stream, new Version(1, 0)));
+            stream.Position = 0;
+            var copy = new MassStorageBrowseEventArgs();
+            copy.Deserialize(new SerializationReader(stream));
+
+            var copyInfo = Assert.Single(copy.Result);
+            Assert.Equal(info.RecordFiles, copyInfo.RecordFiles);
+            Assert.Equal(typeof(EcographClient), copyInfo.DeviceClient);
+            Assert.Equal(DeviceRecordData.MassStorageQuality.MassStorageDamaged, copyInfo.Quality);
         }
 
         // A progress event of a file read-out in percent keeps its file name and percent flag when copied or serialized.
