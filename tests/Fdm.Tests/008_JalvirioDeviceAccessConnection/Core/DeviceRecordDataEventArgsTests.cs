@@ -1,10 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using Jalvirio.DeviceAccess.Common;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecograph;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecograph.Channels;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecograph.Reports;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographA.Reports;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memograph.Reports;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographS.Reports;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographA.Channels;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographT_RSG35.Channels;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memograph.Channels;
@@ -23,6 +28,7 @@ using Jalvirio.DeviceAccess.Connection.Shared.Channels;
 using Jalvirio.DeviceAccess.Connection.Shared.Configuration;
 using Jalvirio.DeviceAccess.Connection.Shared.EventArguments;
 using Jalvirio.DeviceAccess.Connection.Shared.MassStorage;
+using Jalvirio.DeviceAccess.Connection.Shared.Messages;
 using Jalvirio.DeviceAccess.Connection.Shared.Reports;
 using Jalvirio.Shared.Serialization;
 using Xunit;
@@ -268,8 +274,18 @@ namespace Fdm.Tests.DeviceAccessConnection
             var dataManagerBlock = new DataManagerCompactDataBlock();
             Set(dataManagerBlock, "DeviceConfiguration", dataManagerConfig);
 
+            // each family's batch reports keep their own values
+            var ownValues = new Dictionary<string, object> { { "Dummy", "D" }, { "StartUserName", "Anna" }, { "StopUserName", "Ben" }, { "Code", "C7" }, { "ReserveValue", 2.5 }, { "ReserveText", "spare" },
+                { "IsLimitFailure", true }, { "IsPowerFailure", true }, { "IsDeviceError", true }, { "IsMaintenance", true }, { "IsUnitNotReleased", true } };
+            var items = new List<object> { new MemographSBatchReport(), new EcographBatchReport(), new EcographABatchReport(), new MemographBatchReport() };
+            Func<object, IEnumerable<KeyValuePair<string, object>>> valuesOf = item => ownValues.Where(pair => item.GetType().GetProperty(pair.Key) != null);
+            items.ForEach(item => valuesOf(item).ToList().ForEach(pair => Set(item, pair.Key, pair.Value)));
+            var ownValuesBlock = new EcographCDataBlock(2);
+            ownValuesBlock.Reports.AddRange(items.OfType<IDeviceReport>());
+            ownValuesBlock.Messages.AddRange(items.OfType<IDeviceMessage>());
+
             var data = new MassStorageDeviceRecordData(Guid.NewGuid());
-            data.DataBlock.AddRange(new IDeviceDataBlock[] { memographBlock, rsg35Block, ecographCBlock, dataManagerBlock });
+            data.DataBlock.AddRange(new IDeviceDataBlock[] { memographBlock, rsg35Block, ecographCBlock, dataManagerBlock, ownValuesBlock });
             var args = new DeviceRecordDataEventArgs(1);
             Set(args, "Result", data);
 
@@ -305,6 +321,16 @@ namespace Fdm.Tests.DeviceAccessConnection
             var dataManagerCopy = Assert.IsType<DataManagerCompactConfiguration>(blocks[3].DeviceConfiguration);
             Assert.Equal((byte)2, Assert.Single(dataManagerCopy.Analysis).Number);
             Assert.Equal("DM4711", ((DataManagerCompactConfiguration)dataManagerCopy.Clone()).SerialNumber);
+
+            var copies = blocks[4].Reports.Cast<object>().Concat(blocks[4].Messages).ToList();
+            Assert.Equal(items.Select(item => item.GetType()), copies.Select(item => item.GetType()));
+            for (int i = 0; i < copies.Count; i++)
+            {
+                foreach (var pair in valuesOf(items[i]))
+                {
+                    Assert.Equal(pair.Value, Get(copies[i], pair.Key));
+                }
+            }
         }
 
         // A browse result keeps each record's files, device client and quality when serialized.

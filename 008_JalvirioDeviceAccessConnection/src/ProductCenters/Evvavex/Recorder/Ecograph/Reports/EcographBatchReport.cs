@@ -128,6 +128,17 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
         public override void Serialize(SerializationWriter sw) {
             try {
                 base.Serialize(sw);
+                sw.Write(this.Dummy);
+                sw.Write(this.StartUserName);
+                sw.Write(this.StopUserName);
+                sw.Write(this.Code);
+                sw.Write(this.ReserveValue);
+                sw.Write(this.ReserveText);
+                sw.Write(this.IsLimitFailure);
+                sw.Write(this.IsPowerFailure);
+                sw.Write(this.IsDeviceError);
+                sw.Write(this.IsMaintenance);
+                sw.Write(this.IsUnitNotReleased);
             } catch (SerializationException) {
                 /* Ignore exception */
             }
@@ -140,6 +151,17 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
         public override void Deserialize(SerializationReader sr) {
             try {
                 base.Deserialize(sr);
+                this.Dummy = sr.ReadString();
+                this.StartUserName = sr.ReadString();
+                this.StopUserName = sr.ReadString();
+                this.Code = sr.ReadString();
+                this.ReserveValue = sr.ReadDouble();
+                this.ReserveText = sr.ReadString();
+                this.IsLimitFailure = sr.ReadBoolean();
+                this.IsPowerFailure = sr.ReadBoolean();
+                this.IsDeviceError = sr.ReadBoolean();
+                this.IsMaintenance = sr.ReadBoolean();
+                this.IsUnitNotReleased = sr.ReadBoolean();
             } catch (SerializationException) {
                 /* Ignore exception */
             }

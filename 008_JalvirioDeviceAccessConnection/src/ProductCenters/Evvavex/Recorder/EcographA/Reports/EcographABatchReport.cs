@@ -95,6 +95,17 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
             try
             {
                 base.Serialize(sw);
+                sw.Write(Dummy);
+                sw.Write(StartUserName);
+                sw.Write(StopUserName);
+                sw.Write(Code);
+                sw.Write(ReserveValue);
+                sw.Write(ReserveText);
+                sw.Write(IsLimitFailure);
+                sw.Write(IsPowerFailure);
+                sw.Write(IsDeviceError);
+                sw.Write(IsMaintenance);
+                sw.Write(IsUnitNotReleased);
             }
             catch (SerializationException ex)
             {
@@ -106,6 +117,17 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
             try
             {
                 base.Deserialize(sr);
+                Dummy = sr.ReadString();
+                StartUserName = sr.ReadString();
+                StopUserName = sr.ReadString();
+                Code = sr.ReadString();
+                ReserveValue = sr.ReadDouble();
+                ReserveText = sr.ReadString();
+                IsLimitFailure = sr.ReadBoolean();
+                IsPowerFailure = sr.ReadBoolean();
+                IsDeviceError = sr.ReadBoolean();
+                IsMaintenance = sr.ReadBoolean();
+                IsUnitNotReleased = sr.ReadBoolean();
             }
             catch (SerializationException ex)
             {

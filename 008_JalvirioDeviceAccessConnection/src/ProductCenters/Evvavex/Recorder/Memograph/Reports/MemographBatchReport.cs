@@ -52,6 +52,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
             try
             {
                 base.Serialize(sw);
+                sw.Write(Dummy);
             }
             catch (SerializationException)
             {
@@ -64,6 +65,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
             try
             {
                 base.Deserialize(sr);
+                Dummy = sr.ReadString();
             }
             catch (SerializationException)
             {

@@ -88,6 +88,16 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
             try
             {
                 base.Serialize(sw);
+                sw.Write(Dummy);
+                sw.Write(StartUserName);
+                sw.Write(StopUserName);
+                sw.Write(ReserveValue);
+                sw.Write(ReserveText);
+                sw.Write(IsLimitFailure);
+                sw.Write(IsPowerFailure);
+                sw.Write(IsDeviceError);
+                sw.Write(IsMaintenance);
+                sw.Write(IsUnitNotReleased);
             }
             catch (SerializationException)
             {
@@ -100,6 +110,16 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
             try
             {
                 base.Deserialize(sr);
+                Dummy = sr.ReadString();
+                StartUserName = sr.ReadString();
+                StopUserName = sr.ReadString();
+                ReserveValue = sr.ReadDouble();
+                ReserveText = sr.ReadString();
+                IsLimitFailure = sr.ReadBoolean();
+                IsPowerFailure = sr.ReadBoolean();
+                IsDeviceError = sr.ReadBoolean();
+                IsMaintenance = sr.ReadBoolean();
+                IsUnitNotReleased = sr.ReadBoolean();
             }
             catch (SerializationException)
             {
