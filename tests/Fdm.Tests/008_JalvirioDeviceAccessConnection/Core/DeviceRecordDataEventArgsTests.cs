@@ -6,9 +6,13 @@ using System.Reflection;
 using Jalvirio.DeviceAccess.Common;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecograph;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecograph.Channels;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecograph.Messages;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecograph.Reports;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographA.Messages;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographA.Reports;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographC.Messages;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memograph.Reports;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographS.Messages;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographS.Reports;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographA.Channels;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographT_RSG35.Channels;
@@ -274,10 +278,12 @@ namespace Fdm.Tests.DeviceAccessConnection
             var dataManagerBlock = new DataManagerCompactDataBlock();
             Set(dataManagerBlock, "DeviceConfiguration", dataManagerConfig);
 
-            // each family's batch reports keep their own values
+            // each family's batch reports and text messages keep their own values
             var ownValues = new Dictionary<string, object> { { "Dummy", "D" }, { "StartUserName", "Anna" }, { "StopUserName", "Ben" }, { "Code", "C7" }, { "ReserveValue", 2.5 }, { "ReserveText", "spare" },
-                { "IsLimitFailure", true }, { "IsPowerFailure", true }, { "IsDeviceError", true }, { "IsMaintenance", true }, { "IsUnitNotReleased", true } };
-            var items = new List<object> { new MemographSBatchReport(), new EcographBatchReport(), new EcographABatchReport(), new MemographBatchReport() };
+                { "IsLimitFailure", true }, { "IsPowerFailure", true }, { "IsDeviceError", true }, { "IsMaintenance", true }, { "IsUnitNotReleased", true },
+                { "Reserve", "R1" }, { "InternalNumber", 7 }, { "ChannelNr", 3 } };
+            var items = new List<object> { new MemographSBatchReport(), new EcographBatchReport(), new EcographABatchReport(), new MemographBatchReport(),
+                new EcographCTextMessage(), new EcographTextMessage(), new EcographATextMessage(), new MemographSTextMessage() };
             Func<object, IEnumerable<KeyValuePair<string, object>>> valuesOf = item => ownValues.Where(pair => item.GetType().GetProperty(pair.Key) != null);
             items.ForEach(item => valuesOf(item).ToList().ForEach(pair => Set(item, pair.Key, pair.Value)));
             var ownValuesBlock = new EcographCDataBlock(2);

@@ -61,6 +61,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
         public override void Serialize(SerializationWriter sw) {
             try {
                 base.Serialize(sw);
+                sw.Write(this.Reserve);
             } catch (SerializationException) {
                 /* Ignore exception */
             }
@@ -73,6 +74,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
         public override void Deserialize(SerializationReader sr) {
             try {
                 base.Deserialize(sr);
+                this.Reserve = sr.ReadString();
             } catch (SerializationException) {
                 /* Ignore exception */
             }

@@ -35,6 +35,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
             try
             {
                 base.Serialize(sw);
+                sw.Write(Reserve);
             }
             catch (SerializationException ex)
             {
@@ -46,6 +47,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
             try
             {
                 base.Deserialize(sr);
+                Reserve = sr.ReadString();
             }
             catch (SerializationException ex)
             {

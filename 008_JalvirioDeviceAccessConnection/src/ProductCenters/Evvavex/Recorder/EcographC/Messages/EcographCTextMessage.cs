@@ -104,6 +104,9 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
 			try
 			{
 				base.Serialize (sw);
+				sw.Write (this.Reserve);
+				sw.Write (this.InternalNumber);
+				sw.Write (this.ChannelNr);
 			}
 			catch (SerializationException)
 			{
@@ -120,6 +123,9 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
 			try
 			{
 				base.Deserialize (sr);
+				this.Reserve = sr.ReadString ();
+				this.InternalNumber = sr.ReadInt32 ();
+				this.ChannelNr = sr.ReadInt32 ();
 			}
 			catch (SerializationException)
 			{

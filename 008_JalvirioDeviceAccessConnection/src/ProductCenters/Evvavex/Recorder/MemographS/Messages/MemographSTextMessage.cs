@@ -57,6 +57,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
             try
             {
                 base.Serialize(sw);
+                sw.Write(Reserve);
             }
             catch (SerializationException)
             {
@@ -72,6 +73,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
             try
             {
                 base.Deserialize(sr);             
+                Reserve = sr.ReadString();
             }
             catch (SerializationException)
             {
