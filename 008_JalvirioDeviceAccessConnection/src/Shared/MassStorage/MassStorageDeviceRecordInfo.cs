@@ -124,7 +124,6 @@ namespace Jalvirio.DeviceAccess.Connection.Shared.MassStorage
                 sw.Write(ErrorText);
                 sw.Write(RecordFiles);
                 sw.Write((int)Quality);
-                sw.Write(DeviceClient != null ? DeviceClient.AssemblyQualifiedName : null);
             }
             catch (SerializationException)
             {
@@ -141,8 +140,6 @@ namespace Jalvirio.DeviceAccess.Connection.Shared.MassStorage
                 ErrorText = sr.ReadString();
                 RecordFiles = sr.ReadList<string>();
                 Quality = (DeviceRecordData.MassStorageQuality) sr.ReadInt32();
-                string deviceClient = sr.ReadString();
-                DeviceClient = deviceClient != null ? Type.GetType(deviceClient) : null;
             }
             catch (SerializationException)
             {

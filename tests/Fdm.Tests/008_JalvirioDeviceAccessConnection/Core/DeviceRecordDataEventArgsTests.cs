@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Jalvirio.DeviceAccess.Common;
-using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecograph;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecograph.Channels;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecograph.Messages;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecograph.Reports;
@@ -339,13 +338,12 @@ namespace Fdm.Tests.DeviceAccessConnection
             }
         }
 
-        // A browse result keeps each record's files, device client and quality when serialized.
+        // A browse result keeps each record's files and quality when serialized.
         [Fact]
-        public void BrowseResultKeepsEachRecordsFilesClientAndQuality()
+        public void BrowseResultKeepsEachRecordsFilesAndQuality()
         {
             var info = new MassStorageDeviceRecordInfo();
             info.RecordFiles.Add("/media/sd/M0000001.dat");
-            Set(info, "DeviceClient", typeof(EcographClient));
             Set(info, "Quality", DeviceRecordData.MassStorageQuality.MassStorageDamaged);
             var args = new MassStorageBrowseEventArgs("/media/sd");
             Set(args, "Result", new List<MassStorageDeviceRecordInfo> { info });
@@ -357,7 +355,6 @@ namespace Fdm.Tests.DeviceAccessConnection
 
             var copyInfo = Assert.Single(copy.Result);
             Assert.Equal(info.RecordFiles, copyInfo.RecordFiles);
-            Assert.Equal(typeof(EcographClient), copyInfo.DeviceClient);
             Assert.Equal(DeviceRecordData.MassStorageQuality.MassStorageDamaged, copyInfo.Quality);
         }
 
