@@ -153,11 +153,11 @@ namespace Jalvirio.Fdm.Common.DeviceAccessService
                 case OnlineCommunicationType.Ethernet: // the automatic Ethernet page
                 case OnlineCommunicationType.EthernetDescription:
                 case OnlineCommunicationType.EthernetSerialQuery:
+                case OnlineCommunicationType.CdiEthernet:
                     DetectEthernetDevice();
                     break;
                 case OnlineCommunicationType.Serial:
                 case OnlineCommunicationType.SerialGpsType2:
-                case OnlineCommunicationType.CdiEthernet:
                     DetectSerialDevice();
                     break;
                 case OnlineCommunicationType.ReadwinUsb:

@@ -54,8 +54,11 @@ namespace Fdm.Tests.DeviceAccessServiceTests
       }
     }
 
-    [Fact]
-    public void DetectedDeviceIsRefusedWithoutALicence()
+    // A CDI Ethernet setting is detected over its server and port, too.
+    [Theory]
+    [InlineData(OnlineCommunicationType.EthernetDescription)]
+    [InlineData(OnlineCommunicationType.CdiEthernet)]
+    public void DetectedDeviceIsRefusedWithoutALicence(OnlineCommunicationType communicationType)
     {
       using (var recorder = StartRecorder())
       {
@@ -64,7 +67,7 @@ namespace Fdm.Tests.DeviceAccessServiceTests
         var done = new ManualResetEvent(false);
         detection.DetectionFinished += (sender, e) => { finished = e; done.Set(); };
         var setting = new InterfaceFake<IOnlineCommunicationSetting>()
-          .Returns("get_CommunicationType", OnlineCommunicationType.EthernetDescription)
+          .Returns("get_CommunicationType", communicationType)
           .Returns("get_DeviceAddress", (byte)1)
           .Returns("get_EthernetServerAddress", "127.0.0.1")
           .Returns("get_EthernetPort", (int?)recorder.Port);
