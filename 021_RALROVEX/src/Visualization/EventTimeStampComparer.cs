@@ -19,9 +19,9 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Visualization
                 return result;
 
             if (!x.IsAdditionalHour && y.IsAdditionalHour)
-                return 1;
-            if (x.IsAdditionalHour && !y.IsAdditionalHour)
                 return -1;
+            if (x.IsAdditionalHour && !y.IsAdditionalHour)
+                return 1;
 
             result = x.SequenceNumber.CompareTo(y.SequenceNumber);
             if (result != 0)

@@ -44,8 +44,11 @@ namespace Fdm.Tests.SharedUserInterfaces
         Logbook(start.AddMinutes(3), LogbookType.ProgramLogbook, ProgramBlockType.StandardSampleEvent),
         Logbook(start.AddMinutes(4), LogbookType.StateChange),
       };
+      // a device event of the repeated hour after the clock change, at the same local time as the last logbook, happened after it
+      var repeatedHourEvent = new InterfaceFake<IDeviceEvent>().Returns("get_TimeStamp", start.AddMinutes(4))
+        .Returns("get_Flags", DeviceEventTypes.IsHour25).Returns("get_EventCategory", DeviceEventCategoryType.PowerOnOff).Object;
       var measurements = new InterfaceFake<IMeasurementDatabaseLayer>()
-        .Returns("GetDeviceEvents", new DatabaseResultList<IDeviceEvent>(new List<IDeviceEvent>(), true))
+        .Returns("GetDeviceEvents", new DatabaseResultList<IDeviceEvent>(new List<IDeviceEvent> { repeatedHourEvent }, true))
         .Returns("GetLogbookEntries", new DatabaseResultList<ILogbook>(logbooks, true)).Object;
       var structural = new InterfaceFake<IStructuralDatabaseLayer>()
         .Returns("GetDevice", new DatabaseResult<IDevice>(device, true)).Object;
@@ -61,7 +64,7 @@ namespace Fdm.Tests.SharedUserInterfaces
       Assert.True(manager.ContainsLogbook);
       Assert.True(manager.ContainsProgramLogbook);
       Assert.Equal(
-        new[] { DeviceEventCategoryType.firmware_update, DeviceEventCategoryType.start_sampling, DeviceEventCategoryType.start_program, DeviceEventCategoryType.digital_in_out },
+        new[] { DeviceEventCategoryType.firmware_update, DeviceEventCategoryType.start_sampling, DeviceEventCategoryType.start_program, DeviceEventCategoryType.digital_in_out, DeviceEventCategoryType.PowerOnOff },
         manager.AllEvents.Select(e => e.Category).ToArray());
       Assert.All(manager.AllEvents, e => Assert.Equal("Sampler", e.DeviceName));
     }
