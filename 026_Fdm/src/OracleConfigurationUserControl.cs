@@ -303,9 +303,9 @@ namespace Jalvirio.Fdm.Database.OracleAdapter
             var handler = TestReportingButtonPressed;
             if (handler != null)
             {
+                var eventArgs = new CheckReportingSettingsEventArgs(ReportingSetting, GetConnectionString());
                 ThreadPool.QueueUserWorkItem(o =>
                 {
-                    var eventArgs = new CheckReportingSettingsEventArgs(ReportingSetting, GetConnectionString());
                     handler(this, eventArgs);
                     UpdateReportingTestInformation(eventArgs.ErrorCode);
                 });
