@@ -72,7 +72,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
             ultraGridBagLayoutPanel1.SetPreferredSize(cancelButton, preferedSize);
             preferedSize = System.Windows.Forms.TextRenderer.MeasureText(filePathButton.Text, Font);
             ultraGridBagLayoutPanel1.SetPreferredSize(filePathButton, preferedSize);
-            automaticBinaryExportJobControl.Initialize(DatabaseService, Device, OptionService, null, null, null);
+            automaticBinaryExportJobControl.Initialize(DatabaseService, OptionService, Device);
         }
 
         /// <summary>
