@@ -8,6 +8,7 @@ using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Jalvirio.Fdm.Common.Interfaces.OptionService;
 using Jalvirio.Fdm.Common.Resources.Automatic;
 using Jalvirio.Fdm.Common.Resources.Export;
+using Jalvirio.Shared.File;
 
 namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
 {
@@ -115,6 +116,10 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
 
             automaticBinaryExportJobControl.Enabled = true;
             saveButton.Enabled = true;
+            var job = automaticBinaryExportJobControl.Job;
+            job.FileName = Path.GetFileName(filePathEditor.Text);
+            job.DirName = Path.GetDirectoryName(filePathEditor.Text) + Path.DirectorySeparatorChar;
+            job.UNCFilePath = ShareCollection.PathToUnc(job.DirName);
         }
 
         /// <summary>

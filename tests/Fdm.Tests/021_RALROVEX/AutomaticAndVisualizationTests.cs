@@ -24,6 +24,25 @@ namespace Fdm.Tests.SharedUserInterfaces
   public class AutomaticAndVisualizationTests
   {
     [Fact]
+    public void BinaryExportJobDialogAppliesTheChosenFilePathToTheJob()
+    {
+      var database = new InterfaceFake<IDatabaseService>().Returns("get_IsDatabaseLayerAvailable", true)
+        .Returns("get_AutomaticDatabaseLayer", new InterfaceFake<IAutomaticDatabaseLayer>().Object).Object;
+      using (var dialog = new AutomaticBinaryExportJobDialog(database,
+        new InterfaceFake<Jalvirio.Fdm.Common.Interfaces.OptionService.IOptionService>()
+          .Returns("get_ExportBinaryFileHistory", new System.Collections.Specialized.StringCollection()).Object, new InterfaceFake<IDevice>().Object, true, true))
+      {
+        var fields = typeof(AutomaticBinaryExportJobDialog);
+        ((System.Windows.Forms.Control)fields.GetField("filePathEditor", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(dialog)).Text =
+          Path.Combine(Path.GetTempPath(), "values.fdm");
+        var job = ((AutomaticBinaryExportJobControl)fields.GetField("automaticBinaryExportJobControl", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(dialog)).Job;
+
+        Assert.Equal("values.fdm", job.FileName);
+        Assert.Equal(Path.GetTempPath(), job.DirName);
+      }
+    }
+
+    [Fact]
     public void AutomaticJobsAreLicensedByLicenceJobTypeAndDeviceType()
     {
       var helper = AutomaticEntityHelper.Instance;
