@@ -655,7 +655,7 @@ namespace Jalvirio.Fdm.Common.BusinessEntities.DataConversion
             byteList.AddRange(BitConverter.GetBytes((Int16)(Byte)calSampleBlock.InstantaneousValueGuiUnit));
             byteList.Add(calSampleBlock.InstantaneousValuePrecision);
             byteList.AddRange(BitConverter.GetBytes((Int16)(Byte)calSampleBlock.InstantaneousValueUnit));
-            byteList.AddRange(BitConverter.GetBytes((Int16)(Byte)calSampleBlock.NominalValue));
+            byteList.AddRange(BitConverter.GetBytes(calSampleBlock.NominalValue));
             byteList.AddRange(BitConverter.GetBytes((Int16)(Byte)calSampleBlock.NominalValueGuiUnit));
             byteList.Add(calSampleBlock.NominalValuePrecision);
             byteList.AddRange(BitConverter.GetBytes((Int16)(Byte)calSampleBlock.NominalValueUnit));

@@ -1,4 +1,5 @@
 using System.Text;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Welnevan.Shared.Blocks;
 using Jalvirio.Fdm.Common.BusinessEntities;
 using Jalvirio.Fdm.Common.BusinessEntities.DataConversion;
 using Jalvirio.Fdm.Common.Interfaces.BusinessEntities;
@@ -19,6 +20,14 @@ namespace Fdm.Tests.BusinessEntities
       // Tag (UTF-16), number, time zone, flags and data integrity, as the adapters store the configuration row.
       var configuration = new Configuration { Tag = "Cfg", Number = 2, TimeZone = (ConfigurationTimeZone)3, Flags = (ConfigurationFlags)1, DataIntegrity = (DataIntegrityType)0 };
       Assert.Equal(115091346, Checksum.CalculateChecksum(configuration));
+    }
+
+    [Fact]
+    public void CalibrationSampleChecksumCoversTheWholeNominalValue()
+    {
+      var sample = new CalSampleBlock { NominalValue = 1f };
+      var changed = new CalSampleBlock { NominalValue = 257.5f };
+      Assert.NotEqual(Checksum.CalculateChecksum(sample), Checksum.CalculateChecksum(changed));
     }
   }
 }
