@@ -14,10 +14,10 @@ namespace Jalvirio.Fdm.Common.Interfaces.BusinessEntities
         Cloned = 0x20,
         DstStart = 0x40,
         Imported = 0x80,
-        Manipulated = 0x81,
-        ManipulatedChecksum = 0x82,
-        ManipulatedValue = 0x83,
-        SourceMismatch = 0x84
+        Manipulated = IsChecksumInvalid,
+        ManipulatedChecksum = IsChecksumInvalid,
+        ManipulatedValue = IsChecksumInvalid,
+        SourceMismatch = IsChecksumInvalid
     }
 
     public interface IMeasurement : IBinaryDataAccess

@@ -25,6 +25,10 @@ namespace Fdm.Tests.CommonInterfaces
       Assert.True(flags.IsChecksumInvalid());
       Assert.False(flags.IsHighspeed());
       Assert.True(MeasurementType.IsHighspeed.IsHighspeed());
+
+      // A value whose stored checksum fails is marked manipulated: it reads as checksum-invalid and nothing else.
+      var manipulated = MeasurementType.Manipulated | MeasurementType.ManipulatedChecksum | MeasurementType.ManipulatedValue | MeasurementType.SourceMismatch;
+      Assert.Equal(MeasurementType.IsChecksumInvalid, manipulated);
     }
   }
 }
