@@ -177,8 +177,7 @@ namespace Jalvirio.Fdm.Common.ArchivService.BinaryFile
                     m_volumeSize = 650*1024*1024;
                     break;
                 case ZipStreamVolumeSize.Split4700MB:
-                    m_volumeSize = 4L*1024*1024*1024;
-                    m_volumeSize += 700*1024*1024;
+                    m_volumeSize = 4700L*1024*1024;
                     break;
                 case ZipStreamVolumeSize.Split5MB:
                     m_volumeSize = 5*1024*1024;
