@@ -358,6 +358,36 @@ namespace Fdm.Tests.FdmService
             }
         }
 
+        // A print job in missed-batch mode prints each batch that no run printed yet, and records each batch once.
+        [Fact]
+        public void PrintJob_InMissedBatchModePrintsEachBatchNotPrintedYet()
+        {
+            var device = CreateRecorder("SN-PRINT", new BatchSetting { Number = 1 });
+            var configuration = device.Configurations[0];
+            for (int i = 0; i < 2; i++)
+                _database.Service.MeasurementDatabaseLayer.StoreIfNewBatch(configuration.DatabaseId, configuration.BatchSettings[0].DatabaseId,
+                    new Batch { BatchNumber = "B" + i, StartTime = Start.AddMinutes(5 * i), StopTime = Start.AddMinutes(5 * i + 5) });
+            var template = StoreTemplate(device);
+            var layout = new MemoryStream();
+            new PrinterSettings { PrintReports = false }.Serialize(new Jalvirio.Shared.Serialization.SerializationWriter(layout, new Version(1, 0)));
+            using (var dbAdapter = new FdmDatabaseAdapter())
+            {
+                var settings = StoreJob<FdmDbAutomaticPrintJob>(new AutomaticPrintJob(template)
+                {
+                    Name = "print " + template.Name, Activ = true, LayoutSettings = Convert.ToBase64String(layout.ToArray()),
+                    Trigger = new AutomaticJobTrigger { EventPeriod = AutomaticTriggerTimeEvents.Daily }
+                }, dbAdapter);
+                RecordScheduled(dbAdapter, settings, ExecutedJobTypes.PrintTemplate);
+                var executed = dbAdapter.GetExecutedJob(settings.Id, ExecutedJobTypeKeys.PrintTemplate);
+                executed.IsFindLastMissedActiv = true;
+                dbAdapter.InsertOrUpdateExecutedJob(executed);
+
+                new FdmAutomaticPrintTemplateJob(settings, dbAdapter, Start.AddMinutes(11), Start.AddMinutes(11), Start.AddDays(1), null).Execute();
+
+                Assert.Equal(2, dbAdapter.GetExecutedBatchJobsById(settings.Id).Count);
+            }
+        }
+
         // A web export to a server that doesn't answer is logged as an error.
         [Fact]
         public void WebExportJob_LogsAnUnreachableServerAsAnError()

@@ -436,7 +436,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Schedule.Jobs
                     List<IBatch> allBatches = DbAdapter.GetAllBatchesFromTemplate(template);
                     List<IAutomaticExecutedBatchJob> executedBatchJobs = DbAdapter.GetExecutedBatchJobsById(printSettings.Id);
 
-                    IAutomaticExecutedJobs executedJobs = DbAdapter.GetExecutedJob(Id, ExecutedJobTypeKeys.ExcelExport);
+                    IAutomaticExecutedJobs executedJobs = DbAdapter.GetExecutedJob(Id, ExecutedJobTypeKeys.PrintTemplate);
 
                     if (executedJobs != null && executedJobs.IsFindLastMissedActiv)
                     {
