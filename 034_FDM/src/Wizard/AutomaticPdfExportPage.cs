@@ -63,10 +63,10 @@ namespace Jalvirio.Fdm.Plugin.AutomaticPlugin.Wizard
                     if (pdfExportJobControl.ServiceSettings != null)
                     {
                         if (SaveAutomaticSettings(pdfExportJobControl.ServiceSettings))
-                            WizardState.AuditTrailService.CreateAuditTrailEvent(AuditTrailEventType.AutomaticXlsCsvExportLoginSettingsChangedEvent);
+                            WizardState.AuditTrailService.CreateAuditTrailEvent(AuditTrailEventType.AutomaticServiceLoginChanged);
                         else
                         {
-                            Logger.Error("AutomaticPdfExportPage: Can't save the automatic xls/csv export login changes!");
+                            Logger.Error("AutomaticPdfExportPage: Can't save the automatic PDF export login changes!");
                             return false;
                         }
                     }

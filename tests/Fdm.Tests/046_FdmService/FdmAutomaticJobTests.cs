@@ -519,6 +519,60 @@ namespace Fdm.Tests.FdmService
                 }
             }
         }
+
+        // The wizard's PDF page: an active job on a share asks for the service's login, and saving it records the
+        // change of the service's login in the audit trail (as the xls/csv page does).
+        [Fact]
+        public void WizardPdfJob_OnAShareRecordsTheChangedServiceLogin()
+        {
+            var template = StoreTemplate(CreateRecorder("SN-WIZARD-PDF"));
+            var database = _database.Service;
+            var events = new List<AuditTrailEventType>();
+            var licensing = new InterfaceFake<ILicensing>().Returns("get_CurrentLicense", LicenseType.FamilyPack).Object;
+            var accessControl = new InterfaceFake<IAccessControlService>().On("IsAllowed", args => true).Returns("get_Licensing", licensing).Object;
+            using (var topology = new Jalvirio.Fdm.Common.TopologyService.TopologyService(database, null, accessControl))
+            using (var form = new Form())
+            using (var timer = new System.Windows.Forms.Timer { Interval = 200 })
+            using (var templates = new Jalvirio.Fdm.Common.TemplateService.TemplateService(database, accessControl))
+            {
+                templates.Refresh();
+                var services = new InterfaceFake<IServiceManager>().Returns("get_DatabaseService", database).Returns("get_TopologyService", topology)
+                    .Returns("get_AccessControlService", accessControl).Returns("get_OptionService", new InterfaceFake<IOptionService>().Object)
+                    .Returns("get_TemplateService", templates)
+                    .Returns("get_AuditTrailService", new InterfaceFake<IAuditTrailService>().On("CreateAuditTrailEvent", args => { events.Add((AuditTrailEventType)args[0]); return null; }).Object).Object;
+                var engine = Activator.CreateInstance(typeof(AutomaticWizardEngine), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { services }, null);
+                var host = new WizardHost(engine) { Dock = DockStyle.Fill };
+                form.Controls.Add(host);
+                form.Show();
+                Action<string> click = text => Controls(host).OfType<Button>().Single(b => b.Text == text && b.Visible).PerformClick();
+
+                Controls(host).OfType<RadioButton>().Single(r => r.Text == AutomaticTexts.StrAutomaticConfigurationButton).Checked = true;
+                var type = Controls(host).OfType<UltraComboEditor>().Single();
+                type.SelectedItem = type.Items.Cast<ValueListItem>().Single(i => (AutomaticWizardSelection)i.Tag == AutomaticWizardSelection.PdfExportJob);
+                click(SharedUserInterface.Str_Next);
+                Controls(host).OfType<UltraTree>().SelectMany(t => Nodes(t.Nodes)).Single(n => n.Text == template.Name).Selected = true;
+                click(SharedUserInterface.Str_Next);
+                var page = Controls(host).OfType<AutomaticPdfExportPage>().Single();
+                Controls(page).OfType<CheckBox>().Single(c => c.Text == AutomaticTexts.StrActiv).Checked = true;
+                var fileEditors = Controls(page).OfType<UltraTextEditor>().ToList();
+                fileEditors[0].Text = @"\\fileserver\share";
+                fileEditors[1].Text = "boiler.pdf";
+                timer.Tick += (sender, e) =>
+                {
+                    var login = Application.OpenForms.Cast<Form>().SingleOrDefault(f => f.GetType().Name == "AutomaticLoginDialog");
+                    if (login == null) return;
+                    var fields = Controls(login).OfType<UltraTextEditor>().ToList();
+                    fields[0].Text = "service";
+                    fields[1].Text = "secret";
+                    Controls(login).OfType<Button>().Single(b => b.DialogResult == DialogResult.OK).PerformClick();
+                };
+                timer.Start();
+                click(SharedUserInterface.Str_Save);
+
+                Assert.Contains(AuditTrailEventType.AutomaticServiceLoginChanged, events);
+            }
+        }
+
             private static IEnumerable<Control> Controls(Control control)
         {
             return new[] { control }.Concat(control.Controls.OfType<Control>().SelectMany(Controls));
