@@ -9,6 +9,7 @@ using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecograph;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecograph.Channels;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographA;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographA.Channels;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographA.Reports;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecograph.Reports;
 using Jalvirio.DeviceAccess.Connection.Shared;
 using Jalvirio.DeviceAccess.Connection.Shared.EventArguments;
@@ -225,6 +226,33 @@ namespace Fdm.Tests.DeviceAccessConnection
                 Assert.Equal(new[] { 42f }, Values(data));
                 var analysis = Assert.IsType<EcographAnalogReport>(Assert.Single(data.DataBlock.SelectMany(d => d.Reports)));
                 Assert.Equal(new[] { 10f, 90f, 50f }, new[] { analysis.Min, analysis.Max, analysis.Average });
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+        }
+
+        // A batch report (control 0x0C: begin, end, period, users, name, code, number, status, reserve value and text)
+        // whose status has bit 4 set, maintenance, and not bit 3, power failure; an Ecograph and an Ecograph A read it alike.
+        [Fact]
+        public void BatchReportTellsMaintenanceFromPowerFailure()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "fdm-ecograph-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                var time = U32((long)(Begin - Epoch).TotalSeconds);
+                var batch = Join(new byte[] { 194, 0, 0x0C }, time, time, U32(60), new byte[134], new byte[] { 0x10 }, new byte[43], new byte[] { 194 });
+                var ecographA = Configuration();
+                ecographA[7] = (byte)'A';
+                var data = new MassStorageDeviceRecordData();
+                var dataA = new MassStorageDeviceRecordData();
+
+                Assert.Equal(MassStorageQuality.Ok, new EcographStorageInterpreter().ParseRecordData(WriteFile(dir, "ecograph.dat", Configuration(), Block(0, batch)), data));
+                Assert.Equal(MassStorageQuality.Ok, new EcographAStorageInterpreter().ParseRecordData(WriteFile(dir, "ecograph-a.dat", ecographA, Block(0, batch)), dataA));
+                var report = Assert.IsType<EcographBatchReport>(Assert.Single(data.DataBlock.SelectMany(d => d.Reports)));
+                var reportA = Assert.IsType<EcographABatchReport>(Assert.Single(dataA.DataBlock.SelectMany(d => d.Reports)));
+                Assert.Equal(new[] { true, false, true, false }, new[] { report.IsMaintenance, report.IsPowerFailure, reportA.IsMaintenance, reportA.IsPowerFailure });
             }
             finally
             {

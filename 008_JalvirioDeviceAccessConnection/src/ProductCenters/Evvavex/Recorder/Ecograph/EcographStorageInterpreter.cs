@@ -1320,7 +1320,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
 			result.IsLimitFailure = (result.Status & 0x02) == 0x02;
 			result.IsDeviceError = (result.Status & 0x04) == 0x04;
 			result.IsPowerFailure = (result.Status & 0x08) == 0x08;
-			result.IsMaintenance = (result.Status & 0x08) == 0x08;
+			result.IsMaintenance = (result.Status & 0x10) == 0x10;
 
 			return result;
 		}

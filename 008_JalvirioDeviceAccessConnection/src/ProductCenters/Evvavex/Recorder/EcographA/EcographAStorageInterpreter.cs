@@ -1201,7 +1201,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
             report.IsLimitFailure = (report.Status & 2) == 2;
             report.IsDeviceError = (report.Status & 4) == 4;
             report.IsPowerFailure = (report.Status & 8) == 8;
-            report.IsMaintenance = (report.Status & 8) == 8;
+            report.IsMaintenance = (report.Status & 16) == 16;
 
             return report;
         }
