@@ -213,8 +213,9 @@ namespace Fdm.Tests.DeviceAccessConnection
             try
             {
                 var time = U32((long)(Begin - Epoch).TotalSeconds);
-                // Analog single of channel 1, group 1 (control 0x80 | 1 << 3 | 1): the value and two dummy bytes.
-                var single = new byte[] { 8, 0, 0x80 | 1 << 3 | 1, 0, 42, 0, 0, 8 };
+                // Analog single of channel 2, which the configuration lacks, passed over, then of channel 1, group 1
+                // (control 0x80 | 1 << 3 | 1): each the value and two dummy bytes.
+                var single = new byte[] { 13, 0, 0x80 | 2 << 3 | 1, 0, 7, 0, 0, 0x80 | 1 << 3 | 1, 0, 42, 0, 0, 13 };
                 // Intermediate report (control 0x08): begin, end, period, then min, max and average of the channel,
                 // one byte each as its resolution is below 256, the first two with their time.
                 var report = Join(new byte[] { 27, 0, 0x08 }, time, time, U32(60), new byte[] { 10 }, time, new byte[] { 90 }, time,

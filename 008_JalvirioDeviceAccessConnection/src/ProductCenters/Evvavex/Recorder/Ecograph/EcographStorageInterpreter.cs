@@ -1168,11 +1168,13 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
 			if (channel == null)
 			{
 				Logger.Error("EcographStorageInterpreter.GetAnalogSingleValues can't find the channel.");
+				br.ReadBytes(4); // value and 2 bytes
 				return result;
 			}
 
 			if (channel.ChannelMode == RecorderAnalogChannel.AnalogChannelMode.None)
 			{
+				br.ReadBytes(4); // value and 2 bytes
 				return result;
 			}
 

@@ -1094,6 +1094,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
             if (channel == null)
             {
                 this.Logger.Error("EcographAStorageInterpreter.GetAnalogSingleValues can't find the channel.");
+                br.ReadBytes(4); // value and dummy
                 return values;
             }
 
@@ -1118,6 +1119,10 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
                 this.ResetInvalidAnalogValues(value, br);
 
                 values.Add(value);
+            }
+            else
+            {
+                br.ReadBytes(4); // value and dummy
             }
 
             return values;

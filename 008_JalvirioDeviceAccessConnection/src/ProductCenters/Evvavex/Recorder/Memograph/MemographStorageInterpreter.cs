@@ -498,11 +498,13 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
             if (channel == null)
             {
                 Logger.Error("MemographStorageInterpreter.GetAnalogSingleValues can't find the channel.");
+                br.ReadBytes(4); // value and 2 bytes
                 return values;
             }
 
             if (channel.ChannelMode == RecorderAnalogChannel.AnalogChannelMode.None)
             {
+                br.ReadBytes(4); // value and 2 bytes
                 return values;
             }
 

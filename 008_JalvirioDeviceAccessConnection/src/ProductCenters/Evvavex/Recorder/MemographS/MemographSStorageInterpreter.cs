@@ -1054,6 +1054,8 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
             if (achannel == null)
             {
                 Logger.Error("MemographSStorageInterpreter.GetAnalogSingleValues can't find the channel.");
+                br.ReadBytes(4); // value and checksum 2-Byte
+                dataBlock.LengthData -= 4;
                 return channels;
             }
 
@@ -1073,6 +1075,11 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                 br.ReadUInt16(); // checksum 2-Byte
                 this.ResetInvalidAnalogValues(analogValue, br);
                 channels.Add(analogValue);
+                dataBlock.LengthData -= 4;
+            }
+            else
+            {
+                br.ReadBytes(4); // value and checksum 2-Byte
                 dataBlock.LengthData -= 4;
             }
 
