@@ -8,6 +8,7 @@ using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Jalvirio.Fdm.Common.Interfaces.OptionService;
 using Jalvirio.Fdm.Common.Resources.Automatic;
 using Jalvirio.Fdm.Common.Resources.Export;
+using Jalvirio.Shared.File;
 
 namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
 {
@@ -72,7 +73,7 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
             ultraGridBagLayoutPanel1.SetPreferredSize(cancelButton, preferedSize);
             preferedSize = System.Windows.Forms.TextRenderer.MeasureText(filePathButton.Text, Font);
             ultraGridBagLayoutPanel1.SetPreferredSize(filePathButton, preferedSize);
-            automaticBinaryExportJobControl.Initialize(DatabaseService, Device, OptionService, null, null, null);
+            automaticBinaryExportJobControl.Initialize(DatabaseService, OptionService, Device);
         }
 
         /// <summary>
@@ -115,6 +116,10 @@ namespace Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic
 
             automaticBinaryExportJobControl.Enabled = true;
             saveButton.Enabled = true;
+            var job = automaticBinaryExportJobControl.Job;
+            job.FileName = Path.GetFileName(filePathEditor.Text);
+            job.DirName = Path.GetDirectoryName(filePathEditor.Text) + Path.DirectorySeparatorChar;
+            job.UNCFilePath = ShareCollection.PathToUnc(job.DirName);
         }
 
         /// <summary>

@@ -122,6 +122,8 @@ namespace Jalvirio.DeviceAccess.Connection.Shared.MassStorage
                 sw.Write(RecordBegin);
                 sw.Write(RecordEnd);
                 sw.Write(ErrorText);
+                sw.Write(RecordFiles);
+                sw.Write((int)Quality);
             }
             catch (SerializationException)
             {
@@ -136,6 +138,8 @@ namespace Jalvirio.DeviceAccess.Connection.Shared.MassStorage
                 RecordBegin = sr.ReadDateTime();
                 RecordEnd = sr.ReadDateTime();
                 ErrorText = sr.ReadString();
+                RecordFiles = sr.ReadList<string>();
+                Quality = (DeviceRecordData.MassStorageQuality) sr.ReadInt32();
             }
             catch (SerializationException)
             {

@@ -1168,11 +1168,13 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
 			if (channel == null)
 			{
 				Logger.Error("EcographStorageInterpreter.GetAnalogSingleValues can't find the channel.");
+				br.ReadBytes(4); // value and 2 bytes
 				return result;
 			}
 
 			if (channel.ChannelMode == RecorderAnalogChannel.AnalogChannelMode.None)
 			{
+				br.ReadBytes(4); // value and 2 bytes
 				return result;
 			}
 
@@ -1320,7 +1322,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Ecogr
 			result.IsLimitFailure = (result.Status & 0x02) == 0x02;
 			result.IsDeviceError = (result.Status & 0x04) == 0x04;
 			result.IsPowerFailure = (result.Status & 0x08) == 0x08;
-			result.IsMaintenance = (result.Status & 0x08) == 0x08;
+			result.IsMaintenance = (result.Status & 0x10) == 0x10;
 
 			return result;
 		}
