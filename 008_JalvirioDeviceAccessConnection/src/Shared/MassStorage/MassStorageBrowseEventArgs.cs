@@ -31,6 +31,7 @@ namespace Jalvirio.DeviceAccess.Connection.Shared.MassStorage
 				sw.Write<MassStorageDeviceRecordInfo>(Result);
 				sw.Write(Path);
 				sw.Write(ErrorText);
+				sw.Write(ErrorFiles);
 			}
 			catch (SerializationException)
 			{
@@ -45,6 +46,7 @@ namespace Jalvirio.DeviceAccess.Connection.Shared.MassStorage
 				Result = sr.ReadList<MassStorageDeviceRecordInfo>() as List<MassStorageDeviceRecordInfo>;
 				Path = sr.ReadString();
 				ErrorText = sr.ReadString();
+				ErrorFiles = sr.ReadList<string>();
 			}
 			catch (SerializationException)
 			{

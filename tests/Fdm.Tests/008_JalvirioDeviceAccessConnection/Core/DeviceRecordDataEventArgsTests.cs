@@ -338,7 +338,7 @@ namespace Fdm.Tests.DeviceAccessConnection
             }
         }
 
-        // A browse result keeps each record's files and quality when serialized.
+        // A browse result keeps its error files and each record's files and quality when serialized.
         [Fact]
         public void BrowseResultKeepsEachRecordsFilesAndQuality()
         {
@@ -347,6 +347,7 @@ namespace Fdm.Tests.DeviceAccessConnection
             Set(info, "Quality", DeviceRecordData.MassStorageQuality.MassStorageDamaged);
             var args = new MassStorageBrowseEventArgs("/media/sd");
             Set(args, "Result", new List<MassStorageDeviceRecordInfo> { info });
+            args.ErrorFiles.Add("LB_data.dat");
             var stream = new MemoryStream();
             args.Serialize(new SerializationWriter(stream, new Version(1, 0)));
             stream.Position = 0;
@@ -356,6 +357,7 @@ namespace Fdm.Tests.DeviceAccessConnection
             var copyInfo = Assert.Single(copy.Result);
             Assert.Equal(info.RecordFiles, copyInfo.RecordFiles);
             Assert.Equal(DeviceRecordData.MassStorageQuality.MassStorageDamaged, copyInfo.Quality);
+            Assert.Equal(args.ErrorFiles, copy.ErrorFiles);
         }
 
         // A progress event of a file read-out in percent keeps its file name and percent flag when copied or serialized.
