@@ -25,6 +25,7 @@ using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographC
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographC.Reports;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographT_RSG35.Configuration;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM_RSG45.Configuration;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM_RSG45.Messages;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM_RSG45.Reports;
 using Jalvirio.DeviceAccess.Connection.Shared;
 using Jalvirio.DeviceAccess.Connection.Shared.Channels;
@@ -248,6 +249,10 @@ namespace Fdm.Tests.DeviceAccessConnection
             var memographBlock = new MemographM_RSG45DataBlock();
             Set(memographBlock, "DeviceConfiguration", config);
             memographBlock.Reports.Add(new MemographM_RSG45WasteWaterReport { MinUTCOffset = TimeSpan.FromHours(1), MaxUTCOffset = TimeSpan.FromHours(2) });
+            var rueb = new MemographM_RSG45RUEBMessage();
+            Set(rueb, "StartUTCOffset", TimeSpan.FromHours(2));
+            memographBlock.Messages.Add(rueb);
+            memographBlock.Messages.Add(new MemographM_RSG45CalibrationMessage { DeviceTag = "Boiler 1", SerialNumber = "CPU47110" });
 
             var rsg35Group = new EcographT_RSG35Group();
             rsg35Group.Batches.Add(3);
@@ -310,6 +315,10 @@ namespace Fdm.Tests.DeviceAccessConnection
             var wasteWater = Assert.IsType<MemographM_RSG45WasteWaterReport>(Assert.Single(blocks[0].Reports));
             Assert.Equal(TimeSpan.FromHours(1), wasteWater.MinUTCOffset);
             Assert.Equal(TimeSpan.FromHours(2), wasteWater.MaxUTCOffset);
+            Assert.Equal(TimeSpan.FromHours(2), Assert.IsType<MemographM_RSG45RUEBMessage>(blocks[0].Messages[0]).StartUTCOffset);
+            var calibration = Assert.IsType<MemographM_RSG45CalibrationMessage>(blocks[0].Messages[1]);
+            Assert.Equal("Boiler 1", calibration.DeviceTag);
+            Assert.Equal("CPU47110", calibration.SerialNumber);
 
             var rsg35Copy = Assert.IsType<EcographT_RSG35Configuration>(blocks[1].DeviceConfiguration);
             Assert.Equal(new ushort[] { 3 }, Assert.Single(rsg35Copy.Groups).Batches);

@@ -153,6 +153,8 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                 sw.Write(EHOrderNumber);
                 sw.Write(CustomerOrderNumber);
                 sw.Write(BuildInCeramicReference);
+                sw.Write(DeviceTag);
+                sw.Write(SerialNumber);
             }
             catch (System.Runtime.Serialization.SerializationException)
             {
@@ -186,6 +188,8 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                 EHOrderNumber = sr.ReadString();
                 CustomerOrderNumber = sr.ReadString();
                 BuildInCeramicReference = sr.ReadString();
+                DeviceTag = sr.ReadString();
+                SerialNumber = sr.ReadString();
             }
             catch (System.Runtime.Serialization.SerializationException)
             {

@@ -93,6 +93,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                 sw.Write(AmountDim);
                 sw.Write(HighValueDim);
                 sw.Write(StartTime);
+                sw.Write(StartUTCOffset.Ticks);
             }
             catch (System.Runtime.Serialization.SerializationException)
             {
@@ -118,6 +119,7 @@ namespace Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.Memog
                 AmountDim = sr.ReadString();
                 HighValueDim = sr.ReadString();
                 StartTime = sr.ReadDateTime();
+                StartUTCOffset = new TimeSpan(sr.ReadInt64());
             }
             catch (System.Runtime.Serialization.SerializationException)
             {
