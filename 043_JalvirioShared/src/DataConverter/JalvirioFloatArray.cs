@@ -93,9 +93,9 @@ namespace Jalvirio.Shared.DataConverter
                 return string.Empty;
 
             StringBuilder strBuf = new StringBuilder();
-            for (int i = 0; i < buffer.Capacity; i++)
+            for (int i = 0; i < buffer.Count; i++)
             {
-                if (i < (buffer.Capacity - 1))
+                if (i < (buffer.Count - 1))
                 {
                     strBuf.Append(string.Format(format, buffer[i]));
                 }
@@ -114,9 +114,9 @@ namespace Jalvirio.Shared.DataConverter
                 return string.Empty;
 
             StringBuilder strBuf = new StringBuilder();
-            for (int i = 0; i < buffer.Capacity; i++)
+            for (int i = 0; i < buffer.Count; i++)
             {
-                if (i < (buffer.Capacity - 1))
+                if (i < (buffer.Count - 1))
                 {
                     strBuf.Append(string.Format(format, BitConverter.ToInt32(BitConverter.GetBytes(buffer[i]), 0).ToString("X02")));
                 }

@@ -76,9 +76,9 @@ namespace Jalvirio.Shared.DataConverter
         protected override string ToDecString(string format)
         {
             StringBuilder strBuf = new StringBuilder();
-            for (int i = 0; i < buffer.Capacity; i++)
+            for (int i = 0; i < buffer.Count; i++)
             {
-                if (i < (buffer.Capacity - 1))
+                if (i < (buffer.Count - 1))
                 {
                     strBuf.Append(string.Format(format, buffer[i]));
                 }
@@ -94,9 +94,9 @@ namespace Jalvirio.Shared.DataConverter
         protected override string ToHexString(string format)
         {
             StringBuilder strBuf = new StringBuilder();
-            for (int i = 0; i < buffer.Capacity; i++)
+            for (int i = 0; i < buffer.Count; i++)
             {
-                if (i < (buffer.Capacity - 1))
+                if (i < (buffer.Count - 1))
                 {
                     strBuf.Append(string.Format(format, buffer[i].ToString("X02")));
                 }
