@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
 using Jalvirio.Fdm.Common.Interfaces.OptionService;
+using Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic;
 
 namespace Jalvirio.Fdm.Automatic.WindowsService.Email
 {
@@ -68,7 +69,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Email
       database.TryGetSetting(KeyPrefix + "USER_NAME", out value);
       options.AuthenticationUserName = value;
       database.TryGetSetting(KeyPrefix + "PASSWORD", out value);
-      options.AuthenticationPassword = value;
+      options.AuthenticationPassword = string.IsNullOrEmpty(value) ? value : AutomaticSecurityHelper.Decrypt(value, true);
       return options;
     }
 
@@ -81,7 +82,7 @@ namespace Jalvirio.Fdm.Automatic.WindowsService.Email
              && database.SetSetting(KeyPrefix + "SENDER", Sender ?? string.Empty)
              && database.SetSetting(KeyPrefix + "SMTP_SERVER", SmtpServer ?? string.Empty)
              && database.SetSetting(KeyPrefix + "USER_NAME", AuthenticationUserName ?? string.Empty)
-             && database.SetSetting(KeyPrefix + "PASSWORD", AuthenticationPassword ?? string.Empty);
+             && database.SetSetting(KeyPrefix + "PASSWORD", AutomaticSecurityHelper.Encrypt(AuthenticationPassword, true));
     }
 
     public bool Equals(IEmailOptions other)

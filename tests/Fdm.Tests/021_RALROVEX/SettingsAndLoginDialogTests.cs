@@ -10,6 +10,7 @@ using Jalvirio.Fdm.Common.Interfaces;
 using Jalvirio.Fdm.Common.Interfaces.DatabaseService;
 using Jalvirio.Fdm.Common.Interfaces.Enums;
 using Jalvirio.Fdm.Common.Interfaces.OptionService;
+using Jalvirio.Fdm.Automatic.WindowsService.Email;
 using Jalvirio.Fdm.Automatic.WindowsService.Shared;
 using Jalvirio.Fdm.Common.SharedUserInterfaces;
 using Jalvirio.Fdm.Common.SharedUserInterfaces.Automatic;
@@ -130,12 +131,14 @@ namespace Fdm.Tests.SharedUserInterfaces
     }
 
     // The network password that a job's login dialog stores is shown by the automatic settings page, and what the page
-    // saves is what the service decrypts for its network jobs.
+    // saves is what the service decrypts for its network jobs; the alarm e-mail password is kept encrypted the same way.
     [Fact]
     public void AutomaticSettingsPageKeepsTheNetworkPasswordAsTheServiceReadsIt()
     {
       using (var database = new TestDatabase())
       {
+        var settings = database.Service.StructuralDatabaseLayer;
+        new EmailOptions { IsEnabled = true, AuthenticationPassword = "Mail1" }.WriteToDatabase(settings);
         var automatic = database.Service.AutomaticDatabaseLayer;
         var stored = automatic.GetAutomaticSettings();
         stored.UserName = "svcuser";
@@ -152,6 +155,10 @@ namespace Fdm.Tests.SharedUserInterfaces
         page.OnDialogClosed();
 
         Assert.Equal("Secret1", FdmAutomaticSecurity.DecryptText(automatic.GetAutomaticSettings().Password, true));
+        string mailPassword;
+        Assert.True(settings.TryGetSetting("SETTING_KEY_EMAIL_PASSWORD", out mailPassword));
+        Assert.NotEqual("Mail1", mailPassword);
+        Assert.Equal("Mail1", EmailOptions.ReadFromDatabase(settings).AuthenticationPassword);
       }
     }
 
