@@ -84,6 +84,19 @@ namespace Fdm.Tests.DatabaseServiceTests
     }
 
     [Fact]
+    public void EqualPasswordsAreStoredSaltedAndAPasswordStoredInTheEarlierFormStillLogsIn()
+    {
+      var service = CreateServiceWithUser("anna", "Secret1", UserRoleType.Operator);
+      Assert.True(service.CreateUser(new User { UserId = "otto", RealName = "otto", Password = "Secret1", AccessRole = UserRoleType.Operator }));
+      Assert.NotEqual(_users["anna"].Password, _users["otto"].Password);
+      Assert.Equal(LoginStateType.Valid, service.LogIn("otto", "Secret1"));
+
+      _users["anna"].Password = "ZDQFBhQrDhurywLDQtdqhURp1dYe30vWyxwkmsAJcm4="; // "Secret1" as an unsalted SHA-256 hash
+      Assert.Equal(LoginStateType.InvalidPassword, service.LogIn("anna", "Secret2"));
+      Assert.Equal(LoginStateType.Valid, service.LogIn("anna", "Secret1"));
+    }
+
+    [Fact]
     public void RightsFollowTheRoleAndTheAssignedPlantNodes()
     {
       var service = CreateServiceWithUser("otto", "pw", UserRoleType.Operator);

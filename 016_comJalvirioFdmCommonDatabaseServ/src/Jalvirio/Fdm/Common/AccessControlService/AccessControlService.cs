@@ -25,6 +25,9 @@ namespace Jalvirio.Fdm.Common.AccessControlService
         /// <summary>Minutes an account stays locked once the allowed number of failed logins is reached.</summary>
         private const int LockMinutes = 10;
 
+        /// <summary>Bytes of the random salt and of the key that make up a stored password, and the PBKDF2 rounds.</summary>
+        private const int SaltLength = 16, KeyLength = 32, HashIterations = 100000;
+
         private static readonly EventLogger logger = EventLogger.Instance;
 
         /// <summary>Rights only the administrator has.</summary>
@@ -441,7 +444,7 @@ namespace Jalvirio.Fdm.Common.AccessControlService
         public bool ChangePassword(IUser user, string oldPassword, string newPassword)
         {
             IUser stored = user == null ? null : GetUserByUserId(user.UserId);
-            if (stored == null || stored.Password != HashPassword(oldPassword ?? string.Empty))
+            if (stored == null || !VerifyPassword(oldPassword, stored.Password))
                 return false;
             if (new CheckPasswordSettings(_databaseService).CheckPassword(stored, newPassword, true) != PasswordFailureType.None)
                 return false;
@@ -522,13 +525,34 @@ namespace Jalvirio.Fdm.Common.AccessControlService
         }
 
         /// <summary>
-        /// The form in which passwords are stored: the Base64 SHA-256 hash of the UTF-8 text.
+        /// The form in which passwords are stored: the Base64 of a random salt followed by the PBKDF2 (HMAC-SHA-256) key
+        /// of the UTF-8 text.
         /// </summary>
         internal static string HashPassword(string password)
         {
-            using (SHA256 sha = SHA256.Create())
+            using (var pbkdf2 = new Rfc2898DeriveBytes(password ?? string.Empty, SaltLength, HashIterations, HashAlgorithmName.SHA256))
             {
-                return Convert.ToBase64String(sha.ComputeHash(Encoding.UTF8.GetBytes(password ?? string.Empty)));
+                return Convert.ToBase64String(pbkdf2.Salt.Concat(pbkdf2.GetBytes(KeyLength)).ToArray());
+            }
+        }
+
+        /// <summary>
+        /// Whether the password is the stored one; a password stored in the earlier form, the Base64 SHA-256 hash of the
+        /// UTF-8 text, is still read.
+        /// </summary>
+        internal static bool VerifyPassword(string password, string storedPassword)
+        {
+            if (storedPassword == null || storedPassword.Length != (SaltLength + KeyLength) / 3 * 4)
+            {
+                using (SHA256 sha = SHA256.Create())
+                {
+                    return storedPassword == Convert.ToBase64String(sha.ComputeHash(Encoding.UTF8.GetBytes(password ?? string.Empty)));
+                }
+            }
+            byte[] stored = Convert.FromBase64String(storedPassword);
+            using (var pbkdf2 = new Rfc2898DeriveBytes(Encoding.UTF8.GetBytes(password ?? string.Empty), stored.Take(SaltLength).ToArray(), HashIterations, HashAlgorithmName.SHA256))
+            {
+                return pbkdf2.GetBytes(KeyLength).SequenceEqual(stored.Skip(SaltLength));
             }
         }
 
@@ -538,7 +562,7 @@ namespace Jalvirio.Fdm.Common.AccessControlService
                 return false;
             if (user.UserType == UserAuthenticationMode.NoLogin)
                 return IsDirectoryMode(settings.AuthenticationMode) && Ldap.Authenticate(new LoginData(user.UserId, password));
-            return user.Password == HashPassword(password);
+            return VerifyPassword(password, user.Password);
         }
 
         private static bool IsDirectoryMode(UserAuthenticationMode mode)

@@ -42,8 +42,7 @@ namespace Jalvirio.Fdm.Common.AccessControlService
 
             if (differFromLastPasswords && settings.MaxDifferentPasswords > 0 && user != null && user.DatabaseId > 0)
             {
-                string hash = AccessControlService.HashPassword(password);
-                if (_databaseService.StructuralDatabaseLayer.GetUsedPasswords(user).Take(settings.MaxDifferentPasswords).Contains(hash))
+                if (_databaseService.StructuralDatabaseLayer.GetUsedPasswords(user).Take(settings.MaxDifferentPasswords).Any(used => AccessControlService.VerifyPassword(password, used)))
                     return PasswordFailureType.MaxDifferentPasswords;
             }
             return PasswordFailureType.None;
