@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
@@ -104,9 +105,14 @@ namespace RenbeTra.SmartFieldPackEditor
 			return down ? (short)-128 : (short)0;
 		}
 
+		/// <summary>The whole window, border included: under Mono that is the X window holding the client one.</summary>
 		public static IntPtr GetWindowDC(IntPtr hWnd)
 		{
-			Graphics graphics = Control.FromHandle(hWnd).CreateGraphics();
+			Type hwndType = typeof(Control).Assembly.GetType("System.Windows.Forms.Hwnd");
+			Graphics graphics = hwndType != null
+				? Graphics.FromHwnd((IntPtr)hwndType.GetField("whole_window", BindingFlags.Instance | BindingFlags.NonPublic)
+					.GetValue(hwndType.GetMethod("ObjectFromHandle").Invoke(null, new object[] { hWnd })))
+				: Control.FromHandle(hWnd).CreateGraphics();
 			IntPtr hdc = graphics.GetHdc();
 			_windowGraphics[hdc] = graphics;
 			return hdc;

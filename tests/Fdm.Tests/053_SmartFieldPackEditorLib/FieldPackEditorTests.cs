@@ -320,6 +320,29 @@ namespace Fdm.Tests.SmartFieldPackEditorLib
             }
         }
 
+        [Fact]
+        public void FieldPackEditor_RightToLeftBorderIsDrawnAroundTheFieldsNotOverThem()
+        {
+            using (var form = new Form { StartPosition = FormStartPosition.Manual, Location = Point.Empty })
+            {
+                var picker = NewPicker("HH:mm");
+                picker.RightToLeft = RightToLeft.Yes;
+                form.Controls.Add(picker);
+                form.Show();
+                Application.DoEvents();
+                // The border, as the window system asks for it once the fields are painted.
+                typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(picker, new object[] { Message.Create(picker.Handle, 0x0085, (IntPtr)1, IntPtr.Zero) });
+
+                using (var screen = new Bitmap(1, 1))
+                {
+                    using (var graphics = Graphics.FromImage(screen))
+                        graphics.CopyFromScreen(picker.PointToScreen(new Point(picker.ClientSize.Width / 2, 0)), Point.Empty, screen.Size);
+                    Assert.Equal(picker.BackColor.ToArgb(), screen.GetPixel(0, 0).ToArgb());
+                }
+            }
+        }
+
         private class DateCell : DataGridViewCell
         {
             public override Type EditType { get { return typeof(DataGridViewDateTimePicker); } }
