@@ -25,6 +25,7 @@ using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographC
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographC.Reports;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.EcographT_RSG35.Configuration;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM_RSG45.Configuration;
+using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM_RSG45.Messages;
 using Jalvirio.DeviceAccess.Connection.ProductCenters.Evvavex.Recorder.MemographM_RSG45.Reports;
 using Jalvirio.DeviceAccess.Connection.Shared;
 using Jalvirio.DeviceAccess.Connection.Shared.Channels;
@@ -248,6 +249,10 @@ namespace Fdm.Tests.DeviceAccessConnection
             var memographBlock = new MemographM_RSG45DataBlock();
             Set(memographBlock, "DeviceConfiguration", config);
             memographBlock.Reports.Add(new MemographM_RSG45WasteWaterReport { MinUTCOffset = TimeSpan.FromHours(1), MaxUTCOffset = TimeSpan.FromHours(2) });
+            var rueb = new MemographM_RSG45RUEBMessage();
+            Set(rueb, "StartUTCOffset", TimeSpan.FromHours(2));
+            memographBlock.Messages.Add(rueb);
+            memographBlock.Messages.Add(new MemographM_RSG45CalibrationMessage { DeviceTag = "Boiler 1", SerialNumber = "CPU47110" });
 
             var rsg35Group = new EcographT_RSG35Group();
             rsg35Group.Batches.Add(3);
@@ -310,6 +315,10 @@ namespace Fdm.Tests.DeviceAccessConnection
             var wasteWater = Assert.IsType<MemographM_RSG45WasteWaterReport>(Assert.Single(blocks[0].Reports));
             Assert.Equal(TimeSpan.FromHours(1), wasteWater.MinUTCOffset);
             Assert.Equal(TimeSpan.FromHours(2), wasteWater.MaxUTCOffset);
+            Assert.Equal(TimeSpan.FromHours(2), Assert.IsType<MemographM_RSG45RUEBMessage>(blocks[0].Messages[0]).StartUTCOffset);
+            var calibration = Assert.IsType<MemographM_RSG45CalibrationMessage>(blocks[0].Messages[1]);
+            Assert.Equal("Boiler 1", calibration.DeviceTag);
+            Assert.Equal("CPU47110", calibration.SerialNumber);
 
             var rsg35Copy = Assert.IsType<EcographT_RSG35Configuration>(blocks[1].DeviceConfiguration);
             Assert.Equal(new ushort[] { 3 }, Assert.Single(rsg35Copy.Groups).Batches);
@@ -338,7 +347,7 @@ namespace Fdm.Tests.DeviceAccessConnection
             }
         }
 
-        // A browse result keeps each record's files and quality when serialized.
+        // A browse result keeps its error files and each record's files and quality when serialized.
         [Fact]
         public void BrowseResultKeepsEachRecordsFilesAndQuality()
         {
@@ -347,6 +356,7 @@ namespace Fdm.Tests.DeviceAccessConnection
             Set(info, "Quality", DeviceRecordData.MassStorageQuality.MassStorageDamaged);
             var args = new MassStorageBrowseEventArgs("/media/sd");
             Set(args, "Result", new List<MassStorageDeviceRecordInfo> { info });
+            args.ErrorFiles.Add("LB_data.dat");
             var stream = new MemoryStream();
             args.Serialize(new SerializationWriter(stream, new Version(1, 0)));
             stream.Position = 0;
@@ -356,6 +366,7 @@ namespace Fdm.Tests.DeviceAccessConnection
             var copyInfo = Assert.Single(copy.Result);
             Assert.Equal(info.RecordFiles, copyInfo.RecordFiles);
             Assert.Equal(DeviceRecordData.MassStorageQuality.MassStorageDamaged, copyInfo.Quality);
+            Assert.Equal(args.ErrorFiles, copy.ErrorFiles);
         }
 
         // A progress event of a file read-out in percent keeps its file name and percent flag when copied or serialized.
